@@ -1,0 +1,81 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace ElbeRix.Framework.Json.BackwordCompatibility {
+    public class BcJsonConverter : JsonConverter {
+
+        private Type blockedType;
+
+        public override bool CanWrite => false;
+
+        public override bool CanConvert(Type objectType)
+        {
+
+            if (objectType.GetTypeInfo().ImplementedInterfaces.All(i => i != typeof(ZalsaZoSerializable)))
+            {
+                return false;
+            }
+            if (objectType != this.blockedType)
+            {
+                return true;
+            }
+            this.blockedType = null;
+            return false;
+        }
+
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+        {
+            var jToken = JToken.ReadFrom(reader);
+            if (jToken.Type == JTokenType.Null)
+            {
+                return null;
+            }
+            if (jToken.Type != JTokenType.Object)
+            {
+                throw new InvalidOperationException($"Json: expected {objectType}, got {jToken.Type}");
+            }
+            JObject jObject = (JObject) jToken;
+            var typefullName = (objectType.GetTypeInfo().IsAbstract || objectType.GetTypeInfo().IsInterface)
+                ? GetAbstractOrInterfaceType(jObject)
+                : objectType;
+            if (typefullName == null
+                || !objectType.GetTypeInfo().IsAssignableFrom(typefullName.GetTypeInfo())
+                || !typeof(ZalsaZoSerializable).GetTypeInfo().IsAssignableFrom(typefullName.GetTypeInfo()))
+            {
+                throw new InvalidOperationException($"Json: type {typefullName} is not compatible with {objectType}");
+            }
+            var obj = (ZalsaZoSerializable) Activator.CreateInstance(typefullName);
+            int bcVersion = jObject.BcVersion();
+            if (bcVersion != obj.Version)
+            {
+                return obj.GetFromPreviousVersion(new BcJObject(jObject));
+            }
+            this.blockedType = typefullName;
+            return serializer.Deserialize(jObject.CreateReader(), typefullName);
+        }
+
+        private static Type GetAbstractOrInterfaceType(JObject jObject)
+        {
+            string bcType = jObject.BcType();
+            string bcAssembly = jObject.BcAssembly();
+            if (bcType == null)
+            {
+                throw new NotSupportedException("Empty BcTypeFullName");
+            }
+            if (bcAssembly == null)
+            {
+                throw new NotSupportedException("Empty BcAssemblyName");
+            }
+            return System.Reflection.Assembly.Load(new AssemblyName { Name = bcAssembly }).GetType(bcType);
+        }
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace ElbeRix.Framework.Json.BackwordCompatibility {
+    public interface ZalsaZoSerializable {
+        int Version { get; set; }
+        string TypeFullName { get; set; }
+        ZalsaZoSerializable GetFromPreviousVersion(BcJObject jObject);
+    }
+}

@@ -1,0 +1,7 @@
+namespace ElbeRix.Framework.Json {
+    enum RunMode {
+        Framework,
+
+        Core,
+    }
+}

@@ -1,0 +1,51 @@
+using ElbeRix.Flow.Client.Presenter.Execution;
+using ElbeRix.Flow.Client.Presenter.Shared;
+using ElbeRix.Flow.Client.Presenter.Shared.Bluetooth;
+using ElbeRix.Flow.Client.Presenter.Shared.Settings;
+using ElbeRix.Flow.Client.Presenter.Scanner;
+using System;
+using ElbeRix.Flow.Engine.Model.Triggers;
+using System.Threading.Tasks;
+
+namespace ElbeRix.Flow.Client.Presenter.Impl.Execution
+{
+    /// <summary>
+    /// Holds the screen refresh publisher, Bluetooth intention, scanner subscriber and timer ticker
+    /// factory that the trigger kinds need.
+    /// </summary>
+    public class TriggerFactory : ITriggerFactory
+    {
+        private readonly IPublisher _refreshScreen;
+        private readonly IBleIntention _bleIntention;
+        private readonly IScannerSubscriber _scannerSubscriber;
+        private readonly Func<Task<bool>> _preCheck;
+        /// <summary>
+        /// Takes a double and returns a fresh ticker, so each timer trigger can own its own ticker.
+        /// </summary>
+        private readonly Func<double, ITimerTicker> _createTimeTrigger;
+
+        public TriggerFactory(
+            IPublisher refreshScreen,
+            IBleIntention bleIntention,
+            IScannerSubscriber scannerSubscriber,
+            Func<Task<bool>> preCheck,
+            Func<double, ITimerTicker> createTimeTrigger)
+        {
+            _refreshScreen = refreshScreen;
+            _bleIntention = bleIntention;
+            _scannerSubscriber = scannerSubscriber;
+            _preCheck = preCheck;
+            _createTimeTrigger = createTimeTrigger;
+        }
+
+        /// <summary>
+        /// Runs the action only when the pre-check resolves to true; a false result silently drops
+        /// the action.
+        /// </summary>
+        private async Task Execute(Action action)
+        {
+            if (await _preCheck())
+                action();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using ElbeRix.Flow.Client.Runtime;
+
+namespace ElbeRix.Flow.Client.Presenter.Impl
+{
+    /// <summary>
+    /// Exactly one branch runs, chosen by whether the app is unconnected, connected to a server or
+    /// logged in.
+    /// </summary>
+    public interface IApplicationStateReader
+    {
+        T Match<T>(Func<T> whenUnconnected, Func<FlowServerContact, T> whenConnected, Func<RuntimeSession, T> whenLoggedIn);
+    }
+}

@@ -1,0 +1,15 @@
+namespace Elberix.Flow.Client.Portal2.Server.Communication
+{
+    public class SharedAssemblyVersion
+    {
+        public int Major { get; set; }
+
+        public int Minor { get; set; }
+
+        public int Build { get; set; }
+
+        public int Revision { get; set; }
+
+        public string VersionInfo => $"{Major}.{Minor}.{Build}.{Revision}";
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using Elberix.Flow.Client.Portal2.Plugins.Interfaces;
+using Elberix.Flow.Client.Portal2.Services;
+
+namespace Elberix.Flow.Client.Portal2.MigrationEngine.Migrations
+{
+    /// <summary>
+    /// Seeds the two logo properties used by the logo settings. Each insert is guarded by NOT
+    /// EXISTS, so running this migration again leaves existing rows and any uploaded logo
+    /// untouched.
+    /// </summary>
+    public class Migration1566394462 : IMigration
+    {
+        private readonly IExecuteRawSqlService executeRawSqlService;
+
+        /// <summary>
+        /// Migrations run in order of this time stamp, so it must stay unique and must not be
+        /// changed once the migration has been applied anywhere.
+        /// </summary>
+        public int MigrationTimeStamp => 1566394462;
+
+        public Migration1566394462(IExecuteRawSqlService executeRawSqlService)
+        {
+            // Every SQL statement below goes through this service, so a missing service fails at
+            // construction rather than partway through Execute.
+            this.executeRawSqlService = executeRawSqlService ?? throw new ArgumentNullException(nameof(executeRawSqlService));
+        }
+
+        /// <summary>
+        /// The two inserts are independent. If the first succeeds and the second fails, a rerun
+        /// still completes, because each insert is skipped when its key is already present.
+        /// </summary>
+        public void Execute()
+        {
+            // Add new portal properies that the Manage Logo feature within Portal Settings needs
+            executeRawSqlService.Execute("INSERT INTO [PortalProperty] ([PropertyKey], [PropertyValue]) " +
+                                         "SELECT 'PortalLogo', '' " +
+                                         "WHERE NOT EXISTS(SELECT 1 FROM [PortalProperty] WHERE [PropertyKey] = 'PortalLogo')");
+            // Default Portal logo
+            executeRawSqlService.Execute("INSERT INTO [PortalProperty] ([PropertyKey], [PropertyValue]) " +
+                                         "SELECT 'PortalDefaultLogo', " +
+                                         "'data:image/png;base64,iVBORw0KGgoAAAANSUhEUgAAAW4AAAA2CAYAAADnCHOhAAAABGdBTUEAALGPC/xhBQAAAAlwSFlzAAAOwwAADsMBx2+oZAAAE8tJREFUeF7tXSF0HDkSNTu4cOHBgwsXHly4cGFg4EKzhPnW9ozNDHPMl2Tv+VjgQMOFC533LraPBQ7N1S+pxz3tUpWkltQz7fnv/Zd4Ri2p1aOvUqmkPqqBN2/e/OX8/PLvQ/qv9xKLxeJvoP/zgAMOOGB6nJ2dfS+JrSVWuO70/OL12eJidbpY/kH/fjN5fnFL/x7/tlz+6LPZGeB+T8+Xb6l+K19P7R5W54uLi7Ozyx/85QcYuLy8/A6/K27j84ubs8Xy7lnbPueK0l3hd4ZrfVa7g4+fvz/6cP/66MPD26OPD1fEFfGW+I0++8P/vaL/v+N0/344GAA18J/P3x19+O9P/jl0bf6Vn8MT3ecf71/5q/KAZ/j+/pejD48nPs+1z1/mh4dH4ieu2/uHn4/+9b+/+pzygc4gdBbm6fLinU+2hbOz5U/0/fUwfSqpA39FJ0aH9lk3RyfWJAx/SnWM4/JujIhT+SeUDwmUyGOfrClQ7qAeG+JefbIo/Ha+/IWuw+9lTRTaL56ni4tHCPmkA2Yn1q7Typ1VIzry7w/XR79/GTcQbYRoQOQ9BVCuVB8wBhBe6VpmQGzff/mR2vMdpZHbWiIENBUQ2/dffqXn/qeYZzpv+TeEAScHKcJ9ulj8HGklJXEKAefZAt2fVJ8xJGH59I/Ly6QR9WyxeCXlBUKo4H7ySZsA5TmBlOv029nyV59UBaxkLZ+xxCyv6cwNltbH+xuhE+YTQoAO/M/P6c9Yyo95f+dTtAXKFetDjAHEWboWHIotLN5uZpPKFOHGIO0GJDmvEvz98SJZwGOEm/3WsCiFNCUJqzdV9HJAZR1jsBiWX5BrWNGxAxHaF9cM8tgQA6ZP2gRugJbrQlxj0PNJRUBMo11nBYjfadVBn6fhPC3Wp8SjSKIHizMFYj7gjIWbn8XDJzFNLGOEGwMp0lV95j1iFobBKBaWcLMroWUnJEGtZUVhej3OJZJGtjbPllGdkaf/Qh4grHifrAlQnlQPT3UaDitbuKYBl3dVBn2ICTqV1NlqkEWJrLwYSNczZyrczoc9/llYwo3BIdeaH8uYQQVQhZtErrJlGiJZdXGCFwvkN9G9oB1f+2oEgcFKunZDw8otBZQjlt9ReS4tZmU6C4s3prBS56pOEsCYBSzxWnCGwq3lnUpNHD/e/1C0rBzCZ29BE+50sv97BUudRPIt0/mRV6mWLkS2VAherhXo/bODxbk8Hz/dz4mvThBGGzVZpEQ5g3I3RHv4ZM+A+5OuiaW/966dxTRxXN6NXhPANLm2X9NkhHiL14FzFO4MOut8uNB5GxRuXnQebdG7csYuYlqWdwHhXmGxKkZkYQ35hbiozonOPLYTYvCQ8lZ4jSgIq1y0mx+goq14pPeXi0A7SteBaAufrCq0wQNt6ZNtwUeNiNcM6dpreYX2A30WInhtBe3MRkDKwL+88lmkw02T0fnkDiURYX+IOECUCCy2DjwA0GccOkYdkUMCE4SB0/byG0K6hvlShfv+hsPtcqJ18KxS3CPdojLKsgZYDh+kernnPwxRDHGtPvsRwr2yOp4GLleLlfa0xE6DFq0xIBYTs6NaUI63zqW8txgSP8C7KYKLlGPaOwbWb0FyQ0Bco0SVn/Xi1ZiB+Cl00x4ss9dJYkWbO+CX4+SYXAgERF4TuS1SulDEgZgefHHCfZX8HIbgZyLm3eeaxRchiGMAEY+LTrr1VzxHjnBr4pMKWEdSGVvMiNn1PmM7bvj84qaEXxSiT+0Cd4FdpuIndhtThGuIYwaxGHi3lly2skAKMaY0SqTOYtyGhwF4gLMH/fRY5nif9lX0AqIGFipVwPVy5GuIL0S4MXimRuJocIIaugeyxgs88z5cpJJU1hNDs4dE4V7XCE3zgieVx0zd8AERjfBFk8CWFRSAI1cM6xsCFxosrFC8MRarBi++wUEH7hCfNAg3YxgOxOXbGOD66uKd1lbcaYWO0ydcF2OtrSF4iv7M+iKrX5kmd9i+pseXINxU1lgrWwI/D5pJ9V0aWO/A5zXgNnIN7q1HGBMSEoW72gIZ5a35vc3Y4T5gHQp5bAjhrOl2gCibIZQkOiFh0YT/NCJCJQfIVyoPRHuliKAfvD6Vjgwaws9ygm6TmMGGwRtrzG3Lf1QRig5sXZMYYQCJhVRP5syFG6Ja++gAWNfdEQa1RLsDBgrpPpmBZxkt3CQ0/pIqsPy71EGj3DOGxcoiVCpaRQOLiiHeoR2IVMfwDKTSc9Cs19QZT0toIYhoR59Mh+VvRGx1yM88JaS6Mucu3AXdI7sADAzaorVkMEQK97qF2BlxwFHnHVhi2XIXIlveikUIy1qyZNHWUvqOpZ+FVd6k54IYMOLfbT83x+0KnWVDEqNdFG1ArC84Y+Ge6hyW2nDWvXzPknsuUribxBBD6ISyO5o+S8vansJytOoUsrrpu6DrqPR9qFYrDYQ+2U7C+M3Yg707wU/uMFZI1tSQ60ycrXDT8yi8QLgrQLiofM8k3IL7zBLu1h1XnbIbfmnN2sZ3SYtVBaFFzoSsbizqSenB0DU5QD6aTz32QKkpIdXbcakLmLkgSUKyyxDrDM5WuPPj83cd6r0Lv0NTuAuG/sXAcJcELX97AGp7UFMflv9eiryAoNJ3YZ9/ofsxZgTr3Nj2VvBtK9WdaAi3FrMNS3zXIdWbOVPhTlm43TdoFneOcLfwbfeh7cLTXATagt4uTPeNAUn022mWOs1MbnyyUUA+Yv6OO+9P1HabqsLtdkiGI0n2QSSkejNnKdzr6tEdU4EXJ7Ut8onCjSm0T9YM2mKTtgFF3ao9obXdQbMMsYApuT6MhbekEEkJ5kygcjjfWHh3kjKTUYTbnecsdBLiPljbgFR35iyFu2pU22SAAWEeU5ss3O0tVW2xiQYScfeeek1iDHJN5Pjvje3koxaNcf0gvx4NN8OE8LOyiPNulHvQ3pqC7c/7AKnuzDkK932RGebOACF+7vyaiLNr0i3upudAA27Xo1wfohgloE+Xd2e6j/UCoX7MkBtIuzeIuk+WBXWW0nhtQwN+o9gghBkXBmKpvjJV4Q4f9lN7c0cpSHVnztLi3u+FSRZqPk8cYq1FMglMFe7KZ2OEINUFDAkVfae8/7LOluscqK6PwMYay52BPH3SJBhumG9j3TCxwGwIv0H/O8R5Jxjc8DxXaSItMSDciIsVOwg4kejlQKw/OEPhhuDtMjDYb58E2b20uMALGfZcuEMdkb4LTpt3LSoiLEZh61BbQMx9RrhOyg+sMdPCQIG1BgizLxvPTPFPl2BIuNUwwP2x7OT6Ew/CXQXwR0Occb5IJ8zJ1nMOZyvcwQOl1j7JzkBzT/gkz2CF7KX68K1Qw+gzPhRgtyXcPBgEpDLaMCDc+2zZ9SHVn3kQ7iJAtAcGeRz0VO7t7hncd+EOuBNyrNipQPVKnh1AaBHhI13jmOYOqrm5B3lrG6HaMvD8nbUkdBBQ6CS7CrH+4EG4RwH+aBZrZR2kKfdduIXFSW89SmnBqPNNWkJzUWgx8zQ4FTt4So1uUWLlNfDioTq4lCcGbD0+PmRxK+dC7NMBRlL9mQfhzgK200/xyjq4W9RyZyjco8+qaAxNuPEsfLJnKHXwVOkDpTgKSN/EU5RwNWEQ6y/KSukcgxZ3OBQw57VXU0GqP/Mg3Mko9Qb5OOIMnBt3Frc/e0W79zkKNyCkc0y0RFuA6hWMgMEg5JOJ0CxliJlPpkKz3FPj9mNeGjGC8MGvSHyxe/SYf6eBSJfeNQNmCPfB4s7Hvgq36jobSX435cMnLgMRJ6EXcbxE4caUWUhLnIePu8NY37TlK4e7wyc14cIU8954T2RRprp8omeH8D8WZk2cNfTyHfDg426KfRRu6w00Kvl+EVmClwDTb4rqjxlbzqztZQp3eqTGVFDEzoyA8f78YDSItbW/1IFSbgBIWoBEna8RZZIbd65hUNaG+F34JNtQO+uXJkcYF4FYf/Ag3FHA7EoqK0S2nh9PXDhp4eNlX6Jw4/NBuic22kgSA11442YHmo8cvmafTIThi47eYaq5WwZcIbTQmgmMhVBuR3mN4xDHXQf7JNzWW2c68guJSayrvypNuXe4WIaYhcWtiFnK9L82tLYmyiIzgLHjMXjwlHNthK111M0nVWG5W0BY47H5lYBUB0+5TTGVlToIcyLRy4FYf/Ag3CZiXCQQ7FZvP9LuXXK97JNwhxbPDN9v8/NWQtBC1+Dr9clMaK4huCN8si3o57nErwXo+bj2rm1hDyHVAwz+fmFtaUe67s1ZJSOFsjQ0CzYGTYVb3fG4Fq3cmpizcIcExluTQnrmzrwMQBXcBN8vpQ+e6hfy62plE6P9umpkC1nirdtae/bq71d9QfCe+Lm1czCmeE+mVI+OMWgl3OpZNcQa/nQL2pveU18WvC/CDWiCErJCWwKhc1LdQAieTxYFy+0xHAQM90rSOkA4gocHjeZuKePewgKsi8SenMetDT6N35UJcRHr4RmDVsKtl/N1khc2aJvCpPrMRbh9WJlwjRPG1tP3IbSFwZx21hcal1sLbPhbTsdtE+1K4s02Qh4dp5jZaG9MUl8EgagAqZN0hA9016F19tZnils+4xi0Em7kJZXhOM3idOhlCiEjYi7Cbe0IRCSET9ocmrXNzHjTTOzBU/gXfw++39AKIeyj5KyhFKjs4IYmcyDR3zn5OInllQLtLT64t5aw3uISg3bCHd6ANYWbzBkR8poLtsJLmItwA0a429ramVgDLJyqXzjvLUPIF2Ip5enoDp4qeaCU9luxnk0N6C6jiProYYFlxaIG3Hsz5bqzEBSONQ5BE56OMWjmKlEGbNShNTT/dmjmNCvhNixbLNClCFUJUJ3DL/wlpli8Qxjx1Gxx4d/B5xumHiilWtzny68+WTNobRs9w7LOU87ZBdcS+qyhTf9VLVjPGOyCxY0QwJbAoKfGkwcG3zkJN2AJJbHZq8ywWCeUv2Gutd3BdA/p7pTkA6WM6J1vLQdF1bdNjD10y9w9h8UqaVV/V6BZa8zKi5TIXyx3wBjsgo875JqoAReWqlj/irtrdsJtRFyALfzdXlj0eoywtjuobhglAgTX+SySQNeGo1kaRe/4SBLFb584IKrRGUS2yhu5HVJhuinu76qFBrKrRokl7zMGzYRbXUht52IyZyqK22Zuwg1Ym0Q8r2tZiJS38vZ0x1Jtq/mwNeaG7tG1QdcLDxSJVnwq/CxGHRBTYuIZ2HBj+WhZoCpar/BlIi47dHqcBhz6L9bZEwuHpRdakZ+1INlnDFoJtzVLqNFefbi1Cc3SBnXDao7CDRgLlR1XKTHMFly4nOmqYYuw1KCBfChPVcgEZm9KMt0vlHeJV58N4a1s5aXQjtmzKWuhEoTbBOlKYxjWx4fqJ1h9ptXNvC1mSbry0l6CG4NWwg1Y9a8xy2LXCN2jfUbK2ty9O1fhhqBhMVLOZ4tr6uxvxwopLEE9ysMRVmnp6BY8J6msEMc+18j7HN3RMLhwu8Y9x/EDomW5doRFNnZbPDoxW9lBV8OaxSrW8tP8th0hGGMHHlxvC89zxqClcMcM1Hg2OTOgIdyM7oruIe5VaDF7COYq3AAEkqfvYl7b9GJ0HL2oRYC17gQ74YjTjJhtC9ozlIj0/tIs4J6lfIdE2+M3lFqes66XV7HPznF5V2QDkD2F7fMqOeoEVhxEKLoT0yARC8tX/8Tb5BdGuEXcNCu7zxi0FG7n6ol7QzuOc+VBNsEChzvExdmn/J5otkXGQwzmLNwAfK4xFmKfsPBINE4gUGifPuFThjVJ6cJHycpcl1iMDCHaKqV0/pJRiHRFbeifAbUZC/LbIem766QBsEfcU7FZTJz/cZsQYSw0sSCTwEHMO8J6YmuYRRX5Wi6NJ0JYUhYWkTblbeSwnFFvCEy/zh0hpHDbxA4yGmPQUrgBRAul3xsNejSYusH3OfGMc2YkYKxoA3MXboAt70xRKEEWrcqLdlSOuSDqWWRnmPfn574BpxzPL26LWNp9OGvMjk2uy9sk0e6AaXkJoS3NGLQWbiDKZdKAqUcUvAThBpzQJFvJo4kBo8WOTSvGesOCi7FcphKOWJvYQFRqkVeEGSNdiWOjGnIWD8fSzTj251jXPpx4x8+EShJthtlNKl6KcAM+AuOYpuYJvtNsYtHzpLg1qMB0X9D3Pmkx8CIw/U7E8irRzWDKrxWIYN9uZKzyeKYtSGpAHtohVOVIgkeCC2jtFIOphBvgEMFmz9nz/iZrVgW8JOHu4KxTO2wvmySQLazsIaxQvZo+dghprJ89lxBsxOhXtbIlsAiS9V3XBXE7OlJFAkeBJPi9UwgffL/O+yzcAK8RPJ5QebWt79XoaJWXKNwd+OyNxEU2lZQX2tNn3xxs/QYWYvF5bcFD/hDWsgIOPzoNsq0sbA3o2FhAKingcItAXGuDRbGYRXnL+Q1nBvsu3B3coiVcPyUHaoj1r8UGZxYv5/uVOMmbQIR6dKxyjoDzfy9eZYk4X7N41dIlogGbX/rRGh1rbIrRgLBKlEtttKJ/o11TPi2e9XHtBd1RYEs2u3Mj8uBt8zNQILTOn3uVLOLuPq9U4YEw4b4kxgDuCulaMMcPXAJPzzkudLAj0vNGKhqMct0hB8QDAgyruSeAOIGPBw78H5/hO6TZFbHeB8B1hDYDySJ/zW27WPzcfeaT7ScgKq6DO5F5Cv0jgaapN3/25Xgy8QkBIoxQwK7esP5RZxcC+FRnsITffQ6Ai6NrE7QRBqvu7yYD8dHR/wFnQDvsC/uO8gAAAABJRU5ErkJggg==' " +
+                                         "WHERE NOT EXISTS(SELECT 1 FROM [PortalProperty] WHERE [PropertyKey] = 'PortalDefaultLogo')");
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using ElbeRix.Flow.Client.Web.ErrorHandling.Enums;
+using ElbeRix.Flow.Client.Web.ErrorHandling.Exceptions;
+
+namespace ElbeRix.Flow.Client.Web.ErrorHandling.Checkers
+{
+    /// <summary>
+    /// Maps session problems to 401 for warnings and 403 for errors.
+    /// </summary>
+    public class CheckForSessionException : IErrorChecker
+    {
+        #region IErrorChecker Members
+
+        public void Check(Exception ex)
+        {
+            var sessionException = ex as SessionException;
+            if (sessionException == null)
+            {
+                return;
+            }
+
+            if (sessionException.Level == SessionExceptionLevel.Warning)
+            {
+                throw new HttpWebException(ex.Message, 401);
+            }
+
+            // Any other level throws nothing, so the next checker gets its turn.
+            if (sessionException.Level == SessionExceptionLevel.Error)
+            {
+                throw new HttpWebException(ex.Message, 403);
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+namespace Elberix.Flow.Client.Portal2.DAL.Enums
+{
+    public enum PortletState
+    {
+        New = 0,
+        ConfiguredWithErrors = 1,
+        Configured = 2
+    }
+}

@@ -1,0 +1,20 @@
+using ElbeRix.Portal.DTO.DataSource;
+
+namespace ElbeRix.Portal.DTO.ImportExport
+{
+    /// <summary>
+    /// Represents a portal property that will be exported
+    /// </summary>
+    public class PortalPropertyExportDto
+    {
+        /// <summary>
+        /// Key / name of the property
+        /// </summary>
+        public string PropertyKey { get; set; }
+
+        /// <summary>
+        /// Property value
+        /// </summary>
+        public string PropertyValue { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using Elberix.Flow.Client.Portal2.Dto.VisualPlanning;
+
+namespace Elberix.Flow.Client.Portal2.Dto.Plugins.Gantt;
+
+/// <summary>
+/// Adds nothing to AssignmentDto; it exists to type Gantt results.
+/// </summary>
+public class GanttAssigmentDto : AssignmentDto
+{
+
+}

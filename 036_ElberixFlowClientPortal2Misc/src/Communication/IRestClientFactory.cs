@@ -1,0 +1,12 @@
+using RestSharp;
+
+namespace Elberix.Flow.Client.Portal2.Misc.Communication
+{
+    /// <summary>
+    /// Seam for creating REST clients, optionally bound to a base URL.
+    /// </summary>
+    public interface IRestClientFactory
+    {
+        IRestClient Create(string baseUrl = null);
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using Microsoft.Extensions.Caching.Memory;
+using Elberix.Flow.Client.Portal2.Dto;
+using Elberix.Flow.Client.Portal2.Dto.Datasources;
+using Elberix.Flow.Client.Portal2.Plugins.Gantt;
+using Elberix.Flow.Client.Portal2.Services.Execution.DataSourceFactories.Strategies;
+
+namespace Elberix.Flow.Client.Portal2.Services.Execution.DataSourceFactories.Portlets.Gantt
+{
+    /// <summary>
+    /// Supplies the Gantt dependencies data request from the Dependencies* settings of the shared
+    /// Gantt configuration.
+    /// </summary>
+    public sealed class GanttDependenciesDataSourceFactory : DataSourceFactoryBase<GanttConfiguration>, IGanttDependencesDataSourceFactory
+    {
+        public GanttDependenciesDataSourceFactory(IDataSourceStrategyCreator dataSourceStrategyCreator,
+                                                IPortletService portletService) : base(dataSourceStrategyCreator, portletService)
+        {
+        }
+
+        /// <summary>
+        /// Both the query and the workflow values are passed on; DependenciesDataSourceType decides
+        /// which one is used.
+        /// </summary>
+        public override DataSourceExecution GetDataSourceExecutionFromDbConfiguration(GanttConfiguration configuration)
+        {
+            // The parse result is ignored, so an id that is not a GUID does not throw here.
+            Guid.TryParse(configuration.DependenciesWorkflow.Id, out Guid workflowId);
+
+            return DataSourceExecution.CreateInstance(configuration.DependenciesDataSourceType,
+                configuration.DependenciesQuery.ConnectorName,
+                configuration.DependenciesQuery.QueryText,
+                workflowId,
+                configuration.DependenciesWorkflow.OutputVariable);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Elberix.Flow.Client.Portal2.Dto.ImportExport.Export;
+
+namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Export;
+
+/// <summary>
+/// Chooses the export service that matches an export type name.
+/// </summary>
+public interface IExportServiceFactory
+{
+    IExportService<BaseExportDto, BaseExportInput> CreateExportServiceBasedOnType(string exportType);
+}

@@ -1,0 +1,12 @@
+using Elberix.Flow.Client.Portal2.Dto.ImportExport;
+
+namespace Elberix.Flow.Client.Portal2.Services.ImportExport
+{
+    /// <summary>
+    /// Picks the export service that matches an export type name.
+    /// </summary>
+    public interface IExportServiceFactory
+    {
+        IExportService<BaseExportDto, BaseExportInput> CreateExportServiceBasedOnType(string exportType);
+    }
+}

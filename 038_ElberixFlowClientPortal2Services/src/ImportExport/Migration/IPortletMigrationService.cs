@@ -1,0 +1,16 @@
+using Elberix.Flow.Client.Portal2.Dto.ImportExport;
+using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+
+namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration
+{
+    /// <summary>
+    /// Converts one older-portal portlet into a new portlet export.
+    /// </summary>
+    public interface IPortletMigrationService
+    {
+        /// <summary>
+        /// The input is the older portlet export; the output the new one.
+        /// </summary>
+        Portal2.Dto.ImportExport.PortletExportDto Map(ExportDto<Portal1.Dto.ImportExport.PortletExportDto> exportDto);
+    }
+}

@@ -1,0 +1,42 @@
+using Elberix.Flow.Client.Portal2.Dto.Datasources;
+
+namespace Elberix.Flow.Client.Portal2.Services.Plugins.VisualPlanning
+{
+    /// <summary>
+    /// Builds a search for tasks that overlap the range from start to end.
+    /// </summary>
+    public abstract class DatePreSearchWithinRangeService : IDatePreSearchWithinRangeService
+    {
+        public SearchPredicateDto PrepareTasksPreSearch(string taskStartColumnName, string taskEndColumnName, DateTime start, DateTime end)
+        {
+            // The format has no time zone or fractional seconds. For example, 5 March 2024 at
+            // 14:07:09 becomes "2024-03-05T14:07:09".
+            const string dateFormat = "yyyy-MM-ddTHH:mm:ss";
+            return new SearchPredicateDto
+            {
+                Logic = SearchLogic.And,
+                Predicates = new List<SearchPredicateDto>
+                {
+                    new()
+                    {
+                        // The filter keeps rows where the task end is at or after the end value
+                        // and the task start is at or before the start value. Example: start is
+                        // 10:00 and end is 12:00. A task from 09:00 to 13:00 matches, but a task
+                        // from 10:30 to 11:00 does not.
+                        Key = taskEndColumnName,
+                        Editor = EditorType.DateTimePicker,
+                        Operator = SearchOperator.IsGreaterThanOrEqualTo,
+                        Value = (end).ToString(dateFormat)
+                    },
+                    new()
+                    {
+                        Key = taskStartColumnName,
+                        Editor = EditorType.DateTimePicker,
+                        Operator = SearchOperator.IsLessThanOrEqualTo,
+                        Value = (start).ToString(dateFormat)
+                    }
+                }
+            };
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace ElbeRix.Flow.Client.Presenter.Execution.Controls
+{
+    /// <summary>
+    /// Flags, so several modes combine bitwise; each member has its own bit, and None means no mode
+    /// is set.
+    /// </summary>
+    [Flags]
+    public enum ControlPresenterModes
+    {
+        None = 0,
+        GridAlwaysFullScreen = 1,
+        ListSelectionGrouped = 2,
+        ListPresentationGrouped = 4,
+        CombinedUserStepExits = 8,
+        InlineOnlyGridMode = 16,
+        CalendarWithGrid = 32
+    }
+}

@@ -1,0 +1,11 @@
+namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery
+{
+    /// <summary>
+    /// Broad kind of a gallery file, used to choose how it is shown.
+    /// </summary>
+    public enum FileGalleryFileType
+    {
+        Image,
+        Document
+    }
+}

@@ -1,0 +1,8 @@
+namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.ImageSelection.Header
+{
+
+    public interface IImageSelectionHeaderQuerist
+    {
+        string Prompt();
+    }
+}

@@ -1,0 +1,9 @@
+namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.ImageViewer
+{
+    public interface IImageViewerStrings
+    {
+        string OpenText { get; }
+        string CloseText { get; }
+        string InvalidImageText { get; }
+    }
+}

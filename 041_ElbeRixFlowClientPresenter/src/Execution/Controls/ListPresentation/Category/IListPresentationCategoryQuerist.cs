@@ -1,0 +1,7 @@
+namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.ListPresentation.Category
+{
+    public interface IListPresentationCategoryQuerist
+    {
+        string Text();
+    }
+}

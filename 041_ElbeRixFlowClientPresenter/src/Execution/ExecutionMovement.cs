@@ -1,0 +1,12 @@
+namespace ElbeRix.Flow.Client.Presenter.Execution
+{
+    /// <summary>
+    /// Direction of the last step change. None means the step was not moved.
+    /// </summary>
+    public enum ExecutionMovement
+    {
+        Forward,
+        Backward,
+        None
+    }
+}

@@ -1,0 +1,11 @@
+namespace ElbeRix.Flow.Client.Presenter;
+
+/// <summary>
+/// Loads or clears the customer's environment list.
+/// </summary>
+public interface ICustomerEnvironmentServiceProvider
+{
+    ValueTask LoadEnvironments();
+
+    void ClearEnvironments();
+}

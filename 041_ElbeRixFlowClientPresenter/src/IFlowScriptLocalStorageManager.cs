@@ -1,0 +1,9 @@
+namespace ElbeRix.Flow.Client.Presenter;
+
+/// <summary>
+/// Clears the local storage used by flow scripts.
+/// </summary>
+public interface IFlowScriptLocalStorageManager
+{
+    ValueTask ClearLocalStorage();
+}

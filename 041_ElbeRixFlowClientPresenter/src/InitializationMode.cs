@@ -1,0 +1,11 @@
+namespace ElbeRix.Flow.Client.Presenter
+{
+    /// <summary>
+    /// Tells whether a view is entered fresh or rebuilt, for example after a configuration change.
+    /// </summary>
+    public enum InitializationMode
+    {
+        EnteringView,
+        RecreatingView
+    }
+}

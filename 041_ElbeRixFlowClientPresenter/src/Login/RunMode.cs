@@ -1,0 +1,11 @@
+namespace ElbeRix.Flow.Client.Presenter.Login
+{
+    /// <summary>
+    /// Run mode of the client; ExecuteOnly is the restricted variant of Regular.
+    /// </summary>
+    public enum RunMode
+    {
+        Regular,
+        ExecuteOnly
+    }
+}

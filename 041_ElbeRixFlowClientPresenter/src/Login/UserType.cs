@@ -1,0 +1,12 @@
+namespace ElbeRix.Flow.Client.Presenter.Login
+{
+    /// <summary>
+    /// Kind of account the session belongs to.
+    /// </summary>
+    public enum UserType
+    {
+        Regular,
+        Public,
+        Portal
+    }
+}

@@ -1,0 +1,6 @@
+namespace ElbeRix.Flow.Client.Presenter.MyData.Contextual.SyncWork;
+
+public readonly record struct SyncWorkContextualMenuItem(
+        SyncWorkContextualMenuItemType ItemType,
+	string ItemText
+);

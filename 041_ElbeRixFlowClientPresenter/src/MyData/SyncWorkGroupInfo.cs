@@ -1,0 +1,11 @@
+using Client.Glossary;
+
+namespace ElbeRix.Flow.Client.Presenter.MyData;
+
+public readonly record struct SyncWorkGroupInfo(
+        ExecutionId ExecutionId,
+        string Title,
+        SyncStatus Status,
+        DateTimeOffset CreatedAt,
+        string FormattedCompletionCounter 
+);

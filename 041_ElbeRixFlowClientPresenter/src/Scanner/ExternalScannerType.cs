@@ -1,0 +1,12 @@
+namespace ElbeRix.Flow.Client.Presenter.Scanner
+{
+    /// <summary>
+    /// Nullable stands for no external scanner.
+    /// </summary>
+    public enum ExternalScannerType
+    {
+        Nullable,
+        Intermec,
+        Symbol
+    }
+}

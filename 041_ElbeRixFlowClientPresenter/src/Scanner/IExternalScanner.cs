@@ -1,0 +1,26 @@
+using ElbeRix.Framework.Util;
+
+namespace ElbeRix.Flow.Client.Presenter.Scanner
+{
+    /// <summary>
+    /// Receivers registered here get the scanned values.
+    /// </summary>
+    public interface IExternalScanner
+    {
+        bool HasSettings { get; }
+
+        void RegisterScannerReceiver(IExternalScannerReceiver receiver);
+        void UnregisterScannerReceiver(IExternalScannerReceiver receiver);
+        /// <summary>
+        /// The context is a platform object and is passed through untyped.
+        /// </summary>
+        void EditSettings(object context);
+        /// <summary>
+        /// Reports NothingToUpdate when the settings already match.
+        /// </summary>
+        ScannerSettingsUpdateResult SetSettings(ScannerPreferences preferences);
+        void OnScanned(string value);
+        void EnableScanner();
+        void DisableScanner();
+    }
+}

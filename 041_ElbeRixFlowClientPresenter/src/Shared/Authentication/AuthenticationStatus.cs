@@ -1,0 +1,12 @@
+namespace ElbeRix.Flow.Client.Presenter.Shared.Authentication
+{
+    /// <summary>
+    /// Busy means an authentication is already in progress.
+    /// </summary>
+    public enum AuthenticationStatus
+    {
+        Failure,
+        Success,
+        Busy
+    }
+}

@@ -1,0 +1,16 @@
+namespace ElbeRix.Flow.Client.Presenter.Shared.Bluetooth
+{
+    /// <summary>
+    /// Connection states shown to the user.
+    /// </summary>
+    public enum BluetoothStatus
+    {
+        Idle,
+        Connecting,
+        Connected,
+        Failed,
+        Unavailable,
+        LostConnection,
+        NoDeviceSelected
+    }
+}

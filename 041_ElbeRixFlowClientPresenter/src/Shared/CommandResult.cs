@@ -1,0 +1,11 @@
+namespace ElbeRix.Flow.Client.Presenter.Shared
+{
+    /// <summary>
+    /// Outcome of a command run.
+    /// </summary>
+    public enum CommandResult
+    {
+        Error,
+        Success
+    }
+}

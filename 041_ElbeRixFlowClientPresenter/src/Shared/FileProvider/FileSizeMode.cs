@@ -1,0 +1,14 @@
+namespace ElbeRix.Flow.Client.Presenter.Shared.FileProvider
+{
+    /// <summary>
+    /// UserDecide lets the user pick the size.
+    /// </summary>
+    public enum FileSizeMode
+    {
+        Original,
+        Small,
+        Medium,
+        Large,
+        UserDecide
+    }
+}

@@ -1,0 +1,14 @@
+namespace ElbeRix.Flow.Client.Presenter.Shared
+{
+    /// <summary>
+    /// Relative date labels.
+    /// </summary>
+    public interface IDateTimeStrings
+    {
+        string Today { get; }
+        string Yesterday { get; }
+        string DaysAgo { get; }
+        string Clear { get; }
+        string SelectionHint { get; }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Threading.Tasks;
+
+namespace ElbeRix.Flow.Client.Presenter.Shared
+{
+    public class UICommand : Command, IUICommand
+    {
+        public UICommand(Func<Task> taskFunc) : base(taskFunc)
+        {
+        }
+
+        public IStartableCommand InLoadMask(ILoadMask loadMask)
+        {
+            return new CommandStarter(new Command(() => Run(loadMask)));
+        }
+
+        /// <summary>
+        /// If Run throws, Hide is skipped and the mask stays shown.
+        /// </summary>
+        private async Task Run(ILoadMask loadMask)
+        {
+            loadMask.Show();
+            await Run();
+            loadMask.Hide();
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+
+namespace ElbeRix.Flow.Client.Presenter.Shared;
+
+/// <summary>
+/// This class implements <see cref="IPublisher"/>. It publishes events directly to subscribed actions.
+/// It keeps weak references to the subscribed actions, which means that registered actions
+/// can still be garbage collected. Use this class only for dependency injection of <see cref="IPublisher"/> if you
+/// know it is safe.
+/// </summary>
+public class WeakReceiver: IPublisher, ISubscribable {
+    /// <summary>
+    /// Dead entries are collected during the loop and removed afterwards, so the dictionary is not
+    /// modified while it is being enumerated.
+    /// </summary>
+    public void Publish() {
+        var deadReferences = new List<int>();
+        
+        foreach (var pair in _actions) {
+            if (pair.Value.TryGetTarget(out var action)) {
+                action();
+            } else {
+                deadReferences.Add(pair.Key);
+            }
+        }
+        
+        foreach (var key in deadReferences) {
+            _actions.TryRemove(key, out _);
+        }
+    }
+    
+    /// <summary>
+    /// Keyed by hash code, so a second action with an equal hash is ignored by TryAdd and never
+    /// receives events.
+    /// </summary>
+    public void Subscribe(Action action) {
+        _actions.TryAdd(action.GetHashCode(), new WeakReference<Action>(action));
+    }
+
+    private readonly ConcurrentDictionary<int, WeakReference<Action>> _actions = [];
+}

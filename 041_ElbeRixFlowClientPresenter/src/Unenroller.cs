@@ -1,0 +1,28 @@
+namespace ElbeRix.Flow.Client.Presenter
+{
+  /// <summary>
+  ///   Enables early unenrolment of the presenter.
+  /// </summary>
+  public class Unenroller
+  {
+    /// <summary>
+    /// The constructor is internal, so only Enrol hands these out, each bound to its own state.
+    /// </summary>
+    internal Unenroller(EnrolmentState state)
+    {
+      this.State = state;
+    }
+
+    private EnrolmentState State { get; }
+
+    /// <summary>
+    ///   Fires early unenrolment of the presenter.
+    /// </summary>
+    public void Unenrol()
+    {
+      // This is permanent: the state never returns to enrolled, and posts to that view stop
+      // running.
+      this.State.BecomeUnenrolled();
+    }
+  }
+}

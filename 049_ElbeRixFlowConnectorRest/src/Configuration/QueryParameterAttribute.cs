@@ -1,0 +1,9 @@
+using System;
+
+namespace ElbeRix.Flow.Connector.Rest.Configuration
+{
+    [AttributeUsage(AttributeTargets.Parameter)]
+    public class QueryParameterAttribute : Attribute
+    {
+    }
+}

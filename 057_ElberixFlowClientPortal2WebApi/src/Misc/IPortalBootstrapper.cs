@@ -1,0 +1,6 @@
+namespace Elberix.Flow.Client.Portal2.Web.Api.Misc;
+
+public interface IPortalBootstrapper
+{
+    void Run();
+}

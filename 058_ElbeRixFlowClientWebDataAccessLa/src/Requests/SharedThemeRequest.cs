@@ -1,0 +1,14 @@
+using ElbeRix.Flow.Client;
+using NServiceKit.ServiceHost;
+using NServiceKit.ServiceInterface;
+
+namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Requests
+{
+    /// <summary>
+    /// Route for GET requests for the shared theme. The request takes no input.
+    /// </summary>
+    [Route("/sharedTheme", "GET")]
+    public class SharedThemeRequest
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using ElbeRix.Flow.Engine.Runtime.UI.Grid.Cells;
+
+namespace ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels.Grid
+{
+    /// <summary>
+    /// A computed grid cell holding a string value.
+    /// </summary>
+    public class WebGridComputedCell : WebGridCell
+    {
+        public string Value { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using ElbeRix.Flow.Engine.Runtime.UI.Grid.Cells;
+
+namespace ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels.Grid
+{
+    public class WebGridTextCell : WebGridCell
+    {
+        public string Value { get; set; }
+    }
+}

@@ -1,0 +1,40 @@
+using System.Runtime.Serialization;
+using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
+
+namespace Elberix.Connector.ApiConnector.Shared.Metadata.Requests;
+
+/// <summary>
+///     Request for metadata on child containers
+/// </summary>
+/// <seealso cref="MetadataRequest" />
+[DataContract(Namespace = "http://elberix.se/connector/service/metadata/1.0", IsReference = true)]
+public class GetChildContainersRequest : MetadataRequest
+{
+    /// <summary>
+    ///     Gets or sets the identifier of the parent container from which child operations are to be retrieved.
+    /// </summary>
+    /// <value>The container identifier.</value>
+    [DataMember]
+    public string ContainerIdentifier { get; set; }
+
+    /// <summary>
+    ///     Gets or sets the container display name.
+    /// </summary>
+    /// <value>The container display name.</value>
+    [DataMember]
+    public string ContainerDisplayName { get; set; }
+
+    /// <summary>
+    ///     Gets or sets the parent operation container.
+    /// </summary>
+    /// <value>The operation container.</value>
+    [DataMember]
+    public OperationContainer OperationContainer { get; set; }
+
+    /// <summary>
+    ///     Gets the type of this request
+    /// </summary>
+    /// <value>The type of the request.</value>
+    [IgnoreDataMember]
+    public override MetadataType RequestType => MetadataType.ChildNodes;
+}

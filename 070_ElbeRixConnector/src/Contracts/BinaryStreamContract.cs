@@ -1,0 +1,9 @@
+namespace ElbeRix.Connector.Contracts
+{
+    /// <summary>
+    /// Represents a BinaryStreamTrinket in a Contract.
+    /// </summary>
+    public class BinaryStreamContract : Contract
+    {
+    }
+}

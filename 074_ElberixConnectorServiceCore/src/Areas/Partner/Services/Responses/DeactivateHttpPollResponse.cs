@@ -1,0 +1,14 @@
+using Elberix.Connector.Service.Core.Areas.Partner.Services.Requests;
+using System.Runtime.Serialization;
+
+namespace Elberix.Connector.Service.Core.Areas.Partner.Services.Responses;
+
+[DataContract(Namespace = "http://elberix.se/connector/service/partner/1.0", IsReference = true)]
+public class DeactivateHttpPollResponse : PartnerOperationResponse
+{
+    /// <summary>
+    /// False means the operation was processed but polling was not deactivated.
+    /// </summary>
+    [DataMember]
+    public bool DeactivationSucceeded { get; set; }
+}

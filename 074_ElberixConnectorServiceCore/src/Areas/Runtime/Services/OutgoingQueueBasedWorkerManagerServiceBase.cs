@@ -1,0 +1,44 @@
+using Elberix.Connector.Runtime.Services;
+using Elberix.Connector.Service.Core.Areas.Queue.Services;
+using Elberix.Connector.Service.Core.Areas.Runtime.Repositories;
+using Elberix.EventAggregator;
+using Microsoft.Extensions.Logging;
+using System;
+using System.Linq;
+
+namespace Elberix.Connector.Service.Core.Areas.Runtime.Services;
+
+public abstract class OutgoingQueueBasedWorkerManagerServiceBase(
+    IQueueService queueService,
+    IEventAggregator eventAggregator,
+    IScalingSettingsRepository scalingSettingsRepository,
+    IEnvironmentService environmentService,
+    ILogger logger) : GenericWorkerManagerServiceBase(eventAggregator,
+    scalingSettingsRepository, environmentService, logger)
+{
+    public string QueueServiceName { get; } = queueService.Name;
+
+    protected IQueueService QueueService { get; } = queueService;
+
+    protected override void
+        StartAnotherWorkerIfTooHighUsage(DateTime timeBeforeDelay, double tooHighUsage)
+    {
+        // Scales on the length of the response queue rather than on job timing.
+        var problemRequests = QueueService.GetResponseQueueLength();
+
+        // No scaling happens while queued responses do not exceed the worker count.
+        if (problemRequests <= Workers.Count)
+        {
+            return;
+        }
+
+        // For example, 20 queued responses give 22, which is capped at MaxWorkers. The loop also
+        // stops once Workers reaches MaxWorkers.
+        var max = Math.Min((int)(problemRequests * 1.1), ScalingSettings.MaxWorkers);
+
+        for (var i = 0; i < max && Workers.Count < ScalingSettings.MaxWorkers; i++)
+        {
+            StartWorker();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Runtime.Serialization;
+
+namespace Elberix.Connector.Shared.DesignTime.Responses
+{
+    /// <summary>
+    /// Response carrying a single string.
+    /// </summary>
+    [DataContract(Namespace = "http://vendor.example/connector/service/designtime/1.0", IsReference = true)]
+    public class GenericResponse : ResponseBase
+    {
+        [DataMember]
+        public string Response { get; set; }
+    }
+}

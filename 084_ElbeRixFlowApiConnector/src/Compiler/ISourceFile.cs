@@ -1,0 +1,9 @@
+namespace ElbeRix.Flow.ApiConnector.Compiler
+{
+    public interface ISourceFile
+    {
+        string Name { get; set; }
+        string Content { get; set; }
+        string CreateTemporaryFileWithContent();
+    }
+}

@@ -1,0 +1,14 @@
+using System.Runtime.Serialization;
+
+namespace ElbeRix.Flow.ApiConnector.Contracts.MetadataService
+{
+    [DataContract(Namespace = "http://elberix.example/connector/apiconnector/1.3")]
+    public class GetOperationsRequest : GetCachableDataRequest
+    {
+        /// <summary>
+        /// The node whose operations and triggers are requested.
+        /// </summary>
+        [DataMember]
+        public ApiTreeNode ApiTreeNode { get; set; }
+    }
+}

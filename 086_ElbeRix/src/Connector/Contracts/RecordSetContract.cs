@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Serialization;
+using Convert = System.Convert;
+
+namespace ElbeRix.Connector.Contracts
+{
+	[Serializable]
+	public class RecordSetContract : Contract
+	{
+		private string[] fieldNames;
+
+		/// <summary>
+		/// Copied into an array so later changes to the passed sequence do not affect this
+		/// contract.
+		/// </summary>
+		public RecordSetContract(IEnumerable<string> fieldNames)
+		{
+			this.fieldNames = fieldNames.ToArray();
+		}
+
+		/// <summary>
+		/// Leaves FieldNames null until it is set.
+		/// </summary>
+		public RecordSetContract() { }
+
+		public string[] FieldNames { get { return fieldNames; } set { fieldNames = value; } }
+
+		public string EntityName { get; set; }
+
+		public bool Equals(RecordSetContract other)
+		{
+			if (other == null) return false;
+			if (ReferenceEquals(this, other)) return true;
+			// Needs the same names in the same order, and both arrays non-null. EntityName is not
+			// compared.
+			return (fieldNames.Count() == other.fieldNames.Count() || (fieldNames.Count() == 0 && other.fieldNames.Count() == 0))
+			       && fieldNames.SequenceEqual(other.fieldNames);
+		}
+
+		public override int GetHashCode()
+		{
+			unchecked
+			{
+				int result = base.GetHashCode();
+				result = (result * 397) ^ (fieldNames != null ? fieldNames.GetHashCode() : 0);
+				result = (result * 397) ^ (EntityName != null ? EntityName.GetHashCode() : 0);
+				return result;
+			}
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace ElbeRix.Flow.Client.Android.MVP.Home
+{
+    /// <summary>
+    /// Raised when the offline area is tapped.
+    /// </summary>
+    internal interface IOfflineAreaClickListener
+    {
+        void OfflineAreaClicked();
+    }
+}

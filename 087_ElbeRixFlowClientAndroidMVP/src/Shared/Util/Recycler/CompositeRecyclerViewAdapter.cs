@@ -1,0 +1,57 @@
+using AndroidX.RecyclerView.Widget;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Android.Views;
+
+namespace ElbeRix.Flow.Client.Android.MVP.Shared.Util.Recycler
+{
+    internal class CompositeRecyclerViewAdapter : ComposableRecyclerViewAdapter
+    {
+        /// <summary>
+        /// Each inner adapter paired with its start position in the combined list, in constructor
+        /// order.
+        /// </summary>
+        private readonly List<(ComposableRecyclerViewAdapter, int)> _adapters;
+        public CompositeRecyclerViewAdapter(params ComposableRecyclerViewAdapter[] inners)
+        {
+            // Start positions are computed once here, so a later change in an inner adapter's item
+            // count doesn't move the starts of the adapters after it.
+            _adapters = CalculateStartPositions(inners).ToList();
+            // Each inner adapter reports its changes shifted by its start, so local positions
+            // reach the outer notifyee as combined positions.
+            _adapters.ForEach(t => t.Item1.SetNotifyee(new RangeShiftedNotifyee(t.Item2, this)));
+        }
+
+        public override int ItemCount => _adapters.Sum(t => t.Item1.ItemCount);
+
+        /// <summary>
+        /// Running sum of item counts, e.g. counts 3, 0 and 5 give starts 0, 3 and 3.
+        /// </summary>
+        private static IEnumerable<(ComposableRecyclerViewAdapter, int)> CalculateStartPositions(IEnumerable<ComposableRecyclerViewAdapter> adapters)
+        {
+            var start = 0;
+            foreach (var adapter in adapters)
+            {
+                yield return (adapter, start);
+                start += adapter.ItemCount;
+            }
+        }
+
+        /// <summary>
+        /// Last entry whose start is at or below the position, so an empty adapter sharing a start
+        /// with the next one is skipped.
+        /// </summary>
+        private ComposableRecyclerViewAdapter AdapterForPosition(int position) => _adapters.Last(t => position >= t.Item2).Item1;
+        private int LocalIndex(int position) => position - _adapters.Last(t => position >= t.Item2).Item2;
+
+        public override void BindTyped(DisposalBagRecyclerViewHolder viewHolder, int position) => AdapterForPosition(position).BindTyped(viewHolder, LocalIndex(position));
+        /// <summary>
+        /// The first inner adapter that claims the resource id creates the holder, so two adapters
+        /// using one layout must build the same holder type.
+        /// </summary>
+        public override RecyclerView.ViewHolder Create(View itemView, int resourceId) => _adapters.First(a => a.Item1.CreatesResourceId(resourceId)).Item1.Create(itemView, resourceId);
+        public override bool CreatesResourceId(int resourceId) => _adapters.Any(a => a.Item1.CreatesResourceId(resourceId));
+        public override int ResourceIdForPosition(int position) => AdapterForPosition(position).ResourceIdForPosition(LocalIndex(position));
+    }
+}

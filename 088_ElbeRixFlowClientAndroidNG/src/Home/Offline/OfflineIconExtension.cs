@@ -1,0 +1,36 @@
+using Android.Content;
+using Android.Graphics;
+using AndroidX.Core.Content;
+using ElbeRix.Flow.Client.Android.NG.Shared;
+using ElbeRix.Flow.Client.Presenter.Home.Offline;
+
+namespace ElbeRix.Flow.Client.Android.NG.Home.Offline
+{
+    public static class OfflineIconExtension
+    {
+        /// <summary>
+        /// No discard arm: a status outside these four throws SwitchExpressionException.
+        /// </summary>
+        public static int ProgressIcon(this TransactionStatus status) =>
+            status switch
+            {
+                TransactionStatus.Waiting => Resource.Drawable.icon_schedule,
+                TransactionStatus.Paused => Resource.Drawable.icon_pause,
+                TransactionStatus.Ongoing => Resource.Drawable.progress_activity,
+                TransactionStatus.Failed => Resource.Drawable.icon_warning
+            };
+
+        /// <summary>
+        /// Only Failed and Paused get a theme colour. Every other status is tinted black.
+        /// </summary>
+        public static Color GetIconColor(this TransactionStatus status, Context context) =>
+            status switch
+            {
+                TransactionStatus.Failed => ContextCompat.GetColor(context, Resource.Color.c020)
+                    .ToAndroidColor(),
+                TransactionStatus.Paused => ContextCompat.GetColor(context, Resource.Color.c010)
+                    .ToAndroidColor(),
+                _ => Color.Black
+            };
+    }
+}

@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ElbeRix.Flow.Client.Android.NG.Shared.Util.Recycler
+{
+	internal class CompositeRecyclerViewAdapter : ComposableRecyclerViewAdapter
+	{
+		private readonly List<(ComposableRecyclerViewAdapter, int)> _adapters;
+
+		public CompositeRecyclerViewAdapter(params ComposableRecyclerViewAdapter[] inners)
+		{
+			// Each child's start position is fixed here from its item count at construction and
+			// never recomputed. For example, children with 2, 3 and 1 items start at 0, 2 and 5.
+			_adapters = CalculateStartPositions(inners).ToList();
+
+			// Each child reports changes through a notifyee that adds the child's start, so a
+			// child change at local index 1 reaches this adapter as index start + 1.
+			_adapters.ForEach(t => t.Item1.SetNotifyee(new RangeShiftedNotifyee(t.Item2, this)));
+		}
+
+		/// <summary>
+		/// The total is summed on every read, so it follows children whose counts change, while the
+		/// start positions do not.
+		/// </summary>
+		public override int ItemCount => _adapters.Sum(t => t.Item1.ItemCount);
+
+		private static IEnumerable<(ComposableRecyclerViewAdapter, int)> CalculateStartPositions(IEnumerable<ComposableRecyclerViewAdapter> adapters)
+		{
+			var start = 0;
+			foreach (var adapter in adapters)
+			{
+				yield return (adapter, start);
+				start += adapter.ItemCount;
+			}
+		}
+
+		private ComposableRecyclerViewAdapter AdapterForPosition(int position)
+		{
+			// Picks the last child whose start is at or below the position. A zero-count child
+			// shares its start with the next child and is skipped by Last. Throws when there are
+			// no children.
+			return _adapters.Last(t => position >= t.Item2).Item1;
+		}
+
+		private int LocalIndex(int position)
+		{
+			return position - _adapters.Last(t => position >= t.Item2).Item2;
+		}
+
+		public override void BindTyped(DisposalBagRecyclerViewHolder viewHolder, int position) =>
+			AdapterForPosition(position).BindTyped(viewHolder, LocalIndex(position));
+
+		public override AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder Create(global::Android.Views.View itemView, int resourceId) =>
+			_adapters.First(a => a.Item1.CreatesResourceId(resourceId)).Item1.Create(itemView, resourceId);
+
+		public override bool CreatesResourceId(int resourceId) =>
+			_adapters.Any(a => a.Item1.CreatesResourceId(resourceId));
+
+		public override int ResourceIdForPosition(int position) =>
+			AdapterForPosition(position).ResourceIdForPosition(LocalIndex(position));
+	}
+}

@@ -1,0 +1,14 @@
+namespace Elberix.Flow.Communication.DC
+{
+    /// <summary>
+    /// Order-dependent numbering; Available is the default value.
+    /// </summary>
+    public enum SharedExecutionStatus
+    {
+        Available,
+        Ongoing,
+        Completed,
+        PartCompleted,
+        Done
+    }
+}

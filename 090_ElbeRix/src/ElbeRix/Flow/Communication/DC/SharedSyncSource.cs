@@ -1,0 +1,28 @@
+using System;
+
+namespace ElbeRix.Flow.Communication.DC
+{
+    /// <summary>
+    /// The possible enumeration values when defining SharedAzureActiveDirectorySynchronization model
+    /// </summary>
+    [Flags]
+    public enum SharedSyncSource
+    {
+        /// <summary>
+        /// Flags enum: None must stay zero so an empty combination means no sync source.
+        /// </summary>
+        [SharedFriendlyName("None")]
+        None = 0,
+        /// <summary>
+        /// Each source takes its own bit, so AD and Azure AD together give the value 3.
+        /// </summary>
+        [SharedFriendlyName("AD Synced")]
+        AdSync = 1 << 0,
+        /// <summary>
+        /// Any later source must take the next free bit, 1 &lt;&lt; 2, so it can be combined with
+        /// these.
+        /// </summary>
+        [SharedFriendlyName("Azure AD Synced")]
+        AzureAdSync = 1 << 1,    
+    }
+}

@@ -1,0 +1,14 @@
+namespace ElbeRix.Flow.Communication.DC
+{
+    /// <summary>
+    /// Defines the supported types of the backup value options
+    /// </summary>
+    public enum SharedValueType
+    {
+        /// <summary>
+        /// Members get implicit values from their order, so new types must be appended.
+        /// </summary>
+        Text,
+        Number
+    }
+}

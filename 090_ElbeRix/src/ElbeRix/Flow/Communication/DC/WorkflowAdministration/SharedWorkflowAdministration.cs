@@ -1,0 +1,33 @@
+namespace ElbeRix.Flow.Communication.DC.WorkflowAdministration
+{
+    /// <summary>
+    /// Values come from declaration order; append new object types to keep stored numbers valid.
+    /// </summary>
+    public enum ServerObjectType
+    {
+        User,
+        Machine,
+        Fragment
+    }
+
+    /// <summary>
+    /// The order matches a version's lifecycle, from created through to published.
+    /// </summary>
+    public enum ServerObjectVersionState
+    {
+        Created,
+        Acquired,
+        Committed,
+        Published
+    }
+
+    /// <summary>
+    /// Severity rises with the value, from no errors to errors.
+    /// </summary>
+    public enum ServerObjectVersionError
+    {
+        NoErrors,
+        Warnings,
+        Errors
+    }
+}

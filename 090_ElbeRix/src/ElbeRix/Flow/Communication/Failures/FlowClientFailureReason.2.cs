@@ -1,0 +1,10 @@
+namespace Elberix.Flow.Communication.Failures
+{
+    /// <summary>
+    /// The only client-side failure reason.
+    /// </summary>
+    public enum FlowClientFailureReason
+    {
+        TimeOut
+    }
+}

@@ -1,0 +1,70 @@
+namespace ElbeRix.Flow.Communication.Failures
+{
+    /// <summary>
+    /// Reasons for a failure reported by the server
+    /// </summary>
+    public enum FlowServerFailureReason
+    {
+        /// <summary>
+        /// Values come from declaration order and are shared by client and server; add reasons only
+        /// at the end so both sides read the same number.
+        /// </summary>
+        ServerCrush,
+        ServerUnavailable,
+        InvalidUserNameOrPassword,
+        AccessDenied,
+        InactiveSitting,
+        InvalidSitting,
+        InvalidServerLicense,
+        InvalidExternalCredentials,
+        ConnectorError,
+        ExecutionAlreadyPickedUp,
+        ExecutionAlreadyFinished,
+        NotReadyToJoin,
+        NotCommittedVersionAlreadyExist,
+        UnableToWorkWithOtherUserVersion,
+        UnableToModifyCommittedVersion,
+        UnableToWorkWithTakenVersion,
+        EmptyVersionSource,
+        UnableToFindVersionSource,
+        InvalidStateForVersionSource,
+        EmptyFlowPassword,
+        UserNotActive,
+        UnableToSaveDataModifiedBySomeoneElse,
+        InvalidAuthenticatorToken,
+        InvalidClientType,
+        InvalidProcessIdSettings,
+        InvalidProcessIdTemplate,
+        DeviceNotYetApproved,
+        DeviceBlocked,
+        UnableToDeleteDefaultTheme,
+        UnableToDeleteActiveTheme,
+        UnableToChangeDefaultTheme,
+        UnableToActivateTheme,
+        ApplicationPackageAlreadyDeleted,
+        ApplicationPackageFolderAlreadyDeleted,
+        NoApplicationPackagesExist,
+        NoApplicationPackageForFolderIdentifier,
+        WorkflowDoesntExist,
+        ApplicationPackageDoesNotExist,
+        WrongApplicationPackageUnlockKey,
+        NoFoldersExistInDatabase,
+        UnpublishedWorkflows,
+        ApplicationPackageFolderIsLocked,
+        /// <summary>
+        /// Returned when pre-authenticated login is given a common secret that does not match.
+        /// </summary>
+        InvalidCommonSecret,
+        AccountLockedOut,
+        ConcurrentSessionLimitReached,
+        BasicAuthenticationRequired,
+        ExternalExchangeFailure,
+        ConnectorExternalAuthenticationFailure,
+        ProcessNotFound,
+        FileNotFound,
+        /// <summary>
+        /// The last member; new reasons go after it.
+        /// </summary>
+        AccessDeniedDueToNetworkRestrictions
+    }
+}

@@ -1,0 +1,15 @@
+using ElbeRix.Flow.Engine.Utility.Serialization.Polymorphic.Translators;
+
+namespace ElbeRix.Flow.Engine.Model
+{
+	/// <summary>Utility workflow.</summary>
+	public class Tool : Executable
+	{
+		/// <summary>
+		///     Initializes a new instance of the <see cref="Tool" /> class.
+		/// </summary>
+		public Tool()
+		{
+		}
+	}
+}

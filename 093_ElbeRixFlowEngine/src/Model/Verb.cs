@@ -1,0 +1,9 @@
+namespace ElbeRix.Flow.Engine.Model
+{
+	/// <summary>
+	/// Has no members.
+	/// </summary>
+	public class Verb
+	{
+	}
+}

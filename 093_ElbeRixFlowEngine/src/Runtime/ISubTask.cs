@@ -1,0 +1,9 @@
+namespace ElbeRix.Flow.Engine.Runtime;
+
+public interface ISubTask
+{
+	/// <summary>
+	/// Guid identity distinguishing this subtask.
+	/// </summary>
+	Guid Identity { get; }
+}

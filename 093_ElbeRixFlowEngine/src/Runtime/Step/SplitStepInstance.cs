@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using ElbeRix.Flow.Engine.Context;
+using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Flow.Engine.Runtime.Data;
+using ElbeRix.Flow.Engine.Runtime.Step.Packed;
+using ElbeRix.Flow.Engine.Runtime.Step.TypeConverters;
+using ElbeRix.Framework;
+using ElbeRix.Framework.Diagnostic;
+using ElbeRix.Framework.Serialization;
+using ElbeRix.Framework.Util;
+
+namespace ElbeRix.Flow.Engine.Runtime.Step
+{
+	/// <summary>
+	/// Starts one new track per spawn connection and may also continue on its own continuation
+	/// connection.
+	/// </summary>
+	public class SplitStepInstance : WorkflowStepInstance, ICanBePacked
+	{
+		public SplitStepInstance(SplitStep step) : base(step)
+		{ }
+
+		protected SplitStep SplitStep => (SplitStep) Step;
+
+		protected internal override async Task<WorkflowTransitionOrFailure> Next(ITrinketSpace trinkets,
+			IExecutionContext context, IReadOnlyExecutionNeighborhood neighborhood,
+			IEnumerable<WorkflowStepInstance> trail, CreationType creationType, TimeMeasurement measurement)
+		{
+			// Each spawn target is cast to HandoverStep, so a spawn connection to any other step
+			// type throws here.
+			IEnumerable<WorkflowTrackStart> newTracks = await SplitStep.SpawnConnections
+				.SelectAsync(async c =>
+				{
+					// Only the first item of the returned pair is used, and its Result is read
+					// without checking for failure.
+					ResultOrFailure<WorkflowStepInstance, WorkflowFailure> instance = (await ((HandoverStep) c.Target)
+						.CreateInstanceWithDataFlows(trinkets, context, creationType, null)).Item1;
+					// Each new track gets the current trail plus its first instance, and a fresh
+					// Guid as its identity.
+					return new WorkflowTrackStart(trail.And(instance.Result), Guid.NewGuid());
+				});
+
+			// Without a continuation the current track ends while the new tracks still start.
+			if (SplitStep.ContinuationConnectionOrNull != null)
+				return WorkflowTransition.To(SplitStep.ContinuationConnectionOrNull.Target).WithNewTracks(newTracks);
+
+			return WorkflowTransition.NullTransition().WithNewTracks(newTracks);
+		}
+
+		/// <summary>
+		/// Spawned tracks cannot be taken back, so this step is never reversible.
+		/// </summary>
+		public override bool IsReversible => false;
+
+		public new PackingContainer Pack(PackingContext packingContext)
+		{
+			return base.Pack(packingContext);
+		}
+
+		public SplitStepInstance(PackedWorkflowStepInstance packed, PackingContext context)
+			: base(packed, context)
+		{ }
+
+		internal SplitStepInstance(WorkflowStepInstanceContainer container, PackingContext packingContext,
+			WorkflowStep workflowStep)
+			: base(container, packingContext, workflowStep)
+		{ }
+	}
+}

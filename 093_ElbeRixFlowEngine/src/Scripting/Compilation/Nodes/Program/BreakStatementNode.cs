@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using ElbeRix.Flow.Engine.Scripting.Analysis;
+
+namespace ElbeRix.Flow.Engine.Scripting.Compilation.Nodes.Program
+{
+	/// <summary>
+	/// Loop control only; it holds no expressions.
+	/// </summary>
+	internal class BreakStatementNode : StatementNode
+	{
+		public override IEnumerable<ExpressionNode> AllReturnExpressions
+		{
+			get { yield break; }
+		}
+
+		public override IEnumerable<ContextualizedNode> FindAllNodes(ExpressionContext context)
+		{
+			yield break;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace ElbeRix.Flow.Engine.Scripting.Entities
+{
+    /// <summary>
+    /// Empty class with no members.
+    /// </summary>
+    class EntityStorageDomain
+    {
+    }
+}

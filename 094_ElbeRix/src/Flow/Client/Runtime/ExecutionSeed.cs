@@ -1,0 +1,31 @@
+using ElbeRix.Flow.Communication.DC;
+using ElbeRix.Flow.Engine.Runtime;
+using ElbeRix.Framework.Serialization;
+
+namespace ElbeRix.Flow.Client.Runtime
+{
+    /// <summary>
+    /// Brings together details of a shared execution seed such as trinkets for the start of an execution and workflow
+    /// header information about the workflow to start.
+    /// </summary>
+    internal class ExecutionSeed
+    {
+        readonly SharedExecutionSeed shared;
+        readonly TrinketDictionary seedTrinkets;
+
+        public ExecutionSeed(SharedExecutionSeed shared, IPackingKit kit)
+        {
+            this.shared = shared;
+            // Unlike ExecutionInfo, there is no null check, so seed data must be present.
+            seedTrinkets = kit.ReadAndUnpack<TrinketDictionary>(shared.SeedTrinkets.Data);
+        }
+
+        public string Key => shared.Key;
+
+        public SharedWorkflowHeader WorkflowHeader => shared.WorkflowHeader;
+
+        public SharedExecutionSeed Shared => shared;
+
+        public ITrinketSpace SeedTrinkets => seedTrinkets;
+    }
+}

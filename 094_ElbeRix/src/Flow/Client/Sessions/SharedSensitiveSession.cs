@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using ElbeRix.Flow.Communication.DC;
+using ElbeRix.Flow.Communication.DC.Administration;
+using ElbeRix.Flow.Communication.DC.Authentication;
+using ElbeRix.Flow.Client.Packed;
+using ElbeRix.Framework.Serialization;
+
+namespace ElbeRix.Flow.Client.Sessions
+{
+	/// <summary>
+	/// Session values kept apart from the general session when packed. Unpacking fills in empty
+	/// values instead of nulls.
+	/// </summary>
+	public class SharedSensitiveSession : ICanBePacked
+	{
+		public SharedSensitiveSession() { }
+		public Guid SessionKey { get; set; }
+
+		public Guid SittingKey { get; set; }
+
+		public string Login { get; set; }
+
+		public List<SharedExternalCredential> ExternalCredentials { get; set; }
+
+        public List<SharedOpenIdAuthenticationInfo> OpenIdAuthenticationInfos { get; set; }
+
+        public List<SharedOpenIdConfiguration> OpenIdConfigurations { get; set; }
+
+        /// <summary>
+        /// This wraps the live instance, not a copy, so changes made before storage are included.
+        /// </summary>
+        public PackingContainer Pack(PackingContext packingContext)
+		{
+			return new PackedSensitiveFlowSession {SensitiveSession = this};
+		}
+
+		/// <summary>
+		/// A missing packed slot gives Guid.Empty keys, an empty Login and empty lists, so callers
+		/// never see null members.
+		/// </summary>
+		public SharedSensitiveSession(PackedSensitiveFlowSession packed, PackingContext packingContext)
+		{
+			SessionKey = packed.SensitiveSession != null ? packed.SensitiveSession.Thing.SessionKey : Guid.Empty;
+			SittingKey = packed.SensitiveSession != null ? packed.SensitiveSession.Thing.SittingKey : Guid.Empty;
+			Login = (packed.SensitiveSession != null ? packed.SensitiveSession.Thing.Login : null) ?? string.Empty;
+			ExternalCredentials = (packed.SensitiveSession != null ? packed.SensitiveSession.Thing.ExternalCredentials : null) ?? new List<SharedExternalCredential>();
+            OpenIdAuthenticationInfos = (packed.SensitiveSession != null ? packed.SensitiveSession.Thing.OpenIdAuthenticationInfos : null) ?? new List<SharedOpenIdAuthenticationInfo>();
+            OpenIdConfigurations = (packed.SensitiveSession != null ? packed.SensitiveSession.Thing.OpenIdConfigurations : null) ?? new List<SharedOpenIdConfiguration>();
+		}
+	}
+}

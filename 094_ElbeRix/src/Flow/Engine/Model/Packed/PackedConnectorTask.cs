@@ -1,0 +1,15 @@
+using ElbeRix.Framework.Serialization;
+
+namespace ElbeRix.Flow.Engine.Model.Packed
+{
+	/// <summary>
+	/// The flat form of ConnectorTask, with the command kept as XML text.
+	/// </summary>
+	public class PackedConnectorTask : PackingContainer
+	{
+		public PackedString Identity { get; set; }
+		public PackedString CommandElement { get; set; }
+		public PackedString ConnectorInstanceName { get; set; }
+		public PackedString TargetVariableName { get; set; }
+	}
+}

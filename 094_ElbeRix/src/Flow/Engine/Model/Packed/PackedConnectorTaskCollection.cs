@@ -1,0 +1,12 @@
+using ElbeRix.Framework.Serialization;
+
+namespace ElbeRix.Flow.Engine.Model.Packed
+{
+	/// <summary>
+	/// Packed connector tasks stored in a dictionary.
+	/// </summary>
+	public class PackedConnectorTaskCollection : PackingContainer
+	{
+		public PackedDictionary ConnectorTasks { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace ElbeRix.Flow.Engine.Model.UI
+{
+    public enum FileGalleryUploadMode
+    {
+        NoUpload,
+        SingleUpload,
+        MultipleUploads
+    }
+}

@@ -1,0 +1,12 @@
+namespace ElbeRix.Flow.Engine.Model.UI.Grid
+{
+    /// <summary>
+    /// View only, single or multiple selection, or editing.
+    /// </summary>
+    public enum GridInteractionMode {
+        View,
+        SelectSingle,
+        SelectMany,
+        Edit
+    }
+}

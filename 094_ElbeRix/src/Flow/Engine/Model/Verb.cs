@@ -1,0 +1,9 @@
+namespace ElbeRix.Flow.Engine.Model
+{
+  /// <summary>
+  /// Has no members; it serves only as a type.
+  /// </summary>
+  public class Verb
+  {
+  }
+}

@@ -1,0 +1,10 @@
+using ElbeRix.Framework.Serialization;
+
+namespace ElbeRix.Flow.Engine.Runtime.Data.Packed {
+    /// <summary>
+    /// Packed form of a binary stream value, held as its packed treasure.
+    /// </summary>
+    public class PackedBinaryStreamTrinket : PackingContainer {
+        public PackingContainer Treasure { get; set; }
+    }
+}

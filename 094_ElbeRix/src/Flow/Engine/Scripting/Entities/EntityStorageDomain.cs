@@ -1,0 +1,9 @@
+namespace ElbeRix.Flow.Engine.Scripting.Entities
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    internal class EntityStorageDomain
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace ElbeRix.Flow.Engine.Scripting
+{
+    public interface IExpressionResolutionContext
+    {
+        TimeZoneInfo TimeZoneInfo { get; }
+    }
+}

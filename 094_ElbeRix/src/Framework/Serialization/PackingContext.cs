@@ -1,0 +1,123 @@
+namespace ElbeRix.Framework.Serialization
+{
+    using System;
+
+    /// <summary>
+    /// Holds per-type context stacks and queues of deferred actions for one pack or unpack run.
+    /// </summary>
+    public class PackingContext
+    {
+        private readonly System.Collections.Generic.Stack<System.Collections.Generic.List<Action>> queues;
+
+        public PackingContext(Formatter formatter, Writer writer, IUnpackingTypeResolver typeResolver)
+        {
+            if (formatter == null) throw new ArgumentNullException("formatter");
+            if (writer == null) throw new ArgumentNullException("writer");
+            if (typeResolver == null) throw new ArgumentNullException("typeResolver");
+
+            this.Formatter = formatter;
+            this.Writer = writer;
+            this.TypeResolver = typeResolver;
+            this.queues = new System.Collections.Generic.Stack<System.Collections.Generic.List<Action>>();
+        }
+
+        public Formatter Formatter
+        {
+            get;
+            private set;
+        }
+
+        public Writer Writer
+        {
+            get;
+            private set;
+        }
+
+        public IUnpackingTypeResolver TypeResolver
+        {
+            get;
+            private set;
+        }
+
+        private readonly System.Collections.Generic.Dictionary<Type, System.Collections.Generic.Stack<object>> contexts = new System.Collections.Generic.Dictionary<Type, System.Collections.Generic.Stack<object>>();
+
+        public PackingContainer Pack(ICanBePacked thing)
+        {
+            return Packer.Pack(thing, this);
+        }
+
+        /// <summary>
+        /// Lets callers chain optional contexts without a null check of their own.
+        /// </summary>
+        public PackingContext PushIfNotNull<TContext>(TContext thing)
+        {
+            if (thing == null)
+                return this;
+
+            return this.Push(thing);
+        }
+
+        public PackingContext Push<TContext>(TContext thing)
+        {
+            if (thing == null)
+                throw new ArgumentNullException("thing");
+
+            // Keyed by the static type argument, not the runtime type, so Peek must use the same
+            // type that was pushed.
+            if (!this.contexts.ContainsKey(typeof(TContext)))
+                this.contexts[typeof(TContext)] = new System.Collections.Generic.Stack<object>();
+
+            this.contexts[typeof(TContext)].Push(thing);
+
+            return this;
+        }
+
+        public TContext Peek<TContext>()
+        {
+            if (!this.contexts.ContainsKey(typeof(TContext)))
+                throw new ProgrammerSanityException(string.Format("There is no context of type {0} in the packing context", typeof(TContext).Name));
+
+            return (TContext)this.contexts[typeof(TContext)].Peek();
+        }
+
+        public void Pop<TContext>()
+        {
+            this.Pop(typeof(TContext));
+        }
+
+        public void Pop(Type type)
+        {
+            // Popping a type that was never pushed does nothing.
+            if (this.contexts.ContainsKey(type))
+                this.contexts[type].Pop();
+        }
+
+        public T Unpack<T>(PackingContainer packed) where T : class
+        {
+            return Unpacker.Unpack<T>(packed, this);
+        }
+
+        public void Queue(Action action)
+        {
+            // Needs PushQueue first, or Peek throws on the empty stack.
+            queues.Peek().Add(action);
+        }
+
+        internal void ExecuteQueue()
+        {
+            // Runs only the innermost queue and does not clear it.
+            foreach (var action in queues.Peek())
+                action();
+        }
+
+        internal void PushQueue()
+        {
+            queues.Push(new System.Collections.Generic.List<Action>());
+        }
+
+        internal void PopQueue()
+        {
+            queues.Pop();
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using ElbeRix.Framework.Serialization;
+using ElbeRix.Framework.Util;
+
+namespace ElbeRix.Framework.Storage
+{
+	public static class PersistentStorageExtensions
+	{
+		public static void WritePackedEntry(this IPersistentStorage storage, string id, PackingContext context, ICanBePacked packable)
+		{
+            storage.WriteEntry(id, stream => context.PackAndWrite(packable, stream));
+        }
+
+        public static T ReadPackedEntry<T>(this IPersistentStorage storage, string id, IPackingKit kit) where T : class, ICanBePacked
+		{
+			using (var stream = storage.ReadEntry(id))
+			{
+				return kit.ReadAndUnpack<T>(stream, Encoding.UTF8);
+			}
+		}
+
+		public static IEnumerable<IPersistentStorage> Subsectors(this IPersistentStorage storage)
+		{
+			// Lazy: each subsector is opened only as the sequence is enumerated.
+			return storage.SubsectorsIds.Select(i => storage.Subsector(i));
+		}
+
+		public static void CombSubsectors(this IPersistentStorage storage, Func<string, bool> keeperFunc)
+		{
+			// Ids are copied first so deleting subsectors does not alter the sequence being
+			// iterated.
+			var subsectors = storage.SubsectorsIds.ToArray();
+			
+			foreach (var id in subsectors)
+			{
+				// keeperFunc returns true to keep a subsector; every id it rejects is deleted.
+				if (!keeperFunc(id))
+					storage.DeleteSubsector(id);
+			}
+		}
+	}
+}

@@ -1,0 +1,21 @@
+using System;
+
+using Elberix.Framework.Serialization.BackwardCompatibility;
+
+namespace ElbeRix.Flow.Home.Communication.DC.License.Flow
+{
+    /// <summary>
+    /// Kept for older senders only.
+    /// </summary>
+    [Obsolete("Not used from Flow 6.14.")]
+    public class FlowHomeUpdateFlowServerAddressRequest : FlowHomeRequest
+    {
+        public FlowHomeUpdateFlowServerAddressRequest()
+        {
+            Version = 1;
+        }
+
+        public string LicenseKey { get; set; }
+        public string FlowServerAddress { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+using Newtonsoft.Json;
+using System;
+using System.Reflection;
+
+namespace Elberix.Framework.Serialization.BackwardCompatibility
+{
+    public abstract class BcObject : ZalsaZoSerializable
+    {
+        public abstract ZalsaZoSerializable GetFromPreviousVersion(BcJObject jObject);
+        [JsonProperty("BcVersion")]
+        public int Version { get; set; }
+
+        [JsonProperty("BcTypeFullName")]
+        public string TypeFullName { get; set; }
+
+        [JsonProperty("BcAssemblyName")]
+        public string AssemblyName { get; set; }
+
+
+        protected BcObject()
+        {
+            var type = GetType();
+            TypeFullName = type.Namespace + "." + type.Name;
+            AssemblyName = type.GetTypeInfo().Assembly.GetName().Name;
+        }
+    }
+}

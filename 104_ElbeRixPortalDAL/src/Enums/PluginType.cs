@@ -1,0 +1,21 @@
+namespace ElbeRix.Portal.DAL.Enums
+{
+    /// <summary>
+    /// Type of plugin.
+    /// </summary>
+    public enum PluginType
+    {
+        /// <summary>
+        /// Both front and back end
+        /// </summary>
+        Both,
+        /// <summary>
+        /// Back end plugin
+        /// </summary>
+        BackEnd,
+        /// <summary>
+        /// Front end plugin
+        /// </summary>
+        FrontEnd
+    }
+}

@@ -1,0 +1,7 @@
+namespace ElbeRix.Portal.PortletPlugin.Table.Models
+{
+    public class AggregateViewModel
+    {
+        public AggregateViewModel() { }
+    }
+}

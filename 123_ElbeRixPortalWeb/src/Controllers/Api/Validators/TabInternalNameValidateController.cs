@@ -1,0 +1,31 @@
+using System;
+using System.Web.Http;
+using ElbeRix.Portal.PortletPlugin;
+using ElbeRix.Portal.PortletPlugin.Filters;
+using ElbeRix.Portal.Services;
+using ElbeRix.Portal.DTO;
+using ElbeRix.Portal.Web.Models.Validators;
+
+namespace ElbeRix.Portal.Web.Controllers.Api.Validators
+{
+	[PortalSessionActionFilter]
+	public class TabInternalNameValidateController : BaseApiController
+	{
+		private readonly IHierarchicalEntityService<TabDto> _portletHierarchicalEntityService;
+
+		public TabInternalNameValidateController(IHierarchicalEntityService<TabDto> portletHierarchicalEntityService)
+		{
+			if (portletHierarchicalEntityService == null)
+			{
+				throw new ArgumentNullException(nameof(portletHierarchicalEntityService));
+			}
+
+			_portletHierarchicalEntityService = portletHierarchicalEntityService;
+		}
+
+		public bool Post([FromBody] ValidateViewModel validateViewModel)
+		{
+			return _portletHierarchicalEntityService.Exists(validateViewModel.Id, validateViewModel.Value);
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace ElbeRix.Portal.Web.Misc.Exceptions
+{
+    public class UserAccessException : Exception
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace ElbeRix.Portal.Web.Models
+{
+	public class StringViewModel
+	{
+		public string String { get; set; }
+	}
+}

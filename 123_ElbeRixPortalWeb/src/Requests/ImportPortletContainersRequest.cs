@@ -1,0 +1,12 @@
+using NServiceKit.ServiceHost;
+
+namespace ElbeRix.Portal.Web.Requests
+{
+    /// <summary>
+    /// Import data arrives as form fields and files, not as properties.
+    /// </summary>
+    [Route("/importPortletContainers", "POST")]
+    public class ImportPortletContainersRequest
+    {
+    }
+}

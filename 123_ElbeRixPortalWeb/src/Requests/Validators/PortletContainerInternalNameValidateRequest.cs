@@ -1,0 +1,12 @@
+using NServiceKit.ServiceHost;
+
+namespace ElbeRix.Portal.Web.Requests.Validators
+{
+    /// <summary>
+    /// Shares the body of ValidateRequest; only the route picks what is checked.
+    /// </summary>
+    [Route("/portletContainerInternalNameValidate", "POST")]
+    public class PortletContainerInternalNameValidateRequest : ValidateRequest
+    {
+    }
+}

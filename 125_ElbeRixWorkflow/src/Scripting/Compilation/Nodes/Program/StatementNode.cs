@@ -1,0 +1,9 @@
+namespace ElbeRix.Workflow.Scripting.Compilation.Nodes.Program
+{
+    /// <summary>
+    /// Base type for statements of the program language, as opposed to expression operands.
+    /// </summary>
+    internal abstract class StatementNode
+    {
+    }
+}
