@@ -19,7 +19,7 @@ namespace ElbeRix.Framework.Json
                 _runMode = AppDomain.CurrentDomain.GetAssemblies().Any(
                        a => a.GetName()?.Name == CoreLibAssembly)
                     ? RunMode.Core
-                    : RunMode.FullFramework;
+                    : RunMode.Framework;
             }
             catch
             {
@@ -45,7 +45,7 @@ namespace ElbeRix.Framework.Json
         {
             base.BindToName(serializedType, out assemblyName, out typeName);
 
-            if (_runMode == RunMode.Core && assemblyName == CoreLibAssembly)
+            if (_runMode == RunMode.Core && serializedType.Assembly.GetName().Name == CoreLibAssembly)
             {
                 assemblyName = MscorlibAssembly;
                 typeName = typeName.Replace(CoreLibAssembly, MscorlibAssembly);

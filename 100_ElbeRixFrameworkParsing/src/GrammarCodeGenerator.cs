@@ -82,7 +82,7 @@ namespace ElbeRix.Framework.Parsing
                     }
                 }
                 var first = true;
-                foreach (var nextAtom in atom.Upcoming.Where(u => u.Kind == GrammarRuleAtomKind.Substitution || u.Kind == GrammarRuleAtomKind.Token))
+                foreach (var nextAtom in atom.Upcoming.Where(u => u.Kind == GrammarRuleAtomKind.Node || u.Kind == GrammarRuleAtomKind.Token))
                 {
                     var elseString = first ? "" : "else ";
                     if (nextAtom.Kind == GrammarRuleAtomKind.Token)
@@ -93,7 +93,7 @@ namespace ElbeRix.Framework.Parsing
                         builder.AppendLine("output.Add(new LexicalElement(tokens[index]));");
                         builder.AppendLine("index++;");
                     }
-                    else if (nextAtom.Kind == GrammarRuleAtomKind.Substitution)
+                    else if (nextAtom.Kind == GrammarRuleAtomKind.Node)
                     {
                         builder.AppendLine(elseString + "if ((node = Parse" + nextAtom.NodeType + "(tokens, index, source)) != null)");
                         builder.AppendLine("{");

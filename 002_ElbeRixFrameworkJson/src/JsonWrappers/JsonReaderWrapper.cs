@@ -62,7 +62,7 @@ namespace ElbeRix.Framework.Json.JsonWrappers
             }
         }
 
-        public virtual JsonTokenWrapper TokenType => Reader.TokenType;
+        public virtual JsonTokenWrapper TokenType => (JsonTokenWrapper) Reader.TokenType;
 
         public virtual object Value => Reader.Value;
     }

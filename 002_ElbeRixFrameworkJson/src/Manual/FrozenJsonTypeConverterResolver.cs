@@ -35,4 +35,13 @@ public class FrozenJsonTypeConverterResolver : ITypeConverterResolver
 
         return typeWriter;
     }
+
+    /// <summary>
+    /// The converters are frozen at build time; register them on JsonTypeConverterResolverBuilder.
+    /// </summary>
+    void ITypeConverterResolver.RegisterTypeConverter(Type type, IJsonTypeConverter typeConverter)
+        => throw new NotSupportedException("A frozen resolver takes no further type converters.");
+
+    void ITypeConverterResolver.RegisterSubResolver(ITypeConverterResolver defaultResolver)
+        => throw new NotSupportedException("A frozen resolver takes no sub-resolvers.");
 }

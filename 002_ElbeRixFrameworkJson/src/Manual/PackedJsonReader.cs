@@ -16,7 +16,7 @@ namespace ElbeRix.Framework.Json.Manual
     ///     objects from a packed JSON stream without worrying about the underlying
     ///     details.
     /// </summary>
-    public class PackedJsonReader : JsonReaderWrapper, IJsonReader
+    public class PackedJsonReader : JsonReaderWrapper, IJsonReader, IJsonTokenReader
     {
         /// <summary>
         /// Wraps a Newtonsoft reader; every read helper expects the reader to sit just before the
@@ -153,13 +153,63 @@ namespace ElbeRix.Framework.Json.Manual
             return items.ToArray();
         }
 
-        private void ReadPropertyName(string name)
+        /// <summary>
+        /// Token-level reads on this same reader, so both views share one position.
+        /// </summary>
+        public IJsonTokenReader Tokens => this;
+
+        public void ReadPropertyName(string name)
         {
             Read();
             if (TokenType != JsonTokenWrapper.PropertyName || Value as string != name)
             {
                 throw new FormatException("Invalid JSON format, expected property name " + name);
             }
+        }
+
+        public void ReadStartObject()
+        {
+            ReadToken(JsonTokenWrapper.StartObject, JsonTokenWrapper.StartObject);
+        }
+
+        public bool ReadStartObjectOrNull()
+        {
+            return ReadToken(JsonTokenWrapper.StartObject, JsonTokenWrapper.Null);
+        }
+
+        public bool ReadStartArrayOrNull()
+        {
+            return ReadToken(JsonTokenWrapper.StartArray, JsonTokenWrapper.Null);
+        }
+
+        public bool ReadStartObjectOrEndArray()
+        {
+            return ReadToken(JsonTokenWrapper.StartObject, JsonTokenWrapper.EndArray);
+        }
+
+        public string? ReadPropertyNameOrEndObject()
+        {
+            return ReadToken(JsonTokenWrapper.PropertyName, JsonTokenWrapper.EndObject) ? (string) Value : null;
+        }
+
+        public void ReadEndObject()
+        {
+            ReadToken(JsonTokenWrapper.EndObject, JsonTokenWrapper.EndObject);
+        }
+
+        /// <summary>
+        /// Reads one token: true when it is the expected one, false when it is the alternative;
+        /// any other token throws.
+        /// </summary>
+        private bool ReadToken(JsonTokenWrapper expected, JsonTokenWrapper alternative)
+        {
+            Read();
+            if (TokenType != expected && TokenType != alternative)
+            {
+                throw new FormatException($"Invalid JSON format, expected {expected} or {alternative} but found {TokenType}");
+            }
+
+            return TokenType == expected;
         }
 
         /// <summary>

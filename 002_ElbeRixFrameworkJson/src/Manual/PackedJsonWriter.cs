@@ -14,7 +14,7 @@ namespace ElbeRix.Framework.Json.Manual
     /// <summary>
     ///    This class provides an interface to write a packed json object.
     /// </summary>
-    public class PackedJsonWriter : JsonWriterWrapper, IJsonWriter
+    public class PackedJsonWriter : JsonWriterWrapper, IJsonWriter, IJsonTokenWriter
     {
         /// <summary>
         /// A static cache shared by all writers. Dictionary is not thread-safe, so concurrent
@@ -28,6 +28,11 @@ namespace ElbeRix.Framework.Json.Manual
         {
             _textWriter = textWriter;
         }
+
+        /// <summary>
+        /// Token-level writes on this same writer.
+        /// </summary>
+        public IJsonTokenWriter Tokens => this;
 
         public void WriteTypeField(Type type, PackingContext context)
         {

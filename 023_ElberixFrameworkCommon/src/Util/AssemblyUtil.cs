@@ -2,6 +2,7 @@ namespace Elberix.Framework.Common.Util
 {
     using System;
     using System.Reflection;
+    using ElbeRix.Framework;
 
     /// <summary>
     /// Util that handles assemblies.

@@ -18,12 +18,12 @@ namespace ElbeRix.Framework.Diagnostic
 		}
 
 		/// <summary>
-		/// Since children forward logs upward, this gets entries from all descendants; with NoLog
+		/// Since children forward logs upward, this gets entries from all descendants; with None
 		/// nothing is kept.
 		/// </summary>
 		protected override void ProcessContextLog(DiagnosticContextWrapper contextWrapper, string message, Exception exception, ContextLogLevel logLevel)
 		{
-			if (MeasurementNetworkOption == TimeMeasurementNetworkOption.NoLog)
+			if (MeasurementNetworkOption == TimeMeasurementNetworkOption.None)
 			{
 				return;
 			}

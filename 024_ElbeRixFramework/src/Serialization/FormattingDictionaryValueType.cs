@@ -40,6 +40,11 @@ namespace ElbeRix.Framework.Serialization
         /// <summary>
         /// Value is set to null.
         /// </summary>
-        Null
+        Null,
+
+        /// <summary>
+        /// Value is an integer
+        /// </summary>
+        Integer
     }
 }

@@ -2,6 +2,7 @@ namespace ElbeRix.Framework.Serialization
 {
     using System.IO;
     using System.Text;
+    using ElbeRix.Framework.Serialization.Manual;
 
     public class PackingKit : IPackingKit
     {
@@ -11,11 +12,14 @@ namespace ElbeRix.Framework.Serialization
 
         private readonly IUnpackingTypeResolver typeResolver;
 
-        public PackingKit(Formatter formatter, Writer writer, IUnpackingTypeResolver typeResolver)
+        private readonly ITypeConverterResolver typeConverterResolver;
+
+        public PackingKit(Formatter formatter, Writer writer, IUnpackingTypeResolver typeResolver, ITypeConverterResolver typeConverterResolver)
         {
             this.formatter = formatter;
             this.writer = writer;
             this.typeResolver = typeResolver;
+            this.typeConverterResolver = typeConverterResolver;
         }
 
         public Formatter Formatter
@@ -39,7 +43,7 @@ namespace ElbeRix.Framework.Serialization
         /// </summary>
         public PackingContext CreatePackingContext()
         {
-            return new PackingContext(this.formatter, this.writer, this.typeResolver);
+            return new PackingContext(this.formatter, this.writer, this.typeResolver, this.typeConverterResolver);
         }
     }
 
@@ -166,16 +170,5 @@ namespace ElbeRix.Framework.Serialization
             using (var writer = new StreamWriter(stream, Encoding.UTF8))
                 context.Writer.WriteStream(dict, writer);
         }
-    }
-
-    public interface IPackingKit
-    {
-        Formatter Formatter { get; }
-
-        Writer Writer { get; }
-
-        IUnpackingTypeResolver TypeResolver { get; }
-
-        PackingContext CreatePackingContext();
     }
 }

@@ -1,6 +1,8 @@
 namespace ElbeRix.Framework.Serialization
 {
     using System;
+    using System.Threading.Tasks;
+    using ElbeRix.Framework.Serialization.Manual;
 
     /// <summary>
     /// Holds per-type context stacks and queues of deferred actions for one pack or unpack run.
@@ -9,7 +11,9 @@ namespace ElbeRix.Framework.Serialization
     {
         private readonly System.Collections.Generic.Stack<System.Collections.Generic.List<Action>> queues;
 
-        public PackingContext(Formatter formatter, Writer writer, IUnpackingTypeResolver typeResolver)
+        private readonly System.Collections.Generic.IReadOnlyDictionary<Type, string> compactTypeFields;
+
+        public PackingContext(Formatter formatter, Writer writer, IUnpackingTypeResolver typeResolver, ITypeConverterResolver typeConverterResolver)
         {
             if (formatter == null) throw new ArgumentNullException("formatter");
             if (writer == null) throw new ArgumentNullException("writer");
@@ -18,6 +22,19 @@ namespace ElbeRix.Framework.Serialization
             this.Formatter = formatter;
             this.Writer = writer;
             this.TypeResolver = typeResolver;
+            this.TypeConverterResolver = typeConverterResolver;
+            this.queues = new System.Collections.Generic.Stack<System.Collections.Generic.List<Action>>();
+        }
+
+        /// <summary>
+        /// A context for the manual converters only: it has no formatter or type resolver, and
+        /// writes the compact type fields given.
+        /// </summary>
+        public PackingContext(Writer writer, ITypeConverterResolver typeConverterResolver, System.Collections.Generic.IReadOnlyDictionary<Type, string> compactTypeFields)
+        {
+            this.Writer = writer;
+            this.TypeConverterResolver = typeConverterResolver;
+            this.compactTypeFields = compactTypeFields;
             this.queues = new System.Collections.Generic.Stack<System.Collections.Generic.List<Action>>();
         }
 
@@ -37,6 +54,20 @@ namespace ElbeRix.Framework.Serialization
         {
             get;
             private set;
+        }
+
+        public ITypeConverterResolver TypeConverterResolver
+        {
+            get;
+            private set;
+        }
+
+        /// <summary>
+        /// True for a context made with compact type fields, whose writers shorten type names.
+        /// </summary>
+        public bool HasCompactContext()
+        {
+            return this.compactTypeFields != null;
         }
 
         private readonly System.Collections.Generic.Dictionary<Type, System.Collections.Generic.Stack<object>> contexts = new System.Collections.Generic.Dictionary<Type, System.Collections.Generic.Stack<object>>();
@@ -80,6 +111,17 @@ namespace ElbeRix.Framework.Serialization
             return (TContext)this.contexts[typeof(TContext)].Peek();
         }
 
+        /// <summary>
+        /// Like Peek, but gives fallback instead of throwing when no context of the type was pushed.
+        /// </summary>
+        public TContext TryPeek<TContext>(TContext fallback)
+        {
+            if (!this.contexts.TryGetValue(typeof(TContext), out var stack) || stack.Count == 0)
+                return fallback;
+
+            return (TContext)stack.Peek();
+        }
+
         public void Pop<TContext>()
         {
             this.Pop(typeof(TContext));
@@ -90,6 +132,62 @@ namespace ElbeRix.Framework.Serialization
             // Popping a type that was never pushed does nothing.
             if (this.contexts.ContainsKey(type))
                 this.contexts[type].Pop();
+        }
+
+        /// <summary>
+        /// Runs the action with scope pushed as a TScope context, and pops it afterwards even when
+        /// the action throws.
+        /// </summary>
+        public void WithScope<TScope>(TScope scope, Action action)
+        {
+            this.Push(scope);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                this.Pop<TScope>();
+            }
+        }
+
+        public TResult WithScope<TScope, TResult>(TScope scope, Func<TResult> func)
+        {
+            this.Push(scope);
+            try
+            {
+                return func();
+            }
+            finally
+            {
+                this.Pop<TScope>();
+            }
+        }
+
+        public async ValueTask WithScopeAsync<TScope>(TScope scope, Func<ValueTask> func)
+        {
+            this.Push(scope);
+            try
+            {
+                await func();
+            }
+            finally
+            {
+                this.Pop<TScope>();
+            }
+        }
+
+        public async ValueTask<TResult> WithScopeAsync<TScope, TResult>(TScope scope, Func<ValueTask<TResult>> func)
+        {
+            this.Push(scope);
+            try
+            {
+                return await func();
+            }
+            finally
+            {
+                this.Pop<TScope>();
+            }
         }
 
         public T Unpack<T>(PackingContainer packed) where T : class

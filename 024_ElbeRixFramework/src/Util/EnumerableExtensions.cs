@@ -14,9 +14,12 @@ namespace ElbeRix.Framework.Util
             return Enumerable.Repeat(element, 1);
         }
 
-        public static HashSet<T> ToHashSet<T>(this IEnumerable<T> source)
+        /// <summary>
+        /// Wraps a single element as a sequence, for use in extension-method chains.
+        /// </summary>
+        public static IEnumerable<T> Yield<T>(this T element)
         {
-            return new HashSet<T>(source);
+            yield return element;
         }
 
         public static string ToString<T>(this IEnumerable<T> items, Func<T, string> selector, string separator)

@@ -3,7 +3,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Text.RegularExpressions;
 
-namespace ElbeRix.Flow.Engine.Scripting.Legacy;
+namespace ElbeRix;
 
 /// <summary>
 /// Forward-only cursor over a string; Position stays within 0 to Text.Length and reads past either
@@ -26,6 +26,17 @@ public class TextParser
     public TextParser(string text)
     {
         Reset(text);
+    }
+
+    /// <summary>
+    ///     Copy constructor: same text and position, moved independently afterwards
+    /// </summary>
+    /// <param name="other">parser to copy</param>
+    public TextParser(TextParser other)
+    {
+        Text = other.Text;
+        _upperText = other._upperText;
+        Position = other.Position;
     }
 
     public string Text { get; private set; } = string.Empty;
@@ -146,7 +157,7 @@ public class TextParser
     /// <param name="str">string to peek for</param>
     /// <param name="expectUpper">does string have to be upper or is either case fine</param>
     /// <returns>found or not</returns>
-    public bool PeekFor(string str, bool expectUpper)
+    public bool PeekFor(string str, bool expectUpper = false)
     {
         // would go past end
         if (str.Length + Position > Text.Length)

@@ -27,9 +27,9 @@ namespace ElbeRix.Framework.Serialization
     /// </summary>
     public class PackedDictionary : PackedItem, System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, PackingContainer>>
     {
-        private readonly System.Collections.Generic.IDictionary<string, PackingContainer> value;
+        private readonly System.Collections.Generic.IReadOnlyDictionary<string, PackingContainer> value;
 
-        public PackedDictionary(System.Collections.Generic.IDictionary<string, PackingContainer> value)
+        public PackedDictionary(System.Collections.Generic.IReadOnlyDictionary<string, PackingContainer> value)
         {
             this.value = value;
         }
