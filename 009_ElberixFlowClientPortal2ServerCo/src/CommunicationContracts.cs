@@ -433,7 +433,9 @@ namespace Elberix.Flow.Client.Portal2.Server.Communication.Failures
         ApplicationPackageFolderIsLocked,
         InvalidCommonSecret,
         AccountLockedOut,
-        ConcurrentSessionLimitReached
+        ConcurrentSessionLimitReached,
+        AuthorizationFailed,
+        ConcurrentConflict
     }
 
     #region Failure
@@ -597,7 +599,8 @@ namespace Elberix.Flow.Client.Portal2.Server.Communication
         Designer,
         TestBench,
         UniversalWindows,
-        FlowConnector
+        FlowConnector,
+        Windows
     }
 
     #endregion Client
@@ -713,13 +716,22 @@ namespace Elberix.Flow.Client.Portal2.Server.Communication.QuerySettings
         Boolean,
         DateTime,
         Number,
-        String
+        String,
+        DropDown,
+        DatePicker,
+        DateTimePicker,
+        TextBox
     }
 
+    /// <summary>
+    /// And and Or are the portal's names for LogicAnd and LogicOr and send the same numbers.
+    /// </summary>
     public enum SharedQuerySearchLogic
     {
         LogicAnd,
-        LogicOr
+        LogicOr,
+        And = LogicAnd,
+        Or = LogicOr
     }
 
     public enum SharedQuerySearchOperator
@@ -737,7 +749,22 @@ namespace Elberix.Flow.Client.Portal2.Server.Communication.QuerySettings
         IsNull,
         IsNotNull,
         IsEmpty,
-        IsNotEmpty
+        IsNotEmpty,
+        /// <summary>
+        /// The portal's names. Those that only respell a member above send its number; the rest
+        /// have no counterpart above.
+        /// </summary>
+        EqualTo = Equals,
+        NotEqualTo = NotEqual,
+        GreaterThanEqual = GreaterThanOrEquals,
+        LessThanEqual = LessThanOrEquals,
+        NotContains = DoesNotContain,
+        NotNull = IsNotNull,
+        NotNullOrEmpty,
+        NotStartsWith,
+        NotEndsWith,
+        InSelector,
+        NotInSelector
     }
 
     /// <summary>

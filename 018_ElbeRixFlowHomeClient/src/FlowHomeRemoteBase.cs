@@ -11,7 +11,7 @@ namespace ElbeRix.Flow.Home.Client
   /// <summary>
   /// Base class for remote calls
   /// </summary>
-  public abstract class FlowHomeRemoteBase
+  public abstract partial class FlowHomeRemoteBase
   {
     /// <summary>
     /// Base URL the api method name is appended to after a "/" separator; it is used as given, with
@@ -59,7 +59,7 @@ namespace ElbeRix.Flow.Home.Client
       // calculation throws.
       requestObject.ResponseMapping = ResponseMappingCalculator.CalculateResponseMapping(internalResponseObjects);
 
-      return PostImplementation<TResponseType>(apiMethod, requestObject);
+      return PostImplementation<FlowHomeResponse<TResponseType>>(apiMethod, requestObject);
     }
 
 
@@ -81,7 +81,7 @@ namespace ElbeRix.Flow.Home.Client
         new FlowHomeFailure()
       });
 
-      return PostImplementation<TResponseType>(apiMethod, requestObject);
+      return PostImplementation<FlowHomeResponse<TResponseType>>(apiMethod, requestObject);
     }
 
     /// <summary>
@@ -101,7 +101,7 @@ namespace ElbeRix.Flow.Home.Client
 
       // The payload is read as a string and discarded; only the success flag and the failure are
       // used.
-      var result = PostImplementation<string>(apiMethod, requestObject);
+      var result = PostImplementation<FlowHomeResponse<string>>(apiMethod, requestObject);
 
       if (!result.IsSuccess)
         return new FlowHomeVoidResponse(result.Failure);
@@ -117,7 +117,7 @@ namespace ElbeRix.Flow.Home.Client
     /// <param name="apiMethod"></param>
     /// <param name="requestObject"></param>
     /// <returns></returns>
-    private FlowHomeResponse<TResponseType> PostImplementation<TResponseType>(string apiMethod, FlowHomeRequest requestObject)
+    private TResponseType PostImplementation<TResponseType>(string apiMethod, ZalsaZoSerializable requestObject)
     {
       // CreateHttp throws if the combined address is not a valid absolute http or https URI.
       var request = WebRequest.CreateHttp(new UriBuilder(FlowHomeAddress + "/" + apiMethod).ToString());
@@ -130,7 +130,7 @@ namespace ElbeRix.Flow.Home.Client
       {
         // The response is disposed after deserializing, so the returned object must not depend on
         // the open stream.
-        return BcSerializer.Deserialize<FlowHomeResponse<TResponseType>>(response.GetResponseStream());
+        return BcSerializer.Deserialize<TResponseType>(response.GetResponseStream());
       }
     }
    

@@ -4,6 +4,7 @@ using ElbeRix.Flow.Home.Communication.DC.License.Common;
 using Elberix.Flow.Home.Communication;
 using Elberix.Flow.Home.Communication.Interfaces;
 using Elberix.Framework.Common;
+using ElbeRix.Framework;
 
 namespace ElbeRix.Flow.Home.Client
 {

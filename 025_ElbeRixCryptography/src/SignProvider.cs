@@ -2,7 +2,7 @@ using System;
 using System.Security.Cryptography;
 using System.Text;
 
-namespace ElbeRix.Cryptography
+namespace Elberix.Framework.Cryptography
 {
     public class SignProvider
     {
@@ -39,7 +39,7 @@ namespace ElbeRix.Cryptography
             return Convert.ToBase64String(cloadRsaProvider.SignData(originalBytes, new SHA512CryptoServiceProvider()));
         }
 
-        public static bool VerifyCloadData(string data, string signature)
+        public static bool VerifyCloudData(string data, string signature)
         {
             byte[] originalBytes = ByteConverter.GetBytes(data);
             byte[] signatureBytes = Convert.FromBase64String(signature);

@@ -6,7 +6,7 @@ namespace Elberix.Framework.Serialization.BackwardCompatibility
 {
     public abstract class BcObject : ZalsaZoSerializable
     {
-        public abstract ZalsaZoSerializable GetFromPreviousVersion(BcJObject jObject);
+        public virtual ZalsaZoSerializable GetFromPreviousVersion(BcJObject jObject) => throw new NotImplementedException();
         [JsonProperty("BcVersion")]
         public int Version { get; set; }
 

@@ -264,7 +264,7 @@ namespace ElbeRix.Framework.Json.Manual
             // For generic types only, the exact type name is not checked, because the stored name
             // cannot be compared with typeof(T).FullName. The check fails when the writer used
             // compact type names.
-            if (!TypeExtensions.IsGenericType(typeof(T)) && typeof(T).FullName != serializedType)
+            if (!typeof(T).IsGenericType && typeof(T).FullName != serializedType)
             {
                 throw new ProgrammerSanityException("Serialized object is of " +
                                                     $"incorrect type, expected {typeof(T).FullName}" +

@@ -2,6 +2,7 @@ using Microsoft.Extensions.Logging;
 using ElbeRix.Flow.Home.Communication.DC.License.Common;
 using Elberix.Flow.Home.Communication;
 using Elberix.Framework.Common;
+using ElbeRix.Framework;
 
 namespace ElbeRix.Flow.Home.Client.Common
 {

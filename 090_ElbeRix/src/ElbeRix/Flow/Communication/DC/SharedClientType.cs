@@ -47,6 +47,57 @@ namespace ElbeRix.Flow.Communication.DC
         /// <summary>
         /// The client is a Flow Connector handler
         /// </summary>
-        FlowConnector = 9
+        FlowConnector = 9,
+
+        // Added later for the newer clients; appended so the values above stay.
+
+        /// <summary>
+        /// An Apple phone or tablet as the newer clients name it
+        /// </summary>
+        Ios = 10,
+        /// <summary>
+        /// A pocket-sized device
+        /// </summary>
+        Pocket = 11,
+        /// <summary>
+        /// A remote scanning device
+        /// </summary>
+        RemoteScan = 12,
+        /// <summary>
+        /// A PDA
+        /// </summary>
+        Pda = 13,
+        /// <summary>
+        /// A desktop computer
+        /// </summary>
+        Desktop = 14,
+        /// <summary>
+        /// A Windows Phone device
+        /// </summary>
+        WindowsPhone = 15,
+        /// <summary>
+        /// A barcode scanner
+        /// </summary>
+        BarcodeScanner = 16,
+        /// <summary>
+        /// The mobile client; it fetches no theme
+        /// </summary>
+        MobileClient = 17,
+        /// <summary>
+        /// The next-generation mobile client; it fetches no theme
+        /// </summary>
+        MobileClientNEXT = 18,
+        /// <summary>
+        /// The client is a modeler.
+        /// </summary>
+        Modeler = 19,
+        /// <summary>
+        /// A web browser showing a preview
+        /// </summary>
+        WebPreview = 20,
+        /// <summary>
+        /// The client type is not known
+        /// </summary>
+        Unknown = 21
     }
 }

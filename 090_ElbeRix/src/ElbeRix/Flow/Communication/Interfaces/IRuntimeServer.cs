@@ -1,6 +1,5 @@
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Communication.DC.Administration;
-using ElbeRix.Flow.Communication.DC.SendImage;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -21,13 +21,13 @@ namespace Elberix.FlowHome.Flow.Contract.Communication.Dto.Archive._Serializatio
             string licenseType = "Customer test";
             switch (previous.LicenseType)
             {
-                case LicenseTypeEnum.Production:
+                case LicenseTypeEnum.CustomerProduction:
                     licenseType = "Customer production";
                     break;
                 case LicenseTypeEnum.Demo:
                     licenseType = "Demo";
                     break;
-                case LicenseTypeEnum.Test:
+                case LicenseTypeEnum.CustomerTest:
                     licenseType = "Customer test";
                     break;
             }
@@ -59,10 +59,10 @@ namespace Elberix.FlowHome.Flow.Contract.Communication.Dto.Archive._Serializatio
             {
                 case 2:
                     // The string comparison is exact and case-sensitive. Only "Demo" and "Customer
-                    // production" get their own values, and every other string becomes Test. So
+                    // production" get their own values, and every other string becomes CustomerTest. So
                     // "Demo" survives a round trip, but a string such as "demo" comes back as
                     // "Customer test".
-                    LicenseTypeEnum licenseType = certificateContents.LicenseType == "Demo" ? LicenseTypeEnum.Demo : (certificateContents.LicenseType == "Customer production" ? LicenseTypeEnum.Production : LicenseTypeEnum.Test);
+                    LicenseTypeEnum licenseType = certificateContents.LicenseType == "Demo" ? LicenseTypeEnum.Demo : (certificateContents.LicenseType == "Customer production" ? LicenseTypeEnum.CustomerProduction : LicenseTypeEnum.CustomerTest);
 
                     return new CertificateContentsVer2<TUsageRights>()
                     {

@@ -7,8 +7,8 @@ namespace ElbeRix.Flow.Communication.DC.Extensions
     {
         public static bool IsCommitted(this SharedFlowServerObjectVersion version)
         {
-            // Null and versions still in Initial or Acquired state count as uncommitted.
-            return version != null && version.State != ServerObjectVersionState.Initial && version.State != ServerObjectVersionState.Acquired;
+            // Null and versions still in Created or Acquired state count as uncommitted.
+            return version != null && version.State != ServerObjectVersionState.Created && version.State != ServerObjectVersionState.Acquired;
         }
 
         public static DateTime CheckInTimeAsLocal(this SharedFlowServerObjectVersion version)

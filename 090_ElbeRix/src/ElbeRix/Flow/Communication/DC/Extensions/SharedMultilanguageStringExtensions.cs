@@ -24,7 +24,7 @@ namespace ElbeRix.Flow.Communication.DC.Extensions
             return string.Join(";", ls);
         }
 
-        public static SharedMultilanguageString FromSimpleString(string simpleString)
+        public static SharedMultilanguageString FromSimpleString(this string simpleString)
         {
             var sharedString = new SharedMultilanguageString();
 
