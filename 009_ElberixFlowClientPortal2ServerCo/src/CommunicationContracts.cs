@@ -750,21 +750,18 @@ namespace Elberix.Flow.Client.Portal2.Server.Communication.QuerySettings
         IsNotNull,
         IsEmpty,
         IsNotEmpty,
-        /// <summary>
-        /// The portal's names. Those that only respell a member above send its number; the rest
-        /// have no counterpart above.
-        /// </summary>
+        NotNullOrEmpty,
+        NotStartsWith,
+        NotEndsWith,
+        InSelector,
+        NotInSelector,
+        // The portal's names for members above; they send the same numbers.
         EqualTo = Equals,
         NotEqualTo = NotEqual,
         GreaterThanEqual = GreaterThanOrEquals,
         LessThanEqual = LessThanOrEquals,
         NotContains = DoesNotContain,
-        NotNull = IsNotNull,
-        NotNullOrEmpty,
-        NotStartsWith,
-        NotEndsWith,
-        InSelector,
-        NotInSelector
+        NotNull = IsNotNull
     }
 
     /// <summary>
