@@ -18,33 +18,6 @@ namespace ElbeRix.Flow.Communication.DC
         /// Added after Small and Large, so existing numeric values stay stable; inserting a member
         /// before it would shift them.
         /// </summary>
-        None,
-
-        // Sizes the newer clients use; appended so the values above stay.
-
-        /// <summary>
-        /// Shown with no display
-        /// </summary>
-        NoDisplay,
-        /// <summary>
-        /// A regular, not large, device
-        /// </summary>
-        Regular,
-        /// <summary>
-        /// A medium-sized client
-        /// </summary>
-        Medium,
-        /// <summary>
-        /// A phone
-        /// </summary>
-        Phone,
-        /// <summary>
-        /// A tablet
-        /// </summary>
-        Tablet,
-        /// <summary>
-        /// A desktop computer
-        /// </summary>
-        Desktop
+        None
     }
 }
