@@ -3,6 +3,8 @@ using ElbeRix.Flow.Home.Client.License;
 using ElbeRix.Framework;
 using Microsoft.Extensions.Logging.Abstractions;
 
+namespace License.Tests;
+
 public class FlowHomeClientTests
 {
     [Fact]
