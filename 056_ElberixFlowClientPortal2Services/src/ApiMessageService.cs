@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using Elberix.Framework.Cryptography;
+using ElbeRix.Cryptography;
 using System.IO.Compression;
 
 namespace Elberix.Flow.Client.Portal2.Services.ApiMessage

@@ -39,7 +39,7 @@ public class NHibernateConfigurator
         };
 
         return Fluently.Configure()
-            .Database(SQLiteConfiguration.Standard.ConnectionString(connectionSettings.ConnectionString))
+            .Database(SQLiteConfiguration.Standard.ConnectionString(connectionSettings.ConnectionString).Driver<MicrosoftDataSqliteDriver>().Raw("hbm2ddl.keywords", "none"))
             .Mappings(m => 
                 m.FluentMappings
                     .Add<MigrationMapping>()

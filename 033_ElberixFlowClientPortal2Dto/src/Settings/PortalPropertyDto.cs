@@ -1,4 +1,3 @@
-using Elberix.Flow.Client.Portal2.DAL.Models;
 using Elberix.Flow.Client.Portal2.Dto.Settings;
 
 namespace Elberix.Flow.Client.Portal2.Dto.Settings

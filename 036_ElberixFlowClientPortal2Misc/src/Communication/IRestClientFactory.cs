@@ -7,6 +7,6 @@ namespace Elberix.Flow.Client.Portal2.Misc.Communication
     /// </summary>
     public interface IRestClientFactory
     {
-        IRestClient Create(string baseUrl = null);
+        RestClient Create(string baseUrl = null);
     }
 }

@@ -5,12 +5,12 @@ namespace Elberix.Flow.Client.Portal2.Misc.Communication
     public class RestClientFactory : IRestClientFactory
     {
         /// <summary>
-        /// A null baseUrl is handed to RestClient as it stands, so requests then need absolute
+        /// A null baseUrl gives a RestClient without a base address, so requests then need absolute
         /// resources.
         /// </summary>
-        public IRestClient Create(string baseUrl = null)
+        public RestClient Create(string baseUrl = null)
         {
-            return new RestClient(baseUrl);
+            return baseUrl == null ? new RestClient() : new RestClient(baseUrl);
         }
     }
 }

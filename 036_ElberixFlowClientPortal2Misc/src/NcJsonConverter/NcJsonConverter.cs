@@ -48,7 +48,7 @@ namespace Elberix.Flow.Client.Portal2.Misc.NcJsonConverter
             return JsonConvert.SerializeObject(obj, settings);
         }
         
-        void HandleDeserializationError(object sender, ErrorEventArgs errorArgs)
+        void HandleDeserializationError(object sender, Newtonsoft.Json.Serialization.ErrorEventArgs errorArgs)
         {
             // Marking every error as handled makes bad fields come back as defaults instead of
             // throwing, so callers must check for null or partial objects.

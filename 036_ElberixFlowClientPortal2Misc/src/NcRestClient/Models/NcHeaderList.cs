@@ -57,7 +57,7 @@ namespace Elberix.Flow.Client.Portal2.Misc.NcRestClient.Models
         /// Adds the "User" header name the session service expects, unlike UserName, which uses the
         /// flow server name.
         /// </summary>
-        public NcHeaderList SessonServiceUserName(string name)
+        public NcHeaderList SessionServiceUserName(string name)
         {
             Add(flowServerParameters.SessonServiceUserName, name);
             return this;

@@ -1,10 +1,11 @@
 using System;
-using System.Data;
+using System.Data.Common;
 using NHibernate;
+using NHibernate.Engine;
 using NHibernate.SqlTypes;
 using NHibernate.UserTypes;
 
-namespace ElbeRix.Portal.DAL.NHibernateConfiguration
+namespace Elberix.Flow.Client.Portal2.DAL.NHibernateConfiguration
 {
 	/// <summary>
 	/// Maps a Guid as a string to the database.
@@ -49,7 +50,7 @@ namespace ElbeRix.Portal.DAL.NHibernateConfiguration
 			get { return new SqlType[] { SqlTypeFactory.GetString(36) }; }
 		}
 
-		public Type ReturnedType
+		public virtual Type ReturnedType
 		{
 			get { return typeof(Guid); }
 		}
@@ -61,30 +62,30 @@ namespace ElbeRix.Portal.DAL.NHibernateConfiguration
 			get { return false; }
 		}
 
-		public void NullSafeSet(System.Data.IDbCommand cmd, object value, int index)
+		public void NullSafeSet(DbCommand cmd, object value, int index, ISessionImplementor session)
 		{
 			if (value == null)
 			{
-				NHibernateUtil.String.NullSafeSet(cmd, null, index);
+				NHibernateUtil.String.NullSafeSet(cmd, null, index, session);
 			}
 			else
 			{
 				// ToString gives the hyphenated 36-character form that the Guid string constructor
 				// reads back when loading.
-				NHibernateUtil.String.NullSafeSet(cmd, value.ToString(), index);
+				NHibernateUtil.String.NullSafeSet(cmd, value.ToString(), index, session);
 			}
 		}
 
-		public object NullSafeGet(IDataReader rs, string[] names, object owner)
+		public object NullSafeGet(DbDataReader rs, string[] names, ISessionImplementor session, object owner)
 		{
-			if (NHibernateUtil.String.NullSafeGet(rs, names[0]) == null)
+			if (NHibernateUtil.String.NullSafeGet(rs, names[0], session) == null)
 			{
 				return null;
 			}
 			else
 			{
 				// The constructor throws on stored text that is not a valid Guid.
-				return new Guid((string)NHibernateUtil.String.NullSafeGet(rs, names[0]));
+				return new Guid((string)NHibernateUtil.String.NullSafeGet(rs, names[0], session));
 			}
 		}
 	}
