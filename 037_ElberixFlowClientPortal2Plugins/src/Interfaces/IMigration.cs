@@ -1,4 +1,3 @@
-using Elberix.Flow.Client.Portal2.DAL.Migration;
 using Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration;
 
 namespace Elberix.Flow.Client.Portal2.Plugins.Interfaces

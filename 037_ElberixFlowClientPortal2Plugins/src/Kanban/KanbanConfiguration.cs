@@ -11,6 +11,8 @@ using Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration;
 
 namespace Elberix.Flow.Client.Portal2.Plugins.Kanban
 {
+    using Workflow = Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration.Workflow;
+
     /// <summary>
     /// Settings for the task board: where task data comes from, how cards and columns look, and the
     /// board's buttons and tooltip.

@@ -6,6 +6,8 @@ using System.Collections.Generic;
 
 namespace Elberix.Flow.Client.Portal2.Plugins.Map;
 
+using Workflow = Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration.Workflow;
+
 /// <summary>
 /// Map widget: a main data source plus separate static overlay and real-time sources, each with its
 /// own query, workflow and columns.

@@ -118,9 +118,7 @@ public class TablePluginPackage : PluginPackageBase<TableConfiguration>
                     // The target id is parsed as a Guid, so a target that is not a valid Guid
                     // throws a FormatException.
                     tableConfig.EditHandler.QuickAction.Id = new Guid(workflowMapper.TargetId);
-                    // The user-workflow flag from the quick action mapping is written to the edit
-                    // workflow settings.
-                    tableConfig.EditHandler.Crud.IsUserWorkflow = workflowMapper.TargetIsUserWorkflow;
+                    tableConfig.EditHandler.QuickAction.IsUserWorkflow = workflowMapper.TargetIsUserWorkflow;
                 }
             }
 
