@@ -38,7 +38,11 @@ namespace ElbeRix.Cryptography
             /// <summary>
             /// SharedSecret for LocalSavedSettings.settings
             /// </summary>
-            LocalSavedSettings
+            LocalSavedSettings,
+            /// <summary>
+            /// SharedSecret for connector passwords stored by the Flow server data source
+            /// </summary>
+            ConnectorPasswordEncryptionKey
         }
 
         /// <summary>
@@ -228,6 +232,8 @@ namespace ElbeRix.Cryptography
                     return "<LOCAL_SAVED_SETTINGS_SHARED_SECRET>";
                 case SharedSecret.UserPassword:
                     return "<USER_PASSWORD_SHARED_SECRET>";
+                case SharedSecret.ConnectorPasswordEncryptionKey:
+                    return "<CONNECTOR_PASSWORD_ENCRYPTION_KEY>";
             }
             return null;
         }

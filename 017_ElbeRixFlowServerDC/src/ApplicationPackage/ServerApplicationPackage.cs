@@ -95,5 +95,10 @@ namespace ElbeRix.Flow.Server.DC.ApplicationPackage
         /// Šifrovaný klíč hlavní aplikace, který je možné použít pro odemknutí balíčku
         /// </summary>
         public string MasterEncryptedLockKey { get; set; }
+
+        /// <summary>
+        /// Version 1 is the first format, so there is no previous version to map from.
+        /// </summary>
+        public override ZalsaZoSerializable GetFromPreviousVersion(BcJObject jObject) => throw new NotImplementedException();
     }
 }

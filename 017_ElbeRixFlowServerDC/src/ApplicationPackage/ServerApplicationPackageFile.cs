@@ -97,5 +97,10 @@ namespace ElbeRix.Flow.Server.DC.ApplicationPackage
         /// key appears at most once, because Dictionary does not allow duplicate keys.
         /// </summary>
         public Dictionary<string, string> ImportConnectorsMapping { get; set; }
+
+        /// <summary>
+        /// Version 1 is the first format, so there is no previous version to map from.
+        /// </summary>
+        public override ZalsaZoSerializable GetFromPreviousVersion(BcJObject jObject) => throw new NotImplementedException();
     }
 }

@@ -27,7 +27,7 @@ namespace ElbeRix.Flow.Server.DataSource.Sources
             {
                 user.Language = options.LanguageCode;
                 // Only the profile is saved; the stored password is left as it is.
-                source.SaveUserProfile(user, updateAlsoPassword: false);
+                source.SaveUserProfile(user);
             }
         }
 

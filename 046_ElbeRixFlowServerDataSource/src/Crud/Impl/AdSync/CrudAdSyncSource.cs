@@ -48,13 +48,13 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.AdSync
         public ServerAdAzureConfig GetAdAzureConfigOrNull()
         {
             return FromAdAzureConfig(azureAd =>
-                azureAd.QuerySingle().Select(a => a.ToDomain(GetAdSyncSchedule(SharedSyncSource.AzureAd))).Otherwise(() => null));
+                azureAd.QuerySingle().Select(a => a.ToDomain(GetAdSyncSchedule(SharedSyncSource.AzureAdSync))).Otherwise(() => null));
         }
 
         public ServerAdLdapConfig GetAdLdapConfigOrNull()
         {
             return FromAdLdap(adLdap =>
-                adLdap.QuerySingle().Select(a => a.ToDomain(GetAdSyncSchedule(SharedSyncSource.Ldap))).Otherwise(() => null));
+                adLdap.QuerySingle().Select(a => a.ToDomain(GetAdSyncSchedule(SharedSyncSource.AdSync))).Otherwise(() => null));
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.AdSync
 
                     // The old schedule for this source is deleted before inserting, so each source
                     // keeps only one schedule row.
-                    adSyncSched.When(a => a.SyncSource).IsEqualTo(SharedSyncSource.AzureAd).Delete();
+                    adSyncSched.When(a => a.SyncSource).IsEqualTo(SharedSyncSource.AzureAdSync).Delete();
                     adSyncSched.Insert(AdSyncScheduleRecord.FromServerAdAzureConfig(config));
                 });
 
@@ -115,7 +115,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.AdSync
                     adLdap.DeleteAll();
                     adLdap.Insert(AdLdapConfigRecord.FromDomain(config));
 
-                    adSyncSched.When(a => a.SyncSource).IsEqualTo(SharedSyncSource.Ldap).Delete();
+                    adSyncSched.When(a => a.SyncSource).IsEqualTo(SharedSyncSource.AdSync).Delete();
                     adSyncSched.Insert(AdSyncScheduleRecord.FromServerAdLdapConfig(config));
                 });
 

@@ -12,7 +12,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Device
     /// <summary>
     /// Devices are keyed by DeviceId. Their status and type are stored as integers.
     /// </summary>
-    public class CrudDeviceSource : IDeviceSource
+    public class CrudDeviceSource : IDeviceSource, ITableDeclarant
     {
         public CrudDeviceSource(ICrudStore store)
         {

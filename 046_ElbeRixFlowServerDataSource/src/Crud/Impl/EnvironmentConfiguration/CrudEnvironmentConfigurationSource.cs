@@ -17,7 +17,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.EnvironmentConfiguration
     /// Stores logos, themes and languages through the shared CRUD store, and keeps logo file
     /// content in the logo vault.
     /// </summary>
-    public class CrudEnvironmentConfigurationSource : IEnvironmentConfigurationSource
+    public class CrudEnvironmentConfigurationSource : IEnvironmentConfigurationSource, ITableDeclarant
     {
         public CrudEnvironmentConfigurationSource(ICrudStore store, ICrudStoreSerializer serializer, LogoVault vault)
         {

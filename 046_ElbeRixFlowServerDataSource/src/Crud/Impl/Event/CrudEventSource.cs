@@ -1,6 +1,5 @@
 using ElbeRix.Flow.Communication.DC.Administration;
 using ElbeRix.Flow.Server.DataSource.Sources;
-using Plato.Util;
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,5 @@
 using System;
 using ElbeRix.Flow.Communication.DC.Administration;
-using Plato.Util;
 
 namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Event
 {

@@ -1,7 +1,6 @@
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Communication.DC.ExtendedQuery;
 using ElbeRix.Flow.Communication.DC.Monitoring;
-using Plato.Util;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,5 +1,4 @@
 using ElbeRix.Flow.Server.DC;
-using Plato.Util;
 using System;
 
 namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Execution

@@ -1,4 +1,3 @@
-using Plato.Util;
 using System;
 
 namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Execution

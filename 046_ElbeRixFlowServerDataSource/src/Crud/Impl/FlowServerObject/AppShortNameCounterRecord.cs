@@ -1,6 +1,5 @@
 using CyreVo;
 using ElbeRix.Flow.Server.DataSource.Sources;
-using ElbeRix.Flow.Server.Extensions;
 using ElbeRix.Flow.Server.DC;
 
 namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.FlowServerObject

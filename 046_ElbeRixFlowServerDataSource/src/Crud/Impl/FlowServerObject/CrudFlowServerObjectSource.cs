@@ -1,6 +1,6 @@
 using ElbeRix.Flow.Communication.DC.WorkflowAdministration;
 using ElbeRix.Flow.Communication.DC.WorkflowSubscription;
-using ElbeRix.Flow.Server.DataSource.Crud.Impl.FlowServerObject.Tables;
+using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Server.DataSource.Sources;
 using ElbeRix.Flow.Server.DataSource.Util;
 using ElbeRix.Flow.Server.DC;
@@ -327,7 +327,7 @@ public class CrudFlowServerObjectSource : IFlowServerObjectSource, ITableDeclara
         // so that each object's versions sit next to each other for SpanGroupBy.
         IEnumerable<IGrouping<Guid, SharedFlowServerObjectVersion>> groups = versions
             .When(a => a.IsArchive).IsEqualTo(false)
-            .And(v => v.ServerObjectIdentifier).In(objs => objs
+            .And(v => v.ServerObjectIdentifier).In<FlowServerObjectRecord>(objs => objs
                 .When(o => o.Deleted).IsEqualTo(false)
                 .Column(v => v.Identifier)
             )
@@ -411,7 +411,7 @@ public class CrudFlowServerObjectSource : IFlowServerObjectSource, ITableDeclara
         // counted, and objects with no versions have no entry.
         return this.Store.From<FlowServerObjectVersionRecord, Dictionary<Guid, int>>(versions =>
             versions
-                .When(v => v.ServerObjectIdentifier).In(objs => objs
+                .When(v => v.ServerObjectIdentifier).In<FlowServerObjectRecord>(objs => objs
                     .When(o => o.Deleted).IsEqualTo(false)
                     .Column(v => v.Identifier))
                 .GroupCount(v => v.ServerObjectIdentifier)

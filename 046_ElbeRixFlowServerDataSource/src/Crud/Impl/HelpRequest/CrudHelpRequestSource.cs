@@ -2,7 +2,6 @@ using CyreVo;
 using ElbeRix.Flow.Communication.DC.Administration;
 using ElbeRix.Flow.Server.DataSource.Sources;
 using ElbeRix.Flow.Server.DataSource.Util;
-using ElbeRix.Flow.Server.Extensions;
 using ElbeRix.Flow.Server.DC;
 using System;
 using System.Collections.Generic;

@@ -27,7 +27,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.MenuConfiguration
 			get;
 		}
 
-		public IEnumerable<ElbeRix.Flow.Server.DataSource.TableDeclaration> DeclareTables()
+		public IEnumerable<ElbeRix.Flow.Server.DataSource.Crud.TableDeclaration> DeclareTables()
 		{
 			yield return ((ITableDeclarant)this).Declare<MenuConfigurationRecord>();
 		}
@@ -40,7 +40,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.MenuConfiguration
 			get;
 		}
 
-		public IEnumerable<ElbeRix.Flow.Server.DataSource.TableDeclaration> DeclareArchives()
+		public IEnumerable<ElbeRix.Flow.Server.DataSource.Crud.TableDeclaration> DeclareArchives()
 		{
 			return new List<TableDeclaration>();
 		}

@@ -1,8 +1,6 @@
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Communication.DC.ExtendedQuery;
 using ElbeRix.Flow.Communication.DC.Monitoring;
-using ElbeRix.Flow.DataSource.Codebooks;
-using ElbeRix.Flow.Server.DataSource.Crud.Storage.Sqlite;
 using ElbeRix.Flow.Server.DataSource.Sources;
 using ElbeRix.Flow.Server.Vault;
 using System;

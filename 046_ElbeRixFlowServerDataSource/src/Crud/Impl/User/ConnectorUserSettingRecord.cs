@@ -1,5 +1,4 @@
 using ElbeRix.Flow.Communication.DC.Administration;
-using ElbeRix.Flow.Server.DataSource.Crud.Core;
 
 namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.User
 {

@@ -6,7 +6,6 @@ using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Server.DataSource.Sources;
 using ElbeRix.Flow.Server.DataSource.Util;
 using ElbeRix.Flow.Server.DC;
-using ElbeRix.Cryptography.Symmetric;
 using ElbeRix.Framework.Extensions;
 using ElbeRix.Framework.Util;
 
@@ -87,7 +86,7 @@ public class CrudUserSource : IUserSource, ITableDeclarant
     public List<ServerUser> GetUsersByRoles(IEnumerable<string> roles)
     {
         return FromUsers(users => users.When<UserRecord>(u => u.Login)
-            .In(userRoles => userRoles.When<UserRoleRecord>(r => r.Role).IsEqualToAny(roles).Column(r => r.Login)).ConvertAll(ToDomain));
+            .In<UserRoleRecord>(userRoles => userRoles.When<UserRoleRecord>(r => r.Role).IsEqualToAny(roles).Column(r => r.Login)).ConvertAll(ToDomain));
     }
 
     public void Grant(ServerUser user, IEnumerable<string> roles)

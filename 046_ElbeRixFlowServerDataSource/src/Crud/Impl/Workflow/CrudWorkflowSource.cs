@@ -5,7 +5,6 @@ using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Server.DataSource.Sources;
 using ElbeRix.Flow.Server.DC;
 using ElbeRix.Flow.Server.Vault;
-using ElbeRix.Flow.Server.DataSource.Crud.Core;
 
 namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Workflow
 {

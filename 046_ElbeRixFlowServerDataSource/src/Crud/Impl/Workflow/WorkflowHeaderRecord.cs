@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ElbeRix.Flow.Communication.DC;
-using ElbeRix.Flow.Server.DataSource.Crud.Core;
 
 namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Workflow
 {

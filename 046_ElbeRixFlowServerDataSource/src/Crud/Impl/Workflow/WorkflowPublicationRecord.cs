@@ -1,5 +1,4 @@
 using System;
-using ElbeRix.Flow.Server.DataSource.Crud.Core;
 using ElbeRix.Flow.Server.DC;
 
 namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Workflow

@@ -19,6 +19,11 @@ namespace ElbeRix.Flow.Communication.DC
         /// The user has full administrative access to all levels
         /// </summary>
         [SharedFriendlyName("Administer All")]
-        AdministerBasicData
+        AdministerBasicData,
+        /// <summary>
+        /// Default access level of a server user created without one (017 ServerUser); appended
+        /// so the values above stay.
+        /// </summary>
+        ReadOnly
     }
 }

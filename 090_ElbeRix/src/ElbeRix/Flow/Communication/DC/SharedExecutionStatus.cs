@@ -24,6 +24,30 @@ namespace ElbeRix.Flow.Communication.DC
         /// <summary>
         /// All executions on one voyage are in completed state
         /// </summary>
-        Done
+        Done,
+
+        // States of the Flow server's stored executions (046 data source); appended so the
+        // values above stay.
+
+        /// <summary>
+        /// State not known
+        /// </summary>
+        Unknown,
+        /// <summary>
+        /// Handed to roles and waiting to be picked up
+        /// </summary>
+        Assigned,
+        /// <summary>
+        /// Picked up by a user
+        /// </summary>
+        Reserved,
+        /// <summary>
+        /// Worked on and handed over
+        /// </summary>
+        Handled,
+        /// <summary>
+        /// Finished
+        /// </summary>
+        Finished
     }
 }

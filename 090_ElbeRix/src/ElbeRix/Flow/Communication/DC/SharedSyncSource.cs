@@ -23,6 +23,11 @@ namespace ElbeRix.Flow.Communication.DC
         /// these.
         /// </summary>
         [SharedFriendlyName("Azure AD Synced")]
-        AzureAdSync = 1 << 1,    
+        AzureAdSync = 1 << 1,
+        /// <summary>
+        /// The name the Flow server records use for a user that comes from no directory; it is
+        /// None.
+        /// </summary>
+        NotSynced = None,
     }
 }

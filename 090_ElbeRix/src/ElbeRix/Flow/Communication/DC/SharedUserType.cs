@@ -39,6 +39,13 @@ namespace ElbeRix.Flow.Communication.DC
         /// FLOW Native User
         /// </summary>
         [SharedFriendlyName("App User")]
-        AppUser
+        AppUser,
+
+        // Used by the Flow server records (017 ServerUser); appended so the values above stay.
+
+        /// <summary>
+        /// Default type of a server user created with a login only
+        /// </summary>
+        WorkflowOrBackOffice
     }
 }

@@ -9,6 +9,10 @@ namespace ElbeRix.Flow.Communication.DC
         /// Members get implicit values from their order, so new types must be appended.
         /// </summary>
         Text,
-        Number
+        Number,
+        /// <summary>
+        /// The name the Flow server data source uses for Number.
+        /// </summary>
+        Numeric = Number
     }
 }

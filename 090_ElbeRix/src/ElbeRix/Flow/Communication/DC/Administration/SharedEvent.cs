@@ -32,7 +32,11 @@ namespace ElbeRix.Flow.Communication.DC.Administration
             New = 0,
             Running = 1,
             Done = 2,
-            Failed = 3
+            Failed = 3,
+            /// <summary>
+            /// The name the Flow server data source uses for a newly registered event; it is New.
+            /// </summary>
+            Registered = New
         }
     }
 }

@@ -40,6 +40,26 @@ namespace ElbeRix.Flow.Communication.DC.Administration
         /// <summary>
         /// The help request was removed because the session was closed.
         /// </summary>
-        RemovedSessionClosed
+        RemovedSessionClosed,
+
+        // Statuses the Flow server data source writes and reads (046 CrudHelpRequestSource);
+        // appended so the values above stay.
+
+        /// <summary>
+        /// Closed by an administrator
+        /// </summary>
+        Closed,
+        /// <summary>
+        /// Cancelled by the user
+        /// </summary>
+        CanceledByUser,
+        /// <summary>
+        /// Closed because the user's sitting ended
+        /// </summary>
+        HelpRequestClosed,
+        /// <summary>
+        /// Someone else already changed the help request
+        /// </summary>
+        PersonAlreadyChangedHelpRequest
     }
 }

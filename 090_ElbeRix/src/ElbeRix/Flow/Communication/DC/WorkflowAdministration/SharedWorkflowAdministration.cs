@@ -18,7 +18,11 @@ namespace ElbeRix.Flow.Communication.DC.WorkflowAdministration
         Created,
         Acquired,
         Committed,
-        Published
+        Published,
+        // States the Flow server data source reads (046 FlowServerObjectArchiver); appended so
+        // the values above stay.
+        CheckedIn,
+        Released
     }
 
     /// <summary>
