@@ -275,7 +275,6 @@ namespace ElbeRix.Connector.Application
                     throw new PlatformException(string.Format(CultureInfo.InvariantCulture, "The namespace of connector configuration '{0}' ({1}) does not match that of the assembly ({2})", connectorConfig.Name, connectorConfig.GlobalConfigurationEl.Name.Namespace, connector.Namespace));
                 }
 
-                AppDomain.CurrentDomain.SetupInformation.PrivateBinPath = "Connectors";
                 connector.InitFromConfiguration(connectorConfig.GlobalConfigurationEl, this.ApplicationConfiguration.ApplicationsFolderPath);
 
                 return connector;

@@ -76,7 +76,7 @@ namespace ElbeRix.Workflow.Factories
                     IsMandatory = textFactory.IsMandatory,
                     DefaultValue = await (textFactory.DefaultValue).ResolveToStringAsync(trinkets, workflowTaskScheduler),
                     ForceUppercase = textFactory.ForceUppercase,
-                    ValueType = textFactory.ValueType,
+                    ValueType = (ElbeRix.Flow.Common.Step.Controls.Columns.TextColumnValueType)textFactory.ValueType,
                     FormatString = textFactory.FormatString
                 };
             }
@@ -95,7 +95,7 @@ namespace ElbeRix.Workflow.Factories
                         computedFactory.Dependencies,
                         workflowTaskScheduler),
 
-                    ValueType = computedFactory.ValueType,
+                    ValueType = (ElbeRix.Flow.Common.Step.Controls.Columns.TextColumnValueType)computedFactory.ValueType,
                     FormatString = computedFactory.FormatString
                 };
             }

@@ -65,15 +65,15 @@ namespace ElbeRix.Workflow.Factories
                     ColumnListBase.RowState rs;
                     if (UseChangeTracking && changeTrackingPresent)
                     {
-                        // An unparsable RowState value falls back to None instead of throwing.
+                        // An unparsable RowState value falls back to Unchanged instead of throwing.
                         if (!Enum.TryParse(reader["RowState"].ToString(), out rs))
                         {
-                            rs = ColumnListBase.RowState.None;
+                            rs = ColumnListBase.RowState.Unchanged;
                         }
                     }
                     else
                     {
-                        rs = ColumnListBase.RowState.None;
+                        rs = ColumnListBase.RowState.Unchanged;
                     }
 
                     // Each row gets a fresh Guid on every load, so row identity does not survive a

@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using ElbeRix.Connector.Data;
 using ElbeRix.Flow.Common.Step;
 using ElbeRix.Flow.Common.Step.Controls.Columns;
-using ElbeRix.Flow.Common.Step.Controls.MultilanguageText;
 using ElbeRix.Workflow.Language;
 using ElbeRix.Workflow.Trinkets;
 using ElbeRix.Workflow.Variables;
@@ -76,8 +75,8 @@ namespace  ElbeRix.Workflow.Factories
 							cells[i] = TrinketConvert.Convert<BooleanTrinket>(new StringTrinket(cells[i])).ToString();
 
 					// Falls Änderungen verfolgt werden sollen und die abgefragte Tabelle ein Feld RowState besitzt, kann der Zustand der Datenzeilen
-					// aus ebendiesem Feld bezogen werden. Andernfalls wird er auf RowState.NotChanged gesetzt.
-					RowState rowState = (this.UseChangeTracking && containsRowsStateColumn && Enum.TryParse<RowState>(reader["RowState"].ToString(), out rowState)) ? rowState : RowState.NotChanged;
+					// aus ebendiesem Feld bezogen werden. Andernfalls wird er auf RowState.Unchanged gesetzt.
+					RowState rowState = (this.UseChangeTracking && containsRowsStateColumn && Enum.TryParse<RowState>(reader["RowState"].ToString(), out rowState)) ? rowState : RowState.Unchanged;
 
 					// Each row gets a fresh Guid on every call, so row identities are not stable
 					// between two creations of the same grid.

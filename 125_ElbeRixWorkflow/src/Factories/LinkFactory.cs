@@ -5,18 +5,11 @@ namespace ElbeRix.Workflow.Factories
 
     using Connector.Data;
 
-    using Extensions;
-
     using Flow.Common.Step.Controls;
-    using Flow.Common.Step.Workflow.ScriptInterface;
 
     using Language;
 
-    using Services;
-
     using Variables;
-
-    using Xml.Serialization;
 
     /// <summary>
     /// Builds a Link control from configured texts; each text is resolved in the first matching

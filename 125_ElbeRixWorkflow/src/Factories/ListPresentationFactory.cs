@@ -8,14 +8,10 @@ namespace ElbeRix.Workflow.Factories
     using Connector.Data;
 
     using Flow.Common.Step.Controls;
-    using Flow.Common.Step.Workflow.ScriptInterface;
 
     using Language;
-    using Services;
     using Trinkets;
     using Variables;
-
-    using Xml.Serialization;
 
     using field = System.String;
 

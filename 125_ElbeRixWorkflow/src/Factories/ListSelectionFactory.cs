@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using ElbeRix.Common;
 using ElbeRix.Connector.Data;
-using ElbeRix.Extensions;
 using ListSelection = ElbeRix.Flow.Common.Step.Controls.ListSelection;
 using ListSelectionGroup = ElbeRix.Flow.Common.Step.Controls.ListSelection.ListSelectionGroup;
 using ListSelectionRow = ElbeRix.Flow.Common.Step.Controls.ListSelection.ListSelectionRow;

@@ -1,4 +1,3 @@
-using ElbeRix.Workflow.Scripting.Resolution;
 using System.Collections.Generic;
 
 namespace ElbeRix.Workflow.Scripting

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Cirrious.MvvmCross.Community.Plugins.Sqlite;
 using ElbeRix.Connector.Data;
 using ElbeRix.Flow.Common.Step;
 using ElbeRix.Workflow.Variables;

@@ -31,5 +31,10 @@ namespace ElbeRix.Workflow.Variables
 		}
 		
 		public override string ToString() => Value;
+
+		/// <summary>
+		/// A constant uses no variable, so there is no usage.
+		/// </summary>
+		public override VariableUsage ToVariableUsage() => null;
 	}
 }

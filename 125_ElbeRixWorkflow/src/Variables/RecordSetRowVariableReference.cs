@@ -56,6 +56,14 @@ namespace ElbeRix.Workflow.Variables
             return RecordSet + "[" + Row + "]";
         }
 
+        /// <summary>
+        /// A row uses the record set it is taken from; null when the set is not a variable.
+        /// </summary>
+        public override VariableUsage ToVariableUsage()
+        {
+            return (RecordSet as WorkflowVariableReference)?.ToVariableUsage();
+        }
+
         public override bool Equals (object obj)
         {
             var other = obj as RecordSetRowVariableReference;

@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using ElbeRix.Common;
 using Newtonsoft.Json;
-using ElbeRix.Workflow.Variables.Resolution;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using ElbeRix.Connector.Data;

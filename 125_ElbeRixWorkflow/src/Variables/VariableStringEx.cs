@@ -1,6 +1,5 @@
 using System;
 using ElbeRix.Workflow.Variables;
-using ElbeRix.Connector.Workflow.Context;
 using System.Collections.Generic;
 using ElbeRix.Workflow.Trinkets;
 using System.Linq;

@@ -1,13 +1,10 @@
 using System;
 using System.Linq;
 using ElbeRix.Workflow.Trinkets;
-using ElbeRix.Workflow.Interaction;
 using System.Collections.Generic;
-using ElbeRix.Connector.Workflow.Context;
 using ElbeRix.Common;
 using ElbeRix.Connector.Data;
 using System.Threading.Tasks;
-using ElbeRix.Connector.Workflow.Variables;
 
 namespace ElbeRix.Workflow.Variables
 {

@@ -4,9 +4,8 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using ElbeRix.Workflow.Variables;
-using ElbeRix.DALSubscription;
 using Newtonsoft.Json;
-using ElbeRix.Workflow.Scripting.Tokenizer;
+using ElbeRix.Workflow.Scripting.Compilation;
 using ElbeRix.Connector;
 
 namespace ElbeRix.Workflow.Variables

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace ElbeRix.Workflow.Scripting
+namespace ElbeRix.Workflow.Scripting.Compilation
 {
 	/// <summary>
 	/// Maps a given string expression to a list of tokens, each one representing

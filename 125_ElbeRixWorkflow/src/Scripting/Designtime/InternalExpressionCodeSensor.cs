@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ElbeRix.Workflow.Scripting.Compilation;
-using Tokenizer;
+using static ElbeRix.Workflow.Scripting.Compilation.Tokenizer;
 using ElbeRix.Workflow.Variables;
 using ElbeRix.Workflow.Scripting.Compilation.Nodes.Program;
 using ElbeRix.Workflow.Scripting.Compilation.Nodes;
+using Nodes = ElbeRix.Workflow.Scripting.Compilation.Nodes;
 using ElbeRix.Common;
 
 namespace ElbeRix.Workflow.Scripting.Designtime
@@ -265,7 +266,7 @@ namespace ElbeRix.Workflow.Scripting.Designtime
             // A bare symbol is valid if it names a variable or a library function. Otherwise it is
             // coloured as an error, but no error range is added.
             bool valid = CurrentScope.HasVariable(node.SymbolName) || library.HasFunction(node.SymbolName);
-            colorRanges.Add(new HighlightRange(variable.Start, variable.Length, valid ? HighlightRange.RangeType.Variable : HighlightRange.RangeType.Error));
+            colorRanges.Add(new HighlightRange(variable.Start, variable.Length, valid ? HighlightRange.RangeType.OkVariable : HighlightRange.RangeType.ErrorVariable));
         }
 
         public void OnParseStringLiteral(Token literal, StringLiteralNode node)
@@ -339,7 +340,7 @@ namespace ElbeRix.Workflow.Scripting.Designtime
             // colours the member name as an error.
             bool valid = variable != null && variable is ComplexVariable && (variable as ComplexVariable).Members.ContainsKey(node.MemberName);
 
-            colorRanges.Add(new HighlightRange(symbolNameToken.Start, symbolNameToken.Length, valid ? HighlightRange.RangeType.Variable : HighlightRange.RangeType.Error));
+            colorRanges.Add(new HighlightRange(symbolNameToken.Start, symbolNameToken.Length, valid ? HighlightRange.RangeType.OkVariable : HighlightRange.RangeType.ErrorVariable));
         }
 
         /// <summary>
@@ -357,7 +358,7 @@ namespace ElbeRix.Workflow.Scripting.Designtime
             });
 
             bool valid = library.HasFunction(node.FunctionName);
-            colorRanges.Add(new HighlightRange(functionName.Start, functionName.Length, valid ? HighlightRange.RangeType.Function : HighlightRange.RangeType.UnknownFunction));
+            colorRanges.Add(new HighlightRange(functionName.Start, functionName.Length, valid ? HighlightRange.RangeType.OkFunction : HighlightRange.RangeType.ErrorFunction));
             // Suggestions after the opening parenthesis are taken after the push, from the
             // function context's scope, which is the same as the outer scope.
             colorRanges.Add(new HighlightRange(openingParanthesis.Start, openingParanthesis.Length, HighlightRange.RangeType.Paranthesis, CurrentScopeAutocompleteItems));
@@ -395,7 +396,7 @@ namespace ElbeRix.Workflow.Scripting.Designtime
         public void OnBeforeParseImplicitlyNamedRecordField(Token variable, SymbolNode node)
         {
             bool valid = CurrentScope.HasVariable(node.SymbolName);
-            colorRanges.Add(new HighlightRange(variable.Start, variable.Length, valid ? HighlightRange.RangeType.Variable : HighlightRange.RangeType.Error));
+            colorRanges.Add(new HighlightRange(variable.Start, variable.Length, valid ? HighlightRange.RangeType.OkVariable : HighlightRange.RangeType.ErrorVariable));
         }
 
         public void OnAfterParseRecordField(Token terminatorToken, ExpressionNode node)

@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using ElbeRix.Connector.Contracts;
 using ElbeRix.Connector.Data;
-using ElbeRix.Extensions;
 using ElbeRix.Workflow.Scripting.Compilation;
 using ElbeRix.Workflow.Scripting.Runtime.Util;
 using System.Xml.XPath;
@@ -625,6 +624,53 @@ namespace ElbeRix.Workflow.Scripting.Runtime
 			return new TrinketValueObject(new StringTrinket (result.ToString ()));
 		}
 		
+		/// <summary>
+		/// Each token the JSONPath selects becomes a row (the items of a selected array each
+		/// become one); every field of the prototype is read as text from the property of that
+		/// name, ignoring case, and is empty when the property is missing.
+		/// </summary>
+		public override IValue JsonFill (IValue prototypeTable, IValue jsonData, IValue jsonPath)
+		{
+			var table = ExpectTrinket<RecordSetTrinket>(prototypeTable);
+			var data = ExpectTrinket<StringTrinket>(jsonData).Value;
+			var path = ExpectTrinket<StringTrinket>(jsonPath).Value;
+
+			var rows = JToken.Parse (data).SelectTokens (path)
+				.SelectMany (t => t is JArray ? t.Children () : (IEnumerable<JToken>)new[] { t })
+				.Select (t => table.Contract.FieldNames.ToDictionary (f => f, f => (Trinket)new StringTrinket (
+					(t as JObject)?.GetValue (f, StringComparison.OrdinalIgnoreCase)?.ToString () ?? "")))
+				.ToList ();
+
+			return new TrinketValueObject (
+				new RecordSetTrinket (
+					new RecordSetContract(table.Contract.FieldNames),
+					new RecordSetTrinket.SerializableRecordSetTrinketProvider(rows, table.Contract.FieldNames)));
+		}
+
+		/// <summary>
+		/// Each element the XPath selects becomes a row; every field of the prototype is read as
+		/// text from the child element of that name, else from the attribute, ignoring case, and is
+		/// empty when neither exists.
+		/// </summary>
+		public override IValue XmlFill (IValue prototypeTable, IValue xmlData, IValue xpath)
+		{
+			var table = ExpectTrinket<RecordSetTrinket>(prototypeTable);
+			var xml = ExpectTrinket<StringTrinket>(xmlData).Value;
+			var xp = ExpectTrinket<StringTrinket>(xpath).Value;
+
+			var rows = XDocument.Parse (xml, LoadOptions.None).XPathSelectElements (xp)
+				.Select (e => table.Contract.FieldNames.ToDictionary (f => f, f => (Trinket)new StringTrinket (
+					e.Elements ().FirstOrDefault (c => string.Equals (c.Name.LocalName, f, StringComparison.OrdinalIgnoreCase))?.Value
+					?? e.Attributes ().FirstOrDefault (a => string.Equals (a.Name.LocalName, f, StringComparison.OrdinalIgnoreCase))?.Value
+					?? "")))
+				.ToList ();
+
+			return new TrinketValueObject (
+				new RecordSetTrinket (
+					new RecordSetContract(table.Contract.FieldNames),
+					new RecordSetTrinket.SerializableRecordSetTrinketProvider(rows, table.Contract.FieldNames)));
+		}
+
 		public override IValue CsvFill (IValue prototypeTable, IValue csvData, IValue delimiter)
 		{
 			var table = ExpectTrinket<RecordSetTrinket>(prototypeTable);
@@ -654,8 +700,8 @@ namespace ElbeRix.Workflow.Scripting.Runtime
 				.ToList ();
 			return new TrinketValueObject (
 				new RecordSetTrinket (
-					new RecordSetContract(dataset.Columns), 
-					new RecordSetTrinket.SerializableRecordSetTrinketProvider(rows, dataset.Columns)));
+					new RecordSetContract(table.Contract.FieldNames), 
+					new RecordSetTrinket.SerializableRecordSetTrinketProvider(rows, table.Contract.FieldNames)));
 		}
 		
 		public override IValue EncodeText (IValue text, IValue encoding)

@@ -36,7 +36,7 @@ namespace ElbeRix.Workflow.Scripting.Runtime.Util
 
             // Reads the header row up to the first line break; a header line with no break runs to
             // the end of the data.
-            while (!parser.IsPastEof() && parser.Peek() != linebreak)
+            while (!parser.IsPastEof(0) && parser.Peek() != linebreak)
             {
                 headers.Add(ParseNextField(parser, delimiter));
 
@@ -60,7 +60,7 @@ namespace ElbeRix.Workflow.Scripting.Runtime.Util
             var result = new CsvDataSet(headers);
             var fields = new List<string>(headers.Count);
 
-            while (!parser.IsPastEof())
+            while (!parser.IsPastEof(0))
             {
                 fields.Clear();
 
@@ -125,7 +125,7 @@ namespace ElbeRix.Workflow.Scripting.Runtime.Util
 
                 // Reaching the end of data inside a quoted field means the closing quote is
                 // missing.
-                if (parser.IsPastEof())
+                if (parser.IsPastEof(0))
                 {
                     throw new ArgumentException("Invalid CSV data");
                 }
