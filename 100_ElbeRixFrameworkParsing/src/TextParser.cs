@@ -333,7 +333,7 @@ public class TextParser
     /// </summary>
     /// <param name="ahead">If you needed to move ahead some characters, is that past eof</param>
     /// <returns>Moving ahead will exit string</returns>
-    public bool IsPastEof(int ahead)
+    public bool IsPastEof(int ahead = 0)
     {
         // True when the position ahead is at or past the end, so IsPastEof(0) is true exactly at
         // EndOfText.
