@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Client.Glossary;
+using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Engine.Model;
 
 namespace ElbeRix.Flow.Engine
@@ -22,6 +23,13 @@ namespace ElbeRix.Flow.Engine
         {
             _inner = inner;
         }
+
+        public IEnumerable<SharedWorkflowHeader> SharedWorkflowHeaders => _inner.SharedWorkflowHeaders;
+
+        /// <summary>
+        /// The version-only form is not cached.
+        /// </summary>
+        public ValueTask<Workflow> SupplyWorkflowAsync(Guid version) => _inner.SupplyWorkflowAsync(version);
 
         public async ValueTask<Workflow> SupplyWorkflowAsync(AppId id, AppVersion version, ApplicationPackageId packageId)
         {

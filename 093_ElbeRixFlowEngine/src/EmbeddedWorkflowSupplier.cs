@@ -1,6 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Client.Glossary;
+using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Engine.Model;
 
 namespace ElbeRix.Flow.Engine
@@ -18,6 +21,15 @@ namespace ElbeRix.Flow.Engine
         {
             _workflow = workflow;
             _outer = outer;
+        }
+
+        public IEnumerable<SharedWorkflowHeader> SharedWorkflowHeaders => _outer.SharedWorkflowHeaders;
+
+        public ValueTask<Workflow> SupplyWorkflowAsync(Guid version)
+        {
+            var embedded = _workflow.EmbeddedWorkflows.FirstOrDefault(w => w.AppVersion.Value == version);
+            if (embedded is not null) return new ValueTask<Workflow>(embedded);
+            return _outer.SupplyWorkflowAsync(version);
         }
 
         public ValueTask<Workflow> SupplyWorkflowAsync(AppId id, AppVersion version, ApplicationPackageId packageId)

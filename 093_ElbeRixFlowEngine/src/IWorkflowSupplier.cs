@@ -1,3 +1,4 @@
+using Client.Glossary;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Framework;
@@ -14,5 +15,10 @@ namespace ElbeRix.Flow.Engine
 	{
 		IEnumerable<SharedWorkflowHeader> SharedWorkflowHeaders { get; }
 		ValueTask<Workflow> SupplyWorkflowAsync(Guid version);
+		ValueTask<Workflow> SupplyWorkflowAsync(AppId id, AppVersion version, ApplicationPackageId packageId);
+		/// <summary>
+		/// Like SupplyWorkflowAsync, for a workflow that is used once and need not be kept.
+		/// </summary>
+		ValueTask<Workflow> SupplyWorkflowTransientAsync(AppId id, AppVersion version, ApplicationPackageId packageId);
 	}
 }

@@ -1,11 +1,8 @@
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Engine.Runtime.Data;
-using ElbeRix.Framework.File;
 using ElbeRix.Framework.Json;
 using ElbeRix.Framework.Json.JsonWrappers;
-using ElbeRix.Framework.Json.Newtonsoft.JsonWrappers;
-using ElbeRix.Framework.Json.Newtonsoft.Wrappers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

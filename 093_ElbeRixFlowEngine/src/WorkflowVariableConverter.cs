@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Scripting.Compilation.Nodes;
-using ElbeRix.Flow.Engine.Scripting.Tokenization;
 using ElbeRix.Flow.Engine.Scripting.Compilation;
 using ElbeRix.Flow.Engine.Scripting;
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Threading.Tasks;
 using ElbeRix.Coding;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Util;
@@ -30,7 +31,7 @@ namespace ElbeRix.Framework.Storage
 			return thing == null ? null : new Storable<T>(thing);
 		}
 
-		public static Storable<T> Get<TContext>(Guid identifier, IPersistentStorage storage, PackingContext packingContext, TContext context)
+		public static async ValueTask<Storable<T>> Get<TContext>(Guid identifier, IPersistentStorage storage, PackingContext packingContext, TContext context)
 		{
 			try
 			{
@@ -38,12 +39,10 @@ namespace ElbeRix.Framework.Storage
 				// even when the entry is missing or malformed.
 				packingContext.Push(context);
 			
-				using (var fileStream = storage.ReadEntry(identifier.ToShortGuid()))
+				using (var fileStream = await storage.ReadEntry(identifier.ToShortGuid()))
 				using (var streamReader = new StreamReader(fileStream, Encoding.UTF8))
 				{
-					var formatted = packingContext.Writer.Read(streamReader);
-					var packed = packingContext.Formatter.Deformat(formatted);
-					var unpacked = Unpacker.Unpack<T>(packed, packingContext);
+					var unpacked = (T)await packingContext.Writer.ReadManual(streamReader, packingContext);
 					return new Storable<T>(unpacked);
 				}
 			}
@@ -57,28 +56,25 @@ namespace ElbeRix.Framework.Storage
 		/// Every call writes a new entry under a fresh id and returns it; masterKey is not read
 		/// here.
 		/// </summary>
-		public Guid Store(Guid masterKey, IPersistentStorage storage, PackingContext packingContext)
+		public async ValueTask<Guid> Store(Guid masterKey, IPersistentStorage storage, PackingContext packingContext)
 		{
 			// Calling this indicates a potential modifiation of the respective object, so we will remove the now outdated storage item
 			if (storageIdentifier != Guid.Empty)
 			{
-				// The old entry is deleted before the new one is written, so if packing or writing
-				// fails, no entry remains for this object.
-				storage.DeleteEntry(storageIdentifier.ToShortGuid());
+				// The old entry is deleted before the new one is written, so if writing fails, no
+				// entry remains for this object.
+				await storage.DeleteEntry(storageIdentifier.ToShortGuid());
 			}
 
-			// Thing must implement ICanBePacked, or this cast throws InvalidCastException.
-			var packed = Packer.Pack((ICanBePacked)Thing, packingContext);
-			var formatted = packingContext.Formatter.Format(packed, packingContext.Writer);
-
 			var guid = Guid.NewGuid();
-		    storage.WriteEntry(guid.ToShortGuid(), fileStream =>
-		    {
-                using (var streamWriter = new StreamWriter(fileStream, Encoding.UTF8))
-                {
-                    packingContext.Writer.WriteStream(formatted, streamWriter);
-                }
-            });
+			// Thing must implement ITypeConvertable, or this cast throws InvalidCastException.
+			await storage.WriteEntry(guid.ToShortGuid(), async fileStream =>
+			{
+				using (var streamWriter = new StreamWriter(fileStream, Encoding.UTF8))
+				{
+					await packingContext.Writer.WriteManual((ITypeConvertable)Thing, streamWriter, packingContext);
+				}
+			});
 
 			// Set only after a successful write, so a failed write leaves storageIdentifier
 			// pointing at the deleted entry.
@@ -87,14 +83,14 @@ namespace ElbeRix.Framework.Storage
 			return storageIdentifier;
 		}
 
-		public Guid StoreIfNeeded(Guid masterKey, IPersistentStorage storage, PackingContext packingContext)
+		public async ValueTask<Guid> StoreIfNeeded(Guid masterKey, IPersistentStorage storage, PackingContext packingContext)
 		{
 			// Once stored, returns the existing id without repacking, so later changes to Thing
 			// are not saved.
 			if (storageIdentifier != Guid.Empty)
 				return storageIdentifier;
 
-			return Store(masterKey, storage, packingContext);
+			return await Store(masterKey, storage, packingContext);
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using ElbeRix.Flow.Engine.Runtime;
+using ElbeRix.Flow.Engine.Runtime.Data.SQLite.Platform;
 using ElbeRix.Flow.Engine.TypeConverters;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Serialization;
@@ -25,6 +26,19 @@ public class ClientContext : IClientContext
 
     public ClientType ClientType { get; }
     public Writer Writer { get; }
+
+    /// <summary>
+    /// This context packs with the manual converters only, so it has no formatter or type
+    /// resolver, as the packing contexts it creates have none.
+    /// </summary>
+    public Formatter Formatter => null;
+
+    public IUnpackingTypeResolver TypeResolver => null;
+
+    /// <summary>
+    /// Given by the host that opens SQLite tables; null when the host has none.
+    /// </summary>
+    public ISQLitePlatform SQLitePlatform { get; init; }
 
     /// <summary>
     /// The delegate runs on every read, so a changed language shows up at once. The code is

@@ -6,7 +6,6 @@ using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Flow.Engine.TypeConverters;
 using ElbeRix.Flow.Engine.Values;
 using ElbeRix.Framework.Serialization;
-using ElbeRix.Framework.Serialization.Extensions;
 using ElbeRix.Framework.Serialization.Manual;
 
 namespace ElbeRix.Flow.Engine.Extensions;

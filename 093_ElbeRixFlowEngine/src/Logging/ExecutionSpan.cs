@@ -1,7 +1,6 @@
 using Client.Glossary;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Engine.Runtime.State;
-using ElbeRix.Flow.Engine.Runtime.Walk;
 using ElbeRix.Framework.Util;
 using Telemetry;
 

@@ -1,5 +1,5 @@
 using ElbeRix.Flow.Engine.Model;
-using ElbeRix.Flow.Engine.Runtime.Walk;
+using ElbeRix.Flow.Engine.Runtime;
 
 namespace ElbeRix.Flow.Engine.Logging;
 

@@ -1,9 +1,11 @@
-using ElbeRix.Flow.Communication.DataModel;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Flow.Engine.Runtime.Step;
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
+using ElbeRix.Flow.Engine.Context;
+using ElbeRix.Flow.Engine.Runtime;
 
 namespace ElbeRix.Flow.Engine.Model
 {
@@ -11,7 +13,7 @@ namespace ElbeRix.Flow.Engine.Model
     /// Workflow step that calls a reusable component by id. It passes ParameterExpression and names
     /// the variable that takes the result.
     /// </summary>
-    public class ComponentStep : SingleConnectionStep, ElbeRix.Framework.Serialization.ICanBePacked, ElbeRix.Framework.Serialization.ITypeConvertable
+    public class ComponentStep : SingleConnectionStep, ElbeRix.Framework.Serialization.ITypeConvertable
     {
         public ComponentStep(Guid componentId, Guid identity, string parameterExpression, string targetVariableName, Workflow workflow, IEnumerable<DataNode> dataSources)
             : base(workflow, identity, dataSources)
@@ -37,6 +39,11 @@ namespace ElbeRix.Flow.Engine.Model
         public Guid ComponentId { get; }
         public string ParameterExpression { get; }
         public string TargetVariableName { get; }
+
+        protected override Task<WorkflowStepInstance> CreateInstance(ITrinketSpace trinkets, IExecutionContext runtimeContext)
+        {
+            return Task.FromResult<WorkflowStepInstance>(new ComponentStepInstance(this));
+        }
 
         public override IEnumerable<string> GetNamesOfUsedVariables()
         {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Context;
-using ElbeRix.Flow.Engine.Context.Watching;
 using ElbeRix.Flow.Engine.Extensions;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Engine.Runtime.Step;

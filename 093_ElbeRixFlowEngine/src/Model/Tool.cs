@@ -1,4 +1,3 @@
-using ElbeRix.Flow.Engine.Utility.Serialization.Polymorphic.Translators;
 
 namespace ElbeRix.Flow.Engine.Model
 {

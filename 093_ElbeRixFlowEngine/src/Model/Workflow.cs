@@ -12,7 +12,6 @@ using ElbeRix.Framework;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Util;
 using ElbeRix.Flow.Engine.Runtime.Step;
-using ElbeRix.Flow.Engine.Runtime.User;
 
 namespace ElbeRix.Flow.Engine.Model
 {

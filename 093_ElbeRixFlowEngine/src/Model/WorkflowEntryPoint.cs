@@ -6,7 +6,6 @@ using ElbeRix.Flow.Engine.Model.Packed;
 using ElbeRix.Flow.Engine.Model.TypeConverters.Containers;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Engine.Runtime.Step;
-using ElbeRix.Flow.Engine.Runtime.User;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Serialization;
 using System.Threading.Tasks;

@@ -1,5 +1,4 @@
 using System;
-using ElbeRix.Flow.Engine.Model.Editor;
 using ElbeRix.Flow.Engine.Model.Packed;
 using ElbeRix.Flow.Engine.Model.TypeConverters.Containers;
 using ElbeRix.Framework.Serialization;

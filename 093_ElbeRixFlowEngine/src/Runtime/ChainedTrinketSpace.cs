@@ -4,9 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Runtime.Data;
-using ElbeRix.Flow.Engine.Runtime.Persistence;
 using ElbeRix.Flow.Engine.Runtime.Step;
-using ElbeRix.Flow.Engine.Runtime.Values;
 using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Engine.Runtime

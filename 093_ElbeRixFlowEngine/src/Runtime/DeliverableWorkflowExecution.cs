@@ -8,7 +8,6 @@ using ElbeRix.Flow.Engine.Extensions;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Flow.Engine.Runtime.Packed;
-using ElbeRix.Flow.Engine.Runtime.Serialization;
 using ElbeRix.Flow.Engine.Runtime.Step;
 using ElbeRix.Flow.Engine.Text;
 using ElbeRix.Framework.Serialization;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Model;
-using ElbeRix.Flow.Engine.Runtime.Persistence;
-using ElbeRix.Flow.Engine.Runtime.Values;
 
 namespace ElbeRix.Flow.Engine.Runtime
 {

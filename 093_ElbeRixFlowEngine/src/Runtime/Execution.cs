@@ -4,7 +4,6 @@ namespace ElbeRix.Flow.Engine.Runtime
     using System.Dynamic;
     using System.Linq;
     using System.Threading.Tasks;
-    using Communication.Model;
     using Context;
     using Data;
     using Model;

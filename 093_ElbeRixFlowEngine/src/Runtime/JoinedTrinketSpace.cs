@@ -4,7 +4,6 @@ namespace ElbeRix.Flow.Engine.Runtime
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
-    using Communication.Model;
     using Data;
     using Framework.Util;
 

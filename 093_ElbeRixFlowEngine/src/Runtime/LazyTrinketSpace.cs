@@ -3,7 +3,6 @@ namespace ElbeRix.Flow.Engine.Runtime
     using System;
     using System.Collections.Generic;
     using System.Threading.Tasks;
-    using Communication.Model;
     using Data;
 
     /// <summary>

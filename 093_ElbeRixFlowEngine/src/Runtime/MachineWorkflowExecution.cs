@@ -13,7 +13,6 @@ namespace ElbeRix.Flow.Engine.Runtime
     using State;
     using State.Extensions;
     using Communication;
-    using Communication.Model;
     using Model;
     using Scripting;
     using Trinket = Data.Trinket;

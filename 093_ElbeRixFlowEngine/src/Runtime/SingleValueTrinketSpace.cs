@@ -2,7 +2,6 @@ namespace ElbeRix.Flow.Engine.Runtime
 {
     using System.Collections.Generic;
     using System.Threading.Tasks;
-    using Communication.Model;
     using Data;
     using Framework.Util;
     using Model;

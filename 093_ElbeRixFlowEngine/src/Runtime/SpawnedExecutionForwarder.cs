@@ -5,7 +5,6 @@ using ElbeRix.Flow.Engine.Context;
 using ElbeRix.Flow.Engine.Extensions;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Runtime.Data;
-using ElbeRix.Flow.Engine.Runtime.Forwards;
 using ElbeRix.Flow.Engine.Runtime.Step;
 using ElbeRix.Flow.Engine.Text;
 using ElbeRix.Framework;

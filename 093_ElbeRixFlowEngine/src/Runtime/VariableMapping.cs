@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using ElbeRix.Flow.Engine.Scripting.Text;
 using ElbeRix.Flow.Engine.Text;
 using ElbeRix.Flow.Engine.Model.UI.Packed;
 using ElbeRix.Framework.Serialization;

@@ -9,7 +9,6 @@ using ElbeRix.Flow.Engine.Scripting;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Framework.Extensions;
 using ElbeRix.Framework.Util;
-using ElbeRix.Flow.Engine.Scripting.Text;
 
 namespace ElbeRix.Flow.Engine.Runtime
 {

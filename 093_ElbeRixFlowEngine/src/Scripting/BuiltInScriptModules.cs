@@ -2,7 +2,6 @@ using Engine.Scripting2;
 using Engine.Scripting2.Lib;
 using Engine.Scripting2.Runtime;
 using Engine.Scripting2.Typing;
-using ElbeRix.Framework.Serialization.Stream;
 
 namespace ElbeRix.Flow.Engine.Scripting;
 

@@ -1,7 +1,6 @@
 using Engine.Scripting2;
 using Engine.Scripting2.Runtime;
 using Engine.Scripting2.Typing;
-using ElbeRix.Framework.Logic;
 
 #nullable enable
 

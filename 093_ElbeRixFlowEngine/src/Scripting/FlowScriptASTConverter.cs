@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using ElbeRix.Flow.Engine.Scripting.Compilation;
+using ElbeRix.Flow.Engine.Scripting.Compilation.Nodes;
 using ElbeRix.Framework.Parsing;
 
 namespace ElbeRix.Flow.Engine.Scripting

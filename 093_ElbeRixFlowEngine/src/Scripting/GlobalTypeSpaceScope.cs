@@ -1,6 +1,8 @@
 using ElbeRix.Flow.Engine.Model;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
+using ElbeRix.Framework.Util;
 using ElbeRix.Flow.Engine.Scripting.Designtime;
 using ElbeRix.Flow.Engine.Model.Variables;
 
@@ -23,11 +25,17 @@ namespace ElbeRix.Flow.Engine.Scripting {
             return symbol.StartsWith("$") && symbol.Length > 1 && _typeSpace.ContainsType(symbol.Substring(1));
         }
 
-        protected override IValue ResolveVariableOnThisLevel(string symbol) {
+        protected override ValueTask<IValue> ResolveVariableOnThisLevel(string symbol) {
             // The leading "$" is removed, which relies on HasVariableOnThisLevel having matched
             // first.
             string typeName = symbol.Substring(1);
-            return new TypeValue(typeName, _typeSpace.ResolveType(typeName));
+            return new ValueTask<IValue>(new TypeValue(typeName, _typeSpace.ResolveType(typeName)));
+        }
+
+        protected override IMaybe<TypeValue> ResolveTypeOnThisLevel(string typeName) {
+            return _typeSpace.ContainsType(typeName)
+                ? new TypeValue(typeName, _typeSpace.ResolveType(typeName)).ToSome()
+                : Actually.No<TypeValue>();
         }
     }
 }

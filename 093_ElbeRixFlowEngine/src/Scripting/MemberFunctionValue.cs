@@ -1,4 +1,3 @@
-using ElbeRix.Flow.Communication.Scripting;
 
 namespace ElbeRix.Flow.Engine.Scripting
 {

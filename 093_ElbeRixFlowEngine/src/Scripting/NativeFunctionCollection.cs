@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime.Data;
 
@@ -19,18 +20,23 @@ namespace ElbeRix.Flow.Engine.Scripting
         /// Arguments that are not trinkets are dropped before the callback runs, so a callback must
         /// allow for a missing key.
         /// </summary>
-        public void Register(string name, string signature, Func<IDictionary<string, Trinket>, Trinket> execute)
+        public void Register(string name, string signature, Func<IReadOnlyDictionary<string, Trinket>, Trinket> execute)
+        {
+            Register(name, signature, args => new ValueTask<Trinket>(execute(args)));
+        }
+
+        public void Register(string name, string signature, Func<IReadOnlyDictionary<string, Trinket>, ValueTask<Trinket>> execute)
         {
             // Dictionary.Add throws if a name is registered twice.
             _functions.Add(
                 name, (NativeFunctionValue)new FuncNativeFunctionValue(signature,
-                    (args => execute(args.Where(p => p.Value.IsTrinket())
-                                            .ToDictionary(p => p.Key, p => p.Value.AsTrinket().Trinket)).ToIValue())));
+                    (async args => (await execute(args.Where(p => p.Value.IsTrinket())
+                                            .ToDictionary(p => p.Key, p => p.Value.AsTrinket().Trinket))).ToIValue())));
         }
 
-        public void Register(string name, string signature, Func<IDictionary<string, IValue>, IValue> execute)
+        public void Register(string name, string signature, Func<IReadOnlyDictionary<string, IValue>, ValueTask<IValue>> execute)
         {
-            _functions.Add(name, (NativeFunctionValue)new FuncNativeFunctionValue(signature, args => execute(args)));
+            _functions.Add(name, (NativeFunctionValue)new FuncNativeFunctionValue(signature, execute));
         }
 
         public void AddToScope(IMutableScope scope)

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 
 using ElbeRix.Framework.Parsing;
 using ElbeRix.Framework.Util;
@@ -16,7 +17,7 @@ using ElbeRix.Flow.Engine.Model.Variables;
 
 namespace ElbeRix.Flow.Engine.Scripting
 {
-	internal abstract class NativeFunctionValue : FunctionValue
+	public abstract class NativeFunctionValue : FunctionValue
 	{
 		private readonly ParsedFunctionSignature _signature;
 		
@@ -36,7 +37,7 @@ namespace ElbeRix.Flow.Engine.Scripting
 		/// At runtime positional arguments are keyed by their parameter names, so the extern
 		/// callback looks arguments up by name.
 		/// </summary>
-		public override IValue Call(IEnumerable<IValue> arguments, IExpressionScope scope, ILiteralAdapter adapter)
+		public override async ValueTask<IValue> Call(IEnumerable<IValue> arguments, IExpressionScope scope, ILiteralAdapter adapter)
 		{
 			IValue r;
 			if (scope.IsRuntime)
@@ -47,16 +48,16 @@ namespace ElbeRix.Flow.Engine.Scripting
 				// Generic type arguments are resolved from the scope and added under their own
 				// names, so they must not clash with parameter names or Add throws.
 				foreach (var n in GenericTypeArgumentNames)
-					args.Add(n, scope.ResolveVariable(n));
+					args.Add(n, await scope.ResolveVariable(n));
 
-				r = Execute(args);
+				r = await Execute(args);
 			}
 			else
-				r = _signature.GetReturnValueOrNull(scope).IfNotNull(v => v.ToIValue()) ?? new UndefinedValue();
+				r = (await _signature.GetReturnValueOrNull(scope)).IfNotNull(v => v.ToIValue()) ?? new UndefinedValue();
 			return r;
 		}
 
-		protected abstract IValue Execute(IDictionary<string, IValue> args);
+		protected abstract ValueTask<IValue> Execute(IReadOnlyDictionary<string, IValue> args);
 
 		public override IEnumerable<string> GenericTypeArgumentNames
 		{

@@ -1,16 +1,16 @@
 using System.Linq;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Flow.Engine.Scripting.Compilation;
 using ElbeRix.Flow.Engine.Scripting.Compilation.Nodes.Program;
 using ElbeRix.Flow.Engine.Scripting.Designtime;
-using ElbeRix.Flow.Engine.Scripting.Core;
 using ElbeRix.Framework;
 
 namespace ElbeRix.Flow.Engine.Scripting
 {
-    internal class ParsedFunctionSignature : UserFunctionValueSignature
+    public class ParsedFunctionSignature : UserFunctionValueSignature
     {
         private const string SIMPLE_NAME = "$simple";
         private const string VOID_NAME = "$void";
@@ -24,10 +24,10 @@ namespace ElbeRix.Flow.Engine.Scripting
         /// $record, $simple and $void stand for types. First throws when the body has no return
         /// statement.
         /// </summary>
-        public WorkflowVariable GetReturnValueOrNull(IExpressionScope scope)
+        public async ValueTask<WorkflowVariable> GetReturnValueOrNull(IExpressionScope scope)
         {
             var returnScope = CreateScopeForReturnValue(scope);
-            var val = Node.Body.OfType<ReturnStatementNode>().First().ReturnValue.Evaluate(returnScope, new WorkflowVariableLiteralAdapter()).AsVariable().Variable;
+            var val = (await Node.Body.OfType<ReturnStatementNode>().First().ReturnValue.Evaluate(returnScope, new WorkflowVariableLiteralAdapter())).AsVariable().Variable;
             // A return of $void means the function gives back nothing, reported as null.
             if (val.Name == VOID_NAME)
                 return null;

@@ -1,7 +1,6 @@
 using ElbeRix.Flow.Engine.Scripting.Designtime;
 using ElbeRix.Flow.Engine.Scripting.Runtime;
 using ElbeRix.Flow.Engine.Model.Variables;
-using ElbeRix.Flow.Model.Variables;
 using ElbeRix.Framework.Json;
 using ElbeRix.Framework.Util;
 using System;

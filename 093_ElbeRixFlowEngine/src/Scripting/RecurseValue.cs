@@ -1,6 +1,5 @@
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Scripting.Compilation.Nodes;
-using ElbeRix.Flow.Model.Variables;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ElbeRix.Flow.Engine.Scripting.Compilation;
-using ElbeRix.Flow.Communication.Ddd;
 using ElbeRix.Framework.Json;
 using ElbeRix.Framework.Util;
 

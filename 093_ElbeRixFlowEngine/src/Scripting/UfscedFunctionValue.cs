@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Scripting.Compilation;
-using ElbeRix.Flow.Engine.Utilities;
 using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Engine.Scripting

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Scripting.Compilation;
 using ElbeRix.Flow.Engine.Scripting.Compilation.Nodes;
 using System.Linq;
-using ElbeRix.Flow.Engine.Utilities;
 
 namespace ElbeRix.Flow.Engine.Scripting
 {

@@ -1,4 +1,5 @@
 using System.Globalization;
+using Engine.Scripting2;
 using Engine.Scripting2.Runtime;
 using Engine.Scripting2.Typing;
 using ElbeRix.Flow.Engine.Runtime;

@@ -16,7 +16,7 @@ namespace ElbeRix.Flow.Engine.Model.TypeConverters
         private const string PARAMETER_EXPR_NAME = "p";
         private const string TARGET_VARIABLE_NAME = "t";
 
-        public ITypeConvertable FromJson(IJsonReader reader, PackingContext context)
+        public async ValueTask<ITypeConvertable> FromJson(IJsonReader reader, PackingContext context)
         {
             // Each layout change needs a new version number and its own reader. Any other version
             // throws, rather than being read with the wrong layout.
@@ -45,7 +45,7 @@ namespace ElbeRix.Flow.Engine.Model.TypeConverters
         /// Writes the version tag first, then the component fields, then the base step data.
         /// FromJsonV1 expects exactly this order.
         /// </summary>
-        public void ToJson(ITypeConvertable canBeparsed, IJsonWriter writer, PackingContext context)
+        public async ValueTask ToJson(ITypeConvertable canBeparsed, IJsonWriter writer, PackingContext context)
         {
             var component=(ComponentStep)canBeparsed;
             writer.WriteVersionTag(VERSION);
@@ -67,7 +67,7 @@ namespace ElbeRix.Flow.Engine.Model.TypeConverters
         private const string PRIO_NAME = "p";
         private const string TIMESTAMP_NAME = "t";
 
-        public ITypeConvertable FromJson(IJsonReader reader, PackingContext context)
+        public async ValueTask<ITypeConvertable> FromJson(IJsonReader reader, PackingContext context)
         {
             int version = reader.ReadVersionTag();
             if (version == VERSION)
@@ -89,7 +89,7 @@ namespace ElbeRix.Flow.Engine.Model.TypeConverters
                 reader.ReadKnownObject<Text.TemplateString>(TIMESTAMP_NAME, context));
         }
 
-        public void ToJson(ITypeConvertable canBeparsed, IJsonWriter writer, PackingContext context)
+        public async ValueTask ToJson(ITypeConvertable canBeparsed, IJsonWriter writer, PackingContext context)
         {
             var i=(InboxItemConfiguration) canBeparsed;
             writer.WriteVersionTag(VERSION);

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Threading.Tasks;
-using ElbeRix.Flow.Engine.Logic;
 using ElbeRix.Flow.Engine.Model.TypeConverters.Containers;
 using ElbeRix.Flow.Engine.Text;
 using ElbeRix.Framework.Serialization;

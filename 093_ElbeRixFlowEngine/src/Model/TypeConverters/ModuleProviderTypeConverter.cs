@@ -17,12 +17,12 @@ namespace ElbeRix.Flow.Engine.Model.TypeConverters
         /// <summary>
         /// Always throws NotSupportedException, so module providers cannot be unpacked.
         /// </summary>
-        public ITypeConvertable FromJson(IJsonReader reader, PackingContext context)
+        public async ValueTask<ITypeConvertable> FromJson(IJsonReader reader, PackingContext context)
         {
             throw new NotSupportedException("From part is not used in designer");
         }
 
-        public void ToJson(ITypeConvertable canBeParsed, IJsonWriter writer, PackingContext context)
+        public async ValueTask ToJson(ITypeConvertable canBeParsed, IJsonWriter writer, PackingContext context)
         {
             var moduleProvider = (ModuleProvider)canBeParsed;
             writer.WriteVersionTag(VERSION);

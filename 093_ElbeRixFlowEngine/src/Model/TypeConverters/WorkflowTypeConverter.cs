@@ -2,7 +2,6 @@ using ElbeRix.Flow.Engine.Model.TypeConverters.Containers;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Serialization.Manual;
-using ElbeRix.Framework.Serialization.Packing;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

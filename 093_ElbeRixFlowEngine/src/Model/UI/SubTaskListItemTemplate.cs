@@ -1,6 +1,5 @@
 using ElbeRix.Flow.Engine.Extensions;
 using ElbeRix.Flow.Engine.Model.UI.Packed;
-using ElbeRix.Flow.Engine.Model.UI.SmartMappers;
 using ElbeRix.Flow.Engine.Model.UI.TypeConverters.Containers;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime;

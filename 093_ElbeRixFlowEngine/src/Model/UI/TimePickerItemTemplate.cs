@@ -1,8 +1,6 @@
 using ElbeRix.Flow.Engine.Extensions;
 using ElbeRix.Flow.Engine.Model.UI.Packed;
-using ElbeRix.Flow.Engine.Model.UI.SmartMappers;
 using ElbeRix.Flow.Engine.Model.UI.TypeConverters.Containers;
-using ElbeRix.Flow.Engine.Model.Validation;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Engine.Runtime.Data;

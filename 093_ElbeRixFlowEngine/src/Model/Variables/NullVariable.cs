@@ -1,6 +1,4 @@
-using Engine.Scripting.Parsing;
 using ElbeRix.Flow.Engine.Runtime.Data;
-using ElbeRix.Flow.Engine.Runtime.Expressions;
 using System;
 
 namespace ElbeRix.Flow.Engine.Model.Variables

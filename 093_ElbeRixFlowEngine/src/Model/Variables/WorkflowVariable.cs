@@ -5,9 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using ElbeRix.Flow.Engine.Composition.Model;
-using ElbeRix.Flow.Engine.Composition.Traits;
-using ElbeRix.Flow.Engine.Quality;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Flow.Engine.Scripting;
 

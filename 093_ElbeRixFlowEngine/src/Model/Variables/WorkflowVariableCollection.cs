@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using ElbeRix.Flow.Engine.Quality;
 using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Engine.Model.Variables

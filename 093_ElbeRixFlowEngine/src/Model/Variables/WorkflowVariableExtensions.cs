@@ -1,7 +1,4 @@
 using System;
-using ElbeRix.Flow.Engine.Composition.Traits;
-using ElbeRix.Flow.Engine.Quality;
-using ElbeRix.Flow.Engine.Runtime.States;
 using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Engine.Model.Variables

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using ElbeRix.Flow.Engine.Collections;
 
 namespace ElbeRix.Flow.Engine.Runtime.Data
 {

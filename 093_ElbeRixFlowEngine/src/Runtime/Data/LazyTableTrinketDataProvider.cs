@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using ElbeRix.Framework;
 
 namespace ElbeRix.Flow.Engine.Runtime.Data
@@ -31,18 +32,18 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 
 		/// <summary>Find the treasures in a data provider.</summary>
 		/// <returns>The treasures found.</returns>
-		public IEnumerable<Treasure> FindTreasures()
+		public IAsyncEnumerable<Treasure> FindTreasures()
 		{ return _readerFunc().FindTreasures(); }
 
 		/// <summary>The cardinality of this data provider.</summary>
 		/// <returns>The cardinality</returns>
-		public int GetCardinality()
-		{ return _readerFunc().ToIndexEnumerable().Count(); }
+		public async ValueTask<int> GetCardinality()
+		{ return await _readerFunc().ToRowEnumerable().CountAsync(); }
 
 		/// <summary>Get a reader for this data provider.</summary>
 		/// <returns>The reader</returns>
-		public ITableTrinketReader GetReader()
-		{ return _readerFunc(); }
+		public ValueTask<ITableTrinketReader> GetReader()
+		{ return new ValueTask<ITableTrinketReader>(_readerFunc()); }
 
 		/// <summary>
 		/// Does this table Trinket data provider support random access via index?
@@ -54,7 +55,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 		/// <summary>Find the trinkets at an index in this data provider.</summary>
 		/// <param name="index">The index</param>
 		/// <returns>The trinkets</returns>
-		public IEnumerable<Trinket> TrinketsAt(int index)
-		{ return _readerFunc().ToRowEnumerable().ElementAt(index); }
+		public async ValueTask<IEnumerable<Trinket>> TrinketsAt(int index)
+		{ return await _readerFunc().ToRowEnumerable().ElementAtAsync(index); }
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using ElbeRix.Framework;
 
 namespace ElbeRix.Flow.Engine.Runtime.Data
@@ -17,9 +18,9 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 						select x).ToDictionary(x => x.Index, x => x.Field);
 		}
 
-		public override bool Read()
+		public override async ValueTask<bool> Read()
 		{
-			if (base.Read())
+			if (await base.Read())
 			{
 				this._hasRead = true;
 				// Clears the cached row so the next access maps the new current row rather than

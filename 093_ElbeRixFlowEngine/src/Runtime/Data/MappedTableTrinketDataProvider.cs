@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using ElbeRix.Framework;
 
 namespace ElbeRix.Flow.Engine.Runtime.Data
@@ -29,9 +30,19 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 			return false;
 		}
 
-		public override ITableTrinketReader GetReader()
+		public override int GetDepth()
 		{
-			var inner = base.GetReader();
+			if (!(Inner is SecondaryTableTrinketDataProvider provider))
+			{
+				return 1;
+			}
+
+			return provider.GetDepth() + 1;
+		}
+
+		public override async ValueTask<ITableTrinketReader> GetReader()
+		{
+			var inner = await base.GetReader();
 			// A new scope is built for each reader, so mapped rows never share state across
 			// readers.
 			var scope = ScopeFunc(inner);

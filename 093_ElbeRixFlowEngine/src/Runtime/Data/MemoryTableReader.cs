@@ -1,4 +1,3 @@
-using ElbeRix.Flow.Engine.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

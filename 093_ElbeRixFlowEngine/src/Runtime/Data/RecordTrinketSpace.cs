@@ -3,8 +3,6 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using ElbeRix.Flow.Engine.Scripting;
 using ElbeRix.Framework.Util;
-using ElbeRix.Flow.Engine.Runtime.Data.Debugging;
-using ElbeRix.Flow.Engine.Runtime.Data.Memory;
 using ElbeRix.Flow.Engine.Runtime.Data.SQLite;
 
 namespace ElbeRix.Flow.Engine.Runtime.Data

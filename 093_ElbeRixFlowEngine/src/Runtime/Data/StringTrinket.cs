@@ -1,6 +1,7 @@
 using System;
 
 using ElbeRix.Flow.Engine.Model.Variables;
+using ElbeRix.Framework.Json.JsonWrappers;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Flow.Engine.Runtime.Data.Packed;
 
@@ -10,6 +11,14 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
     {
         static StringTrinket empty = new StringTrinket("");
         public static StringTrinket Empty { get { return empty; } }
+
+        /// <summary>
+        /// An empty value gives the shared Empty instance; null throws as the constructor does.
+        /// </summary>
+        public static StringTrinket Create(string value)
+        {
+            return value == "" ? Empty : new StringTrinket(value);
+        }
 
         public StringTrinket(string value)
         {
@@ -27,6 +36,26 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
             return Value;
         }
         public string Value { get; private set; }
+
+        public override T Accept<T>(ITrinketVisitor<T> visitor)
+        {
+            return visitor.Visit(this);
+        }
+
+        public override bool TryParseDateTime(out DateTimeTrinket dateTime)
+        {
+            return DateTimeTrinket.TryParse(Value, out dateTime);
+        }
+
+        public override bool TryParseNumber(out NumericTrinket numeric)
+        {
+            return NumericTrinket.TryParse(Value, out numeric);
+        }
+
+        public override void WriteValue(JsonWriterWrapper writer)
+        {
+            writer.WriteValue(Value);
+        }
         public override int CompareTo(object obj)
         {
             string lhs = ToString();

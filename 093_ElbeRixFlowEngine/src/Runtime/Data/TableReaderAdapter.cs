@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace ElbeRix.Flow.Engine.Runtime.Data
 {
@@ -47,7 +48,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
             Inner = null;
         }
 
-        public virtual bool Read()
+        public virtual ValueTask<bool> Read()
         {
             return Inner.Read();
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Model.Variables;
 
 namespace ElbeRix.Flow.Engine.Runtime.Data
@@ -15,7 +16,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
         /// Field names are copied to an array at construction, so later changes to the source
         /// sequence are not seen.
         /// </summary>
-        public TableReaderTrinketSpace(ITableTrinketReader reader, IEnumerable<string> fieldNames, ITrinketSpace parentScopeOrNull)
+        public TableReaderTrinketSpace(ITableTrinketReader reader, IEnumerable<string> fieldNames, ITrinketSpace parentScopeOrNull = null)
         {
             this.reader = reader;
             this.fieldNames = fieldNames.ToArray();
@@ -44,17 +45,29 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
             return false;
         }
 
-        public Trinket Read(string name)
+        public ValueTask<Trinket> Read(string name)
         {
             // Fields of the current row take precedence over parent names with the same name; the
             // value is read from whatever row the reader is on now.
             if (fieldNames.Contains(name))
-                return reader[name];
+                return new ValueTask<Trinket>(reader[name]);
             else if (parentScope != null)
                 return parentScope.Read(name);
 
             // Thrown only when the name is in neither the fields nor any parent.
             throw new TrinketNotFoundException(name);
+        }
+
+        public bool TryRead(string name, out ValueTask<Trinket> task)
+        {
+            if (Contains(name))
+            {
+                task = Read(name);
+                return true;
+            }
+
+            task = default;
+            return false;
         }
     }
 }

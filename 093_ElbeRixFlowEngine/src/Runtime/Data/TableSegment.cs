@@ -6,7 +6,6 @@ using ElbeRix.Framework.Serialization;
 
 using ElbeRix.Flow.Engine.Runtime.Data.Packed;
 
-using ElbeRix.Peripher.Common;
 
 namespace ElbeRix.Flow.Engine.Runtime.Data
 {

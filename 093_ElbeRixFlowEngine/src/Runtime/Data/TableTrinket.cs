@@ -3,20 +3,16 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
 using System.Collections;
+using System.Threading.Tasks;
 
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Framework;
-using ElbeRix.Framework.Diagnostics;
 using ElbeRix.Framework.Serialization;
 
-using ElbeRix.Flow.Engine.Runtime.Data.Serialized;
 using ElbeRix.Flow.Engine.Runtime.Data.Packed;
 
-using ElbeRix.Framework.IO;
-using ElbeRix.Flow.Engine.Runtime.Data.Serialized.DataTable;
 using ElbeRix.Framework.Util;
 
-using ElbeRix.Peripher.Common;
 using ElbeRix.Flow.Engine;
 
 namespace ElbeRix.Flow.Engine.Runtime.Data
@@ -37,18 +33,23 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
             return Empty(Enumerable.Empty<string>());
         }
 
-        public override WorkflowVariable ToVariable(string name)
+        public override T Accept<T>(ITrinketVisitor<T> visitor)
+        {
+            return visitor.Visit(this);
+        }
+
+        public override async ValueTask<WorkflowVariable> ToVariable(string name)
         {
             // With at least one row, the column types come from the first record; otherwise only
             // the field names are known.
-            if (provider.GetCardinality() > 0)
+            if (await provider.GetCardinality() > 0)
             {
-                return new TableVariable(name, GetRecord(0).ToVariable("_").AsComplex().ComplexContents);
+                return new TableVariable(name, (await (await GetRecord(0)).ToVariable("_")).AsComplex().ComplexContents);
             }
             return new TableVariable(name, FieldNames);
         }
 
-        public override IEnumerable<Treasure> FindTreasures()
+        public override IAsyncEnumerable<Treasure> FindTreasures()
         {
             return provider.FindTreasures();
         }
@@ -70,7 +71,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 
         public IEnumerable<string> FieldNames { get { return provider.FieldNames; } }
 
-        public ITableTrinketReader GetReader()
+        public ValueTask<ITableTrinketReader> GetReader()
         {
             return provider.GetReader();
         }
@@ -79,30 +80,30 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
         /// Without random access the whole table is scanned once and the selected rows are copied
         /// into memory before the reader closes.
         /// </summary>
-        public TableTrinket GetRecords(IEnumerable<int> indices)
+        public async ValueTask<TableTrinket> GetRecords(IEnumerable<int> indices)
         {
             IEnumerable<IEnumerable<Trinket>> records = null;
 
             if (provider.SupportsRandomAccess())
             {
-                records = indices.Select(i => Provider.TrinketsAt(i));
+                records = await indices.ToAsyncEnumerable().SelectAwait(i => Provider.TrinketsAt(i)).ToArrayAsync();
             }
             else {
-                using (var reader = provider.GetReader())
-                    records = reader.ToRowEnumerable().ElementsAt(indices).ToArray();
+                using (var reader = await provider.GetReader())
+                    records = await reader.ToRowEnumerable().ElementsAtAsync(indices).ToArrayAsync();
             }
 
             TableTrinket rtn = new TableTrinket(new MemoryTableTrinketDataProvider(FieldNames, records));
             return rtn;
         }
 
-        public RecordTrinket GetRecord(int index)
+        public async ValueTask<RecordTrinket> GetRecord(int index)
         {
             if (provider.SupportsRandomAccess())
-                return new RecordTrinket(FieldNames, provider.TrinketsAt(index));
+                return new RecordTrinket(FieldNames, await provider.TrinketsAt(index));
 
-            using (var reader = provider.GetReader())
-                return new RecordTrinket(FieldNames, reader.ToRowEnumerable().ElementAt(index));
+            using (var reader = await provider.GetReader())
+                return new RecordTrinket(FieldNames, await reader.ToRowEnumerable().ElementAtAsync(index));
         }
 
         public override object ToNativeType()
@@ -121,7 +122,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
         {
             // A provider that cannot pack itself is first copied into memory, so packing such a
             // table reads every row.
-            var packable = provider as ICanBePacked ?? MemoryTableTrinketDataProvider.FromReader(provider.GetReader(), FieldNames);
+            var packable = provider as ICanBePacked ?? Task.Run(async () => await MemoryTableTrinketDataProvider.FromReader(await provider.GetReader(), FieldNames)).GetAwaiter().GetResult();
             return new PackedTableTrinket { DataProvider = packingContext.Pack(packable) };
         }
 

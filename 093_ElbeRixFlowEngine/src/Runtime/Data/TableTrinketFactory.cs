@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Runtime.Data.Packed;
 using ElbeRix.Flow.Engine.Runtime.Data.SQLite;
 using ElbeRix.Flow.Engine.Runtime.Data.SQLite.Platform;
@@ -50,41 +51,41 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 			return new TableTrinketFactory(Strategy.StoreInMemory, null, null, null);
 		}
 
-		public TableTrinket CreateTableTrinket(ITableTrinketReader reader, IComplexContents rowContents)
+		public async ValueTask<TableTrinket> CreateTableTrinket(ITableTrinketReader reader, IComplexContents rowContents)
 		{
 			// The in-memory strategy has no treasurer, so it must be checked first and never reach
 			// the disk paths.
 			if (strategy == Strategy.StoreInMemory)
-				return new TableTrinket(MakeInMemoryProvider(reader, rowContents.Members.Keys));
+				return new TableTrinket(await MakeInMemoryProvider(reader, rowContents.Members.Keys));
 			// SQLite is used only when the row type allows it, a platform was given and the
 			// treasurer can expose disk paths; otherwise rows are paged to disk.
 			if (SQLiteTableProvider.IsSupported(rowContents) && sqlitePlatform != null && treasurer.CanGetDiskPaths())
-				return new TableTrinket(MakeSQLiteProvider(reader, rowContents));
-			return new TableTrinket(MakeOnDiskProvider(reader, rowContents.Members.Keys));
+				return new TableTrinket(await MakeSQLiteProvider(reader, rowContents));
+			return new TableTrinket(await MakeOnDiskProvider(reader, rowContents.Members.Keys));
 		}
 
 		/// <summary>
 		/// Without a row type SQLite support cannot be checked, so this overload never uses SQLite.
 		/// </summary>
-		public TableTrinket CreateTableTrinket(ITableTrinketReader reader, IEnumerable<string> fieldOrder)
+		public async ValueTask<TableTrinket> CreateTableTrinket(ITableTrinketReader reader, IEnumerable<string> fieldOrder)
 		{
 			if (strategy == Strategy.StoreInMemory)
-				return new TableTrinket(MakeInMemoryProvider(reader, fieldOrder));
-			return new TableTrinket(MakeOnDiskProvider(reader, fieldOrder));
+				return new TableTrinket(await MakeInMemoryProvider(reader, fieldOrder));
+			return new TableTrinket(await MakeOnDiskProvider(reader, fieldOrder));
 		}
 
-		ITableTrinketDataProvider MakeInMemoryProvider(ITableTrinketReader reader,
+		async ValueTask<ITableTrinketDataProvider> MakeInMemoryProvider(ITableTrinketReader reader,
 			IEnumerable<string> fieldOrder)
 		{
-			return MemoryTableTrinketDataProvider.FromReader(reader, fieldOrder);
+			return await MemoryTableTrinketDataProvider.FromReader(reader, fieldOrder);
 		}
 
-		ITableTrinketDataProvider MakeOnDiskProvider(ITableTrinketReader reader,
+		async ValueTask<ITableTrinketDataProvider> MakeOnDiskProvider(ITableTrinketReader reader,
 			IEnumerable<string> fieldOrder)
 		{
 			// Passing the in-memory limit as the fallback count keeps small tables in memory
 			// instead of writing a single page.
-			return TreasureTableTrinketDataProvider.FromReader(
+			return await TreasureTableTrinketDataProvider.FromReader(
 				reader,
 				fieldOrder,
 				treasurer,
@@ -94,18 +95,18 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 				rows => new MemoryTableTrinketDataProvider(fieldOrder, rows));
 		}
 
-		ITableTrinketDataProvider MakeSQLiteProvider(ITableTrinketReader reader, IComplexContents rowType)
+		async ValueTask<ITableTrinketDataProvider> MakeSQLiteProvider(ITableTrinketReader reader, IComplexContents rowType)
 		{
 			// Reads at most the limit of rows first, so a small table never touches SQLite.
 			var limitedReader = LimitedTableTrinketDataProvider.CreateLimitedReader(reader, IN_MEMORY_TABLE_MAX_COUNT);
-			var inMemProvider = MemoryTableTrinketDataProvider.FromReader(limitedReader, rowType.Members.Keys);
+			var inMemProvider = await MemoryTableTrinketDataProvider.FromReader(limitedReader, rowType.Members.Keys);
 			// Reaching the limit means more rows may follow; the buffered rows are put back in
 			// front of the rest of the reader so none are lost.
-			if (inMemProvider.GetCardinality() >= IN_MEMORY_TABLE_MAX_COUNT)
+			if (await inMemProvider.GetCardinality() >= IN_MEMORY_TABLE_MAX_COUNT)
 			{
-				reader = ConcatenatedTableTrinketDataProvider.CreateConcatenatedReader(inMemProvider.GetReader(),
+				reader = ConcatenatedTableTrinketDataProvider.CreateConcatenatedReader(await inMemProvider.GetReader(),
 					reader);
-				return SQLiteTableProvider.FromReader(reader, rowType, treasurer, sqlitePlatform);
+				return await SQLiteTableProvider.FromReader(reader, rowType, treasurer, sqlitePlatform);
 			}
 			else
 			{

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime.Data.Packed;
-using ElbeRix.Flow.Engine.Runtime.Formatting;
 
 namespace ElbeRix.Flow.Engine.Runtime.Data
 {

@@ -1,7 +1,6 @@
 using System;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime.Data.TypeConverters;
-using ElbeRix.Flow.Engine.Runtime.Formatting;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Linq;

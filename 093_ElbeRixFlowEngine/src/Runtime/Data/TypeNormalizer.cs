@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Model.Variables;
-using ElbeRix.Flow.Engine.Runtime.Formatting;
 using ElbeRix.Flow.Engine.Scripting;
 using ElbeRix.Flow.Engine.Scripting.Compilation.Nodes;
 using ElbeRix.Flow.Engine.Scripting.Runtime;

@@ -1,3 +1,4 @@
+using Client.Glossary;
 using Engine.Scripting2;
 using ElbeRix.Flow.Engine.Context;
 using ElbeRix.Flow.Engine.Model;

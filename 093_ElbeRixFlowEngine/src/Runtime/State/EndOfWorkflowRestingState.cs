@@ -7,8 +7,6 @@ namespace ElbeRix.Flow.Engine.Runtime.State
     using Extensions;
     using ElbeRix.Flow.Engine.Runtime.State.Packed;
     using ElbeRix.Flow.Engine.Runtime.Step;
-    using ElbeRix.Flow.Engine.Runtime.Step.States.Ending;
-    using ElbeRix.Flow.Engine.Service.Deployed.Core;
     using ElbeRix.Framework.Serialization;
 
     /// <summary>

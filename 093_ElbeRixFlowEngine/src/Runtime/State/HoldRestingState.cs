@@ -9,7 +9,6 @@ using ElbeRix.Flow.Engine.Runtime.State.TypeConverters;
 using ElbeRix.Flow.Engine.Runtime.Step;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Serialization;
-using ElbeRix.Framework.Serialization.Manual.Types;
 using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Engine.Runtime.State

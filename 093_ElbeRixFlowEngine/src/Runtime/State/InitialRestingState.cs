@@ -4,7 +4,6 @@ using ElbeRix.Flow.Engine.Runtime.State.Packed;
 using ElbeRix.Flow.Engine.Runtime.State.TypeConverters;
 using ElbeRix.Flow.Engine.Runtime.Step;
 using ElbeRix.Framework.Serialization;
-using ElbeRix.Framework.Serialization.Manual.Types;
 using ElbeRix.Framework.Util;
 using System;
 using System.Linq;

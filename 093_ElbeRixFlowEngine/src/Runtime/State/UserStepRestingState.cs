@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Engine.Scripting2;
 using ElbeRix.Flow.Engine.Context;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Model.Triggers;

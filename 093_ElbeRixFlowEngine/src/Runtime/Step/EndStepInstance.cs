@@ -11,7 +11,6 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
     using ElbeRix.Flow.Engine.Runtime.Data;
     using ElbeRix.Flow.Engine.Runtime.Step.Packed;
     using ElbeRix.Flow.Engine.Runtime.Step.TypeConverters;
-    using ElbeRix.Flow.Engine.Runtime.Variables;
 
     /// <summary>
     /// Step instance that ends a workflow, holding its result and, optionally, the workflow to

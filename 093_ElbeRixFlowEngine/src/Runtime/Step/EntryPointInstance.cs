@@ -4,7 +4,6 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
     using Framework.Diagnostic;
     using Framework.Serialization;
     using Model;
-    using Typing;
     using ElbeRix.Flow.Engine.Context;
     using ElbeRix.Flow.Engine.Runtime.Data;
     using ElbeRix.Flow.Engine.Runtime.Step.Packed;

@@ -1,10 +1,8 @@
 using ElbeRix.Flow.Communication;
 using ElbeRix.Flow.Engine.Context;
-using ElbeRix.Flow.Engine.Exception;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Model.Machine;
 using ElbeRix.Flow.Engine.Runtime.Data;
-using ElbeRix.Flow.Engine.Runtime.FileRepository;
 using ElbeRix.Flow.Engine.Runtime.Step.Packed;
 using ElbeRix.Flow.Engine.Runtime.Step.TypeConverters;
 using ElbeRix.Flow.Engine.Scripting;

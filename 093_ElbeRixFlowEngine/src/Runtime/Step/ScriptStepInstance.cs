@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Scripting;
 using ElbeRix.Framework.Diagnostic;
 using ElbeRix.Flow.Engine.Context;
-using ElbeRix.Flow.Engine.Exception;
 using ElbeRix.Flow.Engine.Scripting.Runtime;
 using ElbeRix.Flow.Engine.Model.Variables;
 using System.Collections.Generic;

@@ -25,7 +25,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
 
 		public new SingleConnectionStep Step => (SingleConnectionStep) base.Step;
 
-		protected internal override async Task<WorkflowTransitionOrFailure> Next(ITrinketSpace trinkets,
+		internal override async Task<WorkflowTransitionOrFailure> Next(ITrinketSpace trinkets,
 			IExecutionContext context, IReadOnlyExecutionNeighborhood neighborhood,
 			IEnumerable<WorkflowStepInstance> trail, CreationType creationType, TimeMeasurement measurement)
 		{

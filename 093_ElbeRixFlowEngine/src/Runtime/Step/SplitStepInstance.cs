@@ -24,7 +24,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
 
 		protected SplitStep SplitStep => (SplitStep) Step;
 
-		protected internal override async Task<WorkflowTransitionOrFailure> Next(ITrinketSpace trinkets,
+		internal override async Task<WorkflowTransitionOrFailure> Next(ITrinketSpace trinkets,
 			IExecutionContext context, IReadOnlyExecutionNeighborhood neighborhood,
 			IEnumerable<WorkflowStepInstance> trail, CreationType creationType, TimeMeasurement measurement)
 		{

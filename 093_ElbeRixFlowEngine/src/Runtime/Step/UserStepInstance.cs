@@ -11,7 +11,6 @@ using ElbeRix.Flow.Engine.Runtime.UI;
 using ElbeRix.Framework.Diagnostic;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Util;
-using ElbeRix.Framework.Util.Extensions;
 
 namespace ElbeRix.Flow.Engine.Runtime.Step
 {

@@ -55,6 +55,10 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
 
 		public virtual bool KeepWhenDelivering => false;
 
+		internal virtual bool ShouldRetainInRestingTrail() => false;
+
+		internal virtual bool ShouldRetainDuringConsolidation() => false;
+
 		/// <summary>
 		/// Restore path: the chained constructor first assigns a fresh identity and the current
 		/// time, and both are then overwritten from the container.

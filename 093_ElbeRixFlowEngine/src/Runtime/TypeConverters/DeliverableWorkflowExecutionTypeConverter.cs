@@ -1,4 +1,3 @@
-using ElbeRix.Flow.Communication.Entities;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Serialization.Manual;
 using System.Threading.Tasks;

@@ -1,4 +1,3 @@
-using ElbeRix.Flow.Engine.Model.Language;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Serialization.Manual;
 using System.Linq;

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using ElbeRix.Flow.Engine.Runtime.Data;
-using ElbeRix.Flow.Engine.Runtime.UI.Containers;
 using ElbeRix.Flow.Engine.Runtime.UI.Packed;
 using ElbeRix.Flow.Engine.Runtime.UI.TypeConverters.Containers;
 using ElbeRix.Flow.Engine.Text;

@@ -1,7 +1,6 @@
 using ElbeRix.Flow.Engine.Context;
 using ElbeRix.Flow.Engine.Model.UI;
 using ElbeRix.Flow.Engine.Runtime.Data;
-using ElbeRix.Flow.Engine.Runtime.UI.Gems;
 using ElbeRix.Flow.Engine.Runtime.UI.Grid;
 using ElbeRix.Flow.Engine.Runtime.UI.Grid.TypeConverters;
 using ElbeRix.Flow.Engine.Runtime.UI.Grid.TypeConverters.Containers;
@@ -10,7 +9,6 @@ using ElbeRix.Flow.Engine.Runtime.UI.TypeConverters;
 using ElbeRix.Flow.Engine.Runtime.UI.TypeConverters.Containers;
 using ElbeRix.Flow.Engine.Text;
 using ElbeRix.Framework;
-using ElbeRix.Framework.Data;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Serialization.Manual;
 using ElbeRix.Framework.Util;

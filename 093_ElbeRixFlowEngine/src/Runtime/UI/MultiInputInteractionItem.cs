@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Flow.Engine.Model.UI;
-using ElbeRix.Flow.Engine.UI.Packed;
 using ElbeRix.Flow.Engine.Runtime.UI.Packed;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Flow.Engine.Context;

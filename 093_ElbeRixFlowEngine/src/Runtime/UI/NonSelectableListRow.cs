@@ -1,4 +1,3 @@
-using ElbeRix.Flow.Engine.UI;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Flow.Engine.Runtime.UI.Packed;

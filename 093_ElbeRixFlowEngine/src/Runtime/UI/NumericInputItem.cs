@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using System.Threading.Tasks;
-using ElbeRix.Flow.Engine.UI;
 using ElbeRix.Flow.Engine.Model.UI;
-using ElbeRix.Flow.Engine.UI.Packed;
 using ElbeRix.Flow.Engine.Runtime.UI.Packed;
 using ElbeRix.Flow.Engine.Context;
 using ElbeRix.Framework.Serialization;

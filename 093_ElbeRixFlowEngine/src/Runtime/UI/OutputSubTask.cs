@@ -1,7 +1,5 @@
 using ElbeRix.Flow.Engine.Runtime.Data;
 using System.Threading.Tasks;
-using ElbeRix.Flow.Engine.UI;
-using ElbeRix.Flow.Engine.UI.Packed;
 using ElbeRix.Flow.Engine.Runtime.UI.Packed;
 using System.Collections.Generic;
 using System.Linq;

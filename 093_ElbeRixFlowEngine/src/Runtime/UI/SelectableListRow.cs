@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using System.Linq;
 using ElbeRix.Framework.Localization;
-using ElbeRix.Flow.Engine.UI;
-using ElbeRix.Flow.Engine.UI.Packed;
 using ElbeRix.Flow.Engine.Runtime.UI.Packed;
 using ElbeRix.Flow.Engine.Runtime.UI.TypeConverters.Containers;
 using ElbeRix.Flow.Engine.Context;
@@ -14,14 +12,6 @@ using ElbeRix.Framework.Serialization;
 namespace ElbeRix.Flow.Engine.Runtime.UI
 {
 
-    /// <summary>
-    /// Selection state is kept by the owner rather than by each row, so rows ask it by row index.
-    /// </summary>
-    public interface ISelectableListRowContainer
-    {
-        bool IsListRowSelected(int rowIndex);
-        void SetListRowSelected(int rowIndex,bool selected);
-    }
 
     /// <summary>
     /// A list row that can be selected and matched against barcode fields.

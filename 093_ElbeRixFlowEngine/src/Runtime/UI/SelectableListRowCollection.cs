@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ElbeRix.Framework.Serialization;
-using ElbeRix.Flow.Engine.UI;
-using ElbeRix.Flow.Engine.UI.Packed;
 using ElbeRix.Flow.Engine.Runtime.UI.Packed;
 using ElbeRix.Flow.Engine.Runtime.UI.TypeConverters.Containers;
 

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Context;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Flow.Engine.Runtime.UI.Packed;
-using ElbeRix.Flow.Engine.Errors;
 using ElbeRix.Flow.Engine.Runtime.UI.TypeConverters.Containers;
 using ElbeRix.Flow.Engine.Model.UI;
 using ElbeRix.Framework.Serialization;

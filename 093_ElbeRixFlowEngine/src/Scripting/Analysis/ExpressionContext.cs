@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Runtime;
-using ElbeRix.Flow.Engine.Runtime.Values;
 using ElbeRix.Flow.Engine.Scripting.Compilation.Nodes;
-using ElbeRix.Flow.Engine.Scripting.Compilation.Parsing;
 using ElbeRix.Flow.Engine.Scripting.Designtime;
 using ElbeRix.Flow.Engine.Text;
 

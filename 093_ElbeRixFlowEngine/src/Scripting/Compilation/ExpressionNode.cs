@@ -6,9 +6,7 @@ using ElbeRix.Flow.Engine.Scripting.Analysis;
 using ElbeRix.Flow.Engine.Scripting.Designtime;
 using ElbeRix.Flow.Engine.Scripting.Runtime;
 using ElbeRix.Flow.Engine.Scripting.Translation;
-using ElbeRix.Flow.Engine.Service;
 using ElbeRix.Framework.Json;
-using ElbeRix.Framework.Json.Schema;
 
 namespace ElbeRix.Flow.Engine.Scripting.Compilation
 {

@@ -1,13 +1,11 @@
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Scripting.Compilation.Nodes;
 using ElbeRix.Flow.Engine.Scripting.Compilation.Nodes.Program;
-using ElbeRix.Flow.Engine.Scripting.Execution;
-using ElbeRix.Flow.Engine.Scripting.Execution.RuntimeValues;
 using ElbeRix.Framework.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static ElbeRix.Flow.Engine.Scripting.Compilation.Tokenizer;
+using static ElbeRix.Flow.Engine.Scripting.Tokenizer;
 using static ElbeRix.Framework.Util.Monads;
 
 namespace ElbeRix.Flow.Engine.Scripting.Compilation

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Scripting.Analysis;
 using ElbeRix.Flow.Engine.Scripting.Translation;
-using ElbeRix.Flow.Engine.Service;
 
 namespace ElbeRix.Flow.Engine.Scripting.Compilation
 {

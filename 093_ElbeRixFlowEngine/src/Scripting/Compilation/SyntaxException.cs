@@ -1,7 +1,7 @@
 namespace ElbeRix.Flow.Engine.Scripting.Compilation
 {
     using System;
-    using Tokenizer;
+    using static Tokenizer;
 
     /// <summary>
     /// Raised for expressions that are malformed or fail design-time checks. Token and Kind are

@@ -1,6 +1,6 @@
 namespace ElbeRix.Flow.Engine.Scripting.Compilation
 {
-    using Tokenizer;
+    using static Tokenizer;
 
     /// <summary>
     /// Syntax error raised when a variable name cannot be resolved. The message always quotes the

@@ -1,5 +1,4 @@
 using ElbeRix.Framework.Util;
-using ElbeRix.Flow.Engine.Model.TypeSystem.Native;
 using ElbeRix.Flow.Engine.Model.Variables;
 using System;
 using System.Collections.Generic;

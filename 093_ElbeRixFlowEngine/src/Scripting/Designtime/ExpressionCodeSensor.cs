@@ -1,5 +1,4 @@
 using ElbeRix.Flow.Engine.Model.Variables;
-using ElbeRix.Flow.Engine.Scripting.Parser;
 using System.Collections.Generic;
 
 

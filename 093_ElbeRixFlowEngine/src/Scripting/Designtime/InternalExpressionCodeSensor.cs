@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using ElbeRix.Flow.Engine.Model.Formulae;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Scripting.Compilation;
 using ElbeRix.Flow.Engine.Scripting.Compilation.Nodes;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Extensions;
-using ElbeRix.Flow.Engine.Model.Extensions;
-using ElbeRix.Flow.Engine.Model.Literals;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Flow.Engine.Scripting.Compilation;

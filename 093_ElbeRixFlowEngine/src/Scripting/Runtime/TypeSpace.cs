@@ -1,10 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Extensions;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Flow.Engine.Scripting;
 using ElbeRix.Framework.Json;
+using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Engine.Scripting.Runtime
 {
@@ -26,11 +28,18 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime
             return _typeSpace.ContainsType(symbol);
         }
 
-        protected override IValue ResolveVariableOnThisLevel(string symbol)
+        protected override ValueTask<IValue> ResolveVariableOnThisLevel(string symbol)
         {
             // A new value is built on every lookup; contents are derived lazily from the type
             // space.
-            return new TypeValue(symbol, new DerivedComplexContents(_typeSpace, symbol));
+            return new ValueTask<IValue>(new TypeValue(symbol, new DerivedComplexContents(_typeSpace, symbol)));
+        }
+
+        protected override IMaybe<TypeValue> ResolveTypeOnThisLevel(string typeName)
+        {
+            return _typeSpace.ContainsType(typeName)
+                ? new TypeValue(typeName, new DerivedComplexContents(_typeSpace, typeName)).ToSome()
+                : Actually.No<TypeValue>();
         }
     }
 
@@ -51,9 +60,14 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime
             return _values.ContainsKey(symbol);
         }
 
-        protected override IValue ResolveVariableOnThisLevel(string symbol)
+        protected override ValueTask<IValue> ResolveVariableOnThisLevel(string symbol)
         {
-            return _values[symbol];
+            return new ValueTask<IValue>(_values[symbol]);
+        }
+
+        protected override IMaybe<TypeValue> ResolveTypeOnThisLevel(string typeName)
+        {
+            return _values.TryGetValue(typeName, out var type) ? type.ToSome() : Actually.No<TypeValue>();
         }
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ElbeRix.Flow.Common;
 
 namespace ElbeRix.Flow.Engine.Scripting.Translation
 {

@@ -1,5 +1,4 @@
 using ElbeRix.Flow.Engine.Model.UI.TypeConverters.Containers;
-using ElbeRix.Flow.Engine.Serialization.Manual;
 using ElbeRix.Flow.Engine.Text;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Serialization;

@@ -1,8 +1,6 @@
 using System.Threading.Tasks;
 using ElbeRix.Framework;
-using ElbeRix.Framework.Exceptions;
 using ElbeRix.Framework.Serialization;
-using ElbeRix.Flow.Model.UI;
 using ElbeRix.Framework.Serialization.Manual;
 using ElbeRix.Framework.Util;
 using ElbeRix.Flow.Engine.Model.UI.TypeConverters.Containers;

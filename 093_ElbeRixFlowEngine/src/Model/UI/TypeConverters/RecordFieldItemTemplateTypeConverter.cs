@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using ElbeRix.Framework;
-using ElbeRix.Framework.Exceptions;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Serialization.Manual;
 using ElbeRix.Framework.Util;

@@ -91,8 +91,8 @@ class DiagnosticRestingStateTypeConverter : IJsonTypeConverter
         // A missing or malformed id gives None. Guid.TryParse returns false for null, so no
         // separate null check is needed.
         var stepIdMaybe = Guid.TryParse(stepId, out var guid)
-            ? new Maybe<Client.Glossary.StepId>(new Client.Glossary.StepId(guid))
-            : new None<Client.Glossary.StepId>();
+            ? new Maybe<global::Client.Glossary.StepId>(new global::Client.Glossary.StepId(guid))
+            : new None<global::Client.Glossary.StepId>();
         
         return new DiagnosticRestingState(identifier, failure, executionIdentifier, values, history, previousState, name, type, scriptMaybe, stepIdMaybe);
     }
@@ -126,7 +126,7 @@ class DiagnosticRestingStateTypeConverter : IJsonTypeConverter
             : Actually.No<StepType>();
         
         var scriptMaybe = script?.ToSome() ?? (IMaybe<string>)Actually.No<string>();
-        return new DiagnosticRestingState(identifier, failure, executionIdentifier, values, history, previousState, name, type, scriptMaybe, Actually.No<Client.Glossary.StepId>());
+        return new DiagnosticRestingState(identifier, failure, executionIdentifier, values, history, previousState, name, type, scriptMaybe, Actually.No<global::Client.Glossary.StepId>());
     }
     
     [ExcludeFromCodeCoverage]
@@ -156,7 +156,7 @@ class DiagnosticRestingStateTypeConverter : IJsonTypeConverter
             ? ((StepType)stepTypeId).ToSome()
             : Actually.No<StepType>();
         
-        return new DiagnosticRestingState(identifier, failure, executionIdentifier, values, history, previousState, name, type, Actually.No<string>(), Actually.No<Client.Glossary.StepId>());
+        return new DiagnosticRestingState(identifier, failure, executionIdentifier, values, history, previousState, name, type, Actually.No<string>(), Actually.No<global::Client.Glossary.StepId>());
     }
 
     [ExcludeFromCodeCoverage]
@@ -183,7 +183,7 @@ class DiagnosticRestingStateTypeConverter : IJsonTypeConverter
         var previousState = parent.PreviousOrNull;
         var name = nextStepName == null ? Actually.No<string>() : nextStepName.ToSome();
 
-        return new DiagnosticRestingState(identifier, failure, executionIdentifier, values, history, previousState, name, Actually.No<StepType>(), Actually.No<string>(), Actually.No<Client.Glossary.StepId>());
+        return new DiagnosticRestingState(identifier, failure, executionIdentifier, values, history, previousState, name, Actually.No<StepType>(), Actually.No<string>(), Actually.No<global::Client.Glossary.StepId>());
     }
 
     [ExcludeFromCodeCoverage]
@@ -207,7 +207,7 @@ class DiagnosticRestingStateTypeConverter : IJsonTypeConverter
         var history = parent.Trail.ToArray();
         var previousState = parent.PreviousOrNull;
 
-        return new DiagnosticRestingState(identifier, failure, executionIdentifier, values, history, previousState, Actually.No<string>(), Actually.No<StepType>(), Actually.No<string>(), Actually.No<Client.Glossary.StepId>());
+        return new DiagnosticRestingState(identifier, failure, executionIdentifier, values, history, previousState, Actually.No<string>(), Actually.No<StepType>(), Actually.No<string>(), Actually.No<global::Client.Glossary.StepId>());
     }
 
     /// <summary>

@@ -11,7 +11,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step.TypeConverters {
         /// looked up in the workflow at the top of the packing context, so a workflow must be
         /// pushed first.
         /// </summary>
-        public ITypeConvertable FromJson(IJsonReader reader, PackingContext context) {
+        public async ValueTask<ITypeConvertable> FromJson(IJsonReader reader, PackingContext context) {
             
             reader.AssertVersionTag(VERSION);
             
@@ -21,7 +21,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step.TypeConverters {
             return new ComponentStepInstance(container, context, (ComponentStep)workflow.FindWorkflowStep(container.StepIdentity));
 
         }
-        public void ToJson(ITypeConvertable canBeparsed, IJsonWriter writer, PackingContext context) {
+        public async ValueTask ToJson(ITypeConvertable canBeparsed, IJsonWriter writer, PackingContext context) {
             var assertionStepInstance = (ComponentStepInstance)canBeparsed;
             // Writes the version tag, then only the parent state. The component id is not written,
             // because it is read back from the step definition on load.

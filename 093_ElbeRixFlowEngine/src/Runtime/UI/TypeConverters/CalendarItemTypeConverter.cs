@@ -1,6 +1,5 @@
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Runtime.Data;
-using ElbeRix.Flow.Engine.Runtime.Execution;
 using ElbeRix.Flow.Engine.Runtime.UI.TypeConverters.Containers;
 using ElbeRix.Flow.Engine.Scripting;
 using ElbeRix.Flow.Engine.Text;

@@ -1,3 +1,4 @@
+using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Serialization.Manual;
 using ElbeRix.Flow.Engine.Runtime.UI.TypeConverters.Containers;
 using ElbeRix.Framework.Util;

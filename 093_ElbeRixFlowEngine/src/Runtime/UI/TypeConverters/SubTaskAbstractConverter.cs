@@ -3,7 +3,6 @@ using ElbeRix.Framework.Serialization.Manual;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using ElbeRix.Flow.Engine.Model.Mappings;
 using ElbeRix.Framework.Serialization;
 
 namespace ElbeRix.Flow.Engine.Runtime.UI.TypeConverters

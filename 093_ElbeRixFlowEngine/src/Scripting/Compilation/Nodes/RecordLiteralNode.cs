@@ -7,7 +7,6 @@ using ElbeRix.Flow.Engine.Scripting.Analysis;
 using ElbeRix.Flow.Engine.Scripting.Designtime;
 using ElbeRix.Flow.Engine.Scripting.Translation;
 using ElbeRix.Framework.Extensions;
-using ElbeRix.Flow.Engine.Scripting.Compilation.Utilities;
 
 namespace ElbeRix.Flow.Engine.Scripting.Compilation.Nodes
 {
