@@ -1,7 +1,6 @@
 namespace Elberix.Flow.Client.Portal2.Services
 {
   using AutoMapper;
-  using Elberix.Flow.Client.Portal2.DAL.Interfaces;
   using Elberix.Flow.Client.Portal2.Dto.Roles;
   using Elberix.Flow.Client.Portal2.Misc;
   using Elberix.Flow.Client.Portal2.Server.Communication.Administration;

@@ -2,7 +2,6 @@ namespace Elberix.Flow.Client.Portal2.Services
 {
   using AutoMapper;
   using Elberix.Flow.Client.Portal2.DAL.Entities;
-  using Elberix.Flow.Client.Portal2.DAL.Interfaces;
   using Elberix.Flow.Client.Portal2.Dto;
 
   /// <summary>

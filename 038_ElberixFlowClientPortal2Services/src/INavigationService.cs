@@ -2,14 +2,11 @@ namespace Elberix.Flow.Client.Portal2.Services;
 
 using AutoMapper;
 using Microsoft.Extensions.Caching.Distributed;
-using Elberix.Flow.Client.Portal2.DAL.Interfaces;
 using Elberix.Flow.Client.Portal2.Dto;
 using Elberix.Flow.Client.Portal2.Misc;
 using Elberix.Flow.Client.Portal2.Server.Communication.Authentication;
 using DAL.Entities;
 using Newtonsoft.Json;
-using RoleItem = Elberix.Flow.Client.Portal2.DAL.Entities.RoleItem;
-using Elberix.Flow.Client.Portal2.Misc.Extensions;
 
 /// <summary>
 /// Applies a navigation configuration as a whole.

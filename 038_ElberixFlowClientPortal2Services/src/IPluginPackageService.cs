@@ -1,7 +1,6 @@
 namespace Elberix.Flow.Client.Portal2.Services
 {
   using Elberix.Flow.Client.Portal2.Plugins.Interfaces;
-  using Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration.Enums;
   using Elberix.Flow.Client.Portal2.Plugins;
 
   /// <summary>

@@ -1,10 +1,7 @@
 namespace Elberix.Flow.Client.Portal2.Services
 {
   using Elberix.Flow.Client.Portal2.DAL.Entities;
-  using Elberix.Flow.Client.Portal2.DAL.Interfaces;
   using Elberix.Flow.Client.Portal2.Dto.Settings;
-  using Elberix.Flow.Client.Portal2.Dto.Settings.Enums;
-  using Elberix.Flow.Client.Portal2.Misc.Variable;
   using System.Collections.Generic;
 
   /// <summary>

@@ -1,7 +1,6 @@
 namespace Elberix.Flow.Client.Portal2.Services
 {
   using Elberix.Flow.Client.Portal2.DAL.Entities;
-  using Elberix.Flow.Client.Portal2.DAL.Interfaces;
   using Elberix.Flow.Client.Portal2.Dto;
   using Elberix.Flow.Client.Portal2.Dto.Roles;
 

@@ -4,10 +4,8 @@ using AutoMapper;
 using Elberix.Flow.Client.Portal2.DAL;
 using Elberix.Flow.Client.Portal2.DAL.Entities;
 using Elberix.Flow.Client.Portal2.DAL.Enums;
-using Elberix.Flow.Client.Portal2.DAL.Interfaces;
 using Elberix.Flow.Client.Portal2.Dto.PortletContainer;
 using Elberix.Flow.Client.Portal2.Misc;
-using Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration.Enums;
 using Elberix.Flow.Client.Portal2.Server.Communication.Authentication;
 using System.Collections.Generic;
 

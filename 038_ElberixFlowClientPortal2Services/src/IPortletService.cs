@@ -4,10 +4,8 @@ namespace Elberix.Flow.Client.Portal2.Services
   using System.Text.Json;
   using AutoMapper;
   using Elberix.Flow.Client.Portal2.DAL.Entities;
-  using Elberix.Flow.Client.Portal2.DAL.Interfaces;
   using Elberix.Flow.Client.Portal2.Dto;
   using Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration;
-  using Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration.Enums;
 
   /// <summary>
   /// Portlet queries, position updates, data source reads and copying.

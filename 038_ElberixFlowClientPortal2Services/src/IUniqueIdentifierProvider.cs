@@ -1,6 +1,5 @@
 namespace Elberix.Flow.Client.Portal2.Services
 {
-  using Elberix.Flow.Client.Portal2.Misc.Extensions;
 
   /// <summary>
   /// Builds unique identifiers from a title and the current identifier.

@@ -174,6 +174,34 @@ namespace Elberix.Flow.Client.Portal2.Services
             return toReturn;
         }
 
+        /// <summary>
+        /// Returns the direct children of an entry in their order; with roles, only the children
+        /// linked to a role path that starts with one of them, as in GetPersonalizedItems.
+        /// </summary>
+        public List<NavigationItemDto> GetMany(int parentId, List<string> roles = null)
+        {
+            var items = portalUnitOfWork.NavigationItemRepository.Get().Where(x => x.ParentId == parentId).OrderBy(x => x.OrderId).ToList();
+            if (roles != null)
+            {
+                var navigationItemIds = portalUnitOfWork.FlowRoleToNavigationItemRepository.Get().ToList()
+                    .Where(x => roles.Any(role => x.RolePath.StartsWith(role)))
+                    .Select(x => x.NavigationItemId)
+                    .ToList();
+                items = items.Where(x => navigationItemIds.Contains(x.Id)).ToList();
+            }
+
+            return mapper.Map<List<NavigationItemDto>>(items);
+        }
+
+        /// <summary>
+        /// Case-insensitive match that skips the entry with the given id, so an entry does not
+        /// clash with its own identifier when edited.
+        /// </summary>
+        public bool Exists(int? id, string uniqueIdentifier = null)
+        {
+            return portalUnitOfWork.NavigationItemRepository.Get().Any(x => x.UniqueIdentifier.ToLower() == uniqueIdentifier.ToLower() && x.Id != id);
+        }
+
         public NavigationItemDto Get(int id)
         {
             var navigationItem = portalUnitOfWork.NavigationItemRepository.GetById(id);

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using AutoMapper;
 using Elberix.Flow.Client.Portal2.DAL.Repositories;
+using Elberix.Flow.Client.Portal2.Dto.Settings;
 
 namespace Elberix.Flow.Client.Portal2.Services
 {
@@ -16,6 +17,11 @@ namespace Elberix.Flow.Client.Portal2.Services
             this.portalUnitOfWork = portalUnitOfWork ?? throw new ArgumentNullException(nameof(portalUnitOfWork));
         }
    
+        public IEnumerable<PortalPropertyDto> GetProperties()
+        {
+            return mapper.Map<IEnumerable<PortalPropertyDto>>(portalUnitOfWork.PortalPropertyRepository.Get());
+        }
+
         public void UpdateSetting(string propertyKey, string propertyValue)
         {
             // Single throws when the key is absent or duplicated. The change is only tracked on

@@ -128,6 +128,34 @@ namespace Elberix.Flow.Client.Portal2.Services
             }
         }
 
+        /// <summary>
+        /// Returns the containers of one navigation item in their order. With roles, they are
+        /// returned only when the navigation item is linked to a role path that starts with one of
+        /// them.
+        /// </summary>
+        public List<PortletContainerDto> GetMany(int parentId, List<string> roles = null)
+        {
+            if (roles != null)
+            {
+                var rolePaths = _portalUnitOfWork.FlowRoleToNavigationItemRepository.Get().Where(x => x.NavigationItemId == parentId).Select(x => x.RolePath).ToList();
+                if (!rolePaths.Any(path => roles.Any(role => path.StartsWith(role))))
+                {
+                    return new List<PortletContainerDto>();
+                }
+            }
+
+            var entities = _portalUnitOfWork.PortletContainerRepository.Get().Where(x => x.NavigationItemId == parentId).OrderBy(x => x.OrderId).ToList();
+            return _mapper.Map<List<PortletContainerDto>>(entities);
+        }
+
+        /// <summary>
+        /// Containers carry no unique identifier, so only the id is matched.
+        /// </summary>
+        public bool Exists(int? id, string uniqueIdentifier = null)
+        {
+            return id.HasValue && _portalUnitOfWork.PortletContainerRepository.Get().Any(x => x.Id == id.Value);
+        }
+
         public PortletContainerDto Get(int id)
         {
             var entity = _portalUnitOfWork.PortletContainerRepository.GetById(id);

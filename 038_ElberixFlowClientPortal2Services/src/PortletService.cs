@@ -8,7 +8,6 @@ using Elberix.Flow.Client.Portal2.DAL.Repositories;
 using Elberix.Flow.Client.Portal2.Dto;
 using Elberix.Flow.Client.Portal2.Plugins;
 using Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration;
-using Elberix.Flow.Client.Portal2.Services.Base;
 using Elberix.Flow.Client.Portal2.Services.Receivers;
 using Elberix.Flow.Client.Portal2.Services.Translations;
 
@@ -138,6 +137,32 @@ public class PortletService : IHierarchicalEntityService<PortletDto>, IPortletSe
         // clash with its own identifier when edited.
         return portalUnitOfWork.PortletRepository.Get().Count(x => x.UniqueIdentifier.ToLower() == uniqueIdentifier.ToLower() && x.Id != id) >
                0;
+    }
+
+    /// <summary>
+    /// Returns the portlets of one container in their order. With roles, they are returned only
+    /// when the container's navigation item is linked to a role path that starts with one of them.
+    /// </summary>
+    public List<PortletDto> GetMany(int parentId, List<string> roles = null)
+    {
+        var portlets = portalUnitOfWork.PortletRepository.Get().Where(x => x.PortletContainerId == parentId).OrderBy(x => x.OrderId).ToList();
+        if (roles != null && portlets.Count > 0)
+        {
+            var navigationItemId = portalUnitOfWork.PortletContainerRepository.GetById(parentId).NavigationItemId;
+            var rolePaths = portalUnitOfWork.FlowRoleToNavigationItemRepository.Get().Where(x => x.NavigationItemId == navigationItemId).Select(x => x.RolePath).ToList();
+            if (!rolePaths.Any(path => roles.Any(role => path.StartsWith(role))))
+            {
+                return new List<PortletDto>();
+            }
+        }
+
+        return mapper.Map<List<PortletDto>>(portlets);
+    }
+
+    public IEnumerable<PortletBaseDto> GetPortletsByPluginCode(IEnumerable<string> pluginCodes)
+    {
+        var codes = pluginCodes.ToList();
+        return mapper.Map<List<PortletBaseDto>>(portalUnitOfWork.PortletRepository.Get().Where(x => codes.Contains(x.PortletType)).ToList());
     }
 
     public PortletDto Get(int id)

@@ -19,35 +19,35 @@ public class PredicateMappingService : IPredicateMappingService
         switch (predicateOperator?.ToLower())
         {
             case "equal":
-                return SearchOperator.Equal;
+                return SearchOperator.eq;
             case "notequal":
-                return SearchOperator.NotEqual;
+                return SearchOperator.neq;
             case "startswith":
-                return SearchOperator.StartsWith;
+                return SearchOperator.startswith;
             case "endswith":
-                return SearchOperator.EndsWith;
+                return SearchOperator.endswith;
             case "contains":
-                return SearchOperator.Contains;
+                return SearchOperator.contains;
             case "greaterthan":
-                return SearchOperator.GreaterThan;
+                return SearchOperator.gt;
             case "greaterthanorequal":
-                return SearchOperator.GreaterThanOrEqual;
+                return SearchOperator.gte;
             case "lessthan":
-                return SearchOperator.LessThan;
+                return SearchOperator.lt;
             case "lessthanorequal":
-                return SearchOperator.LessThanOrEqual;
+                return SearchOperator.lte;
             case "isnull":
-                return SearchOperator.IsNull;
+                return SearchOperator.isnull;
             case "isnotnull":
-                return SearchOperator.IsNotNull;
+                return SearchOperator.isnotnull;
             case "==":
                 return SearchOperator.EqualType;
             case "!=":
                 return SearchOperator.NotEqualType;
             case "notnull":
-                return SearchOperator.IsNotNull;
+                return SearchOperator.isnotnull;
             default:
-                return SearchOperator.Contains;
+                return SearchOperator.contains;
         }
     }
 
@@ -57,21 +57,21 @@ public class PredicateMappingService : IPredicateMappingService
         switch (sortOrder)
         {
             case "Ascending":
-                return SortOrder.Ascending;
+                return SortOrder.asc;
             case "Descending":
-                return SortOrder.Descending;
+                return SortOrder.desc;
             default:
-                return SortOrder.Descending;
+                return SortOrder.desc;
         }
     }
     
     public EditorType GetEditor(string columnType)
     {
-        // "Numeric" maps to the integer editor. Unknown or null column types fall back to String.
+        // Unknown or null column types fall back to Text.
         switch (columnType)
         {
             case "Numeric":
-                return EditorType.Integer;
+                return EditorType.Numeric;
             case "Decimal":
                 return EditorType.Decimal;
             case "Date":
@@ -81,9 +81,9 @@ public class PredicateMappingService : IPredicateMappingService
             case "DateTime":
                 return EditorType.DateTime;
             case "Checkbox":
-                return EditorType.Bool;
+                return EditorType.Checkbox;
             default:
-                return EditorType.String;
+                return EditorType.Text;
         }
     }
 
@@ -102,7 +102,7 @@ public class PredicateMappingService : IPredicateMappingService
             case "Portlet":
                 return TranslationType.Portlet;
             default:
-                return TranslationType.Other;
+                return TranslationType.All;
         }
     }
 
@@ -129,7 +129,7 @@ public class PredicateMappingService : IPredicateMappingService
                     Operator = GetOperator(predicate.Operator),
                     Editor = editor,
                     NativeType = filteredColumns.FirstOrDefault(x => x.Name == predicate.Field)?.ColumnType,
-                    Logic = predicate.Condition == "and" ? SearchLogic.And : SearchLogic.Or
+                    Logic = predicate.Condition == "and" ? SearchLogic.AND : SearchLogic.OR
                 };
 
                 foreach (var subPredicate in predicate.Predicates)
@@ -152,7 +152,7 @@ public class PredicateMappingService : IPredicateMappingService
                             Editor = subEditor,
                             NativeType = filteredColumns.FirstOrDefault(x => x.Name == subPredicate.Field)
                                 ?.ColumnType,
-                            Logic = predicate.Condition == "and" ? SearchLogic.And : SearchLogic.Or
+                            Logic = predicate.Condition == "and" ? SearchLogic.AND : SearchLogic.OR
                         });
                     }
                     else
@@ -164,7 +164,7 @@ public class PredicateMappingService : IPredicateMappingService
                             Editor = subEditor,
                             NativeType = filteredColumns.FirstOrDefault(x => x.Name == subPredicate.Field)
                                 ?.ColumnType,
-                            Logic = predicate.Condition == "and" ? SearchLogic.And : SearchLogic.Or
+                            Logic = predicate.Condition == "and" ? SearchLogic.AND : SearchLogic.OR
                         });
                 }
                 mappedPredicatesList.Add(searchPredicateDto);
@@ -193,10 +193,10 @@ public class PredicateMappingService : IPredicateMappingService
                     var format = "yyyy-MM-ddTHH:mm";
                     mappedPredicate.Value = Convert.ToDateTime(mappedPredicate.Value).ToString(format);
                     break;
-                case EditorType.Dropdown:
+                case EditorType.Lov:
                     // A dropdown with no known column type is searched as plain text.
                     if (mappedPredicate.NativeType == null)
-                        mappedPredicate.Editor = EditorType.String;
+                        mappedPredicate.Editor = EditorType.Text;
                     break;
             }
         });

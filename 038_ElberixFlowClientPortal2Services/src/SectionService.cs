@@ -3,7 +3,6 @@ using Elberix.Flow.Client.Portal2.DAL.Entities;
 using Elberix.Flow.Client.Portal2.DAL.Repositories;
 using System;
 using Elberix.Flow.Client.Portal2.Dto;
-using Elberix.Flow.Client.Portal2.Dto.Enums;
 
 
 namespace Elberix.Flow.Client.Portal2.Services

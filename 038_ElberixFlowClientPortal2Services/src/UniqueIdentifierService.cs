@@ -2,7 +2,6 @@ using Elberix.Flow.Client.Portal2.DAL.Repositories;
 using System;
 using System.Linq;
 using Elberix.Flow.Client.Portal2.DAL.Entities;
-using Elberix.Flow.Client.Portal2.DAL.PortletDefinititions;
 
 namespace Elberix.Flow.Client.Portal2.Services
 {
@@ -20,7 +19,7 @@ namespace Elberix.Flow.Client.Portal2.Services
         /// Otherwise it counts the portlets whose identifier starts with the given text, compared
         /// as written.
         /// </summary>
-        public int GetCountOfPortletsWithUniqueIdentifier(string uniqueIdentifier)
+        public int GetNextMaxCounter(string uniqueIdentifier)
         {
             portalUnitOfWork.PortletRepository.Get().ToList();
 

@@ -8,6 +8,15 @@ namespace Elberix.Flow.Client.Portal2.DAL.Enums
         Basic,
         AttachedHorizontally,
         AttachedVertically,
-        Stacked
+        Stacked,
+        Default = Basic,
+        Clipboard = AttachedHorizontally,
+        Full,
+        StaticContent,
+        NormalHeaderless,
+        DIV,
+        TAB,
+        ROW,
+        GRID
     }
 }

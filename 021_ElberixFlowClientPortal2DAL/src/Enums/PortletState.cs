@@ -4,6 +4,11 @@ namespace Elberix.Flow.Client.Portal2.DAL.Enums
     {
         New = 0,
         ConfiguredWithErrors = 1,
-        Configured = 2
+        Configured = 2,
+        Draft = New,
+        Error = ConfiguredWithErrors,
+        Published = Configured,
+        Ok = Configured,
+        Copied = Configured
     }
 }

@@ -48,6 +48,14 @@ namespace Elberix.Flow.Client.Portal2.Dto.Datasources
         /// <summary>
         /// Link 
         /// </summary>
-        Link
+        Link,
+        /// <summary>
+        /// List (Dropdown control)
+        /// </summary>
+        List,
+        /// <summary>
+        /// ListView (Dropdown control)
+        /// </summary>
+        ListView
     }
 }

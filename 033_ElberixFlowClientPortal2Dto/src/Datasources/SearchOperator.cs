@@ -60,6 +60,34 @@ namespace Elberix.Flow.Client.Portal2.Dto.Datasources
         /// <summary>
         /// Is not empty
         /// </summary>
-        isnotempty
+        isnotempty,
+        /// <summary>
+        /// Does not start with
+        /// </summary>
+        NotStartsWith,
+        /// <summary>
+        /// Does not end with
+        /// </summary>
+        NotEndsWith,
+        /// <summary>
+        /// Is neither null nor empty
+        /// </summary>
+        NotNullOrEmpty,
+        /// <summary>
+        /// Is one of the selected values
+        /// </summary>
+        InSelector,
+        /// <summary>
+        /// Is none of the selected values
+        /// </summary>
+        NotInSelector,
+        /// <summary>
+        /// Grid operator ==
+        /// </summary>
+        EqualType,
+        /// <summary>
+        /// Grid operator !=
+        /// </summary>
+        NotEqualType
     }
 }

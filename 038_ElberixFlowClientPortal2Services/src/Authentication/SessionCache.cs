@@ -41,7 +41,7 @@ public class SessionCache : ISessionCache
 
     var headerList = NcHeaderList.New()
                                  .SittingKey(sessionContext.SittingKey.ToString())
-                                 .SessonServiceUserName(sessionContext.UserName)
+                                 .SessionServiceUserName(sessionContext.UserName)
                                  .SessionKey(sessionContext.SessionKey.ToString())
                                  .SessionServiceLanguage(sessionContext.Language)
                                  .DeviceId(sessionContext.DeviceId);
@@ -70,7 +70,7 @@ public class SessionCache : ISessionCache
 
     var headerList = NcHeaderList.New()
                                  .SittingKey(sessionContext.SittingKey.ToString())
-                                 .SessonServiceUserName(sessionContext.UserName)
+                                 .SessionServiceUserName(sessionContext.UserName)
                                  .SessionKey(sessionContext.SessionKey.ToString())
                                  .SessionServiceLanguage(sessionContext.Language)
                                  .DeviceId(sessionContext.DeviceId);

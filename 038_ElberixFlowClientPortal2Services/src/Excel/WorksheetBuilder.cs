@@ -153,7 +153,7 @@ namespace Elberix.Flow.Client.Portal2.Services.Excel
                     {
                         if (columnsDataType.ContainsKey(cell.Key) && cell.Value != null)
                         {
-                            if (columnsDataType[cell.Key] == EditorType.datetime)
+                            if (columnsDataType[cell.Key] == EditorType.DateTime)
                             {
                                 // Dates go out as culture-formatted text rather than date values.
                                 // A null culture falls back to the current culture, and text that
@@ -161,17 +161,17 @@ namespace Elberix.Flow.Client.Portal2.Services.Excel
                                 ws.Cells[rowIdx, colIdx].Value = DateTime.TryParse(cell.Value.ToString(), out var dt) ? DateTime.Parse(cell.Value.ToString()).ToString("G", currentUiCulture) : string.Empty;
                                 ws.Cells[rowIdx, colIdx].Style.HorizontalAlignment = ExcelHorizontalAlignment.Right;
                             }
-                            else if (columnsDataType[cell.Key] == EditorType.date)
+                            else if (columnsDataType[cell.Key] == EditorType.Date)
                             {
                                 ws.Cells[rowIdx, colIdx].Value = DateTime.TryParse(cell.Value.ToString(), out var dt) ? DateTime.Parse(cell.Value.ToString()).ToString("d", currentUiCulture) : string.Empty;
                                 ws.Cells[rowIdx, colIdx].Style.HorizontalAlignment = ExcelHorizontalAlignment.Right;
                             }
-                            else if (columnsDataType[cell.Key] == EditorType.time)
+                            else if (columnsDataType[cell.Key] == EditorType.Time)
                             {
                                 ws.Cells[rowIdx, colIdx].Value = DateTime.TryParse(cell.Value.ToString(), out var dt) ? DateTime.Parse(cell.Value.ToString()).ToString("T", currentUiCulture) : string.Empty;
                                 ws.Cells[rowIdx, colIdx].Style.HorizontalAlignment = ExcelHorizontalAlignment.Right;
                             }
-                            else if (columnsDataType[cell.Key] == EditorType.number)
+                            else if (columnsDataType[cell.Key] == EditorType.Numeric)
                             {
                                 var precision = 0;
                                 if (columnsPrecision.ContainsKey(cell.Key))
@@ -201,7 +201,7 @@ namespace Elberix.Flow.Client.Portal2.Services.Excel
                                 ws.Cells[rowIdx, colIdx].Style.Numberformat.Format = numberfmt;
                                 ws.Cells[rowIdx, colIdx].Style.HorizontalAlignment = ExcelHorizontalAlignment.Right;
                             }
-                            else if (columnsDataType[cell.Key] == EditorType.boolean)
+                            else if (columnsDataType[cell.Key] == EditorType.Checkbox)
                             {
                                 ws.Cells[rowIdx, colIdx].Value = cell.Value;
                                 ws.Cells[rowIdx, colIdx].Style.HorizontalAlignment = ExcelHorizontalAlignment.Right;

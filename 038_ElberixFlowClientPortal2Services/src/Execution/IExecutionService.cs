@@ -64,4 +64,11 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution
         /// <returns></returns>
         Task<T1> ExecuteAnyAsync<T, T1>(ISessionContext sessionContext, T dataSourceExecution, string resource);
     }
+
+    /// <summary>
+    /// Executes workflow dataSources through the flow server.
+    /// </summary>
+    public interface IDataSourceExecutionService : IExecutionService
+    {
+    }
 }

@@ -1,3 +1,4 @@
+using Elberix.Flow.Client.Portal2.Dto;
 using Elberix.Flow.Client.Portal2.Dto.Datasources;
 using Elberix.Flow.Client.Portal2.Misc;
 using Elberix.Flow.Client.Portal2.Services.ErrorHandling.Services;
@@ -22,7 +23,7 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution
         private readonly IPortletService portletService;
         private readonly IDataSourceConfigurationMapper dataSourceConfigurationMapper;
         private readonly IPortal2SessionServiceRequestBuilder portal2SessionServiceRequestBuilder;
-        private readonly IRestClient client;
+        private readonly RestClient client;
 
         /// <summary>
         /// Constructor
@@ -35,7 +36,7 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution
         /// <param name="dataSourceConfigurationMapper"></param>
         /// <param name="portal2SessionServiceRequestBuilder"></param>
         /// <param name="client"></param>
-        public PaginableExecutionService(IApiMessageService apiMessageService, IResponseValidator responseValidator, ISettings settings, ISessionCache cache, IPortletService portletService, IDataSourceConfigurationMapper dataSourceConfigurationMapper, IPortal2SessionServiceRequestBuilder portal2SessionServiceRequestBuilder, IRestClient client)
+        public PaginableExecutionService(IApiMessageService apiMessageService, IResponseValidator responseValidator, ISettings settings, ISessionCache cache, IPortletService portletService, IDataSourceConfigurationMapper dataSourceConfigurationMapper, IPortal2SessionServiceRequestBuilder portal2SessionServiceRequestBuilder, RestClient client)
         {
             this.apiMessageService = apiMessageService ?? throw new ArgumentNullException(nameof(apiMessageService));
             this.responseValidator = responseValidator ?? throw new ArgumentNullException(nameof(responseValidator));
@@ -57,7 +58,7 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution
                 {
                     // Without a query text, the stored portlet configuration supplies the data
                     // source; a portlet with none gets an empty result rather than an error.
-                    var configuration = portletService.GetDataSourceConfiguration(dataSourceExecutionDto.PortletId);
+                    var configuration = portletService.GetStandardDataSourceConfiguration(dataSourceExecutionDto.PortletId);
                     if (configuration == null)
                     {
                         return new PaginableDataSourceExecutionResultDto();
@@ -81,7 +82,7 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution
         {
             // The timeout is ten minutes in milliseconds and is set on the shared client, so it
             // also affects other uses of the same instance.
-            client.Timeout = 600000;
+            client.Options.MaxTimeout = 600000;
 
             var relativeAddress = "api/dataSources/pagination/execution";
 
@@ -100,7 +101,7 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution
             // JSON.
             var data = apiMessageService.Encrypt(result);
 
-            var request = portal2SessionServiceRequestBuilder.Get(address + relativeAddress, Method.POST, sessionContext, new SecretData { Data = data });
+            var request = portal2SessionServiceRequestBuilder.Get(address + relativeAddress, Method.Post, sessionContext, new SecretData { Data = data });
 
             var response = client.Execute(request);
 

@@ -77,7 +77,7 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution
             // Session identity travels in headers rather than in the body: the sitting key, user
             // name, session key, language and device id.
             var headers = NcHeaderList
-                .New().SittingKey(sessionContext.SittingKey.ToString()).SessonServiceUserName(sessionContext.UserName)
+                .New().SittingKey(sessionContext.SittingKey.ToString()).SessionServiceUserName(sessionContext.UserName)
                 .SessionKey(sessionContext.SessionKey.ToString()).SessionServiceLanguage(sessionContext.Language)
                 .DeviceId(sessionContext.DeviceId);
 

@@ -163,17 +163,17 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution
         public SharedQuerySearchOperator MapOperator(SearchOperator op)
             => op switch
             {
-                SearchOperator.EndsWith => SharedQuerySearchOperator.EndsWith,
+                SearchOperator.endswith => SharedQuerySearchOperator.EndsWith,
                 SearchOperator.NotEndsWith => SharedQuerySearchOperator.NotEndsWith,
-                SearchOperator.Contains => SharedQuerySearchOperator.Contains,
-                SearchOperator.NotContains => SharedQuerySearchOperator.NotContains,
-                SearchOperator.StartsWith => SharedQuerySearchOperator.StartsWith,
+                SearchOperator.contains => SharedQuerySearchOperator.Contains,
+                SearchOperator.doesnotcontain => SharedQuerySearchOperator.NotContains,
+                SearchOperator.startswith => SharedQuerySearchOperator.StartsWith,
                 SearchOperator.NotStartsWith => SharedQuerySearchOperator.NotStartsWith,
-                SearchOperator.GreaterThanEqual => SharedQuerySearchOperator.GreaterThanEqual,
-                SearchOperator.LessThanEqual => SharedQuerySearchOperator.LessThanEqual,
-                SearchOperator.EqualTo => SharedQuerySearchOperator.EqualTo,
-                SearchOperator.NotEqualTo => SharedQuerySearchOperator.NotEqualTo,
-                SearchOperator.NotNull => SharedQuerySearchOperator.NotNull,
+                SearchOperator.gte => SharedQuerySearchOperator.GreaterThanEqual,
+                SearchOperator.lte => SharedQuerySearchOperator.LessThanEqual,
+                SearchOperator.eq => SharedQuerySearchOperator.EqualTo,
+                SearchOperator.neq => SharedQuerySearchOperator.NotEqualTo,
+                SearchOperator.isnotnull => SharedQuerySearchOperator.NotNull,
                 SearchOperator.NotNullOrEmpty => SharedQuerySearchOperator.NotNullOrEmpty,
                 SearchOperator.InSelector => SharedQuerySearchOperator.InSelector,
                 SearchOperator.NotInSelector => SharedQuerySearchOperator.NotInSelector,
@@ -181,19 +181,19 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution
             };
 
         /// <summary>
-        /// List and ListView collapse to DropDown, TimePicker to DateTimePicker; unknown types fall
+        /// Lov, List and ListView collapse to DropDown, Time to DateTimePicker; unknown types fall
         /// back to TextBox.
         /// </summary>
         public SharedQuerySearchEditorType MapEditor(EditorType type)
             => type switch
             {
-                EditorType.DropDown => SharedQuerySearchEditorType.DropDown,
+                EditorType.Lov => SharedQuerySearchEditorType.DropDown,
                 EditorType.List => SharedQuerySearchEditorType.DropDown,
                 EditorType.ListView => SharedQuerySearchEditorType.DropDown,
-                EditorType.DatePicker => SharedQuerySearchEditorType.DatePicker,
-                EditorType.DateTimePicker => SharedQuerySearchEditorType.DateTimePicker,
-                EditorType.TimePicker => SharedQuerySearchEditorType.DateTimePicker,
-                EditorType.TextBox => SharedQuerySearchEditorType.TextBox,
+                EditorType.Date => SharedQuerySearchEditorType.DatePicker,
+                EditorType.DateTime => SharedQuerySearchEditorType.DateTimePicker,
+                EditorType.Time => SharedQuerySearchEditorType.DateTimePicker,
+                EditorType.Text => SharedQuerySearchEditorType.TextBox,
                 _ => SharedQuerySearchEditorType.TextBox,
             };
 
@@ -203,8 +203,8 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution
         public SharedQuerySortOrder MapSortOrder(SortOrder sortOrder)
             => sortOrder switch
             {
-                SortOrder.Ascending => SharedQuerySortOrder.Ascending,
-                SortOrder.Descending => SharedQuerySortOrder.Descending,
+                SortOrder.asc => SharedQuerySortOrder.Ascending,
+                SortOrder.desc => SharedQuerySortOrder.Descending,
                 _ => SharedQuerySortOrder.None,
             };
 
@@ -214,8 +214,8 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution
         public SharedQuerySearchLogic MapSearchLogic(SearchLogic searchLogic)
             => searchLogic switch
             {
-                SearchLogic.And => SharedQuerySearchLogic.And,
-                SearchLogic.Or => SharedQuerySearchLogic.Or,
+                SearchLogic.AND => SharedQuerySearchLogic.And,
+                SearchLogic.OR => SharedQuerySearchLogic.Or,
                 _ => SharedQuerySearchLogic.And,
             };
     }

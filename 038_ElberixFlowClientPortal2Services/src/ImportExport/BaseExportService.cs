@@ -125,7 +125,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport
                     IPluginPackage plugin = pluginPackageService.GetPluginPackageByCode(portlet.PortletType);
                     IPluginConfiguration parsedConfiguration = plugin.DeserializeConfigurationObject(portlet.Configuration);
                     // Any value other than Workflows is treated as Connectors.
-                    List<string> items = associatedDataType == AssociatedDataType.Workflows ? plugin.GetAssociatedWorkflows(parsedConfiguration).ToList() : plugin.GetAssociatedConnectors(parsedConfiguration).ToList();
+                    List<string> items = associatedDataType == AssociatedDataType.Workflow ? plugin.GetAssociatedWorkflows(parsedConfiguration).ToList() : plugin.GetAssociatedConnectors(parsedConfiguration).ToList();
                     foreach (string item in items)
                     {
                         if (!results.Contains(item) && !string.IsNullOrEmpty(item))
@@ -142,7 +142,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport
                         foreach (var listOfValue in listOfValues)
                         {
                             StandardDataSourceConfiguration lovConfiguration = ncJsonConverter.DeserializeObject<StandardDataSourceConfiguration>(listOfValue.Configuration);
-                            if (associatedDataType == AssociatedDataType.Workflows)
+                            if (associatedDataType == AssociatedDataType.Workflow)
                             {
                                 if (lovConfiguration.DataSourceType == DatasourceTypeDto.Workflow)
                                 {
@@ -209,7 +209,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport
         /// </summary>
         public async Task<List<WorkflowExportDto>> GetAssociatedWorkflows(Guid sittingKey, string user, string languageCode)
         {
-            IList<string> workflowIds = GetAssociatedData(AssociatedDataType.Workflows);
+            IList<string> workflowIds = GetAssociatedData(AssociatedDataType.Workflow);
             if (!workflowIds.Any())
             {
                 return new List<WorkflowExportDto>();
@@ -248,7 +248,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport
         /// </summary>
         public async Task<List<ConnectorExportDto>> GetAssociatedConnectors(Guid sittingKey, string user, string languageCode)
         {
-            IList<string> connectorsIds = GetAssociatedData(AssociatedDataType.Connectors);
+            IList<string> connectorsIds = GetAssociatedData(AssociatedDataType.Connector);
             if (!connectorsIds.Any())
             {
                 return new List<ConnectorExportDto>();

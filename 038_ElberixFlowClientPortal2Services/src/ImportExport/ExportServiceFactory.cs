@@ -55,13 +55,13 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport
         public IExportService<BaseExportDto, BaseExportInput> CreateExportServiceBasedOnType(string exportType)
         {
             // Enum.TryParse is case-sensitive here and also accepts numeric strings. Null, empty
-            // or unknown text falls back to Navigation, so a misspelled type exports navigation
+            // or unknown text falls back to NavigationItem, so a misspelled type exports navigation
             // items instead of failing.
-            var sortedColumns = Enum.TryParse(exportType, out ExportType result) ? result : ExportType.Navigation;
+            var sortedColumns = Enum.TryParse(exportType, out ExportType result) ? result : ExportType.NavigationItem;
             return sortedColumns switch
             {
-                ExportType.Portlets => CreatePortletExportService(),
-                ExportType.Containers => CreateContainerExportService(),
+                ExportType.Portlet => CreatePortletExportService(),
+                ExportType.Container => CreateContainerExportService(),
                 _ => CreateNavigationItemExportService()
             };
         }

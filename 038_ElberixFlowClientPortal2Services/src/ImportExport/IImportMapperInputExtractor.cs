@@ -1,5 +1,5 @@
 using Elberix.Flow.Client.Portal2.Dto.ImportExport;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 
 namespace Elberix.Flow.Client.Portal2.Services.ImportExport;
 
@@ -8,7 +8,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport;
 /// </summary>
 public interface IImportMapperInputExtractor<T>
 {
-    ImportMapperInput Get(IEnumerable<ConnectorExportDto> connectors, IEnumerable<WorkflowExportDto> workflows);
+    ImportMapperInput Get(IEnumerable<ConnectorExportDto> connectors, IEnumerable<Portal2.Dto.ImportExport.WorkflowExportDto> workflows);
 
     /// <summary>
     /// Extracts the same input straight from an exported container of tabs.

@@ -2,7 +2,6 @@ using Elberix.Flow.Client.Portal2.DAL.Repositories;
 using Elberix.Flow.Client.Portal2.Dto;
 using Elberix.Flow.Client.Portal2.Misc.NcJsonConverter;
 using Elberix.Flow.Client.Portal2.Plugins;
-using Elberix.Flow.Client.Portal2.Plugins.Extensions;
 using Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration;
 using Elberix.Flow.Client.Portal2.Services.ImportExport.Helpers;
 using Elberix.Flow.Client.Portal2.Services.ImportExport.Mappers;
@@ -63,7 +62,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport
                 Value = lovDto.Value,
                 Name = lovDto.Name,
                 Configuration = converter.SerializeObject(configurationDto),
-                IsCascading = lovDto.IsCascading.IsCascading(configurationDto),
+                IsCascading = ListOfValuesHelpers.IsCascading(lovDto.IsCascading, configurationDto),
                 CascadingLookupLovId = lovDto.CascadingLookupLovId
             };
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Dto.ImportExport;
 
 namespace Elberix.Flow.Client.Portal2.Services.ImportExport
@@ -14,7 +14,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport
         /// <summary>
         /// Null inputs give empty lists, so callers can always iterate the result.
         /// </summary>
-        public ImportMapperInput Get(IEnumerable<ConnectorExportDto> connectors, IEnumerable<WorkflowExportDto> workflows)
+        public ImportMapperInput Get(IEnumerable<ConnectorExportDto> connectors, IEnumerable<Portal2.Dto.ImportExport.WorkflowExportDto> workflows)
         {
             var result = new ImportMapperInput
             {
@@ -34,7 +34,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport
             var result = new ImportMapperInput();
 
             // Check what should be imported, this extractor is used in an import in the tab designer
-            if (data.Type == ExportElement.Tab)
+            if (data.Type == ExportElement.Tabs)
             {
                 var connectors = data.GetConnectors();
                 // Workflow types the tab designer cannot map are dropped before the list is built.

@@ -23,6 +23,11 @@ namespace Elberix.Flow.Client.Portal2.Services.ListOfValues
             this.portalUnitOfWork = portalUnitOfWork ?? throw new ArgumentNullException(nameof(portalUnitOfWork));
         }
 
+        public IEnumerable<LovBaseDto> GetMany()
+        {
+            return mapper.Map<IEnumerable<LovBaseDto>>(portalUnitOfWork.LovRepository.Get());
+        }
+
         public LovDto Get(Guid id)
         {
             // Single throws when no list has this id, so a missing id surfaces as an exception

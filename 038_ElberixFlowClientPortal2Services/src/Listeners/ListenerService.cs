@@ -1,5 +1,4 @@
 using Elberix.Flow.Client.Portal2.Dto;
-using Elberix.Flow.Client.Portal2.Plugins.Integration.Listeners;
 
 namespace Elberix.Flow.Client.Portal2.Services.Listeners
 {

@@ -1,7 +1,6 @@
 using Elberix.Flow.Client.Portal2.Dto;
 using Elberix.Flow.Client.Portal2.DAL.Entities;
 using Elberix.Flow.Client.Portal2.DAL.Repositories;
-using Elberix.Flow.Client.Portal2.Services.Interfaces;
 using System;
 using System.Linq;
 

@@ -1,4 +1,3 @@
-using Elberix.Flow.Client.Portal2.Plugins.AuthorizationPlugin;
 using System.Collections.Generic;
 
 namespace Elberix.Flow.Client.Portal2.Services.Translations

@@ -49,5 +49,21 @@ namespace Elberix.Flow.Client.Portal2.Services.Translations
             // portlet.
             return new Context(navigationItem.Title, navigationItem.Id, portletContainer.Title, portletContainer.Id, item.Title, item.Id);
         }
+
+        /// <summary>
+        /// Updates the specified portlet item.
+        /// </summary>
+        /// <param name="item">The portlet item.</param>
+        public void Update(Portlet item)
+        {
+            var translations = this.portalUnitOfWork.TranslationRepository
+                .Get()
+                .Where(x => x.PortletId == item.Id);
+
+            foreach (var translation in translations)
+            {
+                translation.PortletTitle = item.Title;
+            }
+        }
     }
 }

@@ -36,7 +36,7 @@ namespace Elberix.Flow.Client.Portal2.Services.Translations
         public void Add(Portlet element)
         {
             var context = portletContextBuilder.Build(element);
-            translationStorageService.Create(translationKeyUniqueIdentifierProvider.GetKey(KeyPrefix, element.Id), element.Title, TranslationType.Text, context);
+            translationStorageService.Create(translationKeyUniqueIdentifierProvider.GetKey(KeyPrefix, element.Id), element.Title, TranslationType.Portlet, context);
 
             // The plugin package is cast straight to IConfigurable and ITranslatable, so a portlet
             // type whose package lacks either one throws here.
@@ -48,7 +48,7 @@ namespace Elberix.Flow.Client.Portal2.Services.Translations
 
             foreach (var translation in translations)
             {
-                translationStorageService.Create(translation.CurrentTranslationKey, translation.Value, TranslationType.Text, context);
+                translationStorageService.Create(translation.CurrentTranslationKey, translation.Value, TranslationType.Portlet, context);
             }
         }
 
@@ -72,7 +72,7 @@ namespace Elberix.Flow.Client.Portal2.Services.Translations
             {
                 // UpdateOrCreate is used here because a configuration field may be new since the
                 // last save, or its key may have been renamed.
-                translationStorageService.UpdateOrCreate(translation.PreviousTranslationKey, translation.CurrentTranslationKey, translation.Value, TranslationType.Text, context);
+                translationStorageService.UpdateOrCreate(translation.PreviousTranslationKey, translation.CurrentTranslationKey, translation.Value, TranslationType.Portlet, context);
             }
 
             // Every stored key that starts with the title key but is not the title key itself is

@@ -220,19 +220,19 @@ namespace Elberix.Flow.Client.Portal2.Services.Translations
 			{
 				switch (searchOperator)
 				{
-					case SearchOperator.Equals:
+					case SearchOperator.eq:
 						translations = translationSearchOperatorService.GetEqualsTranslation(columnsFilter, filterText, translations);
 						break;
-					case SearchOperator.NotEquals:
+					case SearchOperator.neq:
 						translations = translationSearchOperatorService.GetNotEqualsTranslation(columnsFilter, filterText, translations);
 						break;
-					case SearchOperator.Startswith:
+					case SearchOperator.startswith:
 						translations = translationSearchOperatorService.GetStartswithTranslation(columnsFilter, filterText, translations);
 						break;
-					case SearchOperator.Endswith:
+					case SearchOperator.endswith:
 						translations = translationSearchOperatorService.GetEndswithsTranslation(columnsFilter, filterText, translations);
 						break;
-					case SearchOperator.Contains:
+					case SearchOperator.contains:
 						translations = translationSearchOperatorService.GetContainsTranslation(columnsFilter, filterText, translations);
 						break;
 					default:
@@ -243,8 +243,8 @@ namespace Elberix.Flow.Client.Portal2.Services.Translations
 				}
 			}
 
-			// None means "all types", so no type filter is applied.
-			if (translationType != TranslationType.None)
+			// All means "all types", so no type filter is applied.
+			if (translationType != TranslationType.All)
 			{
 				translations = translations.Where(x => x.TranslationType == translationType);
 			}
@@ -253,10 +253,10 @@ namespace Elberix.Flow.Client.Portal2.Services.Translations
 			// guaranteed to be stable.
 			switch (sortOrder)
 			{
-				case SortOrder.Desc:
+				case SortOrder.desc:
 					translations = translations.OrderByDescending(x => x.OriginalValue);
 					break;
-				case SortOrder.Asc:
+				case SortOrder.asc:
 					translations = translations.OrderBy(x => x.OriginalValue);
 
 					break;

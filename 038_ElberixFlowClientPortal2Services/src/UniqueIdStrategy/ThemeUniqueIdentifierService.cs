@@ -13,7 +13,7 @@ namespace Elberix.Flow.Client.Portal2.Services.UniqueIdStrategy
             this.portalUnitOfWork = portalUnitOfWork ?? throw new ArgumentNullException(nameof(portalUnitOfWork));
         }
 
-        public int GetCountOfObjectsWithUniqueIdentifier(string uniqueIdentifier)
+        public int GetNextMaxCounter(string uniqueIdentifier)
         {
             // Zero means the requested name is unused.
             if (!portalUnitOfWork.ThemeRepository.Get().Any(x => x.Name.ToLower() == uniqueIdentifier.ToLower()))

@@ -3,7 +3,7 @@ using System.Net;
 using Elberix.Flow.Client.Portal2.Services.ErrorHandling.Enums;
 using Elberix.Flow.Client.Portal2.Services.ErrorHandling.Exceptions;
 using Elberix.Flow.Client.Portal2.Services.ErrorHandling.Services;
-using ElbeRix.Flow.Communication.Failures;
+using Elberix.Flow.Client.Portal2.Server.Communication.Failures;
 
 namespace Elberix.Flow.Client.Portal2.Services.ErrorHandling.Checkers
 {
@@ -21,9 +21,9 @@ namespace Elberix.Flow.Client.Portal2.Services.ErrorHandling.Checkers
             }
             switch (((FlowServerCallException)ex).FlowServerFailureReason)
             {
-                // A unique constraint violation becomes 409 Conflict, and a failed authorization
-                // becomes 401 Unauthorized.
-                case FlowServerFailureReason.UniqueConstraintViolation:
+                // A concurrent conflict becomes 409 Conflict, and a failed authorization becomes
+                // 401 Unauthorized.
+                case FlowServerFailureReason.ConcurrentConflict:
                     return new ErrorResponse()
                     {
                         ErrorCode = HttpStatusCode.Conflict,

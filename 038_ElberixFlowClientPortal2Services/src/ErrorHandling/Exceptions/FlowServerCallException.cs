@@ -1,5 +1,5 @@
 using System;
-using ElbeRix.Flow.Communication.Failures;
+using Elberix.Flow.Client.Portal2.Server.Communication.Failures;
 
 namespace Elberix.Flow.Client.Portal2.Services.ErrorHandling.Exceptions
 {

@@ -1,4 +1,4 @@
-using ElbeRix.Flow.Communication;
+using Elberix.Flow.Client.Portal2.Server.Communication;
 using RestSharp;
 
 namespace Elberix.Flow.Client.Portal2.Services.ErrorHandling.Services
@@ -9,7 +9,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ErrorHandling.Services
         /// Each overload returns the result on success and throws on failure.
         /// </summary>
         T Check<T>(FlowServerResponse<T> response);
-        T Check<T>(IRestResponse response);
-        string Check(IRestResponse response);
+        T Check<T>(RestResponse response);
+        string Check(RestResponse response);
     }
 }

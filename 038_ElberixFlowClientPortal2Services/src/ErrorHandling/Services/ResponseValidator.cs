@@ -1,6 +1,6 @@
 using System;
 using System.Net;
-using ElbeRix.Flow.Communication;
+using Elberix.Flow.Client.Portal2.Server.Communication;
 using RestSharp;
 using Elberix.Flow.Client.Portal2.Misc.NcJsonConverter;
 using Elberix.Flow.Client.Portal2.Services.ErrorHandling.Enums;
@@ -74,7 +74,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ErrorHandling.Services
         /// Success bodies are deserialized to T. An error body is parsed in two steps: first as an
         /// ErrorContainer, then its ResponseStatus.Message as a JSON Message.
         /// </summary>
-        public T Check<T>(IRestResponse response)
+        public T Check<T>(RestResponse response)
         {
             if (response.IsSuccessful)
             {
@@ -127,7 +127,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ErrorHandling.Services
         /// Same as Check&lt;T&gt;, but a success returns the raw body, and there is no separate
         /// case for StatusCode 0.
         /// </summary>
-        public string Check(IRestResponse response)
+        public string Check(RestResponse response)
         {
             if (response.IsSuccessful)
             {

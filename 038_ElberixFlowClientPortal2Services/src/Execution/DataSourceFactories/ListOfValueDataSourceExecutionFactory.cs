@@ -35,7 +35,7 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution.DataSourceFactories
                 }
 
                 return DataSourceExecution.CreateQueryExecutionInstance(
-                    type: configuration.DataSourceType,
+                    dataSourceType: configuration.DataSourceType,
                     connectorName: configuration.Query.ConnectorName,
                     query: configuration.Query.QueryText,
                     ignoreExecutionCheck: false,
@@ -55,11 +55,11 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution.DataSourceFactories
                 }
 
                 return DataSourceExecution.CreateWorkflowExecutionInstance(
-                    type: configuration.DataSourceType,
+                    dataSourceType: configuration.DataSourceType,
                     workflowId: Guid.Parse(configuration.Workflow.Id),
                     outputVariable: configuration.Workflow.OutputVariable,
-                    ignoreExecutionCheck: false,
-                    checkColumnsForFiltering: false,
+                    refreshWorkflowCache: false,
+                    useIndividualCache: false,
                     useGlobalVariables: configuration.Workflow.UseGlobalVariables,
                     group: new GroupPredicateDto(),
                     search: [],

@@ -19,9 +19,9 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution.DataSourceFactories
         public DataSourceExecution Create(ISessionContext context, DataSourceExecutionDto dataSourceExecutionDto)
         {
             var dataSourceExecutionFromRequest = DataSourceExecution.CreateInstance(
-                type: dataSourceExecutionDto.DataSourceType,
+                dataSourceType: dataSourceExecutionDto.DataSourceType,
                 connectorName: dataSourceExecutionDto.ConnectorName,
-                query: dataSourceExecutionDto.Query,
+                queryText: dataSourceExecutionDto.Query,
                 workflowId: dataSourceExecutionDto.WorkflowId,
                 outputVariable: dataSourceExecutionDto.OutputVariable,
                 ignoreExecutionCheck: dataSourceExecutionDto.IgnoreExecutionCheck,
@@ -45,9 +45,9 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution.DataSourceFactories
             // Query must be non-null even for sources of the other type.
             Guid.TryParse(configuration.Workflow.Id, out Guid id);
             return DataSourceExecution.CreateInstance(
-                type: configuration.DataSourceType,
+                dataSourceType: configuration.DataSourceType,
                 connectorName: configuration.Query.ConnectorName,
-                query: configuration.Query.QueryText,
+                queryText: configuration.Query.QueryText,
                 workflowId: id,
                 outputVariable: configuration.Workflow.OutputVariable,
                 ignoreExecutionCheck: false,

@@ -4,7 +4,6 @@ using Elberix.Flow.Client.Portal2.DAL.Repositories;
 using Elberix.Flow.Client.Portal2.Dto;
 using Elberix.Flow.Client.Portal2.Dto.Connector;
 using Elberix.Flow.Client.Portal2.Dto.ImportExport;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport.Export;
 using Elberix.Flow.Client.Portal2.Misc.NcJsonConverter;
 using Elberix.Flow.Client.Portal2.Plugins;
 using Elberix.Flow.Client.Portal2.Plugins.Interfaces;

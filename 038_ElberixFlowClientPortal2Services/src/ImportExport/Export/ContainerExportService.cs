@@ -2,7 +2,6 @@ using AutoMapper;
 using Elberix.Flow.Client.Portal2.DAL.Repositories;
 using Elberix.Flow.Client.Portal2.Dto;
 using Elberix.Flow.Client.Portal2.Dto.ImportExport;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport.Export;
 using Elberix.Flow.Client.Portal2.Misc.NcJsonConverter;
 using Elberix.Flow.Client.Portal2.Plugins;
 using Elberix.Flow.Client.Portal2.Services.Connectors;

@@ -1,7 +1,7 @@
 using AutoMapper;
 using Elberix.Flow.Client.Portal2.DAL.Enums;
 using Elberix.Flow.Client.Portal2.DAL.Repositories;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport.Export;
+using Elberix.Flow.Client.Portal2.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Misc.NcJsonConverter;
 using Elberix.Flow.Client.Portal2.Plugins;
 using Elberix.Flow.Client.Portal2.Services.Connectors;
@@ -55,13 +55,13 @@ public class ExportServiceFactory : IExportServiceFactory
     public IExportService<BaseExportDto, BaseExportInput> CreateExportServiceBasedOnType(string exportType)
     {
         // An unknown or unparsable string falls back to default(ExportType). Anything other than
-        // Portlets or Container gets the navigation item exporter, so bad input never throws here.
+        // Portlet or Container gets the navigation item exporter, so bad input never throws here.
         var eExportType = Enum.TryParse(exportType, out ExportType type) ? type : default;
-        // Portlets and Container are matched explicitly. Every other value, including the default,
+        // Portlet and Container are matched explicitly. Every other value, including the default,
         // falls through to the navigation item exporter.
         return eExportType switch
         {
-            ExportType.Portlets => CreatePortletExportService(),
+            ExportType.Portlet => CreatePortletExportService(),
             ExportType.Container => CreateContainerExportService(),
             _ => CreateNavigationItemExportService(),
         };

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Elberix.Flow.Client.Portal2.Dto;
 using Elberix.Flow.Client.Portal2.Dto.ImportExport;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport.Export;
 
 namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Export;
 

@@ -5,7 +5,6 @@ using Elberix.Flow.Client.Portal2.DAL.Entities;
 using Elberix.Flow.Client.Portal2.DAL.Repositories;
 using Elberix.Flow.Client.Portal2.Dto;
 using Elberix.Flow.Client.Portal2.Dto.ImportExport;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport.Export;
 using Elberix.Flow.Client.Portal2.Misc.NcJsonConverter;
 using Elberix.Flow.Client.Portal2.Services.Connectors;
 using Elberix.Flow.Client.Portal2.Services.Workflows;

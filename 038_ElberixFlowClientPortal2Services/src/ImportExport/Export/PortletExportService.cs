@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AutoMapper;
 using Elberix.Flow.Client.Portal2.DAL.Repositories;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport.Export;
+using Elberix.Flow.Client.Portal2.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Misc.NcJsonConverter;
 using Elberix.Flow.Client.Portal2.Services.Connectors;
 using Elberix.Flow.Client.Portal2.Services.Workflows;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Elberix.Flow.Client.Portal2.Dto.ImportExport;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport.Export;
-using Dto1 = Elberix.Flow.Client.Portal1.Dto;
+using Dto1 = Elberix.Flow.Client.Portal.Dto;
 
 namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Import;
 

@@ -1,6 +1,6 @@
 using Elberix.Flow.Client.Portal2.DAL.Entities;
 using Elberix.Flow.Client.Portal2.DAL.Repositories;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport.Export;
+using Elberix.Flow.Client.Portal2.Dto.ImportExport;
 using System;
 using System.Collections.Generic;
 using System.Linq;

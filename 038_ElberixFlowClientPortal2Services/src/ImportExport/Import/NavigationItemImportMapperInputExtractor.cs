@@ -1,6 +1,5 @@
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Dto.ImportExport;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport.Export;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +11,7 @@ public class NavigationItemImportMapperInputExtractor : IImportMapperInputExtrac
     /// <summary>
     /// Null inputs become empty lists.
     /// </summary>
-    public ImportMapperInput Get(IEnumerable<ConnectorExportDto> connectors, IEnumerable<WorkflowExportDto> workflows)
+    public ImportMapperInput Get(IEnumerable<ConnectorExportDto> connectors, IEnumerable<Portal2.Dto.ImportExport.WorkflowExportDto> workflows)
     {
         var importMapperInput = new ImportMapperInput
         {

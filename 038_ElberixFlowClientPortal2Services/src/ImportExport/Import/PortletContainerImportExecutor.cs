@@ -1,4 +1,4 @@
-using Elberix.Flow.Client.Portal2.Dto.ImportExport.Export;
+using Elberix.Flow.Client.Portal2.Dto.ImportExport;
 using System;
 using System.Collections.Generic;
 

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Elberix.Flow.Client.Portal2.DAL.Entities;
 using Elberix.Flow.Client.Portal2.DAL.Repositories;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport.Export;
+using Elberix.Flow.Client.Portal2.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Services.ImportExport.Mappers;
 using Elberix.Flow.Client.Portal2.Services.Translations;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Elberix.Flow.Client.Portal2.DAL.Entities;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport.Export;
+using Elberix.Flow.Client.Portal2.Dto.ImportExport;
 
 namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Import;
 

@@ -1,7 +1,7 @@
 using System;
 using Elberix.Flow.Client.Portal2.DAL.Entities;
 using Elberix.Flow.Client.Portal2.DAL.Repositories;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport.Export;
+using Elberix.Flow.Client.Portal2.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Plugins.Interfaces;
 using Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration;
 using Elberix.Flow.Client.Portal2.Services.ImportExport.Mappers;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Elberix.Flow.Client.Portal2.Dto.ImportExport;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 
 namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration
 {
@@ -12,6 +12,6 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration
         /// <summary>
         /// Returns the navigation items built from the input tabs.
         /// </summary>
-        IList<NavigationItemExportDto> Map(IList<ExportDto<TabExportDto>> tabs);
+        IList<NavigationItemExportDto> Map(IList<Portal.Dto.ImportExport.ExportDto<TabExportDto>> tabs);
     }
 }

@@ -1,6 +1,5 @@
 using Elberix.Flow.Client.Portal2.Dto.ImportExport;
-using Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Helpers;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 
 namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration;
 
@@ -12,5 +11,5 @@ public interface INavigationItemMigrationService
     /// <summary>
     /// The input is an older-portal export and the output the new item.
     /// </summary>
-    NavigationItemExportDto Map(ExportDto<TabExportDto> tab);
+    NavigationItemExportDto Map(Portal.Dto.ImportExport.ExportDto<TabExportDto> tab);
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 
 namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration
 {
@@ -12,6 +11,6 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration
         /// <summary>
         /// The input type is the older container; the output uses the new one.
         /// </summary>
-        IList<Portal2.Dto.ImportExport.PortletContainerExportDto> Map(IEnumerable<ExportDto<Portal1.Dto.ImportExport.PortletContainerExportDto>> dataChildren);
+        IList<Portal2.Dto.ImportExport.PortletContainerExportDto> Map(IEnumerable<ExportDto<Portal.Dto.ImportExport.PortletContainerExportDto>> dataChildren);
     }
 }

@@ -1,6 +1,4 @@
-using Elberix.Flow.Client.Portal2.Dto.ImportExport;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
-using Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Helpers;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 
 namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration;
 
@@ -12,5 +10,5 @@ public interface IPortletContainerMigrationService
     /// <summary>
     /// The size selects which layout size the container is mapped for.
     /// </summary>
-    Portal2.Dto.ImportExport.PortletContainerExportDto Map(ExportDto<Portal1.Dto.ImportExport.PortletContainerExportDto> cont, SwitchSize size);
+    Portal2.Dto.ImportExport.PortletContainerExportDto Map(ExportDto<Portal.Dto.ImportExport.PortletContainerExportDto> cont, SwitchSize size);
 }

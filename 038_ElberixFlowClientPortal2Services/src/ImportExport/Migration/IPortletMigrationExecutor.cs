@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 
 namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration
 {
@@ -12,6 +11,6 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration
         /// <summary>
         /// Returns the portlets built from the input items.
         /// </summary>
-        IList<Portal2.Dto.ImportExport.PortletExportDto> Map(IEnumerable<ExportDto<Portal1.Dto.ImportExport.PortletExportDto>> dataChildren);
+        IList<Portal2.Dto.ImportExport.PortletExportDto> Map(IEnumerable<ExportDto<Portal.Dto.ImportExport.PortletExportDto>> dataChildren);
     }
 }

@@ -1,5 +1,4 @@
-using Elberix.Flow.Client.Portal2.Dto.ImportExport;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 
 namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration
 {
@@ -11,6 +10,6 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration
         /// <summary>
         /// The input is the older portlet export; the output the new one.
         /// </summary>
-        Portal2.Dto.ImportExport.PortletExportDto Map(ExportDto<Portal1.Dto.ImportExport.PortletExportDto> exportDto);
+        Portal2.Dto.ImportExport.PortletExportDto Map(ExportDto<Portal.Dto.ImportExport.PortletExportDto> exportDto);
     }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 
 namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration;
 

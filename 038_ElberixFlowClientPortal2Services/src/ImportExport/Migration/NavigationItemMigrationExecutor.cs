@@ -1,4 +1,4 @@
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Dto.ImportExport;
 using System;
 using System.Collections.Generic;
@@ -19,7 +19,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration
             this.navigationItemMigrationService = navigationItemMigrationService ?? throw new ArgumentNullException(nameof(navigationItemMigrationService));
         }
 
-        public IList<NavigationItemExportDto> Map(IList<ExportDto<TabExportDto>> tabs)
+        public IList<NavigationItemExportDto> Map(IList<Portal.Dto.ImportExport.ExportDto<TabExportDto>> tabs)
         {
             List<NavigationItemExportDto> navigationItems = new();
 
@@ -30,7 +30,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration
                 return navigationItems;
             }
 
-            foreach (ExportDto<TabExportDto> tab in tabs)
+            foreach (Portal.Dto.ImportExport.ExportDto<TabExportDto> tab in tabs)
             {
                 navigationItems.Add(navigationItemMigrationService.Map(tab));
             }

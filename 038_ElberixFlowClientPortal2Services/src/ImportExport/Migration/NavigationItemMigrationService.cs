@@ -1,4 +1,4 @@
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Dto.ImportExport;
 using System.Linq;
 
@@ -19,7 +19,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration
         /// <summary>
         /// Expects tab and tab.Data.Children to be non-null; a null Children throws inside ToList.
         /// </summary>
-        public NavigationItemExportDto Map(ExportDto<TabExportDto> tab)
+        public NavigationItemExportDto Map(Portal.Dto.ImportExport.ExportDto<TabExportDto> tab)
         {
             return new NavigationItemExportDto
             {

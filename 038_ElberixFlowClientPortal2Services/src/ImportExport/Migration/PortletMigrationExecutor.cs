@@ -1,7 +1,7 @@
 using Elberix.Flow.Client.Portal2.Dto.ImportExport;
 using System.Collections.Generic;
 using System.Linq;
-using Portal1Dto = Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Portal1Dto = Elberix.Flow.Client.Portal.Dto.ImportExport;
 
 namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration
 {

@@ -1,6 +1,6 @@
 using Elberix.Flow.Client.Portal2.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets;
-using Portal1Dto = Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Portal1Dto = Elberix.Flow.Client.Portal.Dto.ImportExport;
 
 namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration
 {

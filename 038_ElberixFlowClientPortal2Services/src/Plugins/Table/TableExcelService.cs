@@ -99,7 +99,7 @@ namespace Elberix.Flow.Client.Portal2.Services.Plugins.Table
                                 ws.Cells[rn, cn].Value = DateTime.TryParse(item.Value.ToString(), out DateTime result) ? DateTime.Parse(item.Value.ToString()).ToString("T", currentUiCulture) : string.Empty;
                                 ws.Cells[rn, cn].Style.HorizontalAlignment = ExcelHorizontalAlignment.Right;
                             }
-                            else if (editorDictionary[item.Key] == EditorType.Number)
+                            else if (editorDictionary[item.Key] == EditorType.Numeric)
                             {
                                 int decimalPlaces = 0;
                                 if (precisionDictionary.ContainsKey(item.Key))

@@ -14,7 +14,7 @@ namespace Elberix.Flow.Client.Portal2.Services.Plugins.VisualPlanning
             const string dateFormat = "yyyy-MM-ddTHH:mm:ss";
             return new SearchPredicateDto
             {
-                Logic = SearchLogic.And,
+                Logic = SearchLogic.AND,
                 Predicates = new List<SearchPredicateDto>
                 {
                     new()
@@ -24,15 +24,15 @@ namespace Elberix.Flow.Client.Portal2.Services.Plugins.VisualPlanning
                         // 10:00 and end is 12:00. A task from 09:00 to 13:00 matches, but a task
                         // from 10:30 to 11:00 does not.
                         Key = taskEndColumnName,
-                        Editor = EditorType.DateTimePicker,
-                        Operator = SearchOperator.IsGreaterThanOrEqualTo,
+                        Editor = EditorType.DateTime,
+                        Operator = SearchOperator.gte,
                         Value = (end).ToString(dateFormat)
                     },
                     new()
                     {
                         Key = taskStartColumnName,
-                        Editor = EditorType.DateTimePicker,
-                        Operator = SearchOperator.IsLessThanOrEqualTo,
+                        Editor = EditorType.DateTime,
+                        Operator = SearchOperator.lte,
                         Value = (start).ToString(dateFormat)
                     }
                 }

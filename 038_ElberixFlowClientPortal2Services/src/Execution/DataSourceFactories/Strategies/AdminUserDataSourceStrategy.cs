@@ -24,9 +24,9 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution.DataSourceFactories.Str
                     throw new DataSourceException($"Data Source configuration does not exist");
                 }
                 return DataSourceExecution.CreateInstance(
-                    type: executionFromRequest.DataSourceType,
+                    dataSourceType: executionFromRequest.DataSourceType,
                     connectorName: executionFromDb.ConnectorName,
-                    query: executionFromDb.Query,
+                    queryText: executionFromDb.Query,
                     workflowId: executionFromRequest.WorkflowId,
                     outputVariable: executionFromRequest.OutputVariable,
                     ignoreExecutionCheck: executionFromRequest.IgnoreExecutionCheck,

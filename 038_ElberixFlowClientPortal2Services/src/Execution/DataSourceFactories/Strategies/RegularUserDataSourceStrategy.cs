@@ -25,9 +25,9 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution.DataSourceFactories.Str
             // The type, source and output come from storage; global variable validation is always
             // forced on.
             return DataSourceExecution.CreateInstance(
-                type: executionFromDb.DataSourceType,
+                dataSourceType: executionFromDb.DataSourceType,
                 connectorName: executionFromDb.ConnectorName,
-                query: executionFromDb.Query,
+                queryText: executionFromDb.Query,
                 workflowId: executionFromDb.WorkflowId,
                 outputVariable: executionFromDb.OutputVariable,
                 ignoreExecutionCheck: executionFromRequest.IgnoreExecutionCheck,

@@ -1,5 +1,4 @@
-using Elberix.Flow.Client.Portal2.Dto.ImportExport;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 
 namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets
 {
@@ -13,7 +12,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets
         /// <summary>
         /// Set this before calling Map, which reads the portlet from here.
         /// </summary>
-        ExportDto<Portal1.Dto.ImportExport.PortletExportDto> PortletToMap { get; set; }
+        ExportDto<Portal.Dto.ImportExport.PortletExportDto> PortletToMap { get; set; }
         Portal2.Dto.ImportExport.PortletExportDto Map();
     }
 }

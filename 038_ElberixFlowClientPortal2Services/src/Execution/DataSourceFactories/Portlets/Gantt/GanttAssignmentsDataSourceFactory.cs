@@ -31,7 +31,8 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution.DataSourceFactories.Por
                 configuration.AssignmentsQuery.ConnectorName,
                 configuration.AssignmentsQuery.QueryText,
                 workflowId,
-                configuration.AssignmentsWorkflow.OutputVariable);
+                configuration.AssignmentsWorkflow.OutputVariable,
+                false, false, false, false, false, null, null, null, null, null);
         }
     }
 }

@@ -31,7 +31,8 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution.DataSourceFactories.Por
                 configuration.DependenciesQuery.ConnectorName,
                 configuration.DependenciesQuery.QueryText,
                 workflowId,
-                configuration.DependenciesWorkflow.OutputVariable);
+                configuration.DependenciesWorkflow.OutputVariable,
+                false, false, false, false, false, null, null, null, null, null);
         }
     }
 }

@@ -31,7 +31,8 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution.DataSourceFactories.Por
                 configuration.ResourcesQuery.ConnectorName,
                 configuration.ResourcesQuery.QueryText,
                 workflowId,
-                configuration.ResourcesWorkflow.OutputVariable);
+                configuration.ResourcesWorkflow.OutputVariable,
+                false, false, false, false, false, null, null, null, null, null);
         }
     }
 }

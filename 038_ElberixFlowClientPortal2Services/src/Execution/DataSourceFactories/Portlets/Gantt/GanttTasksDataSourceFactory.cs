@@ -31,7 +31,8 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution.DataSourceFactories.Por
                 configuration.Query.ConnectorName,
                 configuration.Query.QueryText,
                 workflowId,
-                configuration.Workflow.OutputVariable);
+                configuration.Workflow.OutputVariable,
+                false, false, false, false, false, null, null, null, null, null);
         }
     }
 }

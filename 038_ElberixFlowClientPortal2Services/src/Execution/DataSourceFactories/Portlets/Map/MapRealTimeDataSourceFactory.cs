@@ -31,7 +31,8 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution.DataSourceFactories.Por
                 configuration.RealTimeQuery.ConnectorName,
                 configuration.RealTimeQuery.QueryText,
                 workflowId,
-                configuration.RealTimeWorkflow.OutputVariable);
+                configuration.RealTimeWorkflow.OutputVariable,
+                false, false, false, false, false, null, null, null, null, null);
         }
     }
 }

@@ -31,7 +31,8 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution.DataSourceFactories.Por
                 configuration.StaticQuery.ConnectorName,
                 configuration.StaticQuery.QueryText,
                 workflowId,
-                configuration.StaticWorkflow.OutputVariable);
+                configuration.StaticWorkflow.OutputVariable,
+                false, false, false, false, false, null, null, null, null, null);
         }
     }
 }

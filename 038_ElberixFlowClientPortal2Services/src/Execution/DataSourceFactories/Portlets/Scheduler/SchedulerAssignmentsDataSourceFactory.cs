@@ -17,9 +17,9 @@ namespace Elberix.Flow.Client.Portal2.Services.Execution.DataSourceFactories.Por
             // both be non-null whatever the type.
             _ = Guid.TryParse(configuration.AssignmentsWorkflow.Id, out Guid id);
             return DataSourceExecution.CreateInstance(
-                type: configuration.AssignmentsDataSourceType,
+                dataSourceType: configuration.AssignmentsDataSourceType,
                 connectorName: configuration.AssignmentsQuery.ConnectorName,
-                query: configuration.AssignmentsQuery.QueryText,
+                queryText: configuration.AssignmentsQuery.QueryText,
                 workflowId: id,
                 outputVariable: configuration.AssignmentsWorkflow.OutputVariable,
                 ignoreExecutionCheck: false,

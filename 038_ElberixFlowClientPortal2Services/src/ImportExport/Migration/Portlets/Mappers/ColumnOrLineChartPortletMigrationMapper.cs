@@ -1,5 +1,4 @@
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Plugins.Chart;
 using Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration.DataSource;
 using Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.ListOfValue;
@@ -18,7 +17,7 @@ public class ColumnOrLineChartPortletMigrationMapper : PortletMigrationMapperBas
     {
     }
 
-    protected override void MapPortletData(IList<ContentExportDto> contents, Portal2.Dto.ImportExport.PortletExportDto mappedPortlet, ChartConfiguration configuration, ExportDto<Portal1.Dto.ImportExport.PortletExportDto> dataToMap)
+    protected override void MapPortletData(IList<ContentExportDto> contents, Portal2.Dto.ImportExport.PortletExportDto mappedPortlet, ChartConfiguration configuration, ExportDto<Portal.Dto.ImportExport.PortletExportDto> dataToMap)
     {
         var chartModel = GetDictionary(dataToMap.Data.Properties, "ChartModel");
         var seriesDefinitions = GetDictionaryArray(chartModel, "SeriesDefinitions");

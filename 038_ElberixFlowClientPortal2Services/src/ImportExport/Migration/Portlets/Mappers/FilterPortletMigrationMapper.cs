@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Misc.NcJsonConverter;
 using Elberix.Flow.Client.Portal2.Plugins.Filter;
 using Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration.DataSource;
@@ -25,7 +24,7 @@ public class FilterPortletMigrationMapper : PortletMigrationMapperBase<FilterCon
         logger = migrationLogger;
     }
 
-    protected override void MapPortletData(IList<ContentExportDto> contents, Portal2.Dto.ImportExport.PortletExportDto mappedPortlet, FilterConfiguration configuration, ExportDto<Portal1.Dto.ImportExport.PortletExportDto> dataToMap)
+    protected override void MapPortletData(IList<ContentExportDto> contents, Portal2.Dto.ImportExport.PortletExportDto mappedPortlet, FilterConfiguration configuration, ExportDto<Portal.Dto.ImportExport.PortletExportDto> dataToMap)
     {
         mappedPortlet.PortletType = "Filter";
         configuration.Groups = GetFilterGroups(dataToMap.Data.Properties, contents);

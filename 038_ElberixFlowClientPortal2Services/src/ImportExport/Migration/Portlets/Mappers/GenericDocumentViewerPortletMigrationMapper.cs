@@ -1,5 +1,4 @@
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Plugins.GenericDocumentViewer;
 using Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration.DataSource;
 using Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.ListOfValue;
@@ -17,7 +16,7 @@ public class GenericDocumentViewerPortletMigrationMapper : PortletMigrationMappe
     {
     }
 
-    protected override void MapPortletData(IList<ContentExportDto> contents, Portal2.Dto.ImportExport.PortletExportDto mappedPortlet, GenericDocumentViewerConfiguration configuration, ExportDto<Portal1.Dto.ImportExport.PortletExportDto> dataToMap)
+    protected override void MapPortletData(IList<ContentExportDto> contents, Portal2.Dto.ImportExport.PortletExportDto mappedPortlet, GenericDocumentViewerConfiguration configuration, ExportDto<Portal.Dto.ImportExport.PortletExportDto> dataToMap)
     {
         mappedPortlet.PortletType = "GenericDocumentViewer";
 
@@ -33,7 +32,7 @@ public class GenericDocumentViewerPortletMigrationMapper : PortletMigrationMappe
     /// <summary>
     /// Copies the data and file-name column names and logs an error for each one that is missing.
     /// </summary>
-    private void MapBasicGenericDocumentViewerProperties(ExportDto<Portal1.Dto.ImportExport.PortletExportDto> dataToMap, GenericDocumentViewerConfiguration config)
+    private void MapBasicGenericDocumentViewerProperties(ExportDto<Portal.Dto.ImportExport.PortletExportDto> dataToMap, GenericDocumentViewerConfiguration config)
     {
         config.DataColumn = GetStringValue(dataToMap.Data.Properties, "dataColumnName", "");
         config.NameColumn = GetStringValue(dataToMap.Data.Properties, "fileNameColumn", "");

@@ -1,5 +1,4 @@
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Plugins.GenericTree;
 using Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration.DataSource;
 using Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.ListOfValue;
@@ -17,7 +16,7 @@ public class GenericTreePortletMigrationMapper : PortletMigrationMapperBase<Gene
     {
     }
 
-    protected override void MapPortletData(IList<ContentExportDto> contents, Portal2.Dto.ImportExport.PortletExportDto mappedPortlet, GenericTreeConfiguration configuration, ExportDto<Portal1.Dto.ImportExport.PortletExportDto> dataToMap)
+    protected override void MapPortletData(IList<ContentExportDto> contents, Portal2.Dto.ImportExport.PortletExportDto mappedPortlet, GenericTreeConfiguration configuration, ExportDto<Portal.Dto.ImportExport.PortletExportDto> dataToMap)
     {
         mappedPortlet.PortletType = "GenericTree";
         var columnsConfigs = new List<ColumnConfiguration>();
@@ -51,7 +50,7 @@ public class GenericTreePortletMigrationMapper : PortletMigrationMapperBase<Gene
         {
             columnsConfigs.Add(new ColumnConfiguration()
             {
-                DataType = Plugins.Common.DataType.Text,
+                DataType = Portal2.Plugins.Common.DataType.Text,
                 Name = configuration.TreeNodesConfiguration.NodeColumnName,
                 DisplayName = configuration.TreeNodesConfiguration.NodeColumnName,
                 Id = Guid.NewGuid(),
@@ -68,7 +67,7 @@ public class GenericTreePortletMigrationMapper : PortletMigrationMapperBase<Gene
         {
             columnsConfigs.Add(new ColumnConfiguration()
             {
-                DataType = Plugins.Common.DataType.Text,
+                DataType = Portal2.Plugins.Common.DataType.Text,
                 Name = configuration.TreeNodesConfiguration.ParentColumnName,
                 DisplayName = configuration.TreeNodesConfiguration.ParentColumnName,
                 Id = Guid.NewGuid(),
@@ -84,7 +83,7 @@ public class GenericTreePortletMigrationMapper : PortletMigrationMapperBase<Gene
         {
             columnsConfigs.Add(new ColumnConfiguration()
             {
-                DataType = Plugins.Common.DataType.Text,
+                DataType = Portal2.Plugins.Common.DataType.Text,
                 Name = configuration.TreeNodesConfiguration.NameColumnName,
                 DisplayName = configuration.TreeNodesConfiguration.NameColumnName,
                 Id = Guid.NewGuid(),
@@ -97,7 +96,7 @@ public class GenericTreePortletMigrationMapper : PortletMigrationMapperBase<Gene
         {
             columnsConfigs.Add(new ColumnConfiguration()
             {
-                DataType = Plugins.Common.DataType.Text,
+                DataType = Portal2.Plugins.Common.DataType.Text,
                 Name = configuration.TreeNodesConfiguration.HasChildrenColumnName,
                 DisplayName = configuration.TreeNodesConfiguration.HasChildrenColumnName,
                 Id = Guid.NewGuid(),

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Elberix.Flow.Client.Portal2.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Misc.NcJsonConverter;
 using Elberix.Flow.Client.Portal2.Plugins.HtmlPortlet;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.ListOfValue;
 using Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.MigrationLogger;
 using Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.Helpers;
@@ -28,7 +28,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.M
             IList<ContentExportDto> contents,
             Elberix.Flow.Client.Portal2.Dto.ImportExport.PortletExportDto mappedPortlet,
             HtmlPortletConfiguration configuration,
-            Elberix.Flow.Client.Portal1.Dto.ImportExport.ExportDto<Elberix.Flow.Client.Portal1.Dto.ImportExport.PortletExportDto> dataToMap)
+            Elberix.Flow.Client.Portal.Dto.ImportExport.ExportDto<Elberix.Flow.Client.Portal.Dto.ImportExport.PortletExportDto> dataToMap)
         {
             mappedPortlet.PortletType = "HtmlPortlet";
            

@@ -1,6 +1,6 @@
 using AutoMapper.Internal;
 using Newtonsoft.Json.Linq;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Misc.NcJsonConverter;
 using Elberix.Flow.Client.Portal2.Plugins.Kanban;
@@ -41,7 +41,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.M
             IList<ContentExportDto> contents,
             Elberix.Flow.Client.Portal2.Dto.ImportExport.PortletExportDto mappedPortlet,
             KanbanConfiguration configuration,
-            Elberix.Flow.Client.Portal1.Dto.ImportExport.ExportDto<Elberix.Flow.Client.Portal1.Dto.ImportExport.PortletExportDto> dataToMap)
+            Elberix.Flow.Client.Portal.Dto.ImportExport.ExportDto<Elberix.Flow.Client.Portal.Dto.ImportExport.PortletExportDto> dataToMap)
         {
             mappedPortlet.PortletType = "Kanban";
 

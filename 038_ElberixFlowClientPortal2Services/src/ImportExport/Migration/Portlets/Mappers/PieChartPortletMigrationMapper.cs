@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Misc.NcJsonConverter;
 using Elberix.Flow.Client.Portal2.Plugins.PieChart;
 using Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration.DataSource;
 using Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.ListOfValue;
 using Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.MigrationLogger;
 using Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.Helpers;
-using Elberix.Flow.Client.Portal2.Services.ImportExport.Portlets.Base;
 
 namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.Mappers
 {

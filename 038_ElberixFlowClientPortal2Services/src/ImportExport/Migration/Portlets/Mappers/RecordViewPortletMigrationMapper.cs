@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
-using Elberix.Flow.Client.Portal2.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Misc.NcJsonConverter;
 using Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration.DataSource;
 using Elberix.Flow.Client.Portal2.Plugins.RecordView;
@@ -21,7 +20,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.M
 
         protected override void MapPortletData(IList<ContentExportDto> contents,
             Elberix.Flow.Client.Portal2.Dto.ImportExport.PortletExportDto mappedPortlet, RecordViewConfiguration configuration,
-            ExportDto<Elberix.Flow.Client.Portal1.Dto.ImportExport.PortletExportDto> dataToMap)
+            ExportDto<Elberix.Flow.Client.Portal.Dto.ImportExport.PortletExportDto> dataToMap)
         {
             mappedPortlet.PortletType = "RecordView";
             // Groups and column settings are both read from the same "mappers" property.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Misc.NcJsonConverter;
 using Elberix.Flow.Client.Portal2.Plugins.Common;
 using Elberix.Flow.Client.Portal2.Plugins.Speedometer;
@@ -36,7 +36,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.M
         /// </summary>
         protected override void MapPortletData(IList<ContentExportDto> contents, PortletExportDto mappedPortlet,
             SpeedometerConfiguration configuration,
-            ExportDto<Elberix.Flow.Client.Portal1.Dto.ImportExport.PortletExportDto> dataToMap)
+            ExportDto<Elberix.Flow.Client.Portal.Dto.ImportExport.PortletExportDto> dataToMap)
         {
             mappedPortlet.PortletType = "Speedometer";
             // Missing properties become empty strings rather than null, so later IsNullOrEmpty
@@ -53,7 +53,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.M
         }
 
         private void MapBasicKpiProperties(
-            ExportDto<Elberix.Flow.Client.Portal1.Dto.ImportExport.PortletExportDto> dataToMap,
+            ExportDto<Elberix.Flow.Client.Portal.Dto.ImportExport.PortletExportDto> dataToMap,
             SpeedometerConfiguration config)
         {
             config.Value = GetStringValue(dataToMap.Data.Properties, "MainData", "");

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Misc.NcJsonConverter;
 using Elberix.Flow.Client.Portal2.Plugins.Common;
 using Elberix.Flow.Client.Portal2.Plugins.PluginConfiguration.DataSource;
@@ -28,7 +28,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.M
 
         protected override void MapPortletData(IList<ContentExportDto> contents, PortletExportDto mappedPortlet,
             TableConfiguration configuration,
-            ExportDto<Elberix.Flow.Client.Portal1.Dto.ImportExport.PortletExportDto> dataToMap)
+            ExportDto<Elberix.Flow.Client.Portal.Dto.ImportExport.PortletExportDto> dataToMap)
         {
             mappedPortlet.PortletType = "Table";
             configuration.Exportable = GetBoolValue(dataToMap.Data.Properties, "exportable", false);

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Misc.NcJsonConverter;
 using Elberix.Flow.Client.Portal2.Plugins.Text;
 using Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.ListOfValue;
@@ -22,7 +22,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.M
 
         protected override void MapPortletData(IList<ContentExportDto> contents, PortletExportDto mappedPortlet,
             TextConfiguration configuration,
-            ExportDto<Elberix.Flow.Client.Portal1.Dto.ImportExport.PortletExportDto> dataToMap)
+            ExportDto<Elberix.Flow.Client.Portal.Dto.ImportExport.PortletExportDto> dataToMap)
         {
             mappedPortlet.PortletType = "Text";
             // Content is taken as is, with no conversion of its markup.

@@ -1,0 +1,9 @@
+namespace Elberix.Flow.Client.Portal2.Services.Execution.DataSourceFactories.Portlets.Gantt
+{
+    /// <summary>
+    /// Builds the execution for the Gantt dependencies data source.
+    /// </summary>
+    public interface IGanttDependencesDataSourceFactory : IDataSourceFactory
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Elberix.Flow.Client.Portal2.Services.Execution.DataSourceFactories.Portlets.Scheduler
+{
+    /// <summary>
+    /// Builds the execution for the scheduler resources data source.
+    /// </summary>
+    public interface ISchedulerResourcesDataSourceFactory : IDataSourceFactory
+    {
+    }
+}
