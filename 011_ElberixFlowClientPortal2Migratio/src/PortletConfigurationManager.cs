@@ -100,7 +100,7 @@ namespace Elberix.Flow.Client.Portal2.MigrationEngine
                         {
                             // A Lov without configuration gets a default standard data source
                             // configuration.
-                            lov.Configuration = listOfValuesService.SerializeConfigurationObject(new PluginConfiguration.StandardDataSourceConfiguration());
+                            lov.Configuration = listOfValuesService.SerializeConfigurationObject(new Plugins.PluginConfiguration.StandardDataSourceConfiguration());
                         }
                         else
                         {

@@ -8,8 +8,6 @@ using Microsoft.Extensions.Hosting;
 using Syncfusion.Licensing;
 using Elberix.Flow.Client.Portal2.DAL;
 using Microsoft.AspNetCore.Http.Connections;
-using Elberix.Flow.Client.Portal2.Services.Services;
-using Elberix.Flow.Client.Portal2.Dto.PluginPackage;
 using Elberix.Flow.Client.Portal2.Web.Api.Models.Notification;
 using Elberix.Flow.Client.Portal2.Web.Api.Misc;
 
@@ -27,8 +25,8 @@ class Program
         builder.Services.AddPortalSingalR()
                         .AddPortalControllers()
                         .AddPortalSwagger(builder)
-                        .AddPortalAuthentication(builder)
-                        .AddPortalCorsPolicy()
+                        .AddPortalAuthentication()
+                        .AddPortalCorsPolicy(builder)
                         .AddMemoryCache()
                         .AddPortalServices()
                         .AddPortalMigrations()

@@ -7,7 +7,6 @@ using Elberix.Flow.Client.Portal2.Server.Communication.Portal;
 using Elberix.Flow.Client.Portal2.Services.Plugins.Inbox;
 using Elberix.Flow.Client.Portal2.Web.Api.Misc;
 using Swashbuckle.AspNetCore.Annotations;
-using Inbox = Elberix.Flow.Client.Portal2.Dto.Inbox.Inbox;
 
 namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Inbox
 {

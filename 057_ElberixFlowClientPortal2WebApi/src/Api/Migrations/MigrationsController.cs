@@ -1,5 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
-using Elberix.Flow.Client.Portal1.Dto.ImportExport;
+using Elberix.Flow.Client.Portal.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Dto.ImportExport;
 using Elberix.Flow.Client.Portal2.Misc;
 using Elberix.Flow.Client.Portal2.Misc.NcJsonConverter;

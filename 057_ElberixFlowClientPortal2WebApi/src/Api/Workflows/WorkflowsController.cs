@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
-using Elberix.Flow.Client.Portal2.Dto.Sharing;
 using Elberix.Flow.Client.Portal2.Dto;
 using Elberix.Flow.Client.Portal2.Misc;
 using Elberix.Flow.Client.Portal2.Misc.NcRestClient.Implementations;
@@ -118,7 +117,7 @@ public class WorkflowsController : BaseController
         return await sessionServiceRestClient.ExecutePostAsync<IEnumerable<ExecutionStart>>(
             $"api/getWorkflowHeaders",
             headers: headers,
-            body: body
+            jsonBody: body
         );
     }
 
@@ -136,7 +135,7 @@ public class WorkflowsController : BaseController
         await sessionServiceRestClient.ExecutePostAsync<object>(
             $"api/cancel",
             headers: headers,
-            body: body
+            jsonBody: body
         );
     }
 
@@ -153,7 +152,7 @@ public class WorkflowsController : BaseController
         return await sessionServiceRestClient.ExecutePostAsync<ExecutionStart>(
             "api/workflows/workflowExecution",
             headers: headers,
-            body: executionWorkflowModel
+            jsonBody: executionWorkflowModel
         );
     }
 }

@@ -1,4 +1,3 @@
-using Elberix.Flow.Client.Portal2.Services.Services.CustomProperties.Type;
 using System;
 using System.Net.Http;
 using System.Text.Json.Serialization;

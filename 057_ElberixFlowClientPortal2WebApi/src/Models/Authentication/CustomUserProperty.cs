@@ -1,5 +1,4 @@
 using Elberix.Flow.Client.Portal2.Server.Communication.Administration;
-using Elberix.Flow.Client.Portal2.Services.Services.CustomProperties.Type;
 using System;
 using System.Net.Http;
 using System.Text.Json.Serialization;

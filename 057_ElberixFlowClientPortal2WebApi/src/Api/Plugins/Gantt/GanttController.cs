@@ -56,22 +56,22 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Plugins.Gantt
             Task<PaginableDataSourceExecutionResultDto> resources = null;
 
             var resourcesDataSourceExecution = DataSourceExecution.CreateInstance(
-                       type: command.ResourcesDataSourceType,
+                       dataSourceType: command.ResourcesDataSourceType,
                        connectorName: command.ResourcesConnectorName,
-                       query: command.ResourcesQuery,
+                       queryText: command.ResourcesQuery,
                        workflowId: command.ResourcesWorkflowId,
-                       workflowOutputVariable: command.ResourcesOutputVariable,
-                       isPreview: false,
-                       forceImpersonate: true,
-                       shouldForceUpdateCache: command.RefreshWorkflowCache,
-                       noParseBooleanOnPreview: false,
+                       outputVariable: command.ResourcesOutputVariable,
+                       ignoreExecutionCheck: false,
+                       checkColumnsForFiltering: true,
+                       refreshWorkflowCache: command.RefreshWorkflowCache,
+                       useIndividualCache: false,
                        useGlobalVariables: command.ResourcesUseGlobalVariables,
-                       rowFilter: new GroupPredicateDto(),
+                       group: new GroupPredicateDto(),
                        search: new List<SearchPredicateDto>(),
                        sort: new List<SortPredicateDto>(),
-                       inputParameters: new Dictionary<string, object>(),
+                       rowFilter: new Dictionary<string, object>(),
                        globalVariables: command.GlobalVariables,
-                       isTableObject: false);
+                       skipGlobalVariablesValidationLogic: false);
 
             var paginableResourcesDataSourceExecution = ganttResourcesDataSourceFactory.Create(SessionContext, resourcesDataSourceExecution, command.PortletId).ToPaginableDataSourceExecution(0, 10000, 0, true);
 
@@ -87,22 +87,22 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Plugins.Gantt
             Task<PaginableDataSourceExecutionResultDto> dependencies = null;
 
             var dependenciesDataSourceExecution = DataSourceExecution.CreateInstance(
-                                                                                     type: command.DependenciesDataSourceType,
+                                                                                     dataSourceType: command.DependenciesDataSourceType,
                                                                                      connectorName: command.DependenciesConnectorName,
-                                                                                     query: command.DependenciesQuery,
+                                                                                     queryText: command.DependenciesQuery,
                                                                                      workflowId: command.DependenciesWorkflowId,
-                                                                                     workflowOutputVariable: command.DependenciesOutputVariable,
-                                                                                     isPreview: false,
-                                                                                     forceImpersonate: true,
-                                                                                     shouldForceUpdateCache: command.RefreshWorkflowCache,
-                                                                                     noParseBooleanOnPreview: false,
+                                                                                     outputVariable: command.DependenciesOutputVariable,
+                                                                                     ignoreExecutionCheck: false,
+                                                                                     checkColumnsForFiltering: true,
+                                                                                     refreshWorkflowCache: command.RefreshWorkflowCache,
+                                                                                     useIndividualCache: false,
                                                                                      useGlobalVariables: command.DependenciesUseGlobalVariables,
-                                                                                     rowFilter: new GroupPredicateDto(),
+                                                                                     group: new GroupPredicateDto(),
                                                                                      search: command.Search,
                                                                                      sort: new List<SortPredicateDto>(),
-                                                                                     inputParameters: command.RowFilter,
+                                                                                     rowFilter: command.RowFilter,
                                                                                      globalVariables: command.GlobalVariables,
-                                                                                     isTableObject: false);
+                                                                                     skipGlobalVariablesValidationLogic: false);
 
             var paginableDependenciesDataSourceExecution = ganttDependenciesDataSourceFactory.Create(SessionContext, dependenciesDataSourceExecution, command.PortletId).ToPaginableDataSourceExecution(0, 10000, 0, true);
 
@@ -116,22 +116,22 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Plugins.Gantt
             Task<PaginableDataSourceExecutionResultDto> assignments = null;
 
             var assignmentsDataSourceExecution = DataSourceExecution.CreateInstance(
-                                                                                    type: command.AssignmentsDataSourceType,
+                                                                                    dataSourceType: command.AssignmentsDataSourceType,
                                                                                     connectorName: command.AssignmentsConnectorName,
-                                                                                    query: command.AssignmentsQuery,
+                                                                                    queryText: command.AssignmentsQuery,
                                                                                     workflowId: command.AssignmentsWorkflowId,
-                                                                                    workflowOutputVariable: command.AssignmentsOutputVariable,
-                                                                                    isPreview: false,
-                                                                                    forceImpersonate: true,
-                                                                                    shouldForceUpdateCache: command.RefreshWorkflowCache,
-                                                                                    noParseBooleanOnPreview: false,
+                                                                                    outputVariable: command.AssignmentsOutputVariable,
+                                                                                    ignoreExecutionCheck: false,
+                                                                                    checkColumnsForFiltering: true,
+                                                                                    refreshWorkflowCache: command.RefreshWorkflowCache,
+                                                                                    useIndividualCache: false,
                                                                                     useGlobalVariables: command.AssignmentsUseGlobalVariables,
-                                                                                    rowFilter: new GroupPredicateDto(),
+                                                                                    group: new GroupPredicateDto(),
                                                                                     search: command.Search,
                                                                                     sort: new List<SortPredicateDto>(),
-                                                                                    inputParameters: command.RowFilter,
+                                                                                    rowFilter: command.RowFilter,
                                                                                     globalVariables: command.GlobalVariables,
-                                                                                    isTableObject: false);
+                                                                                    skipGlobalVariablesValidationLogic: false);
 
             var paginableAssignmentsDataSourceExecution = ganttAssignmentsDataSourceFactory.Create(SessionContext, assignmentsDataSourceExecution, command.PortletId).ToPaginableDataSourceExecution(0, 10000, 0, true);
 
@@ -144,22 +144,22 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Plugins.Gantt
             ganttService.SetUpDateSearch(command);
 
             var ganttTasksDataSourceExecution = DataSourceExecution.CreateInstance(
-                                                                                   type: command.DataSourceType,
+                                                                                   dataSourceType: command.DataSourceType,
                                                                                    connectorName: command.ConnectorName,
-                                                                                   query: command.Query,
+                                                                                   queryText: command.Query,
                                                                                    workflowId: command.WorkflowId,
-                                                                                   workflowOutputVariable: command.OutputVariable,
-                                                                                   isPreview: false,
-                                                                                   forceImpersonate: true,
-                                                                                   shouldForceUpdateCache: command.RefreshWorkflowCache,
-                                                                                   noParseBooleanOnPreview: false,
+                                                                                   outputVariable: command.OutputVariable,
+                                                                                   ignoreExecutionCheck: false,
+                                                                                   checkColumnsForFiltering: true,
+                                                                                   refreshWorkflowCache: command.RefreshWorkflowCache,
+                                                                                   useIndividualCache: false,
                                                                                    useGlobalVariables: command.UseGlobalVariables,
-                                                                                   rowFilter: new GroupPredicateDto(),
+                                                                                   group: new GroupPredicateDto(),
                                                                                    search: command.Search,
                                                                                    sort: new List<SortPredicateDto>(),
-                                                                                   inputParameters: command.RowFilter,
+                                                                                   rowFilter: command.RowFilter,
                                                                                    globalVariables: command.GlobalVariables,
-                                                                                   isTableObject: false);
+                                                                                   skipGlobalVariablesValidationLogic: false);
 
             var paginableGanttTasksDataSourceExecution = ganttTasksDataSourceFactory.Create(SessionContext, ganttTasksDataSourceExecution, command.PortletId).ToPaginableDataSourceExecution(0, 10000, 0, true);
 

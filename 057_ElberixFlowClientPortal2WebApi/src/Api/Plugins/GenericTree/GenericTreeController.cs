@@ -72,7 +72,7 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Plugins.GenericTree
             {
                 searchPredicate.Key = genericTreeCommand.ShowRoot ? genericTreeCommand.Node : genericTreeCommand.ParentNode;
                 searchPredicate.Value = genericTreeCommand.Id;
-                searchPredicate.Operator = SearchOperator.Equal;
+                searchPredicate.Operator = SearchOperator.eq;
             }
             else
             {
@@ -85,13 +85,13 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Plugins.GenericTree
                 {
                     searchPredicate.Key = genericTreeCommand.ShowRoot ? genericTreeCommand.Node : genericTreeCommand.ParentNode;
                     searchPredicate.Value = genericTreeCommand.StartValue;
-                    searchPredicate.Operator = SearchOperator.Equal;
+                    searchPredicate.Operator = SearchOperator.eq;
                 }
                 else
                 {
                     searchPredicate.Key = genericTreeCommand.ShowRoot ? genericTreeCommand.ParentNode : genericTreeCommand.Node;
                     searchPredicate.Value = genericTreeCommand.Id;
-                    searchPredicate.Operator = SearchOperator.IsNull;
+                    searchPredicate.Operator = SearchOperator.isnull;
                 }
             }
 

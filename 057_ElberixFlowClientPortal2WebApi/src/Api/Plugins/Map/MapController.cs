@@ -51,44 +51,44 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Plugins.Map
             predicateMappingService.EnsureValidTypeAndFormat(mapCommand.Search);
 
             var searchDataSourceExecution = DataSourceExecution.CreateInstance(
-                                                                               type: mapCommand.RealTimeDataSourceType,
+                                                                               dataSourceType: mapCommand.RealTimeDataSourceType,
                                                                                connectorName: mapCommand.RealTimeConnectorName,
-                                                                               query: mapCommand.RealTimeQuery,
+                                                                               queryText: mapCommand.RealTimeQuery,
                                                                                workflowId: mapCommand.RealTimeWorkflowId,
-                                                                               workflowOutputVariable: mapCommand.RealTimeWorkflowOutputVariable,
-                                                                               isPreview: false,
-                                                                               forceImpersonate: true,
-                                                                               shouldForceUpdateCache: mapCommand.RefreshWorkflowCache,
-                                                                               noParseBooleanOnPreview: false,
+                                                                               outputVariable: mapCommand.RealTimeWorkflowOutputVariable,
+                                                                               ignoreExecutionCheck: false,
+                                                                               checkColumnsForFiltering: true,
+                                                                               refreshWorkflowCache: mapCommand.RefreshWorkflowCache,
+                                                                               useIndividualCache: false,
                                                                                useGlobalVariables: mapCommand.RealTimeUseGlobalVariables,
-                                                                               rowFilter: new GroupPredicateDto(),
+                                                                               group: new GroupPredicateDto(),
                                                                                search: mapCommand.Search,
                                                                                sort: new List<SortPredicateDto>(),
-                                                                               inputParameters: new Dictionary<string, object>(),
+                                                                               rowFilter: new Dictionary<string, object>(),
                                                                                globalVariables: mapCommand.GlobalVariables,
-                                                                               isTableObject: false);
+                                                                               skipGlobalVariablesValidationLogic: false);
 
             var paginableRealTimeDataSourceExecution = realTimeDataSourceFactory.Create(SessionContext, searchDataSourceExecution, mapCommand.PortletId).ToPaginableDataSourceExecution(0, 10000000, 1, true);
             var realTimeDataResult = paginableExecutionService.ExecutePaginableAsync(SessionContext, paginableRealTimeDataSourceExecution);
             Task<PaginableDataSourceExecutionResultDto> staticDataResult = null;
 
             var timelineDataSourceExecution = DataSourceExecution.CreateInstance(
-                                                                                 type: mapCommand.StaticDataSourceType,
+                                                                                 dataSourceType: mapCommand.StaticDataSourceType,
                                                                                  connectorName: mapCommand.StaticConnectorName,
-                                                                                 query: mapCommand.StaticQuery,
+                                                                                 queryText: mapCommand.StaticQuery,
                                                                                  workflowId: mapCommand.StaticWorkflowId,
-                                                                                 workflowOutputVariable: mapCommand.StaticWorkflowOutputVariable,
-                                                                                 isPreview: false,
-                                                                                 forceImpersonate: true,
-                                                                                 shouldForceUpdateCache: mapCommand.RefreshWorkflowCache,
-                                                                                 noParseBooleanOnPreview: false,
+                                                                                 outputVariable: mapCommand.StaticWorkflowOutputVariable,
+                                                                                 ignoreExecutionCheck: false,
+                                                                                 checkColumnsForFiltering: true,
+                                                                                 refreshWorkflowCache: mapCommand.RefreshWorkflowCache,
+                                                                                 useIndividualCache: false,
                                                                                  useGlobalVariables: mapCommand.StaticUseGlobalVariables,
-                                                                                 rowFilter: new GroupPredicateDto(),
+                                                                                 group: new GroupPredicateDto(),
                                                                                  search: mapCommand.Search,
                                                                                  sort: new List<SortPredicateDto>(),
-                                                                                 inputParameters: new Dictionary<string, object>(),
+                                                                                 rowFilter: new Dictionary<string, object>(),
                                                                                  globalVariables: mapCommand.GlobalVariables,
-                                                                                 isTableObject: false);
+                                                                                 skipGlobalVariablesValidationLogic: false);
 
             var paginableStaticDataSourceExecution = staticDataSourceFactory.Create(SessionContext, timelineDataSourceExecution, mapCommand.PortletId).ToPaginableDataSourceExecution(0, 10000000, 1, true);
 

@@ -83,7 +83,7 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Plugins.Scheduler
             var assignmentsPaginableExecution = schedulerAssignmentsDataSourceFactory.Create(
                 SessionContext,
                 assignmentsDataSourceExecution,
-                schedulerTasksCommand.PortletId).ToPaginableDataSourceExecution(0, 10000, 0);
+                schedulerTasksCommand.PortletId).ToPaginableDataSourceExecution(0, 10000, 0, false);
 
             // The assignments query is started here without awaiting so it runs while the tasks
             // query is being prepared and started.
@@ -123,7 +123,7 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Plugins.Scheduler
             var tasksPaginableExecution = schedulerTasksDataSourceFactory.Create(
                 SessionContext,
                 tasksDataSourceExecution,
-                schedulerTasksCommand.PortletId).ToPaginableDataSourceExecution(0, 10000, 0);
+                schedulerTasksCommand.PortletId).ToPaginableDataSourceExecution(0, 10000, 0, false);
 
             var tasksResultDtoTask = paginableExecutionService.ExecutePaginableAsync(SessionContext, tasksPaginableExecution);
             fetchTasks.Add(tasksResultDtoTask);
@@ -196,7 +196,7 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Plugins.Scheduler
             var resourcesExecutionDto = schedulerResourcesDataSourceFactory.Create(
                 SessionContext,
                 dataSourceExecution,
-                schedulerResourcesCommand.PortletId).ToPaginableDataSourceExecution(0, 1000, 0);
+                schedulerResourcesCommand.PortletId).ToPaginableDataSourceExecution(0, 1000, 0, false);
 
             var resourcesResultDto = await paginableExecutionService.ExecutePaginableAsync(SessionContext, resourcesExecutionDto);
 

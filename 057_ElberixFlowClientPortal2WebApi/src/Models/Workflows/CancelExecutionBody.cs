@@ -1,0 +1,15 @@
+namespace Elberix.Flow.Client.Portal2.Web.Api.Models.Workflows
+{
+    /// <summary>
+    /// Body the session service takes to cancel an execution, e.g. its job identity.
+    /// </summary>
+    public class CancelExecutionBody<T>
+    {
+        public CancelExecutionBody(T data)
+        {
+            Data = data;
+        }
+
+        public T Data { get; }
+    }
+}
