@@ -17,6 +17,7 @@ using System.Collections.Concurrent;
 using System.Text;
 using Elberix.Flow.Client.Portal2.Server.Communication;
 using Elberix.Flow.Client.Portal2.Server.Communication.Administration;
+using Elberix.Flow.Client.Portal2.Server.Communication.ComponentInstallation;
 using Elberix.Flow.Client.Portal2.Server.Communication.DataOverWorkflow;
 using Elberix.Flow.Client.Portal2.Server.Communication.Engine;
 using Elberix.Flow.Client.Portal2.Server.Communication.Failures;
@@ -35,8 +36,11 @@ public static class FlowServerStandIn
 {
     public static WebApplication Create(string[] args)
     {
-        var app = WebApplication.CreateBuilder(args).Build();
-        var server = new FlowServerState(app.Configuration);
+        var builder = WebApplication.CreateBuilder(args);
+        // A service, so that a test can read the state (e.g. the Portal2 address last reported).
+        builder.Services.AddSingleton<FlowServerState>();
+        var app = builder.Build();
+        var server = app.Services.GetRequiredService<FlowServerState>();
         app.Map("/{**apiMethod}", async (HttpContext context, string apiMethod) =>
         {
             var call = new FlowCall(context, await new StreamReader(context.Request.Body).ReadToEndAsync());
@@ -172,7 +176,7 @@ public class FlowServerState
                 "PickUpExecution" => WithSitting(call, sitting => PickUp(sitting, ParseGuid(call["HANDOVER_ID"]))),
                 "JoinExecutionTracks" => WithJob(call, job => { job.LastAccessed = DateTime.UtcNow; return Ok(job); }),
                 "CancelExecution" => WithJob(call, job => { job.Status = "Completed"; return Ok(job); }),
-                "ComponentInstallationUpdatePortal2Info" => Ok(!string.IsNullOrEmpty(Portal2Endpoint = call.Read<JObject>()?["Portal2Endpoint"]?.ToString())),
+                "ComponentInstallationUpdatePortal2Info" => Ok(!string.IsNullOrEmpty(Portal2Endpoint = call.Read<SharedComponentInstallationUpdatePortal2Info>()?.Portal2Endpoint)),
                 "ExecuteConnectorTask" => WithSitting(call, _ => ExecuteConnectorTask(call.Read<JObject>())),
                 _ => Fail(FlowServerFailureReason.ServerUnavailable, $"The Flow server stand-in has no operation '{apiMethod}'.")
             };

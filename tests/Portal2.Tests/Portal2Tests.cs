@@ -2,9 +2,11 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.Http.Json;
 using System.Net.Sockets;
+using System.Text;
 using System.Text.Json;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.SignalR.Client;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace Portal2.Tests;
 
@@ -19,6 +21,7 @@ public sealed class Portal2Host : IAsyncLifetime
 
     public string DataPath { get; } = Path.Combine(Path.GetTempPath(), "portal2-tests-" + Guid.NewGuid().ToString("N"));
     public string Address { get; private set; }
+    public WebApplication FlowServer { get; private set; }
     public HttpClient Client { get; private set; }
 
     public async Task InitializeAsync()
@@ -29,6 +32,7 @@ public sealed class Portal2Host : IAsyncLifetime
         var sessionService = Portal2SessionServiceStandIn.Create(["--urls", "http://127.0.0.1:0", "--FlowServerAddress", flowServer.Urls.First()]);
         await sessionService.StartAsync();
         standIns.AddRange([flowServer, sessionService]);
+        FlowServer = flowServer;
 
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -148,15 +152,133 @@ public class Portal2Tests(Portal2Host host) : IClassFixture<Portal2Host>
     }
 
     [Fact]
-    public async Task AdministratorAddsANavigationItemAndExportsIt()
+    public async Task PortalExportImportsIntoAFreshDatabase()
     {
         var (client, _) = await host.LogIn("admin", "admin");
         var id = await (await client.PostAsJsonAsync("/api/navigationItems", new { title = "Orders" })).Content.ReadFromJsonAsync<int>();
-        Assert.Contains("Orders", await client.GetStringAsync("/api/navigationItems"));
+        await client.PutAsJsonAsync("/api/navigationItems", new { id, title = "Orders", flowRoles = new[] { "Portal/Users" } });
+        await client.PostAsJsonAsync("/api/portlets", new { title = "Note", portletType = "Text", portletContainer = new { navigationItemId = id } });
+        var file = await (await client.PostAsJsonAsync("/api/exports", new { exportType = "NavigationItem", exportResult = new[] { new { id } } })).Content.ReadAsStringAsync();
 
-        var export = await client.PostAsJsonAsync("/api/exports", new { exportType = "NavigationItem", exportResult = new[] { new { id } } });
-        Assert.True(export.IsSuccessStatusCode);
-        Assert.NotEmpty(await export.Content.ReadAsStringAsync());
+        var fresh = new Portal2Host();
+        try
+        {
+            await fresh.InitializeAsync();
+            var (freshClient, _) = await fresh.LogIn("admin", "admin");
+            var validation = await freshClient.PostAsJsonAsync("/api/imports/validation", new { filesToValidate = new[] { new { name = "orders", content = file } } });
+            Assert.Empty((await validation.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("validationIssues").EnumerateArray());
+            (await freshClient.PostAsJsonAsync("/api/imports", new { fileInputs = new[] { file } })).EnsureSuccessStatusCode();
+
+            var page = (await freshClient.GetFromJsonAsync<JsonElement>("/api/navigationItems"))[0];
+            Assert.Equal("Orders", page.GetProperty("title").GetString());
+            Assert.Contains("\"Note\"", await freshClient.GetStringAsync($"/api/navigationItems/portletContainers/{page.GetProperty("id")}/"));
+            Assert.Contains("\"path\":\"Portal/Users\",\"displayName\":\"Users\",\"children\":[],\"isSelected\":true",
+                await freshClient.GetStringAsync($"/api/roles/{page.GetProperty("id")}"));
+        }
+        finally
+        {
+            await fresh.DisposeAsync();
+        }
+    }
+
+    [Fact]
+    public async Task PortalV1ExportMigrates()
+    {
+        var (client, _) = await host.LogIn("admin", "admin");
+        // 027's form: tabs -> sections -> portlet containers -> portlets, each wrapped in { data, contents }.
+        object Portlet(string name, string content) => new { data = new { internalName = name, title = name, portletType = "Text", content } };
+        var section = new { data = new { children = new[] { new { data = new { title = "Box", width = 6, height = 300, children = new[] { Portlet("Hello", "Hello"), Portlet("Empty", null) } } } } } };
+        var v1 = JsonSerializer.Serialize(new { version = "1", type = "Tabs", export = new[] { new { data = new { title = "Legacy", children = new[] { section } } } } });
+
+        var log = await (await client.PostAsJsonAsync("/api/migrations/navigationItems", new { fileInputs = new[] { v1 } })).Content.ReadFromJsonAsync<JsonElement>();
+        Assert.Contains(log.EnumerateArray(), entry => entry.GetProperty("portletInternalName").GetString() == "Empty" && entry.GetProperty("isWarning").GetBoolean());
+
+        var page = (await client.GetFromJsonAsync<JsonElement>("/api/navigationItems")).EnumerateArray().Single(item => item.GetProperty("title").GetString() == "Legacy");
+        var container = (await client.GetFromJsonAsync<JsonElement>($"/api/navigationItems/portletContainers/{page.GetProperty("id")}/"))[0];
+        Assert.Equal(3, container.GetProperty("sizeY").GetInt32());
+        var portlets = container.GetProperty("portlets");
+        Assert.Equal("Configured", portlets[0].GetProperty("portletState").GetString());
+        Assert.Contains("\"value\":\"Hello\"", portlets[0].GetProperty("configuration").GetString());
+        Assert.Equal("ConfiguredWithErrors", portlets[1].GetProperty("portletState").GetString());
+    }
+
+    [Fact]
+    public async Task DocumentViewerOpensAPdf()
+    {
+        var (client, _) = await host.LogIn("admin", "admin");
+        var pdf = Encoding.Latin1.GetBytes("%PDF-1.4\n1 0 obj<</Type/Catalog/Pages 2 0 R>>endobj\n2 0 obj<</Type/Pages/Kids[3 0 R 4 0 R]/Count 2>>endobj\n" +
+            "3 0 obj<</Type/Page/Parent 2 0 R>>endobj\n4 0 obj<</Type/Page/Parent 2 0 R>>endobj\ntrailer<</Root 1 0 R>>\n%%EOF");
+        var loaded = JsonDocument.Parse(await (await client.PostAsJsonAsync("/api/documentViewer/Load",
+            new { document = Convert.ToBase64String(pdf), isFileName = true })).Content.ReadAsStringAsync()).RootElement;
+        Assert.Equal(2, loaded.GetProperty("pageCount").GetInt32());
+        var hashId = loaded.GetProperty("hashId").GetString();
+
+        var download = await (await client.PostAsJsonAsync("/api/documentViewer/Download", new { hashId })).Content.ReadAsStringAsync();
+        Assert.Equal(pdf, Convert.FromBase64String(download["data:application/pdf;base64,".Length..]));
+
+        (await client.PostAsJsonAsync("/api/documentViewer/Unload", new { hashId })).EnsureSuccessStatusCode();
+        Assert.False((await client.PostAsJsonAsync("/api/documentViewer/Download", new { hashId })).IsSuccessStatusCode);
+    }
+
+    [Fact]
+    public async Task AdministratorAdministersContainersPortletsRolesSettingsThemesListsOnboardingAndListeners()
+    {
+        var (client, _) = await host.LogIn("admin", "admin");
+        async Task<JsonElement> Send(Task<HttpResponseMessage> call)
+        {
+            var reply = await call;
+            reply.EnsureSuccessStatusCode();
+            var body = await reply.Content.ReadAsStringAsync();
+            return body.Length == 0 ? default : JsonDocument.Parse(body).RootElement;
+        }
+        var page = (await Send(client.PostAsJsonAsync("/api/navigationItems", new { title = "Board" }))).GetInt32();
+
+        // Portlets and containers: a portlet attached to another container leaves its emptied container behind, deleted.
+        var lines = await Send(client.PostAsJsonAsync("/api/portlets", new { title = "Lines", portletType = "Table", portletContainer = new { navigationItemId = page } }));
+        var note = await Send(client.PostAsJsonAsync("/api/portlets", new { title = "Memo", portletType = "Text", portletContainer = new { navigationItemId = page } }));
+        var box = lines.GetProperty("portletContainerId").GetInt32();
+        await Send(client.PutAsJsonAsync("/api/portletContainers/portlets/attach", new { portletIds = new[] { note.GetProperty("id").GetInt32() }, targetPortletContainerId = box }));
+        var containers = await Send(client.GetAsync($"/api/navigationItems/portletContainers/{page}/"));
+        Assert.Equal(box, containers.EnumerateArray().Single().GetProperty("id").GetInt32());
+        Assert.All(containers[0].GetProperty("portlets").EnumerateArray(), portlet => Assert.Equal(50, portlet.GetProperty("size").GetDecimal()));
+        await Send(client.DeleteAsync($"/api/portlets/{note.GetProperty("id")}"));
+        Assert.Single((await Send(client.GetAsync($"/api/portletContainers/{box}"))).GetProperty("portlets").EnumerateArray());
+        Assert.Contains("Lines", (await Send(client.PostAsJsonAsync("/api/listeners/portlets", new[] { "Table" }))).GetRawText());
+
+        // Roles: the page's role decides who sees it.
+        await Send(client.PutAsJsonAsync("/api/navigationItems", new { id = page, title = "Board", flowRoles = new[] { "Portal/Administrators" } }));
+        Assert.Contains("\"path\":\"Portal/Administrators\",\"displayName\":\"Administrators\",\"children\":[],\"isSelected\":true", (await Send(client.GetAsync($"/api/roles/{page}"))).GetRawText());
+        var (user, _) = await host.LogIn("user", "user");
+        Assert.DoesNotContain("Board", await user.GetStringAsync("/api/navigationItems"));
+
+        // Settings and themes: a theme comes back from its export under a new name; deleting the current theme resets the setting.
+        var styles = (await Send(client.GetAsync("/api/settings/styles"))).GetRawText().Replace("Please change portal title", "Orders portal");
+        await Send(client.PutAsync("/api/settings/styles", new StringContent(styles, Encoding.UTF8, "application/json")));
+        Assert.Equal("Orders portal", (await Send(client.GetAsync("/api/settings/portal"))).GetProperty("title").GetString());
+        var theme = JsonSerializer.Deserialize<Dictionary<string, object>>((await Send(client.GetAsync("/api/themes")))[0].GetRawText())!;
+        theme["name"] = "Mine";
+        theme["isBase"] = false;
+        await Send(client.PostAsJsonAsync("/api/themes", theme));
+        var themeFile = await (await client.PostAsJsonAsync("/api/themes/export", new { selectedTheme = "Mine" })).Content.ReadAsStringAsync();
+        Assert.Equal("Mine1", (await Send(client.PostAsJsonAsync("/api/themes/import", new { fileInput = new { content = themeFile } }))).GetProperty("name").GetString());
+        await Send(client.PutAsJsonAsync("/api/settings/theme", new { name = "Mine", isExtended = true }));
+        await Send(client.DeleteAsync("/api/themes/Mine"));
+        Assert.Equal("Elberix Royal Blue", (await Send(client.GetAsync("/api/settings/theme"))).GetProperty("name").GetString());
+
+        // Lists of values run their query through the session service.
+        var lov = (await Send(client.PostAsJsonAsync("/api/listOfValues", new { name = "Colours", key = "Id", value = "Name",
+            configuration = "{\"dataSourceType\":\"Database\",\"query\":{\"connectorName\":\"Db\",\"queryText\":\"select 1 as Id, 'red' as Name\"}}" }))).GetString();
+        var values = await Send(client.PostAsJsonAsync("/api/listOfValues/execution", new { id = lov }));
+        Assert.Equal("red", values.GetProperty("results")[0].GetProperty("value").GetString());
+        await Send(client.DeleteAsync($"/api/listOfValues/{lov}"));
+        Assert.DoesNotContain("Colours", await client.GetStringAsync("/api/listOfValues"));
+
+        // Onboarding only moves forward, until it is reset.
+        await Send(client.PutAsJsonAsync("/api/onboarding", new { onboardingStep = 3 }));
+        await Send(client.PutAsJsonAsync("/api/onboarding", new { onboardingStep = 1 }));
+        Assert.Equal(3, (await Send(client.GetAsync("/api/onboarding"))).GetInt32());
+        await Send(client.DeleteAsync("/api/onboarding"));
+        Assert.Equal(-1, (await Send(client.GetAsync("/api/onboarding"))).GetInt32());
     }
 
     [Fact]
@@ -219,6 +341,17 @@ public class Portal2Tests(Portal2Host host) : IClassFixture<Portal2Host>
         var events = await received.Task.WaitAsync(TimeSpan.FromSeconds(10));
         Assert.Equal("hello", events[0].GetProperty("messageContent").GetString());
         await hub.DisposeAsync();
+    }
+
+    [Fact]
+    public async Task InstallationInfoReachesTheFlowServer()
+    {
+        var flowServer = host.FlowServer.Services.GetRequiredService<FlowServerState>();
+        (await host.Client.PostAsJsonAsync("/api/installationInfo", new { portal2Endpoint = "http://localhost:5000/" })).EnsureSuccessStatusCode();
+        Assert.Null(flowServer.Portal2Endpoint);
+
+        (await host.Client.PostAsJsonAsync("/api/installationInfo", new { portal2Endpoint = "http://portal.example/" })).EnsureSuccessStatusCode();
+        Assert.Equal("http://portal.example/", flowServer.Portal2Endpoint);
     }
 
     [Fact]
