@@ -42,7 +42,11 @@ namespace ElbeRix.Cryptography
             /// <summary>
             /// SharedSecret for connector passwords stored by the Flow server data source
             /// </summary>
-            ConnectorPasswordEncryptionKey
+            ConnectorPasswordEncryptionKey,
+            /// <summary>
+            /// SharedSecret for imported connector user settings
+            /// </summary>
+            ConnectorUserSettings
         }
 
         /// <summary>
@@ -234,6 +238,8 @@ namespace ElbeRix.Cryptography
                     return "<USER_PASSWORD_SHARED_SECRET>";
                 case SharedSecret.ConnectorPasswordEncryptionKey:
                     return "<CONNECTOR_PASSWORD_ENCRYPTION_KEY>";
+                case SharedSecret.ConnectorUserSettings:
+                    return "<CONNECTOR_USER_SETTINGS_SHARED_SECRET>";
             }
             return null;
         }

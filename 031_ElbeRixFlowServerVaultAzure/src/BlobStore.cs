@@ -227,10 +227,22 @@ namespace ElbeRix.Flow.Server.Vault.Azure
             return this.InitContainer().GetBlockBlobReference(this.BlobPath(fileName, subPath));
         }
 
+        /// <summary>
+        /// Names the environment setting that points the store at another blob endpoint, such as a
+        /// local emulator (http://127.0.0.1:10000/devstoreaccount1).
+        /// </summary>
+        public const string BlobEndpointSetting = "VaultBlobEndpoint";
+
         private CloudBlobContainer InitContainer()
         {
-            // Builds a new client on every call and uses HTTPS endpoints.
-            CloudBlobContainer Container = new CloudStorageAccount(new StorageCredentials(this.AccountName, this.AccountKey), true).CreateCloudBlobClient().GetContainerReference(this.Root);
+            // Builds a new client on every call and uses the account's HTTPS endpoints unless
+            // VaultBlobEndpoint names another one.
+            var credentials = new StorageCredentials(this.AccountName, this.AccountKey);
+            var endpoint = Environment.GetEnvironmentVariable(BlobEndpointSetting);
+            var account = string.IsNullOrEmpty(endpoint)
+                ? new CloudStorageAccount(credentials, true)
+                : new CloudStorageAccount(credentials, new Uri(endpoint), null, null, null);
+            CloudBlobContainer Container = account.CreateCloudBlobClient().GetContainerReference(this.Root);
             // Creates the container on first use, so every operation can create it, including
             // reads and deletes.
             Container.CreateIfNotExists();

@@ -30,7 +30,7 @@ namespace ElbeRix.Flow.Server.Export
 					Console.WriteLine("Invalid operation");
 					PrintHelp( logAction );
 
-					return ExitCodeEnum.InvalidOperation;
+					return args.Error;
 				}
 
 				// New, import and export are checked independently, so one parsed command line can
@@ -61,9 +61,6 @@ namespace ElbeRix.Flow.Server.Export
 
 				if ( args.IsExport )
 				{
-					// Export builds its source through the same path as import, so with a
-					// connection string the SQL Server tables are dropped and recreated before
-					// they are read.
 					res = Export.DoExport(
 						args.ZipName,
 						Source( ncLogger, args, VaultContainer( args ) ),
@@ -98,7 +95,8 @@ namespace ElbeRix.Flow.Server.Export
 			if ( !string.IsNullOrWhiteSpace(args.ConnectionString) )
 			{
 				CrudSqlServerDataSource dck = new CrudSqlServerDataSource( ncLogger, args.ConnectionString, vc, new ForArchive() );
-				dck.RemoveAllTables();
+				// Only an import or a new database starts from empty tables; an export reads them as they are.
+				if( isNew || args.IsImport ) dck.RemoveAllTables();
 				dck.InitDatabase();
 				if( isNew ) dck.SeedDatabase(
 					SharedUserProfile.InitialAdmin( 
@@ -125,7 +123,7 @@ namespace ElbeRix.Flow.Server.Export
 				: ElbeRix.Flow.Server.Vault.Azure.VaultContainerFactory.AllVaults(
 					new VaultSettings()
 					{
-						Type = FileOrBlobEngine.Azure,
+						Type = FileOrBlobEngine.BlobBased,
 						AccountKey = args.AccountKey,
 						AccountName = args.AccountName
 					}

@@ -698,10 +698,10 @@ namespace ElbeRix.Flow.Server.Export
 			{
 				var e = new XElement("customProperty",
 					Clean.NullableAttribute("Name", property.Name),
-					Clean.NullableAttribute("Columns", property.Columns.SafeStoreValue()),
+					Clean.NullableAttribute("Columns", SharedCustomPropertyExtensions.SafeStoreValue(property.Columns)),
 					Clean.NullableAttribute("Scope", property.Scope),
 					Clean.NullableAttribute("Type",property.Type),
-					Clean.NullableAttribute("Value", property.Value.SafeStoreValue())
+					Clean.NullableAttribute("Value", SharedCustomPropertyExtensions.SafeStoreValue(property.Value))
 				);
 				yield return e;
 			}
@@ -761,7 +761,7 @@ namespace ElbeRix.Flow.Server.Export
 						Clean.NullableAttribute("Login", p.Login),
 						Clean.NullableAttribute("Name", p.Name),
 						Clean.NullableAttribute("Type", p.Type),
-						Clean.NullableAttribute("Value", p.Value.SafeStoreValue()))));
+						Clean.NullableAttribute("Value", SharedCustomPropertyExtensions.SafeStoreValue(p.Value)))));
 
 				source.GetExplicitRoles(u.Login).ForEach(r => el.Add(Clean.XElement("role", r)));
 

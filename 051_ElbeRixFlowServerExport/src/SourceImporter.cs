@@ -358,7 +358,7 @@ namespace ElbeRix.Flow.Server.Export {
                 PeggedUser = elem.Attribute("PeggedUser").Value.IfNullOrEmpty( null ),
                 FileName = elem.Attribute("FileName").Value,
                 FinishDate = ParseNullableDatetime( elem.Attribute("FinishDate") ),
-                CalculatedProcessIdentity = elem.Attribute("ReservedBy").Value,
+                CalculatedProcessIdentity = elem.Attribute("CalculatedProcessIdentity").Value,
                 PackedPublicProperties = elem.Element("PackedPublicProperties").Value
             };
 
@@ -830,8 +830,8 @@ namespace ElbeRix.Flow.Server.Export {
             // upgrading. Other types are saved as read.
             if (customProperty.Type == SharedCustomPropertyType.DropDownList)
             {
-                customProperty.Columns = customProperty.Columns.RestoreSafeStoreValue();
-                customProperty.Value = customProperty.Value.RestoreSafeStoreValue();
+                customProperty.Columns = SharedCustomPropertyExtensions.RestoreSafeStoreValue( customProperty.Columns );
+                customProperty.Value = SharedCustomPropertyExtensions.RestoreSafeStoreValue( customProperty.Value );
                 customProperty.UpgradeValuePre630();
             }
 
@@ -880,11 +880,11 @@ namespace ElbeRix.Flow.Server.Export {
                     e.Attribute("Name").Value,
                     e.Attribute("Login").Value,
                     (SharedCustomPropertyType)Enum.Parse(typeof(SharedCustomPropertyType), e.Attribute("Type").Value),
-                    e.Attribute("Value").Value.RestoreSafeStoreValue()
+                    SharedCustomPropertyExtensions.RestoreSafeStoreValue( e.Attribute("Value").Value )
                 );
                 if (prop.Type == SharedCustomPropertyType.DropDownList)
                 {
-                    prop.Value = prop.Value.RestoreSafeStoreValue();
+                    prop.Value = SharedCustomPropertyExtensions.RestoreSafeStoreValue( prop.Value );
                     prop.UpgradeValuePre630();
                 }
                 return prop;
@@ -913,10 +913,9 @@ namespace ElbeRix.Flow.Server.Export {
                 }
             }
 
-            // setPassword is false, so the imported PasswordHash is stored as it is rather than
-            // being treated as a new password. Roles, custom properties and connector settings are
-            // saved after the user, keyed by the same login.
-            source.SaveUserProfile( ServerUser.FromSharedUserProfile( profile ), setPassword: false );
+            // The imported PasswordHash is stored as it is. Roles, custom properties and connector
+            // settings are saved after the user, keyed by the same login.
+            source.SaveUserProfile( ServerUser.FromSharedUserProfile( profile ) );
             source.SetRoles( profile.Login, roles );
             source.SaveCustomUserProperties( customProperties );
             source.SaveConnectorUserSettings( connectorUserSettings );

@@ -40,8 +40,8 @@ namespace ElbeRix.Flow.Server.Export
         }
 
         /// <summary>
-        /// Each listed file is looked up in every directory, so a missing file costs one read
-        /// attempt per directory.
+        /// Each listed file is looked up in every directory, so a missing file costs one existence
+        /// check per directory.
         /// </summary>
         private static async ValueTask FilesInDirMover(IVaultStore source, IFileStore target, string[] files)
         {
@@ -49,15 +49,15 @@ namespace ElbeRix.Flow.Server.Export
             {
                 foreach (var f in files)
                 {
+                    // A file absent in that directory is skipped without logging; the disk and
+                    // blob stores throw on reading a missing file.
+                    if (!source.FileExists(f, dir))
+                    {
+                        continue;
+                    }
+
                     using (var readStream = source.ReadFile(f, dir))
                     {
-                        // A null stream means the file is absent in that directory and is skipped
-                        // without logging.
-                        if (readStream == null)
-                        {
-                            continue;
-                        }
-
                         await target.WriteFile(f, stream => WriteStream(stream, readStream), dir);
                     }
                 }

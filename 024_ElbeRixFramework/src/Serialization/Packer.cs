@@ -18,14 +18,14 @@ namespace ElbeRix.Framework.Serialization
             return packed;
         }
 
-        public static PackedDictionary PackDictionary(System.Collections.Generic.IEnumerable<string> keys, System.Collections.Generic.IEnumerable<ICanBePacked> values, PackingContext packingContext)
+        public static PackedDictionary PackDictionary(this System.Collections.Generic.IEnumerable<string> keys, System.Collections.Generic.IEnumerable<ICanBePacked> values, PackingContext packingContext)
         {
             // Zip pairs keys with values and stops at the shorter sequence; a duplicate key makes
             // ToDictionary throw.
             return new PackedDictionary(keys.Zip(values, (k, v) => new { Key = k, Value = v }).ToDictionary(p => p.Key, p => Packer.Pack(p.Value, packingContext)));
         }
 
-        public static PackedList PackMany(System.Collections.Generic.IEnumerable<ICanBePacked> unpacked, PackingContext packingContext)
+        public static PackedList PackMany(this System.Collections.Generic.IEnumerable<ICanBePacked> unpacked, PackingContext packingContext)
         {
             return new PackedList(PackManyImpl(unpacked, packingContext));
         }

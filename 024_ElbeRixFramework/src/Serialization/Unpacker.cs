@@ -13,7 +13,7 @@ namespace ElbeRix.Framework.Serialization
     /// </summary>
     public static class Unpacker
     {
-        public static IEnumerable<TUnpacked> UnpackMany<TUnpacked, TContext>(PackedList packed, PackingContext packingContext, TContext context) where TUnpacked : class
+        public static IEnumerable<TUnpacked> UnpackMany<TUnpacked, TContext>(this PackedList packed, PackingContext packingContext, TContext context) where TUnpacked : class
         {
             if (packed == null)
                 return null;
@@ -30,7 +30,7 @@ namespace ElbeRix.Framework.Serialization
                 packingContext.Pop<TContext>();
             }
         }
-        public static IEnumerable<TUnpacked> UnpackMany<TUnpacked>(PackedList packed, PackingContext packingContext) where TUnpacked : class
+        public static IEnumerable<TUnpacked> UnpackMany<TUnpacked>(this PackedList packed, PackingContext packingContext) where TUnpacked : class
         {
             if (packed == null)
                 return null;
@@ -44,7 +44,7 @@ namespace ElbeRix.Framework.Serialization
         /// This is an iterator, so the queue is pushed only when enumeration starts, and it is run
         /// and popped when enumeration ends or is abandoned.
         /// </summary>
-        public static IEnumerable<TUnpacked> UnpackMany<TUnpacked>(IEnumerable<PackingContainer> packed, PackingContext packingContext) where TUnpacked : class
+        public static IEnumerable<TUnpacked> UnpackMany<TUnpacked>(this IEnumerable<PackingContainer> packed, PackingContext packingContext) where TUnpacked : class
         {
             if (packed == null)
                 yield break;
@@ -142,7 +142,7 @@ namespace ElbeRix.Framework.Serialization
             return packClass;
         }
 
-        public static TUnpacked Unpack<TUnpacked>(PackingContainer packed, PackingContext packingContext) where TUnpacked : class
+        public static TUnpacked Unpack<TUnpacked>(this PackingContainer packed, PackingContext packingContext) where TUnpacked : class
         {
             if (packed == null)
                 return null;
@@ -152,7 +152,7 @@ namespace ElbeRix.Framework.Serialization
             return UnpackMany<TUnpacked>(Enumerable.Repeat(packed, 1), packingContext).First();
         }
 
-        public static TUnpacked Unpack<TUnpacked, TContext>(PackingContainer packed, PackingContext packingContext, TContext context) where TUnpacked : class
+        public static TUnpacked Unpack<TUnpacked, TContext>(this PackingContainer packed, PackingContext packingContext, TContext context) where TUnpacked : class
         {
             if (packed == null)
                 return null;
@@ -164,7 +164,7 @@ namespace ElbeRix.Framework.Serialization
             return unpacked;
         }
 
-        public static Dictionary<string, TUnpacked> UnpackDictionary<TUnpacked>(PackedDictionary packed, PackingContext packingContext) where TUnpacked : class
+        public static Dictionary<string, TUnpacked> UnpackDictionary<TUnpacked>(this PackedDictionary packed, PackingContext packingContext) where TUnpacked : class
         {
             if (packed == null)
                 return null;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Util;
 
@@ -9,14 +10,14 @@ namespace ElbeRix.Framework.Storage
 {
 	public static class PersistentStorageExtensions
 	{
-		public static void WritePackedEntry(this IPersistentStorage storage, string id, PackingContext context, ICanBePacked packable)
+		public static ValueTask WritePackedEntry(this IPersistentStorage storage, string id, PackingContext context, ICanBePacked packable)
 		{
-            storage.WriteEntry(id, stream => context.PackAndWrite(packable, stream));
+            return storage.WriteEntry(id, stream => { context.PackAndWrite(packable, stream); return ValueTask.CompletedTask; });
         }
 
-        public static T ReadPackedEntry<T>(this IPersistentStorage storage, string id, IPackingKit kit) where T : class, ICanBePacked
+        public static async ValueTask<T> ReadPackedEntry<T>(this IPersistentStorage storage, string id, IPackingKit kit) where T : class, ICanBePacked
 		{
-			using (var stream = storage.ReadEntry(id))
+			using (var stream = await storage.ReadEntry(id))
 			{
 				return kit.ReadAndUnpack<T>(stream, Encoding.UTF8);
 			}
@@ -28,7 +29,7 @@ namespace ElbeRix.Framework.Storage
 			return storage.SubsectorsIds.Select(i => storage.Subsector(i));
 		}
 
-		public static void CombSubsectors(this IPersistentStorage storage, Func<string, bool> keeperFunc)
+		public static async ValueTask CombSubsectors(this IPersistentStorage storage, Func<string, bool> keeperFunc)
 		{
 			// Ids are copied first so deleting subsectors does not alter the sequence being
 			// iterated.
@@ -38,7 +39,7 @@ namespace ElbeRix.Framework.Storage
 			{
 				// keeperFunc returns true to keep a subsector; every id it rejects is deleted.
 				if (!keeperFunc(id))
-					storage.DeleteSubsector(id);
+					await storage.DeleteSubsector(id);
 			}
 		}
 	}

@@ -83,6 +83,19 @@ namespace ElbeRix.Framework.Storage
 			return storageIdentifier;
 		}
 
+		/// <summary>
+		/// Deletes the entry this instance stored, if any; an instance that was read or never
+		/// stored has nothing to remove.
+		/// </summary>
+		public async ValueTask RemoveIfPossible(IPersistentStorage storage)
+		{
+			if (storageIdentifier == Guid.Empty)
+				return;
+
+			await storage.DeleteEntry(storageIdentifier.ToShortGuid());
+			storageIdentifier = Guid.Empty;
+		}
+
 		public async ValueTask<Guid> StoreIfNeeded(Guid masterKey, IPersistentStorage storage, PackingContext packingContext)
 		{
 			// Once stored, returns the existing id without repacking, so later changes to Thing

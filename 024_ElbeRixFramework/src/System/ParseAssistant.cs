@@ -252,7 +252,7 @@ namespace System
             return success;
         }
 
-        public static bool AssistantTryParse(string s, out DateTime result)
+        public static bool AssistantTryParse(this string s, out DateTime result)
         {
             bool success = false;
             try

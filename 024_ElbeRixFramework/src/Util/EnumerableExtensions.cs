@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace ElbeRix.Framework.Util
 {
@@ -9,7 +10,7 @@ namespace ElbeRix.Framework.Util
         /// <summary>
         /// Wraps a single element as a sequence that can be enumerated more than once.
         /// </summary>
-        public static IEnumerable<T> One<T>(T element)
+        public static IEnumerable<T> One<T>(this T element)
         {
             return Enumerable.Repeat(element, 1);
         }
@@ -20,6 +21,28 @@ namespace ElbeRix.Framework.Util
         public static IEnumerable<T> Yield<T>(this T element)
         {
             yield return element;
+        }
+
+        /// <summary>
+        /// The selector is awaited for one item at a time, in order.
+        /// </summary>
+        public static async Task<List<TOut>> SelectAsync<T, TOut>(this IEnumerable<T> items, Func<T, Task<TOut>> selector)
+        {
+            var results = new List<TOut>();
+            foreach (var item in items)
+                results.Add(await selector(item));
+            return results;
+        }
+
+        /// <summary>
+        /// The selector is awaited for one item at a time, in order.
+        /// </summary>
+        public static async ValueTask<List<TOut>> SelectAsyncValue<T, TOut>(this IEnumerable<T> items, Func<T, ValueTask<TOut>> selector)
+        {
+            var results = new List<TOut>();
+            foreach (var item in items)
+                results.Add(await selector(item));
+            return results;
         }
 
         public static string ToString<T>(this IEnumerable<T> items, Func<T, string> selector, string separator)

@@ -22,6 +22,11 @@ namespace ElbeRix.Framework.Util
         public static bool IsNone<T>(this IMaybe<T> maybe) => !maybe.IsSome();
 
         /// <summary>
+        /// True when the maybe holds a value equal to the given one.
+        /// </summary>
+        public static bool ValueEquals<T>(this IMaybe<T> maybe, T value) => maybe.Match(v => EqualityComparer<T>.Default.Equals(v, value), () => false);
+
+        /// <summary>
         /// On None, value is set to default(T) and false is returned.
         /// </summary>
         public static bool TryGetValue<T>(this IMaybe<T> maybe, out T value)

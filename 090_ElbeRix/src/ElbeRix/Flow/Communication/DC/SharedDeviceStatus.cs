@@ -16,6 +16,10 @@ namespace ElbeRix.Flow.Communication.DC
         /// <summary>
         /// Device is blocked from connecting
         /// </summary>
-        Blocked
+        Blocked,
+        /// <summary>
+        /// The exporter's name for a newly registered device; it is New.
+        /// </summary>
+        Registered = New
     }
 }

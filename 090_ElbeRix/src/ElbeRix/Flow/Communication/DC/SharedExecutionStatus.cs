@@ -48,6 +48,14 @@ namespace ElbeRix.Flow.Communication.DC
         /// <summary>
         /// Finished
         /// </summary>
-        Finished
+        Finished,
+        /// <summary>
+        /// Waiting to be handled (exported as Unsolved)
+        /// </summary>
+        Pending,
+        /// <summary>
+        /// Not solved
+        /// </summary>
+        Unsolved
     }
 }

@@ -29,5 +29,17 @@ namespace ElbeRix.Flow.Communication.DC
         /// None.
         /// </summary>
         NotSynced = None,
+        /// <summary>
+        /// The exporter's name for AdSync.
+        /// </summary>
+        ActiveDirectory = AdSync,
+        /// <summary>
+        /// Synced from an LDAP directory.
+        /// </summary>
+        Ldap = 1 << 2,
+        /// <summary>
+        /// Kept by hand, from no directory; it is None.
+        /// </summary>
+        Manual = None,
     }
 }

@@ -13,6 +13,10 @@ namespace ElbeRix.Flow.Communication.DC
         /// <summary>
         /// The name the Flow server data source uses for Number.
         /// </summary>
-        Numeric = Number
+        Numeric = Number,
+        /// <summary>
+        /// The exporter's name for Text.
+        /// </summary>
+        String = Text
     }
 }

@@ -15,5 +15,9 @@ namespace ElbeRix.Flow.Communication.DC.Administration
         /// </summary>
         [SharedFriendlyName("Implicit Flow")]
         Implicit,
+        /// <summary>
+        /// Hybrid flow
+        /// </summary>
+        Hybrid,
     }
 }

@@ -19,5 +19,9 @@ namespace ElbeRix.Flow.Communication.DC.Administration
         ///  Only direct members are taken into account, subgroups are not searched.
         /// </summary>
         OnlyDirectMembersNoSubgroups = 1 << 1,
+        /// <summary>
+        /// No option set.
+        /// </summary>
+        None = 0,
     }
 }

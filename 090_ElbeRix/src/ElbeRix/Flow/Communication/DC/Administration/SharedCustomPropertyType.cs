@@ -13,5 +13,9 @@ namespace ElbeRix.Flow.Communication.DC.Administration
         /// Table type.
         /// </summary>
         Table,
+        /// <summary>
+        /// Drop-down list type (older properties with columns).
+        /// </summary>
+        DropDownList,
     }
 }

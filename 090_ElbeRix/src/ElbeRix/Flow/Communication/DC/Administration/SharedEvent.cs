@@ -36,7 +36,15 @@ namespace ElbeRix.Flow.Communication.DC.Administration
             /// <summary>
             /// The name the Flow server data source uses for a newly registered event; it is New.
             /// </summary>
-            Registered = New
+            Registered = New,
+            /// <summary>
+            /// The exporter's name for Done.
+            /// </summary>
+            Processed = Done,
+            /// <summary>
+            /// The exporter's name for Running.
+            /// </summary>
+            Processing = Running
         }
     }
 }
