@@ -1,3 +1,4 @@
+using Client.Glossary;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -159,7 +160,7 @@ namespace ElbeRix.Flow.Engine
 					{
 						if (treasurerOrNull == null)
 							throw new InvalidOperationException("Cannot deserialize a treasure if there is no treasurer available in the JsonTrinketEngineConverter.");
-						return new NamedTrinket(name!, BinaryStreamTrinket.FromTreasure(new Treasure(Guid.Parse(stringval.Substring(TREASURE_ID_PREFIX.Length))), treasurerOrNull));
+						return new NamedTrinket(name!, BinaryStreamTrinket.FromTreasure(new Treasure(new TreasureId(Guid.Parse(stringval.Substring(TREASURE_ID_PREFIX.Length)))), treasurerOrNull));
 					}
 					if (stringval == NIL_RECORD)
 						return new NamedTrinket(name!, NilRecordTrinket.Instance);

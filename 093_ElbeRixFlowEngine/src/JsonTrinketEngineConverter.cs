@@ -1,3 +1,4 @@
+using Client.Glossary;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Engine.Runtime.Data;
@@ -218,7 +219,7 @@ namespace ElbeRix.Flow.Engine
 						throw new InvalidOperationException("Cannot deserialize a treasure if there is no treasurer available in the JsonTrinketEngineConverter.");
 					}
 					// Guid.Parse throws on a malformed identity after the prefix.
-					var trinket = BinaryStreamTrinket.FromTreasure(new Treasure(Guid.Parse(str.Substring(TREASURE_ID_PREFIX.Length))), treasurerOrNull);
+					var trinket = BinaryStreamTrinket.FromTreasure(new Treasure(new TreasureId(Guid.Parse(str.Substring(TREASURE_ID_PREFIX.Length)))), treasurerOrNull);
 					return new NamedTrinket(name, trinket);
 				}
 				else if (str == NIL_RECORD)

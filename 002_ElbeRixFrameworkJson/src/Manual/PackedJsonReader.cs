@@ -153,6 +153,27 @@ namespace ElbeRix.Framework.Json.Manual
             return items.ToArray();
         }
 
+        public IReadOnlyList<string> ReadManyStrings(string name)
+        {
+            return ReadStringArrayProperty(name);
+        }
+
+        /// <summary>
+        /// The value must be a JSON number, as WriteIntProperty writes it; a JSON null returns
+        /// null.
+        /// </summary>
+        public int? ReadIntProperty(string name)
+        {
+            Read();
+            if (TokenType != JsonTokenWrapper.PropertyName || Value as string != name)
+            {
+                throw new FormatException($"Invalid JSON format, expected property name {name}");
+            }
+
+            Read();
+            return TokenType == JsonTokenWrapper.Null ? null : Convert.ToInt32(Value);
+        }
+
         /// <summary>
         /// Token-level reads on this same reader, so both views share one position.
         /// </summary>

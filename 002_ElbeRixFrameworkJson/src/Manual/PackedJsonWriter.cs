@@ -323,6 +323,15 @@ namespace ElbeRix.Framework.Json.Manual
             WriteStringProperty(name, value.ToString());
         }
 
+        /// <summary>
+        /// Written as a JSON number, to match ReadIntProperty.
+        /// </summary>
+        public void WriteIntProperty(string name, int value)
+        {
+            WritePropertyName(name);
+            WriteValue((long?)value);
+        }
+
         public async ValueTask WriteKnownObjectAsync<T>(string name, T? obj, PackingContext context)
             where T : ITypeConvertable
         {

@@ -190,6 +190,24 @@ namespace ElbeRix.Framework.Serialization
             }
         }
 
+        /// <summary>
+        /// Runs func with a fresh queue and then the actions it queued, as UnpackMany does for
+        /// packed data, so objects read in func can be linked once all of them exist.
+        /// </summary>
+        public async ValueTask WithQueueAsync(Func<ValueTask> func)
+        {
+            PushQueue();
+            try
+            {
+                await func();
+                ExecuteQueue();
+            }
+            finally
+            {
+                PopQueue();
+            }
+        }
+
         public T Unpack<T>(PackingContainer packed) where T : class
         {
             return Unpacker.Unpack<T>(packed, this);

@@ -17,8 +17,8 @@ namespace ElbeRix.Flow.Engine.Context
             Guid executionIdentity, 
             Guid? processIdentity, 
             IWorkflowSupplier workflowSupplier,
-            bool preventUserGoBack,
-            bool preventUserToPause);
+            bool preventUserGoBack = false,
+            bool preventUserToPause = false);
 
         ValueTask<IExecutionContext> CreateExecutionContext(
             Guid workflowVersion, 

@@ -59,8 +59,5 @@ namespace ElbeRix.Flow.Engine.Extensions
 
 			return me;
 		}
-
-		public static IEnumerable<string> GetNamesOfUsedVariables(this LocalizedTemplateString localizedTemplateString) =>
-			localizedTemplateString?.Translations?.SelectMany(t => t.AllSymbolsWithFunctions) ?? Enumerable.Empty<string>();
 	}
 }

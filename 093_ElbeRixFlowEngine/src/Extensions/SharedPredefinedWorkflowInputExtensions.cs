@@ -25,14 +25,14 @@ namespace ElbeRix.Flow.Engine.Extensions
         {
             switch (predefinedWorkflowInput)
             {
-                case SharedPredefinedWorkflowInput.None:
+                case SharedPredefinedWorkflowInput.Empty:
                     return new WorkflowVariableCollection();
                 case SharedPredefinedWorkflowInput.DataSource:
                     return new WorkflowVariableCollection
                     {
                         new TableVariable("Input", new List<string>())
                     };
-                case SharedPredefinedWorkflowInput.FilteredDataSource:
+                case SharedPredefinedWorkflowInput.DataSourceWithPagingAndFiltering:
                     return new WorkflowVariableCollection
                     {
                         new TableVariable("Input", new List<string>()),
@@ -53,7 +53,7 @@ namespace ElbeRix.Flow.Engine.Extensions
         }
 
         /// <summary>
-        /// Yields nothing for kinds with no output rules, such as None and VisualPlanning. Lazy, so
+        /// Yields nothing for kinds with no output rules, such as Empty and VisualPlanning. Lazy, so
         /// no checks run until the result is enumerated.
         /// </summary>
         public static IEnumerable<string> OutputVariableCollectionErrors(
@@ -62,7 +62,7 @@ namespace ElbeRix.Flow.Engine.Extensions
         {
             switch (predefinedWorkflowInput)
             {
-                case SharedPredefinedWorkflowInput.FilteredDataSource:
+                case SharedPredefinedWorkflowInput.DataSourceWithPagingAndFiltering:
                     foreach (var error in FilteredDataSourceOutputVariableCollectionErrors(outputVariableCollection))
                     {
                         yield return error;

@@ -28,7 +28,6 @@ public static class EngineTelemetryMapper
         {
             InitialRestingState => "start",
             UserStepRestingState => "user",
-            DiagnosticRestingState => "diagnostic",
             EndOfWorkflowRestingState => "end",
             _ => "unknown"
         };

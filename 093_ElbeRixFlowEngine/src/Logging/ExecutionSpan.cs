@@ -71,8 +71,8 @@ internal sealed class ExecutionSpan(
         // The caller's span is stored under the sub-workflow's execution id, so the sub-execution
         // can later look it up through GetExecutionStarterContext.
         await store.Store(
-            subworkflowCallerExecutionId: subworkflowExecutionId,
-            callerSpan: span);
+            executionId: subworkflowExecutionId,
+            span: span);
     }
 
     private void RecordArrivedOutput(ArrivedStepWalkOutput arrived)

@@ -7,6 +7,14 @@ namespace ElbeRix.Flow.Engine.Model
     /// </summary>
     public abstract class Executable
     {
+        /// <summary>
+        /// Gets a fresh identity and version.
+        /// </summary>
+        public Executable()
+            : this(System.Guid.NewGuid(), System.Guid.NewGuid())
+        {
+        }
+
         public Executable(System.Guid identity, System.Guid version)
         {
             this.Identity = identity;

@@ -18,7 +18,7 @@ namespace ElbeRix.Flow.Engine.Model
     /// expressions pick. It has no data sources of its own, and the role list is copied when it is
     /// built.
     /// </summary>
-    public class HandoverStep : SingleConnectionStep, ICanBePacked
+    public class HandoverStep : SingleConnectionStep, ICanBePacked, ITypeConvertable
     {
         readonly List<string> roles;
 

@@ -13,7 +13,7 @@ namespace ElbeRix.Flow.Engine.Model
     /// A step that marks where branches come back together. It has no data sources and uses no
     /// variables. All of its state lives in the base step.
     /// </summary>
-    public class JoinStep : SingleConnectionStep, ICanBePacked
+    public class JoinStep : SingleConnectionStep, ICanBePacked, ITypeConvertable
     {
         public JoinStep(Workflow workflow) : base(workflow, new DataNode[0])
         {

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using ElbeRix.Framework.Extensions;
 
 namespace ElbeRix.Flow.Engine.Model
 {
@@ -14,7 +15,7 @@ namespace ElbeRix.Flow.Engine.Model
     /// A lane says where its steps may run: online, offline or on a machine. It also lists the
     /// offline datasets that are made available to those steps.
     /// </summary>
-    public class Lane : ICanBePacked
+    public class Lane : ICanBePacked, ITypeConvertable
     {
         readonly Guid identity;
         readonly LaneMode mode;

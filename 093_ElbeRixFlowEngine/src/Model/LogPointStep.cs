@@ -14,7 +14,7 @@ namespace ElbeRix.Flow.Engine.Model
     /// <summary>
     /// A step that logs the values of the variables it lists under a given name.
     /// </summary>
-    public class LogPointStep : SingleConnectionStep, ICanBePacked
+    public class LogPointStep : SingleConnectionStep, ICanBePacked, ITypeConvertable
     {
         public string Name { get; private set; }
 

@@ -18,7 +18,7 @@ namespace ElbeRix.Flow.Engine.Model
     /// A step that calls an external connector task. Its parameters are built from templates, the
     /// result is stored in a target variable, and it may carry a script used when running offline.
     /// </summary>
-    public class MachineStep : SingleConnectionStep, ICanBePacked
+    public class MachineStep : SingleConnectionStep, ICanBePacked, ITypeConvertable
     {
         readonly string connectorTaskId;
         readonly string connectorName;

@@ -1,3 +1,4 @@
+using Client.Glossary;
 using ElbeRix.Framework.Serialization;
 using System;
 
@@ -25,6 +26,7 @@ namespace ElbeRix.Flow.Engine.Model
             Source = source;
         }
 
+        public ModuleId Id { get; init; }
         public ModuleType Type { get; }
         public string Name { get; }
         public string Source { get; }

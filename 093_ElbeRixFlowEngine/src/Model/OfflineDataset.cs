@@ -8,7 +8,7 @@ namespace ElbeRix.Flow.Engine.Model
     /// An offline dataset ties the name a lane exposes it under to the identity of the suitcase
     /// that supplies its data.
     /// </summary>
-    public class OfflineDataset : ICanBePacked
+    public class OfflineDataset : ICanBePacked, ITypeConvertable
     {
         readonly string name;
         readonly Guid suitcaseIdentity;

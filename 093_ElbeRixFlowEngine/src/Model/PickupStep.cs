@@ -12,7 +12,7 @@ namespace ElbeRix.Flow.Engine.Model
     /// <summary>
     /// A step that claims a handed-over task. It has no data sources and uses no variables.
     /// </summary>
-    public class PickupStep : SingleConnectionStep, ICanBePacked
+    public class PickupStep : SingleConnectionStep, ICanBePacked, ITypeConvertable
     {
         public PickupStep(Workflow workflow) : base(workflow, new DataNode[0])
         {

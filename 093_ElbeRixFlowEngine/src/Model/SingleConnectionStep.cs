@@ -19,6 +19,10 @@ namespace ElbeRix.Flow.Engine.Model
 			: base(workflow, dataSources)
 		{ }
 
+		protected SingleConnectionStep(Workflow workflow, Guid identity, IEnumerable<DataNode> dataSources)
+			: base(identity, null, workflow, dataSources)
+		{ }
+
 		public Connection Connection { get; set; }
 
 		public override IEnumerable<Connection> AllConnections

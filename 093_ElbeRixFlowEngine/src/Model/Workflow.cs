@@ -63,6 +63,11 @@ namespace ElbeRix.Flow.Engine.Model
 
         public Guid MainIdentity { get; private set; }
         public Guid MainVersion { get; private set; }
+
+        /// <summary>
+        /// This workflow's version as an app version.
+        /// </summary>
+        public global::Client.Glossary.AppVersion AppVersion => new global::Client.Glossary.AppVersion(Version);
         public bool PreventUserGoBack { get; private set; }
         public bool PreventUserToPause { get; private set; }
         public String WorkflowName { get; private set; }

@@ -145,14 +145,12 @@ namespace ElbeRix.Flow.Engine.Runtime
                 ParallelExecutionStack = ParallelExecutionStack.Pack(packingContext),
                 PreviousHandoverIdentity = PreviousHandoverIdentityOrNull.HasValue ? (PackedString)PreviousHandoverIdentityOrNull.Value : null,
                 Trail = Trail.Cast<ICanBePacked>().PackMany(packingContext),
-                Trinkets = Task.Run(async () => await trinketNames.SelectAsyncValue(Trinkets.Read))
+                Trinkets = trinketNames.PackDictionary(Task.Run(async () => await trinketNames.SelectAsyncValue(Trinkets.Read))
                     .GetAwaiter().GetResult()
-                    .Cast<ICanBePacked>()
-                    .PackDictionary(trinketNames, packingContext),
-                PublicProperties = Task.Run(async () => await propertyNames.SelectAsyncValue(PublicProperties.Read))
+                    .Cast<ICanBePacked>(), packingContext),
+                PublicProperties = propertyNames.PackDictionary(Task.Run(async () => await propertyNames.SelectAsyncValue(PublicProperties.Read))
                     .GetAwaiter().GetResult()
-                    .Cast<ICanBePacked>()
-                    .PackDictionary(propertyNames, packingContext),
+                    .Cast<ICanBePacked>(), packingContext),
                 Title = Title != null ? Title.ToLocalizedTemplateString().Pack(packingContext) : LocalizedTemplateString.Empty.Pack(packingContext),
                 Roles = Roles.ToList()
             };

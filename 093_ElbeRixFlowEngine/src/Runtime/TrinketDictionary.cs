@@ -12,7 +12,7 @@ namespace ElbeRix.Flow.Engine.Runtime
 	/// <summary>
 	/// A collection of named trinkets.
 	/// </summary>
-	public class TrinketDictionary : IMutableTrinketSpace, IDictionary<string, Trinket>, ICanBePacked, IReadOnlyDictionary<string, Trinket>
+	public class TrinketDictionary : IMutableTrinketSpace, IDictionary<string, Trinket>, ICanBePacked, IReadOnlyDictionary<string, Trinket>, ITypeConvertable
 	{
 		private readonly Dictionary<string, Trinket> inner = new Dictionary<string, Trinket>();
 

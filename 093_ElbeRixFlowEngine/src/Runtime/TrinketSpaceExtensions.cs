@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Extensions;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime.Data;
+using ElbeRix.Framework.Extensions;
 using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Engine.Runtime
@@ -42,19 +44,27 @@ namespace ElbeRix.Flow.Engine.Runtime
             return new ChainedTrinketSpace(inner, outer);
         }
 
-        public static TrinketDictionary ToTrinketDictionary(this ITrinketSpace trinkets)
+        /// <summary>
+        /// Names not to be seen through the returned space.
+        /// </summary>
+        public static ITrinketSpace Exclude(this ITrinketSpace trinkets, IEnumerable<string> names)
         {
-            return new TrinketDictionary(trinkets);
+            return new ExcludingTrinketSpace(trinkets, names);
         }
 
-        public static IDictionary<string, Trinket> ToReadOnlyDictionary(this ITrinketSpace trinkets)
+        public static ValueTask<TrinketDictionary> ToTrinketDictionary(this ITrinketSpace trinkets)
         {
-            return trinkets.Names.ToDictionary(n => n, n => trinkets.Read(n));
+            return TrinketDictionary.Create(trinkets);
         }
 
-        public static IEnumerable<NamedTrinket> ToNamedTrinkets(this ITrinketSpace trinkets)
+        public static async ValueTask<IReadOnlyDictionary<string, Trinket>> ToReadOnlyDictionary(this ITrinketSpace trinkets)
         {
-            return trinkets.Names.Select(n => new NamedTrinket(n, trinkets.Read(n)));
+            return await trinkets.Names.ToDictionaryAsyncValue(n => n, n => trinkets.Read(n));
+        }
+
+        public static async ValueTask<IEnumerable<NamedTrinket>> ToNamedTrinkets(this ITrinketSpace trinkets)
+        {
+            return await trinkets.Names.SelectAsyncValue(async n => new NamedTrinket(n, await trinkets.Read(n)));
         }
 
         public static TrinketDictionary ToTrinketDictionary(this IEnumerable<NamedTrinket> trinkets)
@@ -63,24 +73,24 @@ namespace ElbeRix.Flow.Engine.Runtime
             return new TrinketDictionary(trinkets.ToDictionary(t => t.Name, t => t.Trinket));
         }
 
-        public static IEnumerable<Trinket> AsTrinketEnumerable(this ITrinketSpace trinkets)
+        public static IAsyncEnumerable<Trinket> AsTrinketEnumerable(this ITrinketSpace trinkets)
         {
-            return trinkets.Names.Select(n => trinkets.Read(n));
+            return trinkets.Names.ToAsyncEnumerable().SelectAwait(n => trinkets.Read(n));
         }
 
-        public static ITrinketSpace EnsurePrimary(this ITrinketSpace trinkets, ITableTrinketFactory tableFactory)
+        public static async ValueTask<ITrinketSpace> EnsurePrimary(this ITrinketSpace trinkets, ITableTrinketFactory tableFactory)
         {
             // Every table that reports itself as secondary is replaced by a primary copy; other
             // trinkets pass through unchanged.
-            var result = trinkets.Names.Select(n => new { Name = n, Trinket = trinkets.Read(n).EnsurePrimary(tableFactory) });
+            var result = await trinkets.Names.ToDictionaryAsyncValue(n => n, async n => await (await trinkets.Read(n)).EnsurePrimary(tableFactory));
 
-            return new ReadOnlyDictionaryTrinketSpace(result.ToDictionary(x => x.Name, x => x.Trinket));
+            return new ReadOnlyDictionaryTrinketSpace(result);
         }
 
-        public static Trinket EnsurePrimary(this Trinket trinket, ITableTrinketFactory tableFactory)
+        public static async ValueTask<Trinket> EnsurePrimary(this Trinket trinket, ITableTrinketFactory tableFactory)
         {
             if (trinket.IsTable() && trinket.AsTable().IsSecondary())
-                return trinket.AsTable().MakePrimaryCopy(tableFactory);
+                return await trinket.AsTable().MakePrimaryCopy(tableFactory);
 
             return trinket;
         }
@@ -90,7 +100,7 @@ namespace ElbeRix.Flow.Engine.Runtime
         /// RecordTrinkets that hold just the used members, e.g. usages a.b and a.c give a record a
         /// with fields b and c.
         /// </summary>
-        public static ITrinketSpace Prune(this ITrinketSpace trinkets, IEnumerable<VariableUsage> variableUsages)
+        public static async ValueTask<ITrinketSpace> Prune(this ITrinketSpace trinkets, IEnumerable<VariableUsage> variableUsages)
         {
             var result = new TrinketDictionary();
 
@@ -103,13 +113,13 @@ namespace ElbeRix.Flow.Engine.Runtime
             // A single-component root used more than once in different forms still goes through
             // Add, which overwrites rather than throwing.
             foreach (var name in singlePathComponentNames)
-                result.Add(name.RootName, name.ResolveTrinket(trinkets));
+                result.Add(name.RootName, await name.ResolveTrinket(trinkets));
 
             var multiPathComponentNames = variableUsages.Where(v => !v.IsSinglePathComponent).Select(v => v.RootName).Distinct();
 
             foreach (var name in multiPathComponentNames)
             {
-                var variableResults = Prune(trinkets, variableUsages, Enumerable.Repeat(name, 1));
+                var variableResults = await Prune(trinkets, variableUsages, Enumerable.Repeat(name, 1));
 
                 result.Add(name, new RecordTrinket(variableResults));
             }
@@ -121,7 +131,7 @@ namespace ElbeRix.Flow.Engine.Runtime
         /// Recursive step: collects the members under path, resolving a usage where it ends exactly
         /// at a key and building a record for deeper paths.
         /// </summary>
-        private static Dictionary<string, Trinket> Prune(ITrinketSpace trinkets, IEnumerable<VariableUsage> variableUsages, IEnumerable<string> path)
+        private static async ValueTask<Dictionary<string, Trinket>> Prune(ITrinketSpace trinkets, IEnumerable<VariableUsage> variableUsages, IEnumerable<string> path)
         {
             var result = new Dictionary<string, Trinket>();
 
@@ -131,7 +141,7 @@ namespace ElbeRix.Flow.Engine.Runtime
             {
                 if (usage.Path.SequenceEqual(path))
                 {
-                    result.Add(usage.Path.Last(), usage.ResolveTrinket(trinkets));
+                    result.Add(usage.Path.Last(), await usage.ResolveTrinket(trinkets));
                 }
                 else
                 {
@@ -141,10 +151,10 @@ namespace ElbeRix.Flow.Engine.Runtime
                     var match = variableUsages.FirstOrDefault(v => v.Path.SequenceEqual(path.And(key)));
 
                     if (match != null)
-                        result.Add(key, match.ResolveTrinket(trinkets));
+                        result.Add(key, await match.ResolveTrinket(trinkets));
                     else
                     {
-                        var recordTrinket = new RecordTrinket(Prune(trinkets, variableUsages, path.And(key)));
+                        var recordTrinket = new RecordTrinket(await Prune(trinkets, variableUsages, path.And(key)));
                         result.Add(key, recordTrinket);
                     }
                 }

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Model.Variables;
 
 namespace ElbeRix.Flow.Engine.Runtime {
@@ -23,8 +24,8 @@ namespace ElbeRix.Flow.Engine.Runtime {
         }
 
         public WorkflowVariable GetVariable(string variableName) {
-            var trinket = trinketSpace.Read(variableName);
-            return trinket.ToVariable(variableName);
+            // The variable space is read synchronously, so the asynchronous reads are waited for.
+            return Task.Run(async () => await (await trinketSpace.Read(variableName)).ToVariable(variableName)).GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -42,9 +43,9 @@ namespace ElbeRix.Flow.Engine.Runtime {
         }
 
         private IEnumerable<WorkflowVariable> ToVariables() {
-            var trinkets = trinketSpace.ToNamedTrinkets();
+            var trinkets = Task.Run(async () => await trinketSpace.ToNamedTrinkets()).GetAwaiter().GetResult();
             return from nt in trinkets
-                   let v = nt.Trinket.ToVariable(nt.Name)
+                   let v = Task.Run(async () => await nt.Trinket.ToVariable(nt.Name)).GetAwaiter().GetResult()
                    select v;
         }
     }

@@ -5,7 +5,7 @@ using ElbeRix.Framework.Serialization;
 
 namespace ElbeRix.Flow.Engine.Runtime
 {
-    public class UserStepSouvenir : ICanBePacked
+    public class UserStepSouvenir : ICanBePacked, ITypeConvertable
     {
         public UserStepSouvenir(string text, IDictionary<string, string> blurbs)
         {

@@ -22,6 +22,7 @@ using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Serialization.Manual;
 using ElbeRix.Framework.Storage;
 using ElbeRix.Framework.Util;
+using ElbeRix.Flow.Engine.Model.Variables;
 
 namespace ElbeRix.Flow.Engine.Runtime
 {

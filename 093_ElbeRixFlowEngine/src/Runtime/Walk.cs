@@ -97,7 +97,7 @@ namespace ElbeRix.Flow.Engine.Runtime
         }
 
         public async Task<WalkStatus> NextAsync(IExecutionNeighborhood neighborhood, CreationType creationType, TimeMeasurement measurement,
-            IWalkLogger logger, CancellationToken cancellationToken)
+            IWalkLogger logger, CancellationToken cancellationToken = default)
         {
             cancellationToken.ThrowIfCancellationRequested();
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Engine.Runtime.Data;
@@ -10,7 +11,7 @@ namespace ElbeRix.Flow.Engine.Scripting
     /// Each name maps to one pair holding both the runtime value and its variable definition, so
     /// value lookup and definition lookup always agree on which names exist.
     /// </summary>
-    public abstract class CombinedSpace : ITrinketSpace
+    public abstract class CombinedSpace : ITrinketSpace, IVariableSpace
     {
         private readonly Dictionary<string, ITrinketAndVariable> dict = new Dictionary<string, ITrinketAndVariable>();
 
@@ -32,9 +33,18 @@ namespace ElbeRix.Flow.Engine.Scripting
         /// <summary>
         /// Throws KeyNotFoundException for an unknown name; check Contains first.
         /// </summary>
-        public Trinket Read(string name)
+        public ValueTask<Trinket> Read(string name)
         {
-            return dict[name].Trinket;
+            return new ValueTask<Trinket>(dict[name].Trinket);
+        }
+
+        public bool TryRead(string name, out ValueTask<Trinket> task)
+        {
+            task = default;
+            if (!dict.TryGetValue(name, out var value)) return false;
+
+            task = new ValueTask<Trinket>(value.Trinket);
+            return true;
         }
 
         public bool ContainsVariable(string variableName)

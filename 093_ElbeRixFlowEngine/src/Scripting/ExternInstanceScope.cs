@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Scripting.Designtime;
+using ElbeRix.Framework;
+using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Engine.Scripting
 {
@@ -24,9 +27,17 @@ namespace ElbeRix.Flow.Engine.Scripting
             return _instanceValue.TypeDefinition.Members.ContainsKey(symbol);
         }
 
-        protected override IValue ResolveVariableOnThisLevel(string symbol)
+        protected override ValueTask<IValue> ResolveVariableOnThisLevel(string symbol)
         {
             return _instanceValue.Dot(symbol);
+        }
+
+        /// <summary>
+        /// An instance declares no types of its own.
+        /// </summary>
+        protected override IMaybe<TypeValue> ResolveTypeOnThisLevel(string typeName)
+        {
+            return Actually.No<TypeValue>();
         }
 
         public IEnumerable<AutoCompleteItem> AutocompleteItems

@@ -7,7 +7,7 @@ namespace ElbeRix.Flow.Engine.Scripting
     /// </summary>
     internal class ExternInstanceTableValue<TInstance> : ValueBase
     {
-        public override IEnumerable<IValue> Iterate()
+        public override System.Threading.Tasks.ValueTask<IEnumerable<IValue>> Iterate()
         {
             return base.Iterate();
         }

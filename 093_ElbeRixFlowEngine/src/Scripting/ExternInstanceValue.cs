@@ -1,5 +1,6 @@
 using System;
 using System.Dynamic;
+using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Scripting.Compilation;
 
@@ -24,17 +25,17 @@ namespace ElbeRix.Flow.Engine.Scripting
         /// </summary>
         public new ExternTypeDefinition<TInstance> TypeDefinition { get; private set; }
 
-        public override IValue Dot(string symbol)
+        public override ValueTask<IValue> Dot(string symbol)
         {
-            return TypeDefinition.GetMember(_instance, symbol);
+            return new ValueTask<IValue>(TypeDefinition.GetMember(_instance, symbol));
         }
 
-        public override IValue Filter(ICanBeEvaluated evaluator, string aliasOrNull, IExpressionScope scope, bool exclude)
+        public override ValueTask<IValue> Filter(ICanBeEvaluated evaluator, string aliasOrNull, IExpressionScope scope, bool exclude)
         {
             // Queryable types run the filter through their own query function; others fall back to
             // the base behaviour.
             if (TypeDefinition.IsQueryable)
-                return TypeDefinition.Query(_instance, new TableQuery(evaluator, scope, aliasOrNull, exclude));
+                return new ValueTask<IValue>(TypeDefinition.Query(_instance, new TableQuery(evaluator, scope, aliasOrNull, exclude)));
             return base.Filter(evaluator, aliasOrNull, scope, exclude);
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Flow.Engine.Scripting.Runtime;
@@ -168,7 +169,7 @@ namespace ElbeRix.Flow.Engine.Scripting
             return false;
         }
 
-        public IValue GetDefaultValue(string member, IExpressionScope scope, ILiteralAdapter adapter)
+        public ValueTask<IValue> GetDefaultValue(string member, IExpressionScope scope, ILiteralAdapter adapter)
         {
             throw new NotSupportedException("Not supported");
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace ElbeRix.Flow.Engine.Scripting
 {
@@ -34,9 +35,9 @@ namespace ElbeRix.Flow.Engine.Scripting
             return new ExternTypeFunctionValue<TInstance>(this, instance);
         }
 
-        protected override IValue Execute(IReadOnlyDictionary<string, IValue> args)
+        protected override ValueTask<IValue> Execute(IReadOnlyDictionary<string, IValue> args)
         {
-            return _action(_instance, args);
+            return new ValueTask<IValue>(_action(_instance, args));
         }
     }
 }

@@ -56,9 +56,9 @@ namespace ElbeRix.Flow.Engine.Scripting
         {
             // Minus and asterisk are shared with binary operators, so their unary forms get their
             // own operator names.
-            if (node.IsSingleToken(Tokenizer.Tokens.TK_MINUS))
+            if (node.IsSingleToken(TokenType.Minus))
                 return new OperatorNode(OperatorNode.UnaryMinunsString);
-            else if (node.IsSingleToken(Tokenizer.Tokens.TK_ASTERISK))
+            else if (node.IsSingleToken(TokenType.Times))
                 return new OperatorNode(OperatorNode.UnaryTimesString);
 
             return new OperatorNode(node.Extract());
@@ -83,19 +83,19 @@ namespace ElbeRix.Flow.Engine.Scripting
         {
             #region Single Token
 
-            if (node.IsSingleToken(Tokenizer.Tokens.TK_STRING_LITERAL))
+            if (node.IsSingleToken(TokenType.StringLiteral))
             {
                 var rawText = node.Extract();
                 // Trims every leading and trailing quote of either kind, so 'a"' becomes a.
                 return new StringLiteralNode(rawText.Trim('\'', '"'));
             }
 
-            if (node.IsSingleToken(Tokenizer.Tokens.TK_NUMBER))
+            if (node.IsSingleToken(TokenType.NumberLiteral))
             {
                 return new NumericLiteralNode(node.Extract());
             }
 
-            if (node.IsSingleToken(Tokenizer.Tokens.TK_IDENTIFIER))
+            if (node.IsSingleToken(TokenType.Symbol))
             {
                 return new SymbolNode(node.Extract());
             }

@@ -22,7 +22,7 @@ public sealed class FlowScriptModuleCompiler : IFlowScriptModuleCompiler
     {
         switch (module.Type)
         {
-            case ModuleType.Script:
+            case ModuleType.Source:
             {
                 // Parsing is lazy, so syntax errors may surface only when the program is used
                 // rather than here.

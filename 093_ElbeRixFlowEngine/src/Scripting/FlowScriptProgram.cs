@@ -146,12 +146,12 @@ namespace ElbeRix.Flow.Engine.Scripting
 
             StatementSimulationResult result = await simulation.Simulate();
 
-            // MayNotReturn means some branch ends without a return; a program must return on every
+            // None means some branch ends without a return; a program must return on every
             // path.
             if (result.Type == StatementSimulationResult.ResultType.Error)
                 throw new ProgramSimulationException(simulation.Errors);
 
-            if (result.Type == StatementSimulationResult.ResultType.MayNotReturn)
+            if (result.Type == StatementSimulationResult.ResultType.None)
                 throw new SyntaxException("Not all branches return a value.");
 
             if (result.Type == StatementSimulationResult.ResultType.Return && !result.ReturnValue.IsVariable())

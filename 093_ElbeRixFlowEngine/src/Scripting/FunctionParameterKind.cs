@@ -18,6 +18,10 @@ namespace ElbeRix.Flow.Engine.Scripting
 
         TypedTable,
 
-        Anything
+        Anything,
+
+        Standard,
+
+        Repeated
     }
 }

@@ -36,6 +36,14 @@ namespace ElbeRix.Flow.Engine.Scripting
             return value.Cast<ISpecializableValue>("specializable value");
         }
 
+        /// <summary>
+        /// The value seen as IValue, for example to build a ValueTask&lt;IValue&gt; from a concrete value.
+        /// </summary>
+        public static IValue AsIValue(this IValue value)
+        {
+            return value;
+        }
+
         public static bool IsVariable(this IValue value)
         {
             return value is WorkflowVariableValue;
@@ -98,6 +106,16 @@ namespace ElbeRix.Flow.Engine.Scripting
         public static ModuleValue AsModule(this IValue value)
         {
             return value.Cast<ModuleValue>("module");
+        }
+
+        public static bool IsExternInstance(this IValue value)
+        {
+            return value is ExternInstanceValue;
+        }
+
+        public static ExternInstanceValue AsExternInstance(this IValue value)
+        {
+            return value.Cast<ExternInstanceValue>("extern instance");
         }
 
         public static bool IsUndefined(this IValue value)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Flow.Engine.Scripting.Compilation.Nodes.Program;
 using ElbeRix.Flow.Engine.Scripting.Runtime;
@@ -9,11 +10,11 @@ namespace ElbeRix.Flow.Engine.Scripting
 {
 	class ProgramExecution
 	{
-		private readonly IList<StatementNode> statements;
+		private readonly IReadOnlyList<StatementNode> statements;
 		private readonly ILiteralAdapter adapter;
 		private readonly ProgramExecutionScope scope;
 
-		public ProgramExecution(IList<StatementNode> statements, IExpressionScope scope, ILiteralAdapter adapter)
+		public ProgramExecution(IReadOnlyList<StatementNode> statements, IExpressionScope scope, ILiteralAdapter adapter)
 		{
 			this.statements = statements;
 			this.adapter = adapter;
@@ -22,9 +23,9 @@ namespace ElbeRix.Flow.Engine.Scripting
 			this.scope = new ProgramExecutionScope(scope, true);
 		}
 
-		public IValue Execute()
+		public async ValueTask<IValue> Execute()
 		{
-			var result = Execute(statements, scope);
+			var result = await Execute(statements, scope);
 			// Break or Continue escaping to the top level are ignored and treated like falling off
 			// the end, yielding the adapter's "nothing" value.
 			if (result.ResultType == StatementExecutionResult.StatementExecutionResultType.Return) return result.ReturnValue;
@@ -62,7 +63,7 @@ namespace ElbeRix.Flow.Engine.Scripting
 		/// Each call opens a fresh child scope, so declarations inside a block vanish when it ends,
 		/// while assignments to outer names still reach the declaring scope.
 		/// </summary>
-		StatementExecutionResult Execute(IList<StatementNode> statements, IExpressionScope parent)
+		async ValueTask<StatementExecutionResult> Execute(IReadOnlyList<StatementNode> statements, IExpressionScope parent)
 		{
 			var scope = new ProgramExecutionScope(parent, true);
 
@@ -77,18 +78,18 @@ namespace ElbeRix.Flow.Engine.Scripting
 					var node = statement as DeclarationStatementNode;
 					// Declaring a name twice in the same block throws from Dictionary.Add;
 					// shadowing an outer name is allowed because the block has its own scope.
-					scope.AddVariable(node.VariableName, node.Expression.Evaluate(scope, adapter));
+					scope.AddVariable(node.VariableName, await node.Expression.Evaluate(scope, adapter));
 				}
 				else if (statement is AssignmentStatementNode)
 				{
 					var node = statement as AssignmentStatementNode;
-					scope.SetVariable(node.VariableName, node.Expression.Evaluate(scope, adapter));
+					scope.SetVariable(node.VariableName, await node.Expression.Evaluate(scope, adapter));
 				}
 				else if (statement is CallNode)
 				{
 					var node = (statement as CallNode).FunctionCall;
 					// The result is discarded; a call statement runs only for its side effects.
-					IValue value = node.Evaluate(scope, adapter);
+					IValue value = await node.Evaluate(scope, adapter);
 				}
 				else if (statement is TypeDeclarationStatementNode)
 				{
@@ -103,16 +104,16 @@ namespace ElbeRix.Flow.Engine.Scripting
 				}
 				else if (statement is ErrorStatementNode)
 				{
-					var trinket = (statement as ErrorStatementNode).ErrorExpression.Evaluate(scope, adapter) as TrinketValueObject;
+					var trinket = await (statement as ErrorStatementNode).ErrorExpression.Evaluate(scope, adapter) as TrinketValueObject;
 					// Any error value that is not a string, or is not a trinket at all, gets a
 					// generic message instead.
 					if (trinket == null || !TrinketConvert.CanConvert<StringTrinket>(trinket.Trinket)) throw new ProgramExecutionException("Unspecified error");
-					throw new ProgramExecutionException(TrinketConvert.Convert<StringTrinket>(trinket.Trinket).Value);
+					throw new ProgramExecutionException((await TrinketConvert.ConvertAsync<StringTrinket>(trinket.Trinket)).Value);
 				}
 				else if (statement is ReturnStatementNode)
 				{
 					var node = statement as ReturnStatementNode;
-					return new StatementExecutionResult(StatementExecutionResult.StatementExecutionResultType.Return, node.ReturnValue.Evaluate(scope, adapter));
+					return new StatementExecutionResult(StatementExecutionResult.StatementExecutionResultType.Return, await node.ReturnValue.Evaluate(scope, adapter));
 				}
 				else if (statement is ContinueStatementNode)
 				{
@@ -124,7 +125,7 @@ namespace ElbeRix.Flow.Engine.Scripting
 				}
 				else if (statement is ConditionalBlockNode)
 				{
-					var result = ExecuteConditionalBlock(statement as ConditionalBlockNode, scope);
+					var result = await ExecuteConditionalBlock(statement as ConditionalBlockNode, scope);
 					// Return, Break and Continue from inside a branch propagate to the enclosing
 					// block or loop.
 					if (result.ResultType != StatementExecutionResult.StatementExecutionResultType.None)
@@ -134,7 +135,7 @@ namespace ElbeRix.Flow.Engine.Scripting
 				}
 				else if (statement is ForEachStatementNode)
 				{
-					var result = ExecuteForEach(statement as ForEachStatementNode, scope);
+					var result = await ExecuteForEach(statement as ForEachStatementNode, scope);
 					if (result.ResultType != StatementExecutionResult.StatementExecutionResultType.None)
 					{
 						return result;
@@ -145,13 +146,13 @@ namespace ElbeRix.Flow.Engine.Scripting
 			return new StatementExecutionResult(StatementExecutionResult.StatementExecutionResultType.None, null);
 		}
 
-		StatementExecutionResult ExecuteConditionalBlock(ConditionalBlockNode node, ProgramExecutionScope parentScope)
+		async ValueTask<StatementExecutionResult> ExecuteConditionalBlock(ConditionalBlockNode node, ProgramExecutionScope parentScope)
 		{
 			// Conditions are tested in order and evaluation stops at the first truthy one, so
 			// later conditions are never evaluated.
-			if (node.If.Expression.Evaluate(parentScope, adapter).IsTruthy)
+			if ((await node.If.Expression.Evaluate(parentScope, adapter)).IsTruthy)
 			{
-				return Execute(node.If.Then, parentScope);
+				return await Execute(node.If.Then, parentScope);
 			}
 			else
 			{
@@ -159,32 +160,32 @@ namespace ElbeRix.Flow.Engine.Scripting
 				{
 					foreach(var elseif in node.ElseIf)
 					{
-						if(elseif.Expression.Evaluate(parentScope, adapter).IsTruthy)
+						if((await elseif.Expression.Evaluate(parentScope, adapter)).IsTruthy)
 						{
-							return Execute(elseif.Then, parentScope);
+							return await Execute(elseif.Then, parentScope);
 						}
 					}
 				}
 				if (node.Else != null)
 				{
-					return Execute(node.Else.Then, parentScope);
+					return await Execute(node.Else.Then, parentScope);
 				}
 			}
 
 			return new StatementExecutionResult(StatementExecutionResult.StatementExecutionResultType.None, null);
 		}
 
-		StatementExecutionResult ExecuteForEach(ForEachStatementNode node, ProgramExecutionScope parentScope)
+		async ValueTask<StatementExecutionResult> ExecuteForEach(ForEachStatementNode node, ProgramExecutionScope parentScope)
 		{
-			var set = node.SetExpression.Evaluate(parentScope, adapter);
+			var set = await node.SetExpression.Evaluate(parentScope, adapter);
 
-			foreach (var item in set.Iterate())
+			foreach (var item in await set.Iterate())
 			{
 				// A new scope per iteration lets the iterator name be declared again with
 				// AddVariable without a duplicate-key error.
 				var innerscope = parentScope.ChildScope();
 				innerscope.AddVariable(node.IteratorName, item);
-				var result = Execute(node.Body, innerscope);
+				var result = await Execute(node.Body, innerscope);
 				// Continue needs no check here: it just ends the body early and the loop moves to
 				// the next item.
 				if (result.ResultType == StatementExecutionResult.StatementExecutionResultType.Return) return result;

@@ -419,17 +419,17 @@ namespace ElbeRix.Flow.Engine.Scripting
                     yield return new Token { Type = TokenType.Where, Start = parser.Position, Length = lexeme.Length };
                     parser.MoveAhead(lexeme.Length);
                 }
-                else if (_version != FlowScriptVersion.Version100 && recognizeAlphaKeywords && (lexeme = PeekForOperatorOrNull(parser, "DISTINCT")) != null)
+                else if (_version != FlowScriptVersion.Orig && recognizeAlphaKeywords && (lexeme = PeekForOperatorOrNull(parser, "DISTINCT")) != null)
                 {
                     yield return new Token { Type = TokenType.Distinct, Start = parser.Position, Length = lexeme.Length };
                     parser.MoveAhead(lexeme.Length);
                 }
-                else if (_version != FlowScriptVersion.Version100 && recognizeAlphaKeywords && (lexeme = PeekForOperatorOrNull(parser, "SELECT")) != null)
+                else if (_version != FlowScriptVersion.Orig && recognizeAlphaKeywords && (lexeme = PeekForOperatorOrNull(parser, "SELECT")) != null)
                 {
                     yield return new Token { Type = TokenType.Select, Start = parser.Position, Length = lexeme.Length };
                     parser.MoveAhead(lexeme.Length);
                 }
-                else if (_version != FlowScriptVersion.Version100 && recognizeAlphaKeywords && (lexeme = PeekForOperatorOrNull(parser, "FROM")) != null)
+                else if (_version != FlowScriptVersion.Orig && recognizeAlphaKeywords && (lexeme = PeekForOperatorOrNull(parser, "FROM")) != null)
                 {
                     yield return new Token { Type = TokenType.From, Start = parser.Position, Length = lexeme.Length };
                     parser.MoveAhead(lexeme.Length);

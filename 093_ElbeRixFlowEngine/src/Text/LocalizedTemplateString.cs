@@ -95,6 +95,14 @@ namespace ElbeRix.Flow.Engine.Text
         }
 
         /// <summary>
+        /// With no language asked for, the first translation with content.
+        /// </summary>
+        public TemplateString GetTranslationOrDefault()
+        {
+            return GetTranslationOrDefault(null);
+        }
+
+        /// <summary>
         /// Unlike GetTranslationOrDefault, this indexer does no fallback and returns null for an
         /// unknown code; Pack relies on that exact per-language value.
         /// </summary>

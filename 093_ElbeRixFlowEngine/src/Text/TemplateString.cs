@@ -212,7 +212,7 @@ namespace ElbeRix.Flow.Engine.Text
             if (forStringOutput || !IsSingleExpression)
             {
                 // but composite strings must resolve to simple values such as strings, booleand, numbers and dates
-                var firstComplexSegment = segments.OfType<ExpressionSegment>().FirstOrDefault(x => x.Expression.ReturnVariable.Type != VariableUsage.Simple);
+                var firstComplexSegment = segments.OfType<ExpressionSegment>().FirstOrDefault(x => x.Expression.ReturnVariable.Type != WorkflowVariable.VariableType.Simple);
 
                 if (firstComplexSegment != null)
                 {

@@ -39,7 +39,6 @@ public static class FlowEngineCompactTypeFields
         Register(dictionary, typeof (Model.HandoverStep));
         Register(dictionary, typeof (Runtime.State.UserStepRestingState));
         Register(dictionary, typeof (Runtime.State.EndOfWorkflowRestingState));
-        Register(dictionary, typeof (Runtime.State.DiagnosticRestingState));
         Register(dictionary, typeof (Runtime.State.InitialRestingState));
         Register(dictionary, typeof (Model.TableStep));
         Register(dictionary, typeof (Model.Machine.TaskParameterTemplate));

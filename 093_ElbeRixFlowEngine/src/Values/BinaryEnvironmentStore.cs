@@ -66,7 +66,7 @@ namespace ElbeRix.Flow.Engine.Values
 
             public ValueTask<bool> ContainsTreasure(Treasure treasure) => _inner.ContainsTreasure(treasure);
 
-            public async Task<Treasure> SaveTreasure(Func<Stream, ValueTask> writer, TreasureId? id = null)
+            public async Task<Treasure> SaveTreasure(Func<Stream, ValueTask> writer, TreasureId id)
             {
                 var treasure = await _inner.SaveTreasure(writer, id);
                 // Recorded only after the inner save completes; a failed save adds nothing.

@@ -324,7 +324,7 @@ public sealed class ValueTrinketJsonWriter : ITopDownValueVisitor<Unit>
         WriteTypeField("BinaryStreamTrinket");
         _tokens.WritePropertyName("treasure");
         _tokens.WriteStartObject();
-        _writer.WriteTypeField(typeof(Treasure));
+        WriteTypeField("Treasure");
         _writer.WriteStringProperty("identity", identity);
         _tokens.WriteEndObject();
         _tokens.WriteEndObject();

@@ -19,6 +19,14 @@ namespace ElbeRix.Framework.Serialization.Manual
         int ReadVersionTag();
         string ReadStringProperty(string name);
         string[] ReadStringArrayProperty(string name);
+        /// <summary>
+        /// The strings written by IJsonWriter.WriteStringArrayProperty; null for a JSON null.
+        /// </summary>
+        IReadOnlyList<string> ReadManyStrings(string name);
+        /// <summary>
+        /// Null for a JSON null.
+        /// </summary>
+        int? ReadIntProperty(string name);
         ValueTask<Dictionary<string, T>> ReadDictionary<T>(string name, PackingContext context);
         Dictionary<string, string> ReadDictionary(string name, PackingContext context);
         string ReadTypeField();
@@ -50,5 +58,9 @@ namespace ElbeRix.Framework.Serialization.Manual
         /// Returns the version tag if one is present, and otherwise the named string property.
         /// </summary>
         Either<int, string> ReadVersionTagOrStringProperty(string name);
+        /// <summary>
+        /// Token-level reads on the same position, for formats the property calls do not cover.
+        /// </summary>
+        IJsonTokenReader Tokens { get; }
     }
 }

@@ -34,6 +34,7 @@ namespace ElbeRix.Framework.Serialization.Manual
         void WriteParent(Action writerParentCoreAction);
         Task WriteParentAsync(Func<ValueTask> writerParentCoreFunc);
         void WriteBoolProperty(string name, bool value);
+        void WriteIntProperty(string name, int value);
         /// <summary>
         /// Keys and values are paired by position, so both sequences must have the same length and
         /// order.
@@ -48,5 +49,9 @@ namespace ElbeRix.Framework.Serialization.Manual
         ValueTask WriteManyKnownAsync<T>(string name, IReadOnlyList<T> enumerable, PackingContext context) where T : ITypeConvertable;
         ValueTask WriteKnownObjectAsync<T>(string name, T obj, PackingContext context) where T : ITypeConvertable;
         ValueTask WriteKnownDictionary<T>(string name, IEnumerable<string> keys, IEnumerable<T> values, PackingContext context) where T : ITypeConvertable;
+        /// <summary>
+        /// Token-level writes on the same writer, for formats the property calls do not cover.
+        /// </summary>
+        IJsonTokenWriter Tokens { get; }
     }
 }

@@ -29,7 +29,7 @@ public static class InteractionDependencySorter
     {
         foreach (var symbol in template switch
         {
-            ListSelectionItemTemplate x => x.SourceTemplate.AllSymbols,
+            ListSelectionItemTemplate x => x.Source.AllSymbols,
             ListPresentationItemTemplate x => x.Source.AllSymbols,
             MenuSelectionItemTemplate x => x.Source.AllSymbols,
             ImageSelectionItemTemplate x => GetDependencies(x),

@@ -22,7 +22,7 @@ namespace ElbeRix.Flow.Engine.Model.TypeConverters
             // throws, rather than being read with the wrong layout.
             int version = reader.ReadVersionTag();
             if (version == VERSION)
-                return FromJsonV1(reader, context);
+                return await FromJsonV1(reader, context);
             else
                 throw new InvalidOperationException("Unknown version");
         }
@@ -30,14 +30,14 @@ namespace ElbeRix.Flow.Engine.Model.TypeConverters
         /// The property reads follow the order the fields were written in ToJson. The parent step
         /// data is read last through the single connection step converter.
         /// </summary>
-        private ITypeConvertable FromJsonV1(IJsonReader reader, PackingContext context)
+        private async ValueTask<ITypeConvertable> FromJsonV1(IJsonReader reader, PackingContext context)
         {
             return new ComponentStep(
                 new ComponentStepContainer(
                     reader.ReadGuidProperty(COMPONENT_ID_NAME),
                     reader.ReadStringProperty(PARAMETER_EXPR_NAME),
             reader.ReadStringProperty(TARGET_VARIABLE_NAME),
-            reader.ReadParent(() => new SingleConnectionStepAbstractConverter().FromJson(reader, context)))
+            await reader.ReadParentAsync(() => new SingleConnectionStepAbstractConverter().FromJson(reader, context)))
             , context);
         }
 
@@ -52,7 +52,7 @@ namespace ElbeRix.Flow.Engine.Model.TypeConverters
             writer.WriteGuidProperty(COMPONENT_ID_NAME, component.ComponentId);
             writer.WriteStringProperty(PARAMETER_EXPR_NAME, component.ParameterExpression);
             writer.WriteStringProperty(TARGET_VARIABLE_NAME, component.TargetVariableName);
-            writer.WriteParent(() => new SingleConnectionStepAbstractConverter().ToJson(component, writer, context));
+            await writer.WriteParentAsync(() => new SingleConnectionStepAbstractConverter().ToJson(component, writer, context));
         }
     }
     /// <summary>
@@ -71,7 +71,7 @@ namespace ElbeRix.Flow.Engine.Model.TypeConverters
         {
             int version = reader.ReadVersionTag();
             if (version == VERSION)
-                return FromJsonV1(reader, context);
+                return await FromJsonV1(reader, context);
             else
                 throw new InvalidOperationException("Unknown version");
         }
@@ -79,14 +79,14 @@ namespace ElbeRix.Flow.Engine.Model.TypeConverters
         /// The item key is stored as a type and path string and parsed back with its type. The
         /// templates are read as known objects in the order they were written.
         /// </summary>
-        private ITypeConvertable FromJsonV1(IJsonReader reader, PackingContext context)
+        private async ValueTask<ITypeConvertable> FromJsonV1(IJsonReader reader, PackingContext context)
         {
             return new InboxItemConfiguration(
                 Variables.VariableUsage.ParseWithType(reader.ReadStringProperty(ITEM_KEY_NAME)),
-            reader.ReadKnownObject<Text.LocalizedTemplateString>(TITLE_NAME, context),
-                reader.ReadKnownObject<Text.LocalizedTemplateString>(DESCRIPTION_NAME, context),
-                reader.ReadKnownObject<Text.TemplateString>(PRIO_NAME, context),
-                reader.ReadKnownObject<Text.TemplateString>(TIMESTAMP_NAME, context));
+            await reader.ReadKnownObject<Text.LocalizedTemplateString>(TITLE_NAME, context),
+                await reader.ReadKnownObject<Text.LocalizedTemplateString>(DESCRIPTION_NAME, context),
+                await reader.ReadKnownObject<Text.TemplateString>(PRIO_NAME, context),
+                await reader.ReadKnownObject<Text.TemplateString>(TIMESTAMP_NAME, context));
         }
 
         public async ValueTask ToJson(ITypeConvertable canBeparsed, IJsonWriter writer, PackingContext context)
@@ -95,10 +95,10 @@ namespace ElbeRix.Flow.Engine.Model.TypeConverters
             writer.WriteVersionTag(VERSION);
             // A null ItemKey is written as a null string, not skipped.
             writer.WriteStringProperty(ITEM_KEY_NAME, i.ItemKey?.ToTypeAndPathString());
-            writer.WriteKnownObject(TITLE_NAME, i.TitleTemplate, context);
-            writer.WriteKnownObject(DESCRIPTION_NAME, i.DescriptionTemplate, context);
-            writer.WriteKnownObject(PRIO_NAME, i.IsPriorityTemplate, context);
-            writer.WriteKnownObject(TIMESTAMP_NAME, i.TimestampTemplate, context);
+            await writer.WriteKnownObjectAsync(TITLE_NAME, i.TitleTemplate, context);
+            await writer.WriteKnownObjectAsync(DESCRIPTION_NAME, i.DescriptionTemplate, context);
+            await writer.WriteKnownObjectAsync(PRIO_NAME, i.IsPriorityTemplate, context);
+            await writer.WriteKnownObjectAsync(TIMESTAMP_NAME, i.TimestampTemplate, context);
         }
     }
 }

@@ -83,11 +83,12 @@ namespace ElbeRix.Flow.Engine.Model.TypeConverters
 
             // Steps are read inside the workflow's scope and their results are discarded here.
             // Each step must register itself with the scoped workflow, otherwise it would be lost.
-            await context.WithScopeAsync(workflow, async () =>
+            // Steps link their connections through the context's queue once all steps are read.
+            await context.WithScopeAsync(workflow, () => context.WithQueueAsync(async () =>
             {
                 await reader.ReadMany<WorkflowStep>(STEPS_NAME, context);
                 return;
-            });
+            }));
 
             return workflow;
         }
@@ -116,11 +117,12 @@ namespace ElbeRix.Flow.Engine.Model.TypeConverters
             // held by the workflow.
             var workflow = new Workflow(container, context);
 
-            await context.WithScopeAsync(workflow, async () =>
+            // Steps link their connections through the context's queue once all steps are read.
+            await context.WithScopeAsync(workflow, () => context.WithQueueAsync(async () =>
             {
                 await reader.ReadMany<WorkflowStep>(STEPS_NAME, context);
                 return;
-            });
+            }));
 
             return workflow;
         }

@@ -17,7 +17,7 @@ namespace ElbeRix.Flow.Engine.Model.UI
     /// Item that launches an external app by platform-specific URIs. The app's callback keys become
     /// the fields of the output record.
     /// </summary>
-    public class ExternalAppLauncherItemTemplate : InputInteractionItemTemplate, ICanBePacked, ITypeConvertable
+    public class ExternalAppLauncherItemTemplate : InputInteractionItemTemplate, ITypeConvertable
     {
 		public ExternalAppLauncherItemTemplate(string outputVariableName, LocalizedTemplateString title, LocalizedTemplateString preLargeText, LocalizedTemplateString preSmallText, LocalizedTemplateString postLargeText, LocalizedTemplateString postSmallText, LocalizedTemplateString androidURI, LocalizedTemplateString iosUri, LocalizedTemplateString uwpURI, List<string> externalAppCallbackKeys, bool allowMultipleInvokes, bool autoRun, bool allowEmpty, string iconString, WorkflowVariableCollection externalAppInputVariableCollection, ReloadMergeStrategy reloadMergeStrategy)
 			:base(outputVariableName, reloadMergeStrategy)

@@ -81,6 +81,20 @@ namespace ElbeRix.Flow.Engine.Model.UI
         /// The grid counts as read-only only when no cell can be edited and rows can be neither
         /// added nor removed.
         /// </summary>
+        /// <summary>
+        /// The table the grid writes: one field per column output name, then the extra names, then
+        /// RowState and IsSelected when those features are on, as GridItem.ToTrinket builds it.
+        /// </summary>
+        public override WorkflowVariable GetOutputVariable(WorkflowVariableCollection input)
+        {
+            var fields = ColumnTemplates.Select(c => c.OutputName).Concat(ExtraTrinketNames);
+            if (UseChangeTracking)
+                fields = fields.And(ROW_STATE_TRINKET_NAME);
+            if (IsSelectable)
+                fields = fields.And(ROW_SELECTION_TRINKET_NAME);
+            return new TableVariable(OutputVariableName, fields);
+        }
+
         public override bool IsReadOnly => columnTemplates.All(c => c.IsReadOnly) && !AllowAdd && !AllowDelete;
 
         public IEnumerable<string> ExtraTrinketNames => extraTrinketNames;

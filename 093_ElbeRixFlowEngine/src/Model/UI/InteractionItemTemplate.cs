@@ -13,7 +13,7 @@ namespace ElbeRix.Flow.Engine.Model.UI {
     /// Common base of all screen elements: identity, layout row and an optional hide condition,
     /// empty by default.
     /// </summary>
-    public abstract class InteractionItemTemplate {
+    public abstract class InteractionItemTemplate : IInteractionItemTemplate {
         public TemplateString ConditionToHideTemplate { get; set; } = TemplateString.Empty;
 
         protected InteractionItemTemplate(Guid identity) {

@@ -163,7 +163,7 @@ namespace ElbeRix.Flow.Engine.Model.UI
             // unknown name makes Enum.Parse throw.
             this.KeyboardType = packed.KeyboardType != null
                 ? (InputKeyboardType)Enum.Parse(typeof(InputKeyboardType), packed.KeyboardType)
-                : InputKeyboardType.Default;
+                : InputKeyboardType.Text;
         }
 
         public static TextInputItemTemplate Unpack(PackedTextInputItemTemplate packed, PackingContext context)

@@ -18,7 +18,7 @@ namespace ElbeRix.Flow.Engine.Model.UI
     /// A sub-task template that starts another workflow and collects that workflow's outputs into
     /// one table variable, optionally with localized pill texts.
     /// </summary>
-    public class VerbSubTaskTemplate : SubTaskTemplate, ICanBePacked
+    public class VerbSubTaskTemplate : SubTaskTemplate, ICanBePacked, ITypeConvertable
     {
         public VerbSubTaskTemplate(LocalizedTemplateString text, Guid workflowVersion, string outputVariableName, WorkflowVariableCollection workflowOutputVariables, string iconString, bool allowMultipleInvokes, VariableMappingCollection startVariableMappings, IEnumerable<LocalizedTemplateString> pills)
             : base(text, workflowVersion, iconString, startVariableMappings)

@@ -38,11 +38,19 @@ namespace ElbeRix.Flow.Engine.Model.Variables
 		{
 		}
 
+		public override T Accept<T> (IWorkflowVariableVisitor<T> visitor)
+		{
+			return visitor.VisitRecord (ComplexContents, Nullable);
+		}
+
 		public override WorkflowVariable CloneVariable ()
 		{
 			// The clone shares the same ComplexContents instance and keeps the reference count.
 			var copy = new RecordVariable (Name, ComplexContents) {
-				ReferenceCount = ReferenceCount
+				ReferenceCount = ReferenceCount,
+				Nullable = Nullable,
+				TypeName = TypeName,
+				Module = Module
 			};
 
 			return copy;

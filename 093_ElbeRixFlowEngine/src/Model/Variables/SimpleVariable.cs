@@ -13,10 +13,37 @@ namespace ElbeRix.Flow.Engine.Model.Variables
 		{
 		}
 
+		public SimpleVariable (string name, SimpleType simpleType, bool nullable)
+			: base (name, nullable)
+		{
+			SimpleType = simpleType;
+		}
+
+		public static SimpleVariable Text (string name) => new SimpleVariable (name, SimpleType.Text, false);
+		public static SimpleVariable Number (string name) => new SimpleVariable (name, SimpleType.Number, false);
+		public static SimpleVariable Boolean (string name) => new SimpleVariable (name, SimpleType.Boolean, false);
+		public static SimpleVariable DateTime (string name) => new SimpleVariable (name, SimpleType.Datetime, false);
+		public static SimpleVariable Binary (string name) => new SimpleVariable (name, SimpleType.Binary, false);
+
+		public SimpleType SimpleType { get; }
+
+		/// <summary>
+		/// The one value a literal type allows, as text, or null.
+		/// </summary>
+		public string KnownValue { get; set; }
+
+		public override T Accept<T> (IWorkflowVariableVisitor<T> visitor)
+		{
+			return visitor.VisitSimple (SimpleType, Nullable, KnownValue);
+		}
+
 		public override WorkflowVariable CloneVariable ()
 		{
-			var copy = new SimpleVariable (Name) {
-				ReferenceCount = ReferenceCount
+			var copy = new SimpleVariable (Name, SimpleType, Nullable) {
+				ReferenceCount = ReferenceCount,
+				KnownValue = KnownValue,
+				TypeName = TypeName,
+				Module = Module
 			};
 
 			return copy;

@@ -39,12 +39,20 @@ namespace ElbeRix.Flow.Engine.Model.Variables
 			return Members.Values.Select (v => v.Name);
 		}
 
+		public override T Accept<T> (IWorkflowVariableVisitor<T> visitor)
+		{
+			return visitor.VisitTable (ComplexContents, Nullable);
+		}
+
 		public override WorkflowVariable CloneVariable ()
 		{
 			// The clone shares ComplexContents with the original, so both see the same column
 			// definitions.
 			var copy = new TableVariable (Name, ComplexContents) {
-				ReferenceCount = ReferenceCount
+				ReferenceCount = ReferenceCount,
+				Nullable = Nullable,
+				TypeName = TypeName,
+				Module = Module
 			};
 
 			return copy;

@@ -12,6 +12,14 @@ namespace ElbeRix.Flow.Engine.Model.Variables
 		{
 		}
 
+		/// <summary>
+		/// A tuple is a sequence of simple values.
+		/// </summary>
+		public override T Accept<T> (IWorkflowVariableVisitor<T> visitor)
+		{
+			return visitor.VisitSequence (new SimpleVariable ("_"), Nullable);
+		}
+
 		public override WorkflowVariable CloneVariable ()
 		{
             // Unlike the other variable kinds, the clone does not carry over ReferenceCount.

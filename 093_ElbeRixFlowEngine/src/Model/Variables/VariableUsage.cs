@@ -107,6 +107,11 @@ namespace ElbeRix.Flow.Engine.Model.Variables
 
         public string RootName => Path[0];
 
+        /// <summary>
+        /// A usage refers to one variable, the one at its root.
+        /// </summary>
+        public IEnumerable<string> AllSymbols => new[] { RootName };
+
         public bool CanResolveVariable(IVariableSpace variables)
         {
             return variables.CanResolve(this);

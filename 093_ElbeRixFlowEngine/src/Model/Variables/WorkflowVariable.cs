@@ -56,12 +56,23 @@ namespace ElbeRix.Flow.Engine.Model.Variables
             Name = name;
         }
 
+        protected WorkflowVariable(string name, bool nullable)
+            : this(name)
+        {
+            Nullable = nullable;
+        }
+
         public enum VariableType
         {
             Simple,
             Record,
             Table,
             Tuple,
+            Sequence,
+            Null,
+            Union,
+            Untyped,
+            Void,
         }
 
         /// <summary>
@@ -222,11 +233,56 @@ namespace ElbeRix.Flow.Engine.Model.Variables
             return c2.Members.Keys.FirstOrDefault(k => !c1.Members.ContainsKey(k));
         }
 
+        /// <summary>
+        /// Create a nullable copy of the variable.
+        /// </summary>
+        public WorkflowVariable MakeNullable()
+        {
+            var clone = CloneVariable();
+            clone.Nullable = true;
+            return clone;
+        }
+
+        /// <summary>
+        /// Create a copy of the variable that names the declared type it was built from.
+        /// </summary>
+        public WorkflowVariable SetTypeName(string typeName, global::Engine.Scripting2.Maybe<global::Engine.Scripting2.Typing.Types.TypeNamespace> module)
+        {
+            var clone = CloneVariable();
+            clone.TypeName = typeName;
+            clone.Module = module;
+            return clone;
+        }
+
         public string Name { get; set; }
+
+        /// <summary>
+        /// Determins if the variable may also hold null.
+        /// </summary>
+        public bool Nullable { get; set; }
+
+        /// <summary>
+        /// Name of the declared type the variable was built from, or null.
+        /// </summary>
+        public string TypeName { get; set; }
+
+        /// <summary>
+        /// Module that declares TypeName, if any.
+        /// </summary>
+        public global::Engine.Scripting2.Maybe<global::Engine.Scripting2.Typing.Types.TypeNamespace> Module { get; set; }
 
         public abstract VariableType Type { get; }
 
-        internal abstract ValueTask<Trinket> ToEmptyTrinket();
+        public abstract T Accept<T>(IWorkflowVariableVisitor<T> visitor);
+
+        /// <summary>
+        /// Only kinds that hold runtime data have an empty value; the design-time kinds throw.
+        /// </summary>
+        internal virtual ValueTask<Trinket> ToEmptyTrinket()
+        {
+            throw new NotSupportedException($"A {Type} variable has no empty value.");
+        }
+
         public abstract WorkflowVariable CloneVariable();
     }
 }

@@ -54,7 +54,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
             // Throws InvalidCastException when obj is a different type, and NullReferenceException
             // when obj is null.
             BinaryStreamTrinket otherBinary = (BinaryStreamTrinket)obj;
-            return Treasure.Identity.CompareTo(otherBinary.Treasure.Identity);
+            return Treasure.Identity.Value.CompareTo(otherBinary.Treasure.Identity.Value);
         }
 
         public override object ToNativeType()

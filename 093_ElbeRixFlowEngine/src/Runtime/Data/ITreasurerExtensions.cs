@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using Client.Glossary;
 using ElbeRix.Framework.Storage;
 
 namespace ElbeRix.Flow.Engine.Runtime.Data
@@ -8,22 +9,9 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
     public static class ITreasurerExtensions
     {
         /// <summary>
-        /// Each call saves under a fresh random identity.
-        /// </summary>
-        public static Task<Treasure> SaveTreasure(this ITreasurer treasurer, Func<Stream, ValueTask> writer)
-        {
-            return treasurer.SaveTreasure(writer, Guid.NewGuid());
-        }
-
-        public static Task<Stream> OpenTreasure(this ITreasurer treasurer, Guid id)
-        {
-            return treasurer.OpenTreasure(new Treasure(id));
-        }
-
-        /// <summary>
         /// Disposing the reader also disposes the opened stream.
         /// </summary>
-        public static async ValueTask<string> OpenTreasureAsString(this ITreasurer treasurer, Guid id)
+        public static async ValueTask<string> OpenTreasureAsString(this ITreasurer treasurer, TreasureId id)
         {
             var stream = await treasurer.OpenTreasure(id);
             using var reader = new StreamReader(stream);

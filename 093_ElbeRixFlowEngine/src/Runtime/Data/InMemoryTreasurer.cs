@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Client.Glossary;
 using ElbeRix.Framework.Storage;
 
 namespace ElbeRix.Flow.Engine.Runtime.Data
@@ -25,7 +26,20 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
             return await _storage.ReadEntry(treasure.Identity.ToString());
         }
 
-        public async Task<Treasure> SaveTreasure(Func<Stream, ValueTask> writer, Guid id)
+        public ValueTask<bool> ContainsTreasure(Treasure treasure)
+        {
+            return new ValueTask<bool>(_storage.ContainsEntry(treasure.Identity.ToString()));
+        }
+
+        /// <summary>
+        /// Everything is held in memory already, so there is nothing to download.
+        /// </summary>
+        public Task DownloadTreasure(ConnectorId connectorId, TreasureId treasureId, CancellationToken cancellationToken)
+        {
+            return Task.CompletedTask;
+        }
+
+        public async Task<Treasure> SaveTreasure(Func<Stream, ValueTask> writer, TreasureId id)
         {
             var treasure = new Treasure(id);
             await _storage.WriteEntry(treasure.Identity.ToString(), writer);

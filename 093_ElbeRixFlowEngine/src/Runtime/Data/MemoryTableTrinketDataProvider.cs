@@ -11,7 +11,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data {
     /// Holds rows fully in memory as an array, so it supports random access and reports its row
     /// count without reading.
     /// </summary>
-    public class MemoryTableTrinketDataProvider : ITableTrinketDataProvider {
+    public class MemoryTableTrinketDataProvider : ITableTrinketDataProvider, ICanBePacked, ITypeConvertable {
         protected readonly string[] Fields;
         protected readonly TrinketRow[] Rows;
 
@@ -134,7 +134,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data {
         /// order.
         /// </summary>
         public MemoryTableTrinketDataProvider(PackedMemoryTableTrinketDataProvider packed, PackingContext packingContext) {
-            Rows = packed.Data.Unpack(packingContext).Rows.ToArray();
+            Rows = packed.Data.Unpack<TableSegment>(packingContext).Rows.ToArray();
             Fields = packed.Fields.Thing.ToArray();
         }
     }

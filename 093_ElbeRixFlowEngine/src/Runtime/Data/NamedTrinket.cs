@@ -6,7 +6,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data {
     /// <summary>
     /// A value with a non-empty name; neither name nor value may be null when built directly.
     /// </summary>
-    public class NamedTrinket : ICanBePacked {
+    public class NamedTrinket : ICanBePacked, ITypeConvertable {
         public NamedTrinket(string name, Trinket trinket) {
             if (string.IsNullOrEmpty(name)) {
                 throw new ArgumentException("Argument 'name' must not be null or empty.");
@@ -21,7 +21,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data {
         public PackingContainer Pack(PackingContext packingContext) {
             return new PackedNamedTrinket {
                 Name = Name,
-                Trinket = packingContext.Pack(Trinket),
+                Trinket = packingContext.Pack((ICanBePacked)Trinket),
             };
         }
 

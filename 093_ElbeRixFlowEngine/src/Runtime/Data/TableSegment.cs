@@ -9,7 +9,7 @@ using ElbeRix.Flow.Engine.Runtime.Data.Packed;
 
 namespace ElbeRix.Flow.Engine.Runtime.Data
 {
-    public class TableSegment : ICanBePacked
+    public class TableSegment : ICanBePacked, ITypeConvertable
     {
         readonly List<TrinketRow> rows;
 

@@ -63,7 +63,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
                 {
                     // The lambda captures the rows list, which is cleared right after the save
                     // returns, so the list must be fully written before SaveTreasure completes.
-                    var treasure = await treasurer.SaveTreasure(s => packingKit.PackAndWrite(new TableSegment(rows), s));
+                    var treasure = await treasurer.SaveTreasure(s => { packingKit.PackAndWrite(new TableSegment(rows), s); return ValueTask.CompletedTask; });
 
                     treasures.Add(treasure);
                     rows.Clear();
@@ -78,7 +78,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
                 {
                     return fallbackFunc(rows);
                 }
-                var treasure = await treasurer.SaveTreasure(s => packingKit.PackAndWrite(new TableSegment(rows), s));
+                var treasure = await treasurer.SaveTreasure(s => { packingKit.PackAndWrite(new TableSegment(rows), s); return ValueTask.CompletedTask; });
                 treasures.Add(treasure);
             }
 

@@ -86,7 +86,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
                 segmentIndex += 1;
                 using (var stream = await treasurer.OpenTreasure(dataProvider.SegmentTreasures[segmentIndex]))
                 {
-                    var currentSegment = await packingKit.ReadAndUnpack<TableSegment, ITreasurer>(stream, Encoding.UTF8, treasurer);
+                    var currentSegment = packingKit.ReadAndUnpack<TableSegment, ITreasurer>(stream, Encoding.UTF8, treasurer);
                     this.currentSegment = currentSegment;
                 }
             }

@@ -11,7 +11,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
     /// Base for every runtime value. Subtypes supply native form, variable mapping and visitor
     /// dispatch; comparison fails unless a subtype overrides it.
     /// </summary>
-    public abstract class Trinket
+    public abstract class Trinket : ITypeConvertable
     {
         /// <summary>
         /// Always throws; the exception names both native types, or "null" when obj is null.

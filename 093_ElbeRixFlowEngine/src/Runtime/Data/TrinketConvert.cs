@@ -56,7 +56,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 
 		public static T Convert<T>(this Trinket trinket) where T : Trinket
 		{
-			return (T) Convert(trinket, typeof(T));
+			return (T) ConvertAsync(trinket, typeof(T)).AsTask().GetAwaiter().GetResult();
 		}
 
 		public static async ValueTask<T> ConvertAsync<T>(this Trinket trinket) where T : Trinket

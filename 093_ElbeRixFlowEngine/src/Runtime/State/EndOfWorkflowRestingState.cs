@@ -13,7 +13,7 @@ namespace ElbeRix.Flow.Engine.Runtime.State
     /// Resting state at the end of a workflow, holding an optional result and an optional
     /// transition to a linked next workflow.
     /// </summary>
-    public class EndOfWorkflowRestingState : RestingState, ICanBePacked
+    public class EndOfWorkflowRestingState : RestingState, ICanBePacked, ITypeConvertable
     {
         public EndOfWorkflowRestingState(Guid executionIdentifier, ITrinketSpace trinkets, IEnumerable<WorkflowStepInstance> trail, RestingState previousOrNull, RecordTrinket resultOrNull, LinkedWorkflowTransition nextWorkflowOrNull)
             : base(executionIdentifier, trinkets, trail, previousOrNull)

@@ -16,7 +16,7 @@ namespace ElbeRix.Flow.Engine.Runtime.State
     /// <summary>
     /// A holding state waits for a join process in order to continue.
     /// </summary>
-    public class HoldRestingState : RestingState, IAmContinuable
+    public class HoldRestingState : RestingState, IAmContinuable, ITypeConvertable
     {
         public HoldRestingState(
             Guid executionIdentifier,

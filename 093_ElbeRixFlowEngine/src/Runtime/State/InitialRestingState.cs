@@ -17,7 +17,7 @@ namespace ElbeRix.Flow.Engine.Runtime.State
     /// The initial resting state represents the need for the flow to be initiated,
     /// usually an endpoint call from a client.
     /// </summary>
-    public class InitialRestingState : RestingState, IAmContinuable
+    public class InitialRestingState : RestingState, IAmContinuable, ITypeConvertable
     {
         /// <summary>
         /// Builds the entry point instance from the given trinkets as a new creation; a result that

@@ -15,7 +15,7 @@ namespace ElbeRix.Flow.Engine.Runtime.State
     /// A pickup resting state marks the continuation of a DeliverableWorkflowExecution if it has stopped at a handover
     /// workflow instance and has a pickup step instance as a continuation step.
     /// </summary>
-    public class PickupRestingState : RestingState, IAmContinuable
+    public class PickupRestingState : RestingState, IAmContinuable, ITypeConvertable
     {
         /// <summary>
         /// The new trail is the delivered trail with the pickup step appended, so the handover step

@@ -23,13 +23,13 @@ namespace ElbeRix.Flow.Engine.Runtime.State
     /// that is asynchronous to the engine, most likely by an actual user, but not necessarily
     /// so.
     /// </summary>
-    public class UserStepRestingState : RestingState, IAmContinuable
+    public class UserStepRestingState : RestingState, IAmContinuable, ITypeConvertable
     {
         public UserStepRestingState(
             Guid executionIdentifier,
             ITrinketSpace trinkets,
             IEnumerable<WorkflowStepInstance> trail,
-            Storable<RestingState> previous)
+            Storable<RestingState> previous = null)
             : base(executionIdentifier, trinkets, trail, previous)
         {
             // The base constructor copies the trail first; an empty trail or one not ending on a

@@ -17,7 +17,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
     /// A step that stops the workflow with a message whenever its condition holds, and outputs no
     /// variables otherwise.
     /// </summary>
-    public class AssertionStepInstance : SingleConnectionStepInstance, ICanBePacked
+    public class AssertionStepInstance : SingleConnectionStepInstance, ICanBePacked, ITypeConvertable
     {
         /// <summary>
         /// Use this, if a instance is generated from model

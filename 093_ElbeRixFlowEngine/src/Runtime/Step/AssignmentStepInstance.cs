@@ -16,7 +16,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
     /// A step that evaluates each assignment expression and outputs its result under the
     /// assignment's variable name.
     /// </summary>
-    public class AssignmentStepInstance : SingleConnectionStepInstance, ICanBePacked
+    public class AssignmentStepInstance : SingleConnectionStepInstance, ICanBePacked, ITypeConvertable
     {
         /// <summary>
         /// Use this, if a instance is generated from model

@@ -14,8 +14,8 @@ internal sealed class ComponentExitStepInstance : SingleConnectionStepInstance, 
     {
     }
 
-    internal ComponentExitStepInstance(WorkflowStepInstanceContainer container, WorkflowStep workflowStep)
-        : base(container, workflowStep)
+    internal ComponentExitStepInstance(WorkflowStepInstanceContainer container, PackingContext packingContext, WorkflowStep workflowStep)
+        : base(container, packingContext, workflowStep)
     {
     }
 

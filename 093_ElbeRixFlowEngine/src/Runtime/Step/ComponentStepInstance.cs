@@ -8,7 +8,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step {
     /// The runtime instance of a component step. The component to run comes from the step
     /// definition it wraps.
     /// </summary>
-    class ComponentStepInstance : SingleConnectionStepInstance {
+    class ComponentStepInstance : SingleConnectionStepInstance, ITypeConvertable {
 
         private readonly ComponentStep _step;
 

@@ -35,8 +35,8 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
             // the order of connections decides between overlapping rules.
             var connection =
                 await
-                    this.DecisionStep.Connections.FirstOrDefaultAsync(
-                        c => c.RuleSet.Evaluate(trinkets));
+                    this.DecisionStep.Connections.ToAsyncEnumerable().FirstOrDefaultAwaitAsync(
+                        async c => await c.RuleSet.Evaluate(trinkets));
 
             // If we've found a connection to proceed to, then do that.
             if (connection != null)

@@ -22,7 +22,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
     /// Runtime instance of a machine step; it either runs the step's connector task or, when
     /// running offline, evaluates the step's offline script instead.
     /// </summary>
-    public class MachineStepInstance : SingleConnectionStepInstance, ICanBePacked
+    public class MachineStepInstance : SingleConnectionStepInstance, ICanBePacked, ITypeConvertable
     {
         public MachineStepInstance(MachineStep step, string clientMessage)
             : base(step)
@@ -93,7 +93,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
                     {
                         // An offline step with no offline script produces no variables at all, not
                         // even a null target variable.
-                        return Enumerable.Empty<NamedTrinket>();
+                        return new ResultOrFailure<System.Collections.Generic.IEnumerable<NamedTrinket>, WorkflowFailure>(Enumerable.Empty<NamedTrinket>());
                     }
                 }
                 else
@@ -106,7 +106,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
                         parameters.Add(param.ParameterName, await param.TemplateString.ResolveToTrinket(trinkets));
                     }
 
-                    return await context.ConnectorTaskExecutor.ExecuteAsync(
+                    return new ResultOrFailure<System.Collections.Generic.IEnumerable<NamedTrinket>, WorkflowFailure>(await context.ConnectorTaskExecutor.ExecuteAsync(
                         context,
                         MachineStep.Workflow.MainIdentity,
                         MachineStep.Workflow.MainVersion,
@@ -114,7 +114,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
                         MachineStep.ConnectorName,
                         MachineStep.DesignerLabel,
                         parameters,
-                        cancellationToken);
+                        cancellationToken));
                 }
             }
             catch (System.Exception ex)

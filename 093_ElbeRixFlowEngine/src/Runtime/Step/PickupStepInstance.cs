@@ -8,7 +8,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
     /// <summary>
     /// Holds a pickup step together with the user it belongs to, and is kept when delivering.
     /// </summary>
-    public class PickupStepInstance : SingleConnectionStepInstance, ICanBePacked
+    public class PickupStepInstance : SingleConnectionStepInstance, ICanBePacked, ITypeConvertable
     {
         public PickupStepInstance(PickupStep step, string user)
             : base(step)

@@ -14,7 +14,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
     /// Pinned interaction step; it keeps its interaction items plus icon and colour display
     /// settings.
     /// </summary>
-    public class PinnedStepInstance : SingleConnectionStepInstance, ICanBePacked
+    public class PinnedStepInstance : SingleConnectionStepInstance, ICanBePacked, ITypeConvertable
     {
         private readonly InteractionItem[] interactionItems;
 

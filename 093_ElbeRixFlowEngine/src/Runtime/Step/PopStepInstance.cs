@@ -15,7 +15,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
     /// Ends a subflow: it restores the variables saved by the matching push and adds the returned
     /// record.
     /// </summary>
-    public class PopStepInstance : WorkflowStepInstance, ICanBePacked
+    public class PopStepInstance : WorkflowStepInstance, ICanBePacked, ITypeConvertable
     {
         /// <summary>
         /// Reads every return variable up front, so the record holds their values as they were when

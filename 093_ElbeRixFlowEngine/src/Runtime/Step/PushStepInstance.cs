@@ -14,7 +14,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
     /// Start of a subflow: it saves the whole current variable space so the matching pop can
     /// restore it.
     /// </summary>
-    public class PushStepInstance : SingleConnectionStepInstance, ICanBePacked
+    public class PushStepInstance : SingleConnectionStepInstance, ICanBePacked, ITypeConvertable
     {
         public static async Task<PushStepInstance> Create(PushStep step, ITrinketSpace trinkets, ITableTrinketFactory tableFactory)
         {
@@ -42,7 +42,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
         {
             // The subflow starts only with its mapped start variables. With no mappings it gets an
             // empty space and none of the caller's variables.
-            var newTrinkets = await PushStep.StartVariableMappings.ReturnAsync(
+            var newTrinkets = await PushStep.StartVariableMappings.ReturnAsync<VariableMappingCollection, ITrinketSpace>(
                 async m => await m.ToTrinketDictionaryAsync(trinkets),
                 EmptyTrinketSpace.Instance);
 

@@ -18,7 +18,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
     /// <summary>
     /// Runs a compiled script and stores the result in the step's target variable.
     /// </summary>
-    public class ScriptStepInstance : SingleConnectionStepInstance, ICanBePacked
+    public class ScriptStepInstance : SingleConnectionStepInstance, ICanBePacked, ITypeConvertable
     {
         public ScriptStepInstance(ScriptStep step, FlowScriptProgram compiledProgram)
             : base(step)

@@ -17,7 +17,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
 	/// Starts one new track per spawn connection and may also continue on its own continuation
 	/// connection.
 	/// </summary>
-	public class SplitStepInstance : WorkflowStepInstance, ICanBePacked
+	public class SplitStepInstance : WorkflowStepInstance, ICanBePacked, ITypeConvertable
 	{
 		public SplitStepInstance(SplitStep step) : base(step)
 		{ }

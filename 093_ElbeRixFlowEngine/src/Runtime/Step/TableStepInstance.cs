@@ -15,7 +15,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
 	/// <summary>
 	/// Passes its fixed table data on as one named output under the step's variable name.
 	/// </summary>
-	public class TableStepInstance : SingleConnectionStepInstance, ICanBePacked
+	public class TableStepInstance : SingleConnectionStepInstance, ICanBePacked, ITypeConvertable
 	{
 		public TableStepInstance(TableStep step)
 			: base(step)

@@ -13,7 +13,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
 	/// One choice a user can take at a step, kept with its position so it can be packed and
 	/// restored.
 	/// </summary>
-	public class UserStepExit : ICanBePacked
+	public class UserStepExit : ICanBePacked, ITypeConvertable
 	{
 		public static async Task<UserStepExit> Create(UserStepConnection connection, int index,
 			ITrinketSpace trinkets, IExecutionContext context)

@@ -13,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using ElbeRix.Flow.Engine.Model;
 
 namespace ElbeRix.Flow.Engine.Runtime.UI
 {

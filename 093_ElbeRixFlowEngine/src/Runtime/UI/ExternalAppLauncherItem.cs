@@ -17,7 +17,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
     /// A Control which can be used to launch other apps
     /// and send back data
     /// </summary>
-    public class ExternalAppLauncherItem : InputInteractionItem, ICanBePacked, ITypeConvertable
+    public class ExternalAppLauncherItem : InputInteractionItem, ITypeConvertable
     {
         /// <summary>
         /// Key value pair with the received callback values

@@ -9,6 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Model.Variables;
+using ElbeRix.Framework;
 
 namespace ElbeRix.Flow.Engine.Runtime.UI
 {
@@ -45,7 +46,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
             // thereby told apart from files the user adds later, which are the only ones that
             // count as output.
             initialFileTreasureIdentities = fileReferences.Where(r => r.Treasure != null)
-                .Select(f => f.Treasure.Identity).ToArray();
+                .Select(f => f.Treasure.Identity.Value).ToArray();
         }
 
         /// <summary>
@@ -155,13 +156,13 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
                 return false;
             // A reference without a treasure never counts as added, even though it appears in
             // Value.
-            return !initialFileTreasureIdentities.Contains(fr.Treasure.Identity);
+            return !initialFileTreasureIdentities.Contains(fr.Treasure.Identity.Value);
         }
 
         /// <summary>
         /// This must keep the same rule as IsAdded; the two are written separately.
         /// </summary>
-        private IEnumerable<FileReference> AddedFiles => Value.Where(f => f.Treasure != null && !initialFileTreasureIdentities.Contains(f.Treasure.Identity));
+        private IEnumerable<FileReference> AddedFiles => Value.Where(f => f.Treasure != null && !initialFileTreasureIdentities.Contains(f.Treasure.Identity.Value));
 
         private IEnumerable<RecordTrinket> AddedRecords => AddedFiles.Select(f => f.ToTrinket() as RecordTrinket);
 
@@ -286,7 +287,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
         {
             // Name-only references all share Guid.Empty, so this value does not separate them from
             // one another.
-            return Treasure?.Identity ?? Guid.Empty;
+            return Treasure?.Identity.Value ?? Guid.Empty;
         }
         internal Treasure Treasure { get; private set; }
         internal ITreasurer Treasurer { get; private set; }

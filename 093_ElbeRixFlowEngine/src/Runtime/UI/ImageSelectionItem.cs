@@ -105,7 +105,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
             }
 
             // no output value provided
-            return await new TableVariable(await trinket.ToVariable(OutputVariableName)).ToRowVariable(null).ToEmptyTrinket();
+            return await ((TableVariable) await trinket.ToVariable(OutputVariableName)).ToRowVariable(null).ToEmptyTrinket();
         }
 
         public override T Accept<T>(IInteractionItemVisitor<T> visitor)

@@ -9,7 +9,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 {
 	class DesigntimeFunctions : Functions
 	{
-		private readonly WorkflowVariableLiteralAdapter	adapter;
+		private readonly IValueAdapter<WorkflowVariable>	adapter;
 		private readonly IDesigntimeExpressionScope		scope;
 		/// <summary>
 		/// One shared placeholder for every simple-valued result. It is returned by reference, so
@@ -17,7 +17,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 		/// </summary>
 		private readonly WorkflowVariableValue			simpleValue = new WorkflowVariableValue(new SimpleVariable("_"));
 
-		public DesigntimeFunctions(WorkflowVariableLiteralAdapter adapter, IDesigntimeExpressionScope scope)
+		public DesigntimeFunctions(IValueAdapter<WorkflowVariable> adapter, IDesigntimeExpressionScope scope)
 		{
 			this.adapter	= adapter;
 			this.scope		= scope;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Scripting.Compilation;
 using ElbeRix.Flow.Engine.Scripting.Compilation.Nodes;
@@ -31,7 +32,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 		/// variable space throws. A scope variable that the variable space cannot resolve throws
 		/// ArgumentException.
 		/// </summary>
-		public InternalExpressionCodeSensor( string expression, IVariableSpace variableSpace, VariableUsage scopeVariable, bool fullProgram,
+		public InternalExpressionCodeSensor( string expression, IVariableSpace variableSpace, FlowScriptContext context, VariableUsage scopeVariable, bool fullProgram,
 			ComplexVariable expectationOrNull, Action<IMutableScope> scopeAction )
 		{
 			if( expression == null )
@@ -46,7 +47,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 
 			// The token list is materialised once so it can be scanned for comments here and also
 			// handed to the reader used by the parser.
-			var tokens = new Tokenizer().Tokenize( expression ).ToList();
+			var tokens = new Tokenizer( context.Version ).Tokenize( expression ).ToList();
 			var reader = new TokenReader( expression, tokens );
 
 			// The parser never reports in-line comments, so they are coloured directly from the
@@ -89,7 +90,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 			this.adapter = new WorkflowVariableLiteralAdapter();
 			this.library = new DesigntimeFunctions( this.adapter, this.scope );
 
-			var parser = new ExpressionParser
+			var parser = new ExpressionParser( context )
 			{
 				Delegate = this
 			};
@@ -290,6 +291,24 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 			}
 		}
 
+		/// <summary>
+		/// The parser calls back synchronously, so asynchronous evaluation is waited for here.
+		/// </summary>
+		private static T Wait<T>( ValueTask<T> task )
+		{
+			return task.AsTask().GetAwaiter().GetResult();
+		}
+
+		private static T Wait<T>( Task<T> task )
+		{
+			return task.GetAwaiter().GetResult();
+		}
+
+		private static void Wait( Task task )
+		{
+			task.GetAwaiter().GetResult();
+		}
+
 		#region OnParse*
 
 		public void OnParseVariable( Tokenizer.Token variable, SymbolNode node )
@@ -299,11 +318,11 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 			// variables so that a type name is coloured as a type.
 			if( node.SymbolName.In( "true", "false", "nil" ) )
 				Color( variable, HighlightRange.RangeType.AlphaKeyword );
-			else if( this.CurrentScope.HasVariable<TypeValue>( node.SymbolName ) )
+			else if( Wait( this.CurrentScope.TryResolveVariable<TypeValue>( node.SymbolName ) ).IsSome() )
 				Color( variable, HighlightRange.RangeType.Type );
 			else if( this.CurrentScope.HasVariable( node.SymbolName ) )
 			{
-				var value = this.CurrentScope.ResolveVariable( node.SymbolName );
+				var value = Wait( this.CurrentScope.ResolveVariable( node.SymbolName ) );
 				if( value.IsFunction() )
 					Color( variable, HighlightRange.RangeType.OkFunction, Enumerable.Empty<AutoCompleteItem>(),
 						value.AsFunction().Signature != null ? value.AsFunction().Signature.ToString( node.SymbolName ) : null );
@@ -355,7 +374,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 			IFunctionSignature signature = null;
 			try
 			{
-				var functionObj = functionCallNode.FunctionExpression.Evaluate( this.CurrentScope, this.adapter );
+				var functionObj = Wait( functionCallNode.FunctionExpression.Evaluate( this.CurrentScope, this.adapter ) );
 				signature = functionObj.IsFunction() ? functionObj.AsFunction().Signature : null;
 			}
 			catch
@@ -391,14 +410,14 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 		/// Completion after a dot depends on what the prefix evaluates to. Evaluation failures are
 		/// swallowed, and the dot is then still highlighted but offers no items.
 		/// </summary>
-		public void OnBeforeParseDot( Tokenizer.Token dot, OperandNode lvalue )
+		public void OnBeforeParseDot( Tokenizer.Token dot, OperandNode lvalue, bool showAllTableColumns )
 		{
 			var highlight = new HighlightRange( dot.Start, dot.Length, HighlightRange.RangeType.Dot );
 			if( lvalue != null )
 			{
 				try
 				{
-					var prefix = lvalue.Evaluate( this.CurrentScope, adapter );
+					var prefix = Wait( lvalue.Evaluate( this.CurrentScope, adapter ) );
 					// The prefix variable is null when the prefix is not a workflow variable. The
 					// extern and module checks come first, and a null result for the later checks
 					// ends up in the swallowed catch.
@@ -419,8 +438,11 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 					}
 					else if( prefixVariable.IsTable() )
 					{
+						// Inside a function call the legacy syntax reaches a table's columns by dot, so
+						// they are offered ahead of the functions.
 						highlight.AutoCompleteItemsAfter =
-							Functions.UfcsableFunctionsForTables.Select( f => AutoCompleteItem.CreateFunctionItem( f ) );
+							( showAllTableColumns ? prefixVariable.AsTable().Members.Values.Select( v => AutoCompleteItem.CreateVariableItem( v ) ) : Enumerable.Empty<AutoCompleteItem>() )
+								.Concat( Functions.UfcsableFunctionsForTables.Select( f => AutoCompleteItem.CreateFunctionItem( f ) ) );
 					}
 					else if( prefixVariable.IsSimple() )
 					{
@@ -441,8 +463,8 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 			// member is coloured as an error.
 			try
 			{
-				var prefix = lvalue.Evaluate( this.CurrentScope, adapter );
-				var value = prefix.TryDotOrNull( node.MemberName );
+				var prefix = Wait( lvalue.Evaluate( this.CurrentScope, adapter ) );
+				var value = Wait( prefix.TryDotOrNull( node.MemberName ) );
 				if( value != null && !value.IsUndefined() )
 				{
 					if( value.IsFunction() )
@@ -518,7 +540,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 			};
 			try
 			{
-				var type = typeExpression.Evaluate( this.CurrentScope, adapter ).AsType();
+				var type = Wait( typeExpression.Evaluate( this.CurrentScope, adapter ) ).AsType();
 				local.ExpectedMembersOrNull = type.ComplexContents.Members.Values;
 			}
 			catch
@@ -629,7 +651,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 			// scope. It is still pushed so that the matching after-callback can pop it.
 			try
 			{
-				var expressionValue = tableExpression.Evaluate( this.CurrentScope, adapter ) as WorkflowVariableValue;
+				var expressionValue = Wait( tableExpression.Evaluate( this.CurrentScope, adapter ) ) as WorkflowVariableValue;
 				if( expressionValue != null && expressionValue.Variable is TableVariable )
 				{
 					var table = expressionValue.Variable as TableVariable;
@@ -792,7 +814,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 			};
 			try
 			{
-				var expressionValue = sourceExpression.Evaluate( CurrentScope, adapter ) as WorkflowVariableValue;
+				var expressionValue = Wait( sourceExpression.Evaluate( CurrentScope, adapter ) ) as WorkflowVariableValue;
 				// A table source exposes its row fields and a record exposes its members. Both
 				// also become the expected members for record literals inside the block.
 				if( expressionValue != null && expressionValue.Variable.IsComplex() )
@@ -866,6 +888,131 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 			stack.Pop();
 		}
 
+		#region Select, group by and join
+
+		/// <summary>
+		/// The source is parsed before the columns, so the columns are read inside a frame over
+		/// the source's rows. The parser sends no after-callback for a select; the frame is popped
+		/// when FROM is reached.
+		/// </summary>
+		public void OnBeforeParseSelectExpression( Tokenizer.Token current, ExpressionNode sourceExpressionNode )
+		{
+			this.PushTableContext( sourceExpressionNode, null, true );
+			this.Color( current, HighlightRange.RangeType.AlphaKeyword, this.CurrentScopeAutocompleteItems );
+		}
+
+		public void OnBeforeParseSelection( Tokenizer.Token initialToken )
+		{
+			this.Color( initialToken, HighlightRange.RangeType.Comma, this.CurrentScopeAutocompleteItems );
+		}
+
+		public void OnAfterParseSelectExpression( SelectNode node )
+		{
+		}
+
+		public void OnParseSelectFrom( Tokenizer.Token fromKeyword )
+		{
+			this.stack.Pop();
+			this.Color( fromKeyword, HighlightRange.RangeType.AlphaKeyword,
+				this.CurrentScopeAutocompleteItemsByPriority( AutoCompleteItem.AutoCompleteItemType.Table ) );
+		}
+
+		public void OnParseDistinct( Tokenizer.Token distinctKeyword )
+		{
+			this.Color( distinctKeyword, HighlightRange.RangeType.AlphaKeyword, this.CurrentScopeAutocompleteItems );
+		}
+
+		public void OnParseSelectionAs( Tokenizer.Token asKeyword )
+		{
+			this.Color( asKeyword, HighlightRange.RangeType.AlphaKeyword );
+		}
+
+		public void OnParseSelectionAsName( Tokenizer.Token symbol )
+		{
+			this.Color( symbol, HighlightRange.RangeType.NothingSpecial );
+		}
+
+		public void OnBeforeParseGroupBy( ExpressionNode tableExpressionNode, Tokenizer.Token readerCurrent )
+		{
+			this.PushTableContext( tableExpressionNode, null, false );
+			this.Color( readerCurrent, HighlightRange.RangeType.AlphaKeyword );
+		}
+
+		public void OnBeforeParseGroupClause( Tokenizer.Token readerCurrent )
+		{
+			// As for order clauses, a comma or the keyword "by" opens each clause.
+			if( readerCurrent.Length == 1 )
+				this.Color( readerCurrent, HighlightRange.RangeType.Comma, this.CurrentScopeAutocompleteItems );
+			else
+				this.Color( readerCurrent, HighlightRange.RangeType.AlphaKeyword, this.CurrentScopeAutocompleteItems );
+		}
+
+		public void OnAfterParseGroupByAs( Tokenizer.Token readerCurrent )
+		{
+			this.Color( readerCurrent, HighlightRange.RangeType.AlphaKeyword );
+		}
+
+		public void OnParseGroupByAsName( Tokenizer.Token readerCurrent )
+		{
+			this.Color( readerCurrent, HighlightRange.RangeType.NothingSpecial );
+		}
+
+		public void OnAfterParseGroupBy( GroupByNode node )
+		{
+			stack.Pop();
+		}
+
+		public void OnAfterParseInnerJoin( Tokenizer.Token innerJoinToken )
+		{
+			this.Color( innerJoinToken, HighlightRange.RangeType.AlphaKeyword,
+				this.CurrentScopeAutocompleteItemsByPriority( AutoCompleteItem.AutoCompleteItemType.Table ) );
+		}
+
+		/// <summary>
+		/// Each side of a join condition is read in a frame over the rows of both tables, each
+		/// reached through its alias. OnAfterParseJoinClause pops it.
+		/// </summary>
+		public void OnBeforeParseJoinClause( OperandNode tableExpression, string alias, OperandNode otherTableExpression, string otherAlias, Tokenizer.Token readerCurrent )
+		{
+			this.PushJoinContext( tableExpression, alias, otherTableExpression, otherAlias );
+			this.Color( readerCurrent, HighlightRange.RangeType.AlphaKeyword, this.CurrentScopeAutocompleteItems );
+		}
+
+		public void OnBeforeParseJoinClause( OperandNode tableExpression, string alias, OperandNode otherTableExpression, string otherAlias, ExpressionNode previousClause, Tokenizer.Token readerCurrent )
+		{
+			this.PushJoinContext( tableExpression, alias, otherTableExpression, otherAlias );
+			this.Color( readerCurrent, HighlightRange.RangeType.Operator, this.CurrentScopeAutocompleteItems );
+		}
+
+		public void OnAfterParseJoinClause()
+		{
+			stack.Pop();
+		}
+
+		private void PushJoinContext( OperandNode tableExpression, string alias, OperandNode otherTableExpression, string otherAlias )
+		{
+			var local = new LocalContext()
+			{
+				Scope = this.CurrentScope
+			};
+			// A side that is not a table, or fails to evaluate, adds no rows to the frame.
+			foreach( var side in new[] { Tuple.Create( tableExpression, alias ), Tuple.Create( otherTableExpression, otherAlias ) } )
+			{
+				try
+				{
+					var expressionValue = Wait( side.Item1.Evaluate( local.Scope, adapter ) ) as WorkflowVariableValue;
+					if( expressionValue != null && expressionValue.Variable is TableVariable )
+						local.Scope = new TableVariableRowScope( expressionValue.Variable as TableVariable, local.Scope, side.Item2 );
+				}
+				catch
+				{
+				}
+			}
+			this.stack.Push( local );
+		}
+
+		#endregion
+
 		public void OnParseNextTupleField( Tokenizer.Token comma )
 		{
 			this.colorRanges.Add( new HighlightRange( comma.Start, comma.Length, HighlightRange.RangeType.Comma, this.CurrentScopeAutocompleteItems ) );
@@ -888,7 +1035,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 			var highlight = new HighlightRange( asKeyword.Start, asKeyword.Length, HighlightRange.RangeType.AlphaKeyword );
 			try
 			{
-				var expressionValue = sourceExpressionNode.Evaluate( CurrentScope, adapter ) as WorkflowVariableValue;
+				var expressionValue = Wait( sourceExpressionNode.Evaluate( CurrentScope, adapter ) ) as WorkflowVariableValue;
 				if( expressionValue != null && expressionValue.Variable is TableVariable )
 				{
 					var table = expressionValue.Variable as TableVariable;
@@ -934,7 +1081,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 				// Evaluating the right-hand side registers the declared name in the innermost
 				// statement list, so later statements see it. A workflow variable is registered as
 				// a renamed clone of its source.
-				var value = node.Expression.Evaluate( CurrentScope, adapter );
+				var value = Wait( node.Expression.Evaluate( CurrentScope, adapter ) );
 				if( value is WorkflowVariableValue )
 				{
 					var variable = ( value as WorkflowVariableValue ).Variable.CloneAndRename( node.VariableName );
@@ -945,10 +1092,10 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 					// User functions are simulated so their bodies are checked. Simulation errors
 					// are ignored here.
 					if( value is UserFunctionValue )
-						( value as UserFunctionValue ).Simulate( this.CurrentScope, this.adapter,
+						Wait( ( value as UserFunctionValue ).Simulate( this.CurrentScope, this.adapter,
 							( SimulationError e ) =>
 							{
-							}, node );
+							}, node ) );
 
 					this.CurrentStatementListScope.Do( s => s.AddFunction( node.VariableName, value as FunctionValue ) );
 				}
@@ -981,7 +1128,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 			{
 				// The value is discarded. Evaluation is done only to surface errors over the
 				// statement's span.
-				var value = node.Expression.Evaluate( CurrentScope, adapter );
+				var value = Wait( node.Expression.Evaluate( CurrentScope, adapter ) );
 			}
 			catch( Exception e )
 			{
@@ -1074,8 +1221,19 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 					HighlightRange.RangeType.AlphaKeyword, this.CurrentScopeAutocompleteItems ) );
 		}
 
-		public void OnAfterParseReturnStatement( ReturnStatementNode node )
+		public void OnAfterParseReturnStatement( ReturnStatementNode node, Tokenizer.Token returnToken, Tokenizer.Token lastToken )
 		{
+			try
+			{
+				// As for set statements, the value is evaluated only to surface errors over the
+				// statement's span.
+				var value = Wait( node.ReturnValue.Evaluate( CurrentScope, adapter ) );
+			}
+			catch( Exception e )
+			{
+				if( lastToken != null && returnToken != null )
+					this.errorRanges.Add( new ErrorRange( returnToken.Start, lastToken.End - returnToken.Start, e.Message ) );
+			}
 		}
 
 		public void OnBeforeParseErrorStatement( Tokenizer.Token errorKeyword )
@@ -1121,7 +1279,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 
 			try
 			{
-				var value = node.SetExpression.Evaluate( CurrentScope, adapter ) as WorkflowVariableValue;
+				var value = Wait( node.SetExpression.Evaluate( CurrentScope, adapter ) ) as WorkflowVariableValue;
 				if( value != null )
 				{
 					// A table yields a record iterator with the table's members. Tuples and simple
@@ -1229,7 +1387,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 			{
 				if( referencedTypeNameOrNull == "simple" )
 					Color( referenceTypeNameTokenOrNull, HighlightRange.RangeType.AlphaKeyword );
-				else if( CurrentScope.HasVariable<TypeValue>( referencedTypeNameOrNull ) )
+				else if( Wait( CurrentScope.TryResolveVariable<TypeValue>( referencedTypeNameOrNull ) ).IsSome() )
 					Color( referenceTypeNameTokenOrNull, HighlightRange.RangeType.Type );
 				else
 					Color( referenceTypeNameTokenOrNull, HighlightRange.RangeType.ErrorVariable );
@@ -1286,7 +1444,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 				// The head decides the scope of the block. When it fails to evaluate or to create
 				// a scope, the current scope is kept, and the frame is still pushed so the
 				// after-callback can pop it.
-				local.Scope = ( IDesigntimeExpressionScope )node.Head.Evaluate( this.CurrentScope, adapter ).CreateScope( this.CurrentScope );
+				local.Scope = ( IDesigntimeExpressionScope )Wait( node.Head.Evaluate( this.CurrentScope, adapter ) ).CreateScope( this.CurrentScope );
 			}
 			catch
 			{

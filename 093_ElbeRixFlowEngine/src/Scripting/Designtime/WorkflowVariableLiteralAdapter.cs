@@ -9,7 +9,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime;
 /// Turns literals into placeholder workflow variables named "_" so designers can type-check
 /// expressions; literal values themselves are discarded.
 /// </summary>
-internal class WorkflowVariableLiteralAdapter : ILiteralAdapter, IReverseLiteralAdapter
+internal class WorkflowVariableLiteralAdapter : ILiteralAdapter, IReverseLiteralAdapter, IValueAdapter<WorkflowVariable>
 {
     public static WorkflowVariableLiteralAdapter Instance { get; } = new();
 

@@ -21,7 +21,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Entities
 
         private static void ThrowIfInvalid(string name, IComplexContents contents, string keyField)
         {
-            if (!WorkflowVariable.IsValidVariableName(name))
+            if (!WorkflowVariable.IsValidVariableName(name, false))
                 throw new ArgumentException("'" + name + "' is an invalid name for an entity.");
 
             // The key field must be a member of the contents, since storage lookups use it.

@@ -192,7 +192,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime
 		}
 
 		private static async IAsyncEnumerable<RecordTrinket> GetRowsFromGrouping(ICollection<string> chosenKeys,
-		                                                                         IAsyncEnumerable<IAsyncGrouping<List<Trinket>, RecordTrinket>> groups,
+		                                                                         IAsyncEnumerable<IGrouping<List<Trinket>, RecordTrinket>> groups,
 		                                                                         IEnumerable<string> fieldNames)
 		{
 			// Non-key fields become nested tables per group; key fields hold the group's single
@@ -204,7 +204,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime
 			{
 				var bt = chosenKeys.Select((x, i) => new KeyValuePair<string, Trinket>(x, group.Key[i]));
 
-				var rt = group
+				var rt = group.ToAsyncEnumerable()
 				         .SelectMany(@record => @record.Keys.Where(x => tableNames.Contains(x))
 				                                .Select(x => (x, @record[x])).ToAsyncEnumerable());
 
@@ -213,7 +213,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime
 					rt2.SelectAwait(async x =>
 					{
 						var a = x.Key;
-						var b = await CreateValueTableTrinket(x);
+						var b = await CreateValueTableTrinket(x.ToAsyncEnumerable());
 
 						return new KeyValuePair<string, Trinket>(a, b);
 					});

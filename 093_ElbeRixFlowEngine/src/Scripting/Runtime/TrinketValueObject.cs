@@ -26,7 +26,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime {
 		public static TrinketValueObject Create(bool value) => (value) ? TrueBooleanTrinketValueObject : FalseBooleanTrinketValueObject;
 		public static TrinketValueObject Create(StringTrinket trinket) => trinket.Value.Length == 0 ? EmptyStringTrinketValueObject : new TrinketValueObject(trinket);
 		public static TrinketValueObject Create(string value) => string.IsNullOrEmpty(value) ? EmptyStringTrinketValueObject : new TrinketValueObject(StringTrinket.Create(value));
-		private static TrinketValueObject Create(char value) => new TrinketValueObject(StringTrinket.Create(value));
+		private static TrinketValueObject Create(char value) => new TrinketValueObject(StringTrinket.Create(value.ToString()));
 		public static TrinketValueObject Create(NumericTrinket trinket) => new TrinketValueObject(trinket);
 		public static TrinketValueObject Create(TableTrinket trinket) => new TrinketValueObject(trinket);
 		public static TrinketValueObject Create(RecordTrinket trinket) => new TrinketValueObject(trinket);
@@ -322,7 +322,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime {
 			var s = new RuntimeToDesigntimeScope(scope);
 			var localScope = new TableVariableRowScope(await table.ToVariable("_") as TableVariable, s);
 			
-			return (await (await expression.Evaluate(localScope, WorkflowVariableLiteralAdapter.Instance)).AsVariable()!.Variable)
+			return ((await expression.Evaluate(localScope, WorkflowVariableLiteralAdapter.Instance)).AsVariable()!.Variable)
 				.AsRecord();
 		}
 
@@ -344,7 +344,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime {
 					// When the source table has no rows the expression is never evaluated per row,
 					// so it is evaluated once against the design-time table shape to learn the
 					// output columns, and an empty table with those columns is returned.
-					return TableTrinket.Empty((await (await expression.Evaluate(localScope, WorkflowVariableLiteralAdapter.Instance))
+					return TableTrinket.Empty(((await expression.Evaluate(localScope, WorkflowVariableLiteralAdapter.Instance))
 						.AsVariable()!.Variable).AsRecord().Members.Keys)
 					.ToIValue();
 			}

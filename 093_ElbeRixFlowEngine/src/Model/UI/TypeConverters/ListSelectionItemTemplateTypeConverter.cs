@@ -111,7 +111,7 @@ namespace ElbeRix.Flow.Engine.Model.UI.TypeConverters
                 barcodeMatchFields: barcodeMatchFields,
                 handlesBarcodesInternally: handlesBarcodesInternally,
                 allowEmpty: allowEmpty,
-                baseTemplate: baseTemplate);
+                parent: baseTemplate);
 #pragma warning restore CS0618 // Type or member is obsolete.
         }
 
@@ -151,7 +151,7 @@ namespace ElbeRix.Flow.Engine.Model.UI.TypeConverters
                 barcodeMatchFields: matchFields,
                 handlesBarcodesInternally: handleBar,
                 allowEmpty: isMulti,
-                baseTemplate: baseTemplate);
+                parent: baseTemplate);
 #pragma warning restore CS0618 // Type or member is obsolete.
         }
 
@@ -190,7 +190,7 @@ namespace ElbeRix.Flow.Engine.Model.UI.TypeConverters
                 barcodeMatchFields: matchFields,
                 handlesBarcodesInternally: handleBar,
                 allowEmpty: allowEmpty,
-                baseTemplate: baseTemplate);
+                parent: baseTemplate);
 #pragma warning restore CS0618 // Type or member is obsolete.
         }
 

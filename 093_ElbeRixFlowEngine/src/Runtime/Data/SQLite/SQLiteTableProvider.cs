@@ -1,3 +1,4 @@
+using Client.Glossary;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime.Data.SQLite.Packed;
 using ElbeRix.Flow.Engine.Runtime.Data.SQLite.Platform;
@@ -19,7 +20,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data.SQLite
     /// from its treasure. Filtering and ordering are pushed into the SQL query, but random access
     /// by index is not offered.
     /// </summary>
-    public class SQLiteTableProvider : IFilterableTableTrinketDataProvider
+    public class SQLiteTableProvider : IFilterableTableTrinketDataProvider, ITypeConvertable
     {
         public const string DEFAULT_TABLE_NAME = "data_table";
 
@@ -52,7 +53,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data.SQLite
 
         public static async Task<ITableTrinketDataProvider> FromReader(ITableTrinketReader reader, IComplexContents rowType, ITreasurer treasurer, ISQLitePlatform platform)
         {
-            var treasure = new Treasure(System.Guid.NewGuid());
+            var treasure = new Treasure(new TreasureId(System.Guid.NewGuid()));
             return await FromReader(reader, rowType, platform, treasurer, treasure);
         }
 

@@ -1,3 +1,4 @@
+using Client.Glossary;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Serialization.Manual;
 using System;
@@ -12,7 +13,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data.TypeConverters
         public ValueTask<ITypeConvertable> FromJson(IJsonReader reader, PackingContext context)
         {
             // Guid.Parse throws FormatException on a malformed identity.
-            return new ValueTask<ITypeConvertable>(new Treasure(Guid.Parse(reader.ReadStringProperty(IDENTITY_PROPERTY_NAME))));
+            return new ValueTask<ITypeConvertable>(new Treasure(new TreasureId(Guid.Parse(reader.ReadStringProperty(IDENTITY_PROPERTY_NAME)))));
         }
 
         public ValueTask ToJson(ITypeConvertable canBeParsed, IJsonWriter writer, PackingContext context)

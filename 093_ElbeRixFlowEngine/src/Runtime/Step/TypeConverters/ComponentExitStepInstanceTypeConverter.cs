@@ -14,13 +14,13 @@ public class ComponentExitStepInstanceTypeConverter : IJsonTypeConverter
     public ValueTask<ITypeConvertable> FromJson(IJsonReader reader, PackingContext context)
     {
         reader.AssertVersionTag(Version);
-        var container = reader.ReadParent(() => WorkflowStepInstanceAbstractTypeConverter.FromJson(reader));
+        var container = reader.ReadParent(() => new WorkflowStepInstanceAbstractTypeConverter().FromJson(reader, context));
         // Pops the innermost workflow so the step is looked up in the enclosing workflow that the
         // peek then returns; the lookup must be a ComponentStep or the cast throws.
         context.Pop<Workflow>();
         var step = (ComponentStep)context.Peek<Workflow>().FindWorkflowStep(container.StepIdentity);
 
-        return new ValueTask<ITypeConvertable>(new ComponentExitStepInstance(container, step));
+        return new ValueTask<ITypeConvertable>(new ComponentExitStepInstance(container, context, step));
     }
 
     public ValueTask ToJson(ITypeConvertable canBeParsed, IJsonWriter writer, PackingContext context)
@@ -28,7 +28,7 @@ public class ComponentExitStepInstanceTypeConverter : IJsonTypeConverter
         var assertionStepInstance = (ComponentExitStepInstance)canBeParsed;
 
         writer.WriteVersionTag(Version);
-        writer.WriteParent(() => WorkflowStepInstanceAbstractTypeConverter.ToJson(assertionStepInstance, writer));
+        writer.WriteParent(() => new WorkflowStepInstanceAbstractTypeConverter().ToJson(assertionStepInstance, writer, context));
 
         return new ValueTask();
     }

@@ -9,7 +9,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI.Grid
     /// Column of text cells that can be packed for serialization, and that saves each row's raw
     /// string.
     /// </summary>
-    public class TextColumn : GridColumn<TextCell>, Serialization.ICanBePacked, IWritableColumn
+    public class TextColumn : GridColumn<TextCell>, Serialization.ICanBePacked, IWritableColumn, Serialization.ITypeConvertable
     {
         public TextColumn(Model.UI.Grid.InputColumnTemplate template, string title)
             : base(template, title) { }

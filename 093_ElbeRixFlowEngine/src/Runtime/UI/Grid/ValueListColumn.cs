@@ -11,7 +11,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI.Grid
     /// Column of dropdown cells. The choices for each row come from the template's row source
     /// expression.
     /// </summary>
-    public class ValueListColumn : GridColumn<ValueListCell>, IDependentColumn, IWritableColumn, Serialization.ICanBePacked
+    public class ValueListColumn : GridColumn<ValueListCell>, IDependentColumn, IWritableColumn, Serialization.ICanBePacked, Serialization.ITypeConvertable
     {
         /// <summary>
         /// Shared list used when the column depends on no other column. It is built from the first

@@ -4,6 +4,7 @@ using Engine.Scripting2;
 using Engine.Scripting2.Typing;
 using Engine.Scripting2.Typing.Types;
 using ElbeRix.Flow.Engine.Model.Variables;
+using IComplexContents = Engine.Scripting2.Typing.Types.IComplexContents;
 
 namespace ElbeRix.Flow.Designer.Scripting {
     /// <summary>

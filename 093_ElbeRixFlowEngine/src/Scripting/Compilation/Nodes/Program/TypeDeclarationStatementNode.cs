@@ -9,6 +9,7 @@ using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Serialization.Manual;
 using ElbeRix.Framework.Util;
 using static ElbeRix.Flow.Engine.Model.Variables.WorkflowVariable;
+using VariableType = ElbeRix.Flow.Engine.Model.Variables.WorkflowVariable.VariableType;
 
 namespace ElbeRix.Flow.Engine.Scripting.Compilation.Nodes.Program
 {
