@@ -18,6 +18,9 @@ namespace ElbeRix.Flow.Engine.Extensions
                 case SharedExecutionStatus.Available:
                     return ParallelTrackInfo.ParallelTrackStatus.Available;
                 case SharedExecutionStatus.Completed:
+                // Finished states of every kind show as completed.
+                case SharedExecutionStatus.CompletedWithErrors:
+                case SharedExecutionStatus.Void:
                     return ParallelTrackInfo.ParallelTrackStatus.Completed;
                 case SharedExecutionStatus.Ongoing:
                     return ParallelTrackInfo.ParallelTrackStatus.Ongoing;

@@ -56,6 +56,14 @@ namespace ElbeRix.Flow.Communication.DC
         /// <summary>
         /// Not solved
         /// </summary>
-        Unsolved
+        Unsolved,
+        /// <summary>
+        /// Finished with errors
+        /// </summary>
+        CompletedWithErrors,
+        /// <summary>
+        /// Voided
+        /// </summary>
+        Void
     }
 }
