@@ -1,18 +1,27 @@
 // Stand-in for the Flow server, which this project does not have. A small in-memory Flow server
-// answering, in their wire form, the calls Portal2 (036/038/057) and the Portal2 session service
-// stand-in make: {server}/{ApiMethod} (the values of 009's ApiMethods), parameters in the query
-// string or as headers (SITTING_KEY, SESSION_KEY, SECRET_TOKEN, USER_NAME, LANGUAGE_CODE, ...),
-// Newtonsoft JSON bodies, every reply HTTP 200 with a FlowServerResponse<T> (Result or Failure).
+// answering, in their wire form, the calls Portal2 (036/038/057), the Portal2 session service
+// stand-in and the Flow clients (004 ElbeRix.Flow.Client, 089 ElbeRix.Flow.Client.Runtime) make:
+// {server}/{ApiMethod} (the values of 009's and 090's ApiMethods), parameters in the query string or
+// as headers (SITTING_KEY, SESSION_KEY, SECRET_TOKEN, USER_NAME, LANGUAGE_CODE, ...), Newtonsoft JSON
+// bodies, every reply HTTP 200 with a FlowServerResponse<T> (Result or Failure; a failure also carries
+// 090's FAILURE_RESPONSE_HEADER), treasures as raw bytes.
 // State: users (--Users:N:Login/Password/FullName/AccessLevel/Roles/Language; without any, admin/admin
 // with AdministerBasicData and user/user with Work), the sittings the log-ins open, the portal
 // workflows made by PortalExecutionCreateServerObject and their jobs, the database connectors
 // (--Connectors:N:Name/ServerType/Password/ConnectionString) and the Portal2 address last reported.
+// For the Flow clients (FlowClientApi.cs): one menu of the workflows in --WorkflowFolder (default
+// Workflows in the content root; *.json files, each a Workflow saved with 093's FlowEngineTypeConverters
+// and 002's JsonDotNetWriter, read on every call), GetSerializedWorkflow, GetLatestVersion and
+// /Download/Workflow/{version} (for a "sid" cookie holding an open sitting's session or sitting key),
+// StartProcess, HandoverExecution (executions kept as sent, listed by GetAvailableExecutions until
+// FinishHandoverExecution), start/end events and log points kept as posted, and treasures stored as
+// files in --TreasureFolder (default a fresh temporary folder).
 // Calls that need a sitting check SITTING_KEY (full or short Guid); Portal* calls also check
 // SECRET_TOKEN against --CommonSecret. A data-source workflow here passes its input table through to
 // its output variable, filtered, sorted and paged by the request's query settings. OpenID log-in reads
 // the user from the id token's claims without checking its signature (there is no identity provider
 // here). "CancelExecution" is this stand-in's own name (ApiMethods has none for cancelling a job).
-// Start: dotnet run --project stubs/FlowServer -- --urls http://127.0.0.1:5090
+// Start: dotnet run --project stubs/FlowServer -- --urls http://127.0.0.1:5090 [--WorkflowFolder <folder>]
 using System.Collections.Concurrent;
 using System.Text;
 using Elberix.Flow.Client.Portal2.Server.Communication;
@@ -41,13 +50,21 @@ public static class FlowServerStandIn
         builder.Services.AddSingleton<FlowServerState>();
         var app = builder.Build();
         var server = app.Services.GetRequiredService<FlowServerState>();
+        app.MapGet("/Download/Workflow/{version}", (HttpContext context, string version) => server.DownloadWorkflow(context.Request.Cookies["sid"], version));
         app.Map("/{**apiMethod}", async (HttpContext context, string apiMethod) =>
         {
-            var call = new FlowCall(context, await new StreamReader(context.Request.Body).ReadToEndAsync());
+            var body = new MemoryStream();
+            await context.Request.Body.CopyToAsync(body);
+            var call = new FlowCall(context, body.ToArray());
             var reply = server.Handle(apiMethod, call);
             if (reply is byte[] bytes)
             {
                 return Results.Bytes(bytes, "application/octet-stream");
+            }
+            // The clients tell a failure reply by this header (090's Const.FAILURE_RESPONSE_HEADER).
+            if (reply?.GetType().GetProperty("IsSuccess")?.GetValue(reply) is false)
+            {
+                context.Response.Headers["8396AFEF-958A-4087-859E-6A6E2F0D4209"] = "1";
             }
             return Results.Text(JsonConvert.SerializeObject(reply), "application/json");
         });
@@ -58,9 +75,11 @@ public static class FlowServerStandIn
 /// <summary>
 /// One request: a parameter is read from the query string, else from the headers.
 /// </summary>
-public class FlowCall(HttpContext context, string body)
+public class FlowCall(HttpContext context, byte[] bytes)
 {
-    public string Body { get; } = body;
+    public byte[] Bytes { get; } = bytes;
+
+    public string Body { get; } = Encoding.UTF8.GetString(bytes);
 
     public string this[string name] =>
         context.Request.Query.TryGetValue(name, out var value) ? value.ToString()
@@ -111,7 +130,7 @@ public class Job
 /// <summary>
 /// The server's state and its operations, one per ApiMethods value.
 /// </summary>
-public class FlowServerState
+public partial class FlowServerState
 {
     private readonly IConfiguration configuration;
     private readonly List<FlowUser> users;
@@ -170,14 +189,26 @@ public class FlowServerState
                 "PortalDataSourceGetWorkflowData" => WithPortalSitting(call, _ => WorkflowData(call.Read<SharedDataSourceWorkflowRequest>())),
                 "PortalDataSourceGetWorkflowBinaryData" => WithPortalSitting(call, _ => BinaryData(call.Read<SharedDataSourceWorkflowRequest>())),
                 "PortalExecutionRunWorkflow" => WithSitting(call, sitting => WithWorkflow(call["WORKFLOW_IDENTITY"], w => Ok(StartJob(w, sitting, call.Read<Dictionary<string, string>>())))),
+                // The runtime client (089) sends WITH_ARCHIVE and reads its executions; Portal2 reads jobs.
+                "GetAvailableExecutions" when call["WITH_ARCHIVE"] != null => WithSitting(call, sitting => Ok(AvailableExecutions(sitting))),
                 "GetAvailableExecutions" => WithSitting(call, sitting => Ok(jobs.Values.Where(j => j.Login == sitting.Login && j.Status != "Completed"
                     && (call["WORKFLOW_IDENTITY"] == null || j.WorkflowIdentity == ParseGuid(call["WORKFLOW_IDENTITY"]))).OrderByDescending(j => j.LastAccessed).ToList())),
+                // The runtime client (089) hands over its own execution (IS_FIRST_CALL); Portal2 a job.
+                "HandoverExecution" when call["IS_FIRST_CALL"] != null => WithSitting(call, sitting => Handover(sitting, call)),
                 "HandoverExecution" => WithJob(call, job => { job.Login = FindUser(call["USER_NAME"])?.Login ?? job.Login; job.Status = "OnHold"; job.HandoverIdentity = Guid.NewGuid(); return Ok(job); }),
                 "PickUpExecution" => WithSitting(call, sitting => PickUp(sitting, ParseGuid(call["HANDOVER_ID"]))),
                 "JoinExecutionTracks" => WithJob(call, job => { job.LastAccessed = DateTime.UtcNow; return Ok(job); }),
                 "CancelExecution" => WithJob(call, job => { job.Status = "Completed"; return Ok(job); }),
                 "ComponentInstallationUpdatePortal2Info" => Ok(!string.IsNullOrEmpty(Portal2Endpoint = call.Read<SharedComponentInstallationUpdatePortal2Info>()?.Portal2Endpoint)),
                 "ExecuteConnectorTask" => WithSitting(call, _ => ExecuteConnectorTask(call.Read<JObject>())),
+                "GetMenuConfigurationList" => WithSitting(call, _ => Ok(Menus())),
+                "GetSerializedWorkflow" => WithSitting(call, _ => SerializedWorkflow(ParseGuid(call["WORKFLOW_VERSION"]))),
+                "GetLatestVersion" => WithSitting(call, _ => LatestVersion(ParseGuid(call["WORKFLOW_IDENTITY"]))),
+                "StartProcess" => WithSitting(call, sitting => StartProcess(sitting, ParseGuid(call["WORKFLOW_VERSION"]), ParseGuid(call["PROCESS_ID"]))),
+                "FinishHandoverExecution" => WithSitting(call, sitting => FinishHandover(sitting, call.Read<ElbeRix.Flow.Communication.DC.SharedHandoverFinished>())),
+                "RegisterStartWorkflowEvent" or "RegisterEndWorkflowEvent" or "RegisterLogPoint" => WithSitting(call, sitting => Register(apiMethod, sitting, call)),
+                "PutTreasure" => WithSitting(call, sitting => PutTreasure(sitting, call)),
+                "GetTreasure" => WithSitting(call, sitting => GetTreasure(sitting, call)),
                 _ => Fail(FlowServerFailureReason.ServerUnavailable, $"The Flow server stand-in has no operation '{apiMethod}'.")
             };
         }

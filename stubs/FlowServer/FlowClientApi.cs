@@ -1,0 +1,223 @@
+using System.Collections.Concurrent;
+using ElbeRix.Flow.Communication;
+using ElbeRix.Flow.Communication.DC;
+using ElbeRix.Flow.Communication.Failures;
+using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Flow.Engine.TypeConverters;
+using ElbeRix.Framework.Json;
+using ElbeRix.Framework.Serialization;
+
+/// <summary>
+/// A process that a multi-user workflow started (StartProcess).
+/// </summary>
+public record FlowProcess(Guid Identity, Guid WorkflowVersion, string Login, DateTime Started);
+
+/// <summary>
+/// An execution a runtime client handed over, live or from its offline queue, kept as it was sent.
+/// </summary>
+public class QueuedExecution
+{
+    public Guid HandoverIdentity { get; set; }
+    public Guid ProcessIdentity { get; set; }
+    public string Login { get; set; }
+    public SharedHandover Handover { get; set; }
+    public DateTime Received { get; set; }
+    public DateTime? Finished { get; set; }
+}
+
+/// <summary>
+/// A start or end event or a log point a client registered; Body is the JSON it posted.
+/// </summary>
+public record WorkflowEvent(string Kind, string Login, Guid WorkflowIdentity, string Body, DateTime Received);
+
+/// <summary>
+/// The calls of the Flow clients (004 ElbeRix.Flow.Client, 089 ElbeRix.Flow.Client.Runtime), in 090's
+/// contracts: menus and workflows from the workflow folder, processes, handed-over executions,
+/// events and treasures.
+/// </summary>
+public partial class FlowServerState
+{
+    private readonly ConcurrentDictionary<Guid, FlowProcess> processes = new();
+    private readonly ConcurrentDictionary<Guid, QueuedExecution> executions = new();
+    private readonly ConcurrentQueue<WorkflowEvent> events = new();
+    private readonly Guid menuIdentity = Guid.NewGuid();
+    private string treasureFolder;
+
+    public IEnumerable<QueuedExecution> Executions => executions.Values;
+
+    public IEnumerable<WorkflowEvent> Events => events;
+
+    /// <summary>
+    /// Workflow files (*.json), each a Workflow written by the engine's serializer; by default the
+    /// folder Workflows in the content root.
+    /// </summary>
+    private string WorkflowFolder => configuration["WorkflowFolder"] ?? Path.Combine(configuration[WebHostDefaults.ContentRootKey] ?? "", "Workflows");
+
+    private string TreasureFolder => treasureFolder ??= configuration["TreasureFolder"] ?? Directory.CreateTempSubdirectory("flow-treasures").FullName;
+
+    private static object Refuse(FlowServerFailureReason reason, string text) =>
+        new FlowServerResponse<object>(new FlowServerFailure { Reason = reason, DetailText = text, IsUserError = true });
+
+    /// <summary>
+    /// The folder's workflows, read with the engine's type converters, oldest file first.
+    /// </summary>
+    private List<(Workflow Workflow, string Text)> Workflows()
+    {
+        if (!Directory.Exists(WorkflowFolder)) return new();
+        return new DirectoryInfo(WorkflowFolder).GetFiles("*.json").OrderBy(f => f.LastWriteTimeUtc).Select(file =>
+        {
+            var text = File.ReadAllText(file.FullName);
+            var context = new PackingContext(new JsonDotNetWriter(), FlowEngineTypeConverters.DefaultResolver, FlowEngineCompactTypeFields.TypeFields);
+            var workflow = (Workflow)context.Writer.ReadManual(new StringReader(text), context).AsTask().GetAwaiter().GetResult();
+            return (workflow, text);
+        }).ToList();
+    }
+
+    private static SharedWorkflowHeader HeaderOf(Workflow workflow) => new()
+    {
+        Identity = workflow.Identity,
+        Version = workflow.Version,
+        Title = new SharedMultilanguageString((workflow.Languages.Count > 0 ? workflow.Languages : ["en"]).Distinct().ToDictionary(code => code, _ => workflow.WorkflowName)),
+        HasSwimlanes = workflow.IsMultiUser,
+        CanBeStartedWithoutParameters = true,
+        StartsInOfflineLane = workflow.DefaultLane.CanRunOffline,
+        StartsInMachineLane = workflow.DefaultLane.IsMachineLane,
+        RolesWhichCanStartWorkflow = new(),
+        WorkflowVariablesNameAndType = new(),
+        RunTimeAuthenticationDefinitions = new(),
+        SeedAuthenticationDefinitions = new()
+    };
+
+    /// <summary>
+    /// One menu holding the newest version (newest file) of each workflow in the folder.
+    /// </summary>
+    private List<SharedMenuConfiguration> Menus() =>
+    [
+        new SharedMenuConfiguration
+        {
+            Identifier = menuIdentity,
+            Title = new SharedMultilanguageString("en", configuration["MenuTitle"] ?? "Workflows"),
+            RootItems = Workflows().GroupBy(w => w.Workflow.Identity).Select(g => new SharedMenuItem { WorkflowHeaderOrNull = HeaderOf(g.Last().Workflow) }).ToList(),
+            Categories = new()
+        }
+    ];
+
+    private object SerializedWorkflow(Guid version) => Workflows().FirstOrDefault(w => w.Workflow.Version == version) is { Text: not null } found
+        ? Ok(new PackedContent(found.Text))
+        : Refuse(FlowServerFailureReason.WorkflowDoesntExist, $"No workflow version '{version}'.");
+
+    private object LatestVersion(Guid identity) => Workflows().LastOrDefault(w => w.Workflow.Identity == identity) is { Workflow: not null } found
+        ? Ok(HeaderOf(found.Workflow))
+        : Refuse(FlowServerFailureReason.WorkflowDoesntExist, $"No workflow '{identity}'.");
+
+    /// <summary>
+    /// /Download/Workflow/{version}: the workflow file as saved, for a client whose "sid" cookie is
+    /// the session (or sitting) key of an open sitting.
+    /// </summary>
+    public IResult DownloadWorkflow(string sid, string version)
+    {
+        var key = ParseGuid(sid);
+        if (key == Guid.Empty || !sittings.Values.Any(s => s.SessionKey == key || s.SittingKey == key))
+        {
+            return Results.Unauthorized();
+        }
+        var found = Workflows().FirstOrDefault(w => w.Workflow.Version == ParseGuid(version));
+        return found.Text == null ? Results.NotFound() : Results.Text(found.Text, "application/json");
+    }
+
+    private object StartProcess(Sitting sitting, Guid workflowVersion, Guid processIdentity)
+    {
+        if (!Workflows().Any(w => w.Workflow.Version == workflowVersion))
+        {
+            return Refuse(FlowServerFailureReason.WorkflowDoesntExist, $"No workflow version '{workflowVersion}'.");
+        }
+        processes[processIdentity] = new FlowProcess(processIdentity, workflowVersion, sitting.Login, DateTime.UtcNow);
+        return Ok(string.Empty);
+    }
+
+    /// <summary>
+    /// Keeps the handed-over execution under its handover id (the one sent, else a new one) and
+    /// answers that id. A process id the server did not start is refused with ProcessNotFound, on
+    /// which the client starts the process again.
+    /// </summary>
+    private object Handover(Sitting sitting, FlowCall call)
+    {
+        var processIdentity = ParseGuid(call["PROCESS_ID"]);
+        if (processIdentity != Guid.Empty && !processes.ContainsKey(processIdentity))
+        {
+            return Refuse(FlowServerFailureReason.ProcessNotFound, $"No process '{processIdentity}'.");
+        }
+        var handoverIdentity = call["HANDOVER_ID"] != null ? ParseGuid(call["HANDOVER_ID"]) : Guid.NewGuid();
+        executions[handoverIdentity] = new QueuedExecution
+        {
+            HandoverIdentity = handoverIdentity,
+            ProcessIdentity = processIdentity,
+            Login = sitting.Login,
+            Handover = call.Read<SharedHandover>(),
+            Received = DateTime.UtcNow
+        };
+        return Ok(handoverIdentity.ToString());
+    }
+
+    private object FinishHandover(Sitting sitting, SharedHandoverFinished finished)
+    {
+        if (finished == null || !executions.TryGetValue(finished.HandoverIdentity, out var execution) || execution.Login != sitting.Login)
+        {
+            return Refuse(FlowServerFailureReason.AccessDenied, $"No handover '{finished?.HandoverIdentity}' for {sitting.Login}.");
+        }
+        execution.Finished = finished.Finished;
+        return Ok(string.Empty);
+    }
+
+    /// <summary>
+    /// The handed-over executions not finished yet (lanes' roles are not modelled: every user sees them).
+    /// </summary>
+    private SharedArchivableQueryResult<SharedExecutionInfo> AvailableExecutions(Sitting sitting)
+    {
+        var workflows = Workflows();
+        return executions.Values.Where(e => e.Finished == null).OrderBy(e => e.Received).Select(e =>
+        {
+            var workflow = processes.TryGetValue(e.ProcessIdentity, out var process)
+                ? workflows.FirstOrDefault(w => w.Workflow.Version == process.WorkflowVersion).Workflow : null;
+            return new SharedExecutionInfo
+            {
+                HandoverIdentity = e.HandoverIdentity,
+                ProcessIdentity = e.ProcessIdentity,
+                Status = SharedExecutionStatus.Available,
+                WorkflowHeader = workflow == null ? null : HeaderOf(workflow),
+                Title = workflow == null ? null : HeaderOf(workflow).Title,
+                LastUser = e.Login,
+                LastUserFullName = FindUser(e.Login)?.FullName ?? e.Login,
+                CreationDate = e.Received,
+                PublicProperties = new PackedContent()
+            };
+        }).ToList();
+    }
+
+    private object Register(string kind, Sitting sitting, FlowCall call)
+    {
+        events.Enqueue(new WorkflowEvent(kind, sitting.Login, ParseGuid(call["WORKFLOW_IDENTITY"]), call.Body, DateTime.UtcNow));
+        return Ok(string.Empty);
+    }
+
+    /// <summary>
+    /// Stores the posted bytes as the treasure's file. A treasure of a process the server did not
+    /// start is refused with ProcessNotFound.
+    /// </summary>
+    private object PutTreasure(Sitting sitting, FlowCall call)
+    {
+        var processIdentity = ParseGuid(call["PROCESS_ID"]);
+        if (processIdentity != Guid.Empty && !processes.ContainsKey(processIdentity))
+        {
+            return Refuse(FlowServerFailureReason.ProcessNotFound, $"No process '{processIdentity}'.");
+        }
+        File.WriteAllBytes(Path.Combine(TreasureFolder, ParseGuid(call["TREASURE_GUID"]).ToString()), call.Bytes);
+        return Ok(string.Empty);
+    }
+
+    private object GetTreasure(Sitting sitting, FlowCall call)
+    {
+        var path = Path.Combine(TreasureFolder, ParseGuid(call["TREASURE_GUID"]).ToString());
+        return File.Exists(path) ? File.ReadAllBytes(path) : Refuse(FlowServerFailureReason.FileNotFound, $"No treasure '{call["TREASURE_GUID"]}'.");
+    }
+}
