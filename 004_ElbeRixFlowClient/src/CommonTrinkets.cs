@@ -37,9 +37,9 @@ namespace ElbeRix.Flow.Client
             // "CE", so columns and values are not in step from "CE" onward.
             result.Add("clientTypes", () => new RecordTrinket(new[] { "Android", "iOS", "Web", "CE", "Portal", "Machine", "Designer" }, ClientTypeToTrinketRow()));
             result.Add("clientSizes", () => new RecordTrinket(new[] { "Small", "Large", "None" }, ClientSizeToTrinketRow()));
-            // This entry is built per workflow, not once, so each workflow reads the tokens
-            // current when it first asks for them.
-            result.Add("openIdLogin", () => CreateOpenIdLogin(supplier), LazyTrinketSpace.LazyTrinketType.PerWorkflow);
+            // The space is built per workflow, so created once here each workflow reads the
+            // tokens current when it first asks for them.
+            result.Add("openIdLogin", () => CreateOpenIdLogin(supplier), LazyTrinketSpace.LazyTrinketType.CreateOnce);
 
             return result;
         }
@@ -99,7 +99,7 @@ namespace ElbeRix.Flow.Client
         {
             switch (property.Type)
             {
-                case SharedCustomPropertyType.String:
+                case SharedCustomPropertyType.Text:
                     // The override wins over the stored value, and null falls back to empty.
                     return StringTrinket.Create(valueOverride ?? property.Value ?? string.Empty);
                 case SharedCustomPropertyType.Table:
@@ -107,7 +107,7 @@ namespace ElbeRix.Flow.Client
                     IEnumerable<IEnumerable<Trinket>> rows = property.GetRows(valueOverride).Select(r => r.Select(v => StringTrinket.Create(v ?? string.Empty)).Cast<Trinket>());
                     return new TableTrinket(new MemoryTableTrinketDataProvider(columns, rows));
                 default:
-                    // Only String and Table are mapped, so any other type fails when the record is
+                    // Only Text and Table are mapped, so any other type fails when the record is
                     // built.
                     throw new NotSupportedException(string.Format("Type not supported ({0}).", property.Type));
             }
@@ -146,7 +146,7 @@ namespace ElbeRix.Flow.Client
         {
             yield return StringTrinket.Create(SharedClientSize.Small.ToString());
             yield return StringTrinket.Create(SharedClientSize.Large.ToString());
-            yield return StringTrinket.Create(SharedClientSize.NoDisplay.ToString());
+            yield return StringTrinket.Create(SharedClientSize.None.ToString());
         }
 
         private static Dictionary<string, Trinket> MakeValidUniqueKeys(Dictionary<string, string> dict)
@@ -154,7 +154,7 @@ namespace ElbeRix.Flow.Client
             // Keys are sorted first so that, when two names normalize to the same variable name,
             // the same one keeps the plain name on every run. The other gets the renamed key from
             // MakeUnique, and each key still reads its value from the original key.
-            return dict.Select(x => x.Key).OrderBy(x => x, StringComparer.InvariantCulture).Select(x => new { Original = x, Normalized = WorkflowVariable.NormalizeName(x) }).MakeUnique(x => x.Normalized, (prev, newName) => new {Original = prev.Original, Normalized = newName}).ToDictionary(x => x.Normalized, x => StringTrinket.Create(dict[x.Original] ?? string.Empty));
+            return dict.Select(x => x.Key).OrderBy(x => x, StringComparer.InvariantCulture).Select(x => new { Original = x, Normalized = WorkflowVariable.NormalizeName(x) }).MakeUnique(x => x.Normalized, (prev, newName) => new {Original = prev.Original, Normalized = newName}).ToDictionary(x => x.Normalized, x => (Trinket)StringTrinket.Create(dict[x.Original] ?? string.Empty));
         }
 
         private static RecordTrinket OpenIdLoginToTrinket(SharedOpenIdAuthenticationInfo openIdAuthenticationInfo)

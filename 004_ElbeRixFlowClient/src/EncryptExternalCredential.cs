@@ -1,6 +1,5 @@
 namespace ElbeRix.Flow.Client
 {
-    using Users;
     using Sessions;
 
     public enum EncryptExternalCredential

@@ -1,3 +1,5 @@
+using System.IO;
+using System.Text;
 using ElbeRix.Flow.Client.Remote;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Engine.Context;
@@ -165,6 +167,34 @@ namespace ElbeRix.Flow.Client
 				this.Writer, 
 				this.TypeResolver, 
 				this.TypeConverterResolver);
+		}
+
+	    /// <summary>
+	    /// Reads what was stored packed or, marked by a leading '@', by the manual type
+	    /// converters; the kit and the given context are pushed for the unpacking.
+	    /// </summary>
+	    public async ValueTask<TUnpacked> ReadAndUnpack<TUnpacked, TContext>(Stream stream, Encoding encoding, TContext context)
+		    where TUnpacked : class
+		{
+			using (var reader = new StreamReader(stream, encoding))
+			{
+				return await ReadAndUnpack<TUnpacked, TContext>(await reader.ReadToEndAsync(), context);
+			}
+		}
+
+	    public async ValueTask<TUnpacked> ReadAndUnpack<TUnpacked, TContext>(string data, TContext context)
+		    where TUnpacked : class
+		{
+			if (!data.StartsWith("@"))
+			{
+				return PackingKitExtension.ReadAndUnpack<TUnpacked, TContext>(this, data, context);
+			}
+
+			var packingContext = CreatePackingContext().Push<IPackingKit>(this).Push<TContext>(context);
+			using (var reader = new StringReader(data.Substring(1)))
+			{
+				return (TUnpacked)await packingContext.Writer.ReadManual(reader, packingContext);
+			}
 		}
 	}
 }

@@ -1,8 +1,12 @@
 using ElbeRix.Flow.Client.Runtime.Suitcases;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Framework.Util;
+using Client.Glossary;
+using ElbeRix.Framework.Storage;
 using System;
 using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace ElbeRix.Flow.Client.Runtime
 {
@@ -42,23 +46,23 @@ namespace ElbeRix.Flow.Client.Runtime
         /// </summary>
         /// <param name="treasure">The treasure in question.</param>
         /// <returns></returns>
-        public string GetPath(Treasure treasure, bool createDirectory)
+        public async ValueTask<IDiskPath> GetPath(Treasure treasure, bool createDirectory)
         {
             // A suitcase is used only when it can give disk paths; Return falls back to false,
             // which covers a null coordinator.
-            if (suitcases.Return(s => s.CanGetDiskPaths, false) && suitcases.ContainsTreasureInAnySuitcase(treasure.Identity))
-                return suitcases.GetTreasurePathFromAnySuitcase(treasure.Identity);
+            if (suitcases.Return(s => s.CanGetDiskPaths, false) && suitcases.ContainsTreasureInAnySuitcase(treasure.Identity.Value))
+                return suitcases.GetTreasurePathFromAnySuitcase(treasure.Identity.Value);
 
             // A download happens only on a local miss; once it has run, the path below is expected
             // to exist in the vault.
-            if (!local.TreasureExists(treasure.Identity))
+            if (!local.TreasureExists(treasure.Identity.Value))
             {
-                downloader.DownloadTreasure(treasure.Identity, processIdentity, local);
+                await downloader.DownloadTreasure(treasure.Identity.Value, processIdentity, local);
             }
 
             // createDirectory is passed through to the vault, which creates the parent folder when
             // it is true.
-            return local.GetDiskPath(treasure.Identity, createDirectory);
+            return local.GetDiskPath(treasure.Identity.Value, createDirectory);
         }
 
         /// <summary>
@@ -67,20 +71,40 @@ namespace ElbeRix.Flow.Client.Runtime
         /// </summary>
         /// <param name="treasure">The treasure in question.</param>
         /// <returns></returns>
-        public Stream OpenTreasure(Treasure treasure)
+        public async Task<Stream> OpenTreasure(Treasure treasure)
         {
             // Reading a stream needs no disk paths, so unlike GetPath this only checks for null.
-            if (suitcases != null && suitcases.ContainsTreasureInAnySuitcase(treasure.Identity))
-                return suitcases.ReadTreasureFromAnySuitcase(treasure.Identity);
+            if (suitcases != null && suitcases.ContainsTreasureInAnySuitcase(treasure.Identity.Value))
+                return await suitcases.ReadTreasureFromAnySuitcase(treasure.Identity.Value);
 
             // Suitcases take precedence; the server is contacted only when neither a suitcase nor
             // the vault holds the treasure.
-            if (!local.TreasureExists(treasure.Identity))
+            if (!local.TreasureExists(treasure.Identity.Value))
             {
-                downloader.DownloadTreasure(treasure.Identity, processIdentity, local);
+                await downloader.DownloadTreasure(treasure.Identity.Value, processIdentity, local);
             }
 
-            return local.ReadTreasureData(treasure.Identity);
+            return await local.ReadTreasureData(treasure.Identity.Value);
+        }
+
+        /// <summary>
+        /// True when a suitcase or the local vault holds the treasure; the server is not asked.
+        /// </summary>
+        public ValueTask<bool> ContainsTreasure(Treasure treasure)
+        {
+            return new ValueTask<bool>((suitcases != null && suitcases.ContainsTreasureInAnySuitcase(treasure.Identity.Value)) || local.TreasureExists(treasure.Identity.Value));
+        }
+
+        /// <summary>
+        /// Fetches the treasure from the server into the local vault unless it is already there.
+        /// The connector is not asked: the Flow server serves every treasure of the execution.
+        /// </summary>
+        public async Task DownloadTreasure(ConnectorId connectorId, TreasureId treasureId, CancellationToken cancellationToken)
+        {
+            if (!local.TreasureExists(treasureId.Value))
+            {
+                await downloader.DownloadTreasure(treasureId.Value, processIdentity, local);
+            }
         }
 
         /// <summary>
@@ -89,10 +113,11 @@ namespace ElbeRix.Flow.Client.Runtime
         /// <param name="writer">Action that writes data to the provided stream.</param>
         /// <param name="id">Optional id for the new treasure; if not specified a new id is generated.</param>
         /// <returns>A new treasure record to represent the data that was saved to the underlying limestone.</returns>
-        public Treasure SaveTreasure(Action<Stream> writer, Guid id)
+        public async Task<Treasure> SaveTreasure(Func<Stream, ValueTask> writer, TreasureId id)
         {
-            // Written as complete content; the returned Treasure reuses the caller's id.
-            local.WriteTreasureData(id, writer, partialContent: false);
+            // Saved locally only, so not yet on the server; the returned Treasure reuses the
+            // caller's id.
+            await local.WriteTreasureData(id.Value, writer, existsOnServer: false);
             return new Treasure(id);
         }
 

@@ -8,7 +8,7 @@ namespace ElbeRix.Flow.Client.Runtime
     /// Brings together details of a shared execution seed such as trinkets for the start of an execution and workflow
     /// header information about the workflow to start.
     /// </summary>
-    internal class ExecutionSeed
+    public class ExecutionSeed
     {
         readonly SharedExecutionSeed shared;
         readonly TrinketDictionary seedTrinkets;

@@ -12,7 +12,6 @@ namespace ElbeRix.Flow.Client.Runtime
     using ElbeRix.Flow.Engine.Runtime.State.Extensions;
     using ElbeRix.Flow.Engine.Runtime.Step;
     using ElbeRix.Flow.Engine.Runtime.UI;
-    using ElbeRix.Flow.Engine.Runtime.UI.LowLevel;
     using ElbeRix.Framework.Util;
 
     public class Job
@@ -501,7 +500,7 @@ namespace ElbeRix.Flow.Client.Runtime
                 listener.Do(x => x.OnBacktrack(stepInstances));
             }
 
-            public void OnFinished(RecordTrinket resultOrNull, LinkedWorkflowTransition nextWorkflowOrNull, HandoverStepInstance fromHandoverStepOrNull)
+            public async Task OnFinished(RecordTrinket resultOrNull, LinkedWorkflowTransition nextWorkflowOrNull, HandoverStepInstance fromHandoverStepOrNull)
             {
                 // The received job is marked consumed before listeners are notified, so a listener
                 // reacting to OnFinished already sees it consumed.
@@ -515,13 +514,13 @@ namespace ElbeRix.Flow.Client.Runtime
                 // The handover is finished only after listeners were notified of the finish.
                 if (fromHandoverStepOrNull != null)
                 {
-                    this.job.FinishHandover(fromHandoverStepOrNull.Identity, this.fromOfflineLane);
+                    await this.job.FinishHandover(fromHandoverStepOrNull.Identity, this.fromOfflineLane);
                 }
             }
 
-            public void OnSpawned(DeliverableWorkflowExecution execution, bool alreadyStarted)
+            public async Task OnSpawned(DeliverableWorkflowExecution execution, bool alreadyStarted)
             {
-                this.job.DoHandover(execution, this.listener, this.fromOfflineLane, alreadyStarted);
+                await this.job.DoHandover(execution, this.listener, this.fromOfflineLane, alreadyStarted);
             }
         }
     }

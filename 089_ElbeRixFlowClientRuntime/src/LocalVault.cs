@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Storage;
@@ -21,16 +25,23 @@ namespace ElbeRix.Flow.Client.Runtime
         private readonly ISerializer serializer;
         private List<Guid> remoteTreasures;
 
-        public LocalVault(IPersistentStorage storage, ISerializer serializer)
+        private LocalVault(IPersistentStorage storage, ISerializer serializer)
         {
             Arg.ThrowIfNull(storage, "storage");
             Arg.ThrowIfNull(serializer, "serializer");
 
             Storage = storage;
             this.serializer = serializer;
+        }
+
+        public static async ValueTask<LocalVault> Create(IPersistentStorage storage, ISerializer serializer)
+        {
+            var vault = new LocalVault(storage, serializer);
 
             // The list is loaded once here; afterwards only the in-memory copy is read.
-            ReadRemoteTreasureList();
+            await vault.ReadRemoteTreasureList();
+
+            return vault;
         }
 
         private IPersistentStorage Storage { get; set; }
@@ -51,14 +62,14 @@ namespace ElbeRix.Flow.Client.Runtime
 			}
 		}
 
-		public string GetDiskPath(Guid id, bool createDirectory)
+		public IDiskPath GetDiskPath(Guid id, bool createDirectory)
 		{
 			return Storage.GetDiskPath(id.ToShortGuid(), createDirectory);
 		}
 
-        public System.IO.Stream ReadTreasureData(Guid id)
+        public async ValueTask<Stream> ReadTreasureData(Guid id)
         {
-            var result = Storage.ReadEntry(id.ToShortGuid());
+            var result = await Storage.ReadEntry(id.ToShortGuid());
 
             // A missing entry is treated as a programming error, not a normal outcome, so check
             // TreasureExists first.
@@ -68,16 +79,16 @@ namespace ElbeRix.Flow.Client.Runtime
             return result;
         }
 
-        public void WriteTreasureData(Guid id, Action<System.IO.Stream> writer, bool existsOnServer)
+        public async ValueTask WriteTreasureData(Guid id, Func<Stream, ValueTask> writer, bool existsOnServer)
         {
             // Marked remote only after the write returns, so a failed write never records the id.
-            Storage.WriteEntry(id.ToShortGuid(), writer);
+            await Storage.WriteEntry(id.ToShortGuid(), writer);
             if (existsOnServer)
             {
                 // Duplicates aren't filtered; repeated calls add the id again, which Contains
                 // tolerates.
                 remoteTreasures.Add(id);
-                SaveRemoteTreasureList();
+                await SaveRemoteTreasureList();
             }
         }
 
@@ -86,26 +97,41 @@ namespace ElbeRix.Flow.Client.Runtime
             return remoteTreasures.Contains(id);
         }
 
-		public void SetExistsRemotely(Guid id)
+		public ValueTask SetExistsRemotely(Guid id)
 		{
 			remoteTreasures.Add(id);
-			SaveRemoteTreasureList();
+			return SaveRemoteTreasureList();
 		}
+
+        /// <summary>
+        /// Keeps the given treasures and removes every other stored file; the list of remote ids
+        /// stays.
+        /// </summary>
+        public async ValueTask Comb(IEnumerable<Treasure> keepers)
+        {
+            var keeperIds = keepers.Select(t => t.Identity.Value.ToShortGuid()).ToArray();
+
+            foreach (var entry in Storage.Entries.ToArray())
+            {
+                if (entry != REMOTE_TREASURES_FILE_NAME && !keeperIds.Contains(entry))
+                    await Storage.DeleteEntry(entry);
+            }
+        }
 
         /// <summary>
         /// Rewrites the whole list each time so the stored copy matches memory after every change.
         /// </summary>
-        private void SaveRemoteTreasureList()
+        private ValueTask SaveRemoteTreasureList()
 		{
-			Storage.WriteEntry(REMOTE_TREASURES_FILE_NAME, 
-				stream => serializer.Serialize(remoteTreasures, stream));
+			return Storage.WriteEntry(REMOTE_TREASURES_FILE_NAME, 
+				stream => { serializer.Serialize(remoteTreasures, stream); return ValueTask.CompletedTask; });
 		}
 
-        private void ReadRemoteTreasureList()
+        private async ValueTask ReadRemoteTreasureList()
         {
             if (Storage.ContainsEntry(REMOTE_TREASURES_FILE_NAME))
 			{
-				using (var stream = Storage.ReadEntry(REMOTE_TREASURES_FILE_NAME))
+				using (var stream = await Storage.ReadEntry(REMOTE_TREASURES_FILE_NAME))
 					remoteTreasures = serializer.Deserialize<List<Guid>>(stream);
             }
 			else
@@ -117,7 +143,7 @@ namespace ElbeRix.Flow.Client.Runtime
         
         public void DeleteTreasureData(string path)
         {
-            Storage.DeleteEntryFile(path);
+            File.Delete(path);
         }
     }
 }

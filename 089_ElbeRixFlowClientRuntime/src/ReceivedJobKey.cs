@@ -1,5 +1,4 @@
 using ElbeRix.Framework.Util;
-using ElbeRix.Flow.Entities;
 using System;
 
 namespace ElbeRix.Flow.Client.Runtime

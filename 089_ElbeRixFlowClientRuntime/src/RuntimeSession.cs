@@ -16,7 +16,6 @@ using ElbeRix.Framework;
 using ElbeRix.Framework.Diagnostic;
 using ElbeRix.Framework.Diagnostic.Log;
 using ElbeRix.Framework.Serialization;
-using ElbeRix.Framework.Serialization.Json;
 using ElbeRix.Framework.Serialization.Manual;
 using ElbeRix.Framework.Util;
 using System;

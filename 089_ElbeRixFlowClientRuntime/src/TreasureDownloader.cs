@@ -1,4 +1,3 @@
-using ElbeRix.Flow.Client.Runtime.RetryStuff.Operations;
 using ElbeRix.Flow.Communication.Interfaces;
 using ElbeRix.Framework.Diagnostic;
 using System;

@@ -79,7 +79,7 @@ public class FlowCall(HttpContext context, byte[] bytes)
 {
     public byte[] Bytes { get; } = bytes;
 
-    public string Body { get; } = Encoding.UTF8.GetString(bytes);
+    public string Body { get; } = Encoding.UTF8.GetString(bytes).TrimStart((char)0xFEFF);
 
     public string this[string name] =>
         context.Request.Query.TryGetValue(name, out var value) ? value.ToString()

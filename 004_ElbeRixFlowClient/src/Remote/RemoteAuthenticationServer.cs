@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ElbeRix.Flow.Client.Communication;
+using System.Threading.Tasks;
 using ElbeRix.Flow.Communication;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Communication.DC.Administration;
@@ -15,23 +15,23 @@ namespace ElbeRix.Flow.Client.Remote
 {
     /// <summary>
     /// Calls the authentication endpoints by name. Every call except LogIn sends its values as
-    /// query parameters; the timeMeasurement arguments are not used here.
+    /// query parameters.
     /// </summary>
     public class RemoteAuthenticationServer : RemoteBase, IAuthenticationServer, IFlowServerGateway
     {
-        public RemoteAuthenticationServer(IRemoteChannel channel, ISerializer serializer)
-            : base(channel, serializer)
+        public RemoteAuthenticationServer(IRemoteChannel channel, ISerializer serializer, IDiagnosticConfiguration diagnosticConfiguration)
+            : base(channel, serializer, diagnosticConfiguration)
         {
         }
 
-        public FlowServerResponse<SharedServerInfo> GetServerInfo()
+        public Task<FlowServerResponse<SharedServerInfo>> GetServerInfo()
         {
             // The cast picks the Get overload that takes a parameter dictionary, since a bare null
             // would be ambiguous.
             return Get<SharedServerInfo>("GetServerInfo", (Dictionary<string, string>)null);
         }
 
-        public FlowServerResponse<IEnumerable<SharedOpenIdConfiguration>> GetOpenIdConfigurationForUser(string userName, TimeMeasurement timeMeasurement)
+        public Task<FlowServerResponse<IEnumerable<SharedOpenIdConfiguration>>> GetOpenIdConfigurationForUser(string userName)
         {
             var paramenters = new Dictionary<string, string>
                               	{
@@ -42,7 +42,7 @@ namespace ElbeRix.Flow.Client.Remote
                 ("GetOpenIdConfigurationForUser", paramenters);
         }
 
-        public FlowServerResponse<SharedRequiredCredentialCollection> GetExternalCredentialsInfo(string userName, SharedClientType clientType, TimeMeasurement timeMeasurement)
+        public Task<FlowServerResponse<SharedRequiredCredentialCollection>> GetExternalCredentialsInfo(string userName, SharedClientType clientType)
         {
             var paramenters = new Dictionary<string, string>
                               	{
@@ -54,14 +54,15 @@ namespace ElbeRix.Flow.Client.Remote
                 ("GetExternalCredentialsInfo", paramenters);
         }
 
-        public FlowServerResponse<SharedSession> LogIn(string userName, string deviceId, string deviceName, SharedClientType operatingSystem, SharedFlowCredential flowCredential, TimeMeasurement timeMeasurement)
+        public Task<FlowServerResponse<SharedSession>> LogIn(string userName, string deviceId, string deviceName, SharedClientType operatingSystem, SharedFlowCredential flowCredential, bool slimLogin)
         {
             var parameters = new Dictionary<string, string>
                               	{
                               		{ "USER_NAME", userName },
                               		{ "DEVICE_ID", deviceId },
                               		{ "DEVICE_NAME", deviceName },
-                              		{ "OPERATING_SYSTEM", operatingSystem.ToString() }
+                              		{ "OPERATING_SYSTEM", operatingSystem.ToString() },
+                              		{ "SLIM_LOGIN", slimLogin.ToString() }
                               	};
 
             // The credential goes in the serialized body, not the parameters, so it is kept out of
@@ -69,7 +70,7 @@ namespace ElbeRix.Flow.Client.Remote
             return PostSerialized<SharedSession>("LogIn", parameters, flowCredential);
         }
 
-        public FlowServerResponse<SharedSession> RestoreSession(Guid sittingKey)
+        public Task<FlowServerResponse<SharedSession>> RestoreSession(Guid sittingKey)
         {
             // This call sends the key in full Guid form, while LogOut, TakeSession and
             // ValidateSitting send the short form. The server has to accept whichever form each
@@ -85,7 +86,7 @@ namespace ElbeRix.Flow.Client.Remote
         /// <summary>
         /// The shared secret is passed as a plain query parameter, not in a body.
         /// </summary>
-        public FlowServerResponse<SharedSession> LogInPreAuthenticated(string userName, string deviceId, SharedClientType operatingSystem, string commonSecret)
+        public Task<FlowServerResponse<SharedSession>> LogInPreAuthenticated(string userName, string deviceId, SharedClientType operatingSystem, string commonSecret)
         {
             Dictionary<string, string> getparameters = new Dictionary<string, string>
                                                             {
@@ -98,7 +99,7 @@ namespace ElbeRix.Flow.Client.Remote
             return Get<SharedSession>("LogInPreAuthenticated", getparameters);
         }
 
-        public FlowServerResponse<string> LogOut(Guid sessionKey, Guid sittingKey, TimeMeasurement timeMeasurement)
+        public Task<FlowServerResponse<string>> LogOut(Guid sessionKey, Guid sittingKey)
         {
             Dictionary<string, string> getparameters = new Dictionary<string, string>
                                                             {
@@ -112,7 +113,7 @@ namespace ElbeRix.Flow.Client.Remote
         /// <summary>
         /// Null, true or false is whatever the server returns; the client does not read it here.
         /// </summary>
-        public FlowServerResponse<bool?> TakeSession(Guid sessionKey, Guid sittingKey, TimeMeasurement timeMeasurement)
+        public Task<FlowServerResponse<bool?>> TakeSession(Guid sessionKey, Guid sittingKey)
         {
             Dictionary<string, string> getparameters = new Dictionary<string, string>
                                                             {
@@ -126,7 +127,7 @@ namespace ElbeRix.Flow.Client.Remote
         /// <summary>
         /// Success is shown by the void response alone. No result is returned.
         /// </summary>
-        public FlowServerVoidResponse ValidateSitting(Guid sittingKey, TimeMeasurement timeMeasurement)
+        public Task<FlowServerVoidResponse> ValidateSitting(Guid sittingKey)
         {
             Dictionary<string, string> getparameters = new Dictionary<string, string>
                                                             {
@@ -134,6 +135,38 @@ namespace ElbeRix.Flow.Client.Remote
                                                             };
 
             return Get("ValidateSitting", getparameters);
+        }
+
+        /// <summary>
+        /// The id token travels in the body, like the credential of LogIn.
+        /// </summary>
+        public Task<FlowServerResponse<SharedSession>> LogInWithOpenid(string idToken, string deviceId, string deviceName, SharedClientType operatingSystem)
+        {
+            var parameters = new Dictionary<string, string>
+                              	{
+                              		{ "DEVICE_ID", deviceId },
+                              		{ "DEVICE_NAME", deviceName },
+                              		{ "OPERATING_SYSTEM", operatingSystem.ToString() }
+                              	};
+
+            return PostSerialized<SharedSession>("LogInWithOpenid", parameters, new SharedOpenIdFlowCredential { IdToken = idToken });
+        }
+
+        public Task<FlowServerResponse<SharedSession>> LogInWithOpenidWithExternalCredentials(string deviceId, string deviceName, SharedClientType operatingSystem, SharedOpenIdFlowCredential openIdFlowCredential)
+        {
+            var parameters = new Dictionary<string, string>
+                              	{
+                              		{ "DEVICE_ID", deviceId },
+                              		{ "DEVICE_NAME", deviceName },
+                              		{ "OPERATING_SYSTEM", operatingSystem.ToString() }
+                              	};
+
+            return PostSerialized<SharedSession>("LogInWithOpenidWithFlowCredentials", parameters, openIdFlowCredential);
+        }
+
+        public Task<FlowServerResponse<SharedUltimateOpenIdConfiguration>> GetOpenIdConfiguration()
+        {
+            return Get<SharedUltimateOpenIdConfiguration>("GetOpenIdConfiguration", (Dictionary<string, string>)null);
         }
     }
 }

@@ -1,36 +1,41 @@
 using System;
 using ElbeRix.Framework.Communication;
 using ElbeRix.Framework.Diagnostic;
+using ElbeRix.Framework.Json;
 using ElbeRix.Framework.Json.BackwordCompatibility;
 using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Flow.Communication;
-using ElbeRix.Framework.DependencyInjection;
 
 namespace ElbeRix.Flow.Client.Remote
 {
     public abstract class RemoteBase
     {
         private ISerializer Serializer { get; set; }
+        private IDiagnosticConfiguration DiagnosticConfiguration { get; set; }
         protected IRemoteChannel RemoteChannel { get; private set; }
 
-        protected RemoteBase(IRemoteChannel remoteChannel, ISerializer serializer)
+        protected RemoteBase(IRemoteChannel remoteChannel, ISerializer serializer, IDiagnosticConfiguration diagnosticConfiguration)
         {
             Serializer = serializer;
             RemoteChannel = remoteChannel;
+            DiagnosticConfiguration = diagnosticConfiguration;
         }
 
-        protected FlowServerResponse<T> Get<T>(string apiMethod, Dictionary<string, string> parameters)
+        protected async Task<FlowServerResponse<T>> Get<T>(string apiMethod, IDictionary<string, string> parameters, TimeSpan? timeout = null, CancellationToken cancellationToken = default)
         {
-            using (RemoteResponse remoteResponse = RemoteChannel.Get(apiMethod, AddLogRequestOption(parameters)))
+            using (RemoteResponse remoteResponse = await RemoteChannel.Get(apiMethod, AddLogRequestOption(parameters), timeout).WaitAsync(cancellationToken))
             {
                 return DeserializeResponse<FlowServerResponse<T>>(remoteResponse);
             }
         }
 
-        protected FlowServerVoidResponse Get(string apiMethod, Dictionary<string, string> parameters)
+        protected async Task<FlowServerVoidResponse> Get(string apiMethod, IDictionary<string, string> parameters, TimeSpan? timeout = null, CancellationToken cancellationToken = default)
         {
-            using (RemoteResponse remoteResponse = RemoteChannel.Get(apiMethod, AddLogRequestOption(parameters)))
+            using (RemoteResponse remoteResponse = await RemoteChannel.Get(apiMethod, AddLogRequestOption(parameters), timeout).WaitAsync(cancellationToken))
             {
                 FlowServerResponse<string> flowResponse = DeserializeResponse<FlowServerResponse<string>>(remoteResponse);
 
@@ -38,39 +43,23 @@ namespace ElbeRix.Flow.Client.Remote
             }
         }
 
-        protected FlowServerResponse<T> PostSerialized<T>(string apiMethod, Dictionary<string, string> parameters, object postedObject)
+        protected Task<FlowServerResponse<T>> PostSerialized<T>(string apiMethod, IDictionary<string, string> parameters, object postedObject, TimeSpan? timeout = null, CancellationToken cancellationToken = default)
         {
-            using (RemoteResponse remoteResponse = RemoteChannel.Post(apiMethod, AddLogRequestOption(parameters), requestStream => Serializer.Serialize(postedObject, requestStream)))
+            return Post<T>(apiMethod, parameters, requestStream => WriteSerialized(postedObject, requestStream), timeout, cancellationToken);
+        }
+
+        protected async Task<FlowServerVoidResponse> PostSerialized(string apiMethod, IDictionary<string, string> parameters, object postedObject, TimeSpan? timeout = null, CancellationToken cancellationToken = default)
+        {
+            FlowServerResponse<string> flowResponse = await PostSerialized<string>(apiMethod, parameters, postedObject, timeout, cancellationToken);
+
+            return flowResponse.IsSuccess ? new FlowServerVoidResponse() : new FlowServerVoidResponse(flowResponse.Failure);
+        }
+
+        protected async Task<FlowServerResponse<T>> Post<T>(string apiMethod, IDictionary<string, string> parameters, Func<Stream, Task> writeRequestData, TimeSpan? timeout = null, CancellationToken cancellationToken = default)
+        {
+            using (var remoteResponse = await RemoteChannel.Post(apiMethod, AddLogRequestOption(parameters), writeRequestData, timeout).WaitAsync(cancellationToken))
             {
                 return DeserializeResponse<FlowServerResponse<T>>(remoteResponse);
-            }
-        }
-
-        protected FlowServerVoidResponse PostSerialized(string apiMethod, Dictionary<string, string> parameters, object postedObject)
-        {
-            using (RemoteResponse remoteResponse = RemoteChannel.Post(apiMethod, AddLogRequestOption(parameters), requestStream => Serializer.Serialize(postedObject, requestStream)))
-            {
-                FlowServerResponse<string> flowResponse = DeserializeResponse<FlowServerResponse<string>>(remoteResponse);
-
-                return flowResponse.IsSuccess ? new FlowServerVoidResponse() : new FlowServerVoidResponse(flowResponse.Failure);
-            }
-        }
-
-        protected FlowServerResponse<T> Post<T>(string apiMethod, Dictionary<string, string> parameters, Action<System.IO.Stream> writeRequestData)
-        {
-            using (var remoteResponse = RemoteChannel.Post(apiMethod, AddLogRequestOption(parameters), writeRequestData))
-            {
-                return DeserializeResponse<FlowServerResponse<T>>(remoteResponse);
-            }
-        }
-
-        protected FlowServerVoidResponse Post(string apiMethod, Dictionary<string, string> parameters, Action<System.IO.Stream> writeRequestData)
-        {
-            using (var remoteResponse = RemoteChannel.Post(apiMethod, AddLogRequestOption(parameters), writeRequestData))
-            {
-                FlowServerResponse<string> flowResponse = DeserializeResponse<FlowServerResponse<string>>(remoteResponse);
-
-                return flowResponse.IsSuccess ? new FlowServerVoidResponse() : new FlowServerVoidResponse(flowResponse.Failure);
             }
         }
 
@@ -78,24 +67,30 @@ namespace ElbeRix.Flow.Client.Remote
         {
             if (GetMeasurementNetworkOption() == TimeMeasurementNetworkOption.Full)
             {
-                return NcResolver.SerializerWithObjectTypeNameHandling.Deserialize<T>(response.ResponseBody);
+                return new JsonDotNetSerializerWithObjectTypeNameHandling().Deserialize<T>(response.ResponseBody);
             }
             return BcSerializer.Deserialize<T>(response.ResponseBody);
         }
 
-        private static Dictionary<string, string> AddLogRequestOption(Dictionary<string, string> parameters)
+        private Task WriteSerialized(object postedObject, Stream requestStream)
         {
-            if (parameters == null)
-                parameters = new Dictionary<string, string>();
-
-            parameters.Add("TIME_MEASUREMENT_NETWORK_OPTION", GetMeasurementNetworkOption().ToString());
-
-            return parameters;
+            Serializer.Serialize(postedObject, requestStream);
+            return Task.CompletedTask;
         }
 
-        private static TimeMeasurementNetworkOption GetMeasurementNetworkOption()
+        private Dictionary<string, string> AddLogRequestOption(IDictionary<string, string> parameters)
         {
-            return DiagnosticConfiguration.EnableDiagnosticLog ? TimeMeasurementNetworkOption.Full : TimeMeasurementNetworkOption.Minimal;
+            // A copy, so the caller's dictionary is not changed.
+            var withOption = parameters == null ? new Dictionary<string, string>() : new Dictionary<string, string>(parameters);
+
+            withOption.Add("TIME_MEASUREMENT_NETWORK_OPTION", GetMeasurementNetworkOption().ToString());
+
+            return withOption;
+        }
+
+        private TimeMeasurementNetworkOption GetMeasurementNetworkOption()
+        {
+            return DiagnosticConfiguration.EnableDiagnosticLog ? TimeMeasurementNetworkOption.Full : TimeMeasurementNetworkOption.None;
         }
     }
 }

@@ -5,6 +5,7 @@ using ElbeRix.Flow.Communication.DC.Administration.Branding;
 using ElbeRix.Flow.Communication.Interfaces;
 using ElbeRix.Framework.Communication;
 using System.IO;
+using System.Threading.Tasks;
 using ElbeRix.Framework.Diagnostic;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Util;
@@ -20,32 +21,32 @@ namespace ElbeRix.Flow.Client.Remote
         /// Only GetActiveTheme and GetLogoContent reach the server; every other member throws
         /// NotImplementedException.
         /// </summary>
-        public RemoteBrandingPortableServer(IRemoteChannel remoteChannel, ISerializer serializer)
-            : base(remoteChannel, serializer)
+        public RemoteBrandingPortableServer(IRemoteChannel remoteChannel, ISerializer serializer, IDiagnosticConfiguration diagnosticConfiguration)
+            : base(remoteChannel, serializer, diagnosticConfiguration)
         {
         }
 
-        public FlowServerResponse<List<SharedTheme>> GetThemes(Guid sitting, TimeMeasurement measure)
-        {
-            throw new NotImplementedException("Use RemoteBrandingServer");
-        }
-
-        public FlowServerResponse<bool?> SaveTheme(Guid sitting, SharedTheme sharedTheme, TimeMeasurement measure)
+        public Task<FlowServerResponse<List<SharedTheme>>> GetThemes(Guid sitting)
         {
             throw new NotImplementedException("Use RemoteBrandingServer");
         }
 
-        public FlowServerResponse<bool?> DeleteTheme(Guid sitting, Guid identifier, TimeMeasurement measure)
+        public Task<FlowServerResponse<bool?>> SaveTheme(Guid sitting, SharedTheme sharedTheme)
         {
             throw new NotImplementedException("Use RemoteBrandingServer");
         }
 
-        public FlowServerResponse<bool?> ActivateTheme(Guid sitting, Guid identifier, TimeMeasurement measure)
+        public Task<FlowServerResponse<bool?>> DeleteTheme(Guid sitting, Guid identifier)
         {
             throw new NotImplementedException("Use RemoteBrandingServer");
         }
 
-        public FlowServerResponse<SharedTheme> GetActiveTheme(Guid sitting, TimeMeasurement measure)
+        public Task<FlowServerResponse<bool?>> ActivateTheme(Guid sitting, Guid identifier)
+        {
+            throw new NotImplementedException("Use RemoteBrandingServer");
+        }
+
+        public Task<FlowServerResponse<SharedTheme>> GetActiveTheme(Guid sitting)
         {
             var getParameters = new Dictionary<string, string>
                                 {
@@ -55,12 +56,12 @@ namespace ElbeRix.Flow.Client.Remote
             return Get<SharedTheme>("BrandingGetActiveTheme", getParameters);
         }
 
-        public FlowServerResponse<bool?> SaveLogo(Guid sitting, SharedLogo sharedLogo, TimeMeasurement measure)
+        public Task<FlowServerResponse<bool?>> SaveLogo(Guid sitting, SharedLogo sharedLogo)
         {
             throw new NotImplementedException("Use RemoteBrandingServer");
         }
 
-        public FlowServerResponse<SharedLogo> GetLogo(Guid sitting, TimeMeasurement measure)
+        public Task<FlowServerResponse<SharedLogo>> GetLogo(Guid sitting)
         {
             throw new NotImplementedException("Use RemoteBrandingServer");
         }
@@ -70,12 +71,12 @@ namespace ElbeRix.Flow.Client.Remote
         /// action runs before the response is disposed. It must therefore finish reading the stream
         /// before it returns.
         /// </summary>
-        public FlowServerResponse<bool?> GetLogoContent(Action<Stream> streamIoOperation, TimeMeasurement timeMeasurement)
+        public async Task<FlowServerResponse<bool?>> GetLogoContent(Action<Stream> streamIoOperation)
         {
             // The endpoint takes no parameters, not even a sitting key.
             var getParameters = new Dictionary<string, string> ();
 
-            using (var response = RemoteChannel.Get("BrandingGetLogoContent", getParameters))
+            using (var response = await RemoteChannel.Get("BrandingGetLogoContent", getParameters))
 			{
 				// A failure body has to be deserialized before the raw stream is used, or an error
 				// payload would be handed over as logo bytes.
@@ -93,7 +94,7 @@ namespace ElbeRix.Flow.Client.Remote
 			}
         }
 
-        public FlowServerResponse<bool?> DeleteLogo(Guid flowSessionSittingKey, Guid identifier, TimeMeasurement measure)
+        public Task<FlowServerResponse<bool?>> DeleteLogo(Guid flowSessionSittingKey, Guid identifier)
         {
             throw new NotImplementedException("Use RemoteBrandingServer");
         }

@@ -1,4 +1,4 @@
-using ElbeRix.Framework.Communication;
+using ElbeRix.Flow.Client.Remote;
 using System;
 
 namespace ElbeRix.Flow.Client.Runtime

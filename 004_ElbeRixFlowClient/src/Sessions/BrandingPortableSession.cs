@@ -7,6 +7,7 @@ using ElbeRix.Flow.Communication.Interfaces;
 using ElbeRix.Framework.Diagnostic;
 using ElbeRix.Framework.Util;
 using System.IO;
+using System.Threading.Tasks;
 using ElbeRix.Framework.DependencyInjection;
 
 namespace ElbeRix.Flow.Client.Sessions
@@ -17,18 +18,19 @@ namespace ElbeRix.Flow.Client.Sessions
     /// </summary>
     public class BrandingPortableSession
     {
-        private FlowSession FlowSession { get; set; }
+        private IFlowSession FlowSession { get; set; }
 
         private IBrandingServer<Guid> Server { get; set; }
 
-        public BrandingPortableSession(FlowSession flowSession)
+        public BrandingPortableSession(IFlowSession flowSession)
         {
             this.FlowSession = flowSession;
 
             // Each session gets its own remote channel from the flow client.
             Server = new RemoteBrandingPortableServer(
                 this.FlowSession.FlowClient.CreateRemoteChannel(),
-                this.FlowSession.FlowClient.Serializer);
+                this.FlowSession.FlowClient.Serializer,
+                new NullDiagnosticConfiguration());
         }
 
         private ServerErrorTranslationBus<IBrandingServer<Guid>> CreateRuntimeServerBus()
@@ -39,19 +41,19 @@ namespace ElbeRix.Flow.Client.Sessions
         /// <summary>
         /// Use full featured version in <see cref="BrandingSession"/>
         /// </summary>
-        public SharedTheme GetActiveTheme()
+        public Task<SharedTheme> GetActiveTheme()
         {
-            return RootTimeMeasurement.Measure((measurement) =>
-                CreateRuntimeServerBus().Call((brandingServer, measure) => 
-                brandingServer.GetActiveTheme(this.FlowSession.SittingKey, measure), measurement));
+            return RootTimeMeasurement.MeasureAsync((measurement) =>
+                CreateRuntimeServerBus().CallAsync((brandingServer, measure) => 
+                brandingServer.GetActiveTheme(this.FlowSession.SittingKey), measurement));
         }
 
-        public bool GetLogoContent(Action<Stream> logoContentAction)
+        public async Task<bool> GetLogoContent(Action<Stream> logoContentAction)
         {
             var result = 
-               RootTimeMeasurement.Measure((measurement) =>
-                    CreateRuntimeServerBus().Call((brandingServer, measure) =>
-                    brandingServer.GetLogoContent(logoContentAction, measure), measurement));
+               await RootTimeMeasurement.MeasureAsync((measurement) =>
+                    CreateRuntimeServerBus().CallAsync((brandingServer, measure) =>
+                    brandingServer.GetLogoContent(logoContentAction), measurement));
 
             // A null result counts as no logo, so only an explicit true is returned as true.
             return result.HasValue && result.Value;

@@ -12,7 +12,7 @@ namespace ElbeRix.Flow.Client.Sessions
 	/// Session values kept apart from the general session when packed. Unpacking fills in empty
 	/// values instead of nulls.
 	/// </summary>
-	public class SharedSensitiveSession : ICanBePacked
+	public class SharedSensitiveSession : ICanBePacked, ITypeConvertable
 	{
 		public SharedSensitiveSession() { }
 		public Guid SessionKey { get; set; }
@@ -21,11 +21,17 @@ namespace ElbeRix.Flow.Client.Sessions
 
 		public string Login { get; set; }
 
+		public string BasicUser { get; set; }
+
+		public string BasicPass { get; set; }
+
 		public List<SharedExternalCredential> ExternalCredentials { get; set; }
 
-        public List<SharedOpenIdAuthenticationInfo> OpenIdAuthenticationInfos { get; set; }
+        public SharedOpenIdAuthenticationInfo OpenIdAuthenticationInfoOrNull { get; set; }
 
-        public List<SharedOpenIdConfiguration> OpenIdConfigurations { get; set; }
+        public SharedUltimateOpenIdConfiguration OpenIdConfigurationOrNull { get; set; }
+
+        public List<SharedConnectorAuthenticationInfo> ConnectorAuthenticationInfos { get; set; }
 
         /// <summary>
         /// This wraps the live instance, not a copy, so changes made before storage are included.
@@ -36,17 +42,20 @@ namespace ElbeRix.Flow.Client.Sessions
 		}
 
 		/// <summary>
-		/// A missing packed slot gives Guid.Empty keys, an empty Login and empty lists, so callers
-		/// never see null members.
+		/// A missing packed slot gives Guid.Empty keys, empty strings and empty lists, so callers
+		/// never see null members; the open-id values stay null when absent.
 		/// </summary>
 		public SharedSensitiveSession(PackedSensitiveFlowSession packed, PackingContext packingContext)
 		{
 			SessionKey = packed.SensitiveSession != null ? packed.SensitiveSession.Thing.SessionKey : Guid.Empty;
 			SittingKey = packed.SensitiveSession != null ? packed.SensitiveSession.Thing.SittingKey : Guid.Empty;
 			Login = (packed.SensitiveSession != null ? packed.SensitiveSession.Thing.Login : null) ?? string.Empty;
+			BasicUser = (packed.SensitiveSession != null ? packed.SensitiveSession.Thing.BasicUser : null) ?? string.Empty;
+			BasicPass = (packed.SensitiveSession != null ? packed.SensitiveSession.Thing.BasicPass : null) ?? string.Empty;
 			ExternalCredentials = (packed.SensitiveSession != null ? packed.SensitiveSession.Thing.ExternalCredentials : null) ?? new List<SharedExternalCredential>();
-            OpenIdAuthenticationInfos = (packed.SensitiveSession != null ? packed.SensitiveSession.Thing.OpenIdAuthenticationInfos : null) ?? new List<SharedOpenIdAuthenticationInfo>();
-            OpenIdConfigurations = (packed.SensitiveSession != null ? packed.SensitiveSession.Thing.OpenIdConfigurations : null) ?? new List<SharedOpenIdConfiguration>();
+            OpenIdAuthenticationInfoOrNull = packed.SensitiveSession != null ? packed.SensitiveSession.Thing.OpenIdAuthenticationInfoOrNull : null;
+            OpenIdConfigurationOrNull = packed.SensitiveSession != null ? packed.SensitiveSession.Thing.OpenIdConfigurationOrNull : null;
+            ConnectorAuthenticationInfos = (packed.SensitiveSession != null ? packed.SensitiveSession.Thing.ConnectorAuthenticationInfos : null) ?? new List<SharedConnectorAuthenticationInfo>();
 		}
 	}
 }

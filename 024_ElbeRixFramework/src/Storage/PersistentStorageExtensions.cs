@@ -23,6 +23,30 @@ namespace ElbeRix.Framework.Storage
 			}
 		}
 
+		/// <summary>
+		/// Reads a whole entry as UTF-8 text, waiting for the storage.
+		/// </summary>
+		public static string ReadEntryAsString(this IPersistentStorage storage, string id)
+		{
+			using (var stream = storage.ReadEntry(id).AsTask().GetAwaiter().GetResult())
+			using (var reader = new System.IO.StreamReader(stream, Encoding.UTF8))
+			{
+				return reader.ReadToEnd();
+			}
+		}
+
+		/// <summary>
+		/// Writes the text as UTF-8, waiting for the storage.
+		/// </summary>
+		public static void WriteEntryAsString(this IPersistentStorage storage, string id, string text)
+		{
+			storage.WriteEntry(id, async stream =>
+			{
+				var bytes = Encoding.UTF8.GetBytes(text);
+				await stream.WriteAsync(bytes, 0, bytes.Length);
+			}).AsTask().GetAwaiter().GetResult();
+		}
+
 		public static IEnumerable<IPersistentStorage> Subsectors(this IPersistentStorage storage)
 		{
 			// Lazy: each subsector is opened only as the sequence is enumerated.

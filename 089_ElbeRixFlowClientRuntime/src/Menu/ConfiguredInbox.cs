@@ -2,7 +2,6 @@ using ElbeRix.Flow.Client.Persistence;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Util;
-using ElbeRix.Framework.Logging;
 using System;
 using System.Linq;
 using System.Collections.Generic;
@@ -58,7 +57,7 @@ namespace ElbeRix.Flow.Client.Runtime.Menu
 			get
 			{
 				// An inbox only catches seeds if at least one sieve is of type Start.
-				return Sieves.Any(s => s.SieveType == SieveType.Start);
+				return Sieves.Any(s => s.SieveType == SieveType.Seed);
 			}
 		}
 

@@ -56,7 +56,7 @@ namespace ElbeRix.Flow.Client.Runtime.Menu
         {                        
             // A sieve serves either executions or seeds, never both, so the wrong kind is rejected
             // before any expression runs.
-            if (sieve.Type != SieveType.OfExecutions)
+            if (sieve.Type != SieveType.Handover)
                 return false;
 
             if (execution.Shared.WorkflowHeader.Identity != sieve.WorkflowIdentity)
@@ -85,7 +85,7 @@ namespace ElbeRix.Flow.Client.Runtime.Menu
         {
             // Same checks as the execution overload, but for seeds and against the seed's own
             // header.
-            if (sieve.Type != SieveType.OfSeeds)
+            if (sieve.Type != SieveType.Seed)
                 return false;
 
             if (execution.WorkflowHeader.Identity != sieve.WorkflowIdentity)

@@ -3,11 +3,8 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using ElbeRix.Framework.Util;
-using ElbeRix.Flow.Client.Engine;
-using ElbeRix.Flow.Client.Runtime.Usage;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Communication.DC.Extensions;
-using ElbeRix.Flow.Communication.DC.Markup;
 
 namespace ElbeRix.Flow.Client.Runtime.Menu {
 	/// <summary>
@@ -54,7 +51,7 @@ namespace ElbeRix.Flow.Client.Runtime.Menu {
 		/// </summary>
 		internal IEnumerable<SharedWorkflowHeader> AllSeededExecutionHeaders =>
 			AllSieves
-				.Where(s => s.SieveType == SieveType.ExecutionStart)
+				.Where(s => s.SieveType == SieveType.Seed)
 				.Select(s => s.PublishedWorkflowHeaderOrNull)
 				.Where(h => h != null)
 				.Distinct(h => h.Identity);

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Communication.DC.Extensions;
-using ElbeRix.Flow.Communication.DC.Markup;
 
 namespace ElbeRix.Flow.Client.Runtime.Menu
 {

@@ -2,7 +2,6 @@ using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Storage;
 using ElbeRix.Framework.Util;
 using ElbeRix.Framework;
-using ElbeRix.Framework.Logging;
 using ElbeRix.Flow.Communication.DC;
 using System.Collections.Generic;
 

@@ -3,13 +3,11 @@ using ElbeRix.Flow.Client.Persistence;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Client.Sessions;
 using ElbeRix.Framework;
-using ElbeRix.Framework.Util.Thread;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Storage;
 using System;
 using System.Threading.Tasks;
 using ElbeRix.Framework.Util;
-using ElbeRix.Framework.Logging;
 
 namespace ElbeRix.Flow.Client.Runtime.Persistence
 {

@@ -2,7 +2,6 @@ using ElbeRix.Flow.Communication;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Client.Sessions;
 using ElbeRix.Framework;
-using ElbeRix.Framework.Util.Thread;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Storage;
 using System;

@@ -16,7 +16,6 @@ using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Flow.Engine.Runtime.Data.SQLite.Platform;
 using ElbeRix.Flow.Engine.Runtime.Packed;
 using ElbeRix.Flow.Engine.Runtime.Step;
-using ElbeRix.Flow.Logging;
 using ElbeRix.Framework.Diagnostic;
 using ElbeRix.Framework.Serialization;
 
@@ -90,7 +89,8 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
     public ParallelTrackInfo ToTrackInfo(string languageCode)
     {
       return new ParallelTrackInfo(Title.GetTranslationOrNull(languageCode),
-                                   ParallelTrackInfo.ParallelTrackStatus.InProgress,
+                                   ParallelTrackInfo.ParallelTrackStatus.CreatedLocally,
+                                   loginOrNull: null, userFullNameOrNull: null,
                                    executionIdentity: ExecutionIdentity);
     }
 

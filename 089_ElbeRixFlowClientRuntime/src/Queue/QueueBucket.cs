@@ -57,9 +57,9 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
         public void SetHelpRequestStatus(SharedHelpRequestStatus newHelpRequestStatus)
         {
             helpRequestStatus = newHelpRequestStatus;
-            // Any status other than Rejected counts as an open help request; Rejected clears the
+            // Any status other than Resolved counts as an open help request; Resolved clears the
             // flag.
-            hasHelpRequest = helpRequestStatus != SharedHelpRequestStatus.Rejected;
+            hasHelpRequest = helpRequestStatus != SharedHelpRequestStatus.Resolved;
         }
 
         public void SetHelpRequestResponseComment(string comment)
@@ -241,7 +241,7 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
                 if (status.Success)
                 {
                     // BecomeHistoricalOrNull always returns an item, so each successful step is
-                    // recorded and the help request is reset to Rejected.
+                    // recorded and the help request is reset to Resolved.
                     var historical = item.BecomeHistoricalOrNull();
 
                     if (historical != null)
@@ -251,7 +251,7 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
                             completedItems.Add(historical);
                         }
 
-                        SetHelpRequestStatus(SharedHelpRequestStatus.Rejected);
+                        SetHelpRequestStatus(SharedHelpRequestStatus.Resolved);
                     }
 
                     // Marked completed before removal so observers holding the item see Done.

@@ -22,7 +22,7 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
                     continue;
                 // Stops at the first bucket whose Execute says not to continue; a plain step
                 // failure inside a bucket does not stop the later buckets.
-                if (!await bucket.Execute(item => workerDelegate.StatusChanged(bucket.Identifier, item.Identifier, QueueItemStatus.Working), (item, error) => workerDelegate.StatusChanged(bucket.Identifier, item.Identifier, error.IsSome() ? QueueItemStatus.Error : QueueItemStatus.Completed)))
+                if (!await bucket.Execute(item => workerDelegate.StatusChanged(bucket.Identifier, item.Identifier, QueueItemStatus.Working), (item, error) => workerDelegate.StatusChanged(bucket.Identifier, item.Identifier, error.IsSome() ? QueueItemStatus.Failed : QueueItemStatus.Completed)))
                     break;
             }
         }

@@ -3,13 +3,9 @@ using ElbeRix.Flow.Communication;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Communication.Interfaces;
 using ElbeRix.Flow.Engine;
-using ElbeRix.Flow.Engine.AsyncWorkflowServices;
 using ElbeRix.Framework.Diagnostic;
 using ElbeRix.Framework.Serialization;
-using ElbeRix.Framework.Serialization.JsonV2;
-using ElbeRix.Framework.Serialization.JsonV2.Compiled;
 using ElbeRix.Framework.Serialization.Manual;
-using ElbeRix.Framework.Serialization.TypeConversion;
 using System;
 using System.Threading.Tasks;
 

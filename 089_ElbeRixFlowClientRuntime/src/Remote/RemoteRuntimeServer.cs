@@ -250,7 +250,7 @@ namespace ElbeRix.Flow.Client.Runtime.Remote
                 {
                     // A non-success status with no failure body becomes a generic, non-user
                     // failure.
-                    return new FlowServerResponse<SharedTreasure>(new FlowServerFailure{ IsUserError = false, Reason = FlowServerFailureReason.Failure, DetailText = "Download failed." });
+                    return new FlowServerResponse<SharedTreasure>(new FlowServerFailure{ IsUserError = false, Reason = FlowServerFailureReason.ServerCrush, DetailText = "Download failed." });
                 }
                 else
                 {
@@ -410,7 +410,7 @@ namespace ElbeRix.Flow.Client.Runtime.Remote
                 }
                 else if (!response.IsSuccessStatus)
                 {
-                    return new FlowServerResponse<SharedTreasure>(new FlowServerFailure{ IsUserError = false, Reason = FlowServerFailureReason.Failure, DetailText = "Download failed." });
+                    return new FlowServerResponse<SharedTreasure>(new FlowServerFailure{ IsUserError = false, Reason = FlowServerFailureReason.ServerCrush, DetailText = "Download failed." });
                 }
                 else
                 {

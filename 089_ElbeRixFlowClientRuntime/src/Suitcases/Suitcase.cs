@@ -1,4 +1,3 @@
-using ElbeRix.Flow.Client.Runtime.Helpers;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Communication.DC.Authentication;
 using ElbeRix.Flow.Communication.Interfaces;

@@ -119,7 +119,7 @@ namespace ElbeRix.Flow.Client.Runtime.Suitcases
             {
                 downloadDelegateOrNull.Do(x => x.DownloadFailed(new FlowClientFailure
                 {
-                    Reason = FlowClientFailureReason.Transport,
+                    Reason = FlowClientFailureReason.TimeOut,
                     DetailText = tex.Message
                 }));
                 // Failures are reported to the delegate and then rethrown, so callers see both the
@@ -130,7 +130,7 @@ namespace ElbeRix.Flow.Client.Runtime.Suitcases
             {
                 downloadDelegateOrNull.Do(x => x.DownloadFailed(new FlowServerFailure
                 {
-                    Reason = FlowServerFailureReason.InternalServerError,
+                    Reason = FlowServerFailureReason.ServerUnavailable,
                     DetailText = ex.Message
                 }));
                 throw;
@@ -155,7 +155,7 @@ namespace ElbeRix.Flow.Client.Runtime.Suitcases
                         {
                             downloadDelegateOrNull.Do(x => x.DownloadFailed(new FlowServerFailure
                             {
-                                Reason = FlowServerFailureReason.InternalServerError,
+                                Reason = FlowServerFailureReason.ServerUnavailable,
                                 DetailText = exception.Message
                             }));
                             // The first file that fails stops the whole download; files already
@@ -206,7 +206,7 @@ namespace ElbeRix.Flow.Client.Runtime.Suitcases
                 // An invalid external authentication has its stored auth info removed before the
                 // failure reaches the delegate.
                 if (response.IsFailure && 
-                                        response.Failure.Reason == FlowServerFailureReason.InvalidExternalAuthentication)
+                                        response.Failure.Reason == FlowServerFailureReason.InvalidExternalCredentials)
                     response.Failure.RemoveInvalidAuth(_removeAuthInfo);
 
                 downloadDelegateOrNull.Do(x => x.DownloadFailed(response.Failure));

@@ -1,6 +1,5 @@
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Storage;
-using ElbeRix.Framework.Logging;
 using ElbeRix.Framework;
 using System.Collections.Generic;
 using ElbeRix.Flow.Communication.DC;

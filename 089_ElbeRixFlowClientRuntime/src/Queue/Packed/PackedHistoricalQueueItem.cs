@@ -1,7 +1,5 @@
-using ElbeRix.Framework.DataAccess;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Storage;
-using ElbeRix.Framework.Logging;
 using ElbeRix.Framework;
 using ElbeRix.Flow.Communication.DC;
 using System.Linq.Expressions;

@@ -2,7 +2,6 @@ using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Storage;
-using ElbeRix.Framework.Logging;
 using System.Collections.Generic;
 
 namespace ElbeRix.Flow.Client.Runtime.Queue.Packed

@@ -2,7 +2,6 @@ using ElbeRix.Framework;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Storage;
 using System.Collections.Generic;
-using ElbeRix.Framework.Logging;
 using ElbeRix.Flow.Communication.DC;
 
 namespace ElbeRix.Flow.Client.Runtime.Queue.Packed

@@ -1,7 +1,6 @@
 using ElbeRix.Framework;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Storage;
-using ElbeRix.Framework.Logging;
 using System.Collections.Generic;
 using ElbeRix.Flow.Communication.DC;
 

@@ -1,12 +1,7 @@
 using ElbeRix.Flow.Communication.DC.Administration;
-using ElbeRix.Flow.Communication.DC.LocalizedFormFieldElements;
 using ElbeRix.Flow.Engine;
-using ElbeRix.Flow.Engine.AsyncWorkflowServices;
 using ElbeRix.Framework.Serialization;
-using ElbeRix.Framework.Serialization.JsonV2;
-using ElbeRix.Framework.Serialization.JsonV2.Compiled;
 using ElbeRix.Framework.Serialization.Manual;
-using ElbeRix.Framework.Serialization.TypeConversion;
 using ElbeRix.Framework.Storage;
 using System;
 using System.Globalization;

@@ -1,9 +1,6 @@
 using ElbeRix.Flow.Client.Runtime.Queue;
 using ElbeRix.Framework.Serialization;
-using ElbeRix.Framework.Serialization.JsonV2;
-using ElbeRix.Framework.Serialization.JsonV2.Compiled;
 using ElbeRix.Framework.Serialization.Manual;
-using ElbeRix.Framework.Serialization.TypeConversion;
 using ElbeRix.Framework.Storage;
 using System;
 using System.Collections.Generic;

@@ -63,8 +63,16 @@ namespace ElbeRix.Flow.Communication.Failures
         ProcessNotFound,
         FileNotFound,
         /// <summary>
-        /// The last member; new reasons go after it.
+        /// New reasons go after it.
         /// </summary>
-        AccessDeniedDueToNetworkRestrictions
+        AccessDeniedDueToNetworkRestrictions,
+        /// <summary>
+        /// The detail text is meant for the user and is shown as it is.
+        /// </summary>
+        UserServerText,
+        /// <summary>
+        /// The detail text, when not empty, is shown instead of the translated reason.
+        /// </summary>
+        DetailText
     }
 }
