@@ -2,6 +2,7 @@ using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Framework.Serialization;
 using System;
+using System.Threading.Tasks;
 
 namespace ElbeRix.Flow.Client.Runtime
 {
@@ -10,13 +11,20 @@ namespace ElbeRix.Flow.Client.Runtime
         readonly SharedExecutionInfo shared;
         TrinketDictionary publicProperties;
 
-        public ExecutionInfo(SharedExecutionInfo shared, IPackingKit kit)
+        private ExecutionInfo(SharedExecutionInfo shared, TrinketDictionary publicProperties)
         {
             this.shared = shared;
+            this.publicProperties = publicProperties;
+        }
+
+        public static async ValueTask<ExecutionInfo> Create(SharedExecutionInfo shared, IPackingKit kit)
+        {
             // Missing data gives empty public properties instead of a null reference.
-            publicProperties = shared.PublicProperties.Data != null
-                ? kit.ReadAndUnpack<TrinketDictionary>(shared.PublicProperties.Data)
+            var publicProperties = shared.PublicProperties.Data != null
+                ? await kit.ReadAndUnpack<TrinketDictionary>(shared.PublicProperties.Data)
                 : new TrinketDictionary();
+
+            return new ExecutionInfo(shared, publicProperties);
         }
 
         public Guid HandoverIdentity => shared.HandoverIdentity;
@@ -26,7 +34,7 @@ namespace ElbeRix.Flow.Client.Runtime
         public SharedExecutionInfo Shared => shared;
 
         /// <summary>
-        /// The properties are unpacked once in the constructor and do not follow later changes to
+        /// The properties are unpacked once in Create and do not follow later changes to
         /// shared.
         /// </summary>
         public ITrinketSpace PublicProperties => publicProperties;

@@ -17,7 +17,7 @@ namespace ElbeRix.Flow.Client.Runtime
             this.kit = kit;
         }
 
-        public void Update(IEnumerable<SharedExecutionInfo> sharedExecutionInfos)
+        public async ValueTask Update(IEnumerable<SharedExecutionInfo> sharedExecutionInfos)
         {
             // Materialised once so the source is enumerated a single time.
             var incoming = sharedExecutionInfos.ToArray();
@@ -29,7 +29,7 @@ namespace ElbeRix.Flow.Client.Runtime
                 // An entry that already exists is kept as it is; a newer server copy with the same
                 // identity does not replace it.
                 if (!infos.ContainsKey(sharedExecutionInfo.HandoverIdentity))
-                    infos.Add(sharedExecutionInfo.HandoverIdentity, new ExecutionInfo(sharedExecutionInfo, kit));
+                    infos.Add(sharedExecutionInfo.HandoverIdentity, await ExecutionInfo.Create(sharedExecutionInfo, kit));
 
                 existing.Add(sharedExecutionInfo.HandoverIdentity);
             }

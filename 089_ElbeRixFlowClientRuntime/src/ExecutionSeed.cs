@@ -1,6 +1,7 @@
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Framework.Serialization;
+using System.Threading.Tasks;
 
 namespace ElbeRix.Flow.Client.Runtime
 {
@@ -13,11 +14,16 @@ namespace ElbeRix.Flow.Client.Runtime
         readonly SharedExecutionSeed shared;
         readonly TrinketDictionary seedTrinkets;
 
-        public ExecutionSeed(SharedExecutionSeed shared, IPackingKit kit)
+        private ExecutionSeed(SharedExecutionSeed shared, TrinketDictionary seedTrinkets)
         {
             this.shared = shared;
+            this.seedTrinkets = seedTrinkets;
+        }
+
+        public static async ValueTask<ExecutionSeed> Create(SharedExecutionSeed shared, IPackingKit kit)
+        {
             // Unlike ExecutionInfo, there is no null check, so seed data must be present.
-            seedTrinkets = kit.ReadAndUnpack<TrinketDictionary>(shared.SeedTrinkets.Data);
+            return new ExecutionSeed(shared, await kit.ReadAndUnpack<TrinketDictionary>(shared.SeedTrinkets.Data));
         }
 
         public string Key => shared.Key;

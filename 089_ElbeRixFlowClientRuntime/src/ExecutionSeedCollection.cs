@@ -43,7 +43,7 @@ namespace ElbeRix.Flow.Client.Runtime
         /// data and remove any that can't be found in the new synchronized state.
         /// </summary>
         /// <param name="sharedExecutionSeeds">Server-side collection of shared seeds to synchronize with.</param>
-        public void Update(IEnumerable<SharedExecutionSeed> sharedExecutionSeeds)
+        public async ValueTask Update(IEnumerable<SharedExecutionSeed> sharedExecutionSeeds)
         {
             var original = sharedExecutionSeeds.ToArray();
             var seen = new HashSet<string>();
@@ -56,8 +56,8 @@ namespace ElbeRix.Flow.Client.Runtime
                 // Seeds are keyed by workflow identity and seed key together, so equal keys under
                 // different workflows stay distinct.
                 var receivedKey = ReceivedJobKey.FromSeedKey(shared.WorkflowHeader.Identity, shared.Key);
-                if (!seeds.ContainsKey(receivedKey)) seeds.Add(receivedKey, new ExecutionSeed(shared, kit));
-                else seeds[receivedKey] = new ExecutionSeed(shared, kit);
+                if (!seeds.ContainsKey(receivedKey)) seeds.Add(receivedKey, await ExecutionSeed.Create(shared, kit));
+                else seeds[receivedKey] = await ExecutionSeed.Create(shared, kit);
                 seen.Add(receivedKey);
                 // For a repeated key, the later seed object is kept, but its position stays the
                 // first index, so positions remain dense from 0 to n-1.

@@ -8,6 +8,6 @@ namespace ElbeRix.Flow.Client.Runtime
         /// <summary>
         /// Returns false instead of throwing when the download or the writer fails.
         /// </summary>
-        bool TryDownloadIcon(IconString iconString, int sideLength, Action<Stream> writer);
+        Task<bool> TryDownloadIcon(IconString iconString, int sideLength, Action<Stream> writer);
     }
 }

@@ -14,7 +14,7 @@ namespace ElbeRix.Flow.Client.Runtime
 
         private IRemoteChannel RemoteChannel { get; set; }
 
-        public bool TryDownloadIcon(IconString iconString, int sideLength, Action<Stream> writer)
+        public async Task<bool> TryDownloadIcon(IconString iconString, int sideLength, Action<Stream> writer)
         {
             try
             {
@@ -26,7 +26,7 @@ namespace ElbeRix.Flow.Client.Runtime
 
                 // The response is disposed only after the writer returns, so the writer must
                 // finish reading the body inside the call and must not keep the stream.
-                using (RemoteResponse response = RemoteChannel.Get("GetIcon", data))
+                using (RemoteResponse response = await RemoteChannel.Get("GetIcon", data))
                 {
                     writer(response.ResponseBody);
                 }

@@ -31,12 +31,12 @@ namespace ElbeRix.Flow.Client.Runtime
         private readonly string receivedJobKeyOrNull;
 
         internal Job(UserWorkflowExecution execution, IJobEnvironment environment, JobStateContainer container,
-                    string title, string icon, string receivedJobKeyOrNull)
+                    string title, string icon, string receivedJobKeyOrNull = null)
             : this(execution, environment, container, null, title, icon, receivedJobKeyOrNull)
         { }
 
         internal Job(UserWorkflowExecution execution, IJobEnvironment environment, JobStateContainer container,
-                     Job parentJobOrNull, string title, string icon, string receivedJobKeyOrNull)
+                     Job parentJobOrNull, string title, string icon, string receivedJobKeyOrNull = null)
         {
             this.container = container;
             this.execution = execution;
@@ -201,6 +201,10 @@ namespace ElbeRix.Flow.Client.Runtime
             }
         }
 
+        public bool PreventUserGoBack => this.execution.ExecutionContext.PreventUserGoBack;
+
+        public bool PreventUserToPause => this.execution.ExecutionContext.PreventUserToPause;
+
         public bool HasCrossedSwimlane
         {
             get
@@ -209,7 +213,7 @@ namespace ElbeRix.Flow.Client.Runtime
             }
         }
 
-        public bool RefreshHoldStatus()
+        public async Task<bool> RefreshHoldStatus()
         {
             if (!this.execution.State.IsHold())
             {
@@ -221,7 +225,7 @@ namespace ElbeRix.Flow.Client.Runtime
                 // than this execution itself, reports Completed. An empty status list also lets it
                 // continue. This throws if CurrentExecutionGroupKey has no value, so a hold state
                 // is expected to carry a group key.
-                this.execution.State.AsHold().CanContinue = !this.environment.ParallelTrackDispatcher.GetParallelTrackStatuses(this.execution.CurrentExecutionGroupKey.Value).Any(e => e.Status != ParallelTrackInfo.ParallelTrackStatus.Completed && e.ExecutionIdentity != this.ExecutionIdentity);
+                this.execution.State.AsHold().CanContinue = !(await this.environment.ParallelTrackDispatcher.GetParallelTrackStatuses(this.execution.CurrentExecutionGroupKey.Value)).Any(e => e.Status != ParallelTrackInfo.ParallelTrackStatus.Completed && e.ExecutionIdentity != this.ExecutionIdentity);
 
                 // Returns the freshly recomputed state, so true means still blocked by at least
                 // one other incomplete track.
@@ -253,7 +257,7 @@ namespace ElbeRix.Flow.Client.Runtime
         /// Attempts to complete the current step and become absorbed by the next.
         /// </summary>
         /// <returns>True if this job is not waiting for an external action to complete before continuing.</returns>
-        public bool MoveForward()
+        public Task<bool> MoveForward()
         {
             return this.MoveForward(null);
         }
@@ -263,13 +267,13 @@ namespace ElbeRix.Flow.Client.Runtime
         /// </summary>
         /// <param name="listener">Listener for events about handovers</param>
         /// <returns>True if this job is not waiting for an external action to complete before continuing.</returns>
-        public bool MoveForward(IJobListener listener)
+        public async Task<bool> MoveForward(IJobListener listener)
         {
             // The lane must be read before moving forward, because afterwards LastStep reflects
             // the new step. Handover and finish calls report the lane the move started from.
             bool fromOfflineLane = this.execution.State.LastStep().Lane.CanRunOffline;
             JobListenerForwarder listenerForwarder = new JobListenerForwarder(listener, this, fromOfflineLane);
-            var engineResult = this.execution.MoveForward(listenerForwarder);
+            var engineResult = await this.execution.MoveForward(listenerForwarder);
 
             if (engineResult.IsFailure)
             {
@@ -319,9 +323,9 @@ namespace ElbeRix.Flow.Client.Runtime
             return this.execution.MoveBack(stepInstance);
         }
 
-        public void SaveState()
+        public Task SaveState()
         {
-            this.execution.Save();
+            return this.execution.Save();
         }
 
         public void Cancel()
@@ -391,7 +395,7 @@ namespace ElbeRix.Flow.Client.Runtime
             }
         }
 
-        public IList<InteractionItem> InteractionItems
+        public IReadOnlyList<InteractionItem> InteractionItems
         {
             get
             {
@@ -408,7 +412,7 @@ namespace ElbeRix.Flow.Client.Runtime
             }
         }
 
-        public ITrinketSpace GetTrinketSpaceForCurrentStep()
+        public ValueTask<ITrinketSpace> GetTrinketSpaceForCurrentStep()
         {
             // The space is built from the last step instance's step, which may differ from the
             // current user step while on hold or at the end.
@@ -443,7 +447,7 @@ namespace ElbeRix.Flow.Client.Runtime
         /// The sub-workflow is started through the container and linked to this job by its
         /// execution identity.
         /// </summary>
-        public Job CreateSubWorkflowJob(UserWorkflowExecution execution, string title, string icon)
+        public ValueTask<Job> CreateSubWorkflowJob(UserWorkflowExecution execution, string title, string icon)
         {
             return this.container.StartSubWorkflowJob(execution, this.ExecutionIdentity, title, icon);
         }
@@ -453,19 +457,19 @@ namespace ElbeRix.Flow.Client.Runtime
             return new EmbeddedWorkflowSupplier(this.execution.Workflow, outer);
         }
 
-        private void DoHandover(DeliverableWorkflowExecution execution, IJobListener listener, bool fromOffline, bool alreadyStarted)
+        private async Task DoHandover(DeliverableWorkflowExecution execution, IJobListener listener, bool fromOffline, bool alreadyStarted)
         {
             // The handed-over execution has no notion of its title really, so copy it here.
             execution.Title = this.execution.Title;
 
-            this.environment.HandoverJob(execution, this.title, this.icon, fromOffline, alreadyStarted);
+            await this.environment.HandoverJob(execution, this.title, this.icon, fromOffline, alreadyStarted);
             // Listeners hear of the handover only after the environment has taken the job.
             listener.Do(x => x.OnHandover());
         }
 
-        private void FinishHandover(Guid handoverIdentity, bool fromOffline)
+        private Task FinishHandover(Guid handoverIdentity, bool fromOffline)
         {
-            this.environment.FinishHandover(handoverIdentity, this.title, this.icon, fromOffline);
+            return this.environment.FinishHandover(handoverIdentity, this.title, this.icon, fromOffline);
         }
 
         /// <summary>

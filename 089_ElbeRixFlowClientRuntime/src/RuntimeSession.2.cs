@@ -69,7 +69,7 @@ namespace ElbeRix.Flow.Client.Runtime
 				// disappeared in the meantime.
 				if (ServerCompatibility.CanAskForLatestWorkflowVersion(this.FlowSession))
 				{
-					var newestWorkflowHeader= await this.CreateRuntimeServerBus().CallAsync((runtimeServer, measure) => runtimeServer.GetNewestWorkflow(workflowIdentity), measurement);
+					var newestWorkflowHeader= await this.CreateRuntimeServerBus().CallAsync((runtimeServer, measure) => runtimeServer.GetLatestVersion(this.FlowSession.SittingKey, workflowIdentity), measurement);
 					if (newestWorkflowHeader.Version != currentWorkflowHeader.Version)
 					{
 						// Keep the menu in step with the version actually started, so it no longer
@@ -121,7 +121,7 @@ namespace ElbeRix.Flow.Client.Runtime
 		{
 			var runtimeServerBus= this.CreateRuntimeServerBus();
 			var packedWorkflow= await runtimeServerBus.CallAsync((runtimeServer, measure) => runtimeServer.GetSerializedWorkflow(this.FlowSession.SittingKey, workflowVersion), parentMeasurement);
-			return packedWorkflow.Content;
+			return packedWorkflow.Data;
 		}
 	}
 }

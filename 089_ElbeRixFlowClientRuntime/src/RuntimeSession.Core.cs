@@ -26,6 +26,8 @@ using ElbeRix.Flow.Engine.Extensions;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Diagnostic;
 using ElbeRix.Framework.Serialization;
+using ElbeRix.Framework.Serialization.Manual;
+using ElbeRix.Flow.Client.Runtime.TypeConverters;
 using ElbeRix.Framework.Util;
 using ElbeRix.Flow.Client.Runtime.JobState;
 using ElbeRix.Flow.Engine.Runtime.Data.SQLite.Platform;
@@ -42,9 +44,9 @@ namespace ElbeRix.Flow.Client.Runtime
 
         private readonly ExecutionSeedCollection seeds;
 
-        private readonly SuitcaseCollection suitcases;
+        private SuitcaseCollection suitcases;
 
-        private readonly RuntimeSessionQueue queue;
+        private RuntimeSessionQueue queue;
 
         private readonly StorageManager storageManager;
 
@@ -405,11 +407,11 @@ namespace ElbeRix.Flow.Client.Runtime
                                                                     {
                                                                         // withArchive is passed on to the server so archived
                                                                         // executions can be included.
-                                                                        if (updateExecutions) executions.Update(await GetRemoteAvailableExecutions(measurement, withArchive));
+                                                                        if (updateExecutions) await executions.Update(await GetRemoteAvailableExecutions(measurement, withArchive));
 
                                                                         // Seeds are fetched only when some menu has a seed
                                                                         // inbox.
-                                                                        if (updateSeeds && Menus.HasSeedInboxes) seeds.Update(await GetSeeds(measurement));
+                                                                        if (updateSeeds && Menus.HasSeedInboxes) await seeds.Update(await GetSeeds(measurement));
 
                                                                         // Consumed job keys are forgotten after the refresh,
                                                                         // before the inboxes are refilled.
@@ -635,6 +637,37 @@ namespace ElbeRix.Flow.Client.Runtime
                     //Doesn't matter ! It is used for statistical purposes only
                 }
             });
+        }
+
+        /// <summary>
+        /// Reads what WriteToJson writes and restores the session as the packed constructor does.
+        /// The session, its SQLite platform, the suitcase coordinator and a job environment are
+        /// pushed before the nested parts are read, because their converters peek them.
+        /// </summary>
+        public static async ValueTask<RuntimeSession> Create(IJsonReader reader, PackingContext context)
+        {
+            var session = new RuntimeSession(context.Peek<FlowSession>());
+            context.Push<RuntimeSession>(session);
+            context.PushIfNotNull(session.SessionContext.SQLitePlatform);
+            context.Push<SuitcaseStorageCoordinator>(session.storageManager.SuitcaseStorageCoordinator);
+            context.Push<IJobEnvironment>(new RuntimeSessionJobEnvironment(session));
+
+            session.menuConfigurations = reader.ReadSerializedObject<List<SharedMenuConfiguration>>(RuntimeSessionTypeConverter.MENU_CONFIGURATIONS_NAME, context);
+            session.IsRegisteredForPushNotifications = reader.ReadBoolProperty(RuntimeSessionTypeConverter.IS_REGISTERED_FOR_PUSH_NOTIFICATIONS_NAME);
+            session.queue = await reader.ReadKnownObject<RuntimeSessionQueue>(RuntimeSessionTypeConverter.QUEUE_NAME, context);
+            session.Jobs = await reader.ReadKnownObject<JobStateContainer>(RuntimeSessionTypeConverter.JOBS_NAME, context);
+            session.suitcases = await reader.ReadKnownObject<SuitcaseCollection>(RuntimeSessionTypeConverter.SUITCASES_NAME, context);
+            session.Menus = session.CreateMenuCollections(session.menuConfigurations);
+
+            // Seeds and executions are restored only when the lists were written.
+            var sharedSeeds = reader.ReadSerializedObject<List<SharedExecutionSeed>>(RuntimeSessionTypeConverter.SEEDS_NAME, context);
+            if (sharedSeeds != null) await session.seeds.Update(sharedSeeds);
+            var sharedExecutions = reader.ReadSerializedObject<List<SharedExecutionInfo>>(RuntimeSessionTypeConverter.EXECUTIONS_NAME, context);
+            if (sharedExecutions != null) await session.executions.Update(sharedExecutions);
+
+            await session.FillInboxes();
+
+            return session;
         }
     }
 }

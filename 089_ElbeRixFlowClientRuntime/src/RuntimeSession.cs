@@ -379,7 +379,7 @@ namespace ElbeRix.Flow.Client.Runtime
 
             // The packing format follows the server's compatibility, so older servers receive the
             // legacy format.
-            string packedArguments = await PackingKit.PackAndWrite(await arguments.AsTrinketDictionary(), ServerCompatibility.ShouldUseLegacyFormat(FlowSession));
+            string packedArguments = await PackingKit.PackAndWrite(await arguments.ToTrinketDictionary(), ServerCompatibility.ShouldUseLegacyFormat(FlowSession));
 
             PackedContent content = new PackedContent(packedArguments);
             PackingContext packingContext = PackingKit.CreatePackingContext();
@@ -406,7 +406,7 @@ namespace ElbeRix.Flow.Client.Runtime
                     {
                         // When offline, retrying cannot help, so the original error is replaced by
                         // a user-facing message.
-                        if (!context.ConnectivityStatusProvider.IsOnline())
+                        if (!FlowClient.ClientContext.ConnectivityStatusProvider.IsOnline())
                         {
                             throw new FlowClientUserMessageException("Kan connector niet uitvoeren omdat de applicatie geen connectie met het internet heeft.");
                         }

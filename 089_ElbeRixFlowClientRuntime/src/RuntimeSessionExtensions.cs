@@ -340,7 +340,7 @@ namespace ElbeRix.Flow.Client.Runtime
             ExecutionSeed seed = session.ExecutionSeeds.GetOrNull(ReceivedJobKey.FromSeedKey(workflowIdentity, seedKey));
             if (seed == null)
             {
-                SharedWorkflowSeed sharedWorkflowSeed = session.Menus.FindResumableSeedWorkflowOrNull(workflowIdentity, seedKey);
+                ResumableSeedWorkflow sharedWorkflowSeed = session.Menus.FindResumableSeedWorkflowOrNull(workflowIdentity, seedKey);
                 seed = sharedWorkflowSeed?.ExecutionSeed;
             }
 

@@ -47,6 +47,36 @@ namespace ElbeRix.Framework.Storage
 			}).AsTask().GetAwaiter().GetResult();
 		}
 
+		/// <summary>
+		/// A reader bound to one entry of the storage; the entry need not exist yet.
+		/// </summary>
+		public static IPersistentStorageEntryReader ReaderForEntry(this IPersistentStorage storage, string id)
+		{
+			return new PersistentStorageEntryReader(storage, id);
+		}
+
+		/// <summary>
+		/// A writer bound to one entry of the storage; the entry need not exist yet.
+		/// </summary>
+		public static IPersistentStorageEntryWriter WriterForEntry(this IPersistentStorage storage, string id)
+		{
+			return new PersistentStorageEntryWriter(storage, id);
+		}
+
+		public static async ValueTask<T> ReadPackedEntry<T>(this IPersistentStorageEntryReader reader, PackingContext context) where T : class, ICanBePacked
+		{
+			using (var stream = await reader.Read())
+			using (var textReader = new System.IO.StreamReader(stream, Encoding.UTF8))
+			{
+				return context.ReadAndUnpack<T>(textReader);
+			}
+		}
+
+		public static ValueTask WritePackedEntry(this IPersistentStorageEntryWriter writer, PackingContext context, ICanBePacked packable)
+		{
+			return writer.Write(stream => { context.PackAndWrite(packable, stream); return ValueTask.CompletedTask; });
+		}
+
 		public static IEnumerable<IPersistentStorage> Subsectors(this IPersistentStorage storage)
 		{
 			// Lazy: each subsector is opened only as the sequence is enumerated.

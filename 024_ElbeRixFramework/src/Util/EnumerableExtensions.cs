@@ -45,6 +45,26 @@ namespace ElbeRix.Framework.Util
             return results;
         }
 
+        /// <summary>
+        /// The action is awaited for one item at a time, in order.
+        /// </summary>
+        public static async Task ForEachAsync<T>(this IEnumerable<T> items, Func<T, Task> action)
+        {
+            foreach (var item in items)
+                await action(item);
+        }
+
+        /// <summary>
+        /// The first item the predicate accepts, or the default; items after it are not tested.
+        /// </summary>
+        public static async Task<T> FirstOrDefaultAsync<T>(this IEnumerable<T> items, Func<T, Task<bool>> predicate)
+        {
+            foreach (var item in items)
+                if (await predicate(item))
+                    return item;
+            return default;
+        }
+
         public static string ToString<T>(this IEnumerable<T> items, Func<T, string> selector, string separator)
         {
             // The Any check is needed because Aggregate without a seed throws on an empty

@@ -1,3 +1,4 @@
+using Client.Glossary;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -100,7 +101,7 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
     /// </summary>
     private async Task<DeliverableWorkflowExecution> ReadExecution(RuntimeSession session, ITreasurer treasurer)
     {
-      using (var stream = await treasurer.OpenTreasure(ExecutionIdentity))
+      using (var stream = await treasurer.OpenTreasure(new TreasureId(ExecutionIdentity)))
       {
         var reader = new StreamReader(stream);
 
@@ -211,6 +212,31 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
     }
 
     /// <summary>
+    /// Sends the execution, as stored in its treasure, in one first call; the attachments were
+    /// uploaded before, so treasures and vault are not used here.
+    /// </summary>
+    private async Task<FlowServerResponse<string>> ProcessAsync(RuntimeSession session,
+                                                                ServerErrorTranslationBus<IRuntimeServer<Guid>> bus,
+                                                                IPackingKit kit,
+                                                                IRuntimeServer<Guid> server,
+                                                                TimeMeasurement measurement,
+                                                                DeliverableWorkflowExecution execution,
+                                                                ITreasurer treasurer,
+                                                                List<SharedExternalCredential> credentials,
+                                                                List<SharedConnectorAuthenticationInfo> connectorAuthInfo,
+                                                                List<Treasure> treasures,
+                                                                LocalVault vault)
+    {
+      return await server.HandoverExecutionAsync(session.SittingKey, execution.ProcessIdentity, null, true, new SharedHandover
+      {
+        DeliverableExecution = PackedContent<DeliverableWorkflowExecution>.Create(await treasurer.OpenTreasureAsString(new TreasureId(ExecutionIdentity))),
+        AdditionalCredentials = credentials,
+        ConnectorAuthenticationInfos = connectorAuthInfo,
+        AlreadyStartedLocally = AlreadyTaken
+      });
+    }
+
+    /// <summary>
     /// Runs a start-process item for this item's process inline, reusing this item's text, and
     /// reports success so the bus call can finish.
     /// </summary>
@@ -278,7 +304,7 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
                        .CreateTreasurer(
                          packedDeliverable.ExecutionIdentity,
                          packedDeliverable.ProcessIdentity)).GetAwaiter().GetResult();
-        var execution = packed.Execution.Unpack(context, treasurer);
+        var execution = packed.Execution.Unpack<DeliverableWorkflowExecution, ITreasurer>(context, treasurer);
 
         ExecutionGroupKey = execution.ExecutionGroupKey;
         ExecutionIdentity = execution.ExecutionIdentity;

@@ -20,7 +20,7 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
     /// guards the bucket list and semaphore serialises saves; they are separate so a save never
     /// waits on bucket access it does not need.
     /// </summary>
-    public class RuntimeSessionQueue : IRuntimeSessionQueue, ICanBePacked
+    public class RuntimeSessionQueue : IRuntimeSessionQueue, ICanBePacked, ITypeConvertable
     {
         public RuntimeSession Session { get; }
         private readonly IPackingKit writerPackingKit;

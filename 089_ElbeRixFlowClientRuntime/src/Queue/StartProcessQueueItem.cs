@@ -14,7 +14,7 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
     /// <summary>
     /// Queued request to start a process from a given workflow version.
     /// </summary>
-    public class StartProcessQueueItem : QueueItem, ICanBePacked
+    public class StartProcessQueueItem : QueueItem, ICanBePacked, ITypeConvertable
     {
         private readonly Guid processIdentity;
         private readonly Guid workflowVersion;
