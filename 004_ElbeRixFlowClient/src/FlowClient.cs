@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using ElbeRix.Flow.Client.Packed;
@@ -55,6 +56,34 @@ namespace ElbeRix.Flow.Client
 		#region Class Methods
         public FlowClientContext ClientContext { get; private set; }
 	    public string ServerAddress { get; private set; }
+
+	    /// <summary>
+	    /// Host (and port) of the server address, for plain downloads from the server.
+	    /// </summary>
+	    public string FlowHostname => new Uri(ServerAddress).Authority;
+
+	    /// <summary>
+	    /// Set by clients that restore a lost session and retry; others get the original error.
+	    /// </summary>
+	    public bool HasSessionRecoveryLogic { get; set; }
+
+	    /// <summary>
+	    /// Turns a failed plain HTTP reply into the client's own exceptions: an unauthorized reply
+	    /// means the sitting is no longer valid.
+	    /// </summary>
+	    public async Task HandleBadClientResponseGracefully(HttpResponseMessage response)
+	    {
+		    if (response.StatusCode == HttpStatusCode.Unauthorized)
+		    {
+			    throw new SessionException(SessionExceptionLevel.InvalidSitting);
+		    }
+
+		    throw new FlowClientUserMessageException($"De server gaf een fout ({(int)response.StatusCode} {response.ReasonPhrase}).")
+		    {
+			    IsServerFailureError = true,
+			    TechnicalInfo = await response.Content.ReadAsStringAsync()
+		    };
+	    }
 
 	    public IRemoteChannel CreateRemoteChannel()
 		{

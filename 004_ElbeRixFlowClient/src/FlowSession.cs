@@ -43,7 +43,7 @@ namespace ElbeRix.Flow.Client
             ActiveTheme = SharedTheme.DefaultTheme;
         }
 
-        public SharedSession SharedSession { get; }
+        public SharedSession SharedSession { get; private set; }
         private SharedSensitiveSession sharedSensitiveSession;
 
         public SharedSensitiveSession GetSharedSensitiveSession()
@@ -254,6 +254,25 @@ namespace ElbeRix.Flow.Client
         }
 
         public Guid SittingKey => SharedSession.SittingKey;
+        public Guid SessionId => SessionKey;
+        public FlowClient Client => FlowClient;
+
+        /// <summary>
+        /// Asks the server to restore this session's sitting and takes over the restored session;
+        /// a refusal or network failure is thrown as a FailureException.
+        /// </summary>
+        public async Task TryRestoreSession()
+        {
+            try
+            {
+                SharedSession = (await FlowServerContact.RestoreSession(SittingKey.ToString())).SharedSession;
+            }
+            catch (Exception ex) when (ex is FlowClientUserMessageException || ex is SessionException)
+            {
+                throw new FailureException(ex.Message, ex);
+            }
+        }
+
         public Guid SessionKey => SharedSession.SessionKey;
         public Translations Translations { get; }
         public bool IsPublic => SharedSession.IsPublic;

@@ -46,6 +46,16 @@ namespace ElbeRix.Flow.Client
             }
         }
 
+        /// <summary>
+        /// The same call for replies that carry no result.
+        /// </summary>
+        public Task CallAsync(
+            Func<TApi, TimeMeasurement, Task<FlowServerVoidResponse>> call,
+            TimeMeasurement measurement)
+        {
+            return CallAsync<string>(async (gateway, m) => await call(gateway, m), measurement);
+        }
+
         private static Task<FlowServerResponse<TResult>> CallAttemptAsync<TResult>(
             Func<TApi, TimeMeasurement, Task<FlowServerResponse<TResult>>> call,
             TimeMeasurement networkMeasurement,

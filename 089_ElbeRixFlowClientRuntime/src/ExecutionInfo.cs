@@ -21,7 +21,7 @@ namespace ElbeRix.Flow.Client.Runtime
         {
             // Missing data gives empty public properties instead of a null reference.
             var publicProperties = shared.PublicProperties.Data != null
-                ? await kit.ReadAndUnpack<TrinketDictionary>(shared.PublicProperties.Data)
+                ? await kit.ReadAndUnpackAsync<TrinketDictionary>(shared.PublicProperties.Data)
                 : new TrinketDictionary();
 
             return new ExecutionInfo(shared, publicProperties);

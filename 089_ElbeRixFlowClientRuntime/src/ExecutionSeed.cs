@@ -23,7 +23,7 @@ namespace ElbeRix.Flow.Client.Runtime
         public static async ValueTask<ExecutionSeed> Create(SharedExecutionSeed shared, IPackingKit kit)
         {
             // Unlike ExecutionInfo, there is no null check, so seed data must be present.
-            return new ExecutionSeed(shared, await kit.ReadAndUnpack<TrinketDictionary>(shared.SeedTrinkets.Data));
+            return new ExecutionSeed(shared, await kit.ReadAndUnpackAsync<TrinketDictionary>(shared.SeedTrinkets.Data));
         }
 
         public string Key => shared.Key;

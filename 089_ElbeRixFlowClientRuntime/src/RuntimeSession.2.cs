@@ -47,7 +47,7 @@ namespace ElbeRix.Flow.Client.Runtime
 			var treasurer= await storageManager.CreateTreasurer(execInfo.Shared.ExecutionIdentity, (Guid?)execInfo.Shared.ProcessIdentity);
 			packingContext= packingContext.Push<ITreasurer>(treasurer);
 
-			var execution= await (await packingContext.ReadAndUnpack<DeliverableWorkflowExecution>(packedExecution.Data)).ContinueUserExecution((ICanCreateExecutionContexts)this, SessionContext.WorkflowSupplier);
+			var execution= await (await packingContext.ReadAndUnpackAsync<DeliverableWorkflowExecution>(packedExecution.Data)).ContinueUserExecution((ICanCreateExecutionContexts)this, SessionContext.WorkflowSupplier);
 			return new PreparedPickedUpExecution(execution, execInfo, resumableHandedOverWorkflow.Title);
 		}
 

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using ElbeRix.Coding.FeatureFlags;
 using ElbeRix.Flow.Client.Runtime.Menu;
 using ElbeRix.Flow.Client.Runtime.Persistence;
@@ -290,7 +291,7 @@ namespace ElbeRix.Flow.Client.Runtime
                                                                               // The joined execution is unpacked with a treasurer
                                                                               // for this execution and process, so the returned
                                                                               // trinkets can reach their stored treasures.
-                                                                              var workflowExecution = await executionContext.ReadAndUnpack<JoinedWorkflowExecution>(result.Data);
+                                                                              var workflowExecution = await executionContext.ReadAndUnpackAsync<JoinedWorkflowExecution>(result.Data);
 
                                                                               return workflowExecution.Trinkets;
                                                                           });
@@ -608,6 +609,14 @@ namespace ElbeRix.Flow.Client.Runtime
 
         internal async Task HandoverJob(DeliverableWorkflowExecution execution, string title, string icon, bool fromOffline, bool alreadyStarted)
         {
+            // The execution is stored under its own identity, where the queue item reads it back.
+            var treasurer = await storageManager.CreateTreasurer(execution.ExecutionIdentity, execution.ProcessIdentity);
+            await treasurer.SaveTreasure(async s =>
+            {
+                using (var writer = new StreamWriter(s, Encoding.UTF8))
+                    await PackingKit.CreatePackingContext().PackAndWrite(execution, writer, false);
+            }, new TreasureId(execution.ExecutionIdentity));
+
             // The queue gets the negation of fromOffline as its last argument. The same holds for
             // the other enqueue calls in this class.
             await queue.Enqueue(await HandoverQueueItem.Create(execution, alreadyStarted), title, icon, !fromOffline);

@@ -162,7 +162,7 @@ namespace ElbeRix.Flow.Client.Runtime
 
             string data = await GetWorkflowDataAsync(workflowVersion);
 
-            return await kit.ReadAndUnpack<Workflow>(data);
+            return await kit.ReadAndUnpackAsync<Workflow>(data);
         }
 
         private async ValueTask<Workflow> GetWorkflow(Guid workflowVersion)
@@ -171,7 +171,7 @@ namespace ElbeRix.Flow.Client.Runtime
 
             string data = await GetWorkflowData(workflowVersion);
 
-            return await kit.ReadAndUnpack<Workflow>(data);
+            return await kit.ReadAndUnpackAsync<Workflow>(data);
         }
 
         public RuntimeClientState ToState()
@@ -439,7 +439,7 @@ namespace ElbeRix.Flow.Client.Runtime
                     // The result is unpacked with a context that carries the treasurer and SQLite
                     // platform pushed above. The context is disposed whether unpacking succeeds or
                     // fails.
-                    unpackedResult = await PackingKit.ReadAndUnpack<TrinketDictionary>(result, packingContext);
+                    unpackedResult = await PackingKit.ReadAndUnpackAsync<TrinketDictionary>(result, packingContext);
                 }
                 finally
                 {

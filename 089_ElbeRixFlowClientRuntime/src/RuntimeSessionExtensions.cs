@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using ElbeRix.Flow.Client.Runtime.JobState;
 using ElbeRix.Flow.Client.Runtime.Menu;
@@ -8,11 +9,14 @@ using ElbeRix.Flow.Client.Runtime.Queue;
 using ElbeRix.Flow.Client.Runtime.Queue2;
 using ElbeRix.Flow.Client.Runtime.Queue2.Builder;
 using ElbeRix.Flow.Client.Runtime.Suitcases;
+using ElbeRix.Flow.Communication;
 using ElbeRix.Flow.Communication.DC;
+using ElbeRix.Flow.Communication.Interfaces;
 using ElbeRix.Flow.Engine;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Strings;
 using ElbeRix.Framework;
+using ElbeRix.Framework.Diagnostic;
 using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Client.Runtime
@@ -23,6 +27,17 @@ namespace ElbeRix.Flow.Client.Runtime
     /// </summary>
     public static class RuntimeSessionExtensions
     {
+        /// <summary>
+        /// Runs a connector task on the server for this session, outside any execution, and
+        /// returns the packed result.
+        /// </summary>
+        public static async Task<string> CallConnectorTask(this FlowSession session, Guid workflowIdentity, Guid workflowVersion, string connectorTaskId, PackedContent arguments, CancellationToken cancellationToken = default)
+        {
+            var bus = new ServerErrorTranslationBus<IRuntimeServer<Guid>>(new Remote.RemoteRuntimeServer(session.FlowClient.CreateRemoteChannel(), session.FlowClient.Serializer), session.Translations);
+            PackedContent result = await RootTimeMeasurement.MeasureAsync("CONNECTOR_TASK", m => bus.CallAsync((r, measure) => r.ExecuteConnectorTaskAsync(session.SittingKey, workflowIdentity, workflowVersion, connectorTaskId, null, null, arguments, null, false, null, Guid.Empty, null, true, false, false, cancellationToken), m));
+            return result.Data;
+        }
+
         /// <summary>
         /// Returns all distinct icon identifier strings referenced by menus and suitcases.
         /// </summary>

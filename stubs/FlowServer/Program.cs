@@ -171,6 +171,8 @@ public partial class FlowServerState
                     ? Ok(valid.Login) : Fail(FlowServerFailureReason.AuthorizationFailed, "The sitting is not valid."),
                 "TakeSession" => WithSitting(call, sitting => { sitting.SessionKey = ParseGuid(call["SESSION_KEY"]); return Ok(true); }),
                 "LogOut" => WithSitting(call, sitting => Ok(sittings.TryRemove(sitting.SittingKey, out _) ? sitting.Login : "")),
+                // The stand-in keeps no help requests, so no execution has updated help-request properties.
+                "GetExecutionHelpRequestUpdatedProperties" => WithSitting(call, sitting => Ok(new Dictionary<Guid, ElbeRix.Flow.Communication.DC.Administration.SharedHelpRequestUpdatedProperties>())),
                 "GetExternalCredentialsInfo" => Ok(new { FlowPasswordRequired = FindUser(call["USER_NAME"]) != null, ExternalCredentials = Array.Empty<object>() }),
                 "GetServerInfo" => Ok(ServerInfo(call)),
                 "Configuration/GetServerConfiguration" => Ok(new { ForceLogin = configuration.GetValue<bool>("ForceLogin"), EnableSSO = configuration.GetValue<bool>("EnableSso") }),

@@ -63,6 +63,13 @@ namespace ElbeRix.Flow.Client.Remote
             }
         }
 
+        protected async Task<FlowServerVoidResponse> PostAsync(string apiMethod, IDictionary<string, string> parameters, Func<Stream, ValueTask> writeRequestData, TimeSpan? timeout = null, CancellationToken cancellationToken = default)
+        {
+            FlowServerResponse<string> flowResponse = await Post<string>(apiMethod, parameters, async requestStream => await writeRequestData(requestStream), timeout, cancellationToken);
+
+            return flowResponse.IsSuccess ? new FlowServerVoidResponse() : new FlowServerVoidResponse(flowResponse.Failure);
+        }
+
         protected T DeserializeResponse<T>(RemoteResponse response)
         {
             if (GetMeasurementNetworkOption() == TimeMeasurementNetworkOption.Full)

@@ -7,7 +7,7 @@ namespace ElbeRix.Framework.Serialization
     /// <summary>
     /// Holds per-type context stacks and queues of deferred actions for one pack or unpack run.
     /// </summary>
-    public class PackingContext
+    public class PackingContext : IDisposable
     {
         private readonly System.Collections.Generic.Stack<System.Collections.Generic.List<Action>> queues;
 
@@ -71,6 +71,15 @@ namespace ElbeRix.Framework.Serialization
         }
 
         private readonly System.Collections.Generic.Dictionary<Type, System.Collections.Generic.Stack<object>> contexts = new System.Collections.Generic.Dictionary<Type, System.Collections.Generic.Stack<object>>();
+
+        /// <summary>
+        /// Drops the pushed contexts and queued actions, so the context keeps nothing alive.
+        /// </summary>
+        public void Dispose()
+        {
+            this.contexts.Clear();
+            this.queues.Clear();
+        }
 
         public PackingContainer Pack(ICanBePacked thing)
         {

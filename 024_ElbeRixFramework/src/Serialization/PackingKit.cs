@@ -2,6 +2,7 @@ namespace ElbeRix.Framework.Serialization
 {
     using System.IO;
     using System.Text;
+    using System.Threading.Tasks;
     using ElbeRix.Framework.Serialization.Manual;
 
     public class PackingKit : IPackingKit
@@ -122,6 +123,39 @@ namespace ElbeRix.Framework.Serialization
                 return kit.ReadAndUnpack<TUnpacked>(ms);
         }
 
+        /// <summary>
+        /// Awaitable forms of ReadAndUnpack: text starting with '@' was written by the manual type
+        /// converters and is read by them, other text is unpacked as above.
+        /// </summary>
+        public static ValueTask<TUnpacked> ReadAndUnpackAsync<TUnpacked>(this IPackingKit kit, string data)
+            where TUnpacked : class
+        {
+            return kit.CreatePackingContext().Push<IPackingKit>(kit).ReadAndUnpackAsync<TUnpacked>(data);
+        }
+
+        public static ValueTask<TUnpacked> ReadAndUnpackAsync<TUnpacked>(this IPackingKit kit, string data, PackingContext packingContext)
+            where TUnpacked : class
+        {
+            return packingContext.Push<IPackingKit>(kit).ReadAndUnpackAsync<TUnpacked>(data);
+        }
+
+        public static async ValueTask<TUnpacked> ReadAndUnpackAsync<TUnpacked>(this PackingContext packingContext, string data)
+            where TUnpacked : class
+        {
+            using (var sr = new StringReader(data))
+                return await packingContext.ReadAndUnpackAsync<TUnpacked>(sr);
+        }
+
+        public static async ValueTask<TUnpacked> ReadAndUnpackAsync<TUnpacked>(this PackingContext packingContext, TextReader reader)
+            where TUnpacked : class
+        {
+            if (reader.Peek() != '@')
+                return packingContext.ReadAndUnpack<TUnpacked>(reader);
+
+            reader.Read();
+            return (TUnpacked)await packingContext.Writer.ReadManual(reader, packingContext);
+        }
+
         public static void PackAndFastWrite(this IPackingKit kit, ICanBePacked packable, TextWriter writer)
         {
             PackingContext packingContext = kit.CreatePackingContext();
@@ -152,6 +186,32 @@ namespace ElbeRix.Framework.Serialization
             var packed = Packer.Pack(unpacked, context);
             var dict = context.Formatter.Format(packed, context.Writer);
             return context.Writer.Write(dict);
+        }
+
+        /// <summary>
+        /// Writes type convertable objects by their manual converters, marked by a leading '@',
+        /// unless the legacy format is asked for.
+        /// </summary>
+        public static async Task<string> PackAndWrite(this IPackingKit kit, ICanBePacked unpacked, bool legacy)
+        {
+            var packingContext = kit.CreatePackingContext();
+            if (legacy || !(unpacked is ITypeConvertable convertable))
+                return packingContext.PackAndWrite(unpacked);
+
+            return "@" + await packingContext.Writer.WriteManual(convertable, packingContext);
+        }
+
+        public static async Task PackAndWrite(this PackingContext context, ICanBePacked unpacked, TextWriter writer, bool forceNonConvertable)
+        {
+            if (forceNonConvertable || !(unpacked is ITypeConvertable convertable))
+            {
+                var packed = Packer.Pack(unpacked, context);
+                context.Writer.WriteStream(context.Formatter.Format(packed, context.Writer), writer);
+                return;
+            }
+
+            await writer.WriteAsync('@');
+            await context.Writer.WriteManual(convertable, writer, context);
         }
 
         public static void PackAndWrite(this IPackingKit kit, ICanBePacked unpacked, Stream stream)

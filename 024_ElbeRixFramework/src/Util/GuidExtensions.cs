@@ -29,6 +29,14 @@ namespace ElbeRix.Framework.Util
     }
 
     /// <summary>
+    /// The plain hyphenated form by which servers name an identity in addresses.
+    /// </summary>
+    public static string ToIdentityString(this Guid guid)
+    {
+      return guid.ToString("D");
+    }
+
+    /// <summary>
     /// Combines two Guids into a single one.
     /// </summary>
     /// <param name="guid1">The first guid.</param>

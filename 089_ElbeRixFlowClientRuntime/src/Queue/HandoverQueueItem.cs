@@ -115,7 +115,7 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
         unpackContext.Push<IWorkflowSupplier>(session);
         unpackContext.Push(session.PackingKit);
 
-        return await unpackContext.ReadAndUnpack<DeliverableWorkflowExecution>(reader);
+        return await unpackContext.ReadAndUnpackAsync<DeliverableWorkflowExecution>(reader);
       }
     }
 

@@ -39,7 +39,7 @@ namespace ElbeRix.Flow.Client.Runtime.Remote
                 Expect('"', reader);
                 var unescapedReader = new Json.EscapedJsonTextReader(reader);
 
-                return new FlowServerResponse<T>(await packingContext.ReadAndUnpack<T>(unescapedReader));
+                return new FlowServerResponse<T>(await packingContext.ReadAndUnpackAsync<T>(unescapedReader));
             }
             else
             {

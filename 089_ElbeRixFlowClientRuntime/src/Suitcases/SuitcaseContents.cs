@@ -70,7 +70,7 @@ namespace ElbeRix.Flow.Client.Runtime.Suitcases
                 .Push(packingKit)
                 .Push(treasurer)
                 .PushIfNotNull(sqlitePlatform)
-                .ReadAndUnpack<Trinket>(instance.RootTrinket.Data));
+                .ReadAndUnpackAsync<Trinket>(instance.RootTrinket.Data));
         }
         #endregion
     }

@@ -9,6 +9,9 @@ namespace ElbeRix.Flow.Engine.Runtime
     {
         Small,
         Large,
-        None
+        None,
+        Phone,
+        Tablet,
+        Desktop
     }
 }

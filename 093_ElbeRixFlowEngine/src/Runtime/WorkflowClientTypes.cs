@@ -15,6 +15,14 @@ namespace ElbeRix.Flow.Engine.Runtime
         Web,
         Portal,
         TestBench,
-        UniversalWindows
+        UniversalWindows,
+        AndroidPhone = Android,
+        ApplePhone = iOS,
+        Pocket = UniversalWindows + 1,
+        RemoteScan,
+        Pda,
+        Desktop,
+        WindowsPhone,
+        BarcodeScanner
     }
 }

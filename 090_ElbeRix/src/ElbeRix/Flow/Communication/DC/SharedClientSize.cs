@@ -18,6 +18,9 @@ namespace ElbeRix.Flow.Communication.DC
         /// Added after Small and Large, so existing numeric values stay stable; inserting a member
         /// before it would shift them.
         /// </summary>
-        None
+        None,
+        Phone,
+        Tablet,
+        Desktop
     }
 }
