@@ -111,8 +111,9 @@ public partial class FlowServerState
         : Refuse(FlowServerFailureReason.WorkflowDoesntExist, $"No workflow '{identity}'.");
 
     /// <summary>
-    /// /Download/Workflow/{version}: the workflow file as saved, for a client whose "sid" cookie is
-    /// the session (or sitting) key of an open sitting.
+    /// /Download/Workflow/{version}: the workflow file as saved, led by the '@' that marks the
+    /// manual-converter format for the client, for a client whose "sid" cookie is the session (or
+    /// sitting) key of an open sitting.
     /// </summary>
     public IResult DownloadWorkflow(string sid, string version)
     {
@@ -122,7 +123,7 @@ public partial class FlowServerState
             return Results.Unauthorized();
         }
         var found = Workflows().FirstOrDefault(w => w.Workflow.Version == ParseGuid(version));
-        return found.Text == null ? Results.NotFound() : Results.Text(found.Text, "application/json");
+        return found.Text == null ? Results.NotFound() : Results.Text("@" + found.Text, "application/json");
     }
 
     private object StartProcess(Sitting sitting, Guid workflowVersion, Guid processIdentity)

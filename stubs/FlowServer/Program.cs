@@ -12,8 +12,8 @@
 // For the Flow clients (FlowClientApi.cs): one menu of the workflows in --WorkflowFolder (default
 // Workflows in the content root; *.json files, each a Workflow saved with 093's FlowEngineTypeConverters
 // and 002's JsonDotNetWriter, read on every call), GetSerializedWorkflow, GetLatestVersion and
-// /Download/Workflow/{version} (for a "sid" cookie holding an open sitting's session or sitting key),
-// StartProcess, HandoverExecution (executions kept as sent, listed by GetAvailableExecutions until
+// /Download/Workflow/{version} (the file led by '@', for a "sid" cookie holding an open sitting's
+// session or sitting key), StartProcess, HandoverExecution (executions kept as sent, listed by GetAvailableExecutions until
 // FinishHandoverExecution), start/end events and log points kept as posted, and treasures stored as
 // files in --TreasureFolder (default a fresh temporary folder).
 // Calls that need a sitting check SITTING_KEY (full or short Guid); Portal* calls also check
@@ -22,6 +22,9 @@
 // the user from the id token's claims without checking its signature (there is no identity provider
 // here). "CancelExecution" is this stand-in's own name (ApiMethods has none for cancelling a job).
 // Start: dotnet run --project stubs/FlowServer -- --urls http://127.0.0.1:5090 [--WorkflowFolder <folder>]
+// The runtime client downloads workflows over https from its server's host: for it serve https with a
+// certificate its machine trusts and give it that address, e.g. --urls https://127.0.0.1:5091
+// --Kestrel:Certificates:Default:Path <pfx> --Kestrel:Certificates:Default:Password <password>.
 using System.Collections.Concurrent;
 using System.Text;
 using Elberix.Flow.Client.Portal2.Server.Communication;

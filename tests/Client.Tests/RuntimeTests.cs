@@ -20,7 +20,8 @@ using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
 namespace Client.Tests;
 
 /// <summary>
-/// The stand-in with one user and a fresh folder of workflow files.
+/// The stand-in with one user and a fresh folder of workflow files, over https with the test
+/// certificate (the client downloads workflows from https://{host}/Download/Workflow/...).
 /// </summary>
 public sealed class WorkflowServerFixture : IAsyncLifetime
 {
@@ -34,7 +35,8 @@ public sealed class WorkflowServerFixture : IAsyncLifetime
 
     public async Task InitializeAsync()
     {
-        server = FlowServerStandIn.Create(["--urls", "http://127.0.0.1:0", "--Users:0:Login=anna", "--Users:0:Password=secret", "--WorkflowFolder", WorkflowFolder]);
+        server = FlowServerStandIn.Create(["--urls", "https://127.0.0.1:0", "--Kestrel:Certificates:Default:Path", TestCertificate.PfxPath,
+            "--Kestrel:Certificates:Default:Password", TestCertificate.Password, "--Users:0:Login=anna", "--Users:0:Password=secret", "--WorkflowFolder", WorkflowFolder]);
         await server.StartAsync();
         Address = server.Urls.First();
     }
@@ -57,15 +59,13 @@ public class RuntimeTests(WorkflowServerFixture server) : IClassFixture<Workflow
     }
 
     /// <summary>
-    /// Saves the workflow as the stand-in's file and, since the client downloads over https and the
-    /// stand-in speaks http, as the client's downloaded copy.
+    /// Saves the workflow as the stand-in's file; the client downloads it from there.
     /// </summary>
     private async Task Publish(FlowWorkflow workflow)
     {
         var packing = new PackingContext(new JsonDotNetWriter(), FlowEngineTypeConverters.DefaultResolver, FlowEngineCompactTypeFields.TypeFields);
         var text = await packing.Writer.WriteManual(workflow, packing);
         File.WriteAllText(Path.Combine(server.WorkflowFolder, workflow.Identity + ".json"), text);
-        await new WorkflowStorage(workflowStorage).AddWorkflow(workflow.Version, "@" + text);
     }
 
     private async Task<RuntimeSession> LogIn(bool offlineCapable = false)
