@@ -185,16 +185,7 @@ namespace ElbeRix.Flow.Client
 	    public async ValueTask<TUnpacked> ReadAndUnpack<TUnpacked, TContext>(string data, TContext context)
 		    where TUnpacked : class
 		{
-			if (!data.StartsWith("@"))
-			{
-				return PackingKitExtension.ReadAndUnpack<TUnpacked, TContext>(this, data, context);
-			}
-
-			var packingContext = CreatePackingContext().Push<IPackingKit>(this).Push<TContext>(context);
-			using (var reader = new StringReader(data.Substring(1)))
-			{
-				return (TUnpacked)await packingContext.Writer.ReadManual(reader, packingContext);
-			}
+			return await CreatePackingContext().Push<IPackingKit>(this).Push<TContext>(context).ReadAndUnpackAsync<TUnpacked>(data);
 		}
 	}
 }
