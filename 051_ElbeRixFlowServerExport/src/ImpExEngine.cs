@@ -30,7 +30,7 @@ namespace ElbeRix.Flow.Server.Export
 					Console.WriteLine("Invalid operation");
 					PrintHelp( logAction );
 
-					return args.Error;
+					return ExitCodeEnum.InvalidOperation;
 				}
 
 				// New, import and export are checked independently, so one parsed command line can

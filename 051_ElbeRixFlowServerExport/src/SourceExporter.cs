@@ -116,7 +116,12 @@ namespace ElbeRix.Flow.Server.Export
                     Clean.NullableAttribute("DeviceId", sitting.DeviceId),
                     Clean.NullableAttribute("OperatingSystem", sitting.OperatingSystem),
                     Clean.NullableAttribute("TimestampUtc", sitting.TimestampUtc),
-                    "Session", sitting.Session);
+                    new XElement("Session",
+                        Clean.NullableAttribute("Login", sitting.Session.Login),
+                        Clean.NullableAttribute("SessionKey", sitting.Session.SessionKey),
+                        Clean.NullableAttribute("ActiveSittingKey", sitting.Session.ActiveSittingKey)));
+
+                yield return e;
             }
         }
 

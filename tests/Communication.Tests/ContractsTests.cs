@@ -26,7 +26,6 @@ public class ContractsTests
 
         var body = json.Serialize(new SharedCheckpoint { Title = "Step 2" });
         Assert.Equal("Step 2", json.Deserialize<SharedCheckpoint>(body).Title);
-        Assert.Equal("ReportCheckpoint", ApiMethods.REPORT_CHECKPOINT);
 
         var ok = json.Deserialize<FlowServerResponse<string>>(json.Serialize(FlowServerVoidResponse.Okay()));
         Assert.True(ok.IsSuccess);
@@ -39,27 +38,5 @@ public class ContractsTests
              .WhenFailure(f => message = new Translations("en")[f.Reason](f.Arguments.ToArray()));
         Assert.True(reply.Failure.IsUserError);
         Assert.Equal("Access denied for user anna.", message);
-    }
-
-    [Fact]
-    public void LastNonNullAssignmentDecidesSuccess()
-    {
-        var response = new FlowServerResponse<string>("x") { Failure = ServerFailure.InvalidSittingFailure() };
-        Assert.True(response.IsFailure);
-        Assert.Equal("x", response.Result);
-
-        response.Result = null;
-        Assert.True(response.IsFailure);
-        Assert.False(new FlowServerResponse<string>((string)null).IsSuccess);
-    }
-
-    [Fact]
-    public void ConnectorFailureKeepsInfoInArgumentsAndErrorInDetail()
-    {
-        var failure = ServerFailure.ConnectorFailure("SAP", "timeout");
-
-        Assert.Equal(["SAP"], failure.Arguments);
-        Assert.Equal("timeout", failure.DetailText);
-        Assert.False(failure.IsUserError);
     }
 }

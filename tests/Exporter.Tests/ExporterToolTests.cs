@@ -1,6 +1,8 @@
 using System.Diagnostics;
 using System.IO.Compression;
+using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Communication.DC.Administration;
+using ElbeRix.Flow.Server.DC;
 using ElbeRix.Flow.Server.DataSource.FileBased.Crud;
 using ElbeRix.Flow.Server.Vault;
 using ElbeRix.Framework.Diagnostic.Log;
@@ -48,7 +50,11 @@ namespace Exporter.Tests
             var server = Path.Combine(temp, "server");
             var data = Path.Combine(server, "Data");
             var vaults = VaultContainerFactory.AllVaults(data);
-            Open(data, vaults).SeedDatabase(SharedUserProfile.InitialAdmin("admin", "hash"), SharedLanguage.English());
+            var source = Open(data, vaults);
+            source.SeedDatabase(SharedUserProfile.InitialAdmin("admin", "hash"), SharedLanguage.English());
+            var session = ServerSession.Create("ADMIN");
+            source.SessionSource.StoreSession(session);
+            source.SessionSource.StoreSitting(ServerSitting.Create(session, "device-1", SharedClientType.Android));
             vaults.WorkflowSourceVault.WriteWorkflowData(Workflow, "{\"steps\":1}").AsTask().Wait();
 
             var zip = Path.Combine(temp, "backup.fzip");
@@ -88,7 +94,9 @@ namespace Exporter.Tests
 
             var data = Path.Combine(target, "Data");
             var vaults = VaultContainerFactory.AllVaults(data);
-            Assert.Equal("hash", Open(data, vaults).UserSource.GetUserOrNull("ADMIN").PasswordHash);
+            var source = Open(data, vaults);
+            Assert.Equal("hash", source.UserSource.GetUserOrNull("ADMIN").PasswordHash);
+            Assert.Equal("ADMIN", Assert.Single(source.SessionSource.GetSittingsByDeviceId("device-1")).Session.Login);
             Assert.Equal("{\"steps\":1}", vaults.WorkflowSourceVault.ReadWorkflowData(Workflow).AsTask().Result);
             Assert.Single(Directory.GetFiles(target, "old.txt", SearchOption.AllDirectories), f => f.Contains("Data-backup_"));
         }
@@ -96,9 +104,9 @@ namespace Exporter.Tests
         [Theory]
         [InlineData("-e", "only.zip")]          // no folder to export from
         [InlineData("-n", "admin", "pw", ".")]  // a new database needs -c (SQL Server)
-        public void Wrong_or_missing_arguments_give_invalid_arguments(params string[] args)
+        public void Wrong_or_missing_arguments_give_invalid_operation(params string[] args)
         {
-            Assert.Equal(1, Run(args));
+            Assert.Equal(2, Run(args));
         }
 
         [Fact]

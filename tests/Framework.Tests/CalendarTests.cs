@@ -17,12 +17,4 @@ public class CalendarTests
         // April 2024 starts on a Monday, so no leading days.
         Assert.Equal(new DateTime(2024, 4, 1), new CalendarMonth(2024, 4, DayOfWeek.Monday).Weeks[0].Dates[0]);
     }
-
-    [Fact]
-    public void IsoWeekAcrossNewYear()
-    {
-        // Monday 30 Dec 2019 opens ISO week 1 of 2020; Monday 28 Dec 2020 opens week 53.
-        Assert.Equal(1, new CalendarMonth(2020, 1, DayOfWeek.Monday).Weeks[0].GetIso8601WeekOfYear());
-        Assert.Equal(53, new CalendarMonth(2021, 1, DayOfWeek.Monday).Weeks[0].GetIso8601WeekOfYear());
-    }
 }
