@@ -26,7 +26,7 @@ public sealed class Portal2Host : IAsyncLifetime
 
     public async Task InitializeAsync()
     {
-        var flowServer = FlowServerStandIn.Create(["--urls", "http://127.0.0.1:0", "--Connectors:0:Name=Db", "--Connectors:0:ServerType=MicrosoftSqlServer",
+        var flowServer = FlowServerStandIn.Create(["--urls", "http://127.0.0.1:0", "--ForceLogin=true", "--Connectors:0:Name=Db", "--Connectors:0:ServerType=MicrosoftSqlServer",
             $"--Connectors:0:ConnectionString=Data Source={Path.Combine(DataPath, "connector.db")}"]);
         await flowServer.StartAsync();
         var sessionService = Portal2SessionServiceStandIn.Create(["--urls", "http://127.0.0.1:0", "--FlowServerAddress", flowServer.Urls.First()]);
@@ -44,7 +44,8 @@ public sealed class Portal2Host : IAsyncLifetime
         var program = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../057_ElberixFlowClientPortal2WebApi/bin", configuration, "net10.0"));
         var start = new ProcessStartInfo("dotnet") { WorkingDirectory = program, RedirectStandardOutput = true, RedirectStandardError = true };
         foreach (var argument in new[] { "Elberix.Flow.Client.Portal2.Web.Api.dll", "--urls", Address, "--PortalDataPath", DataPath,
-                     "--FlowServerAddress", flowServer.Urls.First(), "--Portal2SessionServiceAddress", sessionService.Urls.First() })
+                     "--FlowServerAddress", flowServer.Urls.First(), "--Portal2SessionServiceAddress", sessionService.Urls.First(),
+                     "--EnableSso", "true", "--WindowsUser", "user" })
         {
             start.ArgumentList.Add(argument);
         }
@@ -94,13 +95,21 @@ public sealed class Portal2Host : IAsyncLifetime
         var reply = await Client.PostAsJsonAsync("/api/sessions", new { userName = user, password, language = "en" });
         Assert.True(reply.IsSuccessStatusCode, await reply.Content.ReadAsStringAsync());
         var session = await reply.Content.ReadFromJsonAsync<JsonElement>();
+        return (SessionClient(session), session);
+    }
+
+    /// <summary>
+    /// A client that sends the session's headers.
+    /// </summary>
+    public HttpClient SessionClient(JsonElement session)
+    {
         var client = new HttpClient { BaseAddress = new Uri(Address) };
         client.DefaultRequestHeaders.Add("SITTING_KEY", session.GetProperty("sittingKey").GetString());
         client.DefaultRequestHeaders.Add("SESSION_KEY", session.GetProperty("sessionKey").GetString());
         client.DefaultRequestHeaders.Add("User", session.GetProperty("user").GetString());
         client.DefaultRequestHeaders.Add("Language", "en");
         client.DefaultRequestHeaders.Add("DEVICE_ID", "tests");
-        return (client, session);
+        return client;
     }
 }
 
@@ -146,8 +155,7 @@ public class Portal2Tests(Portal2Host host) : IClassFixture<Portal2Host>
     public async Task AdminActionWithoutAdminRightsIsRefused()
     {
         var (client, _) = await host.LogIn("user", "user");
-        // NcAuthorize forbids through the "Windows" scheme, which only IIS provides: on Kestrel the refusal is a 500.
-        Assert.False((await client.PostAsJsonAsync("/api/navigationItems", new { title = "Refused" })).IsSuccessStatusCode);
+        Assert.Equal(HttpStatusCode.Forbidden, (await client.PostAsJsonAsync("/api/navigationItems", new { title = "Refused" })).StatusCode);
         Assert.DoesNotContain("Refused", await client.GetStringAsync("/api/navigationItems"));
     }
 
@@ -285,11 +293,13 @@ public class Portal2Tests(Portal2Host host) : IClassFixture<Portal2Host>
     public async Task TranslationsGoToExcelAndBack()
     {
         var (client, _) = await host.LogIn("admin", "admin");
-        var excel = await client.GetByteArrayAsync("/api/translations/export?language=en");
-        Assert.Equal((byte)'P', excel[0]);
+        using var excel = new OfficeOpenXml.ExcelPackage(new MemoryStream(await client.GetByteArrayAsync("/api/translations/export?language=en")));
+        var sheet = excel.Workbook.Worksheets.First();
+        sheet.Cells[2, Enumerable.Range(1, sheet.Dimension.End.Column).Single(column => sheet.Cells[1, column].Text == "en")].Value = "Imported text";
 
-        var form = new MultipartFormDataContent { { new ByteArrayContent(excel), "file", "translations.xlsx" } };
+        var form = new MultipartFormDataContent { { new ByteArrayContent(excel.GetAsByteArray()), "file", "translations.xlsx" } };
         (await client.PostAsync("/api/translations/import", form)).EnsureSuccessStatusCode();
+        Assert.Contains("\"Imported text\"", await client.GetStringAsync("/api/translations"));
     }
 
     [Fact]
@@ -357,8 +367,20 @@ public class Portal2Tests(Portal2Host host) : IClassFixture<Portal2Host>
     [Fact]
     public async Task ApplicationSettingsAndDiagnosticsAnswer()
     {
+        // The host starts Portal2 with EnableSso and the Flow server with ForceLogin, both off by default.
         var settings = await host.Client.GetFromJsonAsync<JsonElement>("/api/applicationSettings");
-        Assert.False(settings.GetProperty("enableSSO").GetBoolean());
-        Assert.True((await host.Client.GetAsync("/api/diagnostics")).IsSuccessStatusCode);
+        Assert.True(settings.GetProperty("enableSSO").GetBoolean());
+        Assert.True(settings.GetProperty("forceLogin").GetBoolean());
+        var probe = await host.Client.PostAsJsonAsync("/api/diagnostics/proxy", new { url = host.FlowServer.Urls.First() + "/GetServerInfo" });
+        Assert.Equal(200, (await probe.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("status").GetInt32());
+    }
+
+    [Fact]
+    public async Task WindowsSignOnLogsInTheConfiguredWindowsUser()
+    {
+        var session = await host.Client.GetFromJsonAsync<JsonElement>("/api/sessions/sso");
+        Assert.Equal("user", session.GetProperty("user").GetString());
+        var restored = await host.SessionClient(session).GetFromJsonAsync<JsonElement>("/api/sessions/restoreSession");
+        Assert.Equal(session.GetProperty("sittingKey").GetString(), restored.GetProperty("sittingKey").GetString());
     }
 }

@@ -1,5 +1,6 @@
 using System.Text.Json.Serialization;
 using AutoMapper;
+using IisWindowsAuthentication;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Cors.Infrastructure;
 using Microsoft.AspNetCore.Mvc;
@@ -130,8 +131,9 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Misc
         public static IServiceCollection AddPortalAuthentication(this IServiceCollection services)
         {
             // The name given here becomes the default authentication scheme, so endpoints without
-            // an explicit scheme are authenticated under "Windows".
-            services.AddAuthentication("Windows");
+            // an explicit scheme are authenticated under "Windows". IIS provides that scheme; outside
+            // IIS the stand-in in stubs/IisWindowsAuthentication does.
+            services.AddAuthentication("Windows").AddWindowsOutsideIis();
 
             return services;
         }
