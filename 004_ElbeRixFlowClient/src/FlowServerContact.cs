@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using ElbeRix.Coding.FeatureFlags;
 using ElbeRix.Flow.Client.Packed;
 using ElbeRix.Flow.Client.Sessions;
 using ElbeRix.Flow.Communication.DC;
@@ -35,7 +36,15 @@ namespace ElbeRix.Flow.Client
 			// Translations are fixed to the client's language code at construction and do not
 			// follow later changes to it.
 			translations = new Translations(client.LanguageCode);
+			// The feature set is fixed at construction and is not refreshed when languages change
+			// or a session starts.
+			this.ServerFeatures = FeatureSet.FromString(serverInfo.Features);
 		}
+
+		/// <summary>
+		/// Gets serverFeatures that current server supports
+		/// </summary>
+		public FeatureSet ServerFeatures { get; private set; }
 
 		/// <summary>
 		/// Only empty databases

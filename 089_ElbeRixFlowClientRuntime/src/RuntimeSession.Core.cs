@@ -281,8 +281,10 @@ namespace ElbeRix.Flow.Client.Runtime
         public async Task<IMaybe<ITrinketSpace>> TryJoinTracksByGroupKey(Guid groupKey, Guid executionIdentity, Guid processIdentity)
         {
             // The join is allowed only when every track in the group is either this execution or
-            // completed. A group with no tracks at all also passes.
-            if ((await GetParallelTrackStatuses(groupKey)).All(t => t.ExecutionIdentity == executionIdentity || t.Status == ParallelTrackInfo.ParallelTrackStatus.Completed))
+            // completed. The server status call is skipped when a queued local track blocks the
+            // join. A group with no tracks at all also passes.
+            bool joinable(ParallelTrackInfo t) => t.ExecutionIdentity == executionIdentity || t.Status == ParallelTrackInfo.ParallelTrackStatus.Completed;
+            if (GetQueuedParallelTracks(groupKey).All(joinable) && (await GetParallelTrackStatuses(groupKey)).All(joinable))
             {
                 var trinkets = await RootTimeMeasurement.MeasureAsync("JOIN_TRACKS", async measurement =>
                                                                           {
@@ -300,6 +302,14 @@ namespace ElbeRix.Flow.Client.Runtime
             }
             // When the join is not possible, nothing is sent to the server.
             return Actually.No<ITrinketSpace>();
+        }
+
+        /// <summary>
+        /// Always returns an empty identity, whatever the version.
+        /// </summary>
+        public Guid GetApplicationPackageId(Guid workflowVersion)
+        {
+            return Guid.Empty;
         }
 
         public Guid CreateUniqueExecutionIdentity()
@@ -357,9 +367,15 @@ namespace ElbeRix.Flow.Client.Runtime
 
         public async Task ReloadHelpRequestProperties() 
         {
-            var updatedProperties = await GetExecutionHelpRequestUpdatedProperties();
+            // Help request properties are fetched only from servers that have the offline
+            // transaction error handling feature. Otherwise the queue buckets are left as they
+            // are.
+            if (FlowSession.FlowServerContact.ServerFeatures.HasFeature(FlowFeature.ErrorHandlingOfflineTransactions)) 
+            {
+                var updatedProperties = await GetExecutionHelpRequestUpdatedProperties();
 
-            Queue.PopulateBucketsHelpRequestProperties(updatedProperties);
+                Queue.PopulateBucketsHelpRequestProperties(updatedProperties);
+            }
         }
 
         private async Task SetActiveTheme()
@@ -430,17 +446,65 @@ namespace ElbeRix.Flow.Client.Runtime
             return executions.QueryResult;
         }
 
-        /// <summary>
-        /// Seeds come from the server. Newer servers leave seeds to the client, which would run
-        /// each header's embedded seed workflow as a machine execution; the engine here has no
-        /// machine execution, so those headers give no seeds.
-        /// </summary>
         private async Task<IEnumerable<SharedExecutionSeed>> GetSeeds(TimeMeasurement measurement)
         {
             if (ServerCompatibility.ShouldGetSeedsFromServer(FlowSession))
                 return await CreateRuntimeServerBus().CallAsync((runtimeServer, measure) => runtimeServer.GetSeeds(FlowSession.SittingKey, LanguageCode, session.ExternalCredentials), measurement);
 
-            return Enumerable.Empty<SharedExecutionSeed>();
+            // Newer servers leave seeds to the client: each header's seed workflow is downloaded
+            // and run here, one header after the other.
+            var seeds = new List<SharedExecutionSeed>();
+            foreach (var header in Menus.AllSeededExecutionHeaders) seeds.AddRange(await GetSeeds(header, measurement));
+            return seeds;
+        }
+
+        private async Task<IEnumerable<SharedExecutionSeed>> GetSeeds(SharedWorkflowHeader header, TimeMeasurement measurement)
+        {
+            try
+            {
+                var storedWorkflow = await GetWorkflow(header.Version);
+                // The seed workflow lives inside the downloaded workflow and is matched by
+                // version. A missing one throws and is caught below.
+                var workflow = storedWorkflow.EmbeddedWorkflows.FirstOrThrow(w => w.Version == header.SeedWorkflowVersionOrEmpty, "Cannot find embedded seed workflow.");
+
+                // When any offline dataset's suitcase cannot be resolved on this device, the seed
+                // workflow is not run and the header contributes no seeds.
+                if (!CanResolveAllSuitcases(workflow.DefaultLane.OfflineDatasets.Select(d => d.SuitcaseIdentity)))
+                    return Enumerable.Empty<SharedExecutionSeed>();
+
+                // The seed workflow runs locally in a throwaway execution context, marked as a
+                // seed execution, with a fresh random execution identity and no process.
+                var context = await CreateExecutionContext(workflow.Version, Guid.NewGuid(), null, this, true, header.ApplicationPackageID, false, false);
+                var seedWorkflowExecution = await MachineWorkflowExecution.Create(workflow, context, new NoNeighborHood(), EmptyTrinketSpace.Instance);
+
+                var result = await seedWorkflowExecution.RunAsync(measurement, CancellationToken.None);
+
+                // The seed workflow must leave a table in the seed record member. Any other value
+                // makes the cast throw, and the catch below turns that into no seeds for this
+                // header.
+                var seedTable = (TableTrinket)result.RecordTrinket[RecordVariable.SeedRecordTableMember];
+
+                var seeds = new List<SharedExecutionSeed>();
+
+                using (var seedReader = await seedTable.GetReader())
+                {
+                    while (await seedReader.Read())
+                    {
+                        var currentRecord = seedReader.ToRecordTrinket(seedTable.FieldNames);
+                        // Each row becomes one seed. Its key is the native value of the header's
+                        // seed key column, turned into a string, so two rows with the same value
+                        // give seeds with the same key.
+                        var seed = new SharedExecutionSeed(header, PackedContent<TrinketDictionary>.Create(PackingKit.PackAndWrite(currentRecord.ToTrinketDictionary())), currentRecord[header.SeedKeyName].ToNativeType().ToString());
+                        seeds.Add(seed);
+                    }
+                }
+
+                return seeds;
+            }
+            catch
+            {
+                return Enumerable.Empty<SharedExecutionSeed>();
+            }
         }
 
         public async Task ReloadSuitcases()
@@ -487,6 +551,11 @@ namespace ElbeRix.Flow.Client.Runtime
             return RootTimeMeasurement.MeasureAsync("TAKE_BACK_SITTING", measurement => FlowSession.CreateAuthenticationBus().CallAsync((auth, measure) => auth.TakeSession(FlowSession.SessionKey, FlowSession.SittingKey), measurement));
         }
 
+        public Task ValidateSitting(Guid sittingKey)
+        {
+            return RootTimeMeasurement.MeasureAsync("TAKE_BACK_SITTING", measurement => FlowSession.CreateAuthenticationBus().CallAsync((auth, measure) => auth.ValidateSitting(FlowSession.SittingKey), measurement));
+        }
+
         public Task LogOut()
         {
             return RootTimeMeasurement.MeasureAsync("LOG_OUT", measurement => FlowSession.CreateAuthenticationBus().CallAsync<string>(async (auth, measure) => await auth.LogOut(FlowSession.SessionKey, FlowSession.SittingKey), measurement));
@@ -516,7 +585,15 @@ namespace ElbeRix.Flow.Client.Runtime
 
         public async Task DeleteHelp(DeliverableWorkflowExecution execution)
         {
-            await RootTimeMeasurement.MeasureAsync("DELETE_HELP", measurement => CreateRuntimeServerBus().CallAsync<string>(async (r, measure) => await r.DeleteHelp(FlowSession.SittingKey, execution.HandoverIdentity), measurement));
+            // Help requests are deleted only on servers with the offline transaction error
+            // handling feature.
+            if (this.FlowSession.FlowServerContact.ServerFeatures.HasFeature(FlowFeature.ErrorHandlingOfflineTransactions)) 
+                await RootTimeMeasurement.MeasureAsync("DELETE_HELP", measurement => CreateRuntimeServerBus().CallAsync<string>(async (r, measure) => await r.DeleteHelp(FlowSession.SittingKey, execution.HandoverIdentity), measurement));
+        }
+
+        public Task DeleteHelpOnSessionClose(Guid handoverId)
+        {
+            return RootTimeMeasurement.MeasureAsync("DELETE_HELP_ON_SESSION_CLOSE", measurement => CreateRuntimeServerBus().CallAsync((r, measure) => r.DeleteHelpOnSessionClose(FlowSession.SittingKey, handoverId), measurement));
         }
 
         private Task<Dictionary<Guid, SharedHelpRequestUpdatedProperties>> GetExecutionHelpRequestUpdatedProperties() 

@@ -1,8 +1,11 @@
+// Stand-in for the Flow server (part of stubs/FlowServer): the calls of the Flow clients 004 and 089.
 using System.Collections.Concurrent;
+using ElbeRix.Coding.FeatureFlags;
 using ElbeRix.Flow.Communication;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Communication.Failures;
 using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.TypeConverters;
 using ElbeRix.Framework.Json;
 using ElbeRix.Framework.Serialization;
@@ -55,6 +58,14 @@ public partial class FlowServerState
 
     private string TreasureFolder => treasureFolder ??= configuration["TreasureFolder"] ?? Directory.CreateTempSubdirectory("flow-treasures").FullName;
 
+    /// <summary>
+    /// The server's feature flags (--Features, comma separated); by default the one whose call it
+    /// answers (GetExecutionHelpRequestUpdatedProperties).
+    /// </summary>
+    private string Features => configuration["Features"] ?? nameof(FlowFeature.ErrorHandlingOfflineTransactions);
+
+    private bool HasFeature(FlowFeature feature) => FeatureSet.FromString(Features).HasFeature(feature);
+
     private static object Refuse(FlowServerFailureReason reason, string text) =>
         new FlowServerResponse<object>(new FlowServerFailure { Reason = reason, DetailText = text, IsUserError = true });
 
@@ -73,34 +84,56 @@ public partial class FlowServerState
         }).ToList();
     }
 
-    private static SharedWorkflowHeader HeaderOf(Workflow workflow) => new()
+    /// <summary>
+    /// An entry point without roles may be started by every configured user's roles. A workflow
+    /// whose identity --SeedKeyNames:{identity} names a key column is seeded by its embedded
+    /// workflow that returns the seed table (RecordVariable.SeedRecordTableMember).
+    /// </summary>
+    private SharedWorkflowHeader HeaderOf(Workflow workflow) => new()
     {
         Identity = workflow.Identity,
         Version = workflow.Version,
         Title = new SharedMultilanguageString((workflow.Languages.Count > 0 ? workflow.Languages : ["en"]).Distinct().ToDictionary(code => code, _ => workflow.WorkflowName)),
         HasSwimlanes = workflow.IsMultiUser,
-        CanBeStartedWithoutParameters = true,
+        CanBeStartedWithoutParameters = workflow.EntryPoints.OfType<UserEntryPoint>().Any(e => e.AllowParameterlessStart || e.StartParameters?.Any() != true),
         StartsInOfflineLane = workflow.DefaultLane.CanRunOffline,
         StartsInMachineLane = workflow.DefaultLane.IsMachineLane,
-        RolesWhichCanStartWorkflow = new(),
+        RolesWhichCanStartWorkflow = workflow.EntryPoints.OfType<UserEntryPoint>().SelectMany(e => e.Roles.Any() ? e.Roles : users.SelectMany(u => u.Roles)).Distinct().ToList(),
         WorkflowVariablesNameAndType = new(),
         RunTimeAuthenticationDefinitions = new(),
-        SeedAuthenticationDefinitions = new()
+        SeedAuthenticationDefinitions = new(),
+        SeedKeyName = configuration[$"SeedKeyNames:{workflow.Identity}"],
+        SeedWorkflowVersionOrEmpty = configuration[$"SeedKeyNames:{workflow.Identity}"] == null ? Guid.Empty : workflow.EmbeddedWorkflows
+            .FirstOrDefault(e => e.AllSteps.OfType<EndStep>().Any(end => end.ReturnVariableNames.Contains(RecordVariable.SeedRecordTableMember)))?.Version ?? Guid.Empty
     };
 
     /// <summary>
-    /// One menu holding the newest version (newest file) of each workflow in the folder.
+    /// One menu holding the newest version (newest file) of each workflow in the folder, and an
+    /// inbox of its seeds for each seeded one.
     /// </summary>
-    private List<SharedMenuConfiguration> Menus() =>
-    [
-        new SharedMenuConfiguration
-        {
-            Identifier = menuIdentity,
-            Title = new SharedMultilanguageString("en", configuration["MenuTitle"] ?? "Workflows"),
-            RootItems = Workflows().GroupBy(w => w.Workflow.Identity).Select(g => new SharedMenuItem { WorkflowHeaderOrNull = HeaderOf(g.Last().Workflow) }).ToList(),
-            Categories = new()
-        }
-    ];
+    private List<SharedMenuConfiguration> Menus()
+    {
+        var headers = Workflows().GroupBy(w => w.Workflow.Identity).Select(g => HeaderOf(g.Last().Workflow)).ToList();
+        return
+        [
+            new SharedMenuConfiguration
+            {
+                Identifier = menuIdentity,
+                Title = new SharedMultilanguageString("en", configuration["MenuTitle"] ?? "Workflows"),
+                RootItems = headers.Select(h => new SharedMenuItem { WorkflowHeaderOrNull = h }).Concat(headers.Where(h => h.SeedWorkflowVersionOrEmpty != Guid.Empty).Select(h => new SharedMenuItem
+                {
+                    InboxOrNull = new SharedInboxConfiguration
+                    {
+                        Identifier = h.Identity, Title = h.Title, Sieves =
+                        [
+                            new SharedInboxWorkflowSieve { Identifier = h.Identity, Type = SieveType.Seed, WorkflowIdentity = h.Identity, CurrentVersionHeaderOrNull = h, TitleTemplate = h.Title }
+                        ]
+                    }
+                })).ToList(),
+                Categories = new()
+            }
+        ];
+    }
 
     private object SerializedWorkflow(Guid version) => Workflows().FirstOrDefault(w => w.Workflow.Version == version) is { Text: not null } found
         ? Ok(new PackedContent(found.Text))

@@ -175,7 +175,7 @@ public partial class FlowServerState
                 "TakeSession" => WithSitting(call, sitting => { sitting.SessionKey = ParseGuid(call["SESSION_KEY"]); return Ok(true); }),
                 "LogOut" => WithSitting(call, sitting => Ok(sittings.TryRemove(sitting.SittingKey, out _) ? sitting.Login : "")),
                 // The stand-in keeps no help requests, so no execution has updated help-request properties.
-                "GetExecutionHelpRequestUpdatedProperties" => WithSitting(call, sitting => Ok(new Dictionary<Guid, ElbeRix.Flow.Communication.DC.Administration.SharedHelpRequestUpdatedProperties>())),
+                "GetExecutionHelpRequestUpdatedProperties" when HasFeature(ElbeRix.Coding.FeatureFlags.FlowFeature.ErrorHandlingOfflineTransactions) => WithSitting(call, sitting => Ok(new Dictionary<Guid, ElbeRix.Flow.Communication.DC.Administration.SharedHelpRequestUpdatedProperties>())),
                 "GetExternalCredentialsInfo" => Ok(new { FlowPasswordRequired = FindUser(call["USER_NAME"]) != null, ExternalCredentials = Array.Empty<object>() }),
                 "GetServerInfo" => Ok(ServerInfo(call)),
                 "Configuration/GetServerConfiguration" => Ok(new { ForceLogin = configuration.GetValue<bool>("ForceLogin"), EnableSSO = configuration.GetValue<bool>("EnableSso") }),
@@ -333,7 +333,9 @@ public partial class FlowServerState
         InstallationName = configuration["InstallationName"] ?? "Flow server stand-in",
         ServerAddress = call.BaseAddress,
         Languages = (configuration["Languages"] ?? "en,de").Split(',').Select(code => new SharedLanguage(code.Trim(), code.Trim())).ToList(),
-        VersionFirstPosition = 1
+        // The stand-in's build version (FlowServer.csproj): the server generation whose calls it answers.
+        NcAssemblyVersion = typeof(FlowServerState).Assembly.GetName().Version is { } v ? new() { Major = v.Major, Minor = v.Minor, Build = v.Build, Revision = v.Revision } : new(),
+        Features = Features
     };
 
     private SharedUltimateOpenIdConfiguration OpenIdConfiguration() =>

@@ -2,6 +2,7 @@ using Client.Glossary;
 using ElbeRix.Flow.Client;
 using ElbeRix.Flow.Client.Remote.Default;
 using ElbeRix.Flow.Client.Runtime;
+using ElbeRix.Flow.Client.Runtime.Menu;
 using ElbeRix.Flow.Client.Runtime.Queue;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Engine.Model;
@@ -33,10 +34,16 @@ public sealed class WorkflowServerFixture : IAsyncLifetime
 
     public FlowServerState State => server.Services.GetRequiredService<FlowServerState>();
 
+    /// <summary>
+    /// Two workflows whose seeds come from the column "value".
+    /// </summary>
+    public Guid[] Seeded { get; } = [Guid.NewGuid(), Guid.NewGuid()];
+
     public async Task InitializeAsync()
     {
         server = FlowServerStandIn.Create(["--urls", "https://127.0.0.1:0", "--Kestrel:Certificates:Default:Path", TestCertificate.PfxPath,
-            "--Kestrel:Certificates:Default:Password", TestCertificate.Password, "--Users:0:Login=anna", "--Users:0:Password=secret", "--WorkflowFolder", WorkflowFolder]);
+            "--Kestrel:Certificates:Default:Password", TestCertificate.Password, "--Users:0:Login=anna", "--Users:0:Password=secret", "--WorkflowFolder", WorkflowFolder,
+            $"--SeedKeyNames:{Seeded[0]}=value", $"--SeedKeyNames:{Seeded[1]}=value"]);
         await server.StartAsync();
         Address = server.Urls.First();
     }
@@ -68,12 +75,12 @@ public class RuntimeTests(WorkflowServerFixture server) : IClassFixture<Workflow
         File.WriteAllText(Path.Combine(server.WorkflowFolder, workflow.Identity + ".json"), text);
     }
 
-    private async Task<RuntimeSession> LogIn(bool offlineCapable = false)
+    private async Task<RuntimeSession> LogIn(bool offlineCapable = false, string address = null)
     {
         var context = new FlowClientContext(new WebChannelProvider(), workflowStorage, new InMemoryStorage(), new NullIconStorage(),
             new ReflectionFormatter([typeof(FlowWorkflow).Assembly]), new JsonDotNetWriter(), new ReflectionTypeResolver(), "en", "device-1", "tests",
             SharedClientType.Web, SharedClientSize.Large, offlineCapable, FlowEngineTypeConverters.DefaultResolver, connectivity, null, EncryptExternalCredential.NotEnforced);
-        var contact = (await new FlowClient(server.Address, context).MakeContact(true)).Result;
+        var contact = (await new FlowClient(address ?? server.Address, context).MakeContact(true)).Result;
         return new RuntimeSession(await contact.StartSession("anna", "secret", []));
     }
 
@@ -122,6 +129,41 @@ public class RuntimeTests(WorkflowServerFixture server) : IClassFixture<Workflow
 
         Assert.Contains(server.State.Executions, e => e.ProcessIdentity == job.ProcessIdentity);
         Assert.False(runtime.HasQueueErrors());
+    }
+
+    [Fact]
+    public async Task MakesASeedOfEachRowTheSeedWorkflowComputes()
+    {
+        foreach (var identity in server.Seeded)
+        {
+            var workflow = FlowWorkflow.Create(identity, Guid.NewGuid(), [new Lane(LaneMode.OnlineOnly)]);
+            workflow.AddEntryPoint(new UserEntryPoint(workflow)).Connection = new Connection(new EndStep(workflow, [], Guid.Empty, Guid.Empty, null));
+            var seed = FlowWorkflow.Create(Guid.NewGuid(), Guid.NewGuid(), [new Lane(LaneMode.Machine)]);
+            var assign = new AssignmentStep(seed, new Assignment("seeds", new TemplateString("{Split('tea,cake,pie', ',') where value != 'cake'}")));
+            seed.AddEntryPoint(new UserEntryPoint(seed)).Connection = new Connection(assign);
+            assign.Connection = new Connection(new EndStep(seed, ["seeds"], Guid.Empty, Guid.Empty, null));
+            // The second one reads a suitcase this device does not have.
+            if (identity == server.Seeded[1]) seed.DefaultLane.AddOfflineDataset(new OfflineDataset("stock", Guid.NewGuid()));
+            workflow.EmbedWorkflow(seed);
+            await Publish(workflow);
+        }
+        var runtime = await LogIn();
+
+        await runtime.ReloadMenusAndExecutions(new TimeMeasurement());
+
+        var seeds = runtime.Menus.AllInboxes.SelectMany(i => i.ResumableWorkflows).OfType<ResumableSeedWorkflow>().ToList();
+        Assert.Equal(["tea", "pie"], seeds.Select(s => s.Key));
+        Assert.All(seeds, s => Assert.Equal(server.Seeded[0], s.WorkflowIdentity));
+    }
+
+    [Fact]
+    public async Task AsksAServerWithoutTheFeatureNoHelpRequests()
+    {
+        await using var older = FlowServerStandIn.Create(["--urls", "http://127.0.0.1:0", "--Users:0:Login=anna", "--Users:0:Password=secret", "--Features="]);
+        await older.StartAsync();
+        var runtime = await LogIn(address: older.Urls.First());
+
+        Assert.Null(await Record.ExceptionAsync(() => runtime.ReloadMenusAndExecutions(new TimeMeasurement())));
     }
 
     [Fact]

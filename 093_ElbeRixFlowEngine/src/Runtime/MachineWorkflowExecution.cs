@@ -37,7 +37,7 @@ namespace ElbeRix.Flow.Engine.Runtime
 
             // With a parameterless user entry point, its declared start parameters are added as
             // empty trinkets so the start has values for names the caller did not supply.
-            if (workflow.EntryPoints.OfType<UserEntryPoint>().FirstOrDefault() is { AllowParameterlessStart: true } startProcedure)
+            if (workflow.EntryPoints.OfType<UserEntryPoint>().FirstOrDefault() is { AllowParameterlessStart: true, StartParameters: not null } startProcedure)
             {
                 input = new ChainedTrinketSpace(input, await startProcedure.StartParameters.ToEmptyTrinkets());
             }

@@ -89,6 +89,11 @@ namespace ElbeRix.Flow.Communication.DC
         public string AzureTenant { get; set; }
 
         public bool AzureIncludeDomain { get; set; }
+
+        /// <summary>
+        /// The server's feature flags, comma separated.
+        /// </summary>
+        public string Features { get; set; }
         public SharedUltimateOpenIdConfiguration OpenIdConfiguration { get; set; }
     }
 }
