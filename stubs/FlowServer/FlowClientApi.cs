@@ -3,6 +3,8 @@ using System.Collections.Concurrent;
 using ElbeRix.Coding.FeatureFlags;
 using ElbeRix.Flow.Communication;
 using ElbeRix.Flow.Communication.DC;
+using ElbeRix.Flow.Communication.DC.Extensions;
+using Elberix.Flow.Client.Portal2.Server.Communication.Portal;
 using ElbeRix.Flow.Communication.Failures;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Model.Variables;
@@ -134,6 +136,26 @@ public partial class FlowServerState
             }
         ];
     }
+
+    /// <summary>
+    /// The workflows a served menu holds: the published ones.
+    /// </summary>
+    private HashSet<Guid> PublishedWorkflows() =>
+        Menus().SelectMany(m => m.RootItems).Where(i => i.WorkflowHeaderOrNull != null).Select(i => i.WorkflowHeaderOrNull.Identity).ToHashSet();
+
+    /// <summary>
+    /// The served menus as workflow tree items (the portal's menus filter), each holding its workflows.
+    /// </summary>
+    private IEnumerable<WorkflowTreeItem> MenuItems(string language) => Menus().Select(m => new WorkflowTreeItem
+    {
+        Id = m.Identifier.ToString(),
+        Name = m.Title.LanguageOrFirstOrEmptyValue(language),
+        IsMenu = true,
+        Children = m.RootItems.Select(i => i.WorkflowHeaderOrNull).Where(h => h != null).Select(h => new WorkflowTreeItem
+        {
+            Id = h.Identity.ToString(), Name = h.Title.LanguageOrFirstOrEmptyValue(language), IsMachineWorkflow = h.StartsInMachineLane, IsPublished = true, Children = new()
+        }).ToList()
+    });
 
     private object SerializedWorkflow(Guid version) => Workflows().FirstOrDefault(w => w.Workflow.Version == version) is { Text: not null } found
         ? Ok(new PackedContent(found.Text))

@@ -11,7 +11,8 @@
 // (--Connectors:N:Name/ServerType/Password/ConnectionString) and the Portal2 address last reported.
 // For the Flow clients (FlowClientApi.cs): one menu of the workflows in --WorkflowFolder (default
 // Workflows in the content root; *.json files, each a Workflow saved with 093's FlowEngineTypeConverters
-// and 002's JsonDotNetWriter, read on every call), GetSerializedWorkflow, GetLatestVersion and
+// and 002's JsonDotNetWriter, read on every call; a seed inbox for each workflow --SeedKeyNames:{identity}
+// gives a key column), GetSerializedWorkflow, GetLatestVersion and
 // /Download/Workflow/{version} (the file led by '@', for a "sid" cookie holding an open sitting's
 // session or sitting key), StartProcess, HandoverExecution (executions kept as sent, listed by GetAvailableExecutions until
 // FinishHandoverExecution), start/end events and log points kept as posted, and treasures stored as
@@ -21,6 +22,7 @@
 // its output variable, filtered, sorted and paged by the request's query settings. OpenID log-in reads
 // the user from the id token's claims without checking its signature (there is no identity provider
 // here). "CancelExecution" is this stand-in's own name (ApiMethods has none for cancelling a job).
+// GetServerInfo reports the stand-in's build version and --Features (default ErrorHandlingOfflineTransactions).
 // Start: dotnet run --project stubs/FlowServer -- --urls http://127.0.0.1:5090 [--WorkflowFolder <folder>]
 // The runtime client downloads workflows over https from its server's host: for it serve https with a
 // certificate its machine trusts and give it that address, e.g. --urls https://127.0.0.1:5091
@@ -379,12 +381,13 @@ public partial class FlowServerState
             Id = w.Id.ToString(),
             Name = w.Definition.Name,
             IsMachineWorkflow = w.Definition.WorkflowType == ServerObjectType.Machine,
-            IsPublished = true,
+            IsPublished = PublishedWorkflows().Contains(w.Id),
             IsDataSourceWorkflow = w.Definition.WorkflowTemplate == SharedPortalWorkflowTemplate.DataSource,
             IsDataSourceWithPagingAndFilteringWorkflow = w.Definition.WorkflowTemplate == SharedPortalWorkflowTemplate.DataSourceWithPagingAndFiltering,
             WorkflowHeader = Header(w),
             Children = new()
         })
+        .Concat(request.Menu ? MenuItems(request.Language) : [])
         .ToList();
 
     private static SharedWorkflowHeader Header(PortalWorkflow w) => new()
