@@ -68,8 +68,9 @@ public partial class FlowServerState
 
     private bool HasFeature(FlowFeature feature) => FeatureSet.FromString(Features).HasFeature(feature);
 
-    private static object Refuse(FlowServerFailureReason reason, string text) =>
-        new FlowServerResponse<object>(new FlowServerFailure { Reason = reason, DetailText = text, IsUserError = true });
+    // The arguments fill the client's text for the reason (AccessDenied: the user).
+    private static object Refuse(FlowServerFailureReason reason, string text, params string[] arguments) =>
+        new FlowServerResponse<object>(new FlowServerFailure { Reason = reason, DetailText = text, IsUserError = true, Arguments = arguments.Length > 0 ? [.. arguments] : null });
 
     /// <summary>
     /// The folder's workflows, read with the engine's type converters, oldest file first.
@@ -219,7 +220,7 @@ public partial class FlowServerState
     {
         if (finished == null || !executions.TryGetValue(finished.HandoverIdentity, out var execution) || execution.Login != sitting.Login)
         {
-            return Refuse(FlowServerFailureReason.AccessDenied, $"No handover '{finished?.HandoverIdentity}' for {sitting.Login}.");
+            return Refuse(FlowServerFailureReason.AccessDenied, $"No handover '{finished?.HandoverIdentity}' for {sitting.Login}.", sitting.Login);
         }
         execution.Finished = finished.Finished;
         return Ok(string.Empty);

@@ -231,8 +231,9 @@ public partial class FlowServerState
     /// Typed as object, so that "cond ? Ok(x) : Fail(...)" stays a plain object and is not wrapped
     /// by FlowServerResponse's implicit conversion from a result.
     /// </summary>
-    private static object Fail(FlowServerFailureReason reason, string text) =>
-        new FlowServerResponse<object>(new FlowServerFailure { Reason = reason, DetailText = text, IsUserError = true });
+    // The arguments fill the client's text for the reason (AccessDenied: the user).
+    private static object Fail(FlowServerFailureReason reason, string text, params string[] arguments) =>
+        new FlowServerResponse<object>(new FlowServerFailure { Reason = reason, DetailText = text, IsUserError = true, Arguments = arguments.Length > 0 ? [.. arguments] : null });
 
     /// <summary>
     /// Reads a Guid in its 36-character form or in the 22-character short form the clients send.
@@ -267,7 +268,7 @@ public partial class FlowServerState
     private object WithJob(FlowCall call, Func<Job, object> then) => WithSitting(call, sitting =>
         jobs.TryGetValue(ParseGuid(call["EXECUTION_ID"]), out var job) && job.Login == sitting.Login
             ? then(job)
-            : Fail(FlowServerFailureReason.AccessDenied, $"No execution '{call["EXECUTION_ID"]}' for {sitting.Login}."));
+            : Fail(FlowServerFailureReason.AccessDenied, $"No execution '{call["EXECUTION_ID"]}' for {sitting.Login}.", sitting.Login));
 
     private object LogIn(FlowCall call)
     {
