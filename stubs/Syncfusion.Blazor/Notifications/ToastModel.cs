@@ -1,0 +1,22 @@
+// Stand-in for Syncfusion Blazor's toast message (see SyncfusionBlazor.cs): what SfToast.ShowAsync
+// shows, where, and for how many milliseconds.
+namespace Syncfusion.Blazor.Notifications;
+
+public class ToastModel
+{
+    public string Title { get; set; }
+
+    public string Content { get; set; }
+
+    public ToastPosition Position { get; set; }
+
+    public int Timeout { get; set; } = 5000;
+}
+
+/// <summary>X is Left, Center or Right; Y is Top or Bottom.</summary>
+public class ToastPosition
+{
+    public string X { get; set; }
+
+    public string Y { get; set; }
+}
