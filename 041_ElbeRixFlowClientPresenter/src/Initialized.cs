@@ -8,6 +8,14 @@ namespace ElbeRix.Flow.Client.Presenter
     {
       return new Initialized<T>(item, isValid);
     }
+
+    /// <summary>
+    /// Posts run on the UI thread through the runner.
+    /// </summary>
+    public static IIndirect<T> Of<T>(T item, Func<bool> isValid, ElbeRix.Flow.Client.Presenter.Shared.IUIThreadRunner runner)
+    {
+      return new Initialized<T>(item, isValid, runner);
+    }
   }
 
   public class Initialized<T> : IIndirect<T>
@@ -17,6 +25,13 @@ namespace ElbeRix.Flow.Client.Presenter
       this.Item = item;
       this.IsValid = isValid;
     }
+
+    public Initialized(T item, Func<bool> isValid, ElbeRix.Flow.Client.Presenter.Shared.IUIThreadRunner runner) : this(item, isValid)
+    {
+      this.Runner = runner;
+    }
+
+    private ElbeRix.Flow.Client.Presenter.Shared.IUIThreadRunner Runner { get; }
 
     private T Item { get; }
 
@@ -33,6 +48,11 @@ namespace ElbeRix.Flow.Client.Presenter
     public void Post(Action<T> action)
     {
       // Posts made after the state turns invalid are dropped silently.
+      if ( this.Runner != null )
+      {
+        this.Runner.Run(() => { if ( this.IsValid.Invoke() ) action.Invoke(this.Item); });
+        return;
+      }
       if ( this.IsValid.Invoke() )
         action.Invoke(this.Item);
     }

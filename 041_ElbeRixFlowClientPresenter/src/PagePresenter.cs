@@ -4,7 +4,7 @@ namespace ElbeRix.Flow.Client.Presenter
   using System.Collections.Generic;
   using System.Threading.Tasks;
 
-  public abstract class PagePresenter<TView> : IPagePresenter<TView>
+  public abstract partial class PagePresenter<TView> : IPagePresenter<TView>
   {
     private readonly List<TaskCompletionSource<bool>> _tasks = new List<TaskCompletionSource<bool>>();
 
@@ -44,14 +44,17 @@ namespace ElbeRix.Flow.Client.Presenter
 
       // Each Enrol gets a fresh state, so an Unenroller from an earlier Enrol cannot invalidate
       // this view.
-      this.View = Initialized.Of(view, () => state.IsEnrolled);
+      this.View = _uiThreadRunner == null
+        ? Initialized.Of(view, () => state.IsEnrolled)
+        : Initialized.Of(view, () => state.IsEnrolled, _uiThreadRunner);
 
       // call all listeners and remove them
       this._tasks.ForEach(t => t.TrySetResult(this.View.IsInitialized()));
       // Cleared so a later Enrol does not touch sources that are already completed.
       this._tasks.Clear();
+      this.OnViewEnrolled();
 
-      return new Unenroller(state);
+      return new Unenroller(state, _ => this.OnViewUnenrolled());
     }
   }
 }

@@ -13,6 +13,13 @@ namespace ElbeRix.Flow.Client.Presenter
       this.State = state;
     }
 
+    internal Unenroller(EnrolmentState state, Action<EnrolmentState> onUnenrolled) : this(state)
+    {
+      this.OnUnenrolled = onUnenrolled;
+    }
+
+    private Action<EnrolmentState> OnUnenrolled { get; }
+
     private EnrolmentState State { get; }
 
     /// <summary>
@@ -22,6 +29,7 @@ namespace ElbeRix.Flow.Client.Presenter
     {
       // This is permanent: the state never returns to enrolled, and posts to that view stop
       // running.
+      this.OnUnenrolled?.Invoke(this.State);
       this.State.BecomeUnenrolled();
     }
   }

@@ -17,6 +17,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution
 
         public IPresenterAction OnInitialize { get; }
         public IPresenterAction OnRefresh { get; }
+        IStartableCommand IWorkflowStepPresenter.OnRefresh => new ActionStartableCommand(OnRefresh.Start);
         public IPresenterAction OnMoveBack { get; }
         public IPresenterAction OnMoveForward { get; }
         public IPresenterAction OnMoveNext { get; }

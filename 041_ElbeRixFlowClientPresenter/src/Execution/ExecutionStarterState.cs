@@ -23,6 +23,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution
         }
 
         private ExecutionStarterView? _starterView;
+        ExecutionStarterView IExecutionStarterState.GetStarter() => _starterView ?? default;
         public ExecutionStarterView? GetStarter()
         {
             return _starterView;

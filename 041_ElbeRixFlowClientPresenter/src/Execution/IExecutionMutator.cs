@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared.ErrorHandling;
 using ElbeRix.Framework.Util;
 

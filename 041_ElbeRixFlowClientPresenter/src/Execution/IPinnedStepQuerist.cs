@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.Data.Entry;
 using ElbeRix.Flow.Client.Presenter.Values;
 
 namespace ElbeRix.Flow.Client.Presenter.Execution

@@ -18,11 +18,11 @@ namespace ElbeRix.Flow.Client.Presenter.Execution
             _postAction = postAction;
         }
 
-        public void ControlCompleted(IControlPresenter presenter, ControlCompletionKind kind = ControlCompletionKind.Committed)
+        public void ControlCompleted(IControlPresenter presenter)
         {
             _preAction();
             // If the wrapped listener throws, postAction is not run.
-            _listener.ControlCompleted(presenter, kind);
+            _listener.ControlCompleted(presenter);
             _postAction();
         }
     }

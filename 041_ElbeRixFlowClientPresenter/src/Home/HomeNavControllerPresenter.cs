@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using ElbeRix.Flow.Client.Presenter.DeepLink;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ExternalApp;
-using ElbeRix.Flow.Client.Presenter.Execution.Mutations;
 using ElbeRix.Flow.Client.Presenter.Scanner;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Values;

@@ -1,3 +1,4 @@
+using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter.Shared;
 
 namespace ElbeRix.Flow.Client.Presenter.MyData;

@@ -35,3 +35,16 @@ namespace ElbeRix.Flow.Client.Presenter.Preferences
         TInt MachineStepConnectionTimeout { get; }
     }
 }
+
+namespace ElbeRix.Flow.Client.Presenter.Preferences
+{
+    /// <summary>
+    /// Preferences with their plain value types.
+    /// </summary>
+    public interface IPreferences : IPreferences<string, bool, int>;
+
+    /// <summary>
+    /// One type for every preference.
+    /// </summary>
+    public interface IPreferences<out T> : IPreferences<T, T, T>;
+}

@@ -1,6 +1,5 @@
 namespace ElbeRix.Flow.Client.Presenter.Preferences
 {
-	using ElbeRix.Flow.Client.Interfaces;
 
 	public class PreferenceWriter : IPreferenceWriter
 	{

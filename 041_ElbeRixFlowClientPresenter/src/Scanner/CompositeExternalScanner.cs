@@ -27,7 +27,7 @@ public class CompositeExternalScanner : IExternalScanner
     public bool HasSettings => _primaryExternalScanner.HasSettings;
 
     public void EditSettings(object context) => _primaryExternalScanner.EditSettings(context);
-    public ScannerSettingsUpdateResult SetSettings(ScannerSettings settings) => _primaryExternalScanner.SetSettings(settings);
+    public ScannerSettingsUpdateResult SetSettings(ScannerPreferences settings) => _primaryExternalScanner.SetSettings(settings);
 
     public void RegisterScannerReceiver(IExternalScannerReceiver receiver) => _primaryExternalScanner.RegisterScannerReceiver(receiver); 
     public void UnregisterScannerReceiver(IExternalScannerReceiver receiver) => _primaryExternalScanner.UnregisterScannerReceiver(receiver); 

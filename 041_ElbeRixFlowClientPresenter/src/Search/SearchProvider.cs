@@ -1,7 +1,5 @@
 using Client.Glossary;
-using ElbeRix.Flow.Client.Presenter.Applications;
 using ElbeRix.Flow.Client.Presenter.Home.Inboxes;
-using ElbeRix.Flow.Client.Presenter.Launch;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,7 @@ namespace ElbeRix.Flow.Client.Presenter.Shared
     /// <summary>
     /// Relative date labels.
     /// </summary>
-    public interface IDateTimeStrings
+    public interface IDateTimeStrings : IStrings
     {
         string Today { get; }
         string Yesterday { get; }

@@ -3,11 +3,6 @@ using System.Collections.Generic;
 
 namespace ElbeRix.Flow.Client.Presenter.Shared
 {
-    public interface IObservableLoadMask : ILoadMask
-    {
-        void Subscribe(Action<bool> action);
-    }
-
     public class ObservableLoadMask : IObservableLoadMask
     {
         /// <summary>

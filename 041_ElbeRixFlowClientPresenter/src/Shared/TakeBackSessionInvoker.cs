@@ -5,11 +5,6 @@ using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Client.Presenter.Shared
 {
-    public interface ITakeBackSessionInvoker
-    {
-        IUICommand OnTakeBackSession { get; }
-    }
-
     public class TakeBackSessionInvoker : ITakeBackSessionInvoker
     {
         private readonly IAppSource _appSource;

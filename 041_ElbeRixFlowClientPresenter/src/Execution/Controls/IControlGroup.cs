@@ -1,4 +1,3 @@
-using ElbeRix.Flow.Client.Presenter.Shared.Curation;
 using System.Collections.Generic;
 
 namespace ElbeRix.Flow.Client.Presenter.Execution.Controls

@@ -1,4 +1,3 @@
-using ElbeRix.Flow.Client.Presenter.Code;
 
 namespace ElbeRix.Flow.Client.Presenter.Execution.Diagnostic;
 

@@ -1,5 +1,4 @@
 using System;
-using ElbeRix.Flow.Client.Presenter.Shared.Strings;
 
 namespace ElbeRix.Flow.Client.Presenter.Execution.Diagnostic;
 

@@ -1,3 +1,4 @@
+using ElbeRix.Flow.Client.Presenter.Preferences;
 using ElbeRix.Flow.Client.Presenter.Settings;
 using ElbeRix.Framework.Util;
 

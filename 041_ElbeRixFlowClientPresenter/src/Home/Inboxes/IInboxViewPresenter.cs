@@ -6,7 +6,7 @@ namespace ElbeRix.Flow.Client.Presenter.Home.Inboxes;
 /// <summary>
 /// Actions of the inbox screen.
 /// </summary>
-public interface IInboxViewPresenter : IPagePresenter<IInboxView>, IViewPresenter<IInboxView>
+public partial interface IInboxViewPresenter : IPagePresenter<IInboxView>, IViewPresenter<IInboxView>
 {
     IPresenterAction OnInitialize { get; }
     /// <summary>

@@ -10,20 +10,12 @@ using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Client.Presenter.Home.Inboxes;
 
-public interface IInboxViewPresenter : IPresenter,
+/// <summary>
+/// The inbox screen's actions stand in IInboxViewPresenter.cs; this part adds its listener role.
+/// </summary>
+public partial interface IInboxViewPresenter : IPresenter,
 	IDiagnosticConnectionStopListener
 {
-	IPresenterAction OnInitialize { get; }
-	
-	IPresenterAction<InboxTask> OnStartItem { get; }
-	
-	IPresenterAction<bool> OnStarted { get; }
-	
-	IPresenterAction OnReload { get; }
-	
-	IPresenterAction<InboxViewState> OnChangeViewState { get; }
-	
-	IPresenterAction OnQuit { get; }
 }
 
 public record InboxTransition(

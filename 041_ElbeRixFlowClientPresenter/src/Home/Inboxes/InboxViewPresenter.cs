@@ -6,7 +6,6 @@ using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared.ErrorHandling.Launch;
 using ElbeRix.Flow.Client.Presenter.Shared.PresenterActions;
 using ElbeRix.Flow.Client.Presenter.Settings;
-using ElbeRix.Flow.Strings.Presenter;
 using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Client.Presenter.Home.Inboxes;

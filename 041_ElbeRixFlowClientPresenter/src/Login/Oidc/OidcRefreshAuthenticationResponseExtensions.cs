@@ -1,5 +1,4 @@
 using ElbeRix.Framework.Util;
-using ElbeRix.Framework.Util.Collection;
 
 namespace ElbeRix.Flow.Client.Presenter.Login.Oidc;
 

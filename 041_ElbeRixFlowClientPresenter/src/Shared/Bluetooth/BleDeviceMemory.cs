@@ -24,7 +24,7 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.Bluetooth
         }
 
 
-        public IMaybe<(string deviceName, DeviceId deviceId)> GetPreviousDevice(ServiceId serviceId, CharacteristicId characteristicId)
+        public IMaybe<(string DeviceName, DeviceId DeviceId)> GetPreviousDevice(ServiceId serviceId, CharacteristicId characteristicId)
         {
             var data = ReadFromStore();
             var deviceRecord = data.FirstOrNone(d => IsUserDeviceMatch(d, (Guid)serviceId, (Guid)characteristicId));

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using ElbeRix.Flow.Client.Presenter.Views;
 
 namespace ElbeRix.Flow.Client.Presenter.Shared.Typography
 {

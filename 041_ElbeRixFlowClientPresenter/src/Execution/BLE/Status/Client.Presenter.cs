@@ -272,7 +272,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.Blurbs {
 			View.Post(v => _runner.Run(() => v.Update(blurbs.ToList())));
 		}
 
-		private async System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.Blurbs.CalendarBlurb>> CreateBlurbs()
+		private async System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.CalendarBlurb>> CreateBlurbs()
 		{
 			var count = await _querist.NumberOfBlurbs();
 			// Blurbs are built for indices 0 to count-1. A count of zero gives an empty list, and
@@ -315,17 +315,17 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker {
 		/// not removed. GridValueChanged updates the selected day's entry in place, so the other
 		/// cached days are kept and not recomputed.
 		/// </summary>
-		private readonly System.Collections.Concurrent.ConcurrentDictionary<ElbeRix.Flow.Client.Presenter.Shared.YearMonth, MonthOverview> _cachedMonths = new System.Collections.Concurrent.ConcurrentDictionary<ElbeRix.Flow.Client.Presenter.Shared.YearMonth, MonthOverview>();
+		private readonly System.Collections.Concurrent.ConcurrentDictionary<ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.YearMonth, MonthOverview> _cachedMonths = new System.Collections.Concurrent.ConcurrentDictionary<ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.YearMonth, MonthOverview>();
 
 		public ElbeRix.Flow.Client.Presenter.Shared.IUICommand OnStarted
 		{
 			get;
 		}
-		public ElbeRix.Flow.Client.Presenter.Shared.IStartableCommand<ElbeRix.Flow.Client.Presenter.Shared.Day> OnChangeDate
+		public ElbeRix.Flow.Client.Presenter.Shared.IStartableCommand<ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.Day> OnChangeDate
 		{
 			get;
 		}
-		public ElbeRix.Flow.Client.Presenter.Shared.IUICommand<ElbeRix.Flow.Client.Presenter.Shared.YearMonth> OnChangeMonth
+		public ElbeRix.Flow.Client.Presenter.Shared.IUICommand<ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.YearMonth> OnChangeMonth
 		{
 			get;
 		}
@@ -358,7 +358,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker {
 			View.Post(v => v.Started(overview, months, selectedDay.DayOfMonth));
 		}
 
-		private async System.Threading.Tasks.Task ChangeDate(ElbeRix.Flow.Client.Presenter.Shared.Day day)
+		private async System.Threading.Tasks.Task ChangeDate(ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.Day day)
 		{
 			// Picking the day that is already selected does nothing. This skips the mutator and
 			// the update action, and with them the reload they trigger.
@@ -370,7 +370,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker {
 			await _updateDateAction();
 		}
 
-		private async System.Threading.Tasks.Task ChangeMonth(ElbeRix.Flow.Client.Presenter.Shared.YearMonth month)
+		private async System.Threading.Tasks.Task ChangeMonth(ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.YearMonth month)
 		{
 			var months = await GetOrCreateMonths(month.Year, month.Month);
 			var overview = await GetOrCreateMonthOverview(month);
@@ -394,7 +394,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker {
 			await blurbRefresher.Publish();
 		}
 
-		private async System.Threading.Tasks.Task<ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker.CalendarDayStyle> CreateDayStyle(ElbeRix.Flow.Client.Presenter.Shared.Day day)
+		private async System.Threading.Tasks.Task<ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.CalendarDayStyle> CreateDayStyle(ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.Day day)
 		{
 			var asteriskStyle = await _querist.AsteriskStyleForDay(day);
 			var styleCode = await _querist.StyleCodeForDay(day);
@@ -405,7 +405,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker {
 			return new CalendarDayStyle(asteriskStyle, styleCode, blocked || !_querist.IsDayInRange(day));
 		}
 
-		private async System.Threading.Tasks.Task<ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker.MonthOverview> GetOrCreateMonthOverview(ElbeRix.Flow.Client.Presenter.Shared.YearMonth month)
+		private async System.Threading.Tasks.Task<ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker.MonthOverview> GetOrCreateMonthOverview(ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.YearMonth month)
 		{
 			return await ElbeRix.Framework.Util.DictionaryExtensions.GetOrAddAsyncConcurrent<YearMonth, MonthOverview>(_cachedMonths, month, async yearMonth =>
 			{
@@ -418,7 +418,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker {
 			});
 		}
 
-		private static System.Collections.Generic.IEnumerable<ElbeRix.Flow.Client.Presenter.Shared.Day> AllDays(int year, int month)
+		private static System.Collections.Generic.IEnumerable<ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.Day> AllDays(int year, int month)
 		{
 			// The first date whose month differs ends the sequence. For February 2024 this gives
 			// 29 days and for April it gives 30, so the cached lists always match the real month
@@ -451,7 +451,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker {
 			return ElbeRix.Framework.Util.EnumerableExtensions.SelectAsync<YearMonth, MonthOverview>(yearMonths, GetOrCreateMonthOverview);
 		}
 
-		private static ElbeRix.Flow.Client.Presenter.Shared.YearMonth GetOffsetMonth(int year, int month, int offset)
+		private static ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.YearMonth GetOffsetMonth(int year, int month, int offset)
 		{
 			var date = new System.DateTime(year, month, 1).AddMonths(offset);
 			return new YearMonth(date.Year, date.Month);
@@ -474,7 +474,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker {
 		}
 	}
 	public class  MonthOverview {
-		private System.Collections.Generic.IReadOnlyList<ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker.CalendarDayStyle> _styles;
+		private System.Collections.Generic.IReadOnlyList<ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.CalendarDayStyle> _styles;
 		private System.Collections.Generic.IReadOnlyList<bool> _daysHaveRows;
 
 		public int Year
@@ -486,7 +486,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker {
 			get;
 		}
 
-		public MonthOverview(int year, int month, System.Collections.Generic.IReadOnlyList<ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker.CalendarDayStyle> styles, System.Collections.Generic.IReadOnlyList<bool> daysHaveRows)
+		public MonthOverview(int year, int month, System.Collections.Generic.IReadOnlyList<ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.CalendarDayStyle> styles, System.Collections.Generic.IReadOnlyList<bool> daysHaveRows)
 		{
 			Year = year;
 			Month = month;
@@ -499,12 +499,12 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker {
 			return date.Year == Year && date.Month == Month;
 		}
 
-		public ElbeRix.Flow.Client.Presenter.Shared.Day GetDay(int dayOfMonth)
+		public ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.Day GetDay(int dayOfMonth)
 		{
 			return new Day(Year, Month, dayOfMonth);
 		}
 
-		public ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker.CalendarDayStyle StyleForDay(int dayOfMonth)
+		public ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.CalendarDayStyle StyleForDay(int dayOfMonth)
 		{
 			// dayOfMonth is 1-based and the list is 0-based, so this must be between 1 and the
 			// number of days in the month. Any other value throws from the list indexer.
@@ -521,7 +521,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker {
 		/// the field is reassigned. day must belong to this month, because only its DayOfMonth is
 		/// used to place the entry.
 		/// </summary>
-		public void Update(ElbeRix.Flow.Client.Presenter.Shared.Day day, ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker.CalendarDayStyle dayStyle, bool hasRowsForDay)
+		public void Update(ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.Day day, ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.CalendarDayStyle dayStyle, bool hasRowsForDay)
 		{
 			_styles = ElbeRix.Framework.Extensions.ListExtensions.ReplacingRange<CalendarDayStyle>(_styles, day.DayOfMonth - 1, 1, ElbeRix.Framework.Util.Monads.Yield<CalendarDayStyle>(dayStyle));
 			_daysHaveRows = ElbeRix.Framework.Extensions.ListExtensions.ReplacingRange<bool>(_daysHaveRows, day.DayOfMonth - 1, 1, ElbeRix.Framework.Util.Monads.Yield<bool>(hasRowsForDay));

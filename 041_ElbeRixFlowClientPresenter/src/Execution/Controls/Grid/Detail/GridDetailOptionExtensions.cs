@@ -1,4 +1,5 @@
 using System;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail.Adapter;
 
 namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail
 {

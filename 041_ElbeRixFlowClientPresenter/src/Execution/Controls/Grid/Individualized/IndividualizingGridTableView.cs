@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
-using ElbeRix.Flow.Client.Presenter.Util;
 using ElbeRix.Flow.Client.Presenter.Values;
 using ElbeRix.Framework.Util;
 

@@ -1,0 +1,6 @@
+namespace ElbeRix.Flow.Client.Presenter.Execution.Controls;
+
+public interface IGenericNoDataIndicatorPresenter : IControlPresenter<IGenericNoDataIndicatorView>
+{
+
+}

@@ -1,0 +1,11 @@
+using ElbeRix.Flow.Client.Presenter.Values;
+
+namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.SubTask.InlineHeader;
+
+public interface ISubTaskInlineHeaderQuerist
+{
+    string Icon();
+    ColorCode ThemeColorCode();
+    string Title();
+    IReadOnlyCollection<string> Pills();
+}

@@ -1,0 +1,7 @@
+using ElbeRix.Flow.Client.Presenter.Shared;
+namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.TimePicker;
+
+public interface ITimePickerStrings : IStrings
+{
+
+}

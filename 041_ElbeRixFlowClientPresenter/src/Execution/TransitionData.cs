@@ -1,0 +1,8 @@
+namespace ElbeRix.Flow.Client.Presenter.Execution;
+
+/// <summary>
+/// Marks that the workflow passed a transition between two steps.
+/// </summary>
+public class TransitionData
+{
+}

@@ -1,0 +1,7 @@
+namespace ElbeRix.Flow.Client.Presenter.Home;
+
+public enum HomeViewMenuItemType
+{
+    Workflow,
+    Inbox
+}

@@ -1,0 +1,8 @@
+using ElbeRix.Flow.Client.Presenter.Shared;
+namespace ElbeRix.Flow.Client.Presenter.Home;
+
+public interface IHomeViewStrings : IStrings
+{
+    string PreferencesUpdated { get; }
+    string PreferenceUpdateFailed { get; }
+}

@@ -1,0 +1,6 @@
+namespace ElbeRix.Flow.Client.Presenter.Home.Inboxes;
+
+public interface ITaskCalendarInfo
+{
+
+}

@@ -1,0 +1,13 @@
+namespace ElbeRix.Flow.Client.Presenter.Home.Inboxes;
+
+/// <summary>
+/// Order in which the inbox lists its tasks.
+/// </summary>
+public enum InboxSortMode
+{
+    None,
+    DateAscending,
+    DateDescending,
+    Starred,
+    Important
+}

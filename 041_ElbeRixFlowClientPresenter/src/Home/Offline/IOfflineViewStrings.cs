@@ -1,0 +1,8 @@
+using ElbeRix.Flow.Client.Presenter.Shared;
+namespace ElbeRix.Flow.Client.Presenter.Home.Offline;
+
+public interface IOfflineViewStrings : IStrings
+{
+    string CouldNotDownload { get; }
+    string Downloading { get; }
+}

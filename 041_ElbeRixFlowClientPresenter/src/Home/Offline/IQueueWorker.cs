@@ -1,0 +1,6 @@
+namespace ElbeRix.Flow.Client.Presenter.Home.Offline;
+
+public interface IQueueWorker
+{
+    Task Run(IQueueWorkerDelegate workerDelegate);
+}

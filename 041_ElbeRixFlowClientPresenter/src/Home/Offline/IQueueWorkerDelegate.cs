@@ -1,0 +1,7 @@
+namespace ElbeRix.Flow.Client.Presenter.Home.Offline;
+
+public interface IQueueWorkerDelegate
+{
+    void Run();
+    void Subscribe(Action<QueueStatusUpdateMessage> action);
+}

@@ -1,0 +1,32 @@
+namespace ElbeRix.Flow.Client.Presenter.Home.Offline;
+
+public enum OfflineAttentionType
+{
+    Warning,
+    ErrorAttention
+}
+
+public enum OfflineDataStatus
+{
+    Ok,
+    RequiresAttention
+}
+
+public enum SuitcaseStatus
+{
+    NotDownloaded,
+    Downloaded,
+    UpToDate,
+    OldData,
+    DownloadFailed
+}
+
+public enum TransactionStatus
+{
+    Pending,
+    Running,
+    Sending,
+    Sent,
+    Completed,
+    Error
+}

@@ -1,0 +1,6 @@
+namespace ElbeRix.Flow.Client.Presenter.Scanner;
+
+public interface IScannerIntention
+{
+
+}
