@@ -6,6 +6,10 @@ namespace ElbeRix.Flow.Client.Presenter
     public enum InitializationMode
     {
         EnteringView,
-        RecreatingView
+        RecreatingView,
+        Initialize,
+        InitializationMandatory,
+        Normal,
+        RegularStart
     }
 }

@@ -12,6 +12,11 @@ public abstract partial class PagePresenter<TView>
     private readonly IUIThreadRunner _uiThreadRunner;
     private readonly PresenterActionFactory _presenterActionFactory;
 
+    protected PagePresenter(IUIThreadRunner uiThreadRunner) : this()
+    {
+        _uiThreadRunner = uiThreadRunner;
+    }
+
     protected PagePresenter(IUIThreadRunner uiThreadRunner, PresenterActionFactory presenterActionFactory) : this()
     {
         _uiThreadRunner = uiThreadRunner;
@@ -38,6 +43,12 @@ public abstract partial class PagePresenter<TView>
 
     protected IPresenterAction<T1, T2> CreateAction<T1, T2>(Action<T1, T2> execute, params IPresenterActionPolicy[] policies) =>
         PresenterActionFactory.Create(execute, policies);
+
+    protected IPresenterAction<T> CreateCoalescingAction<T>(Func<T, Task> execute, params IPresenterActionPolicy[] policies) =>
+        PresenterActionFactory.CreateCoalescing(execute, policies);
+
+    protected IPresenterAction<T> CreateCoalescingAction<T>(Action<T> execute, params IPresenterActionPolicy[] policies) =>
+        PresenterActionFactory.CreateCoalescing(execute, policies);
 
     protected virtual void OnViewEnrolled()
     {

@@ -10,7 +10,9 @@ namespace ElbeRix.Flow.Client.Presenter.Link;
 public enum ApplicationLinkTransitionState
 {
     TransitionToOrganization,
-    TransitionToEnvironment
+    TransitionToEnvironment,
+    TransitionToOrgSelector,
+    MayTransition = TransitionToOrganization
 }
 
 public interface IApplicationLinkService

@@ -6,6 +6,8 @@ namespace ElbeRix.Flow.Client.Presenter.Login
     public enum RunMode
     {
         Regular,
-        ExecuteOnly
+        ExecuteOnly,
+        Diagnostic = 2,
+        Portal = 4
     }
 }

@@ -1,3 +1,4 @@
+using ScanResult = ElbeRix.Flow.Client.Presenter.Scanner.ScanReceiverResult;
 using System;
 using System.Collections.Generic;
 using System.Linq;

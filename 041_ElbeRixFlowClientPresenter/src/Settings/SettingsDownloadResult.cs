@@ -24,7 +24,7 @@ namespace ElbeRix.Flow.Client.Presenter.Settings
         /// </summary>
         public bool Any() =>
             Settings.ToEnumerable().Any(p => p.Value.IsSome())
-            || ScannerSettings.Intermec.Settings.Any()
-            || ScannerSettings.Symbol.Settings.Any();
+            || ScannerSettings.Intermec.Preferences.Any()
+            || ScannerSettings.Symbol.Preferences.Any();
     }
 }

@@ -6,6 +6,7 @@ namespace ElbeRix.Flow.Client.Presenter.Shared
     public enum CommandResult
     {
         Error,
-        Success
+        Success,
+        Fail = Error
     }
 }

@@ -91,8 +91,8 @@ namespace ElbeRix.Flow.Client.Presenter.Unconnected
 
             View.Post(
                 view => view.Initialize(
-                    reqCameraScanner: canUseCamera,
-                    reqNfcReader: canUseNfc,
+                    isCameraScannerAvailable: canUseCamera,
+                    isNfcReaderAvailable: canUseNfc,
                     history: _history.GetHistoricalFlowServerConnections().ToList(),
                     externalScanner: _externalScanner,
                     serverAddress: _appConfigurationService.GetServerUrl()
@@ -230,7 +230,7 @@ namespace ElbeRix.Flow.Client.Presenter.Unconnected
                             View.Post(view => view.TransitionToLoginView());
                             _history.RegisterFlowServerConnection(
                                 new HistoricalFlowServerConnection(
-                                    serverAddress: address,
+                                    address: address,
                                     serverName: _appSource.CurrentServerName()
                                 )
                             );

@@ -18,6 +18,14 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Scanning
         /// </summary>
         private DateTime _timeSinceLastChar = DateTime.MinValue;
 
+        /// <summary>
+        /// One character marks both the start and the end of a scan.
+        /// </summary>
+        public TimerPrefixSuffixWedgeScannerListener(Func<DateTime> clock, double maxKeyPeriodInSeconds, char fix)
+            : this(clock, maxKeyPeriodInSeconds, fix, fix)
+        {
+        }
+
         public TimerPrefixSuffixWedgeScannerListener(Func<DateTime> clock, double maxKeyPeriodInSeconds, char startFix, char endFix)
         {
             _clock = clock;

@@ -99,22 +99,26 @@ public class ContextualMenuPresenter : PagePresenter<IContextualMenuView>, ICont
             {
                 case ContextualMenuItemType.Run:
                 case ContextualMenuItemType.Resume:
-                    _homePresenter.OnStartWorkflow.Start(_workflow.Identity);
+                    _homePresenter.OnStartWorkflow.Run(_workflow.Identity);
                     break;
                 case ContextualMenuItemType.Restart:
-                    _homePresenter.OnRestartWorkflow.Start(_workflow.Identity);
+                    _homePresenter.OnRestartWorkflow.Run(_workflow.Identity);
                     break;
                 case ContextualMenuItemType.Stop:
-                    _homePresenter.OnStopWorkflow.Start(_workflow.Identity);
+                    _homePresenter.OnStopWorkflow.Run(_workflow.Identity);
                     break;
             }
 
             return;
         }
 
-        _appId.IfSome(appId => _host.Match(
-            package => type == ContextualMenuItemType.Stop ? package.OnStopApplication.Start(appId) : package.OnRestartApplication.Start(appId),
-            home => Task.CompletedTask,
-            search => type == ContextualMenuItemType.Stop ? search.OnStopApplication.Start(appId) : search.OnRestartApplication.Start(appId)));
+        _appId.IfSome(appId =>
+        {
+            var (stop, restart) = _host.Match(
+                package => (package.OnStopApplication, package.OnRestartApplication),
+                home => (null, null),
+                search => (search.OnStopApplication, search.OnRestartApplication));
+            (type == ContextualMenuItemType.Stop ? stop : restart)?.Start(appId);
+        });
     }
 }

@@ -1,5 +1,6 @@
 using ElbeRix.Flow.Client.Presenter.Preferences;
 using ElbeRix.Flow.Client.Presenter.Shared;
+using ElbeRix.Flow.Client.Presenter.Values;
 using ElbeRix.Framework.Util;
 using System;
 using System.Linq;

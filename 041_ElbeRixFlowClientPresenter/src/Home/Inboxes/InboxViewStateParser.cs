@@ -5,13 +5,13 @@ using System.Globalization;
 
 namespace ElbeRix.Flow.Client.Presenter.Home.Inboxes
 {
-    public class InboxViewStateParser
+    public static class InboxViewStateParser
     {
         /// <summary>
         /// Writes sort mode, search and date in that order; Parse reads them back by position, so
         /// both must change together.
         /// </summary>
-        public string Write(InboxViewState state)
+        public static string Write(InboxViewState state)
         {
             return DelimitedString.Join(
                     state.SortMode.ToString(),
@@ -24,12 +24,12 @@ namespace ElbeRix.Flow.Client.Presenter.Home.Inboxes
         /// Any parse failure, such as an unknown sort mode or too few components, is logged and
         /// yields none.
         /// </summary>
-        public IMaybe<InboxViewState> Read(string data, IExceptionCaughtLogger logger)
+        public static IMaybe<InboxViewState> Read(string data, IExceptionCaughtLogger logger)
         {
             return logger.Try(() => Parse(data));
         }
         
-        private InboxViewState Parse(string data)
+        private static InboxViewState Parse(string data)
         {
             var components = DelimitedString.Split(data);
             var sortMode = (InboxSortMode)Enum.Parse(typeof(InboxSortMode), components[0]);

@@ -1,7 +1,6 @@
 namespace ElbeRix.Flow.Client.Presenter.Home.Offline;
 
-public interface ISuitcaseStatusManager
+public interface ISuitcaseStatusManager : ISuitcaseStatusReader
 {
     void ReportDownloadStarted(Guid suitcaseId);
-    void Subscribe(Action<SuitcaseProgressUpdateMessage> statusChanged);
 }

@@ -10,6 +10,16 @@ namespace ElbeRix.Flow.Client.Presenter.Login.Oidc
             ErrorMessage = message;
         }
 
+        /// <summary>
+        /// canRetry tells whether signing in again may help.
+        /// </summary>
+        public OidcLoginFailure(string message, bool canRetry) : this(message)
+        {
+            CanRetry = canRetry;
+        }
+
         public string ErrorMessage { get; }
+
+        public bool CanRetry { get; }
     }
 }

@@ -7,6 +7,7 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.Authentication
     {
         Failure,
         Success,
-        Busy
+        Busy,
+        NotApplicable
     }
 }

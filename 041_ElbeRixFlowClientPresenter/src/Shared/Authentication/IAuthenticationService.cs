@@ -9,7 +9,7 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.Authentication
         /// preAuthenticate runs before and onComplete after authentication; exceptions go to
         /// onException.
         /// </summary>
-        Task<AuthenticationStatus> Authenticate(Action preAuthenticate, Action onComplete, Func<Exception, Task> onException);
+        Task<AuthenticationStatus> Authenticate(Action onStarting, Action onEnded, Func<Exception, Task> onError);
         bool RequiresAuthentication();
     }
 }

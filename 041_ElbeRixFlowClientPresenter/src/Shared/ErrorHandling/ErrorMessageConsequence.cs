@@ -2,7 +2,7 @@ using System;
 
 namespace ElbeRix.Flow.Client.Presenter.Shared.ErrorHandling
 {
-    public class ErrorMessageConsequence
+    public class ErrorMessageConsequence : IFailureConsequence
     {
         /// <summary>
         /// Uses the exception's message and stack trace, with empty details, and always gives the

@@ -9,6 +9,7 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.FileProvider
         Small,
         Medium,
         Large,
-        UserDecide
+        UserDecide,
+        None
     }
 }

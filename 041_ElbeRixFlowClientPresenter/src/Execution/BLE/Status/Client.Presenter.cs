@@ -448,7 +448,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker {
 			// that is 2023-11, 2023-12, 2024-01, 2024-02 and 2024-03. DateTime.AddMonths handles
 			// the year boundary.
 			var yearMonths = System.Linq.Enumerable.Range(0, 5).Select(offset => GetOffsetMonth(year, month, offset - 2));
-			return ElbeRix.Framework.Util.EnumerableExtensions.SelectAsync<YearMonth, MonthOverview>(yearMonths, GetOrCreateMonthOverview);
+			return ElbeRix.Framework.Util.EnumerableExtensions.SelectAsync<YearMonth, MonthOverview>(yearMonths, GetOrCreateMonthOverview).Select(months => (System.Collections.Generic.IEnumerable<MonthOverview>)months);
 		}
 
 		private static ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.YearMonth GetOffsetMonth(int year, int month, int offset)

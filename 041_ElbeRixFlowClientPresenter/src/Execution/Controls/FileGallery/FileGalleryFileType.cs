@@ -6,6 +6,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery
     public enum FileGalleryFileType
     {
         Image,
-        Document
+        Document,
+        Picture = Image
     }
 }

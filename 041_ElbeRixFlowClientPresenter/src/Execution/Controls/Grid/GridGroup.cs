@@ -3,6 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Empty;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Header;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
+using ElbeRix.Flow.Client.Presenter.Shared.Feedback;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Record;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Header;
 using ElbeRix.Flow.Client.Presenter.Shared;
@@ -27,27 +31,26 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid {
 
 
         #region Construction
-        public static GridGroup Create(IControlGroupUpdateReceiver updateReceiver,
-            Guid controlGroupId,
-            int gridIndex,
+        public static GridGroup Create(Guid controlGroupId,
+            IControlPresenterFactory presenterFactory,
             IGridQuerist querist,
             IGridMutator mutator,
-            Action controlValueChangedAction,
-            IControlPresenterFactory presenterFactory,
             IGridViewModeProvider viewModeProvider,
-            IControlCompletedListener controlCompletedListener) {
-            // After a filter, Table mode reports 1 old and 1 new control, because the single table
-            // stays in place. Records mode reports the previous row count as old and the current
-            // count as new.
-            querist.RowsChanged += previousAmountOfRows =>
-                updateReceiver.Update(controlGroupId,
-                                      gridIndex,
-                                      GetFilterChangeOldCount(querist, viewModeProvider, previousAmountOfRows),
-                                      GetFilterChangeNewCount(querist, viewModeProvider));
+            IControlGroupUpdateReceiver updateReceiver,
+            IControlCompletedListener controlCompletedListener,
+            IFeedbackService errorFeedbackService,
+            IMaybe<ISubscribable> valueChangedSubscribable,
+            Action controlValueChangedAction,
+            int gridIndex = 0) {
+            string gridIdentifier = querist.Identifier().ToString();
             Receiver<IMaybe<GridRowId>> stateChangeReceiver = new Receiver<IMaybe<GridRowId>>();
             Dictionary<GridRowId, Receiver> stateChangeReceivers = new Dictionary<GridRowId, Receiver>();
-            IMaybe<GridRowId> currentPosition = querist.CurrentRow();
-            GridGroupScannerHandler gridGroupScannerHandler = new GridGroupScannerHandler(querist);
+            IMaybe<GridRowId> currentPosition = querist.SelectedRows().FirstOrNone();
+            GridGroupScannerHandler gridGroupScannerHandler = new GridGroupScannerHandler(querist, mutator, errorFeedbackService, viewModeProvider, controlCompletedListener);
+            ObservableLoadMask gridLoadMask = new ObservableLoadMask();
+
+            void HandleScanned(IControlPresenter presenter, string value, Action onPreMatchAction) =>
+                gridGroupScannerHandler.HandleScanned(presenter, value, onPreMatchAction, stateChangeReceiver, stateChangeReceivers, position => currentPosition = position);
 
             // Notifies the general receiver and the previously current row, then moves the
             // position to the first selected row, or to none when nothing is selected.
@@ -56,14 +59,6 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid {
                 currentPosition.IfSome(pos => stateChangeReceivers.GetOrNone(pos).IfSome(r => r.Publish()));
                 currentPosition = Actually.If(querist.SelectedRows().Any()).Then(() => querist.SelectedRows().First());
             }
-
-            // The update here uses the counts for a switch of view mode: the old count covers the
-            // mode being left, the new count the mode being entered.
-            mutator = new StateSavingGridMutator(mutator,
-                                                 () => querist.SelectedRows().First(),
-                                                 SelectedRowChanged,
-                                                 viewMode => updateReceiver.Update(controlGroupId, gridIndex, OldCount(querist, viewMode), NewCount(querist, viewMode))
-                                                 );
 
             async System.Threading.Tasks.Task<IGridDetailPresenter> CreateDetailPresenter(GridRowId rowId, GridDetailEditorKind editorKind) {
                 ObservableLoadMask detailLoadMask = new ObservableLoadMask();
@@ -81,19 +76,36 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid {
                                                                                             CreateDetailPresenter,
                                                                                             getStateChangeSubscribable(),
                                                                                             controlCompletedListener,
-                                                                                            (presenter, value, onPreMatchAction) => gridGroupScannerHandler.HandleScanned(presenter, value, onPreMatchAction, stateChangeReceiver, stateChangeReceivers, position => currentPosition = position));
+                                                                                            HandleScanned);
                 return new GridRecordSelector(recordPresenter);
             }
 
-            IControlSelector headerSelector = new HeaderSelector(presenterFactory.CreateHeaderPresenter(new HeaderBridge(querist.Caption())));
+            // After a filter, Table mode reports 1 old and 1 new control, because the single table
+            // stays in place. Records mode reports the previous row count as old and the current
+            // count as new.
+            GridViewSearchProvider searchProvider = new GridViewSearchProvider(querist, mutator, previousAmountOfRows =>
+                updateReceiver.Update(controlGroupId,
+                                      gridIndex,
+                                      GetFilterChangeOldCount(querist, viewModeProvider, previousAmountOfRows),
+                                      GetFilterChangeNewCount(querist, viewModeProvider)));
+            // The update here uses the counts for a switch of view mode: the old count covers the
+            // mode being left, the new count the mode being entered.
+            GridHeaderBridge headerBridge = new GridHeaderBridge(querist.Prompt(), viewModeProvider, searchProvider, gridIdentifier,
+                viewMode => updateReceiver.Update(controlGroupId, gridIndex, OldCount(querist, viewMode), NewCount(querist, viewMode)),
+                querist.SupportsScanning());
+            IControlSelector headerSelector = new GridHeaderSelector(presenterFactory.CreateGridHeaderPresenter(headerBridge, headerBridge, gridLoadMask, HandleScanned));
             // Refreshing the table replaces one control with one control.
-            IControlSelector tableSelector = new TableSelector(presenterFactory.CreateGridTablePresenter(querist, mutator, CreateDetailPresenter, () => updateReceiver.Update(controlGroupId, gridIndex, 1, 1)));
-            IControlSelector emptySelector = new GenericNoDataIndicatorSelector(presenterFactory.CreateNoDataIndicatorPresenter());
+            IControlSelector tableSelector = new GridTableSelector(presenterFactory.CreateGridTablePresenter(
+                new GridQueristTableAdapter(querist), new GridMutatorTableAdapter(mutator, SelectedRowChanged), CreateDetailPresenter,
+                stateChangeReceiver, gridLoadMask, () => updateReceiver.Update(controlGroupId, gridIndex, 1, 1),
+                controlCompletedListener, HandleScanned, valueChangedSubscribable));
+            GridEmptyAdapter emptyAdapter = new GridEmptyAdapter(querist, mutator);
+            IControlSelector emptySelector = new GridEmptySelector(presenterFactory.CreateGridEmptyPresenter(emptyAdapter, emptyAdapter, gridLoadMask, CreateDetailPresenter));
             // Row ids are read again each time they are needed, so record selectors follow rows
             // being added or filtered.
             return new GridGroup(headerSelector, tableSelector, emptySelector, () => querist.RowIds(),
                 rowId => CreateRecordSelector(rowId, () => stateChangeReceivers.GetOrAdd(rowId, () => new Receiver())),
-                viewModeProvider, querist.Identifier().ToString(), querist.ControlPresenterModes());
+                viewModeProvider, gridIdentifier, presenterFactory.ControlPresenterMode);
         }
 
         GridGroup(IControlSelector headerSelector,

@@ -20,6 +20,7 @@ public interface ISubTaskListQuerist
     IMaybe<Guid> JobIdOfCreatedExecution(int taskIndex, Guid id);
     ColorCode ThemeColorCode();
     IMaybe<Guid> JobIdOfRunningExecution(int taskIndex);
+    IMaybe<Guid> JobIdOfRunningExecution(int taskIndex, int errandIndex);
     int NumberOfBlurbs(int taskIndex, int errandIndex);
     string TitleOfBlurb(int taskIndex, int errandIndex, int blurbIndex);
     string ValueOfBlurb(int taskIndex, int errandIndex, int blurbIndex);

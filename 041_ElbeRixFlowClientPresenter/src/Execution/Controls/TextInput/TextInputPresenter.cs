@@ -143,12 +143,12 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.TextInput
         {
             if (_querist.ForceUrlInput())
             {
-                return IsValidUrlInput(View, value);
+                return View.IsValidUrlInput(value);
             }
 
             if (_querist.ForceEmailInput())
             {
-                return IsValidEmailInput(View, value);
+                return View.IsValidEmailInput(value);
             }
 
             return (true, value);

@@ -1,3 +1,4 @@
+using PreloadDataResourceStatus = ElbeRix.Flow.Client.Presenter.MyData.DownloadStatus;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared.PresenterActions;

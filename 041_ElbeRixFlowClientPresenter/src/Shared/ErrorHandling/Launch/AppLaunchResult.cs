@@ -30,11 +30,11 @@ public record AppLaunchResult :
     /// must go through Failure or the constructor.
     /// </summary>
     public static implicit operator AppLaunchResult(
-        ErrorMessageConsequence failure) => new(failure);
+        ErrorMessageConsequence failure) => new((IFailureConsequence)failure);
 
     public static implicit operator AppLaunchResult(
-        UnhandledConsequence failure) => new(failure);
+        UnhandledConsequence failure) => new((IFailureConsequence)failure);
 
     public static AppLaunchResult Unhandled(UnhandledErrorType type)
-        => new(new UnhandledConsequence(type));
+        => new((IFailureConsequence)new UnhandledConsequence(type));
 }
