@@ -11,7 +11,7 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels
         private readonly Action _execute;
         private bool _enabled;
 
-        public Cmd(Action execute, bool enabled)
+        public Cmd(Action execute, bool enabled = true)
         {
             _execute = execute;
             _enabled = enabled;
@@ -42,7 +42,7 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels
         private readonly Action<T> _execute;
         private bool _enabled;
 
-        public Cmd(Action<T> execute, bool enabled)
+        public Cmd(Action<T> execute, bool enabled = true)
         {
             _execute = execute;
             _enabled = enabled;

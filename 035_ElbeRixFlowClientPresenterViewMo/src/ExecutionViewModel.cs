@@ -10,27 +10,16 @@ using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature;
-using ElbeRix.Flow.Client.Presenter.Execution.Transitions.ToErrandListView;
-using ElbeRix.Flow.Client.Presenter.Execution.Transitions.ToExecution;
-using ElbeRix.Flow.Client.Presenter.Execution.Transitions.ToExecutionDone;
-using ElbeRix.Flow.Client.Presenter.Execution.Transitions.ToGridAddRowDetailView;
-using ElbeRix.Flow.Client.Presenter.Execution.Transitions.ToHomeView;
-using ElbeRix.Flow.Client.Presenter.Execution.Transitions.ToListSelection;
-using ElbeRix.Flow.Client.Presenter.Execution.Transitions.ToPinnedStep;
-using ElbeRix.Flow.Client.Presenter.Execution.Transitions.ToPreviousView;
-using ElbeRix.Flow.Client.Presenter.Execution.Transitions.ToSignatureView;
 using ElbeRix.Flow.Client.Presenter.Home;
 using ElbeRix.Flow.Client.Presenter.Login;
 using ElbeRix.Flow.Client.Presenter.Preferences;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared.Display;
-using ElbeRix.Flow.Client.Presenter.ViewModels.Controls.ListSelection;
+using ElbeRix.Flow.Client.Presenter.ViewModels.Controls.ListSelectionFullscreen;
 using ElbeRix.Flow.Client.Presenter.ViewModels.Misc;
 using ElbeRix.Flow.Client.Presenter.Values;
 using ElbeRix.Framework.Util;
-using ElbeRix.Flow.Client.Presenter.Execution.Transitions.ToGridFullscreenView;
 using ElbeRix.Flow.Client.Presenter.Execution.BLE.Status;
-using ElbeRix.Flow.Client.Presenter.Execution.Transitions.ToLinkedWorkflow;
 
 namespace ElbeRix.Flow.Client.Presenter.ViewModels
 {

@@ -34,7 +34,7 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels
             // values current when it fires.
             _viewStateChangeCommand = new Cmd(
                 () =>
-                _presenter.OnChangeViewState.Start(new InboxViewState(SortMode, SearchedText, SelectedDay)), canExecute: true);
+                _presenter.OnChangeViewState.Start(new InboxViewState(SortMode, SearchedText, SelectedDay)), enabled: true);
         }
 
         public ColorCode BannerColor { get; private set; }

@@ -16,6 +16,16 @@ namespace ElbeRix.Framework.Util
         public static void Handle<TSuccess, TFailure>(this Result<TSuccess, TFailure> result, Action<TSuccess> Success,
             Action<TFailure> Failure) => result.Switch(Success, Failure);
 
+        public static IMaybe<T> FromNullable<T>(this T? value) where T : struct => Actually.FromNullable(value);
+
+        /// <summary>
+        /// Runs the action for each item in turn, awaiting each before the next.
+        /// </summary>
+        public static async Task ForEachAsyncValueTask<T>(this IEnumerable<T> items, Func<T, ValueTask> action)
+        {
+            foreach (var item in items) await action(item);
+        }
+
         public static int SelectOrZero<T>(this IMaybe<T> maybe, Func<T, int> selector) => maybe.Match(selector, () => 0);
 
         public static bool SelectOrFalse<T>(this IMaybe<T> maybe, Func<T, bool> selector) => maybe.Match(selector, () => false);

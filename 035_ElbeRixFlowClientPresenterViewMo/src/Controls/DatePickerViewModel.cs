@@ -2,6 +2,7 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls
 {
     using System;
     using System.Windows.Input;
+    using ICommand = System.Windows.Input.ICommand;
     using Execution.Controls;
     using Execution.Controls.DatePicker;
     using Framework.Util;

@@ -3,6 +3,7 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls
     using System;
     using System.Collections.Generic;
     using System.Windows.Input;
+    using ICommand = System.Windows.Input.ICommand;
     using Execution.Controls;
     using Execution.Controls.FileGallery;
     using Execution.Controls.FileGallery.Button;

@@ -7,6 +7,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution
     {
         Forward,
         Backward,
-        None
+        None,
+        Push = Forward
     }
 }

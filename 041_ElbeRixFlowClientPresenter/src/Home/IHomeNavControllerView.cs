@@ -4,7 +4,7 @@ using ElbeRix.Flow.Client.Presenter.Values;
 
 namespace ElbeRix.Flow.Client.Presenter.Home;
 
-public interface IHomeNavControllerView
+public interface IHomeNavControllerView : IView
 {
     void Initialize(string userName, string serverName, bool hasOfflineWorkflows, ColorCode bannerColor, IExternalScanner externalScanner);
     void UpdateOfflineVisibility(bool hasOfflineWorkflows);

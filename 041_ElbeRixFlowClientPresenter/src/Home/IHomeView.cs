@@ -5,7 +5,7 @@ using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Client.Presenter.Home;
 
-public interface IHomeView
+public interface IHomeView : IView
 {
     void Initialize(ColorCode bannerColor, HomeSearchProvider searchProvider);
     void InitializeContextualMenu(IContextualMenuPresenter presenter);

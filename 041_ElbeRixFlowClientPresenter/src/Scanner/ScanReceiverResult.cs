@@ -6,6 +6,7 @@ namespace ElbeRix.Flow.Client.Presenter.Scanner
     public enum ScanReceiverResult
     {
         Handled,
-        NotHandled
+        NotHandled,
+        Ignore = NotHandled
     }
 }

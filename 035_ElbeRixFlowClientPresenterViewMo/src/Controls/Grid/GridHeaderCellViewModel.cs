@@ -19,8 +19,8 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls.Grid
             Action clickAction,
             bool isEditable,
             GridColumnType columnType,
-            TextAlignment textAlignment,
-            ColumnTextMode textMode)
+            TextAlignment textAlignment = default,
+            ColumnTextMode textMode = default)
         {
             Text = text;
             IsSorted = isSorted;

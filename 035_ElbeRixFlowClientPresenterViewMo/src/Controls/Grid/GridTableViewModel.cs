@@ -9,7 +9,7 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls.Grid
     using Execution.Controls.Grid;
     using Execution.Controls.Grid.Detail;
     using Execution.Controls.Grid.Table;
-    using Execution.Controls.Misc;
+    using Execution.Controls;
     using Framework.Util;
     using Misc;
     using Shared;
@@ -299,7 +299,7 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls.Grid
             // Descending is read from the sort regardless of column, so callers should pair it
             // with sortingRelevant.
             var sortDescending = sorting.SelectOrFalse(s => s.Descending);
-            return new GridHeaderCellViewModel(column.Title(), () => _layout.ColumnWidths[index], sortingRelevant, sortDescending, clickAction, clickable: true, column.ColumnType(), column.TextAlignment(), column.TextMode());
+            return new GridHeaderCellViewModel(column.Title(), () => _layout.ColumnWidths[index], sortingRelevant, sortDescending, clickAction, isEditable: true, column.ColumnType(), column.TextAlignment(), column.TextMode());
         }
 
         private GridHeaderRowViewModel CreateHeader(IEnumerable<GridTableColumn> columns, IMaybe<GridSorting> sorting, Action<int> clickAction)
@@ -356,6 +356,8 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls.Grid
             // later editor is dropped.
             _detailViewModels.TryAdd(rowId, detailViewModel);
         }
+
+        public object CellViewModelUpdate => this;
 
         private void ExtraInvokeOnChildCellModelUpdate()
         {

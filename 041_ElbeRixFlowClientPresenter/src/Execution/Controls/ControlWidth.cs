@@ -11,6 +11,10 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls
         OneFourth = 3,
         OneThird = 4,
         Half = 6,
-        Whole = 12
+        Whole = 12,
+        ExtraSmall = Whole,
+        Small = Half,
+        Medium = OneThird,
+        Large = OneFourth
     }
 }

@@ -11,6 +11,9 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid
         Checkbox,
         Computed,
         SingleSelection,
-        MultiSelection
+        MultiSelection,
+        Radio = SingleSelection,
+        Action = SingleSelection,
+        Selection = MultiSelection
     }
 }

@@ -7,6 +7,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid
     {
         None,
         Indeterminate,
-        Checked
+        Checked,
+        NoneSelected = None
     }
 }

@@ -9,7 +9,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Record
         /// <summary>
         /// Fields come in display order, each as a title, value and optional colour.
         /// </summary>
-        void Initialize(IMaybe<ColorCode> rowColor, IReadOnlyList<(string title, string value, IMaybe<ColorCode> color)> fields, bool isSelectable, bool isSelected, bool isEditable);
+        void Initialize(IMaybe<ColorCode> rowColor, IReadOnlyList<(string text, string foregroundColorLabel, IMaybe<ColorCode> backgroundColor)> fields, bool isSelectable, bool isSelected, bool isEditable);
         void UpdateSelectedness(bool isSelected);
     }
 }

@@ -10,6 +10,8 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table
         /// </summary>
         None,
         Single,
-        Multi
+        Multi,
+        SingleSelect = Single,
+        MultiSelect = Multi
     }
 }
