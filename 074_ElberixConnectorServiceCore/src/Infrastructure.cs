@@ -20,7 +20,7 @@ namespace Elberix.Connector.Service.Core
         /// Overload for connectors without a Postgres context: the SQLite context type is passed in
         /// the Postgres slot, so DbKind "postgres" resolves to the SQLite context.
         /// </summary>
-        public static void StartConnectorService<TStartup, TDb, TDbSqlite>(string[] args, Action<HostBuilderContext, IConfigurationBuilder> configureAppConfiguration = null, Action<IWebHostBuilder> configureWebHostDefaults = null, Action<IHost> connectorSpecificConfigureHost = null) where TStartup : class where TDb : DbContext where TDbSqlite : TDb
+        public static void StartConnectorService<TStartup, TDb, TDbSqlite>(string[] args, Action<HostBuilderContext, IConfigurationBuilder> configureAppConfiguration = null, Action<IWebHostBuilder> configureWebHostDefaults = null, Action<IHost> connectorSpecificConfigureHost = null) where TStartup : class where TDb : Microsoft.EntityFrameworkCore.DbContext where TDbSqlite : TDb
         {
             StartConnectorService<TStartup, TDb, TDbSqlite, TDbSqlite>(args, configureAppConfiguration, configureWebHostDefaults, connectorSpecificConfigureHost);
         }
@@ -29,7 +29,7 @@ namespace Elberix.Connector.Service.Core
         /// Builds the host, prepares the database in a scope of its own, runs the host hook, then
         /// blocks in Run until shutdown.
         /// </summary>
-        public static void StartConnectorService<TStartup, TDb, TDbSqlite, TDbPostgres>(string[] args, Action<HostBuilderContext, IConfigurationBuilder> configureAppConfiguration = null, Action<IWebHostBuilder> configureWebHostDefaults = null, Action<IHost> connectorSpecificConfigureHost = null) where TStartup : class where TDb : DbContext where TDbSqlite : DbContext where TDbPostgres : DbContext
+        public static void StartConnectorService<TStartup, TDb, TDbSqlite, TDbPostgres>(string[] args, Action<HostBuilderContext, IConfigurationBuilder> configureAppConfiguration = null, Action<IWebHostBuilder> configureWebHostDefaults = null, Action<IHost> connectorSpecificConfigureHost = null) where TStartup : class where TDb : Microsoft.EntityFrameworkCore.DbContext where TDbSqlite : Microsoft.EntityFrameworkCore.DbContext where TDbPostgres : Microsoft.EntityFrameworkCore.DbContext
         {
             
             var host = CreateHostBuilder<TStartup>(args, configureAppConfiguration, configureWebHostDefaults).Build();
@@ -43,9 +43,9 @@ namespace Elberix.Connector.Service.Core
                     // Any DbKind other than sqlserver or postgres falls to the SQLite context.
                     var context = GetDatabaseType(configuration) switch
                     {
-                        DatabaseType.SqlServer => (DbContext)services.GetService<TDb>(),
-                        DatabaseType.Postgres => (DbContext)services.GetService<TDbPostgres>(),
-                        _ => (DbContext)services.GetService<TDbSqlite>()
+                        DatabaseType.SqlServer => (Microsoft.EntityFrameworkCore.DbContext)services.GetService<TDb>(),
+                        DatabaseType.Postgres => (Microsoft.EntityFrameworkCore.DbContext)services.GetService<TDbPostgres>(),
+                        _ => (Microsoft.EntityFrameworkCore.DbContext)services.GetService<TDbSqlite>()
                     };
                     // Migrations run only when EnableDbMigrations is "true" in any casing;
                     // otherwise EnsureCreated builds the schema from the model without applying
@@ -107,7 +107,7 @@ namespace Elberix.Connector.Service.Core
         /// Single-context overload: no provider switch, and the schema is always made with
         /// EnsureCreated.
         /// </summary>
-        public static void StartConnectorService<TStartup, TDb>(string[] args, Action<HostBuilderContext, IConfigurationBuilder> configureAppConfiguration = null) where TStartup : class where TDb : DbContext
+        public static void StartConnectorService<TStartup, TDb>(string[] args, Action<HostBuilderContext, IConfigurationBuilder> configureAppConfiguration = null) where TStartup : class where TDb : Microsoft.EntityFrameworkCore.DbContext
         {
             var host = CreateHostBuilder<TStartup>(args, configureAppConfiguration).Build();
 

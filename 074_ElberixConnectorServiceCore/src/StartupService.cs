@@ -5,6 +5,7 @@ using Elberix.Connector.Service.Core.Areas.Partner.Services;
 using Elberix.Connector.Service.Core.Areas.Partner.Services.Requests;
 using Elberix.Connector.Shared;
 using Elberix.Connector.Runtime.Services;
+using IGuidService = Elberix.Connector.Runtime.Services.IGuidService;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using Elberix.Connector.Service.Core.Areas.Configuration.Util;
@@ -13,7 +14,6 @@ using System.Security.Cryptography;
 
 using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
-using Elberix.Connector.Service.Core.Areas.FeatureControl.Options;
 using Elberix.Connector.Service.Core.Areas.FeatureControl.Model;
 using Elberix.Connector.Service.Core.Areas.FeatureControl.Services;
 

@@ -11,7 +11,7 @@ using Elberix.Connector.Service.Core.Startup;
 
 namespace Elberix.Connector.Service.Core.Private;
 
-public class Startup : StartupBase<ConnectorConfigurationCore>
+public class Startup : Elberix.Connector.Service.Core.Startup.StartupBase<ConnectorConfigurationCore>
 {
     public Startup(IWebHostEnvironment env, IConfiguration configuration) :
         base(env, configuration)

@@ -4,17 +4,13 @@ using Microsoft.AspNetCore.Identity;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Elberix.Connector.Service.Core.Areas.Configuration.Model;
-using Elberix.Connector.Service.Core.Areas.Connector.Services;
 using Elberix.Connector.Service.Core.Areas.Logging;
 using Elberix.Connector.Service.Core.Areas.Metadata.HealthCheck;
 using Elberix.Connector.Service.Core.Areas.Metadata.Services;
-using Elberix.Connector.Service.Core.Areas.Partner.Cache;
-using Elberix.Connector.Service.Core.Areas.Partner.Caches;
 using Elberix.Connector.Service.Core.DbContext;
 
 using Microsoft.Extensions.Hosting;
 using ElbeRix.Flow.Engine;
-using Elberix.Connector.Service.Core.Change;
 using Elberix.Connector.Service.Core.Areas.Configuration.Util;
 
 namespace Elberix.Connector.Service.Core.Startup;

@@ -7,7 +7,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
 using Elberix.Connector.Service.Core.Areas.Configuration.Model;
-using Elberix.Connector.Service.Core.Areas.Connector.Services;
 using Elberix.Connector.Service.Core.Areas.Execution.Assembly.Services;
 using Elberix.Connector.Service.Core.Areas.Logging;
 using Elberix.Connector.Service.Core.Areas.Metadata.Assembly.Services;
@@ -15,7 +14,6 @@ using Elberix.Connector.Service.Core.Areas.Metadata.HealthCheck;
 using Elberix.Connector.Service.Core.Areas.Metadata.Services;
 
 using Elberix.Connector.Service.Core.Areas.Migration.Services;
-using Elberix.Connector.Service.Core.DatabaseEngine.Providers;
 using Elberix.Connector.Service.Core.DbContext;
 
 namespace Elberix.Connector.Service.Core.Startup;

@@ -20,7 +20,6 @@ using Elberix.Connector.Service.Core.Areas.Configuration.Services;
 using Elberix.Connector.Service.Core.Areas.FeatureControl.Services;
 using Elberix.Connector.Service.Core.Areas.FlowServer.Services;
 using Elberix.Connector.Service.Core.Areas.HealthCheck;
-using Elberix.Connector.Service.Core.Areas.Identity;
 using Elberix.Connector.Service.Core.Areas.Logging;
 using Elberix.Connector.Service.Core.Areas.Management;
 using Elberix.Connector.Service.Core.Areas.Management.Database.Model;

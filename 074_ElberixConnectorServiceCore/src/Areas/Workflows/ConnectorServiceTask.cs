@@ -108,7 +108,7 @@ public class ConnectorServiceTask
   /// once in the shared type collection, and resolved lists the type names already visited.
   /// </summary>
   public WorkflowVariable GetAsWorkflowVariable(
-    Shared.DesignTime.Model.WorkflowVariable caasVariable,
+    Elberix.Connector.Shared.DesignTime.Model.WorkflowVariable caasVariable,
     string? name = null,
     List<string>? resolved = null,
     TypeCollection? typeCollection = null)
@@ -125,7 +125,7 @@ public class ConnectorServiceTask
           if (complexVariable is null)
             continue;
 
-          if (complexVariable.VariableType == Shared.DesignTime.Model.VariableType.Simple)
+          if (complexVariable.VariableType == Elberix.Connector.Shared.DesignTime.Model.VariableType.Simple)
           {
             // Simple members start a fresh call without resolved or the type collection, which a
             // simple variable does not use.
@@ -133,7 +133,7 @@ public class ConnectorServiceTask
             if (memberVariable is not null)
               members.Add(memberVariable);
           }
-          else if (complexVariable.VariableType == Shared.DesignTime.Model.VariableType.Dynamic)
+          else if (complexVariable.VariableType == Elberix.Connector.Shared.DesignTime.Model.VariableType.Dynamic)
           {
             string? memberSafeTypeName = null;
 
@@ -201,21 +201,21 @@ public class ConnectorServiceTask
 
     switch (caasVariable.VariableType)
     {
-      case Shared.DesignTime.Model.VariableType.Simple:
+      case Elberix.Connector.Shared.DesignTime.Model.VariableType.Simple:
         return new SimpleVariable(safeName);
-      case Shared.DesignTime.Model.VariableType.Record:
+      case Elberix.Connector.Shared.DesignTime.Model.VariableType.Record:
         var record = new RecordVariable(typeName,
-          GetMembers(caasVariable as Shared.DesignTime.Model.ComplexWorkflowVariable));
+          GetMembers(caasVariable as Elberix.Connector.Shared.DesignTime.Model.ComplexWorkflowVariable));
         // The first registration wins; a later variable with the same type name reuses the stored
         // type.
         if (typeCollection.ContainsType(typeName) == false)
           typeCollection.Add(record);
         var result = new RecordVariable(safeName, new DerivedComplexContents(typeCollection, typeName));
         return result;
-      case Shared.DesignTime.Model.VariableType.Dynamic:
+      case Elberix.Connector.Shared.DesignTime.Model.VariableType.Dynamic:
         var tableVariable =
           new TableVariable(safeName,
-              GetMembers(caasVariable as Shared.DesignTime.Model.ComplexWorkflowVariable));
+              GetMembers(caasVariable as Elberix.Connector.Shared.DesignTime.Model.ComplexWorkflowVariable));
         if (typeCollection.ContainsType(typeName) == false)
           typeCollection.Add(typeName, ((ComplexVariable)tableVariable).ComplexContents);
         return tableVariable;
@@ -229,7 +229,7 @@ public class ConnectorServiceTask
 
   public WorkflowVariable? GetOutputVariable(string targetName)
   {
-    if (OutputVariable is null || OutputVariable.VariableType == Shared.DesignTime.Model.VariableType.None ||
+    if (OutputVariable is null || OutputVariable.VariableType == Elberix.Connector.Shared.DesignTime.Model.VariableType.None ||
         IsNullOrWhiteSpace(targetName))
       return null;
     // This overwrites the name on the shared OutputVariable, so the variable is named after the

@@ -1,3 +1,4 @@
+using ElbeRix.Flow.Engine;
 using ElbeRix.Flow.Engine.Context;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Runtime;
@@ -84,6 +85,10 @@ public class ExecutionContext :
     public IEventReceiver? EventReceiver => null;
 
     public WorkflowClientTypes ClientType { get; }
+
+    public IDataNodeExecutor DataNodeExecutor { get; } = new DataNodeExecutor();
+
+    public UsedTrinketsFinder UsedTrinketsFinder { get; } = new UsedTrinketsFinder();
 
     public bool IsOfflineCapable => false;
 

@@ -15,6 +15,8 @@ using ElbeRix.Framework.Serialization.Reflection;
 using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
 using Elberix.Connector.Service.Core.DbContext;
 using Elberix.Connector.Shared.DesignTime.Model;
+using WorkflowVariable = ElbeRix.Flow.Engine.Model.Variables.WorkflowVariable;
+using VariableType = Elberix.Connector.Shared.DesignTime.Model.VariableType;
 
 namespace Elberix.Connector.Service.Core.Areas.Workflows
 {

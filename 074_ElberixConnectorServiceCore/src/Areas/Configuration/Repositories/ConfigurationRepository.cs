@@ -1,3 +1,4 @@
+using PartnerSpecificSetting = Elberix.Connector.Service.Core.Areas.Configuration.Model.PartnerSpecificSetting;
 using Microsoft.AspNetCore.DataProtection;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Caching.Memory;
@@ -26,7 +27,7 @@ public class ConfigurationRepository<TConfiguration, TConfigurationDb, TConnecto
 	IConfigurationRepository<TConfiguration>, ICanCacheData
 	where TConfiguration : CoreConnectorConfigurationBase, new()
 	where TConfigurationDb : ConnectorConfigurationBase<TConfiguration>, new()
-	where TConnectorDbContext : DbContext
+	where TConnectorDbContext : Microsoft.EntityFrameworkCore.DbContext
 {
 	private readonly IMemoryCache cache;
 	private readonly IDataProtector? protector;

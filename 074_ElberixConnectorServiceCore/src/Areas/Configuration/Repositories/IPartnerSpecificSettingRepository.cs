@@ -1,3 +1,4 @@
+using PartnerSpecificSetting = Elberix.Connector.Service.Core.Areas.Configuration.Model.PartnerSpecificSetting;
 using Elberix.Connector.Service.Core.Areas.Configuration.DBModel;
 using Elberix.Connector.Service.Core.Areas.Configuration.Model;
 

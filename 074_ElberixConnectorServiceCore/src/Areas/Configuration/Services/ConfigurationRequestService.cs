@@ -3,7 +3,6 @@ using Microsoft.Extensions.Logging;
 using Elberix.Connector.Runtime.Services;
 using Elberix.Connector.Service.Core.Areas.Configuration.Exceptions;
 using Elberix.Connector.Service.Core.Areas.Configuration.Repositories;
-using Elberix.Connector.Service.Core.Areas.Configuration.Repository;
 using Elberix.Connector.Service.Core.Areas.Logging;
 using Elberix.Connector.Service.Core.Areas.Partner.Model;
 using Elberix.Connector.Service.Core.Areas.Partner.Services;

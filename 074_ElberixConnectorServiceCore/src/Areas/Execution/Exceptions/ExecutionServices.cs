@@ -239,37 +239,6 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Model
 		#endregion
 	}
 
-	/// <summary>
-	///     This is a generic execution that abstracts away loggers, config, etc.
-	/// </summary>
-	public interface IExecutionContext<T> : IDisposable where T : ConnectorConfigurationBase
-	{
-		/// <summary>
-		///     Can be used to check configuration
-		/// </summary>
-		T Configuration { get; }
-
-		/// <summary>
-		///     The connection the correlation id belongs to
-		/// </summary>
-		IPartner Partner { get; }
-
-		/// <summary>
-		///     Can be used to trace a job in logs
-		/// </summary>
-		Guid CorrelationId { get; }
-
-		/// <summary>
-		///     Used for logging
-		/// </summary>
-		ILogger Logger { get; }
-
-		CancellationToken CancellationToken
-		{
-			get;
-		}
-	}
-
 	[DebuggerDisplay("Execution request, CorrelationId: {Message.CorrelationId}")]
 	public class ExecutionRequestQueueItem :
 		QueueItem<ExecutionRequestMessage>

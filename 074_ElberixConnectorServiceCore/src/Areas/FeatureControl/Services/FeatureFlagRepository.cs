@@ -7,6 +7,7 @@ namespace Elberix.Connector.Service.Core.Areas.FeatureControl.Services
     using Partner.Model;
     using Partner.Services;
     using Runtime.Services;
+    using Elberix.Connector.Runtime.Services;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -11,7 +11,6 @@ namespace Elberix.Connector.Service.Core.Areas.FlowServer.Pages
     using Elberix.Connector.Service.Core.Areas.Configuration.Model;
     using Elberix.Connector.Service.Core.Areas.Configuration.Services;
     using Elberix.Connector.Service.Core.Areas.Configuration.Util;
-    using Elberix.Connector.Service.Core.Areas.Configuration.Validation;
     using Elberix.Connector.Service.Core.Areas.FlowServer.Model;
     using Elberix.Connector.Service.Core.Areas.Partner.Model;
     using Elberix.Connector.Service.Core.Areas.Partner.Services;

@@ -38,7 +38,7 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Services
             this.operationAvailabilityService = operationAvailabilityService;
         }
 
-        public IEnumerable<TContainer> ListRootContainers(Assembly assembly, Func<Type, TContainer> containerCreationFunc = null)
+        public IEnumerable<TContainer> ListRootContainers(System.Reflection.Assembly assembly, Func<Type, TContainer> containerCreationFunc = null)
         {
             // Only top-level public classes with ContainerAttribute count here. Nested containers
             // are listed by ListOperationContainers.
@@ -255,7 +255,7 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Services
         /// Resolution order: first by operation identifier, then by a unique method name, then by
         /// name plus the input parameter types.
         /// </summary>
-        public MethodInfo FindMethod(Assembly assembly, TOperation operation)
+        public MethodInfo FindMethod(System.Reflection.Assembly assembly, TOperation operation)
         {
             var declaringType = assembly.GetType(operation.DeclaringType);
 

@@ -21,7 +21,7 @@ public interface IAssemblyOperationMetadataService<TConfig, TContainer, TOperati
 	/// Providing a func to create the containers is optional. When not provided, the type will be parsed for the attribute to get the type of the class
 	/// to use to instantiate a new container.
 	/// </summary>
-	IEnumerable<TContainer> ListRootContainers(Assembly assembly, Func<Type, TContainer> containerCreationFunc = null);
+	IEnumerable<TContainer> ListRootContainers(System.Reflection.Assembly assembly, Func<Type, TContainer> containerCreationFunc = null);
 
 	/// <summary>
 	/// Creates a list of child containers from the provided type by using the ApiMetadataServiceAttribute.
@@ -57,5 +57,5 @@ public interface IAssemblyOperationMetadataService<TConfig, TContainer, TOperati
 	/// <summary>
 	/// Finds the method in an assebly that is represented by the provided operation.
 	/// </summary>
-	MethodInfo FindMethod(Assembly assembly, TOperation operation);
+	MethodInfo FindMethod(System.Reflection.Assembly assembly, TOperation operation);
 }

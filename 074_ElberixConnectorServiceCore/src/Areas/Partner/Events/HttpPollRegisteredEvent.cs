@@ -1,6 +1,5 @@
 using Elberix.Connector.Service.Core.Areas.Events;
 using Elberix.Connector.Service.Core.Areas.Partner.Model;
-using Elberix.Connector.Service.Core.Areas.Partner.Run;
 
 namespace Elberix.Connector.Service.Core.Areas.Partner.Events
 {

@@ -1,5 +1,4 @@
 using Elberix.Connector.Service.Core.Areas.Configuration.Exceptions;
-using Elberix.Connector.Service.Core.Areas.Partner.Validation.Model;
 
 namespace Elberix.Connector.Service.Core.Areas.Partner.Exceptions
 {

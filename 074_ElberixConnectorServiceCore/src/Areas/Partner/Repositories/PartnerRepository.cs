@@ -6,21 +6,10 @@ using Elberix.Connector.Service.Core.Areas.Configuration.Util;
 using Elberix.Connector.Service.Core.Areas.Management;
 using Elberix.Connector.Service.Core.Areas.Partner.DBModel;
 using Elberix.Connector.Service.Core.Areas.Partner.Model;
-using Elberix.Connector.Service.Core.Cache;
 using Elberix.Connector.Shared;
 using System.Security.Cryptography;
 
 namespace Elberix.Connector.Service.Core.Areas.Partner.Repositories;
-
-interface IPartnerRepository
-{
-    Task<IReadOnlyCollection<IPartner>> ListAsync(CancellationToken cancellationToken);
-    Task<int> AddAsync(IPartner obj, CancellationToken cancellationToken);
-    Task<int> DeleteByIdAsync(Guid id, CancellationToken cancellationToken);
-    Task<int> UpdateAsync(IPartner partner, CancellationToken cancellationToken);
-    Task<IPartner?> GetByIdAsync(Guid id, CancellationToken cancellationToken);
-    Task ClearCache(CancellationToken cancellationToken);
-}
 
 /// <summary>
 /// Repository for partner records. Reads go through IMemoryCache under the keys "partner_" + id and

@@ -1,6 +1,5 @@
 using Elberix.Connector.Shared;
 using System.Runtime.Serialization;
-using Elberix.Connector.Service.Core.Areas.Messaging.Model;
 using Elberix.Connector.Service.Core.Areas.Partner.Exceptions;
 using Elberix.Connector.Service.Core.Areas.Partner.Services.Responses;
 

@@ -1,3 +1,4 @@
+using ServiceScalingSettings = Elberix.Connector.Service.Core.Areas.Runtime.Model.ServiceScalingSettings;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Logging;

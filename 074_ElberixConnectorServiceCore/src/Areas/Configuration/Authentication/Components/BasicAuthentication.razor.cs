@@ -14,7 +14,7 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Authentication.Comp
 public class BasicAuthentication : ComponentBase
 {
     [Parameter]
-    public Shared.Configuration.Model.Authentication.BasicAuthentication? BasicAuth { get; set; }
+    public Elberix.Connector.Shared.Configuration.Model.Authentication.BasicAuthentication? BasicAuth { get; set; }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {

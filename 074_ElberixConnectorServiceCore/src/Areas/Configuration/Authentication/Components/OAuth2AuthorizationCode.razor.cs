@@ -14,7 +14,7 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Authentication.Comp
 public class OAuth2AuthorizationCode : ComponentBase
 {
     [Parameter]
-    public Shared.Configuration.Model.Authentication.AuthorizationCode? AuthorizationCode { get; set; }
+    public Elberix.Connector.Shared.Configuration.Model.Authentication.AuthorizationCode? AuthorizationCode { get; set; }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {

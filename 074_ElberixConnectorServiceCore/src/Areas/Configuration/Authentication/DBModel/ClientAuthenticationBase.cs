@@ -55,15 +55,15 @@ public class BasicAuthentication<T, TU, TMode>  : ClientAuthentication<T, TU, TM
     [Encrypted]
     public string? Password { get; set; }
 
-    public Shared.Configuration.Model.Authentication.BasicAuthentication ToDomain()
+    public Elberix.Connector.Shared.Configuration.Model.Authentication.BasicAuthentication ToDomain()
     {
-        return new Shared.Configuration.Model.Authentication.BasicAuthentication
+        return new Elberix.Connector.Shared.Configuration.Model.Authentication.BasicAuthentication
         {
             Id = Id, ParentId = ParentId, Username = Username, Password = Password
         };
     }
 
-    public static BasicAuthentication<T, TU, TMode> FromDomain(Shared.Configuration.Model.Authentication.BasicAuthentication domainObject, T parent)
+    public static BasicAuthentication<T, TU, TMode> FromDomain(Elberix.Connector.Shared.Configuration.Model.Authentication.BasicAuthentication domainObject, T parent)
     {
         var basicAuthentication = new BasicAuthentication<T, TU, TMode>
         {

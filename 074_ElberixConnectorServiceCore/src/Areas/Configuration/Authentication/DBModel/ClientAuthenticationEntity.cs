@@ -15,12 +15,12 @@ public class RuntimeMode;
 
 public class NoAuthentication<T, TU, TMode> : ClientAuthentication<T, TU, TMode> where T : ConnectorConfigurationBase<TU> where TU: ConnectorConfigurationBase, new()
 {
-    public Shared.Configuration.Model.Authentication.NoAuthentication ToDomain()
+    public Elberix.Connector.Shared.Configuration.Model.Authentication.NoAuthentication ToDomain()
     {
-        return new Shared.Configuration.Model.Authentication.NoAuthentication {Id = Id, ParentId = ParentId};
+        return new Elberix.Connector.Shared.Configuration.Model.Authentication.NoAuthentication {Id = Id, ParentId = ParentId};
     }
 
-    public static NoAuthentication<T, TU, TMode> FromDomain(Shared.Configuration.Model.Authentication.NoAuthentication domainObject, T parent)
+    public static NoAuthentication<T, TU, TMode> FromDomain(Elberix.Connector.Shared.Configuration.Model.Authentication.NoAuthentication domainObject, T parent)
     {
         // The domain Id is copied unchanged here; no new id is generated when it is empty.
         var noAuthentication = new NoAuthentication<T, TU, TMode>() {Parent = parent, Id = domainObject.Id, ParentId = domainObject.ParentId};

@@ -9,7 +9,7 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Authentication.DBMo
 /// </summary>
 public class OAuth2ClientCredentialsAuthentication<T, TU, TMode> : ClientAuthentication<T, TU, TMode>
   where T : ConnectorConfigurationBase<TU>
-  where TU : Shared.Configuration.Model.ConnectorConfigurationBase, new()
+  where TU : Elberix.Connector.Shared.Configuration.Model.ConnectorConfigurationBase, new()
 {
   /// <summary>
   ///  URL of the authorization server to obtain an access token.

@@ -9,7 +9,7 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Authentication.DBMo
 /// </summary>
 public class OpenIdAuthentication<T, TU, TMode> : ClientAuthentication<T, TU, TMode>
   where T : ConnectorConfigurationBase<TU>
-  where TU : Shared.Configuration.Model.ConnectorConfigurationBase, new()
+  where TU : Elberix.Connector.Shared.Configuration.Model.ConnectorConfigurationBase, new()
 {
   /// <summary>
   ///  Converts automapper class to domain class.

@@ -28,13 +28,13 @@ public class NoAuthentication : ClientAuthenticationBase
 {
     public override IClientAuthentication ToShared()
     {
-        return new Shared.Configuration.Model.Authentication.NoAuthentication();
+        return new Elberix.Connector.Shared.Configuration.Model.Authentication.NoAuthentication();
     }
 
     /// <summary>
     /// The incoming id is not carried over, and ToShared leaves Id unset as well.
     /// </summary>
-    public static NoAuthentication FromShared(Shared.Configuration.Model.Authentication.NoAuthentication domainObject)
+    public static NoAuthentication FromShared(Elberix.Connector.Shared.Configuration.Model.Authentication.NoAuthentication domainObject)
     {
         return new NoAuthentication();
     }
@@ -48,10 +48,10 @@ public class BasicAuthentication : ClientAuthenticationBase
 
     public override IClientAuthentication ToShared()
     {
-        return new Shared.Configuration.Model.Authentication.BasicAuthentication {Id = Id, Password = Password, Username = Username};
+        return new Elberix.Connector.Shared.Configuration.Model.Authentication.BasicAuthentication {Id = Id, Password = Password, Username = Username};
     }
 
-    public static BasicAuthentication FromShared(Shared.Configuration.Model.Authentication.BasicAuthentication domainObject)
+    public static BasicAuthentication FromShared(Elberix.Connector.Shared.Configuration.Model.Authentication.BasicAuthentication domainObject)
     {
         // An empty id is replaced by a new one, so a newly created setting gets an identity on its
         // first conversion.
@@ -176,10 +176,10 @@ public class OpenIdAuthentication : ClientAuthenticationBase
 {
     public override IClientAuthentication ToShared()
     {
-        return new Shared.Configuration.Model.Authentication.OpenIdAuthentication {Id = Id};
+        return new Elberix.Connector.Shared.Configuration.Model.Authentication.OpenIdAuthentication {Id = Id};
     }
 
-    public static OpenIdAuthentication FromShared(Shared.Configuration.Model.Authentication.OpenIdAuthentication domainObject)
+    public static OpenIdAuthentication FromShared(Elberix.Connector.Shared.Configuration.Model.Authentication.OpenIdAuthentication domainObject)
     {
         // Unlike the other types, an empty id is kept as it is and is not replaced.
         return new OpenIdAuthentication {Id = domainObject.Id};

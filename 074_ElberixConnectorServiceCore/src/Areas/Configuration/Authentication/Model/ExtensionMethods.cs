@@ -46,9 +46,9 @@ public static class ExtensionMethods
     /// Encodes "user:password" as UTF-8 and then Base64, so "a:b" gives "Basic YWI6Yg==". Overrides
     /// follow the same whitespace fallback as above.
     /// </summary>
-    public static string GetHeaderValue(this Shared.Configuration.Model.Authentication.BasicAuthentication basicAuthentication, string? overrideUsername = null, string? overridePassword = null)
+    public static string GetHeaderValue(this Elberix.Connector.Shared.Configuration.Model.Authentication.BasicAuthentication basicAuthentication, string? overrideUsername = null, string? overridePassword = null)
         => $"Basic {Convert.ToBase64String(Encoding.UTF8.GetBytes((string.IsNullOrWhiteSpace(overrideUsername) ? basicAuthentication.Username : overrideUsername) + ":" + (string.IsNullOrWhiteSpace(overridePassword) ? basicAuthentication.Password : overridePassword)))}";
 
-    public static AuthenticationHeaderValue AuthenticationHeaderValue(this Shared.Configuration.Model.Authentication.BasicAuthentication basicAuthentication, string? overrideUsername = null, string? overridePassword = null)
+    public static AuthenticationHeaderValue AuthenticationHeaderValue(this Elberix.Connector.Shared.Configuration.Model.Authentication.BasicAuthentication basicAuthentication, string? overrideUsername = null, string? overridePassword = null)
         => System.Net.Http.Headers.AuthenticationHeaderValue.Parse(GetHeaderValue(basicAuthentication, overrideUsername, overridePassword));
 }

@@ -145,6 +145,17 @@ public class AppSettingsUtilityService : IAppSettingsUtilityService
     /// Backups are stored in the application base directory, the same directory as the live
     /// settings file.
     /// </summary>
+    /// <summary>
+    /// Puts the named backup back in place of the current settings file and returns the path it
+    /// was written to.
+    /// </summary>
+    public async Task<string> RecoverAppSettingsAsync(string backupName)
+    {
+        var target = GetCurrentSettingsFilePath();
+        File.Copy(Path.Combine(GetBackupPath(), backupName), target, overwrite: true);
+        return await Task.FromResult(target);
+    }
+
     public string GetBackupPath()
     {
         return AppDomain.CurrentDomain.BaseDirectory;

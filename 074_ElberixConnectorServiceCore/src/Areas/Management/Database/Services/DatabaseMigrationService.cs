@@ -4,21 +4,15 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using Microsoft.EntityFrameworkCore.Metadata;
 using Microsoft.Extensions.Logging;
-using Elberix.Connector.Service.Core.Areas.Management.Database.Services.DbContextProvider;
 using Elberix.EventAggregator;
 using Microsoft.AspNetCore.DataProtection.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore;
-using Elberix.Connector.Runtime.Shared.ConnectorEvents.Events;
 using Elberix.Connector.Service.Core.Areas.Management.Database.Model;
-using Elberix.Connector.Service.Core.Areas.Management.Database.Repositories;
-using Elberix.Connector.Service.Core.Model.DataLayer;
-using Elberix.Connector.Service.Core.Services;
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading.Tasks;
 using Elberix.Connector.Service.Core.DbContext;
-using Elberix.Connector.Service.Core.Areas.Management.Database.ValueConverters;
 using Elberix.Connector.Service.Core.Areas.Management.Database.Events;
 
 namespace Elberix.Connector.Service.Core.Areas.Management.Database.Services

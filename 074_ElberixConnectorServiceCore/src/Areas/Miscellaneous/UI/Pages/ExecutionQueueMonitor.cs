@@ -1,4 +1,3 @@
-using Elberix.Connector.Service.Core.Areas.Monitor.UI.Components;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.CompilerServices;
 

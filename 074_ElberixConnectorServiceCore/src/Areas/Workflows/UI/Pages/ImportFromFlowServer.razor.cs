@@ -8,7 +8,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Elberix.Connector.Service.Core.Areas.Configuration.Util;
 using Elberix.Connector.Service.Core.Areas.Partner.Model;
 using Elberix.Connector.Service.Core.Areas.Partner.Services;
-using Elberix.Connector.Service.Core.Areas.Workflows.UI.Model;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Model.Machine;
 using ElbeRix.Flow.Engine.TypeConverters;
@@ -19,6 +18,7 @@ using Radzen;
 using Radzen.Blazor;
 
 namespace Elberix.Connector.Service.Core.Areas.Workflows.UI.Pages;
+using FlowServer = Elberix.Connector.Service.Core.Areas.FlowServer.Model.FlowServer;
 
 [Route("/areas/workflows/importfromflowserver")]
 public class ImportFromFlowServer: ComponentBase

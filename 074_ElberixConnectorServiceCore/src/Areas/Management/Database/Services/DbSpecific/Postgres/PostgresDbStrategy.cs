@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Elberix.Connector.Service.Core.Areas.Management.Database.Managers;
 using Elberix.Connector.Service.Core.Areas.Management.Database.Model;
 using Elberix.Connector.Service.Core.DbContext;
 using System;

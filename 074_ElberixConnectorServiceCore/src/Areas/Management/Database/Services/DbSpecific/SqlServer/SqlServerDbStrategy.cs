@@ -5,7 +5,6 @@ using Microsoft.EntityFrameworkCore.Metadata;
 using Microsoft.EntityFrameworkCore.Storage;
 using Elberix.Connector.Service.Core.Areas.Management.Database.DbContext;
 using Elberix.Connector.Service.Core.Areas.Management.Database.Model;
-using Elberix.Connector.Service.Core.Areas.Management.Database.Resolvers;
 using Elberix.Connector.Service.Core.DbContext;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.DependencyInjection;

@@ -1,8 +1,6 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.Extensions.Configuration;
-using Elberix.Connector.RenovationTools;
 using Elberix.Connector.Service.Core.Areas.Management.Database.Model;
-using Elberix.Connector.Service.Core.Database;
 
 namespace Elberix.Connector.Service.Core.Areas.Management.Database.Services.DbSpecific.Sqlite;
 

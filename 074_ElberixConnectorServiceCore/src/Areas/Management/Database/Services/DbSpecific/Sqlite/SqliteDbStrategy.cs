@@ -4,7 +4,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Elberix.Connector.Service.Core.Areas.Management.Database.DbContext;
 using Elberix.Connector.Service.Core.Areas.Management.Database.Model;
 using Elberix.Connector.Service.Core.Areas.Management.Database.Services;
-using Elberix.Connector.Service.Core.Database;
 using System.Data;
 using System.Text;
 
