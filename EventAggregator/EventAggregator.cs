@@ -25,9 +25,22 @@ namespace Elberix.EventAggregator
 		Async
 	}
 
-	public sealed class SubscriptionToken : IEquatable<SubscriptionToken>
+	/// <summary>Names one subscription; disposing it ends the subscription.</summary>
+	public sealed class SubscriptionToken : IEquatable<SubscriptionToken>, IDisposable
 	{
 		private readonly Guid token = Guid.NewGuid();
+		private Action<SubscriptionToken> unsubscribe;
+
+		public SubscriptionToken(Action<SubscriptionToken> unsubscribe)
+		{
+			this.unsubscribe = unsubscribe;
+		}
+
+		public void Dispose()
+		{
+			unsubscribe?.Invoke(this);
+			unsubscribe = null;
+		}
 
 		public bool Equals(SubscriptionToken other) => other != null && token == other.token;
 
@@ -40,7 +53,7 @@ namespace Elberix.EventAggregator
 	{
 		protected sealed class Subscription
 		{
-			public SubscriptionToken Token { get; } = new SubscriptionToken();
+			public SubscriptionToken Token { get; init; }
 			public Delegate Action { get; init; }
 			public Func<object, bool> Filter { get; init; }
 			public ThreadOption ThreadOption { get; init; }
@@ -53,6 +66,7 @@ namespace Elberix.EventAggregator
 		{
 			var subscription = new Subscription
 			{
+				Token = new SubscriptionToken(Unsubscribe),
 				Action = action ?? throw new ArgumentNullException(nameof(action)),
 				Filter = filter,
 				ThreadOption = threadOption,

@@ -46,7 +46,7 @@ public class App : ComponentBase
             routerBuilder.AddComponentParameter(4, "AdditionalAssemblies", additionalAssemblies);
             // Matched routes go through AuthorizeRouteView, so a page's authorize attributes are
             // enforced before it renders.
-            routerBuilder.AddAttribute(5, "Found", (RenderFragment<RouteData>)(routeData => foundBuilder =>
+            routerBuilder.AddAttribute(5, "Found", (RenderFragment<Microsoft.AspNetCore.Components.RouteData>)(routeData => foundBuilder =>
             {
                 foundBuilder.OpenComponent<AuthorizeRouteView>(6);
                 foundBuilder.AddComponentParameter(7, "RouteData", routeData);

@@ -12,7 +12,7 @@ namespace Elberix.Connector.Service.Core
         public static void Main(string[] args)
         {
             // Four-type overload, so DbKind can select the SQL Server, SQLite or Postgres context.
-            Infrastructure.StartConnectorService<Startup, CoreConnectorDbContext, CoreConnectorSqliteDbContext, CoreConnectorPostgresDbContext>(args);
+            Infrastructure.StartConnectorService<Private.Startup, CoreConnectorDbContext, CoreConnectorSqliteDbContext, CoreConnectorPostgresDbContext>(args);
         }
     }
 }

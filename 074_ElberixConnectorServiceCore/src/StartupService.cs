@@ -3,6 +3,11 @@ using Microsoft.Extensions.Hosting;
 using Elberix.Connector.Service.Core.Areas.Partner.Model;
 using Elberix.Connector.Service.Core.Areas.Partner.Services;
 using Elberix.Connector.Service.Core.Areas.Partner.Services.Requests;
+using UsernameAuthorization = Elberix.Connector.Service.Core.Areas.Partner.Model.UsernameAuthorization;
+using ApiKeyAuthorization = Elberix.Connector.Service.Core.Areas.Partner.Model.ApiKeyAuthorization;
+using ApiKeyLocation = Elberix.Connector.Service.Core.Areas.Partner.Model.ApiKeyLocation;
+using HttpBaseUri = Elberix.Connector.Service.Core.Areas.Partner.Model.HttpBaseUri;
+using PartnerTag = Elberix.Connector.Service.Core.Areas.Partner.Model.PartnerTag;
 using Elberix.Connector.Shared;
 using Elberix.Connector.Runtime.Services;
 using IGuidService = Elberix.Connector.Runtime.Services.IGuidService;
@@ -94,7 +99,7 @@ public class StartupService : BackgroundService
                         var defaultPartner = new Partner()
                         {
                             Id = guidService.NewGuid(),
-                            IntegrationTypes = new(){
+                            IntegrationTypes = new List<PartnerIntegration>(){
                                 new HttpApi(){
                                     // Inbound HTTP API side: the partner may call this service
                                     // implicitly or with the generated API key header.
@@ -138,7 +143,7 @@ public class StartupService : BackgroundService
                                     }
                                 }
                             },
-                            Tags = new()
+                            Tags = new List<PartnerTag>()
                             {
                                 new PartnerTag()
                                 {

@@ -20,6 +20,7 @@ using Elberix.Connector.Service.Core.Areas.Configuration.Services;
 using Elberix.Connector.Service.Core.Areas.FeatureControl.Services;
 using Elberix.Connector.Service.Core.Areas.FlowServer.Services;
 using Elberix.Connector.Service.Core.Areas.HealthCheck;
+using Elberix.Connector.Service.Core.Areas.Identity;
 using Elberix.Connector.Service.Core.Areas.Logging;
 using Elberix.Connector.Service.Core.Areas.Management;
 using Elberix.Connector.Service.Core.Areas.Management.Database.Model;
@@ -151,7 +152,7 @@ namespace Elberix.Connector.Service.Core.Startup
             services.AddSingleton<IDateTimeService, DateTimeService>();
             services.AddSingleton<IGuidService, GuidService>();
             services.AddSingleton<IEnvironmentService, EnvironmentService>();
-            services.AddSingleton<IUIRepository, Areas.Miscellaneous.Repositories.UIRepository>();
+            services.AddSingleton<Areas.Miscellaneous.Repositories.IUIRepository, Areas.Miscellaneous.Repositories.UIRepository>();
             services.AddSingleton<IRequestContextFactory, RequestContextFactory>();
             services.AddSingleton<IQueueServiceManager, QueueServiceManager>();
             services.AddSingleton<IQueueMonitoringSettingsRepository, QueueMonitoringSettingsRepository<TDb>>();
@@ -189,8 +190,8 @@ namespace Elberix.Connector.Service.Core.Startup
 
             switch (CurrentDatabaseType)
             {
-                case DatabaseType.MsSql:
-                case DatabaseType.MsSqlContainer:
+                case DatabaseType.SqlServer:
+                case DatabaseType.Postgres:
                     AddNonSqliteServices<TDb>(services);
                     break;
                 case DatabaseType.Sqlite:

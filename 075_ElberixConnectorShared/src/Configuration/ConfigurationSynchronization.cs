@@ -85,5 +85,9 @@ namespace Elberix.Connector.Shared.Configuration
 
 		[DataMember]
 		public Guid ConfigurationId { get; set; }
+
+		/// <summary>Why the configuration was refused; empty when it was stored.</summary>
+		[DataMember]
+		public List<string> ValidationErrors { get; set; } = new List<string>();
 	}
 }

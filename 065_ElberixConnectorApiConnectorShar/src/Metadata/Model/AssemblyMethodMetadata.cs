@@ -27,5 +27,17 @@ public class AssemblyMethodMetadata : OperationMetadata, IAssemblyOperation
     [DataMember]
     public string AssemblyName { get; set; }
 
+    [IgnoreDataMember]
+    public Type OriginType { get; set; }
+
+    [DataMember]
+    public bool IsExceptionAware { get; set; }
+
+    [DataMember]
+    public ParentContainer[] ParentContainers { get; set; }
+
+    [IgnoreDataMember]
+    public OperationAvailabilityState Availability { get; set; } = new OperationAvailabilityState();
+
     #endregion
 }

@@ -24,6 +24,9 @@ public class GetOperationsRequest : MetadataRequest
     [DataMember]
     public OperationContainer OperationContainer { get; set; }
 
+    [DataMember]
+    public bool IncludeDisabledOperations { get; set; }
+
     /// <summary>
     ///     Gets the type of this request
     /// </summary>

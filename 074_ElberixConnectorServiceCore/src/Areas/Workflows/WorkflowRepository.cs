@@ -196,7 +196,7 @@ namespace Elberix.Connector.Service.Core.Areas.Workflows
                 new ReflectionTypeResolver(), FlowEngineTypeConverters.DefaultResolver);
 
             PackingContext context = workflowXmlUnpackingKit.CreatePackingContext();
-            Workflow workflow = await context.ReadAndUnpack<Workflow>(workflowJson);
+            Workflow workflow = await context.ReadAndUnpackAsync<Workflow>(workflowJson);
             return workflow;
         }
 
@@ -222,7 +222,7 @@ namespace Elberix.Connector.Service.Core.Areas.Workflows
             PackingContext context = workflowXmlUnpackingKit.CreatePackingContext();
 
             ConnectorTaskCollection connectorTaskCollection =
-                await context.ReadAndUnpack<ConnectorTaskCollection>(workflowJson);
+                await context.ReadAndUnpackAsync<ConnectorTaskCollection>(workflowJson);
 
             return connectorTaskCollection;
         }
@@ -339,13 +339,12 @@ namespace Elberix.Connector.Service.Core.Areas.Workflows
         {
             switch (flowType)
             {
-                case WorkflowVariable.VariableType.String:
+                case WorkflowVariable.VariableType.Simple:
                     return VariableType.String;
-                case WorkflowVariable.VariableType.Complex:
+                case WorkflowVariable.VariableType.Record:
                     return VariableType.Complex;
-                case WorkflowVariable.VariableType.List:
+                case WorkflowVariable.VariableType.Table:
                     return VariableType.List;
-                case WorkflowVariable.VariableType.Dictionary:
                 default:
                     throw new ArgumentOutOfRangeException(nameof(flowType), flowType, null);
             }

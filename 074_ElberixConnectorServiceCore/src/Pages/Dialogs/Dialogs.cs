@@ -9,10 +9,6 @@ public class GenericDialogModel
     public string Text { get; set; }
 }
 
-public class ProgressDialogModel : GenericDialogModel
-{
-}
-
 /// <summary>A Radzen dialog body showing its model's text.</summary>
 public class GenericDialog : ComponentBase
 {
@@ -32,7 +28,7 @@ public class GenericDialog : ComponentBase
 public class ProgressDialog : ComponentBase
 {
     [Parameter]
-    public ProgressDialogModel DialogModel { get; set; }
+    public Areas.FlowServer.Model.ProgressDialogModel DialogModel { get; set; }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {

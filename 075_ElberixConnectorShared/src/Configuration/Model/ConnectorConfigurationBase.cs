@@ -46,6 +46,16 @@ namespace Elberix.Connector.Shared.Configuration.Model
 		/// Takes over the values of a configuration from the older connector generation; false when
 		/// nothing could be taken over.
 		/// </summary>
+		/// <summary>Runs with another user name than the configured one (credential tests, Flow user runs).</summary>
+		public virtual void OverrideUsername(string overrideUsername)
+		{
+		}
+
+		/// <summary>Runs with another password than the configured one.</summary>
+		public virtual void OverridePassword(string overridePassword)
+		{
+		}
+
 		protected virtual bool PopulateFromLegacyConfiguration(string name, Dictionary<string, string> configDictionary) => false;
 
 		/// <summary>

@@ -3,15 +3,25 @@ using System.Runtime.Serialization;
 
 namespace Elberix.Connector.Shared.DesignTime.Model
 {
+	/// <summary>
+	/// The kind of a variable or operation parameter. None to Table keep the numbers the
+	/// connector service's own parameter model uses.
+	/// </summary>
 	public enum VariableType
 	{
-		Unknown = 0,
-		Simple,
-		Record,
-		Table,
+		None = 0,
+		Simple = 1,
+		Record = 2,
+		Table = 3,
 		Dynamic,
 		Runtime,
-		Constant
+		Constant,
+		Scalar,
+		ComplexNoTable,
+		String,
+		Complex,
+		List,
+		Dictionary
 	}
 
 	/// <summary>

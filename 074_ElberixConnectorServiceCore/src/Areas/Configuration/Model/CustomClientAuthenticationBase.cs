@@ -3,6 +3,7 @@ using System.Text.Json.Serialization;
 using Elberix.Connector.Service.Core.Areas.Configuration.Authentication.Model;
 using Elberix.Connector.Shared.Configuration.Model.Authentication;
 using Elberix.Connector.Shared.Execution;
+using NoAuthentication = Elberix.Connector.Service.Core.Areas.Configuration.Authentication.Model.NoAuthentication;
 
 namespace Elberix.Connector.Service.Core.Areas.Configuration.Model;
 

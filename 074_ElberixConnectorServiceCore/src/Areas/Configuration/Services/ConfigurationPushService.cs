@@ -213,7 +213,7 @@ public class ConfigurationPushService<TConfig> : BackgroundService, IConfigurati
                         continue;
                     }
 
-                    var settingId = userConfigurableAttribute!.Id.Value;
+                    var settingId = userConfigurableAttribute!.Id;
 
                     var configValue = await this.partnerSpecificSettingRepository.GetPartnerSpecificSettingValue(configuration.Id, settingId, endpoint.Id, cts.Token);
 

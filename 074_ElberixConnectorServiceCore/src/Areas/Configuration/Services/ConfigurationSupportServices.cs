@@ -56,6 +56,7 @@ public class ConfigurationOverview<T>(IConfigurationRepository<T> repository, IC
 public class ConfigurationExecutionService<TConfig>(
     IConfigurationQueueService queueService,
     IConfigurationRepository<TConfig> configurationRepository,
+    IConfigurationValidationService<TConfig> validationService,
     IEnvironmentService environmentService,
     IEventAggregator eventAggregator,
     ILogger<ConfigurationExecutionService<TConfig>> logger,
@@ -70,11 +71,12 @@ public class ConfigurationExecutionService<TConfig>(
     public override string LoggingCategory => LoggingCategoryKey;
 
     protected override IWorker CreateNewWorker()
-        => new ConfigurationExecutionWorker(queueService, configurationRepository, this, EnvironmentService, Logger, apx, CancellationToken);
+        => new ConfigurationExecutionWorker(queueService, configurationRepository, validationService, this, EnvironmentService, Logger, apx, CancellationToken);
 
     private sealed class ConfigurationExecutionWorker(
         IConfigurationQueueService queueService,
         IConfigurationRepository<TConfig> configurationRepository,
+        IConfigurationValidationService<TConfig> validationService,
         IWorkerManager manager,
         IEnvironmentService environmentService,
         ILogger logger,
@@ -84,30 +86,46 @@ public class ConfigurationExecutionService<TConfig>(
     {
         protected override async Task<ConfigurationSynchronizationResponseMessage> InternalDoJob(ConfigurationSynchronizationRequestMessage request, IRequestContext requestContext, CancellationToken cancellationToken)
         {
-            var raw = request.RawConfiguration;
+            // The pages hand the typed configuration over; a partner sends its raw values.
+            var configuration = request is InternalConfigurationSynchronizationRequestMessage<TConfig> internalRequest ? internalRequest.Configuration : FromRaw(request.RawConfiguration);
+            var response = new ConfigurationSynchronizationResponseMessage
+            {
+                CorrelationId = request.CorrelationId,
+                Change = request.Change,
+                ConfigurationId = configuration.Id,
+                CreationTime = EnvironmentService.DateTimeService.UtcNow
+            };
+
+            var exists = await configurationRepository.GetConfigurationByIdAsync(configuration.Id, requestContext, cancellationToken) != null;
+            int result;
+            if (request.Change is ConfigurationChange.Delete or ConfigurationChange.Deleted)
+            {
+                result = exists ? await configurationRepository.DeleteByIdAsync(configuration.Id, request.ChangedBy, requestContext, cancellationToken) : 0;
+            }
+            else
+            {
+                var validation = await validationService.ValidateConfigurationAsync(configuration, !exists, cancellationToken);
+                response.ValidationErrors.AddRange(validation.Errors);
+                if (response.ValidationErrors.Count > 0)
+                    return response;
+                result = exists
+                    ? await configurationRepository.UpdateConfigurationAsync(configuration, request.ChangedBy, new(), requestContext, cancellationToken)
+                    : await configurationRepository.AddConfigurationAsync(configuration, request.ChangedBy, new(), requestContext, cancellationToken);
+            }
+
+            response.HasFailed = result < 0;
+            response.ErrorMessage = result < 0 ? $"Configuration '{configuration.Name}' could not be saved" : null;
+            return response;
+        }
+
+        private static TConfig FromRaw(RawConfiguration raw)
+        {
             var configuration = ConnectorConfigurationBase.FromDictionary<TConfig>(raw.Configuration);
             configuration.Id = raw.Id;
             configuration.Name = raw.Name;
             configuration.Description = raw.Description;
             configuration.Tags = raw.Tags;
-
-            var exists = await configurationRepository.GetConfigurationByIdAsync(raw.Id, requestContext, cancellationToken) != null;
-            var result = request.Change switch
-            {
-                ConfigurationChange.Delete or ConfigurationChange.Deleted => exists ? await configurationRepository.DeleteByIdAsync(raw.Id, request.ChangedBy, requestContext, cancellationToken) : 0,
-                _ when exists => await configurationRepository.UpdateConfigurationAsync(configuration, request.ChangedBy, new(), requestContext, cancellationToken),
-                _ => await configurationRepository.AddConfigurationAsync(configuration, request.ChangedBy, new(), requestContext, cancellationToken)
-            };
-
-            return new ConfigurationSynchronizationResponseMessage
-            {
-                CorrelationId = request.CorrelationId,
-                Change = request.Change,
-                ConfigurationId = raw.Id,
-                HasFailed = result < 0,
-                ErrorMessage = result < 0 ? $"Configuration '{raw.Name}' could not be saved" : null,
-                CreationTime = EnvironmentService.DateTimeService.UtcNow
-            };
+            return configuration;
         }
     }
 }

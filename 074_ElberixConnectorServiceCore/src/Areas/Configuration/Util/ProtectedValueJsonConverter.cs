@@ -17,7 +17,7 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Util
     {
         private readonly IDataProtector dataProtector;
 
-        public ProtectedValueJsonConverter(IDataProtector dataProtector)
+        public ProtectedValueJsonConverter(IDataProtector dataProtector = null)
         {
             this.dataProtector = dataProtector;
         }

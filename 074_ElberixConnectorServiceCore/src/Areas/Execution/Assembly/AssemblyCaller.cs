@@ -3,6 +3,7 @@ using Elberix.Connector.Service.Core.Areas.Execution.Assembly.Model;
 using Elberix.Connector.Service.Core.Areas.Execution.Exceptions;
 using Elberix.Connector.Service.Core.Areas.Execution.Model;
 using Elberix.Connector.Shared.DesignTime.Model;
+using VariableType = Elberix.Connector.Service.Core.Areas.Execution.Assembly.Model.VariableType;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -491,7 +491,7 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Services
 		protected override IWorker CreateNewWorker()
 		{
 			return new ExecutionResponseWorker(httpClientFactory,
-				executionQueueService, EnvironmentService, KnownTypeRepository, CancellationToken, logger, this, eventAggregator);
+				executionQueueService, EnvironmentService, KnownTypeRepository, CancellationToken, logger, this, EventAggregator);
 		}
 
 		#region Nested Type: ExecutionResponseWorker

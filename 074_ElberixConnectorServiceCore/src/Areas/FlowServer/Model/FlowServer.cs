@@ -24,3 +24,8 @@ public class FlowServer
     /// <summary>The server's log-in call.</summary>
     public string LoginUrl => Url.TrimEnd('/') + "/login";
 }
+
+/// <summary>The text a progress dialog shows; the page updates it while the work runs.</summary>
+public class ProgressDialogModel : global::Elberix.Connector.Service.Core.Pages.Dialogs.GenericDialogModel
+{
+}

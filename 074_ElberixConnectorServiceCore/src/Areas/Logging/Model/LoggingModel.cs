@@ -11,7 +11,7 @@ public class LiveLoggingItem
 
     public string Category { get; set; }
 
-    public Guid CorrelationId { get; set; }
+    public string CorrelationId { get; set; }
 
     public string PartnerName { get; set; }
 

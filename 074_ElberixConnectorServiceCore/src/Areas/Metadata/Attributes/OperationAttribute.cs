@@ -20,11 +20,19 @@ public class OperationAttribute : Attribute
         // default when there is no entry assembly.
         Version = Version.TryParse(version, out var parsedVersion)
             ? parsedVersion
-            : Assembly.GetEntryAssembly()?.GetName().Version ?? Version.Parse("1.2.3.4");
+            : System.Reflection.Assembly.GetEntryAssembly()?.GetName().Version ?? Version.Parse("1.2.3.4");
     }
 
     public int Order { get; }
     public string Id { get; }
     public Version Version { get; }
     public Guid OutputParameterId { get; }
+
+    /// <summary>The name the operation is shown under.</summary>
+    public string Caption { get; set; }
+
+    public string IconId { get; set; }
+
+    /// <summary>The method reports its own failures in its result instead of throwing.</summary>
+    public bool IsExceptionAware { get; set; }
 }

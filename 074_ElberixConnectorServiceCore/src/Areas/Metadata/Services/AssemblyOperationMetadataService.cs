@@ -177,12 +177,12 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Services
                 if (ConvertFromType.TypeCanBeUsedAsInput(parameterInfo.ParameterType))
                 {
                     var inputParameterDescription = ConvertFromType.GetInputParameterDescription(
-                        GetInputId: () => ConvertFromType.GetInputId(parameterInfo),
+                        id: () => ConvertFromType.GetInputId(parameterInfo),
                         name: parameterInfo.Name,
                         displayName: ConvertFromType.GetDisplayName(parameterInfo),
-                        IsMandatory: ConvertFromType.GetIsMandatory(parameterInfo),
-                        IsReflectionOnly: ConvertFromType.GetIsReflectionOnly(parameterInfo),
-                        type: parameterInfo.ParameterType,
+                        isMandatory: ConvertFromType.GetIsMandatory(parameterInfo),
+                        isReflectionOnly: ConvertFromType.GetIsReflectionOnly(parameterInfo),
+                        sourceType: parameterInfo.ParameterType,
                         knownInputDescriptions, 
                         ConvertFromType.GetAllowedValue(parameterInfo));
 
@@ -230,22 +230,22 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Services
             if (method.ReturnType.IsGenericType && method.ReturnType.GetGenericTypeDefinition() == typeof(Task<>))
             {
                 outputParameterDescription = ConvertFromType.GetOutputParameterDescription(
-                    GetOutputId: () => method.GetCustomAttribute<OperationAttribute>()?.OutputParameterId ?? Guid.NewGuid(), 
+                    id: () => method.GetCustomAttribute<OperationAttribute>()?.OutputParameterId ?? Guid.NewGuid(), 
                     name: "Output",
                     displayName: ConvertFromType.GetDisplayName(method.ReturnType, "Output"),
-                    IsReflectionOnly: ConvertFromType.GetIsReflectionOnly(method.ReturnType),
-                    type: method.ReturnType.GetGenericArguments()[0],
-                    knownParameterDescriptions: knownReturnDescriptions);
+                    isReflectionOnly: ConvertFromType.GetIsReflectionOnly(method.ReturnType),
+                    sourceType: method.ReturnType.GetGenericArguments()[0],
+                    knownOutputParameters: knownReturnDescriptions);
             }
             else
             {
                 outputParameterDescription = ConvertFromType.GetOutputParameterDescription(
-                    GetOutputId: () => method.GetCustomAttribute<OperationAttribute>()?.OutputParameterId ?? Guid.NewGuid(), 
+                    id: () => method.GetCustomAttribute<OperationAttribute>()?.OutputParameterId ?? Guid.NewGuid(), 
                     name: "Output",
                     displayName: ConvertFromType.GetDisplayName(method.ReturnType, "Output"),
-                    IsReflectionOnly: ConvertFromType.GetIsReflectionOnly(method.ReturnType),
-                    type: method.ReturnType,
-                    knownParameterDescriptions: knownReturnDescriptions);
+                    isReflectionOnly: ConvertFromType.GetIsReflectionOnly(method.ReturnType),
+                    sourceType: method.ReturnType,
+                    knownOutputParameters: knownReturnDescriptions);
             }
 
             yield return outputParameterDescription;

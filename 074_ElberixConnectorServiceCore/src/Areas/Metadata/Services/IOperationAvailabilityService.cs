@@ -1,3 +1,4 @@
+using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
 using Elberix.Connector.Shared.Configuration.Model;
 using System.Threading;
 using System.Threading.Tasks;
@@ -10,6 +11,8 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Services;
 public interface IOperationAvailabilityService<TConfig> where TConfig : ConnectorConfigurationBase
 {
 	bool IsOperationAvailable(string operationId, TConfig connectorConfig);
+
+	OperationAvailabilityState CalculateAvailability(TConfig connectorConfig, OperationMetadata operation);
 
 	/// <summary>
 	/// Returns the list of disabled operation identities for a connector.

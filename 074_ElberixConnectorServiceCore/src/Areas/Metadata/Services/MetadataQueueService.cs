@@ -6,6 +6,7 @@ using Elberix.EventAggregator;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using Elberix.Connector.ApiConnector.Shared.Extensions;
 using Elberix.Connector.ApiConnector.Shared.Metadata;
 using Elberix.Connector.ApiConnector.Shared.Metadata.Responses;
 using Elberix.Connector.Service.Core.Areas.Queue.Services;

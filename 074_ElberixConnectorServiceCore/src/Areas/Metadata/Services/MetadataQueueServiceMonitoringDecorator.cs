@@ -8,6 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Elberix.Connector.ApiConnector.Shared.Metadata;
 using Elberix.Connector.ApiConnector.Shared.Metadata.Responses;
+using Elberix.Connector.ApiConnector.Shared.Extensions;
 
 namespace Elberix.Connector.Service.Core.Areas.Metadata.Services
 {

@@ -1,3 +1,4 @@
+using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
 using Elberix.Connector.Shared.Configuration.Model;
 using System.Collections.Generic;
 using System.Threading;
@@ -21,6 +22,9 @@ public class OperationAvailabilityService<TConfig> : IOperationAvailabilityServi
     /// <summary>
     /// Returns a new empty list on each call, so callers may change it freely.
     /// </summary>
+    public OperationAvailabilityState CalculateAvailability(TConfig connectorConfig, OperationMetadata operation)
+        => new() { IsOperationAvailable = IsOperationAvailable(operation.Identifier, connectorConfig) };
+
     public Task<List<string>> GetDisabledOperations(TConfig connectorConfig, CancellationToken cancellationToken)
     {
         return Task.FromResult(new List<string>());

@@ -660,7 +660,7 @@ public partial class ConvertFromType
     public static IteratorOptions GetAvailableIteratorOptions(MethodInfo member)
     {
         // Without the attribute the available iterator option is Never.
-        return (member.GetCustomAttributes<AvailableIteratorOptionsAttribute>().FirstOrDefault()?.Options).GetValueOrDefault(IteratorOptions.Never);
+        return (member.GetCustomAttributes<AvailableIteratorOptionsAttribute>().FirstOrDefault()?.Options).GetValueOrDefault(IteratorOptions.None);
     }
 
     [DebuggerStepThrough]

@@ -12,7 +12,7 @@ namespace Elberix.Connector.Service.Core.Areas.Partner.Model
             => endpoints.FirstOrDefault(ep => ep.EndpointKind == kind);
 
         public static async Task<HttpResponseMessage> PostConnectorServiceMessage<T>(this HttpClient client,
-            HttpEndpoint endpoint, T message, IEnumerable<Type> knownTypes, CancellationToken cancellationToken) where T : MessageBase
+            HttpEndpoint endpoint, T message, IEnumerable<Type> knownTypes = null, CancellationToken cancellationToken = default) where T : MessageBase
         {
             using var content = new ConnectorServiceMessageContent(message, endpoint.IsSecureConnection,
                 endpoint.Partner.PartnerPublicKey, knownTypes);

@@ -108,7 +108,7 @@ WHERE [PartnerId] = @p1";
         command.Parameters.Add(p_1);
 
         // Tags are replaced, not appended, so a partner with no tag rows ends with an empty list.
-        target.Tags = new();
+        target.Tags = new List<PartnerTag>();
         using var reader = command.ExecuteReader();
 
         while (reader.Read())
@@ -139,7 +139,7 @@ WHERE [PartnerId] = @p1";
 
         // The list is replaced here as well; a partner with no authorization rows ends with an
         // empty list.
-        target.ConfigurationAuthorizations = new();
+        target.ConfigurationAuthorizations = new List<ConfigurationAuthorization>();
         using var reader = command.ExecuteReader();
 
         while (reader.Read())
@@ -250,7 +250,7 @@ WHERE [HttpApiId] = @p1";
 
         using var reader = command.ExecuteReader();
 
-        target.BaseUris = new();
+        target.BaseUris = new List<HttpBaseUri>();
 
         while (reader.Read())
         {
@@ -283,7 +283,7 @@ WHERE [HttpPollId] = @p1";
 
         using var reader = command.ExecuteReader();
 
-        target.Endpoints = new();
+        target.Endpoints = new List<HttpEndpoint>();
 
         while (reader.Read())
         {
@@ -340,7 +340,7 @@ WHERE [IntegrationTypeId] = @p1";
                     ServiceToPartner = reader.GetBoolean(2),
                     KeyName = reader.IsDBNull(5) ? null : reader.GetString(5),
                     Key = reader.IsDBNull(7) ? null : reader.GetString(7),
-                    Location = reader[6].ToString() == "2" ? ApiKeyLocation.header : ApiKeyLocation.query,
+                    Location = reader[6].ToString() == "2" ? ApiKeyLocation.HttpHeader : ApiKeyLocation.HttpQueryParameter,
                 };
 
                 target.Authorizations.Add(auth);

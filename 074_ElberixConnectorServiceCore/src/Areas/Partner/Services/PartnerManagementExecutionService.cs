@@ -17,6 +17,11 @@ using Elberix.Connector.Service.Core.Areas.Partner.Exceptions;
 using Elberix.Connector.Service.Core.Areas.Partner.Model;
 using Elberix.Connector.Service.Core.Areas.Partner.Repositories;
 using Elberix.Connector.Service.Core.Areas.Partner.Services.Requests;
+using UsernameAuthorization = Elberix.Connector.Service.Core.Areas.Partner.Model.UsernameAuthorization;
+using ApiKeyAuthorization = Elberix.Connector.Service.Core.Areas.Partner.Model.ApiKeyAuthorization;
+using ApiKeyLocation = Elberix.Connector.Service.Core.Areas.Partner.Model.ApiKeyLocation;
+using HttpBaseUri = Elberix.Connector.Service.Core.Areas.Partner.Model.HttpBaseUri;
+using PartnerTag = Elberix.Connector.Service.Core.Areas.Partner.Model.PartnerTag;
 using Elberix.Connector.Service.Core.Areas.Partner.Services.Responses;
 using Elberix.Connector.Service.Core.Areas.Runtime;
 using Elberix.Connector.Service.Core.Areas.Runtime.Repositories;
@@ -280,7 +285,7 @@ public class PartnerManagementExecutionService<TConfig> : ExecutionServiceBase, 
                             Location = partnerCreationModel.HttpApiIntegration.ServiceToPartnerAuthentication.ApiKeyAuthorization.Location ==
                                        Requests.ApiKeyLocation.HttpHeader
                                 ? Model.ApiKeyLocation.HttpHeader
-                                : Model.ApiKeyLocation.QueryParameter
+                                : Model.ApiKeyLocation.HttpQueryParameter
                         });
                     }
                 }
@@ -310,7 +315,7 @@ public class PartnerManagementExecutionService<TConfig> : ExecutionServiceBase, 
                             Location = partnerCreationModel.HttpApiIntegration.PartnerToServiceAuthentication.ApiKeyAuthorization.Location ==
                                        Requests.ApiKeyLocation.HttpHeader
                                 ? Model.ApiKeyLocation.HttpHeader
-                                : Model.ApiKeyLocation.QueryParameter
+                                : Model.ApiKeyLocation.HttpQueryParameter
                         });
                     }
 
@@ -420,7 +425,7 @@ public class PartnerManagementExecutionService<TConfig> : ExecutionServiceBase, 
                             Location = updatePartnerRequest.HttpApiIntegration.ServiceToPartnerAuthentication.ApiKeyAuthorization.Location ==
                                        Requests.ApiKeyLocation.HttpHeader
                                 ? Model.ApiKeyLocation.HttpHeader
-                                : Model.ApiKeyLocation.QueryParameter
+                                : Model.ApiKeyLocation.HttpQueryParameter
                         });
                     }
                 }
@@ -449,7 +454,7 @@ public class PartnerManagementExecutionService<TConfig> : ExecutionServiceBase, 
                             Location = updatePartnerRequest.HttpApiIntegration.PartnerToServiceAuthentication.ApiKeyAuthorization.Location ==
                                        Requests.ApiKeyLocation.HttpHeader
                                 ? Model.ApiKeyLocation.HttpHeader
-                                : Model.ApiKeyLocation.QueryParameter
+                                : Model.ApiKeyLocation.HttpQueryParameter
                         });
                     }
 

@@ -16,7 +16,7 @@ namespace Elberix.Connector.Service.Core.Areas.Runtime.DBModel
         /// The Id of the returned entity stays Guid.Empty, so the caller must set or look up the
         /// key before updating an existing row.
         /// </summary>
-        public static ServiceScalingSettings FromDto(Model.ServiceScalingSettings dto)
+        public static ServiceScalingSettings FromDto(this Model.ServiceScalingSettings dto)
         {
             return new ServiceScalingSettings()
             {

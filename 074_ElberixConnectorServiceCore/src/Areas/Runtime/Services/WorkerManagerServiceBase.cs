@@ -22,6 +22,7 @@ namespace Elberix.Connector.Service.Core.Areas.Runtime.Services
     {
         protected readonly ILogger Logger;
         protected readonly IEventAggregator apx;
+        protected IEventAggregator EventAggregator => apx;
         private readonly IScalingSettingsRepository scalingSettingsRepository;
         protected readonly IEnvironmentService EnvironmentService;
         /// <summary>

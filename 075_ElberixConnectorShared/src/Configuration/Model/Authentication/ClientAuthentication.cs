@@ -40,7 +40,7 @@ namespace Elberix.Connector.Shared.Configuration.Model.Authentication
 
 		public Dictionary<string, string> ToDictionary()
 			=> GetType().GetProperties()
-				.Where(p => p.DeclaringType != typeof(ClientAuthentication) && p.Name != nameof(Type) && p.PropertyType == typeof(string))
+				.Where(p => p.DeclaringType != typeof(ClientAuthentication) && p.CanWrite && p.PropertyType == typeof(string))
 				.ToDictionary(p => p.Name, p => (string)p.GetValue(this));
 	}
 
@@ -78,6 +78,9 @@ namespace Elberix.Connector.Shared.Configuration.Model.Authentication
 	{
 		public override string Type => "OAuth2ClientCredentials";
 
+		/// <summary>The OAuth2 grant_type of this flow.</summary>
+		public string GrantType => "client_credentials";
+
 		[DataMember]
 		public string AccessTokenUrl { get; set; }
 
@@ -101,6 +104,9 @@ namespace Elberix.Connector.Shared.Configuration.Model.Authentication
 	public class PasswordCredentials : ClientAuthentication
 	{
 		public override string Type => "OAuth2PasswordCredentials";
+
+		/// <summary>The OAuth2 grant_type of this flow.</summary>
+		public string GrantType => "password";
 
 		[DataMember]
 		public string AccessTokenUrl { get; set; }

@@ -78,7 +78,7 @@ public sealed partial class Index : ComponentBase, IDisposable
     /// </summary>
     private async Task EnableConfiguration()
     {
-        if (await DialogService.Confirm($"Are you sure you want to let '{SelectedPartnerForConfigurationMapping.Name}', have access to the configuration '{selectedConfig.DisplayName}'?") == true)
+        if (await DialogService.Confirm($"Are you sure you want to let '{SelectedPartnerForConfigurationMapping.Name}', have access to the configuration '{selectedConfig.Name}'?") == true)
         {
             // At most one entry per configuration is updated, so a repeated enable does not add a
             // duplicate authorization.
@@ -139,7 +139,7 @@ public sealed partial class Index : ComponentBase, IDisposable
     /// </summary>
     private async Task DisableConfiguration()
     {
-        if (await DialogService.Confirm($"Are you sure you want to no longer let '{SelectedPartnerForConfigurationMapping.Name}', have access to the configuration '{selectedConfig.DisplayName}'?") == true)
+        if (await DialogService.Confirm($"Are you sure you want to no longer let '{SelectedPartnerForConfigurationMapping.Name}', have access to the configuration '{selectedConfig.Name}'?") == true)
         {
             var foundConfigAuthorization = SelectedPartnerForConfigurationMapping.ConfigurationAuthorizations.FirstOrDefault(c => c.ConfigurationId == this.selectedConfig.Id);
             if (foundConfigAuthorization != null)

@@ -49,7 +49,7 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Assembly.Model
                         var inputParameter = new InputParameter
                         {
                             Id = Guid.Parse(c.Identifier),
-                            VariableType = c.Type,
+                            VariableType = (VariableType)c.Type,
                             Name = c.Name,
                             ComplexContents = new List<Parameter>(),
                             ConfigurationMapping = c.ConfigurationMapping,
@@ -87,7 +87,7 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Assembly.Model
             var result = new InputParameter
             {
                 Id = Guid.Parse(metadataModel.Identifier),
-                VariableType = metadataModel.Type,
+                VariableType = (VariableType)metadataModel.Type,
                 Name = metadataModel.Name,
                 ComplexContents = new List<Parameter>(),
                 ConfigurationMapping = metadataModel.ConfigurationMapping,

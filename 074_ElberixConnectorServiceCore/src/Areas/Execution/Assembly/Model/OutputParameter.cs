@@ -36,7 +36,7 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Assembly.Model
                         var outputParameter = new OutputParameter
                         {
                             Id = Guid.Parse(c.Identifier),
-                            VariableType = c.Type,
+                            VariableType = (VariableType)c.Type,
                             Name = c.Name,
                             ComplexContents = new List<Parameter>(),
                             DotNetTypeName = c.DotNetTypeName,
@@ -71,7 +71,7 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Assembly.Model
             var result = new OutputParameter
             {
                 Id = Guid.Parse(metadataModel.Identifier),
-                VariableType = metadataModel.Type,
+                VariableType = (VariableType)metadataModel.Type,
                 Name = metadataModel.Name,
                 ComplexContents = new List<Parameter>(),
                 DotNetTypeName = metadataModel.DotNetTypeName,

@@ -255,7 +255,7 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Assembly.Services
                 var metadataResponse = new MetadataResponseMessage()
                 {
                     CorrelationId = metadataRequest.CorrelationId,
-                    ResponseType = MetadataType.RootContainer,
+                    ResponseType = MetadataType.RootNodes,
                     Response = getRootNodesResponse,
                     CreationTime = EnvironmentService.DateTimeService.UtcNow
                 };
@@ -301,7 +301,7 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Assembly.Services
                 var metadataResponse = new MetadataResponseMessage()
                 {
                     CorrelationId = metadataRequest.CorrelationId,
-                    ResponseType = MetadataType.ChildContainer,
+                    ResponseType = MetadataType.ChildNodes,
                     Response = getChildContainersResponse,
                     CreationTime = EnvironmentService.DateTimeService.UtcNow
                 };
@@ -400,7 +400,7 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Assembly.Services
                 var metadataResponse = new MetadataResponseMessage()
                 {
                     CorrelationId = metadataRequest.CorrelationId,
-                    ResponseType = MetadataType.Operation,
+                    ResponseType = MetadataType.Operations,
                     Response = getOperationsResponse,
                     CreationTime = EnvironmentService.DateTimeService.UtcNow
                 };
@@ -475,7 +475,7 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Assembly.Services
                 var metadataResponse = new MetadataResponseMessage()
                 {
                     CorrelationId = metadataRequest.CorrelationId,
-                    ResponseType = MetadataType.Parameter,
+                    ResponseType = MetadataType.Parameters,
                     Response = getParametersResponse,
                     CreationTime = EnvironmentService.DateTimeService.UtcNow
                 };

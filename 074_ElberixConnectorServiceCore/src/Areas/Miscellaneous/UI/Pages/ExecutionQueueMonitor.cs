@@ -1,3 +1,4 @@
+using Elberix.Connector.Service.Core.Areas.Monitor.UI.Components;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.CompilerServices;
 

@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
+using Elberix.Connector.Service.Core.Areas.Monitor.UI.Components;
 using Radzen.Blazor;
 
 namespace Elberix.Connector.Service.Core.Areas.Monitor.UI.Pages;

@@ -105,8 +105,8 @@ namespace Elberix.Connector.Service.Core.Areas.Partner.API.Controllers
                             KeyName = partnerCreationModel.HttpApiIntegration.ServiceToPartnerAuthentication
                                 .ApiKeyAuthorization.KeyName,
                             Location = partnerCreationModel.HttpApiIntegration.ServiceToPartnerAuthentication
-                                           .ApiKeyAuthorization.Location == API.Model.ApiKeyLocation.Header
-                                ? ApiKeyLocation.Header :  ApiKeyLocation.QueryString 
+                                           .ApiKeyAuthorization.Location == API.Model.ApiKeyLocation.HttpHeader
+                                ? ApiKeyLocation.HttpHeader :  ApiKeyLocation.HttpQueryParameter 
                         });
                     }
                 }
@@ -141,8 +141,8 @@ namespace Elberix.Connector.Service.Core.Areas.Partner.API.Controllers
                             KeyName = partnerCreationModel.HttpApiIntegration.PartnerToServiceAuthentication
                                 .ApiKeyAuthorization.KeyName,
                             Location = partnerCreationModel.HttpApiIntegration.PartnerToServiceAuthentication
-                                           .ApiKeyAuthorization.Location == API.Model.ApiKeyLocation.Header
-                                ? ApiKeyLocation.Header : ApiKeyLocation.QueryString
+                                           .ApiKeyAuthorization.Location == API.Model.ApiKeyLocation.HttpHeader
+                                ? ApiKeyLocation.HttpHeader : ApiKeyLocation.HttpQueryParameter
                         });
                     }
                 }

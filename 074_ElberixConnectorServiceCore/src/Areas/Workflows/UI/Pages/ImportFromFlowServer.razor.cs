@@ -8,6 +8,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Elberix.Connector.Service.Core.Areas.Configuration.Util;
 using Elberix.Connector.Service.Core.Areas.Partner.Model;
 using Elberix.Connector.Service.Core.Areas.Partner.Services;
+using Elberix.Connector.Service.Core.Areas.Workflows.UI.Model;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Model.Machine;
 using ElbeRix.Flow.Engine.TypeConverters;
@@ -223,7 +224,7 @@ public class ImportFromFlowServer: ComponentBase
 
         // The workflow is deserialized only to inspect its steps; the raw workflowContent text is
         // what gets stored.
-        var workflow = await packingContext.ReadAndUnpack<Workflow>(workflowContent);
+        var workflow = await packingContext.ReadAndUnpackAsync<Workflow>(workflowContent);
 
         var allEndSteps = workflow.AllSteps.OfType<EndStep>();
 
@@ -284,7 +285,7 @@ public class ImportFromFlowServer: ComponentBase
 
         // Reuses the packing context created for the workflow, so tasks are read with the same
         // formatter and type converters.
-        var connectorTasks = await packingContext.ReadAndUnpack<ConnectorTaskCollection>(tasksData);
+        var connectorTasks = await packingContext.ReadAndUnpackAsync<ConnectorTaskCollection>(tasksData);
 
         foreach (var (_, value) in connectorTasks.ConnectorTasks)
         {
