@@ -152,7 +152,7 @@ namespace Elberix.Connector.Service.Core.Startup
             services.AddSingleton<IDateTimeService, DateTimeService>();
             services.AddSingleton<IGuidService, GuidService>();
             services.AddSingleton<IEnvironmentService, EnvironmentService>();
-            services.AddSingleton<IUIRepository, Areas.Miscellaneous.Repositories.UIRepository>();
+            services.AddSingleton<Areas.Miscellaneous.Repositories.IUIRepository, Areas.Miscellaneous.Repositories.UIRepository>();
             services.AddSingleton<IRequestContextFactory, RequestContextFactory>();
             services.AddSingleton<IQueueServiceManager, QueueServiceManager>();
             services.AddSingleton<IQueueMonitoringSettingsRepository, QueueMonitoringSettingsRepository<TDb>>();
@@ -190,8 +190,8 @@ namespace Elberix.Connector.Service.Core.Startup
 
             switch (CurrentDatabaseType)
             {
-                case DatabaseType.MsSql:
-                case DatabaseType.MsSqlContainer:
+                case DatabaseType.SqlServer:
+                case DatabaseType.Postgres:
                     AddNonSqliteServices<TDb>(services);
                     break;
                 case DatabaseType.Sqlite:

@@ -19,6 +19,7 @@ using Radzen;
 using Radzen.Blazor;
 
 namespace Elberix.Connector.Service.Core.Areas.Workflows.UI.Pages;
+using FlowServer = Elberix.Connector.Service.Core.Areas.FlowServer.Model.FlowServer;
 
 [Route("/areas/workflows/importfromflowserver")]
 public class ImportFromFlowServer: ComponentBase
@@ -223,7 +224,7 @@ public class ImportFromFlowServer: ComponentBase
 
         // The workflow is deserialized only to inspect its steps; the raw workflowContent text is
         // what gets stored.
-        var workflow = await packingContext.ReadAndUnpack<Workflow>(workflowContent);
+        var workflow = await packingContext.ReadAndUnpackAsync<Workflow>(workflowContent);
 
         var allEndSteps = workflow.AllSteps.OfType<EndStep>();
 
@@ -284,7 +285,7 @@ public class ImportFromFlowServer: ComponentBase
 
         // Reuses the packing context created for the workflow, so tasks are read with the same
         // formatter and type converters.
-        var connectorTasks = await packingContext.ReadAndUnpack<ConnectorTaskCollection>(tasksData);
+        var connectorTasks = await packingContext.ReadAndUnpackAsync<ConnectorTaskCollection>(tasksData);
 
         foreach (var (_, value) in connectorTasks.ConnectorTasks)
         {
