@@ -29,7 +29,11 @@ public static class PackedDocument
 
     public static async ValueTask<T> Read<T>(TextReader textReader, PackingContext context, ReadRoot<T> readRoot)
     {
+#if NETFRAMEWORK
+        using var jsonReader = new JsonTextReader(textReader); // Json.NET's net45 build has no DisposeAsync
+#else
         await using var jsonReader = new JsonTextReader(textReader);
+#endif
 
         var reader = new Json.Manual.PackedJsonReader(jsonReader);
 

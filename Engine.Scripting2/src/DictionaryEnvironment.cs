@@ -11,7 +11,7 @@ public sealed class DictionaryEnvironment<T> : IEnvironment<T>
 
     public DictionaryEnvironment(IReadOnlyDictionary<string, T> values, bool makeReadonly = true)
     {
-        _values = makeReadonly ? new Dictionary<string, T>(values, StringComparer.Ordinal) : values;
+        _values = makeReadonly ? values.ToDictionary(p => p.Key, p => p.Value, StringComparer.Ordinal) : values;
     }
 
     public Maybe<T> Get(string name) => _values.TryGetValue(name, out var value) ? value : Maybe.None;

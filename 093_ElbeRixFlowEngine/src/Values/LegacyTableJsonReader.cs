@@ -133,7 +133,11 @@ internal sealed class LegacyTableJsonReader
         // opened, so their sizes are never checked.
         for (var segmentIndex = 0; segmentIndex < treasures.Count && rows.Count < cardinality; segmentIndex++)
         {
+#if NETFRAMEWORK
+            using var stream = await treasurer.OpenTreasure(treasures[segmentIndex]); // .NET Framework's Stream has no DisposeAsync
+#else
             await using var stream = await treasurer.OpenTreasure(treasures[segmentIndex]);
+#endif
             var segmentRowCount = await PackedDocument.Read(
                 stream,
                 Encoding.UTF8,

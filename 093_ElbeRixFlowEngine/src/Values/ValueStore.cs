@@ -11,7 +11,11 @@ namespace ElbeRix.Flow.Engine.Values;
 /// </summary>
 public static class ValueStore {
    public static async ValueTask<Value> ReadValue( string entryId, IPersistentStorage storage, ITreasurer treasurer ) {
+#if NETFRAMEWORK
+      using var stream = await storage.ReadEntry( entryId ); // .NET Framework's Stream has no DisposeAsync
+#else
       await using var stream = await storage.ReadEntry( entryId );
+#endif
       // This reader is not disposed, so the stream is closed only by the await using above.
       var reader = new BinaryReader( stream, Encoding.UTF8, leaveOpen: true );
       var version = reader.ReadUInt32();

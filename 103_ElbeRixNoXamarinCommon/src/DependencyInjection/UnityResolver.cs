@@ -1,5 +1,7 @@
-using Microsoft.Practices.Unity;
-using ElbeRix.Common.DependencyInjection;
+using Unity;
+using Unity.Injection;
+using Unity.Lifetime;
+using ElbeRix.Framework.DependencyInjection;
 using System;
 using System.Linq;
 using System.Management.Instrumentation;
@@ -116,7 +118,7 @@ namespace ElbeRix.NoXamarinCommon.DependencyInjection
         private static void ClearRegisterTypes(Type lifetimeManagerType)
         {
             //get all registrations with the given lifetime manager type
-            var registrations = Container.Registrations.Where(r => r.LifetimeManagerType == lifetimeManagerType);
+            var registrations = Container.Registrations.Where(r => r.LifetimeManager?.GetType() == lifetimeManagerType);
 
             foreach (var r in registrations)
             {

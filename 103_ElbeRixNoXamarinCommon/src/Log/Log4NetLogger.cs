@@ -1,14 +1,14 @@
 using log4net;
 using log4net.Config;
-using ElbeRix.Common.Log;
-using ElbeRix.Common.Settings;
+using ElbeRix.Framework.Diagnostic.Log;
+using Microsoft.Extensions.Logging;
 using System;
 using System.Configuration;
 using System.Reflection;
 
-namespace ElbeRix.NoXamarinCommon.Log
+namespace ElbeRix.Framework.DotNet.Log
 {
-    public class Log4NetLogger : INcLogger
+    public class Log4NetLogger : INcLogger, ILogger
     {
         /// <summary>
         /// Name of the logger
@@ -69,6 +69,10 @@ namespace ElbeRix.NoXamarinCommon.Log
         /// </summary>
         public bool IsDebugEnabled { get { return LoggerInstance.IsDebugEnabled; } }
 
+        public bool IsErrorEnabled { get { return LoggerInstance.IsErrorEnabled; } }
+
+        public bool IsInfoEnabled { get { return LoggerInstance.IsInfoEnabled; } }
+
 
         /// <summary>
         /// log debug info
@@ -118,6 +122,33 @@ namespace ElbeRix.NoXamarinCommon.Log
         public void LogError(string message, Exception exception)
         {
             LoggerInstance.Error(message, exception);
+        }
+
+        public bool IsEnabled(LogLevel logLevel)
+        {
+            return logLevel == LogLevel.None ? false : logLevel <= LogLevel.Debug ? IsDebugEnabled : logLevel == LogLevel.Information ? IsInfoEnabled : IsErrorEnabled;
+        }
+
+        /// <summary>
+        /// log through Microsoft.Extensions.Logging: trace and debug as debug, information as info, the rest as error
+        /// </summary>
+        public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter)
+        {
+            if (!IsEnabled(logLevel))
+                return;
+
+            var message = formatter(state, exception);
+            if (logLevel <= LogLevel.Debug)
+                LoggerInstance.Debug(message, exception);
+            else if (logLevel == LogLevel.Information)
+                LoggerInstance.Info(message, exception);
+            else
+                LoggerInstance.Error(message, exception);
+        }
+
+        public IDisposable BeginScope<TState>(TState state)
+        {
+            return null;
         }
     }
 }

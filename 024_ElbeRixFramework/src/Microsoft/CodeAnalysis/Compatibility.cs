@@ -8,7 +8,7 @@ namespace Microsoft.CodeAnalysis
     /// </summary>
     [global::Microsoft.CodeAnalysis.EmbeddedAttribute()]
 
-    internal sealed class EmbeddedAttribute : Attribute
+    internal sealed partial class EmbeddedAttribute : Attribute
     {
         public EmbeddedAttribute() { }
     }
