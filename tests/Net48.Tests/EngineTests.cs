@@ -1,0 +1,96 @@
+using ElbeRix.Flow.Engine;
+using ElbeRix.Flow.Engine.Context;
+using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Flow.Engine.Model.Variables;
+using ElbeRix.Flow.Engine.Runtime;
+using ElbeRix.Flow.Engine.Runtime.Data;
+using ElbeRix.Flow.Engine.Runtime.Data.SQLite.Platform;
+using ElbeRix.Flow.Engine.Text;
+using ElbeRix.Flow.Engine.TypeConverters;
+using ElbeRix.Framework.Diagnostic;
+using ElbeRix.Framework.Json;
+using ElbeRix.Framework.Serialization;
+using ElbeRix.Framework.Serialization.Reflection;
+using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
+
+namespace Net48.Tests;
+
+public class EngineTests
+{
+    [Fact]
+    public async Task LoadsWorkflowWithEngineConvertersAndRunsItToItsEnd()
+    {
+        var workflow = FlowWorkflow.Create(Guid.NewGuid(), Guid.NewGuid(), new[] { new Lane(LaneMode.Machine) });
+        var start = workflow.AddEntryPoint(new UserEntryPoint(workflow, null, new WorkflowVariableCollection { new SimpleVariable("a") }, false));
+        var assign = new AssignmentStep(workflow, new Assignment("total", new TemplateString("{a * 2}")));
+        var end = new EndStep(workflow, new[] { "total" }, Guid.Empty, Guid.Empty, null);
+        start.Connection = new Connection(assign);
+        assign.Connection = new Connection(end);
+        var host = new EngineHost();
+        var json = new StringWriter();
+        await host.Writer.WriteManual(workflow, json, host.CreatePackingContext());
+        var loaded = (FlowWorkflow)await host.Writer.ReadManual(new StringReader(json.ToString()), host.CreatePackingContext());
+
+        var context = await host.CreateExecutionContext(loaded.Version, Guid.NewGuid(), null, null);
+        var vars = new TrinketDictionary { { "a", NumericTrinket.Create(21) } };
+        var result = await (await MachineWorkflowExecution.Create(loaded, context, new NoNeighborHood(), vars)).RunAsync(new TimeMeasurement(), CancellationToken.None);
+
+        Assert.Equal(42m, ((NumericTrinket)result.RecordTrinket["total"]).DecimalValue);
+    }
+
+    public class PackedNote : PackingContainer
+    {
+        public PackedString Text { get; set; }
+    }
+
+    public class Note : ICanBePacked
+    {
+        public string Text;
+        public Note(string text) => Text = text;
+        public Note(PackedNote packed, PackingContext context) => Text = packed.Text;
+        public PackingContainer Pack(PackingContext packingContext) => new PackedNote { Text = Text };
+    }
+
+    [Fact]
+    public void PacksAndUnpacksThroughPackingContext()
+    {
+        PackingKit Kit() => new(new ReflectionFormatter(typeof(EngineTests).Assembly), new JsonDotNetWriter(), new ReflectionTypeResolver(), new JsonTypeConverterResolver());
+
+        Assert.Equal("ünïcode ✓", Kit().ReadAndUnpack<Note>(Kit().PackAndWrite(new Note("ünïcode ✓"))).Text);
+    }
+
+    /// <summary>
+    /// What a host gives the engine: services it does not use stay null.
+    /// </summary>
+    private sealed class EngineHost : ICanCreateExecutionContexts, ISessionContext, IEventReceiver
+    {
+        public Formatter Formatter => null;
+        public Writer Writer { get; } = new JsonDotNetWriter();
+        public IUnpackingTypeResolver TypeResolver => null;
+        public string LanguageCode => "en";
+        public UserIdentity UserIdentity { get; } = new UserIdentity("tester");
+        public IEnumerable<string> UserRoles => Array.Empty<string>();
+        public IWorkflowSupplier WorkflowSupplier => null;
+        public TimeZoneInfo LocalTimeZone => TimeZoneInfo.Utc;
+        public ISQLitePlatform SQLitePlatform => null;
+
+        public PackingContext CreatePackingContext() => new PackingContext(Writer, FlowEngineTypeConverters.DefaultResolver, FlowEngineCompactTypeFields.TypeFields);
+
+        public ValueTask<IExecutionContext> CreateExecutionContext(Guid workflowVersion, Guid executionIdentity, Guid? processIdentity,
+            IWorkflowSupplier workflowSupplier, bool preventUserGoBack = false, bool preventUserToPause = false)
+            => CreateExecutionContext(workflowVersion, executionIdentity, processIdentity, workflowSupplier, Guid.Empty, preventUserGoBack, preventUserToPause);
+
+        public ValueTask<IExecutionContext> CreateExecutionContext(Guid workflowVersion, Guid executionIdentity, Guid? processIdentity,
+            IWorkflowSupplier workflowSupplier, Guid applicationPackageId, bool preventUserGoBack = false, bool preventUserToPause = false)
+            => new(new ElbeRix.Flow.Engine.Context.ExecutionContext(executionIdentity, processIdentity, this, workflowSupplier, null, new DataNodeExecutor(), this,
+                null, null, null, null, new InMemoryTreasurer(), TableTrinketFactory.StoreInMemoryFactory(), EmptyTrinketSpace.Instance,
+                WorkflowClientTypes.Machine, false, false, false, executionIdentity, null, _ => false, null, preventUserGoBack,
+                preventUserToPause, new UsedTrinketsFinder()));
+
+        public Guid CreateUniqueExecutionIdentity() => Guid.NewGuid();
+
+        public Task RegisterLogPoint(Guid executionIdentifier, Guid workflowIdentifier, string name, IEnumerable<KeyValuePair<string, string>> variables, bool fromOfflineLane) => Task.CompletedTask;
+
+        public Task RegisterEndWorkflow(Guid executionIdentifier, Guid workflowIdentifier, DateTime startTime, string login, IEnumerable<KeyValuePair<string, string>> variables, Guid? processIdentity) => Task.CompletedTask;
+    }
+}

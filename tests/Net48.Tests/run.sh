@@ -1,0 +1,8 @@
+#!/usr/bin/env bash
+# Builds the net48 tests and runs them under Mono with xunit's console runner.
+set -euo pipefail
+cd "$(dirname "$0")"
+dotnet build -v q -nologo -clp:ErrorsOnly
+dotnet build ../../stubs/FlowServer -v q -nologo -clp:ErrorsOnly
+runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
+mono "$runner" bin/Debug/net48/Net48.Tests.dll
