@@ -1,8 +1,7 @@
 #if NETFRAMEWORK
 using System.Runtime.CompilerServices;
 
-namespace System
-{
+namespace System;
 
 /// <summary>
 /// Members of newer .NET that the framework's callers use and .NET Framework 4.8 lacks (net48 build only;
@@ -18,6 +17,8 @@ public static class Net48Polyfills
     extension(ValueTask)
     {
         public static ValueTask CompletedTask => default;
+
+        public static ValueTask<TResult> FromResult<TResult>(TResult result) => new(result);
     }
 
     extension(ArgumentNullException)
@@ -27,11 +28,6 @@ public static class Net48Polyfills
             if (argument == null)
                 throw new ArgumentNullException(paramName);
         }
-    }
-
-    extension(ValueTask)
-    {
-        public static ValueTask<TResult> FromResult<TResult>(TResult result) => new(result);
     }
 
     extension(Enum)
@@ -122,29 +118,6 @@ public static class Net48Polyfills
         }
         result = queue.Dequeue();
         return true;
-    }
-}
-}
-
-namespace System.Collections.Generic
-{
-    /// <summary>
-    /// The read-only set view of newer .NET (net48 build only). .NET Framework's HashSet does not implement
-    /// it, so here it is a view over a set that a HashSet converts to.
-    /// </summary>
-    public sealed class IReadOnlySet<T>(ISet<T> set) : IReadOnlyCollection<T>
-    {
-        public int Count => set.Count;
-
-        public bool Contains(T item) => set.Contains(item);
-
-        public IEnumerator<T> GetEnumerator() => set.GetEnumerator();
-
-        Collections.IEnumerator Collections.IEnumerable.GetEnumerator() => set.GetEnumerator();
-
-        public static implicit operator IReadOnlySet<T>(HashSet<T> set) => set == null ? null : new IReadOnlySet<T>(set);
-
-        public static implicit operator IReadOnlySet<T>(Immutable.ImmutableHashSet<T> set) => set == null ? null : new IReadOnlySet<T>(set);
     }
 }
 #endif
