@@ -58,7 +58,7 @@ namespace ElbeRix.Framework.Util
         /// Cuts the sequence into chunks of the given size; the last one may be shorter.
         /// </summary>
         public static IEnumerable<IReadOnlyList<T>> Split<T>(this IEnumerable<T> items, int size) =>
-            items.Chunk(size);
+            items.Select((item, index) => (item, index)).GroupBy(x => x.index / size, x => x.item).Select(g => (IReadOnlyList<T>)g.ToList());
 
         /// <summary>
         /// Cuts the sequence into runs of neighbours that belong together.
