@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using ElbeRix.Flow.Client.Presenter.Shared.Authentication;
 using ElbeRix.Flow.Client.Presenter.Shared.Network;
-using ElbeRix.Flow.Client.Presenter.Shared.Todo;
 using ElbeRix.Flow.Client.Runtime;
 using ElbeRix.Flow.Communication.DC.Authentication;
 using ElbeRix.Framework.Util;

@@ -29,7 +29,6 @@ using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature.Fullscreen;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.DatePicker;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ColumnChart;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.Table;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared.Feedback;
 using ElbeRix.Flow.Client.Presenter.Values;

@@ -537,6 +537,11 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution
             return Actually.FromNullable(_job.ParentJob?.ExecutionIdentity);
         }
 
+        /// <summary>
+        /// The inbox the execution was taken from, if any.
+        /// </summary>
+        public IMaybe<Guid> InboxId() => _executionStartInfo.InboxId;
+
         public Guid ExecutionId()
         {
             return _job.ExecutionIdentity;

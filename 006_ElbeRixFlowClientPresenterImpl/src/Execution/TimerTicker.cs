@@ -1,6 +1,7 @@
 using ElbeRix.Flow.Client.Presenter.Shared.Feedback;
 using System;
 using System.Timers;
+using Timer = System.Timers.Timer;
 
 namespace ElbeRix.Flow.Client.Presenter.Impl.Execution
 {

@@ -1,7 +1,6 @@
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared.Bluetooth;
-using ElbeRix.Flow.Client.Presenter.Shared.Settings;
 using ElbeRix.Flow.Client.Presenter.Scanner;
 using System;
 using ElbeRix.Flow.Engine.Model.Triggers;
@@ -37,6 +36,19 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution
             _preCheck = preCheck;
             _createTimeTrigger = createTimeTrigger;
         }
+
+        /// <summary>
+        /// Ticks every period (the ticker counts in milliseconds).
+        /// </summary>
+        public ITrigger<DateTime> CreateTimerTrigger(TimeSpan period) =>
+            new TimerTrigger(_createTimeTrigger(period.TotalMilliseconds), _refreshScreen.Publish, action => _ = Execute(action));
+
+        public ITrigger<byte[]> CreateBtleTrigger(Guid serviceUuid, Guid characteristicUuid) =>
+            new BtleTrigger(new ServiceId(serviceUuid), new CharacteristicId(characteristicUuid), _bleIntention,
+                _refreshScreen.Publish, action => _ = Execute(action));
+
+        public ITrigger<string> CreateScannerTrigger() =>
+            new ScannerTrigger(_refreshScreen.Publish, action => _ = Execute(action), _scannerSubscriber);
 
         /// <summary>
         /// Runs the action only when the pre-check resolves to true; a false result silently drops

@@ -10,6 +10,7 @@ using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared.ErrorHandling;
 using ElbeRix.Flow.Client.Runtime;
 using ElbeRix.Flow.Client.Runtime.Menu;
+using Inbox = ElbeRix.Flow.Client.Runtime.Menu.Inbox;
 using ElbeRix.Flow.Client.Runtime.Suitcases;
 using ElbeRix.Flow.Engine;
 using ElbeRix.Flow.Engine.Runtime;

@@ -8,7 +8,6 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Login
    using System.Collections.Generic;
    using System.Threading.Tasks;
    using Framework.Util;
-   using Flow.Communication.DC.Session;
    using Flow.Strings;
    using Client.Runtime;
    using Client.Presenter.Login;
@@ -19,7 +18,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Login
    using Client.Presenter.Shared.Network;
    using Client.Presenter.Values;
    
-   using Continuation = Client.Presenter.Login.ILoginViewMutator<Shared.ErrorHandling.Response>;
+   using Continuation = Client.Presenter.Login.ILoginViewMutator<Client.Presenter.Shared.ErrorHandling.Response>;
    
    public class LoginViewBridge : Bridge, ILoginViewQuerist, Continuation
    {

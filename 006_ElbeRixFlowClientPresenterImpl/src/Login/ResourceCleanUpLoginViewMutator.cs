@@ -1,6 +1,6 @@
 namespace ElbeRix.Flow.Client.Presenter.Impl.Login
 {
-   using Continuation = Client.Presenter.Login.ILoginViewMutator<Shared.ErrorHandling.Response>;
+   using Continuation = Client.Presenter.Login.ILoginViewMutator<Client.Presenter.Shared.ErrorHandling.Response>;
 
    using System;
    using System.Threading.Tasks;

@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using GridRowHeight = ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.GridRowHeight;
+using TextAlignment = ElbeRix.Flow.Client.Presenter.Shared.Typography.TextAlignment;
 using TemplateRowHeight = ElbeRix.Flow.Engine.Model.UI.GridRowHeight;
 
 namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls

@@ -6,6 +6,7 @@ using ElbeRix.Flow.Client.Presenter.Home.Offline;
 using ElbeRix.Flow.Client.Runtime;
 using ElbeRix.Flow.Client.Runtime.Queue2;
 using ElbeRix.Flow.Client.Runtime.Suitcases;
+using Suitcase = ElbeRix.Flow.Client.Runtime.Suitcases.Suitcase;
 using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Client.Presenter.Impl.Home.Offline

@@ -4,6 +4,7 @@ using System.Threading;
 using ElbeRix.Flow.Client.Presenter.Home.Offline;
 using ElbeRix.Flow.Client.Runtime;
 using ElbeRix.Flow.Client.Runtime.Suitcases;
+using Suitcase = ElbeRix.Flow.Client.Runtime.Suitcases.Suitcase;
 using ElbeRix.Framework.Util;
 using SuitcaseDownloadOperation = ElbeRix.Flow.Client.Presenter.Impl.Home.Offline.SuitcaseDownloadOperation;
 
