@@ -13,6 +13,8 @@ namespace ElbeRix.Framework.Json
 {
     public class JsonDotNetWriter : Writer
     {
+        public static JsonDotNetWriter Instance { get; } = new JsonDotNetWriter();
+
         public JsonDotNetWriter(IFastSerializer fastSerializer = null)
         {
             objectSerializer = new JsonSerializer

@@ -9,6 +9,6 @@ namespace ElbeRix.Flow.Client.Presenter.Impl
     /// </summary>
     public interface IApplicationStateReader
     {
-        T Match<T>(Func<T> whenUnconnected, Func<FlowServerContact, T> whenConnected, Func<RuntimeSession, T> whenLoggedIn);
+        T Match<T>(Func<T> noDesign, Func<FlowServerContact, T> emergency, Func<RuntimeSession, T> runtime);
     }
 }

@@ -338,6 +338,40 @@ namespace ElbeRix.Flow.Client.Runtime
             this.container.Pause(this);
         }
 
+        /// <summary>
+        /// A job may be paused unless its workflow prevents it.
+        /// </summary>
+        public bool CanPause => !PreventUserToPause;
+
+        /// <summary>
+        /// Only a job standing on a user step whose design allows it can reload that step.
+        /// </summary>
+        public bool CanReload => this.execution.State.IsUser() && (CurrentUserStepInstance?.UserStep.AllowReloading ?? false);
+
+        /// <summary>
+        /// Runs the current user step's preparation again with the trinkets it has.
+        /// </summary>
+        public async Task Reload()
+        {
+            if (this.execution.State.IsUser())
+                await this.execution.State.AsUser().Reload(this.execution.ExecutionContext);
+        }
+
+        /// <summary>
+        /// The delay after which the current user step moves on by itself, if it does.
+        /// </summary>
+        public IMaybe<int> AutoForwarding => CurrentUserStepInstance?.AutoMoveForwardInMs ?? Actually.No<int>();
+
+        /// <summary>
+        /// Starts the event triggers of the current user step; each firing reloads the step.
+        /// </summary>
+        public void StartTriggers(TriggerContainer<ElbeRix.Flow.Engine.Runtime.State.UserStepRestingStateId> container,
+            ElbeRix.Flow.Engine.Model.Triggers.ITriggerFactory factory, Action<ElbeRix.Flow.Engine.Model.Triggers.TriggerDataFailure> onFailure)
+        {
+            if (this.execution.State.IsUser())
+                this.execution.State.AsUser().StartTriggers(container, factory, this.execution.ExecutionContext, onFailure);
+        }
+
         public bool CanCancel
         {
             get

@@ -1,4 +1,5 @@
 using System;
+using ElbeRix.Framework.Util;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -32,6 +33,27 @@ namespace ElbeRix.Flow.Client.Runtime
             {
                 lock (fetches) { fetches.Remove(key); }
                 throw;
+            }
+        }
+
+        /// <summary>
+        /// Keeps the value for the key, replacing what was kept before.
+        /// </summary>
+        public void Put(TKey key, TValue value)
+        {
+            lock (fetches) { fetches[key] = Task.FromResult(value); }
+        }
+
+        /// <summary>
+        /// The value kept for the key once it is there; none while it is missing or still being fetched.
+        /// </summary>
+        public IMaybe<TValue> Get(TKey key)
+        {
+            lock (fetches)
+            {
+                return fetches.TryGetValue(key, out var task) && task.IsCompletedSuccessfully
+                    ? task.Result.ToSome()
+                    : Actually.No<TValue>();
             }
         }
     }

@@ -63,7 +63,7 @@ namespace ElbeRix.Flow.Client.Runtime
 
         public WorkflowMenuCollection Menus { get; private set; }
 
-        internal JobStateContainer Jobs { get; private set; }
+        public JobStateContainer Jobs { get; private set; }
 
         internal RuntimeSessionQueue Queue => queue;
 

@@ -56,6 +56,9 @@ namespace ElbeRix.Flow.Client.Remote
         /// <summary>
         /// Indicates that additional authentication is required before making the call.
         /// </summary>
-        BasicAuthRequired
+        BasicAuthRequired,
+        Ok = OK,
+        Other = Failure,
+        AuthenticationErrorDueToChallenge = BasicAuthRequired
     }
 }

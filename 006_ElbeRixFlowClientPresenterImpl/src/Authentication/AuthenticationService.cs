@@ -126,7 +126,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Authentication
 
             // Checks every definition, not only the ones just requested, so a handler that skipped
             // one still makes this fail.
-            if (_authDefinitions.Any(auth => session.FlowSession.HasValidAuthentication(auth.ConnectorInstanceName, Convert(auth.AuthenticationDefinitionType)) is false))
+            if (_authDefinitions.Any(auth => session.FlowSession.HasValidAuthentication(auth.ConnectorInstanceName, auth.AuthenticationDefinitionType.Convert()) is false))
             {
                 throw new Exception("Missing an authentication to start the workflow.");
             }
@@ -154,7 +154,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Authentication
 
             // Authentications that are still invalid after the refresh are removed, so the sign-in
             // step asks for them again.
-            foreach (var auth in _authDefinitions.Where(auth => session.FlowSession.HasValidAuthentication(auth.ConnectorInstanceName, Convert(auth.AuthenticationDefinitionType)) is false))
+            foreach (var auth in _authDefinitions.Where(auth => session.FlowSession.HasValidAuthentication(auth.ConnectorInstanceName, auth.AuthenticationDefinitionType.Convert()) is false))
             {
                 session.FlowSession.RemoveAuthentication(auth.ConnectorInstanceName);
             }
@@ -169,7 +169,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Authentication
         private IEnumerable<ClientAuthenticationDefinition> MissingAuthentication()
         {
             return _stateReader.ReadRuntimeSession().Match(
-                s => _authDefinitions.Where(auth => !s.FlowSession.HasValidAuthentication(auth.ConnectorInstanceName, Convert(auth.AuthenticationDefinitionType))),
+                s => _authDefinitions.Where(auth => !s.FlowSession.HasValidAuthentication(auth.ConnectorInstanceName, auth.AuthenticationDefinitionType.Convert())),
                 () => new List<ClientAuthenticationDefinition>()
             );
         }
@@ -181,8 +181,8 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Authentication
         private IEnumerable<RefreshAuthentication<SharedConnectorAuthenticationInfo>> GetAuthenticationsToRefresh()
         {
             return _stateReader.ReadRuntimeSession().Match(
-                s => _authDefinitions.Where(auth => s.FlowSession.HasAuthentication(auth.ConnectorInstanceName, Convert(auth.AuthenticationDefinitionType)))
-                    .Where(auth => s.FlowSession.HasValidAuthentication(auth.ConnectorInstanceName, Convert(auth.AuthenticationDefinitionType)) is false)
+                s => _authDefinitions.Where(auth => s.FlowSession.HasAuthentication(auth.ConnectorInstanceName, auth.AuthenticationDefinitionType.Convert()))
+                    .Where(auth => s.FlowSession.HasValidAuthentication(auth.ConnectorInstanceName, auth.AuthenticationDefinitionType.Convert()) is false)
                     .Select(auth => new RefreshAuthentication<SharedConnectorAuthenticationInfo>()
                         {AuthenticationDefinition = auth, AuthenticationInfo = s.FlowSession.GetAuthenticationInfoOrNull(auth.ConnectorInstanceName)}),
                 () => new List<RefreshAuthentication<SharedConnectorAuthenticationInfo>>()
@@ -198,7 +198,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Authentication
                    _stateReader.ReadRuntimeSession().Match(
                        s => _authDefinitions.Any(ad =>
                            !s.FlowSession.HasValidAuthentication(ad.ConnectorInstanceName,
-                               Convert(ad.AuthenticationDefinitionType))),
+                               ad.AuthenticationDefinitionType.Convert())),
                        () => false);
         }
 

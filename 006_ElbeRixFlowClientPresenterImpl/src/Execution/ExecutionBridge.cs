@@ -225,7 +225,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution
                 var job = _job;
                 while (job != null)
                 {
-                    await job.Pause();
+                    job.Pause();
                     job = job.ParentJob;
                 }
             });

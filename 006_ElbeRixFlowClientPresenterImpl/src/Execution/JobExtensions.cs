@@ -24,7 +24,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution
         /// first.
         /// </summary>
         public static IReadOnlyCollection<WorkflowStepInstance> MoveBackOneStep(this Job job)
-            => job.MoveBack(job.PreviousUserStepInstanceOrNull());
+            => job.MoveBack(job.PreviousUserStepInstanceOrNull()).ToList();
 
         /// <summary>
         /// Skip(1) drops the newest user step in the trail, so only earlier visits to the same user

@@ -43,7 +43,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution
         public Task Start() => AsyncTask(async () =>
         {
             Either<Guid, Exception> executionIdOrError = await _startWorkflow(_workflowId, _startTrinkets);
-            executionIdOrError.Match(
+            executionIdOrError.Switch(
                 id => SetExecutionId(id),
                 error => _startErrorHandler.HandleStartError(error));
         });

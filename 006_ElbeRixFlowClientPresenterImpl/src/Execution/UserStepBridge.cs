@@ -105,8 +105,8 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution
                 .Where(r => !r.item.Hidden)
                 .Select(r => new {item = r.item.Accept(selectorFactory), r.i})
                 .Select(t => new IdentifiedControlGroup(
-                    t.item.id,
-                    t.item.controlGroup,
+                    t.item.Item1,
+                    t.item.Item2,
                     t.i));
         }
 

@@ -26,6 +26,16 @@ namespace ElbeRix.Framework.Util
             foreach (var item in items) await action(item);
         }
 
+        /// <summary>
+        /// The selected text, or an empty string for none.
+        /// </summary>
+        public static string SelectOrEmpty<T>(this IMaybe<T> maybe, Func<T, string> selector) => maybe.Match(selector, () => string.Empty);
+
+        public static IEnumerable<TResult> SelectOrEmpty<T, TResult>(this IMaybe<T> maybe, Func<T, IEnumerable<TResult>> selector) =>
+            maybe.Match(selector, Enumerable.Empty<TResult>);
+
+        public static IEnumerable<T> ToEnumerable<T>(this IMaybe<T> maybe) => maybe.Match(v => new[] { v }, Array.Empty<T>);
+
         public static int SelectOrZero<T>(this IMaybe<T> maybe, Func<T, int> selector) => maybe.Match(selector, () => 0);
 
         public static bool SelectOrFalse<T>(this IMaybe<T> maybe, Func<T, bool> selector) => maybe.Match(selector, () => false);

@@ -8,6 +8,9 @@ namespace ElbeRix.Flow.Client.Presenter.Execution
         Forward,
         Backward,
         None,
-        Push = Forward
+        Push = Forward,
+        Forwards = Forward,
+        Refresh = 3,
+        Success = 4
     }
 }

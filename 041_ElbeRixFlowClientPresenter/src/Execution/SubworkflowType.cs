@@ -7,6 +7,9 @@ namespace ElbeRix.Flow.Client.Presenter.Execution
     {
         Verb = 0,
         Checklist = 1,
-        Creation = 2
+        Creation = 2,
+        Classic = Verb,
+        Errand = Creation,
+        CheckItem = Checklist
     }
 }

@@ -7,6 +7,7 @@ namespace ElbeRix.Flow.Client.Presenter.Login
     {
         Regular,
         Azure,
-        OpenId
+        OpenId,
+        OpenIdLogin = OpenId
     }
 }

@@ -8,6 +8,7 @@ namespace ElbeRix.Flow.Client.Presenter.Login
         Regular,
         ExecuteOnly,
         Diagnostic = 2,
-        Portal = 4
+        Portal = 4,
+        Development = 8
     }
 }

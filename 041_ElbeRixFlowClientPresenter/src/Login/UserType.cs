@@ -7,6 +7,7 @@ namespace ElbeRix.Flow.Client.Presenter.Login
     {
         Regular,
         Public,
-        Portal
+        Portal,
+        On3P
     }
 }

@@ -8,6 +8,8 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
         Waiting,
         Working,
         Failed,
-        Completed
+        Completed,
+        Running = Working,
+        Stopped = 4
     }
 }

@@ -11,5 +11,7 @@ public enum ClientType
 	Portal,
 	Windows,
 	Mac,
-	Automation
+	Automation,
+	WebBrowser = Web,
+	DesktopAgent = 7
 }

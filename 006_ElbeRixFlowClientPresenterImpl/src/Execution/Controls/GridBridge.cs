@@ -317,7 +317,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls
             _rows =
                 (await AsyncFunc(() =>
                     _rows.ChangeSorting(
-                        currentSorting: sorting.Select(s =>
+                        sorting: sorting.Select(s =>
                             new GridSortingInfo(
                                 columnId: _item.Columns[_visibleColumns[s.ColumnIndex]].Identity,
                                 descending: s.Descending)))))

@@ -15,6 +15,8 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls
         ListPresentationGrouped = 4,
         CombinedUserStepExits = 8,
         InlineOnlyGridMode = 16,
-        CalendarWithGrid = 32
+        CalendarWithGrid = 32,
+        Edit = 64,
+        CollectiveExecution = 128
     }
 }

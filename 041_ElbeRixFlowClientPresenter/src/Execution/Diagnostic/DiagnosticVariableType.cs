@@ -13,5 +13,6 @@ public enum DiagnosticVariableType
     Date,
     Record,
     Sequence,
-    Unknown
+    Unknown,
+    Function
 }

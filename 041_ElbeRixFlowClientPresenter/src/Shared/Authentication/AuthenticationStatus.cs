@@ -8,6 +8,8 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.Authentication
         Failure,
         Success,
         Busy,
-        NotApplicable
+        NotApplicable,
+        Failed = Failure,
+        Postponed = Busy
     }
 }

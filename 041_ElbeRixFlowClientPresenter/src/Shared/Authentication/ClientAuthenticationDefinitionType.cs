@@ -8,6 +8,12 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.Authentication
 		None,
 		Basic,
 		OAuth2,
-		OpenId
+		OpenId,
+		OAuth = OAuth2,
+		Simple = Basic,
+		Connector = 4,
+		Cloud = 5,
+		WellknownFlowConfigIssuer = 6,
+		WellknownFlowConfigCredentialType = 7
 	}
 }

@@ -11,6 +11,10 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.Bluetooth
         Failed,
         Unavailable,
         LostConnection,
-        NoDeviceSelected
+        NoDeviceSelected,
+        Unconnected = Idle,
+        FailedToConnect = Failed,
+        ConnectionLost = LostConnection,
+        NoDevice = NoDeviceSelected
     }
 }

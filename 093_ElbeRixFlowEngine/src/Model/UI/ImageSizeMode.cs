@@ -17,6 +17,8 @@ namespace ElbeRix.Flow.Engine.Model.UI
         [FriendlyName("Original")]
         OriginalSize = 0,
         [FriendlyName("User defined")]
-        UserDefinedSize = 4
+        UserDefinedSize = 4,
+        Original = OriginalSize,
+        None = 5
     }
 }

@@ -7,6 +7,8 @@ namespace ElbeRix.Flow.Engine.Model.UI
     {
         Automatic = 0,
         Open = 1,
-        Closed = 2
+        Closed = 2,
+        Inline = Open,
+        Full = Closed
     }
 }

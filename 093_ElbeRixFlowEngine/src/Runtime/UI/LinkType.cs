@@ -9,6 +9,10 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
         Web = 1,
         Email = 2,
         Phone = 3,
-        Address = 4
+        Address = 4,
+        Call = Phone,
+        Website = Web,
+        Video = 5,
+        Flow = 6
     }
 }

@@ -6,6 +6,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid
     public enum GridViewMode
     {
         Table,
-        Records
+        Records,
+        RecordPerPage = Records
     }
 }

@@ -15,6 +15,10 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Link
         Web,
         Email,
         Phone,
-        Address
+        Address,
+        Call = Phone,
+        Website = Web,
+        Video = 5,
+        Flow = 6
     }
 }

@@ -7,6 +7,8 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection
     {
         Automatic,
         Inline,
-        Button
+        Button,
+        OneLine,
+        Default = Automatic
     }
 }

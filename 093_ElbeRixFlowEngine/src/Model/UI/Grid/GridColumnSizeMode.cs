@@ -9,6 +9,9 @@ namespace ElbeRix.Flow.Engine.Model.UI.Grid
     {
         Clip = 0,
         Break = 1,
-        Fit = 2
+        Fit = 2,
+        Classical = Clip,
+        AsListed = Break,
+        Grow = Fit
     }
 }

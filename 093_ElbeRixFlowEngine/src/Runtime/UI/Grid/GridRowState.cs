@@ -8,6 +8,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI.Grid
         Unchanged = 0,
         Changed = 1,
         Added = 2,
-        Removed = 3
+        Removed = 3,
+        Inserted = Added
     }
 }

@@ -7,6 +7,9 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table
     {
         Clip,
         Fit,
-        Break
+        Break,
+        Clipped = Clip,
+        Growing = Fit,
+        Plain = Break
     }
 }

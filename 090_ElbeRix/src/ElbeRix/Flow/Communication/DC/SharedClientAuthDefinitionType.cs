@@ -21,5 +21,9 @@ namespace ElbeRix.Flow.Communication.DC
         /// OpenID Connect protocol
         /// </summary>
         OpenId,
+        Connector,
+        Cloud,
+        WellknownFlowConfigIssuer,
+        WellknownFlowConfigCredentialType
     }    
 }

@@ -21,6 +21,7 @@ namespace ElbeRix.Flow.Communication.DC
         None,
         Phone,
         Tablet,
-        Desktop
+        Desktop,
+        Regular = Small
     }
 }

@@ -73,6 +73,8 @@ namespace ElbeRix.Flow.Communication.Failures
         /// <summary>
         /// The detail text, when not empty, is shown instead of the translated reason.
         /// </summary>
-        DetailText
+        DetailText,
+        UnhandledExceptionOnServer = ServerCrush,
+        OfflineThief = 54
     }
 }
