@@ -7,6 +7,7 @@ using ElbeRix.Flow.Client.Presenter.Login.Oidc;
 using ElbeRix.Flow.Client.Presenter.Notification;
 using ElbeRix.Flow.Client.Presenter.Preferences;
 using ElbeRix.Flow.Client.Presenter.Scanner;
+using ElbeRix.Flow.Client.Presenter.Services;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared.CameraScanner;
 using ElbeRix.Flow.Client.Presenter.Shared.NFCReader;
@@ -45,8 +46,11 @@ public sealed class ServerFixture : IAsyncLifetime
 /// </summary>
 public class Device : ICameraScannerService, INfcReaderService, IAppConfigurationService, IUIThreadRunner, IDialogViewer,
     IPreferencesStore, IClientSecureStorage, IPushTokenService, IExceptionCaughtLogger, IRequestCredentialViewer,
-    ElbeRix.Flow.Client.Presenter.DeepLink.IDeepLinkUrlDecoder, IOnlinenessStatusProvider, IPreferences
+    ElbeRix.Flow.Client.Presenter.DeepLink.IDeepLinkUrlDecoder, IOnlinenessStatusProvider, IPreferences, IThiefViewer, IAuthenticationCallbackHandler
 {
+    public void ShowThief() => Messages.Add("thief");
+    public void HandleAuthenticationResult(string url) { }
+    public void Cancel(IMaybe<string> message) { }
     public bool Online { get; set; } = true;
     public bool IsOnline() => Online;
     public ValueTask WaitConnection(CancellationToken token) => ValueTask.CompletedTask;
@@ -152,6 +156,10 @@ public class Client
         Context = new FlowClientContextFactory("client", "en", "device-1", "tests", DeviceKind.Web, true, new WebChannelProvider(),
             Device, Device, Device, _ => new InMemoryStorage(), null, EncryptExternalCredential.NotEnforced).CreateContext();
     }
+
+    public IErrorDispatcher Errors => new ErrorDispatcher(new ThiefConsequenceHandler(Device), new ErrorMessageConsequenceHandler(Device),
+        new LoggedOutConsequenceHandler(Device, new ActionStartableCommand(() => { })),
+        new LogOutAuthChallengeHandler(Device, new ActionStartableCommand(() => { }), () => ""));
 
     public async Task<Client> Start()
     {
