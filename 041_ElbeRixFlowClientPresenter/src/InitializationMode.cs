@@ -7,9 +7,9 @@ namespace ElbeRix.Flow.Client.Presenter
     {
         EnteringView,
         RecreatingView,
-        Initialize,
-        InitializationMandatory,
-        Normal,
-        RegularStart
+        Initialize = EnteringView,
+        InitializationMandatory = EnteringView,
+        Normal = EnteringView,
+        RegularStart = EnteringView
     }
 }

@@ -17,12 +17,19 @@ using ElbeRix.Flow.Client.Runtime.Persistence;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Strings;
 using ElbeRix.Framework.Storage;
+using ElbeRix.Flow.Engine.Text;
+using ElbeRix.Flow.Engine.TypeConverters;
+using ElbeRix.Framework.Json;
+using ElbeRix.Framework.Serialization;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
 
 namespace Presenter.Tests;
 
 /// <summary>
-/// The Flow server stand-in on 127.0.0.1 with one user.
+/// The Flow server stand-in on 127.0.0.1 with one user and a folder of workflow files, over https
+/// with the test certificate (the client downloads workflows over https).
 /// </summary>
 public sealed class ServerFixture : IAsyncLifetime
 {
@@ -30,11 +37,26 @@ public sealed class ServerFixture : IAsyncLifetime
 
     public string Address { get; private set; }
 
+    public string WorkflowFolder { get; } = Directory.CreateTempSubdirectory("flow-workflows").FullName;
+
+    public FlowServerState State => server.Services.GetRequiredService<FlowServerState>();
+
     public async Task InitializeAsync()
     {
-        server = FlowServerStandIn.Create(["--urls", "http://127.0.0.1:0", "--Users:0:Login=anna", "--Users:0:Password=secret"]);
+        server = FlowServerStandIn.Create(["--urls", "https://127.0.0.1:0", "--Kestrel:Certificates:Default:Path", TestCertificate.PfxPath,
+            "--Kestrel:Certificates:Default:Password", TestCertificate.Password, "--Users:0:Login=anna", "--Users:0:Password=secret",
+            "--WorkflowFolder", WorkflowFolder]);
         await server.StartAsync();
         Address = server.Urls.First();
+    }
+
+    /// <summary>
+    /// Saves the workflow as the stand-in's file; the client downloads it from there.
+    /// </summary>
+    public async Task Publish(FlowWorkflow workflow)
+    {
+        var packing = new PackingContext(new JsonDotNetWriter(), FlowEngineTypeConverters.DefaultResolver, FlowEngineCompactTypeFields.TypeFields);
+        File.WriteAllText(Path.Combine(WorkflowFolder, workflow.Identity + ".json"), await packing.Writer.WriteManual(workflow, packing));
     }
 
     public async Task DisposeAsync() => await server.DisposeAsync();
@@ -46,8 +68,34 @@ public sealed class ServerFixture : IAsyncLifetime
 /// </summary>
 public class Device : ICameraScannerService, INfcReaderService, IAppConfigurationService, IUIThreadRunner, IDialogViewer,
     IPreferencesStore, IClientSecureStorage, IPushTokenService, IExceptionCaughtLogger, IRequestCredentialViewer,
-    ElbeRix.Flow.Client.Presenter.DeepLink.IDeepLinkUrlDecoder, IOnlinenessStatusProvider, IPreferences, IThiefViewer, IAuthenticationCallbackHandler
+    ElbeRix.Flow.Client.Presenter.DeepLink.IDeepLinkUrlDecoder, IOnlinenessStatusProvider, IPreferences, IThiefViewer, IAuthenticationCallbackHandler,
+    ElbeRix.Flow.Client.Presenter.Impl.ILogoStore, ElbeRix.Flow.Client.Presenter.Login.IWebLinkHandlingService,
+    IPreferenceKeyCollection, ILockedPreferencesWriter
 {
+    public string AutoReloadKey => nameof(AutoReloadKey);
+    public string KeyboardCompatibilityKey => nameof(KeyboardCompatibilityKey);
+    public string LanguageKey => nameof(LanguageKey);
+    public string KeepAliveKey => nameof(KeepAliveKey);
+    public string ErrorVibrateKey => nameof(ErrorVibrateKey);
+    public string ErrorSoundKey => nameof(ErrorSoundKey);
+    public string CheckpointSoundKey => nameof(CheckpointSoundKey);
+    public string CameraGpsPositionKey => nameof(CameraGpsPositionKey);
+    public string ShowWorkflowAnimationsKey => nameof(ShowWorkflowAnimationsKey);
+    public string AutoFocusInputFieldKey => nameof(AutoFocusInputFieldKey);
+    public string StaticTextFocusableKey => nameof(StaticTextFocusableKey);
+    public string FullscreenModeKey => nameof(FullscreenModeKey);
+    public string NumberOfGridRowsKey => nameof(NumberOfGridRowsKey);
+    public string SuffixKey => nameof(SuffixKey);
+    public string WedgeListenerModeKey => nameof(WedgeListenerModeKey);
+    public string UserStepExpandedPerDefaultKey => nameof(UserStepExpandedPerDefaultKey);
+    public string ScrollBarSizeKey => nameof(ScrollBarSizeKey);
+    public string PerformanceMeasurementModeKey => nameof(PerformanceMeasurementModeKey);
+    public string MachineStepConnectionTimeoutKey => nameof(MachineStepConnectionTimeoutKey);
+    public void SetLockedPreferenceKeys(string serverId, IEnumerable<string> preferencesKeys) { }
+    public ValueTask SaveLogo(Func<Stream, ValueTask> writer) => ValueTask.CompletedTask;
+    public bool ContainsLogo() => true;
+    public void ClearLogo() { }
+    public IMaybe<WebLinkInfo> GetWebLinkInfo() => Actually.No<WebLinkInfo>();
     public void ShowThief() => Messages.Add("thief");
     public void HandleAuthenticationResult(string url) { }
     public void Cancel(IMaybe<string> message) { }
