@@ -225,7 +225,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution
                 var job = _job;
                 while (job != null)
                 {
-                    await job.Pause();
+                    job.Pause();
                     job = job.ParentJob;
                 }
             });
@@ -536,6 +536,11 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution
         {
             return Actually.FromNullable(_job.ParentJob?.ExecutionIdentity);
         }
+
+        /// <summary>
+        /// The inbox the execution was taken from, if any.
+        /// </summary>
+        public IMaybe<Guid> InboxId() => _executionStartInfo.InboxId;
 
         public Guid ExecutionId()
         {

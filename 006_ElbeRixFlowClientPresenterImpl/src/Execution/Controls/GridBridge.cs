@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using GridRowHeight = ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.GridRowHeight;
+using TextAlignment = ElbeRix.Flow.Client.Presenter.Shared.Typography.TextAlignment;
 using TemplateRowHeight = ElbeRix.Flow.Engine.Model.UI.GridRowHeight;
 
 namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls
@@ -316,7 +317,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls
             _rows =
                 (await AsyncFunc(() =>
                     _rows.ChangeSorting(
-                        currentSorting: sorting.Select(s =>
+                        sorting: sorting.Select(s =>
                             new GridSortingInfo(
                                 columnId: _item.Columns[_visibleColumns[s.ColumnIndex]].Identity,
                                 descending: s.Descending)))))
