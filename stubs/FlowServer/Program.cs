@@ -53,6 +53,7 @@ public static class FlowServerStandIn
         builder.Services.AddSingleton<FlowServerState>();
         var app = builder.Build();
         var server = app.Services.GetRequiredService<FlowServerState>();
+        app.MapConnectorPartner();
         app.MapGet("/Download/Workflow/{version}", (HttpContext context, string version) => server.DownloadWorkflow(context.Request.Cookies["sid"], version));
         app.Map("/{**apiMethod}", async (HttpContext context, string apiMethod) =>
         {

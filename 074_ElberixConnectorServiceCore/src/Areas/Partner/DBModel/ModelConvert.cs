@@ -30,7 +30,10 @@ namespace Elberix.Connector.Service.Core.Areas.Partner.DBModel
             {
                 Converters = {new ProtectedValueJsonConverter(protector) },
                 // Serializing interface with JsonConverter here because there is no other way.
-                ReferenceHandler = ReferenceHandler.Preserve
+                ReferenceHandler = ReferenceHandler.Preserve,
+                // Computed members (HttpPoll, RegistrationEndpoint...) are left out: ToDto cannot
+                // set them, so the $ids they would carry could not be resolved when reading back.
+                IgnoreReadOnlyProperties = true
             });
             existing.SerializedConfiguration = System.Text.Encoding.UTF8.GetString(ms.ToArray());
 
