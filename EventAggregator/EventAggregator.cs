@@ -15,7 +15,7 @@ namespace Elberix.EventAggregator
 
 	/// <summary>
 	/// Where a subscriber is called: on the publishing thread, on the synchronization context the
-	/// subscriber had (its UI thread), or on the thread pool.
+	/// subscriber had (its UI thread), in the background in publishing order, or on the thread pool.
 	/// </summary>
 	public enum ThreadOption
 	{
@@ -62,6 +62,11 @@ namespace Elberix.EventAggregator
 
 		private readonly List<Subscription> subscriptions = new List<Subscription>();
 
+		// Background subscribers are called one after another in publishing order, so a handler
+		// never sees an older event after a newer one.
+		private static readonly object BackgroundLock = new object();
+		private static Task background = Task.CompletedTask;
+
 		protected SubscriptionToken InternalSubscribe(Delegate action, ThreadOption threadOption, Func<object, bool> filter)
 		{
 			var subscription = new Subscription
@@ -90,6 +95,9 @@ namespace Elberix.EventAggregator
 						subscription.Context.Post(_ => invoke(subscription.Action), null);
 						break;
 					case ThreadOption.BackgroundThread:
+						lock (BackgroundLock)
+							background = background.ContinueWith(_ => invoke(subscription.Action), TaskScheduler.Default);
+						break;
 					case ThreadOption.Async:
 						Task.Run(() => invoke(subscription.Action));
 						break;

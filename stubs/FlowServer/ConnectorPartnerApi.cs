@@ -168,7 +168,8 @@ public partial class FlowServerState
     {
         var service = connectorServices[serviceId].Request;
         var relay = new RelayMessage { CorrelationId = inner.CorrelationId, CreationTime = DateTime.UtcNow, ConnectorId = serviceId, Origin = "Flow server stand-in" };
-        relay.AddMessage(inner);
+        typeof(RelayMessage).GetMethods().Single(m => m.Name == nameof(RelayMessage.AddMessage) && m.IsGenericMethod)
+            .MakeGenericMethod(inner.GetType()).Invoke(relay, new object[] { inner, null });
         using var post = new HttpRequestMessage(HttpMethod.Post, service.DesignEndpoint) { Content = new ConnectorServiceMessageContent(relay, false, service.PublicKey) };
         if (!string.IsNullOrEmpty(service.ApiKeyHeader))
             post.Headers.Add(service.ApiKeyHeader, service.ApiKey);

@@ -62,18 +62,16 @@ namespace Elberix.Connector.Service.Core.Private
     public class ConnectorConfigurationCoreDb : ConnectorConfigurationBase<ConnectorConfigurationCore>
     {
         /// <summary>
-        /// Always yields a fresh default configuration, whatever the stored row holds.
-        /// PopulateFromDomainObject below likewise writes nothing, so no field survives a round
-        /// trip.
+        /// This configuration has no fields of its own: the shared ones are all a row holds.
         /// </summary>
         public override ConnectorConfigurationCore ToDomain(IDataProtector protector)
         {
-            return new ConnectorConfigurationCore();
+            return base.ToDomain(protector);
         }
 
         public override void PopulateFromDomainObject(ConnectorConfigurationCore domainObject, IDataProtector protector)
         {
-            return;
+            base.PopulateFromDomainObject(domainObject, protector);
         }
     }
 }
