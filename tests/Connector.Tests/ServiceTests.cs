@@ -31,6 +31,22 @@ public class ServiceTests
         Assert.Contains(right.Headers.GetValues("Set-Cookie"), c => c.StartsWith(".AspNetCore.Identity.Application="));
     }
 
+    /// <summary>
+    /// Needs a PostgreSQL server: CONNECTOR_TEST_POSTGRES holds its connection string (.ci/run starts
+    /// one on 127.0.0.1); without it there is nothing to run against.
+    /// </summary>
+    [Fact]
+    public async Task StartsOnPostgres()
+    {
+        var server = Environment.GetEnvironmentVariable("CONNECTOR_TEST_POSTGRES");
+        if (server == null)
+            return;
+        using var service = new ConnectorService("--DbKind", "postgres", "--ConnectionStrings:LocalDb", $"{server};Database=connector_{Guid.NewGuid():N}");
+        using var handler = new HttpClientHandler { AllowAutoRedirect = false };
+        using var browser = new HttpClient(handler) { BaseAddress = service.Client.BaseAddress };
+        Assert.Equal(HttpStatusCode.Redirect, (await LogIn(browser, service.AdminPassword)).StatusCode);
+    }
+
     [Fact]
     public async Task QueueSetAndHealthChecksAnswer()
     {
