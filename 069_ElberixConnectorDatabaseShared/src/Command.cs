@@ -1,5 +1,4 @@
 using Elberix.Connector.Shared.DesignTime.Model;
-using Elberix.Connector.Shared.Runtime.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,14 +8,6 @@ using System.Data;
 namespace Elberix.Connector.Database.Shared
 {
     /// <summary>
-    /// Base class for every database connector configuration.
-    /// </summary>
-    public abstract class DatabaseConnectorConfiguration : IConnectorConfiguration
-    {
-        public abstract bool IsMultiConnection { get; }
-    }
-
-    /// <summary>
     /// Builds the connection for a session from the design-time configuration and the runtime
     /// configuration. The connection is returned unopened, because SessionInitializer opens it
     /// itself.
@@ -25,15 +17,5 @@ namespace Elberix.Connector.Database.Shared
         where TConnection : IDbConnection
     {
         TConnection CreateConnection(TConfiguration configuration, TRuntimeConfig runtimeConfiguration);
-    }
-
-    public static class AutoConnectionFactory
-    {
-        /// <summary>
-        /// Picks an open generic factory type for the database type and closes it over that type's
-        /// connection class. The connection string is then passed as the only constructor argument.
-        /// </summary>
-        public static object CreateConnection(DatabaseType databaseType, string connectionString)
-            => Activator.CreateInstance(DatabaseTypeConnectionExtension.ConnectionFactoryFromType(databaseType).MakeGenericType(DatabaseTypeConnectionExtension.ConnectionTypeFromType(databaseType)), connectionString);
     }
 }

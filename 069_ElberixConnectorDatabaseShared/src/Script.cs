@@ -8,7 +8,6 @@ using System.Xml.Linq;
 
 namespace Elberix.Connector.Database.Shared
 {
-    using Elberix.Connector.Exceptions;
     using Elberix.Connector.Shared.DesignTime;
     using Elberix.Connector.Shared.DesignTime.Model;
 

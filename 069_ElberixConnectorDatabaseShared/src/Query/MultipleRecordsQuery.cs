@@ -8,7 +8,6 @@ namespace Elberix.Connector.Database.Shared.Query
 	using System.Threading.Tasks;
 	using System.Xml.Linq;
 
-	using Elberix.Connector.Exceptions;
 	using Elberix.Connector.Shared.DesignTime;
 	using Elberix.Connector.Shared.DesignTime.Model;
 

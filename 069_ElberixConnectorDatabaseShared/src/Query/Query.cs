@@ -3,7 +3,6 @@ namespace Elberix.Connector.Database.Shared.Query
 	using System.Collections.Generic;
 	using System.Linq;
 
-	using Elberix.Connector.Exceptions;
 	using Elberix.Connector.Shared.DesignTime.Model;
 
 	public abstract class Query : Command

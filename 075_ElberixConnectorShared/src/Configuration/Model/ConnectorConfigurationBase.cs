@@ -12,7 +12,7 @@ namespace Elberix.Connector.Shared.Configuration.Model
 	/// properties (marked with <see cref="UserConfigurableAttribute"/>) that a subclass adds.
 	/// </summary>
 	[DataContract(Namespace = Constants.Namespaces.ConfigurationNamespace, IsReference = true)]
-	public abstract class ConnectorConfigurationBase : IExtensibleDataObject
+	public abstract class ConnectorConfigurationBase : IConnectorConfiguration, IExtensibleDataObject
 	{
 		[DataMember]
 		public Guid Id { get; set; }
