@@ -62,6 +62,9 @@ public class PartnerTests
         var set = await service.Client.SendAsync(odata);
         Assert.Equal(HttpStatusCode.OK, set.StatusCode);
         Assert.Contains("\"value\":[{", await set.Content.ReadAsStringAsync());
+        var wrongKey = new HttpRequestMessage(HttpMethod.Get, "/api/configuration/odata/ConnectorConfigurationSet");
+        wrongKey.Headers.Add(registration.ApiKeyHeader, "wrong");
+        Assert.Equal(HttpStatusCode.Unauthorized, (await service.Client.SendAsync(wrongKey)).StatusCode);
 
         // This service runs no executions itself: the fetched request waits in its execution queue.
         state.EnqueueConnectorWork(ServiceId, "execution", new ExecutionRequestMessage { CorrelationId = Guid.NewGuid(), CreationTime = DateTime.UtcNow, FlowUser = "admin", ConnectorId = Guid.NewGuid() });
@@ -86,5 +89,9 @@ public class PartnerTests
         var answer = (MiscOperationResponseMessage)await state.RelayToConnectorAsync(ServiceId, TestCredentials(), client);
         Assert.False(answer.HasFailed, answer.ErrorMessage);
         Assert.IsType<TestCredentialsResponse>(answer.Response);
+
+        // A relay address naming no partner is refused.
+        var stranger = await service.Client.PostAsync($"/api/relay/{Guid.NewGuid()}", new StringContent("<x/>", System.Text.Encoding.UTF8, "application/xml"));
+        Assert.Equal(HttpStatusCode.Unauthorized, stranger.StatusCode);
     }
 }
