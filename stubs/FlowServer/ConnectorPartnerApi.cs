@@ -64,6 +64,11 @@ public partial class FlowServerState
 
     public IReadOnlyDictionary<Guid, ConnectorRegistration> ConnectorServices => connectorServices;
 
+    private readonly ConcurrentDictionary<Guid, int> registrations = new();
+
+    /// <summary>How often a service registered (a service registers again when it starts polling).</summary>
+    public int RegistrationsOf(Guid serviceId) => registrations.GetValueOrDefault(serviceId);
+
     private string ServerPrivateKey => connectorKeys.ToXmlString2(true);
 
     private Channel<MessageBase> WorkOf(Guid serviceId, string channel) => connectorWork.GetOrAdd((serviceId, channel), _ => Channel.CreateUnbounded<MessageBase>());
@@ -90,6 +95,7 @@ public partial class FlowServerState
         if (user == null)
             return Results.Unauthorized();
         connectorServices[serviceId] = new ConnectorRegistration(request, user);
+        registrations.AddOrUpdate(serviceId, 1, (_, n) => n + 1);
 
         var baseUrl = $"{context.Request.Scheme}://{context.Request.Host}/ConnectorService/{serviceId}";
         string Request(string channel) => $"{baseUrl}/{channel}/request";

@@ -22,7 +22,10 @@ public class PartnerTests
         var state = flowServer.Services.GetRequiredService<FlowServerState>();
         var service = new ConnectorService("--DefaultServers:DefaultServer:0:Url", flowServer.Urls.First(),
             "--DefaultServers:DefaultServer:0:User", "admin", "--DefaultServers:DefaultServer:0:Password", "admin");
-        await ConnectorService.Eventually(() => Task.FromResult(state.ConnectorServices.Count), n => n == 1);
+        // At start the service registers twice (on seeding its partners and when it starts
+        // polling); each registration restarts its pollers, which cancels work they fetched.
+        await ConnectorService.Eventually(() => Task.FromResult(state.RegistrationsOf(ServiceId)), n => n >= 2);
+        await Task.Delay(2000);
         return (flowServer, state, service);
     }
 
