@@ -214,6 +214,7 @@ public partial class FlowServerState
                 "RegisterStartWorkflowEvent" or "RegisterEndWorkflowEvent" or "RegisterLogPoint" => WithSitting(call, sitting => Register(apiMethod, sitting, call)),
                 "PutTreasure" => WithSitting(call, sitting => PutTreasure(sitting, call)),
                 "GetTreasure" => WithSitting(call, sitting => GetTreasure(sitting, call)),
+                "GetSuitcases" => Suitcases(call),
                 _ => Fail(FlowServerFailureReason.ServerUnavailable, $"The Flow server stand-in has no operation '{apiMethod}'.")
             };
         }

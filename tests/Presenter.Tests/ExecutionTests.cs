@@ -1,0 +1,115 @@
+using ElbeRix.Flow.Client.Presenter.Execution;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Camera;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.File;
+using ElbeRix.Flow.Client.Presenter.Impl;
+using ElbeRix.Flow.Client.Presenter.Impl.Authentication;
+using ElbeRix.Flow.Client.Presenter.Impl.Execution;
+using ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Logic;
+using ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Strings;
+using ElbeRix.Flow.Client.Presenter.Login;
+using ElbeRix.Flow.Client.Presenter.Preferences;
+using ElbeRix.Flow.Client.Presenter.Scanner;
+using ElbeRix.Flow.Client.Presenter.Shared;
+using ElbeRix.Flow.Client.Presenter.Shared.Bluetooth;
+using ElbeRix.Flow.Client.Presenter.Shared.Feedback;
+using ElbeRix.Flow.Client.Presenter.DeepLink;
+using ElbeRix.Flow.Client.Presenter.Values;
+using ElbeRix.Flow.Client.Presenter.ViewModels;
+using ElbeRix.Flow.Client.Presenter.ViewModels.Controls;
+using ElbeRix.Flow.Client.Presenter.ViewModels.Misc;
+using ElbeRix.Flow.Client.Runtime;
+using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Flow.Engine.Model.UI;
+using ElbeRix.Flow.Engine.Model.Variables;
+using ElbeRix.Flow.Engine.Runtime;
+using ElbeRix.Flow.Engine.Runtime.State;
+using ElbeRix.Flow.Engine.Text;
+using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
+
+namespace Presenter.Tests;
+
+public class ExecutionTests(ServerFixture server) : IClassFixture<ServerFixture>, IWalkLoggerService
+{
+    public IWalkLogger GetLoggerOrNull() => null;
+
+    private static LocalizedTemplateString Text(string text) => LocalizedTemplateString.FromString("en", text);
+
+    /// <summary>
+    /// The execution screen of a started job, joined the way the host joins it.
+    /// </summary>
+    public async Task<ExecutionViewModel> Screen(Client client, Guid jobId)
+    {
+        var session = client.State.ReadRuntimeSession().Otherwise(() => null);
+        var tr = client.Translations;
+        var dispatcher = client.Errors;
+        var controls = new ControlPresenterFactory(ControlPresenterModes.CombinedUserStepExits, default,
+            new ControlPresenterStrings(new FileGalleryStrings(tr), new CameraStrings(tr), new GpsStrings(() => tr), new ListSelectionStrings(tr),
+                new GridStrings(tr), new CalendarStrings(tr), new ImageViewerStrings(tr), new UserStepStrings(tr), new SignatureStrings(tr),
+                new MenuSelectionStrings(tr), new TimePickerStrings(tr), new ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Strings.DateTimeStrings(tr), new ExternalAppServiceStrings(() => tr)),
+            client.Device, null, null, null, null, null, new FileReader(), null, null, null, client.Device,
+            (_, _, _) => { }, (_, _, _) => { }, (_, _) => { }, (_, _) => { }, (_, _, _, _) => { }, (_, _, _, _) => { }, _ => { }, (_, _) => { },
+            client.Device, new NullFeedbackService(), dispatcher, client.Device, new FilePreviewStrings(() => tr), client.Device);
+        var saver = new ExecutionRuntimeSessionSaver(client.State, session);
+        var bluetooth = new NullBluetoothService();
+        var bridge = new ExecutionBridge(session, saver, await session.GetActiveJob(jobId), controls, new DictionaryGridViewModeProvider(),
+            new ExceptionCatcher(), _ => { }, ColorCode.White, new ExecutionStartInfo(jobId, Actually.No<Guid>()),
+            new BleIntention(bluetooth, null, () => { }, client.Device), new NullFeedbackService(), new TriggerContainer<UserStepRestingStateId>(),
+            new AutoFocusControlHandler(client.Device), new ScannerIntention(), this);
+        var strings = new ExecutionStrings(tr);
+        var presenter = new ExecutionViewPresenter(bridge, new DispatchingExecutionMutator(bridge, dispatcher), client.Device, strings,
+            new UserStepStrings(tr), new JoinStepStrings(tr), new Receiver<GridInstanceId>(), new Receiver<GridInstanceId, GridRowId>(),
+            new Receiver<ListSelectionInstanceId>(), new Receiver<SignatureInstanceId>(), new Receiver<CameraInstanceId>(),
+            new Receiver<Guid, FileExtensionType>(), new Receiver<Guid>(), new Receiver<Guid>(), saver, new PinnedStepMemory(), new SingleReceiverAsync(),
+            new NullFeedbackService(), new NullFeedbackService(), null, new DeepLinkService(client.Device), client.Device, bluetooth, new Receiver(),
+            new ReloadRequestState(), new AuthenticationService(client.Device, client.Device, client.State, client.State, [], null, null), client.Device,
+            ControlPresenterModes.CombinedUserStepExits, UserType.Regular, RunMode.Regular, new NullScannerListener(), client.Device);
+        return new ExecutionViewModel(presenter, null, new ScreenWidthProvider(), new HomeTransitionState(), ScannerWedgeListenerMode.None,
+            new GridCalculatedSizeState(), new ColumnStandardSizeLookup(50, 100, 200), strings, false);
+    }
+
+    [Fact]
+    public async Task StepsThroughAUserStepToTheEnd()
+    {
+        var workflow = new FlowWorkflow("Form", false, false, [], Guid.NewGuid(), Guid.NewGuid(), [new Lane(LaneMode.OnlineOnly)]);
+        var start = workflow.AddEntryPoint(new UserEntryPoint(workflow));
+        var ask = new UserStep(workflow, [], false, false, 0, TemplateString.Empty, false, null,
+            new TextInputItemTemplate("name", false, false, false, false, true, false, Text("Name"), null, InputKeyboardType.Text, ReloadMergeStrategy.KeepMyChanges),
+            new NumericInputItemTemplate("amount", Text("Amount"), null, false, ReloadMergeStrategy.KeepMyChanges),
+            new DatePickerItemTemplate("day", Text("Day"), null, false, ReloadMergeStrategy.KeepMyChanges));
+        var end = new EndStep(workflow, [], Guid.Empty, Guid.Empty, null);
+        workflow.PublicProperties = new[] { "name", "amount", "day" }
+            .Select(v => new PublicPropertyTemplate(v, new VariableUsage(WorkflowVariable.VariableType.Simple, [v]))).ToList();
+        start.Connection = new Connection(ask);
+        ask.Connections.Add(new UserStepConnection(Text("Send"), TemplateString.Empty, end, true, false));
+        await server.Publish(workflow);
+        var client = await new Client().Start();
+        Assert.True(await LoginTests.LogIn(client, server.Address, "secret"));
+        var home = await HomeTests.Home(client, HomeTests.Bridge(client));
+        var jobId = Guid.Empty;
+        home.TransitionedToExecutionView += (_, e) => jobId = e.ExecutionId;
+        home.Menus.Single().Items.Single(i => i.Title == "Form").Click();
+        await Device.Until(() => jobId != Guid.Empty);
+
+        var screen = await Screen(client, jobId);
+        var done = false;
+        screen.TransitionedToPreviousView += (_, _) => done = true;
+        await Device.Until(() => screen.UserStepViewModel.IsSome());
+        var step = screen.UserStepViewModel.Otherwise(() => null);
+        var fields = step.Rows.SelectMany(r => r.Controls).ToList();
+        fields.OfType<TextInputViewModel>().Single().Value = "Ada";
+        fields.OfType<NumericViewModel>().Single().Value = "42";
+        fields.OfType<DatePickerViewModel>().Single().Value = new DateTime(2026, 12, 24);
+        step.ClickDefaultUserStepButton();
+        await Device.Until(() => done);
+
+        var ended = Assert.Single(server.State.Events, e => e.Kind == "RegisterEndWorkflowEvent" && e.WorkflowIdentity == workflow.Identity);
+        Assert.Contains("Ada", ended.Body);
+        Assert.Contains("42", ended.Body);
+        Assert.Contains("2026", ended.Body);
+    }
+}
