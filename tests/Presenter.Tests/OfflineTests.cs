@@ -1,0 +1,48 @@
+using ElbeRix.Flow.Client.Presenter.Home.Offline;
+using ElbeRix.Flow.Client.Presenter.Impl;
+using ElbeRix.Flow.Client.Presenter.Impl.Home.Offline;
+using ElbeRix.Flow.Client.Runtime;
+using ElbeRix.Flow.Client.Runtime.Queue;
+using ElbeRix.Flow.Engine.Model;
+using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
+
+namespace Presenter.Tests;
+
+public class OfflineTests(ServerFixture server) : IClassFixture<ServerFixture>
+{
+    [Fact]
+    public async Task StartsOfflineAndSendsTheQueueOnline()
+    {
+        var workflow = new FlowWorkflow("Offline form", false, false, [], Guid.NewGuid(), Guid.NewGuid(),
+            [new Lane(LaneMode.OfflineOnly), new Lane(LaneMode.OnlineOnly)]);
+        var start = workflow.AddEntryPoint(new UserEntryPoint(workflow));
+        var handover = new HandoverStep(workflow, [], false, null, null, null, null) { Lane = workflow.Lanes.Last() };
+        var end = new EndStep(workflow, [], Guid.Empty, Guid.Empty, null) { Lane = workflow.Lanes.Last() };
+        start.Connection = new Connection(handover);
+        handover.Connection = new Connection(end);
+        await server.Publish(workflow);
+        var client = await new Client().Start();
+        Assert.True(await LoginTests.LogIn(client, server.Address, "secret"));
+        var home = await HomeTests.Home(client, HomeTests.Bridge(client));
+        var session = client.State.ReadRuntimeSession().Otherwise(() => null);
+
+        client.Device.Online = false;
+        var jobId = Guid.Empty;
+        home.TransitionedToExecutionView += (_, e) => jobId = e.ExecutionId;
+        home.Menus.Single().Items.Single(i => i.Title == "Offline form").Click();
+        await Device.Until(() => jobId != Guid.Empty);
+        var screen = await new ExecutionTests(server).Screen(client, jobId);
+        var closed = false;
+        screen.TransitionedToPreviousView += (_, _) => closed = true;
+        await Device.Until(() => closed);
+        Assert.NotEmpty(session.GetQueueCopy().Groups.Single().Items);
+        Assert.Empty(server.State.Executions);
+
+        client.Device.Online = true;
+        var sender = new QueuedTransactionSender(new QueueWorkerBridge(() =>
+            session.GetQueueCopy().Groups.Select(g => session.GetQueueBucket(g.Id).Otherwise(() => null)).ToList()), client.Device);
+        sender.Run();
+        await Device.Until(() => server.State.Executions.Any());
+        Assert.False(session.HasQueueErrors());
+    }
+}
