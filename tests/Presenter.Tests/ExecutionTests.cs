@@ -77,15 +77,22 @@ public class ExecutionTests(ServerFixture server) : IClassFixture<ServerFixture>
     {
         var workflow = new FlowWorkflow("Form", false, false, [], Guid.NewGuid(), Guid.NewGuid(), [new Lane(LaneMode.OnlineOnly)]);
         var start = workflow.AddEntryPoint(new UserEntryPoint(workflow));
+        var colors = new AssignmentStep(workflow, new Assignment("colors", new TemplateString("{Split('red,green,blue', ',')}")));
         var ask = new UserStep(workflow, [], false, false, 0, TemplateString.Empty, false, null,
             new TextInputItemTemplate("name", false, false, false, false, true, false, Text("Name"), null, InputKeyboardType.Text, ReloadMergeStrategy.KeepMyChanges),
             new NumericInputItemTemplate("amount", Text("Amount"), null, false, ReloadMergeStrategy.KeepMyChanges),
-            new DatePickerItemTemplate("day", Text("Day"), null, false, ReloadMergeStrategy.KeepMyChanges));
+            new DatePickerItemTemplate("day", Text("Day"), null, false, ReloadMergeStrategy.KeepMyChanges),
+            new ListSelectionItemTemplate("color", new VariableUsage(WorkflowVariable.VariableType.Table, ["colors"]), false, ListSelectionInlineOption.Open,
+                new ListRowTemplate(Text("{value}"), Text(""), TemplateString.Empty, TemplateString.Empty, Text("")), false, TemplateString.Empty, TemplateString.Empty, Text("Color"), false, [], false,
+                ReloadMergeStrategy.KeepMyChanges));
+        var picked = new AssignmentStep(workflow, new Assignment("picked", new TemplateString("{color.value}")));
         var end = new EndStep(workflow, [], Guid.Empty, Guid.Empty, null);
-        workflow.PublicProperties = new[] { "name", "amount", "day" }
+        workflow.PublicProperties = new[] { "name", "amount", "day", "picked" }
             .Select(v => new PublicPropertyTemplate(v, new VariableUsage(WorkflowVariable.VariableType.Simple, [v]))).ToList();
-        start.Connection = new Connection(ask);
-        ask.Connections.Add(new UserStepConnection(Text("Send"), TemplateString.Empty, end, true, false));
+        start.Connection = new Connection(colors);
+        colors.Connection = new Connection(ask);
+        ask.Connections.Add(new UserStepConnection(Text("Send"), TemplateString.Empty, picked, true, false));
+        picked.Connection = new Connection(end);
         await server.Publish(workflow);
         var client = await new Client().Start();
         Assert.True(await LoginTests.LogIn(client, server.Address, "secret"));
@@ -104,6 +111,7 @@ public class ExecutionTests(ServerFixture server) : IClassFixture<ServerFixture>
         fields.OfType<TextInputViewModel>().Single().Value = "Ada";
         fields.OfType<NumericViewModel>().Single().Value = "42";
         fields.OfType<DatePickerViewModel>().Single().Value = new DateTime(2026, 12, 24);
+        fields.OfType<ListSelectionInlineItemViewModel>().Single(i => i.LargeText == "green").IsSelected = true;
         step.ClickDefaultUserStepButton();
         await Device.Until(() => done);
 
@@ -111,5 +119,6 @@ public class ExecutionTests(ServerFixture server) : IClassFixture<ServerFixture>
         Assert.Contains("Ada", ended.Body);
         Assert.Contains("42", ended.Body);
         Assert.Contains("2026", ended.Body);
+        Assert.Contains("green", ended.Body);
     }
 }

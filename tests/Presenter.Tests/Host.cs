@@ -132,7 +132,7 @@ public class Device : ICameraScannerService, INfcReaderService, IAppConfiguratio
     public IMaybe<string> GetServerUrl() => Actually.No<string>();
     public IMaybe<string> GetUserName() => Actually.No<string>();
     public void Run(Action action) => action();
-    public void ShowMessageDialog(string message, IMaybe<string> detailText, IMaybe<IStartableCommand> continuation) => Messages.Add(message);
+    public void ShowMessageDialog(string message, IMaybe<string> detailText, IMaybe<IStartableCommand> continuation) => Messages.Add(message + detailText.Otherwise(""));
     public void ShowQuestionDialog(string title, string message, bool cancelable, string positiveText, string negativeText,
         Action onPositiveAction, Action onNegativeAction, bool setCancelAction = true) => onPositiveAction();
     private IMaybe<T> Get<T>(string key) => values.TryGetValue(key, out var v) ? ((T)v).ToSome() : Actually.No<T>();
