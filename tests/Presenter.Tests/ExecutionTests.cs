@@ -25,6 +25,7 @@ using ElbeRix.Flow.Client.Presenter.ViewModels.Misc;
 using ElbeRix.Flow.Client.Runtime;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Model.UI;
+using ElbeRix.Flow.Engine.Model.UI.Grid;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Engine.Runtime.State;
@@ -68,7 +69,7 @@ public class ExecutionTests(ServerFixture server) : IClassFixture<ServerFixture>
             new NullFeedbackService(), new NullFeedbackService(), null, new DeepLinkService(client.Device), client.Device, bluetooth, new Receiver(),
             new ReloadRequestState(), new AuthenticationService(client.Device, client.Device, client.State, client.State, [], null, null), client.Device,
             ControlPresenterModes.CombinedUserStepExits, UserType.Regular, RunMode.Regular, new NullScannerListener(), client.Device);
-        return new ExecutionViewModel(presenter, null, new ScreenWidthProvider(), new HomeTransitionState(), ScannerWedgeListenerMode.None,
+        return new ExecutionViewModel(presenter, client.Device, new ScreenWidthProvider(), new HomeTransitionState(), ScannerWedgeListenerMode.None,
             new GridCalculatedSizeState(), new ColumnStandardSizeLookup(50, 100, 200), strings, false);
     }
 
@@ -77,6 +78,7 @@ public class ExecutionTests(ServerFixture server) : IClassFixture<ServerFixture>
     {
         var workflow = new FlowWorkflow("Form", false, false, [], Guid.NewGuid(), Guid.NewGuid(), [new Lane(LaneMode.OnlineOnly)]);
         var start = workflow.AddEntryPoint(new UserEntryPoint(workflow));
+        var column = Guid.NewGuid();
         var colors = new AssignmentStep(workflow, new Assignment("colors", new TemplateString("{Split('red,green,blue', ',')}")));
         var ask = new UserStep(workflow, [], false, false, 0, TemplateString.Empty, false, null,
             new TextInputItemTemplate("name", false, false, false, false, true, false, Text("Name"), null, InputKeyboardType.Text, ReloadMergeStrategy.KeepMyChanges),
@@ -84,10 +86,15 @@ public class ExecutionTests(ServerFixture server) : IClassFixture<ServerFixture>
             new DatePickerItemTemplate("day", Text("Day"), null, false, ReloadMergeStrategy.KeepMyChanges),
             new ListSelectionItemTemplate("color", new VariableUsage(WorkflowVariable.VariableType.Table, ["colors"]), false, ListSelectionInlineOption.Open,
                 new ListRowTemplate(Text("{value}"), Text(""), TemplateString.Empty, TemplateString.Empty, Text("")), false, TemplateString.Empty, TemplateString.Empty, Text("Color"), false, [], false,
-                ReloadMergeStrategy.KeepMyChanges));
-        var picked = new AssignmentStep(workflow, new Assignment("picked", new TemplateString("{color.value}")));
+                ReloadMergeStrategy.KeepMyChanges),
+            new GridItemTemplate("rows", Text("Rows"), new VariableUsage(WorkflowVariable.VariableType.Table, ["colors"]),
+                [new TextColumnTemplate(column, "value", Text("Color"), true, new VariableUsage(WorkflowVariable.VariableType.Simple, ["value"]),
+                    TemplateString.Empty, GridColumnSize.Medium, true, true, GridColumnSizeMode.Clip, TemplateString.Empty, false, ReloadMergeStrategy.KeepMyChanges)],
+                [column], [], [], false, false, false, false, false, false, TemplateString.Empty, ElbeRix.Flow.Engine.Model.UI.GridRowHeight.Medium, ReloadMergeStrategy.KeepMyChanges, null));
+        var picked = new AssignmentStep(workflow, [new Assignment("picked", new TemplateString("{color.value}")),
+            new Assignment("firstRow", new TemplateString("{First(rows).value}"))], []);
         var end = new EndStep(workflow, [], Guid.Empty, Guid.Empty, null);
-        workflow.PublicProperties = new[] { "name", "amount", "day", "picked" }
+        workflow.PublicProperties = new[] { "name", "amount", "day", "picked", "firstRow" }
             .Select(v => new PublicPropertyTemplate(v, new VariableUsage(WorkflowVariable.VariableType.Simple, [v]))).ToList();
         start.Connection = new Connection(colors);
         colors.Connection = new Connection(ask);
@@ -112,6 +119,9 @@ public class ExecutionTests(ServerFixture server) : IClassFixture<ServerFixture>
         fields.OfType<NumericViewModel>().Single().Value = "42";
         fields.OfType<DatePickerViewModel>().Single().Value = new DateTime(2026, 12, 24);
         fields.OfType<ListSelectionInlineItemViewModel>().Single(i => i.LargeText == "green").IsSelected = true;
+        var grid = fields.OfType<ElbeRix.Flow.Client.Presenter.ViewModels.Controls.Grid.GridTableViewModel>().Single();
+        await Device.Until(() => grid.Rows?.Count == 3);
+        Assert.Equal(["red", "green", "blue"], grid.Rows.Select(r => r.Cells.Single().Text));
         step.ClickDefaultUserStepButton();
         await Device.Until(() => done);
 
@@ -120,5 +130,6 @@ public class ExecutionTests(ServerFixture server) : IClassFixture<ServerFixture>
         Assert.Contains("42", ended.Body);
         Assert.Contains("2026", ended.Body);
         Assert.Contains("green", ended.Body);
+        Assert.Contains("red", ended.Body);
     }
 }

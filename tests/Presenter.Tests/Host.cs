@@ -70,8 +70,15 @@ public class Device : ICameraScannerService, INfcReaderService, IAppConfiguratio
     IPreferencesStore, IClientSecureStorage, IPushTokenService, IExceptionCaughtLogger, IRequestCredentialViewer,
     ElbeRix.Flow.Client.Presenter.DeepLink.IDeepLinkUrlDecoder, IOnlinenessStatusProvider, IPreferences, IThiefViewer, IAuthenticationCallbackHandler,
     ElbeRix.Flow.Client.Presenter.Impl.ILogoStore, ElbeRix.Flow.Client.Presenter.Login.IWebLinkHandlingService,
-    IPreferenceKeyCollection, ILockedPreferencesWriter
+    IPreferenceKeyCollection, ILockedPreferencesWriter, ElbeRix.Flow.Client.Presenter.ViewModels.Misc.ITextMeasurerProvider,
+    ElbeRix.Flow.Client.Presenter.Shared.Typography.ITextMeasurer
 {
+    public ElbeRix.Flow.Client.Presenter.Shared.Typography.ITextMeasurer GetTextMeasurer(
+        ElbeRix.Flow.Client.Presenter.ViewModels.Misc.TextMeasurerContext context, ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.GridRowHeight rowHeightMode) => this;
+    public Task Setup() => Task.CompletedTask;
+    public ValueTask<Dictionary<int, int>> MeasureWidths(Dictionary<int, List<string>> textsByColumn) =>
+        ValueTask.FromResult(textsByColumn.ToDictionary(c => c.Key, c => c.Value.Select(t => t.Length * 8).DefaultIfEmpty(0).Max()));
+    public int MeasureHeight(string text, int width, bool wrapText, int maxLines) => 20;
     public string AutoReloadKey => nameof(AutoReloadKey);
     public string KeyboardCompatibilityKey => nameof(KeyboardCompatibilityKey);
     public string LanguageKey => nameof(LanguageKey);
