@@ -1,4 +1,7 @@
+using System.Collections.Concurrent;
 using ElbeRix.Flow.Communication.DC;
+using ElbeRix.Flow.Communication.Failures;
+using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// The calls the client presenters (006) make that the other parts of the stand-in do not serve.
@@ -6,7 +9,46 @@ using ElbeRix.Flow.Communication.DC;
 public partial class FlowServerState
 {
     /// <summary>
+    /// Who took which handed-over execution (handover id → login).
+    /// </summary>
+    private readonly ConcurrentDictionary<Guid, string> takenExecutions = new();
+
+    /// <summary>
     /// The stand-in keeps no offline suitcases, so a logged-in user has none to download.
     /// </summary>
     private object Suitcases(FlowCall call) => WithSitting(call, _ => Ok(new List<SharedSuitcase>()));
+
+    /// <summary>
+    /// The handed-over executions as AvailableExecutions lists them, each with the identity of
+    /// the execution handed over (read from the packed execution, as the server does), by which
+    /// the client keeps the job it takes, and its title as task name.
+    /// </summary>
+    private SharedArchivableQueryResult<SharedExecutionInfo> IdentifiedExecutions(Sitting sitting)
+    {
+        var result = AvailableExecutions(sitting);
+        foreach (var info in result.QueryResult)
+        {
+            var packed = executions.TryGetValue(info.HandoverIdentity, out var e) ? e.Handover?.DeliverableExecution?.Data : null;
+            var identity = packed == null ? null : (string)JObject.Parse(packed.TrimStart('@'))["ei"];
+            info.ExecutionIdentity = Guid.TryParse(identity, out var parsed) ? parsed : info.HandoverIdentity;
+            info.TaskName ??= info.Title;
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// PickUpExecution as the runtime client (089) sends it, with the handover id as EXECUTION_ID:
+    /// answers the packed execution handed over, once; another user taking it again is refused
+    /// with ExecutionAlreadyPickedUp.
+    /// </summary>
+    private object PickUpHandedOver(FlowCall call) => WithSitting(call, sitting =>
+    {
+        var handoverIdentity = ParseGuid(call["EXECUTION_ID"]);
+        if (!executions.TryGetValue(handoverIdentity, out var execution) || execution.Finished != null
+            || takenExecutions.GetOrAdd(handoverIdentity, sitting.Login) != sitting.Login)
+        {
+            return Refuse(FlowServerFailureReason.ExecutionAlreadyPickedUp, $"No open handover '{handoverIdentity}'.");
+        }
+        return Ok(execution.Handover.DeliverableExecution);
+    });
 }

@@ -195,12 +195,13 @@ public partial class FlowServerState
                 "PortalDataSourceGetWorkflowBinaryData" => WithPortalSitting(call, _ => BinaryData(call.Read<SharedDataSourceWorkflowRequest>())),
                 "PortalExecutionRunWorkflow" => WithSitting(call, sitting => WithWorkflow(call["WORKFLOW_IDENTITY"], w => Ok(StartJob(w, sitting, call.Read<Dictionary<string, string>>())))),
                 // The runtime client (089) sends WITH_ARCHIVE and reads its executions; Portal2 reads jobs.
-                "GetAvailableExecutions" when call["WITH_ARCHIVE"] != null => WithSitting(call, sitting => Ok(AvailableExecutions(sitting))),
+                "GetAvailableExecutions" when call["WITH_ARCHIVE"] != null => WithSitting(call, sitting => Ok(IdentifiedExecutions(sitting))),
                 "GetAvailableExecutions" => WithSitting(call, sitting => Ok(jobs.Values.Where(j => j.Login == sitting.Login && j.Status != "Completed"
                     && (call["WORKFLOW_IDENTITY"] == null || j.WorkflowIdentity == ParseGuid(call["WORKFLOW_IDENTITY"]))).OrderByDescending(j => j.LastAccessed).ToList())),
                 // The runtime client (089) hands over its own execution (IS_FIRST_CALL); Portal2 a job.
                 "HandoverExecution" when call["IS_FIRST_CALL"] != null => WithSitting(call, sitting => Handover(sitting, call)),
                 "HandoverExecution" => WithJob(call, job => { job.Login = FindUser(call["USER_NAME"])?.Login ?? job.Login; job.Status = "OnHold"; job.HandoverIdentity = Guid.NewGuid(); return Ok(job); }),
+                "PickUpExecution" when call["EXECUTION_ID"] != null => PickUpHandedOver(call),
                 "PickUpExecution" => WithSitting(call, sitting => PickUp(sitting, ParseGuid(call["HANDOVER_ID"]))),
                 "JoinExecutionTracks" => WithJob(call, job => { job.LastAccessed = DateTime.UtcNow; return Ok(job); }),
                 "CancelExecution" => WithJob(call, job => { job.Status = "Completed"; return Ok(job); }),
