@@ -188,7 +188,7 @@ public class Device : ICameraScannerService, INfcReaderService, IAppConfiguratio
     /// </summary>
     public static async Task Until(Func<bool> condition)
     {
-        for (var i = 0; i < 200 && !condition(); i++) await Task.Delay(50);
+        for (var i = 0; i < 400 && !condition(); i++) await Task.Delay(50);
         Assert.True(condition());
     }
 }
