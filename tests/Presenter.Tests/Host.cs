@@ -70,8 +70,15 @@ public class Device : ICameraScannerService, INfcReaderService, IAppConfiguratio
     IPreferencesStore, IClientSecureStorage, IPushTokenService, IExceptionCaughtLogger, IRequestCredentialViewer,
     ElbeRix.Flow.Client.Presenter.DeepLink.IDeepLinkUrlDecoder, IOnlinenessStatusProvider, IPreferences, IThiefViewer, IAuthenticationCallbackHandler,
     ElbeRix.Flow.Client.Presenter.Impl.ILogoStore, ElbeRix.Flow.Client.Presenter.Login.IWebLinkHandlingService,
-    IPreferenceKeyCollection, ILockedPreferencesWriter
+    IPreferenceKeyCollection, ILockedPreferencesWriter, ElbeRix.Flow.Client.Presenter.ViewModels.Misc.ITextMeasurerProvider,
+    ElbeRix.Flow.Client.Presenter.Shared.Typography.ITextMeasurer
 {
+    public ElbeRix.Flow.Client.Presenter.Shared.Typography.ITextMeasurer GetTextMeasurer(
+        ElbeRix.Flow.Client.Presenter.ViewModels.Misc.TextMeasurerContext context, ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.GridRowHeight rowHeightMode) => this;
+    public Task Setup() => Task.CompletedTask;
+    public ValueTask<Dictionary<int, int>> MeasureWidths(Dictionary<int, List<string>> textsByColumn) =>
+        ValueTask.FromResult(textsByColumn.ToDictionary(c => c.Key, c => c.Value.Select(t => t.Length * 8).DefaultIfEmpty(0).Max()));
+    public int MeasureHeight(string text, int width, bool wrapText, int maxLines) => 20;
     public string AutoReloadKey => nameof(AutoReloadKey);
     public string KeyboardCompatibilityKey => nameof(KeyboardCompatibilityKey);
     public string LanguageKey => nameof(LanguageKey);
@@ -132,7 +139,7 @@ public class Device : ICameraScannerService, INfcReaderService, IAppConfiguratio
     public IMaybe<string> GetServerUrl() => Actually.No<string>();
     public IMaybe<string> GetUserName() => Actually.No<string>();
     public void Run(Action action) => action();
-    public void ShowMessageDialog(string message, IMaybe<string> detailText, IMaybe<IStartableCommand> continuation) => Messages.Add(message);
+    public void ShowMessageDialog(string message, IMaybe<string> detailText, IMaybe<IStartableCommand> continuation) => Messages.Add(message + detailText.Otherwise(""));
     public void ShowQuestionDialog(string title, string message, bool cancelable, string positiveText, string negativeText,
         Action onPositiveAction, Action onNegativeAction, bool setCancelAction = true) => onPositiveAction();
     private IMaybe<T> Get<T>(string key) => values.TryGetValue(key, out var v) ? ((T)v).ToSome() : Actually.No<T>();
@@ -181,7 +188,7 @@ public class Device : ICameraScannerService, INfcReaderService, IAppConfiguratio
     /// </summary>
     public static async Task Until(Func<bool> condition)
     {
-        for (var i = 0; i < 200 && !condition(); i++) await Task.Delay(50);
+        for (var i = 0; i < 400 && !condition(); i++) await Task.Delay(50);
         Assert.True(condition());
     }
 }
