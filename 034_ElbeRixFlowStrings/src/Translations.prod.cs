@@ -745,6 +745,981 @@ namespace ElbeRix.Flow.Strings
 			get { return GetString("LogOut"); }
 		}
 
+		public string AltKey
+		{
+			get { return GetString("AltKey"); }
+		}
+
+		public string AppIsInADifferentOrganizationText
+		{
+			get { return GetString("AppIsInADifferentOrganizationText"); }
+		}
+
+		public string Application
+		{
+			get { return GetString("Application"); }
+		}
+
+		public string ApplicationPackage
+		{
+			get { return GetString("ApplicationPackage"); }
+		}
+
+		public string ApplicationPackages
+		{
+			get { return GetString("ApplicationPackages"); }
+		}
+
+		public string ApplicationSettings
+		{
+			get { return GetString("ApplicationSettings"); }
+		}
+
+		public string ApplicationVersion
+		{
+			get { return GetString("ApplicationVersion"); }
+		}
+
+		public string Applications
+		{
+			get { return GetString("Applications"); }
+		}
+
+		public string ApplicationsOver5
+		{
+			get { return GetString("ApplicationsOver5"); }
+		}
+
+		public string AreYouSureCancel
+		{
+			get { return GetString("AreYouSureCancel"); }
+		}
+
+		public string Authenticating
+		{
+			get { return GetString("Authenticating"); }
+		}
+
+		public string AuthenticationConfigurationIsMissing
+		{
+			get { return GetString("AuthenticationConfigurationIsMissing"); }
+		}
+
+		public string AuthenticationToWasSuccessful
+		{
+			get { return GetString("AuthenticationToWasSuccessful"); }
+		}
+
+		public string AuthenticationToWasUnsuccessful
+		{
+			get { return GetString("AuthenticationToWasUnsuccessful"); }
+		}
+
+		public string Binary
+		{
+			get { return GetString("Binary"); }
+		}
+
+		public string Boolean
+		{
+			get { return GetString("Boolean"); }
+		}
+
+		public string BrowserDefaultText
+		{
+			get { return GetString("BrowserDefaultText"); }
+		}
+
+		public string CantOpenInboxSavedWithErrorsText
+		{
+			get { return GetString("CantOpenInboxSavedWithErrorsText"); }
+		}
+
+		public string CantStartApplicationSavedErrorsText
+		{
+			get { return GetString("CantStartApplicationSavedErrorsText"); }
+		}
+
+		public string CantStartApplicationWithoutSessionText
+		{
+			get { return GetString("CantStartApplicationWithoutSessionText"); }
+		}
+
+		public string CantStartDiagnosticRunAppSavedWithErrorsText
+		{
+			get { return GetString("CantStartDiagnosticRunAppSavedWithErrorsText"); }
+		}
+
+		public string CantStartInboxTaskSavedWithErrorsText
+		{
+			get { return GetString("CantStartInboxTaskSavedWithErrorsText"); }
+		}
+
+		public string ClearDescriptionExpand
+		{
+			get { return GetString("ClearDescriptionExpand"); }
+		}
+
+		public string ClearDescriptionGrid
+		{
+			get { return GetString("ClearDescriptionGrid"); }
+		}
+
+		public string ClearLocalStorage
+		{
+			get { return GetString("ClearLocalStorage"); }
+		}
+
+		public string ClientIsNotSignedIntoCorrectOrganizationDesignerText
+		{
+			get { return GetString("ClientIsNotSignedIntoCorrectOrganizationDesignerText"); }
+		}
+
+		public string ClientIsNotSignedIntoCorrectOrganizationText
+		{
+			get { return GetString("ClientIsNotSignedIntoCorrectOrganizationText"); }
+		}
+
+		public string ClientIsNotSignedIntoDevText
+		{
+			get { return GetString("ClientIsNotSignedIntoDevText"); }
+		}
+
+		public string Continue
+		{
+			get { return GetString("Continue"); }
+		}
+
+		public string ControlKey
+		{
+			get { return GetString("ControlKey"); }
+		}
+
+		public string ControlKeyShort
+		{
+			get { return GetString("ControlKeyShort"); }
+		}
+
+		public string CopyErrorMessageToClipboard
+		{
+			get { return GetString("CopyErrorMessageToClipboard"); }
+		}
+
+		public string CopyErrorMessageToClipboardMessage
+		{
+			get { return GetString("CopyErrorMessageToClipboardMessage"); }
+		}
+
+		public string CopyToClipboard
+		{
+			get { return GetString("CopyToClipboard"); }
+		}
+
+		public string CouldNotAddFile
+		{
+			get { return GetString("CouldNotAddFile"); }
+		}
+
+		public string CouldNotFindApplicationVersionMessage
+		{
+			get { return GetString("CouldNotFindApplicationVersionMessage"); }
+		}
+
+		public string CouldNotOpenTitle
+		{
+			get { return GetString("CouldNotOpenTitle"); }
+		}
+
+		public string DarkModeText
+		{
+			get { return GetString("DarkModeText"); }
+		}
+
+		public string DiagnosticSessionNotFoundHintText
+		{
+			get { return GetString("DiagnosticSessionNotFoundHintText"); }
+		}
+
+		public string DiagnosticSettings
+		{
+			get { return GetString("DiagnosticSettings"); }
+		}
+
+		public string Download
+		{
+			get { return GetString("Download"); }
+		}
+
+		public string DownloadAgain
+		{
+			get { return GetString("DownloadAgain"); }
+		}
+
+		public string DownloadAllForThisApp
+		{
+			get { return GetString("DownloadAllForThisApp"); }
+		}
+
+		public string DownloadEverything
+		{
+			get { return GetString("DownloadEverything"); }
+		}
+
+		public string DownloadFailed
+		{
+			get { return GetString("DownloadFailed"); }
+		}
+
+		public string DownloadLocalDataRequiredText
+		{
+			get { return GetString("DownloadLocalDataRequiredText"); }
+		}
+
+		public string DownloadRequired
+		{
+			get { return GetString("DownloadRequired"); }
+		}
+
+		public string DownloadingUpdateText
+		{
+			get { return GetString("DownloadingUpdateText"); }
+		}
+
+		public string EmailText
+		{
+			get { return GetString("EmailText"); }
+		}
+
+		public string EnableDiagnosticPanel
+		{
+			get { return GetString("EnableDiagnosticPanel"); }
+		}
+
+		public string EndStepText
+		{
+			get { return GetString("EndStepText"); }
+		}
+
+		public string EnterKey
+		{
+			get { return GetString("EnterKey"); }
+		}
+
+		public string ErrorOperationDownloadFile
+		{
+			get { return GetString("ErrorOperationDownloadFile"); }
+		}
+
+		public string ErrorOperationDownloadLibraryItem
+		{
+			get { return GetString("ErrorOperationDownloadLibraryItem"); }
+		}
+
+		public string ErrorOperationExecuteStep
+		{
+			get { return GetString("ErrorOperationExecuteStep"); }
+		}
+
+		public string ErrorOperationLoadCustomerEnvironments
+		{
+			get { return GetString("ErrorOperationLoadCustomerEnvironments"); }
+		}
+
+		public string ErrorOperationLoadDiagnosticSession
+		{
+			get { return GetString("ErrorOperationLoadDiagnosticSession"); }
+		}
+
+		public string ErrorOperationLoadSystemVariables
+		{
+			get { return GetString("ErrorOperationLoadSystemVariables"); }
+		}
+
+		public string ErrorOperationRefreshApps
+		{
+			get { return GetString("ErrorOperationRefreshApps"); }
+		}
+
+		public string ErrorOperationSignIn
+		{
+			get { return GetString("ErrorOperationSignIn"); }
+		}
+
+		public string ErrorOperationUnknown
+		{
+			get { return GetString("ErrorOperationUnknown"); }
+		}
+
+		public string ErrorOperationUploadFile
+		{
+			get { return GetString("ErrorOperationUploadFile"); }
+		}
+
+		public string ErrorReasonAccessDenied
+		{
+			get { return GetString("ErrorReasonAccessDenied"); }
+		}
+
+		public string ErrorReasonConnectionInterrupted
+		{
+			get { return GetString("ErrorReasonConnectionInterrupted"); }
+		}
+
+		public string ErrorReasonConnectivityTimeout
+		{
+			get { return GetString("ErrorReasonConnectivityTimeout"); }
+		}
+
+		public string ErrorReasonHostNotFound
+		{
+			get { return GetString("ErrorReasonHostNotFound"); }
+		}
+
+		public string ErrorReasonInvalidResponse
+		{
+			get { return GetString("ErrorReasonInvalidResponse"); }
+		}
+
+		public string ErrorReasonNetworkRequestCancelled
+		{
+			get { return GetString("ErrorReasonNetworkRequestCancelled"); }
+		}
+
+		public string ErrorReasonNetworkRequestTimeout
+		{
+			get { return GetString("ErrorReasonNetworkRequestTimeout"); }
+		}
+
+		public string ErrorReasonNotFound
+		{
+			get { return GetString("ErrorReasonNotFound"); }
+		}
+
+		public string ErrorReasonOffline
+		{
+			get { return GetString("ErrorReasonOffline"); }
+		}
+
+		public string ErrorReasonSecureConnectionFailed
+		{
+			get { return GetString("ErrorReasonSecureConnectionFailed"); }
+		}
+
+		public string ErrorReasonServerError
+		{
+			get { return GetString("ErrorReasonServerError"); }
+		}
+
+		public string ErrorReasonServerUnreachable
+		{
+			get { return GetString("ErrorReasonServerUnreachable"); }
+		}
+
+		public string ErrorReasonSessionExpired
+		{
+			get { return GetString("ErrorReasonSessionExpired"); }
+		}
+
+		public string ErrorReasonSignInCancelled
+		{
+			get { return GetString("ErrorReasonSignInCancelled"); }
+		}
+
+		public string Errored
+		{
+			get { return GetString("Errored"); }
+		}
+
+		public string EscKey
+		{
+			get { return GetString("EscKey"); }
+		}
+
+		public string Expired
+		{
+			get { return GetString("Expired"); }
+		}
+
+		public string ExpiredAppAllowExpiredMessage
+		{
+			get { return GetString("ExpiredAppAllowExpiredMessage"); }
+		}
+
+		public string ExpiredAppNotAllowExpiredMessage
+		{
+			get { return GetString("ExpiredAppNotAllowExpiredMessage"); }
+		}
+
+		public string ExpiredInboxTaskNotAllowExpiredMessage
+		{
+			get { return GetString("ExpiredInboxTaskNotAllowExpiredMessage"); }
+		}
+
+		public string ExpiredLocalData
+		{
+			get { return GetString("ExpiredLocalData"); }
+		}
+
+		public string Expires
+		{
+			get { return GetString("Expires"); }
+		}
+
+		public string ExternalAccessRequired
+		{
+			get { return GetString("ExternalAccessRequired"); }
+		}
+
+		public string FailedContructOAuthUrl
+		{
+			get { return GetString("FailedContructOAuthUrl"); }
+		}
+
+		public string Favorize
+		{
+			get { return GetString("Favorize"); }
+		}
+
+		public string FlowScriptVersion
+		{
+			get { return GetString("FlowScriptVersion"); }
+		}
+
+		public string GoBackQuestionText
+		{
+			get { return GetString("GoBackQuestionText"); }
+		}
+
+		public string GoToLogIn
+		{
+			get { return GetString("GoToLogIn"); }
+		}
+
+		public string GoToNextStep
+		{
+			get { return GetString("GoToNextStep"); }
+		}
+
+		public string GridRowsPerPageDesc
+		{
+			get { return GetString("GridRowsPerPageDesc"); }
+		}
+
+		public string InDevSwitchToLaunchAppText
+		{
+			get { return GetString("InDevSwitchToLaunchAppText"); }
+		}
+
+		public string Inboxes
+		{
+			get { return GetString("Inboxes"); }
+		}
+
+		public string InvalidDateFormat
+		{
+			get { return GetString("InvalidDateFormat"); }
+		}
+
+		public string InvalidEmailInputText
+		{
+			get { return GetString("InvalidEmailInputText"); }
+		}
+
+		public string InvalidNumberInputText
+		{
+			get { return GetString("InvalidNumberInputText"); }
+		}
+
+		public string InvalidUrlInputText
+		{
+			get { return GetString("InvalidUrlInputText"); }
+		}
+
+		public string KeyboardShortcuts
+		{
+			get { return GetString("KeyboardShortcuts"); }
+		}
+
+		public string LatestSavedVersionText
+		{
+			get { return GetString("LatestSavedVersionText"); }
+		}
+
+		public string LightModeText
+		{
+			get { return GetString("LightModeText"); }
+		}
+
+		public string LinkIsMalformed
+		{
+			get { return GetString("LinkIsMalformed"); }
+		}
+
+		public string LinkIsMalformedDesc
+		{
+			get { return GetString("LinkIsMalformedDesc"); }
+		}
+
+		public string LocalData
+		{
+			get { return GetString("LocalData"); }
+		}
+
+		public string LocalDataInfoText
+		{
+			get { return GetString("LocalDataInfoText"); }
+		}
+
+		public string LocalStorageSettings
+		{
+			get { return GetString("LocalStorageSettings"); }
+		}
+
+		public string LocalStorageText
+		{
+			get { return GetString("LocalStorageText"); }
+		}
+
+		public string LogOutAnyway
+		{
+			get { return GetString("LogOutAnyway"); }
+		}
+
+		public string LoginWasCancelled
+		{
+			get { return GetString("LoginWasCancelled"); }
+		}
+
+		public string MissingData
+		{
+			get { return GetString("MissingData"); }
+		}
+
+		public string MultipleStepHasAlreadyBeenCompletedText
+		{
+			get { return GetString("MultipleStepHasAlreadyBeenCompletedText"); }
+		}
+
+		public string MyAccountText
+		{
+			get { return GetString("MyAccountText"); }
+		}
+
+		public string MyData
+		{
+			get { return GetString("MyData"); }
+		}
+
+		public string Name
+		{
+			get { return GetString("Name"); }
+		}
+
+		public string NavigateApplicationLeftText
+		{
+			get { return GetString("NavigateApplicationLeftText"); }
+		}
+
+		public string NavigateApplicationRightText
+		{
+			get { return GetString("NavigateApplicationRightText"); }
+		}
+
+		public string NbrOfInboxItemsMaxCount
+		{
+			get { return GetString("NbrOfInboxItemsMaxCount"); }
+		}
+
+		public string NewVersionAvailableUpdateText
+		{
+			get { return GetString("NewVersionAvailableUpdateText"); }
+		}
+
+		public string NoAccessToApplication
+		{
+			get { return GetString("NoAccessToApplication"); }
+		}
+
+		public string NoAccessToApplicationDesc
+		{
+			get { return GetString("NoAccessToApplicationDesc"); }
+		}
+
+		public string NoSessionUserLoggedOutText
+		{
+			get { return GetString("NoSessionUserLoggedOutText"); }
+		}
+
+		public string NoVariablesFoundInApplication
+		{
+			get { return GetString("NoVariablesFoundInApplication"); }
+		}
+
+		public string NoVariablesFoundSearchCriteria
+		{
+			get { return GetString("NoVariablesFoundSearchCriteria"); }
+		}
+
+		public string Number
+		{
+			get { return GetString("Number"); }
+		}
+
+		public string OnlyFirstResultsShown
+		{
+			get { return GetString("OnlyFirstResultsShown"); }
+		}
+
+		public string OpenInbox
+		{
+			get { return GetString("OpenInbox"); }
+		}
+
+		public string OrganizationsText
+		{
+			get { return GetString("OrganizationsText"); }
+		}
+
+		public string PartiallySynced
+		{
+			get { return GetString("PartiallySynced"); }
+		}
+
+		public string PasswordHintText
+		{
+			get { return GetString("PasswordHintText"); }
+		}
+
+		public string Pending
+		{
+			get { return GetString("Pending"); }
+		}
+
+		public string ProfileText
+		{
+			get { return GetString("ProfileText"); }
+		}
+
+		public string ReadLess
+		{
+			get { return GetString("ReadLess"); }
+		}
+
+		public string ReadMore
+		{
+			get { return GetString("ReadMore"); }
+		}
+
+		public string ReadyToUse
+		{
+			get { return GetString("ReadyToUse"); }
+		}
+
+		public string Reauthenticate
+		{
+			get { return GetString("Reauthenticate"); }
+		}
+
+		public string ReauthenticateMessage
+		{
+			get { return GetString("ReauthenticateMessage"); }
+		}
+
+		public string ReauthenticationRequiredText
+		{
+			get { return GetString("ReauthenticationRequiredText"); }
+		}
+
+		public string RecentlyRanApp
+		{
+			get { return GetString("RecentlyRanApp"); }
+		}
+
+		public string RecentlyRanApps
+		{
+			get { return GetString("RecentlyRanApps"); }
+		}
+
+		public string RecentlyRanAppsOver5
+		{
+			get { return GetString("RecentlyRanAppsOver5"); }
+		}
+
+		public string Record
+		{
+			get { return GetString("Record"); }
+		}
+
+		public string Resume
+		{
+			get { return GetString("Resume"); }
+		}
+
+		public string RetrySync
+		{
+			get { return GetString("RetrySync"); }
+		}
+
+		public string SelectEnvironmentText
+		{
+			get { return GetString("SelectEnvironmentText"); }
+		}
+
+		public string SelectOrganizationText
+		{
+			get { return GetString("SelectOrganizationText"); }
+		}
+
+		public string SelectedDateText
+		{
+			get { return GetString("SelectedDateText"); }
+		}
+
+		public string Sequence
+		{
+			get { return GetString("Sequence"); }
+		}
+
+		public string ShiftKey
+		{
+			get { return GetString("ShiftKey"); }
+		}
+
+		public string ShowLess
+		{
+			get { return GetString("ShowLess"); }
+		}
+
+		public string SignInTo
+		{
+			get { return GetString("SignInTo"); }
+		}
+
+		public string SingleStepHasAlreadyBeenCompletedText
+		{
+			get { return GetString("SingleStepHasAlreadyBeenCompletedText"); }
+		}
+
+		public string SkipItem
+		{
+			get { return GetString("SkipItem"); }
+		}
+
+		public string SkipItemQuestion
+		{
+			get { return GetString("SkipItemQuestion"); }
+		}
+
+		public string SkipItemQuestionDescription
+		{
+			get { return GetString("SkipItemQuestionDescription"); }
+		}
+
+		public string SkipThisItem
+		{
+			get { return GetString("SkipThisItem"); }
+		}
+
+		public string Skipped
+		{
+			get { return GetString("Skipped"); }
+		}
+
+		public string SpaceBarKey
+		{
+			get { return GetString("SpaceBarKey"); }
+		}
+
+		public string StartDiagnostic
+		{
+			get { return GetString("StartDiagnostic"); }
+		}
+
+		public string Started
+		{
+			get { return GetString("Started"); }
+		}
+
+		public string SuccessfullyCopiedToClipboard
+		{
+			get { return GetString("SuccessfullyCopiedToClipboard"); }
+		}
+
+		public string SwitchAnyway
+		{
+			get { return GetString("SwitchAnyway"); }
+		}
+
+		public string SwitchEnvironmentText
+		{
+			get { return GetString("SwitchEnvironmentText"); }
+		}
+
+		public string SwitchOrganizationText
+		{
+			get { return GetString("SwitchOrganizationText"); }
+		}
+
+		public string SyncWork
+		{
+			get { return GetString("SyncWork"); }
+		}
+
+		public string SyncWorkInfoText
+		{
+			get { return GetString("SyncWorkInfoText"); }
+		}
+
+		public string Synced
+		{
+			get { return GetString("Synced"); }
+		}
+
+		public string Syncing
+		{
+			get { return GetString("Syncing"); }
+		}
+
+		public string SystemDefaultText
+		{
+			get { return GetString("SystemDefaultText"); }
+		}
+
+		public string TabKey
+		{
+			get { return GetString("TabKey"); }
+		}
+
+		public string Text
+		{
+			get { return GetString("Text"); }
+		}
+
+		public string ThemeText
+		{
+			get { return GetString("ThemeText"); }
+		}
+
+		public string TryToStartDiagnosticWithMalformedLinkText
+		{
+			get { return GetString("TryToStartDiagnosticWithMalformedLinkText"); }
+		}
+
+		public string Type
+		{
+			get { return GetString("Type"); }
+		}
+
+		public string UnableToFindApplicationForDiagnosticSessionText
+		{
+			get { return GetString("UnableToFindApplicationForDiagnosticSessionText"); }
+		}
+
+		public string UnableToResumePausedAppText
+		{
+			get { return GetString("UnableToResumePausedAppText"); }
+		}
+
+		public string UnableToRunApplicationDueToDependenciesIsDownloading
+		{
+			get { return GetString("UnableToRunApplicationDueToDependenciesIsDownloading"); }
+		}
+
+		public string UnableToRunApplicationDueToMismatchedParameters
+		{
+			get { return GetString("UnableToRunApplicationDueToMismatchedParameters"); }
+		}
+
+		public string UnableToRunApplicationDueToMissingParameters
+		{
+			get { return GetString("UnableToRunApplicationDueToMissingParameters"); }
+		}
+
+		public string UnableToRunApplicationDueToVersion
+		{
+			get { return GetString("UnableToRunApplicationDueToVersion"); }
+		}
+
+		public string UnableToStartApplication
+		{
+			get { return GetString("UnableToStartApplication"); }
+		}
+
+		public string Unfavorize
+		{
+			get { return GetString("Unfavorize"); }
+		}
+
+		public string UnnamedStepName
+		{
+			get { return GetString("UnnamedStepName"); }
+		}
+
+		public string UnresolvedErrors
+		{
+			get { return GetString("UnresolvedErrors"); }
+		}
+
+		public string UpdateText
+		{
+			get { return GetString("UpdateText"); }
+		}
+
+		public string UserCanceledReauthentication
+		{
+			get { return GetString("UserCanceledReauthentication"); }
+		}
+
+		public string UserIsNotSignedIntoOrganizationText
+		{
+			get { return GetString("UserIsNotSignedIntoOrganizationText"); }
+		}
+
+		public string UsernameHintText
+		{
+			get { return GetString("UsernameHintText"); }
+		}
+
+		public string Value
+		{
+			get { return GetString("Value"); }
+		}
+
+		public string Variables
+		{
+			get { return GetString("Variables"); }
+		}
+
+		public string WorkItemsPendingWarning
+		{
+			get { return GetString("WorkItemsPendingWarning"); }
+		}
+
+		public string WorkItemsPendingWarningTitle
+		{
+			get { return GetString("WorkItemsPendingWarningTitle"); }
+		}
+
+		public string WorkItemsSyncingInProgressWarningTitle
+		{
+			get { return GetString("WorkItemsSyncingInProgressWarningTitle"); }
+		}
+
+		public string WorkItemsSyncingLogoutWarning
+		{
+			get { return GetString("WorkItemsSyncingLogoutWarning"); }
+		}
+
+		public string WorkItemsSyncingSwitchEnvironmentWarning
+		{
+			get { return GetString("WorkItemsSyncingSwitchEnvironmentWarning"); }
+		}
+
+		public string WorkItemsSyncingSwitchOrganizationWarning
+		{
+			get { return GetString("WorkItemsSyncingSwitchOrganizationWarning"); }
+		}
+
 		public string TakeOrChoosePicture
 		{
 			get { return GetString("TakeOrChoosePicture"); }

@@ -198,8 +198,7 @@ public partial class FlowServerState
                 "PortalDataSourceGetWorkflowBinaryData" => WithPortalSitting(call, _ => BinaryData(call.Read<SharedDataSourceWorkflowRequest>())),
                 "PortalExecutionRunWorkflow" => WithSitting(call, sitting => WithWorkflow(call["WORKFLOW_IDENTITY"], w => Ok(StartJob(w, sitting, call.Read<Dictionary<string, string>>())))),
                 // The runtime client (089) sends WITH_ARCHIVE and reads its executions; Portal2 reads jobs.
-                "GetAvailableExecutions" when call["WITH_ARCHIVE"] != null => WithSitting(call, sitting => Ok(IdentifiedExecutions(sitting))), // takes the line below over (PresenterApi.cs)
-                "GetAvailableExecutions" when call["WITH_ARCHIVE"] != null => WithSitting(call, sitting => Ok(AvailableExecutions(sitting))),
+                "GetAvailableExecutions" when call["WITH_ARCHIVE"] != null => WithSitting(call, sitting => Ok(IdentifiedExecutions(sitting))),
                 "GetAvailableExecutions" => WithSitting(call, sitting => Ok(jobs.Values.Where(j => j.Login == sitting.Login && j.Status != "Completed"
                     && (call["WORKFLOW_IDENTITY"] == null || j.WorkflowIdentity == ParseGuid(call["WORKFLOW_IDENTITY"]))).OrderByDescending(j => j.LastAccessed).ToList())),
                 // The runtime client (089) hands over its own execution (IS_FIRST_CALL); Portal2 a job.
