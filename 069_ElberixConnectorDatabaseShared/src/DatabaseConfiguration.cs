@@ -8,14 +8,20 @@ using System.Data;
 namespace Elberix.Connector.Database.Shared
 {
     /// <summary>
-    /// Builds the connection for a session from the design-time configuration and the runtime
-    /// configuration. The connection is returned unopened, because SessionInitializer opens it
-    /// itself.
+    /// Base class for every database connector configuration.
     /// </summary>
-    public interface IConnectionFactory<in TConfiguration, in TRuntimeConfig, out TConnection>
-        where TConfiguration : IConnectorConfiguration
-        where TConnection : IDbConnection
+    public abstract class DatabaseConnectorConfiguration : IConnectorConfiguration
     {
-        TConnection CreateConnection(TConfiguration configuration, TRuntimeConfig runtimeConfiguration);
+        public abstract bool IsMultiConnection { get; }
+    }
+
+    public static class AutoConnectionFactory
+    {
+        /// <summary>
+        /// Picks an open generic factory type for the database type and closes it over that type's
+        /// connection class. The connection string is then passed as the only constructor argument.
+        /// </summary>
+        public static object CreateConnection(DatabaseType databaseType, string connectionString)
+            => Activator.CreateInstance(DatabaseTypeConnectionExtension.ConnectionFactoryFromType(databaseType).MakeGenericType(DatabaseTypeConnectionExtension.ConnectionTypeFromType(databaseType)), connectionString);
     }
 }

@@ -1,11 +1,15 @@
 namespace Elberix.Connector.Service.Core.Areas.Configuration.Model;
 
-/// <summary>A configuration's identity only, for lists and events.</summary>
-public class ConnectorConfigurationSlim
+public record ConnectorConfigurationSlim()
 {
-    public Guid Id { get; set; }
-
-    public string Name { get; set; }
-
-    public string Tags { get; set; }
-}
+    /// <summary>
+    /// Lightweight snapshot used as the payload of the configuration change events.
+    /// </summary>
+    public required Guid Id { get; init; }
+    public required string Name { get; init; }
+    public required string Tags { get; init; }
+    /// <summary>
+    /// For example, Name "A" with Tags "x,y" gives "A (x,y)". With blank tags it gives just "A".
+    /// </summary>
+    public string DisplayName => string.IsNullOrWhiteSpace(Tags) ? Name : $"{Name} ({Tags})";
+};
