@@ -16,6 +16,7 @@ using Elberix.Connector.Service.Core.Areas.Configuration.Model;
 using Elberix.Connector.Service.Core.Areas.Runtime;
 using Elberix.Connector.Shared.Misc.Responses;
 using Npgsql.EntityFrameworkCore.PostgreSQL;
+using Elberix.Connector.Service.Core.Areas.Management.Database.DbContext;
 
 namespace Elberix.Connector.Service.Core.Private
 {
@@ -165,8 +166,15 @@ namespace Elberix.Connector.Service.Core.Private
     /// Configuration comes from appsettings.xml in the current directory plus user secrets. A
     /// missing appsettings.xml throws, because the file is not marked optional.
     /// </summary>
-    internal class DbContextFactory : IDesignTimeDbContextFactory<CoreConnectorDbContext>
+    internal class DbContextFactory : IMigrationDbContextFactory<CoreConnectorDbContext>
     {
+        public CoreConnectorDbContext CreateDbContextForMigration(string connectionString, IConnectorServiceInformation connectorServiceInformation)
+        {
+            return new CoreConnectorDbContext(new ConfigurationBuilder().Build(), connectorServiceInformation, new EphemeralDataProtectionProvider(),
+                new DbContextOptionsBuilder<CoreConnectorDbContext>().UseSqlServer(connectionString).Options);
+        }
+
+
         public CoreConnectorDbContext CreateDbContext(string[] args)
         {
             var configRoot = new ConfigurationBuilder()

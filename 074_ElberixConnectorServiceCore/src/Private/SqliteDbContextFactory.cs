@@ -3,6 +3,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Design;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.Extensions.Configuration;
+using Elberix.Connector.Service.Core.Areas.Management.Database.DbContext;
 
 namespace Elberix.Connector.Service.Core.Private;
 
@@ -10,8 +11,15 @@ namespace Elberix.Connector.Service.Core.Private;
 /// Entity Framework Core design-time tooling builds the SQLite context through this factory, so
 /// migrations don't need the running host.
 /// </summary>
-internal class SqliteDbContextFactory : IDesignTimeDbContextFactory<CoreConnectorSqliteDbContext>
+internal class SqliteDbContextFactory : IMigrationDbContextFactory<CoreConnectorSqliteDbContext>
 {
+    public CoreConnectorSqliteDbContext CreateDbContextForMigration(string connectionString, IConnectorServiceInformation connectorServiceInformation)
+    {
+        return new CoreConnectorSqliteDbContext(new ConfigurationBuilder().Build(), connectorServiceInformation, new EphemeralDataProtectionProvider(),
+            new DbContextOptionsBuilder<CoreConnectorSqliteDbContext>().UseSqlite(connectionString).Options);
+    }
+
+
     public CoreConnectorSqliteDbContext CreateDbContext(string[] args)
     {
         // Paths resolve from the current directory. User secrets are added after the XML file, so

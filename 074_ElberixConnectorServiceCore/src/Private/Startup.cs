@@ -43,6 +43,8 @@ public class Startup : Elberix.Connector.Service.Core.Startup.StartupBase<Connec
         services.AddSingleton<IConfigurationValidationService<ConnectorConfigurationCore>, ConfigurationValidationService>();
         services.AddSingleton<IMigrationService<ConnectorConfigurationCore>, MigrationService<ConnectorConfigurationCore>>();
         services.AddSingleton<IKnownTypeRepository, KnownTypeRepository>();
+        services.AddSingleton<Areas.Management.Database.DbContext.IMigrationDbFactoryProvider, MigrationDbFactoryProvider>();
+        services.AddSingleton<Areas.Management.Database.Services.IDatabaseManagementConfiguration, DatabaseManagementConfiguration>();
     }
     
     private void UseSqliteDatabase(IServiceCollection services)

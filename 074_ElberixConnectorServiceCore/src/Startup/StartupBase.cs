@@ -209,6 +209,9 @@ namespace Elberix.Connector.Service.Core.Startup
             }
 );
             services.AddScoped<IAppSettingsUtilityService, AppSettingsUtilityService>();
+            // Only a connector that names its contexts for each engine (a migration factory provider) has database management.
+            services.AddScoped<IDatabaseManagementService>(sp => sp.GetService<Areas.Management.Database.DbContext.IMigrationDbFactoryProvider>() == null
+                ? null : ActivatorUtilities.CreateInstance<DatabaseManagementService<TDb>>(sp));
             services.AddSingleton<WorkflowMetadataService>();
             services.AddSingleton<IManagementService, ManagementService>();
             services.AddSingleton<IHostedService, ManagementService>(provider =>

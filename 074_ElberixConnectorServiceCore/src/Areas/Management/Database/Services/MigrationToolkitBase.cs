@@ -87,11 +87,15 @@ public abstract class MigrationToolkitBase : IMigrationToolkit, IDisposable
 	}
 
 	/// <summary>
-	/// Applies pending migrations to whichever database the strategy selected.
+	/// Applies pending migrations to whichever database the strategy selected; a context without
+	/// migrations gets its schema from the model, as the service's own start does.
 	/// </summary>
 	public async Task InitializeDatabaseAsync()
 	{
-		await DbContext.Database.MigrateAsync();
+		if (DbContext.Database.GetMigrations().Any())
+			await DbContext.Database.MigrateAsync();
+		else
+			await DbContext.Database.EnsureCreatedAsync();
 	}
 
 	/// <summary>

@@ -77,8 +77,12 @@ public class PostgresDbTypeConverter : IDatabaseTypeConverter
 
             case "bool":
             case "boolean":
-                // bool.TryParse accepts only "true" or "false" in any letter case, so 1 or 0
-                // throws.
+                // "true" or "false" in any letter case; SQLite keeps a boolean as the integer 0 or 1
+                // (any nonzero value is true).
+                if (value is long longBoolVal)
+                {
+                    return longBoolVal != 0 ? "TRUE" : "FALSE";
+                }
                 if (bool.TryParse(value.ToString(), out bool boolVal))
                 {
                     return boolVal ? "TRUE" : "FALSE";
@@ -86,10 +90,10 @@ public class PostgresDbTypeConverter : IDatabaseTypeConverter
                 throw new InvalidCastException($"Cannot convert '{value}' to boolean.");
 
             case "interval":
-                // Only TimeSpan values are accepted here; strings throw. For example, 1 day 2 h 3
+                // A TimeSpan, or its text as SQLite keeps it. For example, 1 day 2 h 3
                 // min 4 s 5 ms gives '1 days 2 hours 3 minutes 4 seconds 5 milliseconds', and zero
                 // gives '0 seconds'.
-                if (value is TimeSpan timeSpanVal)
+                if (value is TimeSpan timeSpanVal || TimeSpan.TryParse(value.ToString(), CultureInfo.InvariantCulture, out timeSpanVal))
                 {
                     string intervalString = timeSpanVal.TotalMilliseconds == 0
                         ? "0 seconds"

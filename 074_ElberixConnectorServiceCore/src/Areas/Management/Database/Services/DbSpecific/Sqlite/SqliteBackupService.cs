@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Data.Sqlite;
 using Elberix.Connector.Service.Core.Areas.Management.Database.Model;
 
 namespace Elberix.Connector.Service.Core.Areas.Management.Database.Services.DbSpecific.Sqlite;
@@ -41,8 +42,14 @@ public class SqliteBackupService : IDatabaseBackupService
         // Create directory if it doesn't exist
         Directory.CreateDirectory(backupPath);
 
-        // Copy the database file
-        File.Copy(dbFilePath, backupFilePath, true);
+        // Copy the database through SQLite's backup, which also takes the pages still in the
+        // write-ahead log of the running service
+        using (var source = new SqliteConnection($"Data Source={dbFilePath}"))
+        using (var target = new SqliteConnection($"Data Source={backupFilePath};Pooling=False"))
+        {
+            source.Open();
+            source.BackupDatabase(target);
+        }
 
         // The work is synchronous; this await only satisfies the async signature.
         await Task.CompletedTask;
