@@ -159,7 +159,7 @@ public partial class FlowServerState
     });
 
     private object SerializedWorkflow(Guid version) => Workflows().FirstOrDefault(w => w.Workflow.Version == version) is { Text: not null } found
-        ? Ok(new PackedContent(found.Text))
+        ? Ok(new PackedContent("@" + found.Text))
         : Refuse(FlowServerFailureReason.WorkflowDoesntExist, $"No workflow version '{version}'.");
 
     private object LatestVersion(Guid identity) => Workflows().LastOrDefault(w => w.Workflow.Identity == identity) is { Workflow: not null } found

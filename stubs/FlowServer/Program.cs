@@ -62,7 +62,8 @@ public static class FlowServerStandIn
             var body = new MemoryStream();
             await context.Request.Body.CopyToAsync(body);
             var call = new FlowCall(context, body.ToArray());
-            var reply = server.Handle(apiMethod, call);
+            // The connector service joins its calls to an address ending in "/" (a doubled slash).
+            var reply = server.Handle(apiMethod.TrimStart('/'), call);
             if (reply is byte[] bytes)
             {
                 return Results.Bytes(bytes, "application/octet-stream");
@@ -166,7 +167,7 @@ public partial class FlowServerState
         {
             return apiMethod switch
             {
-                "LogIn" => LogIn(call),
+                "LogIn" or "login" => LogIn(call),
                 "LogInPreAuthenticated" => call["SECRET_TOKEN"] != CommonSecret
                     ? Fail(FlowServerFailureReason.InvalidCommonSecret, "The common secret does not match.")
                     : OpenSitting(FindUser(call["USER_NAME"]), call["DEVICE_ID"]),
@@ -217,7 +218,7 @@ public partial class FlowServerState
                 "RegisterStartWorkflowEvent" or "RegisterEndWorkflowEvent" or "RegisterLogPoint" => WithSitting(call, sitting => Register(apiMethod, sitting, call)),
                 "PutTreasure" => WithSitting(call, sitting => PutTreasure(sitting, call)),
                 "GetTreasure" => WithSitting(call, sitting => GetTreasure(sitting, call)),
-                _ => Fail(FlowServerFailureReason.ServerUnavailable, $"The Flow server stand-in has no operation '{apiMethod}'.")
+                _ => HandleWorkflowAdmin(apiMethod, call) ?? Fail(FlowServerFailureReason.ServerUnavailable, $"The Flow server stand-in has no operation '{apiMethod}'.")
             };
         }
         catch (Exception e) when (e is JsonException or FormatException)

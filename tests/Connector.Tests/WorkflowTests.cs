@@ -1,0 +1,95 @@
+using Bunit;
+using Elberix.Connector.Service.Core;
+using Elberix.Connector.ApiConnector.Shared.DesignTime;
+using Elberix.Connector.Service.Core.Areas.Execution.Services;
+using Elberix.Connector.Service.Core.Areas.Runtime;
+using Elberix.Connector.Service.Core.Areas.Workflows;
+using Elberix.Connector.Shared.Execution;
+using Elberix.Connector.Service.Core.Areas.Workflows.UI.Pages;
+using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Flow.Engine.Text;
+using ElbeRix.Flow.Engine.TypeConverters;
+using ElbeRix.Framework.Json;
+using ElbeRix.Framework.Serialization;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+
+/// <summary>
+/// The connector service's own host (in-process, on SQLite) with the Flow server stand-in, serving
+/// a machine workflow from its folder, as its partner.
+/// </summary>
+public class WorkflowTests
+{
+    private static async Task<(IHost, IAsyncDisposable, Workflow, string)> Start()
+    {
+        var folder = Directory.CreateTempSubdirectory("connector-workflows").FullName;
+        var workflow = new Workflow("Total", false, false, [], Guid.NewGuid(), Guid.NewGuid(), [new Lane(LaneMode.Machine)]);
+        var start = workflow.AddEntryPoint(new UserEntryPoint(workflow));
+        var assign = new AssignmentStep(workflow, new Assignment("total", new TemplateString("{6 * 7}")));
+        var end = new EndStep(workflow, ["total"], Guid.Empty, Guid.Empty, null);
+        start.Connection = new Connection(assign);
+        assign.Connection = new Connection(end);
+        var packing = new PackingContext(new JsonDotNetWriter(), FlowEngineTypeConverters.DefaultResolver, FlowEngineCompactTypeFields.TypeFields);
+        var text = await packing.Writer.WriteManual(workflow, packing);
+        File.WriteAllText(Path.Combine(folder, "total.json"), text);
+
+        var flowServer = FlowServerStandIn.Create(["--urls", "http://127.0.0.1:0", "--ConnectorPollWait", "1", "--WorkflowFolder", folder]);
+        await flowServer.StartAsync();
+        var host = Infrastructure.CreateHostBuilder<Elberix.Connector.Service.Core.Private.Startup>(["--urls", "http://127.0.0.1:0",
+            "--ConnectionStrings:LocalDb", $"Data Source={Path.Combine(folder, "connector.db")}", "--DefaultServers:DefaultServer:0:Url", flowServer.Urls.First(),
+            "--DefaultServers:DefaultServer:0:User", "admin", "--DefaultServers:DefaultServer:0:Password", "admin"]).Build();
+        // What the program does before it serves: the schema of its (internal) SQLite context.
+        using (var scope = host.Services.CreateScope())
+            ((DbContext)scope.ServiceProvider.GetRequiredService(typeof(Infrastructure).Assembly.GetType("Elberix.Connector.Service.Core.Private.CoreConnectorSqliteDbContext")!)).Database.EnsureCreated();
+        await host.StartAsync();
+        return (host, flowServer, workflow, text);
+    }
+
+    [Fact]
+    public async Task ImportsAWorkflowFromTheFlowServer()
+    {
+        var (host, flowServer, workflow, _) = await Start();
+        await using var _ = flowServer;
+        using var __ = host;
+        await using var context = new BunitContext();
+        context.JSInterop.Mode = JSRuntimeMode.Loose;
+        using var scope = host.Services.CreateScope();
+        context.Services.AddFallbackServiceProvider(scope.ServiceProvider);
+        context.Services.AddScoped<Radzen.DialogService>();
+
+        var page = context.Render<ImportFromFlowServer>();
+        page.WaitForElement("tr.rz-data-row td", TimeSpan.FromSeconds(30));
+        page.Find("tr.rz-data-row td").Click();
+        page.Find("tr.rz-data-row td").DoubleClick();
+        page.WaitForAssertion(() => Assert.Contains("Total", page.Find("tr.rz-data-row").TextContent), TimeSpan.FromSeconds(10));
+        page.Find("tr.rz-data-row td").Click();
+        page.Find("tr.rz-data-row td").DoubleClick();
+        page.WaitForAssertion(() => Assert.Contains("Is active version", page.Markup));
+        page.Find("tr.rz-data-row td").DoubleClick();
+        page.WaitForAssertion(() => Assert.Contains("Ready to import", page.Markup));
+        page.FindAll("button").Single(b => b.TextContent.Contains("Import workflow")).Click();
+
+        var repository = host.Services.GetRequiredService<IWorkflowRepository>();
+        await ConnectorService.Eventually(() => repository.GetAllWorkflows(CancellationToken.None), w => w.Count > 0);
+        Assert.Equal(workflow.Version, Assert.Single(await repository.GetAllWorkflows(CancellationToken.None)).Id);
+    }
+
+    /// <summary>A stored workflow run by the engine as the service runs one for a request.</summary>
+    [Fact]
+    public async Task RunsAStoredWorkflowWithTheEngine()
+    {
+        var (host, flowServer, workflow, text) = await Start();
+        await using var _ = flowServer;
+        using var __ = host;
+        var repository = host.Services.GetRequiredService<IWorkflowRepository>();
+        var packing = new PackingContext(new JsonDotNetWriter(), FlowEngineTypeConverters.DefaultResolver, FlowEngineCompactTypeFields.TypeFields);
+        await repository.AddWorkflow(workflow.Version, 1, Guid.Empty, "Total", "@" + text,
+            "@" + await packing.Writer.WriteManual(new ConnectorTaskCollection(), packing), "", CancellationToken.None);
+
+        var execution = new WorkflowExecutionService(repository, Guid.NewGuid(),
+            host.Services.GetRequiredService<IRequestContextFactory>().CreateContext(Guid.NewGuid(), null), host.Services.GetRequiredService<IExecutionQueueService>());
+        var result = await execution.ExecuteWorkflow(new ExecutionRequestMessage { Parameters = "{}" }, workflow.Version.ToString(), new OperationRuntimeConfiguration(), CancellationToken.None);
+        Assert.Equal("{\"total\":42}", result);
+    }
+}
