@@ -21,6 +21,17 @@ using Microsoft.Extensions.Hosting;
 /// </summary>
 public class WorkflowTests
 {
+    /// <summary>Stops the service (its workers log while they stop) before it is disposed.</summary>
+    private sealed class Running(IHost host, IAsyncDisposable flowServer) : IAsyncDisposable
+    {
+        public async ValueTask DisposeAsync()
+        {
+            await host.StopAsync();
+            host.Dispose();
+            await flowServer.DisposeAsync();
+        }
+    }
+
     private static async Task<(IHost, IAsyncDisposable, Workflow, string)> Start()
     {
         var folder = Directory.CreateTempSubdirectory("connector-workflows").FullName;
@@ -43,15 +54,14 @@ public class WorkflowTests
         using (var scope = host.Services.CreateScope())
             ((DbContext)scope.ServiceProvider.GetRequiredService(typeof(Infrastructure).Assembly.GetType("Elberix.Connector.Service.Core.Private.CoreConnectorSqliteDbContext")!)).Database.EnsureCreated();
         await host.StartAsync();
-        return (host, flowServer, workflow, text);
+        return (host, new Running(host, flowServer), workflow, text);
     }
 
     [Fact]
     public async Task ImportsAWorkflowFromTheFlowServer()
     {
-        var (host, flowServer, workflow, _) = await Start();
-        await using var _ = flowServer;
-        using var __ = host;
+        var (host, running, workflow, _) = await Start();
+        await using var _ = running;
         await using var context = new BunitContext();
         context.JSInterop.Mode = JSRuntimeMode.Loose;
         using var scope = host.Services.CreateScope();
@@ -79,9 +89,8 @@ public class WorkflowTests
     [Fact]
     public async Task RunsAStoredWorkflowWithTheEngine()
     {
-        var (host, flowServer, workflow, text) = await Start();
-        await using var _ = flowServer;
-        using var __ = host;
+        var (host, running, workflow, text) = await Start();
+        await using var _ = running;
         var repository = host.Services.GetRequiredService<IWorkflowRepository>();
         var packing = new PackingContext(new JsonDotNetWriter(), FlowEngineTypeConverters.DefaultResolver, FlowEngineCompactTypeFields.TypeFields);
         await repository.AddWorkflow(workflow.Version, 1, Guid.Empty, "Total", "@" + text,
