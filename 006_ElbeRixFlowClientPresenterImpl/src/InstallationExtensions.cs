@@ -12,7 +12,7 @@ public static class InstallationExtensions
     {
         return installation switch
         {
-            LoginInstallation.Dev => Installation.Dev,
+            LoginInstallation.Trunk => Installation.Dev,
             LoginInstallation.Qa => Installation.Qa,
             LoginInstallation.Stage => Installation.Stage,
             LoginInstallation.Live => Installation.Live,
@@ -24,7 +24,7 @@ public static class InstallationExtensions
     {
         return installation switch
         {
-            Installation.Dev => LoginInstallation.Dev,
+            Installation.Dev => LoginInstallation.Trunk,
             Installation.Qa => LoginInstallation.Qa,
             Installation.Stage => LoginInstallation.Stage,
             Installation.Live => LoginInstallation.Live,
