@@ -15,3 +15,13 @@ public interface ICancellationStateQuerist
 {
     CancellationToken GetToken();
 }
+
+public interface ICancellationStateMutator
+{
+    void Reset();
+}
+
+public interface IPreloadProcessStatusManager
+{
+    void Reset();
+}

@@ -5,12 +5,17 @@ public interface IReadOnlyLoadManager<in T>
     bool IsDownloading(T id);
 }
 
+public interface IResetLoadManager
+{
+    Task Reset();
+}
+
 /// <summary>
 /// Runs at most one download per id at a time and tells subscribers when an id starts and stops
 /// downloading. Refresh downloads an id again only once refreshAfter has passed since its last
-/// finished download.
+/// finished download; Reset waits for running downloads, then forgets when each id last finished.
 /// </summary>
-public class LoadManager<T>(TimeSpan refreshAfter) : IReadOnlyLoadManager<T>
+public class LoadManager<T>(TimeSpan refreshAfter) : IReadOnlyLoadManager<T>, IResetLoadManager
 {
     private readonly Dictionary<T, Task> _running = new();
     private readonly Dictionary<T, DateTime> _finished = new();
@@ -27,6 +32,14 @@ public class LoadManager<T>(TimeSpan refreshAfter) : IReadOnlyLoadManager<T>
         lock (_running)
             if (_finished.TryGetValue(id, out var at) && DateTime.UtcNow - at < refreshAfter) return;
         StartDownloading(id, download);
+    }
+
+    public async Task Reset()
+    {
+        Task[] running;
+        lock (_running) running = _running.Values.ToArray();
+        await Task.WhenAll(running.Select(t => t.ContinueWith(_ => { })));
+        lock (_running) _finished.Clear();
     }
 
     public void StartDownloading(T id, Func<T, Task> download)

@@ -10,3 +10,8 @@ public interface IInteractiveEncryptionService
 {
     ValueTask<AccessToken> EncryptAsync(AccessToken accessToken, string encryptionKey);
 }
+
+public interface IExecutionTokenCacheCleaner
+{
+    void Clear();
+}

@@ -8,4 +8,5 @@ public interface ILogoStorage
     ValueTask<bool> Contains(OrganizationId organizationId);
     ValueTask<Stream> Read(OrganizationId organizationId);
     ValueTask Remove(OrganizationId organizationId);
+    ValueTask Clear();
 }
