@@ -17,7 +17,7 @@ public class PreloadReferenceChangeListener : IPreloadReferenceChangeListener
         _preloadService = preloadService;
     }
     
-    public event EventHandler<(PreloadReference reference, bool enforced)>? OnPreloadReferenceChanged
+    public event EventHandler<(PreloadReference PreloadReference, bool IsDeletion)>? OnPreloadReferenceChanged
     {
         add => _preloadService.OnPreloadReferenceChanged += value;
         remove => _preloadService.OnPreloadReferenceChanged -= value;
