@@ -10,18 +10,18 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.NavApp.Evaluation.Expression;
 /// </summary>
 internal static class ExpressionEvaluator
 {
-    private static async ValueTask<Maybe<Value>> TryEvaluate(
+    private static async ValueTask<global::Engine.Scripting2.Maybe<Value>> TryEvaluate(
         FlowExpression expression,
         IEnvironment<Value> environment)
     {
         try
         {
             Value result = await Evaluator.Eval(expression, environment);
-            return new Maybe<Value>(result);
+            return new global::Engine.Scripting2.Maybe<Value>(result);
         }
         catch
         {
-            return default(Maybe<Value>);
+            return default(global::Engine.Scripting2.Maybe<Value>);
         }
     }
 
@@ -33,7 +33,7 @@ internal static class ExpressionEvaluator
         FlowExpression expression,
         IEnvironment<Value> environment)
     {
-        Maybe<Value> result = await TryEvaluate(expression, environment);
+        global::Engine.Scripting2.Maybe<Value> result = await TryEvaluate(expression, environment);
         IReadOnlyDictionary<string, Value>? properties = null;
         // IsRecord fills properties only on success, so the null seed is never returned.
         if (result.TryGetValue(out Value value) && value.IsRecord(ref properties))
@@ -52,7 +52,7 @@ internal static class ExpressionEvaluator
         FlowExpression sourceExpression,
         IEnvironment<Value> environment)
     {
-        Maybe<Value> result = await TryEvaluate(sourceExpression, environment);
+        global::Engine.Scripting2.Maybe<Value> result = await TryEvaluate(sourceExpression, environment);
         IAsyncEnumerable<Value>? sequence = null;
         if (result.TryGetValue(out Value value) && value.IsSequence(ref sequence))
         {
@@ -71,7 +71,7 @@ internal static class ExpressionEvaluator
     /// the transform itself fails — callers (specifically the repeater) must keep the item but
     /// fall back to evaluating the item variant against the outer scope.
     /// </summary>
-    public static ValueTask<Maybe<Value>> TryEvaluateItemTransform(
+    public static ValueTask<global::Engine.Scripting2.Maybe<Value>> TryEvaluateItemTransform(
         FlowExpression itemTransform,
         IEnvironment<Value> itemEnvironment)
         => TryEvaluate(itemTransform, itemEnvironment);
