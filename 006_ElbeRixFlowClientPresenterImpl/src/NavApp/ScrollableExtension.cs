@@ -1,4 +1,3 @@
-using Client.Core.Json;
 using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter.NavApp;
 
