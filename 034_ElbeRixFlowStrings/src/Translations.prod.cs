@@ -230,6 +230,16 @@ namespace ElbeRix.Flow.Strings
 			get { return GetString("Back"); }
 		}
 
+		public string AppContentNotFoundMessage
+		{
+			get { return GetString("AppContentNotFoundMessage"); }
+		}
+
+		public string UnknownErrorMessage
+		{
+			get { return GetString("UnknownErrorMessage"); }
+		}
+
 		public string HandedOver
 		{
 			get { return GetString("HandedOver"); }

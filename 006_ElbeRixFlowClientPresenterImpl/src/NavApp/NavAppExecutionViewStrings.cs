@@ -1,4 +1,3 @@
-using Client.Core.ExpressionLanguage3;
 using Client.Core.Execution;
 using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter.NavApp;
