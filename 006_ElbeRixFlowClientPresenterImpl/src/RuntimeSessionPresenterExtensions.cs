@@ -28,19 +28,18 @@ namespace ElbeRix.Flow.Client.Presenter.Impl
         public static Task ReloadMenusAndExecutions(this RuntimeSession session, TimeMeasurement measurement,
             IAuthenticationResolver authenticationResolver) => session.ReloadMenusAndExecutions(measurement);
 
-        public static List<SharedClientAuthenticationDefinition> GetRunTimeAuthenticationDefinitions(this RuntimeSession session,
-            Guid workflowIdentity) =>
-            session.SharedWorkflowHeaders.FirstOrNone(h => h.Identity == workflowIdentity)
-                .Select(h => h.RunTimeAuthenticationDefinitions)
-                .Otherwise(() => new List<SharedClientAuthenticationDefinition>());
-
         /// <summary>
-        /// The queue keeps processes, not workflows, so no workflow header is found for a queued
-        /// item and resetting it asks for no authentication.
+        /// The header of the workflow a queued handover belongs to; other queued items name none.
         /// </summary>
-        public static Task<IMaybe<SharedWorkflowHeader>> TryGetWorkflowHeaderOfQueueItem(this RuntimeSession session,
-            OfflineQueueItem queueItem, string groupId) =>
-            Task.FromResult(Actually.No<SharedWorkflowHeader>());
+        public static async Task<IMaybe<SharedWorkflowHeader>> TryGetWorkflowHeaderOfQueueItem(this RuntimeSession session,
+            OfflineQueueItem queueItem, string groupId)
+        {
+            if (!session.GetQueueBucket(groupId).TryGetValue(out var bucket)
+                || bucket.Parts.FirstOrDefault(p => p.Identifier == queueItem.Id) is not Runtime.Queue.HandoverQueueItem handover)
+                return Actually.No<SharedWorkflowHeader>();
+            var workflowIdentity = await handover.GetWorkflowIdentity(session);
+            return session.SharedWorkflowHeaders.FirstOrNone(h => h.Identity == workflowIdentity);
+        }
 
         public static BrandingPortableSession CreateBrandingThemeDownloader(this RuntimeSession session) =>
             new BrandingPortableSession(session.FlowSession);

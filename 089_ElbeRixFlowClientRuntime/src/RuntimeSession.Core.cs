@@ -679,7 +679,7 @@ namespace ElbeRix.Flow.Client.Runtime
         /// The connector authentications the workflow's header asks for at run time; none for a
         /// workflow not in the menus.
         /// </summary>
-        internal IEnumerable<SharedClientAuthenticationDefinition> GetRunTimeAuthenticationDefinitions(Guid workflowIdentity)
+        public IEnumerable<SharedClientAuthenticationDefinition> GetRunTimeAuthenticationDefinitions(Guid workflowIdentity)
         {
             return SharedWorkflowHeaders.FirstOrDefault(h => h.Identity == workflowIdentity)?.RunTimeAuthenticationDefinitions ?? Enumerable.Empty<SharedClientAuthenticationDefinition>();
         }

@@ -1,4 +1,4 @@
-// The Flow server's side of the connector services' HttpPoll integration (074): registration
+// Stand-in for the Flow server (part of stubs/FlowServer): its side of the connector services' HttpPoll integration (074): registration
 // (POST /ConnectorServiceRegistration/{serviceId}), one request endpoint per channel that a service
 // polls (GET, 204 when there is no work within --ConnectorPollWait seconds, default 5), one
 // response endpoint per channel it posts its answers to, the configuration changes it pushes and its
@@ -107,7 +107,7 @@ public partial class FlowServerState
             CreationTime = DateTime.UtcNow,
             RegistrationSuccessful = true,
             ServerName = "Flow server stand-in",
-            ServerVersion = "1.0",
+            ServerVersion = typeof(FlowServerState).Assembly.GetName().Version?.ToString(3),
             ServerPublicKey = connectorKeys.ToXmlString2(false),
             ConfigurationUpdateEndpoint = $"{baseUrl}/configurationchanged",
             UnregisterEndpoint = $"{baseUrl}/unregister",

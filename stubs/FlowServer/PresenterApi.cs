@@ -1,3 +1,4 @@
+// Stand-in for the Flow server (part of stubs/FlowServer): the calls of the client presenters (006).
 using System.Collections.Concurrent;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Communication.Failures;
@@ -38,8 +39,8 @@ public partial class FlowServerState
 
     /// <summary>
     /// PickUpExecution as the runtime client (089) sends it, with the handover id as EXECUTION_ID:
-    /// answers the packed execution handed over, once; another user taking it again is refused
-    /// with ExecutionAlreadyPickedUp.
+    /// answers the packed execution handed over to the user who first takes it; another user is
+    /// refused with ExecutionAlreadyPickedUp.
     /// </summary>
     private object PickUpHandedOver(FlowCall call) => WithSitting(call, sitting =>
     {

@@ -37,13 +37,10 @@ public class DatabaseTests
         }
     }
 
-    /// <summary>Needs CONNECTOR_TEST_POSTGRES, as <see cref="ServiceTests.StartsOnPostgres"/>.</summary>
-    [Fact]
+    [PostgresFact]
     public async Task MigratesSqliteToPostgres()
     {
-        var server = Environment.GetEnvironmentVariable("CONNECTOR_TEST_POSTGRES");
-        if (server == null)
-            return;
+        var server = PostgresFactAttribute.Server;
         using var service = new ConnectorService();
         var target = $"{server};Database=migrated_{Guid.NewGuid():N}";
         var migration = Management(service, out var host).GetMigrationService(new MigrationOptions { TargetDatabaseType = DatabaseType.Postgres, ConnectionString = target });

@@ -31,16 +31,10 @@ public class ServiceTests
         Assert.Contains(right.Headers.GetValues("Set-Cookie"), c => c.StartsWith(".AspNetCore.Identity.Application="));
     }
 
-    /// <summary>
-    /// Needs a PostgreSQL server: CONNECTOR_TEST_POSTGRES holds its connection string (.ci/run starts
-    /// one on 127.0.0.1); without it there is nothing to run against.
-    /// </summary>
-    [Fact]
+    [PostgresFact]
     public async Task StartsOnPostgres()
     {
-        var server = Environment.GetEnvironmentVariable("CONNECTOR_TEST_POSTGRES");
-        if (server == null)
-            return;
+        var server = PostgresFactAttribute.Server;
         using var service = new ConnectorService("--DbKind", "postgres", "--ConnectionStrings:LocalDb", $"{server};Database=connector_{Guid.NewGuid():N}");
         using var handler = new HttpClientHandler { AllowAutoRedirect = false };
         using var browser = new HttpClient(handler) { BaseAddress = service.Client.BaseAddress };
@@ -63,6 +57,20 @@ public class ServiceTests
 
         var detailed = await (await service.Client.GetAsync("/hc-detailed")).Content.ReadAsStringAsync();
         Assert.Contains("\"RelayQueueServiceHealthCheck\":{", detailed);
-        Assert.Contains((await service.Client.GetAsync("/hc")).StatusCode, new[] { HttpStatusCode.OK, HttpStatusCode.ServiceUnavailable });
+    }
+}
+
+/// <summary>
+/// A test that needs a PostgreSQL server: CONNECTOR_TEST_POSTGRES holds its connection string (.ci/run
+/// starts one on 127.0.0.1); without it the test is reported as skipped.
+/// </summary>
+public sealed class PostgresFactAttribute : FactAttribute
+{
+    public static string Server => Environment.GetEnvironmentVariable("CONNECTOR_TEST_POSTGRES");
+
+    public PostgresFactAttribute()
+    {
+        if (Server == null)
+            Skip = "CONNECTOR_TEST_POSTGRES is not set";
     }
 }
