@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
@@ -17,10 +18,9 @@ namespace ElbeRix.Framework.Json.Manual
     public class PackedJsonWriter : JsonWriterWrapper, IJsonWriter, IJsonTokenWriter
     {
         /// <summary>
-        /// A static cache shared by all writers. Dictionary is not thread-safe, so concurrent
-        /// first-time writes can conflict.
+        /// A static cache shared by all writers, which may write on several threads at once.
         /// </summary>
-        private static readonly Dictionary<Type, string> CompactTypeFieldCache = new Dictionary<Type, string>();
+        private static readonly ConcurrentDictionary<Type, string> CompactTypeFieldCache = new ConcurrentDictionary<Type, string>();
         private readonly TextWriter _textWriter;
 
         public PackedJsonWriter(JsonWriter writer, TextWriter textWriter)
