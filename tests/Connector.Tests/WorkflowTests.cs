@@ -68,6 +68,9 @@ public class WorkflowTests
         context.Services.AddFallbackServiceProvider(scope.ServiceProvider);
         context.Services.AddScoped<Radzen.DialogService>();
 
+        // The page lists the Flow servers once, when it opens: wait for the start-up registration.
+        var partners = host.Services.GetRequiredService<Elberix.Connector.Service.Core.Areas.Partner.Services.IPartnerManagementQueueService>();
+        await ConnectorService.Eventually(() => partners.ListPartners(CancellationToken.None), p => p.Any(x => x.Tags?.Any(t => t.Tag == "FlowServer") == true));
         var page = context.Render<ImportFromFlowServer>();
         page.WaitForElement("tr.rz-data-row td", TimeSpan.FromSeconds(30));
         page.Find("tr.rz-data-row td").Click();
