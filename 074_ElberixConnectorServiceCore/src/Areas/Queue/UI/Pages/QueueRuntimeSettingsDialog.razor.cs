@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Elberix.Connector.Runtime.Services;
+using Elberix.Connector.Service.Core.Areas.Management;
 using Elberix.Connector.Service.Core.Areas.Queue.Model;
 using Elberix.Connector.Service.Core.Areas.Queue.Repositories;
 using Elberix.Connector.Service.Core.Areas.Queue.Services;
@@ -31,9 +32,17 @@ namespace Elberix.Connector.Service.Core.Areas.Queue.UI.Pages
         [Parameter]
         public IQueueService QueueService { get; set; }
 
+        [Inject]
+        IQueueServiceManager QueueServiceManager { get; set; }
+
+        /// <summary>The queue its address names, when the dialog is opened as a page.</summary>
+        [Parameter]
+        public string QueueName { get; set; }
+
         protected override async Task OnParametersSetAsync()
         {
             await base.OnParametersSetAsync();
+            QueueService ??= QueueServiceManager.QueueServices.First(q => q.Name == QueueName);
 
             // Reads the live settings of the service passed in, not the repository, so the dialog
             // shows what the queue currently uses.
