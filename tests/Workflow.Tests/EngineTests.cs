@@ -88,7 +88,7 @@ public class EngineTests
         start.Connection = new Connection(assign);
         assign.Connection = new Connection(end);
 
-        var context = await new EngineHost().CreateExecutionContext(workflow.Version, Guid.NewGuid(), null, null);
+        var context = await new EngineHost { SQLitePlatform = new SqlitePlatform() }.CreateExecutionContext(workflow.Version, Guid.NewGuid(), null, null);
         var execution = await MachineWorkflowExecution.Create(workflow, context, new NoNeighborHood(), Vars(("a", NumericTrinket.Create(21))));
         var result = await execution.RunAsync(new TimeMeasurement(), CancellationToken.None);
 
@@ -109,7 +109,7 @@ public class EngineTests
         ask.Connections.Add(new UserStepConnection(LocalizedTemplateString.FromString("en", "Next"), greet));
         greet.Connection = new Connection(end);
 
-        var host = new EngineHost();
+        var host = new EngineHost { SQLitePlatform = new SqlitePlatform() };
         var loaded = await Reload(workflow, host);
         var execution = await UserWorkflowExecution.Create(loaded.FindUserEntryPoints(Array.Empty<string>()).Single(), host, null, null);
 
@@ -131,41 +131,6 @@ public class EngineTests
         var json = new StringWriter();
         await context.Writer.WriteManual(workflow, json, context);
         return (FlowWorkflow)await context.Writer.ReadManual(new StringReader(json.ToString()), host.CreatePackingContext());
-    }
-
-    /// <summary>
-    /// What a host gives the engine: services it does not use stay null.
-    /// </summary>
-    private sealed class EngineHost : ICanCreateExecutionContexts, ISessionContext, IEventReceiver
-    {
-        public Formatter Formatter => null;
-        public Writer Writer { get; } = new JsonDotNetWriter();
-        public IUnpackingTypeResolver TypeResolver => null;
-        public string LanguageCode => "en";
-        public UserIdentity UserIdentity { get; } = new UserIdentity("tester");
-        public IEnumerable<string> UserRoles => Array.Empty<string>();
-        public IWorkflowSupplier WorkflowSupplier => null;
-        public TimeZoneInfo LocalTimeZone => TimeZoneInfo.Utc;
-        public ISQLitePlatform SQLitePlatform { get; } = new SqlitePlatform();
-
-        public PackingContext CreatePackingContext() => new PackingContext(Writer, FlowEngineTypeConverters.DefaultResolver, FlowEngineCompactTypeFields.TypeFields);
-
-        public ValueTask<IExecutionContext> CreateExecutionContext(Guid workflowVersion, Guid executionIdentity, Guid? processIdentity,
-            IWorkflowSupplier workflowSupplier, bool preventUserGoBack = false, bool preventUserToPause = false)
-            => CreateExecutionContext(workflowVersion, executionIdentity, processIdentity, workflowSupplier, Guid.Empty, preventUserGoBack, preventUserToPause);
-
-        public ValueTask<IExecutionContext> CreateExecutionContext(Guid workflowVersion, Guid executionIdentity, Guid? processIdentity,
-            IWorkflowSupplier workflowSupplier, Guid applicationPackageId, bool preventUserGoBack = false, bool preventUserToPause = false)
-            => new(new ElbeRix.Flow.Engine.Context.ExecutionContext(executionIdentity, processIdentity, this, workflowSupplier, null, new DataNodeExecutor(), this,
-                null, null, null, null, new InMemoryTreasurer(), TableTrinketFactory.StoreInMemoryFactory(), EmptyTrinketSpace.Instance,
-                WorkflowClientTypes.Machine, false, false, false, executionIdentity, null, _ => false, null, preventUserGoBack,
-                preventUserToPause, new UsedTrinketsFinder()));
-
-        public Guid CreateUniqueExecutionIdentity() => Guid.NewGuid();
-
-        public Task RegisterLogPoint(Guid executionIdentifier, Guid workflowIdentifier, string name, IEnumerable<KeyValuePair<string, string>> variables, bool fromOfflineLane) => Task.CompletedTask;
-
-        public Task RegisterEndWorkflow(Guid executionIdentifier, Guid workflowIdentifier, DateTime startTime, string login, IEnumerable<KeyValuePair<string, string>> variables, Guid? processIdentity) => Task.CompletedTask;
     }
 
     /// <summary>
