@@ -4,7 +4,8 @@ using NHibernate.Cfg;
 using NHibernate.Caches.SysCache;
 using ElbeRix.Portal.DAL.Mappings.Portal;
 using System;
-using System.Data.SQLite;
+using Microsoft.Data.Sqlite;
+using ElbeRix.Portal.DAL.Mappings.Flow;
 using System.Linq;
 using System.IO;
 using System.Reflection;
@@ -22,16 +23,24 @@ namespace ElbeRix.Portal.DAL.NHibernateConfiguration
                 Directory.CreateDirectory(Paths.PortalDatabaseFolder);
             }
 
-            var databaseConnection = new SQLiteConnectionStringBuilder();
-            // Write-ahead logging lets readers keep reading while one writer commits, which suits
-            // concurrent web requests sharing one file.
-            databaseConnection.JournalMode = SQLiteJournalModeEnum.Wal; //WAL = Write-Ahead Logging
+            var databaseConnection = new SqliteConnectionStringBuilder();
             databaseConnection.DataSource = Paths.PortalDatabasePath;
+            // Write-ahead logging lets readers keep reading while one writer commits, which suits
+            // concurrent web requests sharing one file. The database file keeps the mode once set.
+            using (var connection = new SqliteConnection(databaseConnection.ConnectionString))
+            {
+                connection.Open();
+                using (var command = connection.CreateCommand())
+                {
+                    command.CommandText = "PRAGMA journal_mode=WAL";
+                    command.ExecuteNonQuery();
+                }
+            }
 
             // Both configurations must list the same core mappings; an entity missing here has no
             // mapping in the local file database.
             return Fluently.Configure()
-                .Database(SQLiteConfiguration.Standard.ConnectionString(databaseConnection.ConnectionString))
+                .Database(SQLiteConfiguration.Standard.ConnectionString(databaseConnection.ConnectionString).Driver<MicrosoftDataSqliteDriver>().Raw("hbm2ddl.keywords", "none"))
                 .Mappings(m =>
                     m.FluentMappings
                         .Add<CommandMapping>()
@@ -53,6 +62,29 @@ namespace ElbeRix.Portal.DAL.NHibernateConfiguration
 						.Add<TranslationMapping>()
 						.Add<TranslationValueMapping>())
                 .Cache(c => c.ProviderClass<SysCacheProvider>().UseQueryCache())
+                .BuildConfiguration();
+        }
+
+        /// <summary>
+        /// The Flow server's own database (users, roles, environments, connectors), read through the
+        /// connection string "flow".
+        /// </summary>
+        public static Configuration BuildFlowConfiguration()
+        {
+            return Fluently.Configure()
+                .Database(MsSqlConfiguration.MsSql2008.ConnectionString(c => c.FromConnectionStringWithKey("flow")))
+                .Mappings(m => m.FluentMappings
+                    .Add<ConnectorMapping>()
+                    .Add<EnvironmentConnectorSettingsMapping>()
+                    .Add<EnvironmentConnectorsMapping>()
+                    .Add<EnvironmentMapping>()
+                    .Add<LanguageMapping>()
+                    .Add<RoleMapping>()
+                    .Add<RootRoleMapping>()
+                    .Add<SessionPasswordsMapping>()
+                    .Add<TypeConnectorMapping>()
+                    .Add<UserMapping>()
+                    .Add<UserRoleMapping>())
                 .BuildConfiguration();
         }
 

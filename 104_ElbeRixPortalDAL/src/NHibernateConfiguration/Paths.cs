@@ -1,4 +1,5 @@
 using System.Configuration;
+using System.IO;
 
 namespace ElbeRix.Portal.DAL.NHibernateConfiguration
 {
@@ -6,13 +7,13 @@ namespace ElbeRix.Portal.DAL.NHibernateConfiguration
 	{
 		public static string PortalDatabasePath
 		{
-			// An unset PortalDataPath app setting yields a relative path under "\\Database".
-			get { return ConfigurationManager.AppSettings["PortalDataPath"] + "\\Database\\portal.db"; }
+			// An unset PortalDataPath app setting yields a relative path under "Database".
+			get { return Path.Combine(PortalDatabaseFolder, "portal.db"); }
 		}
 
 		public static string PortalDatabaseFolder
 		{
-			get { return ConfigurationManager.AppSettings["PortalDataPath"] + "\\Database"; }
+			get { return Path.Combine(ConfigurationManager.AppSettings["PortalDataPath"] ?? "", "Database"); }
 		}
 	}
 }
