@@ -72,7 +72,7 @@ namespace ElbeRix.Portal.TranslationEngine
             }
 
             // Only the first sort entry is used; any unknown sort code orders by language.
-            if (pagination.Sort != null && pagination.Sort.Count > 0 && pagination.Sort[0].Order == SortOrder.Descending)
+            if (pagination.Sort != null && pagination.Sort.Count > 0 && pagination.Sort[0].Order == SortOrder.desc)
             {
                 if (pagination.Sort[0].Code == "OriginalValue")
                 {
@@ -87,7 +87,7 @@ namespace ElbeRix.Portal.TranslationEngine
                     query = query.OrderByDescending(x => x.Language);
                 }
             }
-            else if (pagination.Sort != null && pagination.Sort.Count > 0 && pagination.Sort[0].Order == SortOrder.Ascending)
+            else if (pagination.Sort != null && pagination.Sort.Count > 0 && pagination.Sort[0].Order == SortOrder.asc)
             {
                 if (pagination.Sort[0].Code == "OriginalValue")
                 {

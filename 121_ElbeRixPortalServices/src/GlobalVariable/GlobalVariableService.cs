@@ -58,11 +58,11 @@ namespace ElbeRix.Portal.Services.GlobalVariable
                     globalVariableQuery = globalVariableQuery.Where(x => x.Code.ToLower().Contains(paginationDto.Search[0].Value.ToLower()));
                 }
 
-                if (paginationDto.Sort != null && paginationDto.Sort.Count > 0 && paginationDto.Sort[0].Order == DTO.DataSource.SortOrder.Descending)
+                if (paginationDto.Sort != null && paginationDto.Sort.Count > 0 && paginationDto.Sort[0].Order == DTO.DataSource.SortOrder.desc)
                 {
                     globalVariableQuery = globalVariableQuery.OrderByDescending(x => x.Code);
                 }
-                else if (paginationDto.Sort != null && paginationDto.Sort.Count > 0 && paginationDto.Sort[0].Order == DTO.DataSource.SortOrder.Ascending)
+                else if (paginationDto.Sort != null && paginationDto.Sort.Count > 0 && paginationDto.Sort[0].Order == DTO.DataSource.SortOrder.asc)
                 {
                     globalVariableQuery = globalVariableQuery.OrderBy(x => x.Code);
                 }
