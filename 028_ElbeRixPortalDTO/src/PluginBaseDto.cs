@@ -24,5 +24,10 @@ namespace ElbeRix.Portal.DTO
         /// Whether the plugin can be redrawn
         /// </summary>
         public bool IsRedrawable { get; set; }
+
+        /// <summary>
+        /// Plugin version, matched against a licence's plugin versions
+        /// </summary>
+        public string Version { get; set; }
     }
 }

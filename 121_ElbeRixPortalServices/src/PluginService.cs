@@ -1,7 +1,6 @@
 using AutoMapper;
 using ElbeRix.Portal.DAL.Entities.Portal;
 using ElbeRix.Portal.DAL.Enums;
-using ElbeRix.Portal.DAL.Reports;
 using ElbeRix.Portal.DAL.Repositories;
 using ElbeRix.Portal.DTO;
 using System;

@@ -4,8 +4,6 @@ using ElbeRix.Portal.DTO.ImportExport;
 using ElbeRix.Portal.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
-using ElbeRix.Portal.DTO.TranslationEngine;
-using ElbeRix.Portal.DTO.Workflow;
 using NServiceKit.Text;
 
 namespace ElbeRix.Portal.Services.ImportExport

@@ -2,7 +2,6 @@ using AutoMapper;
 using ElbeRix.Portal.DAL.Repositories;
 using ElbeRix.Portal.DTO;
 using ElbeRix.Portal.DTO.ImportExport;
-using ElbeRix.Portal.DTO.TranslationEngine;
 using ElbeRix.Portal.Interfaces;
 using ElbeRix.Portal.TranslationEngine;
 using NServiceKit.Text;

@@ -4,12 +4,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Flow.Client.Web.DataAccessLayer.ViewModels;
-using Flow.Communication.DC.Extensions;
-using Framework.Util;
-using Portal.Misc.Extensions;
+using ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels;
+using ElbeRix.Flow.Communication.DC.Extensions;
+using ElbeRix.Framework.Util;
+using ElbeRix.Portal.Misc.Extensions;
 
-using Portal.Services.Query.QueryBuilders;
+using ElbeRix.Portal.Services.Query.QueryBuilders;
 
 /// <summary>
 /// Replaces session variables with actual values and quotes them.

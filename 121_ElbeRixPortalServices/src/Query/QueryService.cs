@@ -5,8 +5,8 @@ using System.Linq;
 
 using AutoMapper;
 
-using Portal.DAL.Repositories;
-using Portal.DTO.DataSource;
+using ElbeRix.Portal.DAL.Repositories;
+using ElbeRix.Portal.DTO.DataSource;
 
 /// <summary>
 /// Read-only service: queries can only be listed, while add, update and delete always throw.

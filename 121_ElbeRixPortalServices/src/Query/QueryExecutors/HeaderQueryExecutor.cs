@@ -2,11 +2,11 @@ namespace ElbeRix.Portal.Services.Query.QueryExecutors;
 
 using System;
 
-using Flow.Connector.Database;
-using Portal.DAL.DataProviders;
-using Portal.DTO.DataSource;
-using Portal.Misc.Extensions;
-using Portal.Services.Query.QueryBuilders;
+using ElbeRix.Flow.Connector.Database;
+using ElbeRix.Portal.DAL.DataProviders;
+using ElbeRix.Portal.DTO.DataSource;
+using ElbeRix.Portal.Misc.Extensions;
+using ElbeRix.Portal.Services.Query.QueryBuilders;
 
 /// <summary>
 /// Represents an entity for executing the query label and building the headers.

@@ -4,7 +4,7 @@ using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
 
-using Portal.DTO.DataSource;
+using ElbeRix.Portal.DTO.DataSource;
 
 public class QuerySecurityService
 {

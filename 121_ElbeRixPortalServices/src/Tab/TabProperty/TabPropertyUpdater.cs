@@ -10,7 +10,7 @@ namespace ElbeRix.Portal.Services.Tab.TabProperty
     /// </summary>
     public class TabPropertyUpdater : ITabPropertyUpdater
     {
-        public void Update(Portal.DAL.Entities.Portal.Tab tab, TabDto tabDto)
+        public void Update(DAL.Entities.Portal.Tab tab, TabDto tabDto)
         {
             tab.Title = tabDto.Title;
             tab.InternalName = tabDto.InternalName;
