@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace ElbeRix.Portal.DTO
 {
     /// <summary>
@@ -9,5 +11,9 @@ namespace ElbeRix.Portal.DTO
         /// Version
         /// </summary>
         public string Version { get; set; }
+
+        public string Environment { get; set; }
+
+        public List<string> LanguageCodes { get; set; }
     }
 }

@@ -49,7 +49,7 @@ namespace ElbeRix.Portal.Services
 
             // Only plugins whose matching command is a Sender are kept; their codes are then
             // compared against the portlet type.
-            var commands = _portalUnitOfWork.PluginRepository.Get().Where(z => z.Commands.Any(p => commandCodes.Contains(p.Code) && p.CommandType == CommandType.Sender)).Select(x => x.Code);
+            var commands = _portalUnitOfWork.PluginRepository.Get().Where(z => z.Commands.Any(p => commandCodes.Contains(p.Code) && p.CommandType == CommandType.Send)).Select(x => x.Code);
             
             // An empty id list yields no codes, no plugins and so no portlets.
             return _portalUnitOfWork.PortletRepository.Get().Where(x => commands.Contains(x.PortletType)).Select(Mapper.Map<PortletBaseDto>);

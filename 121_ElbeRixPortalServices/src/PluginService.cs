@@ -50,7 +50,7 @@ namespace ElbeRix.Portal.Services
         {
             var result =
                 portalUnitOfWork.PluginRepository.Get()
-                    .Where(x => x.Type != PluginType.PluginLibrary && x.State != UsageState.Obsolete).AsEnumerable()
+                    .Where(x => x.Type != PluginType.PluginLibrary && x.State != PluginState.Obsolete).AsEnumerable()
                     .Select(Mapper.Map<PluginBaseDto>)
                     .ToList();
 
@@ -73,7 +73,7 @@ namespace ElbeRix.Portal.Services
         public bool IsObsolete(string code)
         {
             // Returns false both for an unknown code and for a plugin that is not obsolete.
-            return portalUnitOfWork.PluginRepository.Get().Any(x => x.Code == code && x.State == UsageState.Obsolete);
+            return portalUnitOfWork.PluginRepository.Get().Any(x => x.Code == code && x.State == PluginState.Obsolete);
         }
     }
 }

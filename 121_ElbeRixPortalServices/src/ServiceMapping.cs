@@ -86,22 +86,22 @@ namespace ElbeRix.Portal.Services
 
             // TabId is read through PortletContainer, Section and Tab; a portlet that is missing
             // any link in that chain has nothing to read the id from.
-            Mapper.CreateMap<Portlet, PortletDto>()
+            Mapper.CreateMap<DAL.Entities.Portal.Portlet, PortletDto>()
                 .ForMember(e => e.TabId, opt => opt.MapFrom(src => src.PortletContainer.Section.Tab.Id))
                 .ForMember(e => e.PortletContainerId, opt => opt.MapFrom(src => src.PortletContainer.Id));
-            Mapper.CreateMap<Portlet, PortletBaseDto>();
+            Mapper.CreateMap<DAL.Entities.Portal.Portlet, PortletBaseDto>();
             Mapper.CreateMap<Section, SectionDto>();
-            Mapper.CreateMap<Tab, TabDto>();
-            Mapper.CreateMap<Tab, TabBaseDto>();
+            Mapper.CreateMap<DAL.Entities.Portal.Tab, TabDto>();
+            Mapper.CreateMap<DAL.Entities.Portal.Tab, TabBaseDto>();
             Mapper.CreateMap<DAL.Entities.Portal.Portal, PortalDto>();
             Mapper.CreateMap<DAL.Entities.Portal.Portal, PortalBaseDto>();
-            Mapper.CreateMap<Tab, FlowGroupTabDto>();
-            Mapper.CreateMap<Query, QueryDto>();
-            Mapper.CreateMap<Workflow, WorkflowDto>();
-            Mapper.CreateMap<Lov, LovDto>();
+            Mapper.CreateMap<DAL.Entities.Portal.Tab, FlowGroupTabDto>();
+            Mapper.CreateMap<DAL.Entities.Portal.Query, QueryDto>();
+            Mapper.CreateMap<DAL.Entities.Portal.Workflow, WorkflowDto>();
+            Mapper.CreateMap<DAL.Entities.Portal.Lov, LovDto>();
             // Two GlobalVariableDto types exist, so the namespace picks the plain DTO here and the
             // export DTO further down.
-            Mapper.CreateMap<GlobalVariable, DTO.GlobalVariable.GlobalVariableDto>();
+            Mapper.CreateMap<DAL.Entities.Portal.GlobalVariable, DTO.GlobalVariable.GlobalVariableDto>();
 
             Mapper.CreateMap<DAL.Entities.Portal.Portal, PortalExportDto>();
             Mapper.CreateMap<PortalProperty, PortalPropertyExportDto>();
@@ -112,18 +112,18 @@ namespace ElbeRix.Portal.Services
             Mapper.CreateMap<PortletContainer, PortletContainerExportDto>();
             // The stored Id goes into OldId so that an imported package can still refer to a
             // portlet by the id it had when it was exported.
-            Mapper.CreateMap<Portlet, PortletExportDto>()
+            Mapper.CreateMap<DAL.Entities.Portal.Portlet, PortletExportDto>()
                 .ForMember(dest => dest.OldId, opts => opts.MapFrom(src => src.Id));
             Mapper.CreateMap<Section, SectionExportDto>();
-            Mapper.CreateMap<Tab, TabExportDto>();
-            Mapper.CreateMap<Query, QueryExportDto>();
-            Mapper.CreateMap<Workflow, WorkflowExportDto>();
-            Mapper.CreateMap<Lov, LovExportDto>();
+            Mapper.CreateMap<DAL.Entities.Portal.Tab, TabExportDto>();
+            Mapper.CreateMap<DAL.Entities.Portal.Query, QueryExportDto>();
+            Mapper.CreateMap<DAL.Entities.Portal.Workflow, WorkflowExportDto>();
+            Mapper.CreateMap<DAL.Entities.Portal.Lov, LovExportDto>();
             Mapper.CreateMap<Command, CommandExportDto>();
             Mapper.CreateMap<Plugin, PluginDto>();
             Mapper.CreateMap<Translation, DTO.Translation.TranslationDto>();
             Mapper.CreateMap<TranslationValue, DTO.Translation.TranslationValueDto>();
-            Mapper.CreateMap<GlobalVariable, DTO.ImportExport.GlobalVariableDto>();
+            Mapper.CreateMap<DAL.Entities.Portal.GlobalVariable, DTO.ImportExport.GlobalVariableDto>();
             Mapper.CreateMap<Translation, DTO.ImportExport.TranslationDto>();
             Mapper.CreateMap<TranslationValue, DTO.ImportExport.TranslationValueDto>();
         }
@@ -142,22 +142,22 @@ namespace ElbeRix.Portal.Services
             Mapper.CreateMap<PortletContainerDto, PortletContainer>()
                 .ForMember(x => x.Id, opt => opt.Ignore())
                 .ForMember(x => x.Portlets, opt => opt.Ignore());
-            Mapper.CreateMap<PortletBaseDto, Portlet>();
+            Mapper.CreateMap<PortletBaseDto, DAL.Entities.Portal.Portlet>();
             // Id is ignored so that mapping a DTO onto a section never changes the section's
             // identity.
             Mapper.CreateMap<SectionDto, Section>()
                 .ForMember(x => x.Id, opt => opt.Ignore());
-            Mapper.CreateMap<TabDto, Tab>();
+            Mapper.CreateMap<TabDto, DAL.Entities.Portal.Tab>();
             Mapper.CreateMap<PortalDto, DAL.Entities.Portal.Portal>();
-            Mapper.CreateMap<QueryDto, Query>();
-            Mapper.CreateMap<WorkflowDto, Workflow>();
-            Mapper.CreateMap<LovDto, Lov>();
-            Mapper.CreateMap<DTO.GlobalVariable.GlobalVariableDto, GlobalVariable>();
+            Mapper.CreateMap<QueryDto, DAL.Entities.Portal.Query>();
+            Mapper.CreateMap<WorkflowDto, DAL.Entities.Portal.Workflow>();
+            Mapper.CreateMap<LovDto, DAL.Entities.Portal.Lov>();
+            Mapper.CreateMap<DTO.GlobalVariable.GlobalVariableDto, DAL.Entities.Portal.GlobalVariable>();
 
-            Mapper.CreateMap<LovExportDto, Lov>();
+            Mapper.CreateMap<LovExportDto, DAL.Entities.Portal.Lov>();
             Mapper.CreateMap<PortalExportDto, DAL.Entities.Portal.Portal>();
             Mapper.CreateMap<PortalPropertyExportDto, PortalProperty>();
-            Mapper.CreateMap<PortletDto, Portlet>();
+            Mapper.CreateMap<PortletDto, DAL.Entities.Portal.Portlet>();
             Mapper.CreateMap<PortletPropertyExportDto, PortletProperty>();
             Mapper.CreateMap<PortletCommandExportDto, PortletCommand>();
             Mapper.CreateMap<CommandDto, Command>();
@@ -165,15 +165,15 @@ namespace ElbeRix.Portal.Services
             // Unlike the DTO maps above, the export maps ignore no members, so every matching
             // member, Id included, is copied during import.
             Mapper.CreateMap<PortletContainerExportDto, PortletContainer>();
-            Mapper.CreateMap<PortletExportDto, Portlet>();
+            Mapper.CreateMap<PortletExportDto, DAL.Entities.Portal.Portlet>();
             Mapper.CreateMap<SectionExportDto, Section>();
-            Mapper.CreateMap<TabExportDto, Tab>();
-            Mapper.CreateMap<QueryExportDto, Query>();
-            Mapper.CreateMap<WorkflowExportDto, Workflow>();
-            Mapper.CreateMap<LovExportDto, Lov>();
+            Mapper.CreateMap<TabExportDto, DAL.Entities.Portal.Tab>();
+            Mapper.CreateMap<QueryExportDto, DAL.Entities.Portal.Query>();
+            Mapper.CreateMap<WorkflowExportDto, DAL.Entities.Portal.Workflow>();
+            Mapper.CreateMap<LovExportDto, DAL.Entities.Portal.Lov>();
 
             Mapper.CreateMap<DTO.ImportExport.TranslationDto, Translation>();
-            Mapper.CreateMap<DTO.ImportExport.GlobalVariableDto, GlobalVariable>();
+            Mapper.CreateMap<DTO.ImportExport.GlobalVariableDto, DAL.Entities.Portal.GlobalVariable>();
             Mapper.CreateMap<DTO.ImportExport.TranslationValueDto, TranslationValue>();
         }
     }

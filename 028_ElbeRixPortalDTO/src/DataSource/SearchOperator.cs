@@ -18,6 +18,26 @@ namespace ElbeRix.Portal.DTO.DataSource
         isnull,
         isnotnull,
         isempty,
-        isnotempty
+        isnotempty,
+        // the text editors' "contains" and "does not contain" of the SQL builders
+        eq_contains,
+        neq_not_contains,
+        // the names the DB2 builder and the query security check give the operators above
+        Contains = contains,
+        NotContains = doesnotcontain,
+        EndsWith = endswith,
+        StartsWith = startswith,
+        Equal = eq,
+        NotEqual = neq,
+        GreaterThan = gt,
+        LessThan = lt,
+        GreaterOrEqual = gte,
+        LessOrEqual = lte,
+        IsNull = isnull,
+        IsNotNull = isnotnull,
+        IsEmpty = isempty,
+        IsNotEmpty = isnotempty,
+        IsBlank,
+        Undefined
     }
 }

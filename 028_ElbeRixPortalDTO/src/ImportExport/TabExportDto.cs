@@ -13,7 +13,12 @@ namespace ElbeRix.Portal.DTO.ImportExport
         Tabs,
         PortletContainers,
         Portlets,
-        Sections
+        Sections,
+        // the names the import and export services give the elements above
+        Tab = Tabs,
+        PortletContainer = PortletContainers,
+        Portlet = Portlets,
+        Section = Sections
     }
 
     public class TabExportDto

@@ -16,6 +16,8 @@ namespace ElbeRix.Portal.DAL.Enums
         /// <summary>
         /// Front end plugin
         /// </summary>
-        FrontEnd
+        FrontEnd,
+        // a library other plug-ins use, which the plug-in list leaves out
+        PluginLibrary
     }
 }

@@ -44,6 +44,9 @@ namespace ElbeRix.Portal.DAL.Repositories
 		private RepositoryBase<Entities.Portal.FlowGroupTab> _flowGroupTabRepository = null;
 		public RepositoryBase<Entities.Portal.FlowGroupTab> FlowGroupTabRepository { get { return _flowGroupTabRepository ?? (_flowGroupTabRepository = new RepositoryBase<Entities.Portal.FlowGroupTab>(session)); } }
 
+		private RepositoryBase<Entities.Portal.FlowGroupRole> _flowGroupRoleRepository = null;
+		public RepositoryBase<Entities.Portal.FlowGroupRole> FlowGroupRoleRepository { get { return _flowGroupRoleRepository ?? (_flowGroupRoleRepository = new RepositoryBase<Entities.Portal.FlowGroupRole>(session)); } }
+
 		private RepositoryBase<Entities.Portal.Lov> _lovRepository = null;
 		public RepositoryBase<Entities.Portal.Lov> LovRepository { get { return _lovRepository ?? (_lovRepository = new RepositoryBase<Entities.Portal.Lov>(session)); } }
 

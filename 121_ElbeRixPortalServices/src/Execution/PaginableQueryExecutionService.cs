@@ -83,7 +83,7 @@ namespace ElbeRix.Portal.Services.Execution
                 paginableDataSourceExecutionDto.Query = query.Value;
                 paginableDataSourceExecutionDto.ConnectorName = query.ConnectorName;
             }
-            else if (paginableDataSourceExecutionDto.Session.CurrentSharedSession.AccessLevel == Flow.Communication.DC.SharedAccessLevel.View)
+            else if (paginableDataSourceExecutionDto.Session.CurrentSharedSession.AccessLevel == Flow.Communication.DC.SharedAccessLevel.ReadOnly)
             {
                 throw new Exception("You are not allowed to execute a query");
             }

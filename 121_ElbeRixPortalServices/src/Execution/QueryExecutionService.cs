@@ -34,7 +34,7 @@ namespace ElbeRix.Portal.Services.Execution
 				dataSourceExecutionDto.Query = queryDefinition.Value;
 				dataSourceExecutionDto.ConnectorName = queryDefinition.ConnectorName;
 			}
-			else if(!dataSourceExecutionDto.CheckColumnsForFiltering && dataSourceExecutionDto.Session.CurrentSharedSession.AccessLevel == Flow.Communication.DC.SharedAccessLevel.Disconnect)
+			else if(!dataSourceExecutionDto.CheckColumnsForFiltering && dataSourceExecutionDto.Session.CurrentSharedSession.AccessLevel == Flow.Communication.DC.SharedAccessLevel.ReadOnly)
 			{
 				throw new Exception("You are not allowed to execute a query");
 			}

@@ -63,8 +63,8 @@ namespace ElbeRix.Portal.Services.ImportExport
         {
             if (plugins == null)
             {
-                // Deleted plugins count as not installed.
-                plugins = portalUnitOfWork.PluginRepository.Get().Where(p => p.State != DAL.Entities.Portal.PortalElementStates.Deleted).Select(x => x.Code).ToList();
+                // Obsolete plugins count as not installed.
+                plugins = portalUnitOfWork.PluginRepository.Get().Where(p => p.State != DAL.Enums.PluginState.Obsolete).Select(x => x.Code).ToList();
             }
             return plugins.Contains(pluginType);
         }

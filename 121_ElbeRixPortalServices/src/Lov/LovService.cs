@@ -44,12 +44,12 @@ namespace ElbeRix.Portal.Services.Lov
           // Sorting is always by code; any other order value leaves the query unsorted before
           // paging.
           if (paginationDto.Sort != null && paginationDto.Sort.Count > 0
-              && paginationDto.Sort[0].Order == DataSource.SortOrder.desc)
+              && paginationDto.Sort[0].Order == DTO.DataSource.SortOrder.desc)
           {
               query = query.OrderByDescending(x => x.Code);
           }
           else if (paginationDto.Sort != null && paginationDto.Sort.Count > 0
-                   && paginationDto.Sort[0].Order == DataSource.SortOrder.asc)
+                   && paginationDto.Sort[0].Order == DTO.DataSource.SortOrder.asc)
           {
               query = query.OrderBy(x => x.Code);
           }

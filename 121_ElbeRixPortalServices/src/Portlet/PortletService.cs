@@ -5,7 +5,7 @@ using ElbeRix.Portal.DAL.Repositories;
 using ElbeRix.Portal.DTO;
 using ElbeRix.Portal.Services.Portlet.PortletProperty;
 using ElbeRix.Portal.TranslationEngine;
-using AutoMapper = AutoMapper.Mapper;
+using AutoMapper;
 
 namespace ElbeRix.Portal.Services.Portlet
 {
@@ -37,7 +37,7 @@ namespace ElbeRix.Portal.Services.Portlet
         {
             // Ordering must be set before the portlet joins the container; the creator counts only
             // portlets already there when it picks the next order.
-            DAL.Entities.Portal.Portlet portlet = AutoMapper.Map<DAL.Entities.Portal.Portlet>(portletDto);
+            DAL.Entities.Portal.Portlet portlet = Mapper.Map<DAL.Entities.Portal.Portlet>(portletDto);
             DAL.Entities.Portal.PortletContainer container = portalUnitOfWork.PortletContainerRepository.GetById(portletContainerId);
 
             propertyCreator.Create(container, portlet, orderId);
@@ -111,7 +111,7 @@ namespace ElbeRix.Portal.Services.Portlet
 
         public PortletDto Get(int id)
         {
-            return AutoMapper.Map<PortletDto>(portalUnitOfWork.PortletRepository.GetById(id));
+            return Mapper.Map<PortletDto>(portalUnitOfWork.PortletRepository.GetById(id));
         }
 
         public bool Exists(int? id, string internalName)

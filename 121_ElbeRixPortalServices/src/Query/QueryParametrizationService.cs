@@ -246,9 +246,9 @@ public class QueryParametrizationService : IQueryParametrizationService
     {
         var propertyMappings = new Dictionary<string, string>();
 
-        // Only Common-scope properties are used; longer names come first so a shorter name that is
+        // Only Global-scope properties are used; longer names come first so a shorter name that is
         // a prefix does not claim its key.
-        currentSharedSession.CustomProperties?.Where(x => x.Scope == Flow.Communication.DC.Administration.SharedCustomPropertyScope.Common)
+        currentSharedSession.CustomProperties?.Where(x => x.Scope == Flow.Communication.DC.Administration.SharedCustomPropertyScope.Global)
             .OrderByDescending(x => x.Name.Length)
             .ForEach(prop => CreatePropertyValueMapping(prop.Type, prop.Name, prop.Value, propertyMappings));
 
@@ -297,8 +297,8 @@ public class QueryParametrizationService : IQueryParametrizationService
             {
                 // A table property maps each column to a comma list of quoted values, meant for IN
                 // (...); for example :T.Code becomes 'A','B'.
-                var columns = value.GetColumns();
-                var parsedTable = value.ConvertValueStringTo2DArray();
+                var columns = SharedCustomPropertyExtensions.GetColumns(value);
+                var parsedTable = SharedCustomPropertyExtensions.ConvertValueStringTo2DArray(value);
                 // Rectangular array Length is rows × columns, so this is the row count; for
                 // example 12 cells over 3 columns gives 4 rows.
                 var length = parsedTable.Length / columns.Length;

@@ -35,7 +35,7 @@ namespace ElbeRix.Portal.Services.Tab
 
         public int Add(int portalId, TabDto tabDto, int? orderId = null)
         {
-            var tab = Mapper.Map<Portal.DAL.Entities.Portal.Tab>(tabDto);
+            var tab = Mapper.Map<DAL.Entities.Portal.Tab>(tabDto);
 
             var portal = portalUnitOfWork.PortalRepository.GetById(portalId);
 

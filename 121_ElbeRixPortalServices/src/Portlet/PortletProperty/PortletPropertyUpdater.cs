@@ -74,10 +74,10 @@ namespace ElbeRix.Portal.Services.Portlet.PortletProperty
                 }
                 else
                 {
-                    var newQuery = new Query { Value = queryDto.Value, ConnectorName = queryDto.ConnectorName };
+                    var newQuery = new DAL.Entities.Portal.Query { Value = queryDto.Value, ConnectorName = queryDto.ConnectorName };
                     // A new query takes the DTO's Id rather than a generated one, so later saves
                     // still match it by that Id.
-                    Query.Reveal.SetId(newQuery, queryDto.Id);
+                    DAL.Entities.Portal.Query.Reveal.SetId(newQuery, queryDto.Id);
                     portlet.Queries.Add(newQuery);
                 }
             }
@@ -92,7 +92,7 @@ namespace ElbeRix.Portal.Services.Portlet.PortletProperty
 
             foreach (var workflowDto in portletDto.Workflows)
             {
-                portlet.Workflows.Add(new Workflow
+                portlet.Workflows.Add(new DAL.Entities.Portal.Workflow
                                       {
                                           WorkflowId = workflowDto.WorkflowId,
                                           OutputVariable = workflowDto.OutputVariable,

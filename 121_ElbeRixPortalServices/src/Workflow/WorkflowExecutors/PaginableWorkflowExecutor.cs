@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ElbeRix.Flow.Communication.DC.DataOverWorkflow;
 using ElbeRix.Flow.Communication.DC.Engine;
 using ElbeRix.Flow.Communication.DC.QuerySettings;
 using ElbeRix.Portal.DTO.DataSource;

@@ -13,65 +13,64 @@ namespace ElbeRix.Portal.Services.Workflow.WorkflowExecutors
         {
             switch (op)
             {
-                case SearchOperator.Equal:
-                    return SharedQuerySearchOperator.Equal;
-                case SearchOperator.NotEqual:
+                case SearchOperator.eq:
+                    return SharedQuerySearchOperator.Equals;
+                case SearchOperator.neq:
                     return SharedQuerySearchOperator.NotEqual;
-                case SearchOperator.Greater:
-                    return SharedQuerySearchOperator.Greater;
-                case SearchOperator.GreaterOrEqual:
-                    return SharedQuerySearchOperator.GreaterOrEqual;
-                case SearchOperator.Less:
-                    return SharedQuerySearchOperator.Less;
-                case SearchOperator.LessOrEqual:
-                    return SharedQuerySearchOperator.LessOrEqual;
-                // The portal's Like and NotLike become the engine's Contains and NotContains, so
-                // matching is by substring rather than by pattern.
-                case SearchOperator.Like:
+                case SearchOperator.gt:
+                    return SharedQuerySearchOperator.GreaterThan;
+                case SearchOperator.gte:
+                    return SharedQuerySearchOperator.GreaterThanOrEquals;
+                case SearchOperator.lt:
+                    return SharedQuerySearchOperator.LessThan;
+                case SearchOperator.lte:
+                    return SharedQuerySearchOperator.LessThanOrEquals;
+                // The text editors' contains and not-contains are the engine's substring tests.
+                case SearchOperator.contains:
+                case SearchOperator.eq_contains:
                     return SharedQuerySearchOperator.Contains;
-                case SearchOperator.NotLike:
-                    return SharedQuerySearchOperator.NotContains;
-                case SearchOperator.StartsWith:
+                case SearchOperator.doesnotcontain:
+                case SearchOperator.neq_not_contains:
+                    return SharedQuerySearchOperator.DoesNotContain;
+                case SearchOperator.startswith:
                     return SharedQuerySearchOperator.StartsWith;
-                case SearchOperator.EndsWith:
+                case SearchOperator.endswith:
                     return SharedQuerySearchOperator.EndsWith;
-                case SearchOperator.NotStartsWith:
-                    return SharedQuerySearchOperator.NotStartsWith;
-                case SearchOperator.NotEndsWith:
-                    return SharedQuerySearchOperator.NotEndsWith;
-                case SearchOperator.Negative:
-                    return SharedQuerySearchOperator.Negative;
-                case SearchOperator.Positive:
-                    return SharedQuerySearchOperator.Positive;
-                // Any operator not listed here is searched as Equal, so a newly added portal
+                case SearchOperator.isnull:
+                    return SharedQuerySearchOperator.IsNull;
+                case SearchOperator.isnotnull:
+                    return SharedQuerySearchOperator.IsNotNull;
+                case SearchOperator.isempty:
+                    return SharedQuerySearchOperator.IsEmpty;
+                case SearchOperator.isnotempty:
+                    return SharedQuerySearchOperator.IsNotEmpty;
+                // Any operator not listed here is searched as Equals, so a newly added portal
                 // operator silently behaves as equality until it gets its own case.
                 default:
-                    return SharedQuerySearchOperator.Equal;
+                    return SharedQuerySearchOperator.Equals;
             }
         }
 
         /// <summary>
-        /// Several portal editor kinds collapse onto one engine editor; the text variants differ
-        /// only in value type, which the engine editor does not carry.
+        /// Several portal editor kinds collapse onto one engine editor by the kind of value they hold.
         /// </summary>
         public SharedQuerySearchEditorType MapEditor(EditorType type)
         {
             switch (type)
             {
-                case EditorType.TextInt:
-                case EditorType.TextString:
-                case EditorType.TextDouble:
-                    return SharedQuerySearchEditorType.Edit;
-                case EditorType.Lov:
-                    return SharedQuerySearchEditorType.Search;
-                case EditorType.NumericDouble:
-                case EditorType.Numeric:
-                    return SharedQuerySearchEditorType.NumericUpDown;
                 case EditorType.Checkbox:
-                    return SharedQuerySearchEditorType.CheckBox;
-                // Unknown editor types render as a check box, the same as Checkbox itself.
+                    return SharedQuerySearchEditorType.Boolean;
+                case EditorType.Numeric:
+                case EditorType.Decimal:
+                    return SharedQuerySearchEditorType.Number;
+                case EditorType.Date:
+                case EditorType.Time:
+                case EditorType.DateTime:
+                case EditorType.datetimestampeditor:
+                    return SharedQuerySearchEditorType.DateTime;
+                // Every other editor searches text.
                 default:
-                    return SharedQuerySearchEditorType.CheckBox;
+                    return SharedQuerySearchEditorType.String;
             }
         }
 
@@ -79,11 +78,11 @@ namespace ElbeRix.Portal.Services.Workflow.WorkflowExecutors
         {
             switch (sortOrder)
             {
-                case SortOrder.First:
-                    return SharedQuerySortOrder.First;
-                case SortOrder.Last:
-                    return SharedQuerySortOrder.Last;
-                // None is the fallback for every value other than First and Last.
+                case SortOrder.asc:
+                    return SharedQuerySortOrder.Ascending;
+                case SortOrder.desc:
+                    return SharedQuerySortOrder.Descending;
+                // None is the fallback for every value other than asc and desc.
                 default:
                     return SharedQuerySortOrder.None;
             }
@@ -93,13 +92,13 @@ namespace ElbeRix.Portal.Services.Workflow.WorkflowExecutors
         {
             switch (searchLogic)
             {
-                case SearchLogic.And:
-                    return SharedQuerySearchLogic.And;
-                case SearchLogic.Or:
-                    return SharedQuerySearchLogic.Or;
+                case SearchLogic.AND:
+                    return SharedQuerySearchLogic.LogicAnd;
+                case SearchLogic.OR:
+                    return SharedQuerySearchLogic.LogicOr;
                 // Unknown search logic combines predicates with And.
                 default:
-                    return SharedQuerySearchLogic.And;
+                    return SharedQuerySearchLogic.LogicAnd;
             }
         }
     }
