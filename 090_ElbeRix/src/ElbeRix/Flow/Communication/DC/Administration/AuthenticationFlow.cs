@@ -5,9 +5,9 @@ namespace Elberix.Flow.Communication.DC.Administration
     /// </summary>
     public enum AuthenticationFlow
     {
-        [SharedFriendlyName(text: "Authorization Code Flow + PKCE")]
+        [SharedFriendlyName(name: "Authorization Code Flow + PKCE")]
         AuthorizationCode,
-        [SharedFriendlyName(text: "Implicit Flow")]
+        [SharedFriendlyName(name: "Implicit Flow")]
         Implicit
     }
 }

@@ -5,7 +5,7 @@ using ElbeRix.Flow.Client.Web.ErrorHandling.Exceptions;
 namespace ElbeRix.Flow.Client.Web.ErrorHandling.Checkers
 {
     /// <summary>
-    /// Maps session problems to 401 for warnings and 403 for errors.
+    /// Maps session problems to 401 for an invalid sitting and 403 for an inactive one.
     /// </summary>
     public class CheckForSessionException : IErrorChecker
     {
@@ -19,13 +19,13 @@ namespace ElbeRix.Flow.Client.Web.ErrorHandling.Checkers
                 return;
             }
 
-            if (sessionException.Level == SessionExceptionLevel.Warning)
+            if (sessionException.Level == SessionExceptionLevel.InvalidSitting)
             {
                 throw new HttpWebException(ex.Message, 401);
             }
 
             // Any other level throws nothing, so the next checker gets its turn.
-            if (sessionException.Level == SessionExceptionLevel.Error)
+            if (sessionException.Level == SessionExceptionLevel.InactiveSitting)
             {
                 throw new HttpWebException(ex.Message, 403);
             }
