@@ -188,7 +188,7 @@ namespace ElbeRix.Flow.Designer.Util
 				? LocalizedTemplateString.FromEnumerable(
 					designerString.Strings,
 					s => s.LanguageCode,
-					s => new TemplateString(s.Text, FlowScriptVersion.Latest))
+					s => new TemplateString(s.Text, FlowScriptContext.LatestVersion))
 				: LocalizedTemplateString.Empty;
 		}
 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reflection;
 using ElbeRix.Flow.Engine.Scripting.Designtime;
 using ElbeRix.Flow.Engine.Scripting;
-using ElbeRix.Flow.Engine.Scripting.Tokenizer;
+using static ElbeRix.Flow.Engine.Scripting.Tokenizer;
 
 namespace ElbeRix.Flow.Designer.CodeEditor
 {
@@ -45,13 +45,13 @@ namespace ElbeRix.Flow.Designer.CodeEditor
 
         private IToken CreateDisplayToken(Token codeToken)
         {
-            ElbeRix.Flow.Engine.Scripting.Designtime.HighlightRange.RangeType type = ElbeRix.Flow.Engine.Scripting.Designtime.HighlightRange.RangeType.Plain;
+            ElbeRix.Flow.Engine.Scripting.Designtime.HighlightRange.RangeType type = ElbeRix.Flow.Engine.Scripting.Designtime.HighlightRange.RangeType.NothingSpecial;
             if (_alphaKeywords.Contains(codeToken.Type))
                 type = ElbeRix.Flow.Engine.Scripting.Designtime.HighlightRange.RangeType.Keyword;
 
             // String literals are checked after keywords, so the string colour takes precedence.
-            if (codeToken.Type == TokenType.StringLiteralSingleQuoted || codeToken.Type == TokenType.StringLiteralDoubleQuoted)
-                type = ElbeRix.Flow.Engine.Scripting.Designtime.HighlightRange.RangeType.String;
+            if (codeToken.Type == TokenType.StringLiteral || codeToken.Type == TokenType.UnfinishedStringLiteral)
+                type = ElbeRix.Flow.Engine.Scripting.Designtime.HighlightRange.RangeType.Literal;
 
             return new TemplateStringTokenizer.ExpressionSegmentRangeToken(
                 new ElbeRix.Flow.Engine.Scripting.Designtime.HighlightRange(codeToken.Start, codeToken.Length, type), 0, true);

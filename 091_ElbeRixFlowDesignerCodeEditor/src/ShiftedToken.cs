@@ -27,7 +27,7 @@ namespace ElbeRix.Flow.Designer.CodeEditor
         public System.Drawing.Color UnderlineColor => _original.UnderlineColor;
         public bool IsPadding => _original.IsPadding;
         public string ExtraInfo => _original.ExtraInfo;
-        public IEnumerable<AutocompleteListItem> Suggestions => _original.Suggestions;
+        public IEnumerable<AutocompleteListItem> SuggestionsAfter => _original.SuggestionsAfter;
         public bool ParticipatesInBraceMatching => _original.ParticipatesInBraceMatching;
 
         /// <summary>

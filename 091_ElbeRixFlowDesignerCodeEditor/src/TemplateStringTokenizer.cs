@@ -103,7 +103,7 @@ namespace ElbeRix.Flow.Designer.CodeEditor
         /// </summary>
         private Tuple<IEnumerable<IToken>, IEnumerable<IErrorRange>> TokenizeExpressionSegment(string code, int offset)
         {
-            var sensor = new ExpressionCodeSensor(code, variableSpace, new FlowScriptContext(FlowScriptContext.LatestVersion), scopeVariable);
+            var sensor = new ExpressionCodeSensor(code, variableSpace, new FlowScriptContext(FlowScriptContext.LatestVersion), scopeVariable, false, null, null);
             var paddingTokenBegin = new List<IToken>
             { new ExpressionPaddingToken { Start = offset, Length = 1,  SuggestionsAfter  = sensor.SuggestionsAtBOF.Select(CreateListItem) } };
             var tokens = sensor.HighlightRanges.Select(r => new ExpressionSegmentRangeToken(r, offset + 1));
@@ -115,7 +115,7 @@ namespace ElbeRix.Flow.Designer.CodeEditor
         }
         private Tuple<IEnumerable<IToken>, IEnumerable<IErrorRange>> TokenizeCode(string code, int offset)
         {
-            var sensor = new ExpressionCodeSensor(code, variableSpace, new FlowScriptContext(FlowScriptContext.LatestVersion), scopeVariable, false, expectationOrNull);
+            var sensor = new ExpressionCodeSensor(code, variableSpace, new FlowScriptContext(FlowScriptContext.LatestVersion), scopeVariable, false, expectationOrNull, null);
             // Side effect: Tokenize also replaces the suggestions offered before any text is
             // typed.
             if (singleExpression)
@@ -175,15 +175,15 @@ namespace ElbeRix.Flow.Designer.CodeEditor
                     return new AutocompleteListItem(Icons.record, item.ToString(), systemColor);
                 case AutoCompleteItem.AutoCompleteItemType.Function:
                     return new AutocompleteListItem(Icons.function, item.ToString(), systemColor, item.AppendixPart1, item.AppendixPart2);
-                case AutoCompleteItem.AutoCompleteItemType.Recordset:
+                case AutoCompleteItem.AutoCompleteItemType.Table:
                     return new AutocompleteListItem(Icons.recordset, item.ToString(), systemColor);
-                case AutoCompleteItem.AutoCompleteItemType.BuiltInFunction:
+                case AutoCompleteItem.AutoCompleteItemType.Type:
                     return new AutocompleteListItem(Icons.type, item.ToString(), systemColor, item.AppendixPart1, item.AppendixPart2);
                 case AutoCompleteItem.AutoCompleteItemType.Keyword:
                     return new AutocompleteListItem(Icons.keyword, item.ToString(), FontStyle.Italic);
-                case AutoCompleteItem.AutoCompleteItemType.CallMethod:
+                case AutoCompleteItem.AutoCompleteItemType.RecordField:
                     return new AutocompleteListItem(Icons.member, item.ToString(), FontStyle.Italic);
-                case AutoCompleteItem.AutoCompleteItemType.UserObject:
+                case AutoCompleteItem.AutoCompleteItemType.Object:
                     return new AutocompleteListItem(Icons.obj, item.ToString(), FontStyle.Regular);
                 case AutoCompleteItem.AutoCompleteItemType.Module:
                     return new AutocompleteListItem(Icons.module, item.ToString(), systemColor);
@@ -257,33 +257,23 @@ namespace ElbeRix.Flow.Designer.CodeEditor
                 switch (range.Type)
                 {
                     case HighlightRange.RangeType.Keyword:
-                    case HighlightRange.RangeType.ControlKeyword:
+                    case HighlightRange.RangeType.AlphaKeyword:
                         Color = Color.Purple;
                         break;
-                    case HighlightRange.RangeType.Logical:
-                        Color = Color.DarkRed;
-                        break;
-                    case HighlightRange.RangeType.Number:
-                        Color = Color.DarkBlue;
-                        break;
-                    case HighlightRange.RangeType.Enum:
+                    case HighlightRange.RangeType.Type:
                         Color = Color.FromArgb(43, 145, 175);
                         break;
-                    case HighlightRange.RangeType.Text:
+                    case HighlightRange.RangeType.Literal:
                         Color = Color.DarkRed;
                         break;
                     case HighlightRange.RangeType.Comment:
-                        // Brackets inside comments and attributes are left out of brace matching,
+                        // Brackets inside comments are left out of brace matching,
                         // so they never pair with code brackets.
                         ParticipatesInBraceMatching = false;
                         Color = Color.DarkGray;
                         break;
                     case HighlightRange.RangeType.Operator:
                         Color = Color.Blue;
-                        break;
-                    case HighlightRange.RangeType.Attribute:
-                        ParticipatesInBraceMatching = false;
-                        Color = Color.Green;
                         break;
                     default:
                         Color = Color.Black;

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace ElbeRix.Controls
+namespace ElbeRix.Flow.Designer.CodeEditor
 {
     /// <summary>
     /// Icon と Text を描画します。
@@ -30,6 +30,18 @@ namespace ElbeRix.Controls
             int textLeft = 2 * margin + icon.Width;
             SizeF textSize = graphics.MeasureString(text, font);
             TextRenderer.DrawText(graphics, text, font, new Point(x + textLeft, (int) (y + size.Height / 2 - textSize.Height / 2)), textColor);
+        }
+
+        public static void Render(int x, int y, Image icon, string text, Font font, Graphics graphics, FontStyle style)
+        {
+            using (var styled = new Font(font, style))
+                Render(x, y, icon, text, styled, graphics);
+        }
+
+        public static Size Measure(Image icon, string text, Font font, Graphics graphics, FontStyle style)
+        {
+            using (var styled = new Font(font, style))
+                return Measure(icon, text, styled);
         }
 
         public static Size Measure(Image icon, string text, Font font)
