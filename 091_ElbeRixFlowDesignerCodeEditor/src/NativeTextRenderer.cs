@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Windows.Forms;
 
 namespace ElbeRix.Flow.Designer.CodeEditor
 {
@@ -10,7 +9,10 @@ namespace ElbeRix.Flow.Designer.CodeEditor
 	/// </summary>
 	public sealed class NativeTextRenderer : IDisposable
 	{
-		private const TextFormatFlags Flags = TextFormatFlags.NoPadding | TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine;
+		private static readonly StringFormat Format = new StringFormat(StringFormat.GenericTypographic)
+		{
+			FormatFlags = StringFormatFlags.MeasureTrailingSpaces | StringFormatFlags.NoWrap,
+		};
 		private readonly Graphics graphics;
 
 		public NativeTextRenderer(Graphics graphics)
@@ -19,10 +21,13 @@ namespace ElbeRix.Flow.Designer.CodeEditor
 		}
 
 		public Size MeasureString(string text, Font font)
-			=> TextRenderer.MeasureText(graphics, text, font, new Size(int.MaxValue, int.MaxValue), Flags);
+			=> Size.Ceiling(graphics.MeasureString(text, font, int.MaxValue, Format));
 
 		public void DrawString(string text, Font font, Color color, Point point)
-			=> TextRenderer.DrawText(graphics, text, font, point, color, Flags);
+		{
+			using (var brush = new SolidBrush(color))
+				graphics.DrawString(text, font, brush, point, Format);
+		}
 
 		public void Dispose()
 		{
