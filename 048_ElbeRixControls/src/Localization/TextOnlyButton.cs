@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using PaintEventArgs = System.Windows.Forms.PaintEventArgs;
 
-namespace Elberix.Connector.UI.TaskConfiguration.Controls
+namespace ElbeRix.Controls.Localization
 {
     /// <summary>    
     /// Displays a generic <see cref="T:System.Windows.Forms.Control"/>.    

@@ -1,5 +1,5 @@
-using Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls;
-using Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTypes;
+using ElbeRix.Controls.TypeControls;
+using ElbeRix.Controls.TypeControls.SimpleTypes;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -7,7 +7,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-namespace Elberix.Connector.UI.TaskConfiguration.Controls.PropertyGrid
+namespace ElbeRix.Controls.PropertyGrid
 {
     /// <summary>
     /// Property Grid for AmazingPropertyGrid

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Elberix.Connector.UI.TaskConfiguration.Controls.PropertyGrid
+namespace ElbeRix.Controls.PropertyGrid
 {
     /// <summary>
     /// Adapter for the PropertyGrid.

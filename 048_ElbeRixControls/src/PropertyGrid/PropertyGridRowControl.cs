@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace Elberix.Connector.UI.TaskConfiguration.Controls.PropertyGrid
+namespace ElbeRix.Controls.PropertyGrid
 {
     // ReSharper disable once HollowTypeName
     public class PropertyGridRowControl : UserControl

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using ElbeRix.Flow.Engine.Model.Variables;
-using ElbeRix.Flow.Engine.Model.Variables.WorkflowVariable;
+using static ElbeRix.Flow.Engine.Model.Variables.WorkflowVariable;
 using ElbeRix.Resource.Properties;
 
 namespace ElbeRix.Controls.SplitButtonControls

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTypes
+namespace ElbeRix.Controls.TextBoxControls
 {
     public class CueTextBox : TextBox
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTypes
+namespace ElbeRix.Controls.TextBoxControls
 {
     /// <summary>
     /// Keeps the last text that passed validation and reverts to it on invalid input.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTypes
+namespace ElbeRix.Controls.TextBoxControls
 {
     /// <summary>
     /// Base for controls that handle type specific input

@@ -1,0 +1,11 @@
+using ElbeRix.Controls.TextBoxControls;
+
+namespace ElbeRix.Controls.PropertyGrid
+{
+    /// <summary>
+    /// The borderless text box under the name the property grid and colour editors use.
+    /// </summary>
+    public class TextBoxContainer : NoBorderTextBox
+    {
+    }
+}
