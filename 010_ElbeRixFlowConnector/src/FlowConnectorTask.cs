@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using ElbeRix.Flow.Connector.TaskAuthorization;
 using ElbeRix.Flow.Engine;
 using ElbeRix.Flow.Engine.Model.Machine;
-using ElbeRix.Flow.Engine.Model.Security;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Text;
 using ElbeRix.Framework.Search;

@@ -2,7 +2,6 @@ using System.Xml.Serialization;
 using System.Xml.Schema;
 using ElbeRix.Flow.Engine;
 using ElbeRix.Flow.Engine.Model.Machine;
-using ElbeRix.Flow.Engine.Model.Security;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Text;
 using ElbeRix.Framework.Util;

@@ -1,4 +1,5 @@
 using ElbeRix.Common;
+using ElbeRix.Cryptography;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -86,6 +86,18 @@ namespace ElbeRix.Flow.Connector.Util
             return new Uri("/" + connectorName + "/" + fileName, UriKind.Relative);
         }
 
+        // A package is read only: the connector's files are written when the package is made.
+        public IEnumerable<FileInfo> Files => throw ReadOnly();
+        public Stream OpenWrite(string fileName) => throw ReadOnly();
+        public void Delete(string fileName) => throw ReadOnly();
+        public void TryDelete(string fileName) => throw ReadOnly();
+        public void DeleteAllFiles() => throw ReadOnly();
+        public string GetAbsolutPath(string filename) => throw ReadOnly();
+        public void WriteAllText(string filename, string text, bool allowFullAccess = false) => throw ReadOnly();
+        public void WhileInPath(string path, Action a) => throw ReadOnly();
+
+        private static NotSupportedException ReadOnly() => new NotSupportedException("A connector package is read only.");
+
         private Package OpenPackage()
         {
             return Package.Open(packageFilePath);

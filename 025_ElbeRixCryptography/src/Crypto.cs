@@ -46,7 +46,23 @@ namespace ElbeRix.Cryptography
             /// <summary>
             /// SharedSecret for imported connector user settings
             /// </summary>
-            ConnectorUserSettings
+            ConnectorUserSettings,
+            /// <summary>
+            /// SharedSecret for passwords in connector configuration sub sections
+            /// </summary>
+            ElbeRixClientSHA1,
+            /// <summary>
+            /// SharedSecret for the settings of a connector package
+            /// </summary>
+            FlowConnectorConfiguration,
+            /// <summary>
+            /// SharedSecret for API connector calls relayed over HTTP
+            /// </summary>
+            ApiConnector,
+            /// <summary>
+            /// SharedSecret for secrets in connector settings
+            /// </summary>
+            Connector
         }
 
         /// <summary>
@@ -240,6 +256,14 @@ namespace ElbeRix.Cryptography
                     return "<CONNECTOR_PASSWORD_ENCRYPTION_KEY>";
                 case SharedSecret.ConnectorUserSettings:
                     return "<CONNECTOR_USER_SETTINGS_SHARED_SECRET>";
+                case SharedSecret.ElbeRixClientSHA1:
+                    return "<CLIENT_SHA1_SHARED_SECRET>";
+                case SharedSecret.FlowConnectorConfiguration:
+                    return "<FLOW_CONNECTOR_CONFIGURATION_SHARED_SECRET>";
+                case SharedSecret.ApiConnector:
+                    return "<API_CONNECTOR_SHARED_SECRET>";
+                case SharedSecret.Connector:
+                    return "<CONNECTOR_SHARED_SECRET>";
             }
             return null;
         }

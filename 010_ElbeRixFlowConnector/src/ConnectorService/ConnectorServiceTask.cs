@@ -20,6 +20,7 @@ using System.Xml;
 using System.Xml.Linq;
 using WorkflowVariable = ElbeRix.Flow.Engine.Model.Variables.WorkflowVariable;
 using DesignTimeVariable = Elberix.Connector.Shared.DesignTime.Model.WorkflowVariable;
+using VariableType = Elberix.Connector.Shared.DesignTime.Model.VariableType;
 
 namespace ElbeRix.Flow.Connector.ConnectorService
 {
@@ -185,7 +186,7 @@ namespace ElbeRix.Flow.Connector.ConnectorService
                         continue;
                     }
 
-                    if (child.VariableType == VariableType.Basic)
+                    if (child.VariableType == VariableType.Simple)
                     {
                         WorkflowVariable? v = GetAsWorkflowVariable(child);
 
@@ -251,9 +252,9 @@ namespace ElbeRix.Flow.Connector.ConnectorService
 
             switch (caasVariable.VariableType)
             {
-                case VariableType.Basic:
+                case VariableType.Simple:
                     return new SimpleVariable(safeName);
-                case VariableType.Object:
+                case VariableType.Record:
                     var record = new RecordVariable(safeType, GetMembers(caasVariable as ComplexWorkflowVariable));
                     if(!typeCollection.ContainsType(safeType)) 
                         typeCollection.Add(record);
@@ -280,7 +281,7 @@ namespace ElbeRix.Flow.Connector.ConnectorService
 
         public WorkflowVariable GetOutputVariable(string targetName)
         {
-            if (this.OutputVariable is null || OutputVariable.VariableType == VariableType.Void || string.IsNullOrWhiteSpace(targetName))
+            if (this.OutputVariable is null || OutputVariable.VariableType == VariableType.None || string.IsNullOrWhiteSpace(targetName))
             {
                 return null;
             }

@@ -34,7 +34,7 @@ namespace ElbeRix.Flow.Connector.Extensions
                     new TrinketRow(fields)).ToList();
 
             var reader = new MemoryTableReader(columnNames, rows);
-            return tableTrinketFactory.CreateTableTrinket(reader, columnNames);
+            return tableTrinketFactory.CreateTableTrinket(reader, columnNames).AsTask().GetAwaiter().GetResult();
         }
 
         /// <summary>

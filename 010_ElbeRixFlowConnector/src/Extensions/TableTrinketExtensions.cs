@@ -20,9 +20,9 @@ namespace ElbeRix.Flow.Connector.Extensions
             var dataTable = new DataTable();
             var fieldNames = tableTrinket.FieldNames.ToList();
 
-            using (var reader = tableTrinket.GetReader())
+            using (var reader = tableTrinket.GetReader().AsTask().GetAwaiter().GetResult())
             {
-                while (reader.Read())
+                while (reader.Read().AsTask().GetAwaiter().GetResult())
                 {
                     var rowTrinkets = reader.ToRecordTrinket(fieldNames).ToDictionary();
                     // Columns are created from the first row only; later rows must hold values

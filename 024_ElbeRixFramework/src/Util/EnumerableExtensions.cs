@@ -35,6 +35,17 @@ namespace ElbeRix.Framework.Util
         }
 
         /// <summary>
+        /// The selector is awaited for one item at a time; its results are joined in order.
+        /// </summary>
+        public static async Task<List<TOut>> SelectManyAsync<T, TOut>(this IEnumerable<T> items, Func<T, Task<IEnumerable<TOut>>> selector)
+        {
+            var results = new List<TOut>();
+            foreach (var item in items)
+                results.AddRange(await selector(item));
+            return results;
+        }
+
+        /// <summary>
         /// The selector is awaited for one item at a time, in order.
         /// </summary>
         public static async ValueTask<List<TOut>> SelectAsyncValue<T, TOut>(this IEnumerable<T> items, Func<T, ValueTask<TOut>> selector)
