@@ -9,7 +9,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents
         /// <summary>
         /// Being first, Menu is the default value of this enum.
         /// </summary>
-        Menu,
+        HomeMenu,
         Offline,
         Preference,
         Environment

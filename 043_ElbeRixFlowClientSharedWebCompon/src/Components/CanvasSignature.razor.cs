@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 using ElbeRix.Flow.Client.SharedWebComponents.Misc;
-using ElbeRix.Framework.Collections;
 using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Client.SharedWebComponents.Components;

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 using ElbeRix.Flow.Client.SharedWebComponents.Misc;
-using ElbeRix.Framework.Collections;
 using ElbeRix.Framework.Util;
 
 

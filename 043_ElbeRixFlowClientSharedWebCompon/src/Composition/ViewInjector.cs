@@ -43,7 +43,6 @@ using ElbeRix.Flow.Client.Presenter.Impl.Preferences;
 using ElbeRix.Flow.Client.Presenter.Impl.Unconnected;
 using ElbeRix.Flow.Client.Presenter.Login;
 using ElbeRix.Flow.Client.Presenter.Login.Oidc;
-using ElbeRix.Flow.Client.Presenter.Login.QrCode;
 using ElbeRix.Flow.Client.Presenter.Notification;
 using ElbeRix.Flow.Client.Presenter.Preferences;
 using ElbeRix.Flow.Client.Presenter.Scanner;

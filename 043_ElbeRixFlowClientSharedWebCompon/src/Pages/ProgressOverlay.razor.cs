@@ -24,7 +24,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Pages
         /// Polls every 100 ms while waiting, so content can appear up to about 100 ms after the
         /// delay has passed.
         /// </summary>
-        private Timer _timer = new Timer(100);
+        private System.Timers.Timer _timer = new(100);
 
         [Parameter]
         public IMaybe<string> LoadingMessage { get; set; } = No<string>();

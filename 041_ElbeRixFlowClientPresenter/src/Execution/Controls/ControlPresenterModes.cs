@@ -17,6 +17,12 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls
         InlineOnlyGridMode = 16,
         CalendarWithGrid = 32,
         Edit = 64,
-        CollectiveExecution = 128
+        CollectiveExecution = 128,
+        Scanner = 256,
+        Camera = 512,
+        File = 1024,
+        Signature = 2048,
+        FileGallery = 4096,
+        SubTask = 8192
     }
 }

@@ -16,15 +16,12 @@ using ElbeRix.Framework.Util;
 using System.ComponentModel;
 using System.Web;
 using ElbeRix.Flow.Client.Presenter.Login;
-using ElbeRix.Flow.Client.Presenter.ViewModels.Controls.SubTask;
 using MudBlazor.Utilities;
 using ElbeRix.Flow.Client.SharedWebComponents.Pages.Dialogs;
-using ElbeRix.Flow.Client.SharedWebComponents.Services.Native;
 using ElbeRix.Flow.Client.Presenter.ViewModels.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.File;
 using ElbeRix.Flow.Client.Presenter.ViewModels.Controls.Grid;
 using ElbeRix.Flow.Client.SharedWebComponents.Pages.Execution.Controls.Grid;
-using ElbeRix.Flow.Client.SharedWebComponents.Composition.Base;
 
 namespace ElbeRix.Flow.Client.SharedWebComponents.Pages.Execution;
 

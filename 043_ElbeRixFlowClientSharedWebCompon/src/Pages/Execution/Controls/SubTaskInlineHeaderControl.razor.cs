@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
 using ElbeRix.Flow.Client.Presenter.ViewModels.Controls;
 using ElbeRix.Flow.Client.SharedWebComponents.Misc;
-using ElbeRix.Flow.Client.SharedWebComponents.Pages.Execution.StandardRows;
 using ElbeRix.Flow.Client.SharedWebComponents.Services;
 
 namespace ElbeRix.Flow.Client.SharedWebComponents.Pages.Execution.Controls;

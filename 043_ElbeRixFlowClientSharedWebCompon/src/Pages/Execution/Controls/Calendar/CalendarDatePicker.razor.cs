@@ -2,7 +2,7 @@ using ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Calendar.DatePicker;
 using ElbeRix.Flow.Client.Presenter.ViewModels.Controls;
 using ElbeRix.Flow.Client.SharedWebComponents.Composition;
-using ElbeRix.Flow.Client.SharedWebComponents.Components.CustomDatePicker;
+using MudBlazor;
 using ElbeRix.Flow.Client.SharedWebComponents.Misc;
 using ElbeRix.Framework.Util;
 using Microsoft.AspNetCore.Components;

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using MudBlazor;
 using ElbeRix.Flow.Client.SharedWebComponents.Services;
-using ElbeRix.Flow.Client.SharedWebComponents.Shared.Execution;
 using System.Threading.Tasks;
 
 namespace ElbeRix.Flow.Client.SharedWebComponents.Pages.Execution.Controls.ListSelection;
