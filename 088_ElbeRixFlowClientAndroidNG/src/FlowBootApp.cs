@@ -13,7 +13,7 @@ using Firebase;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
-using ElbeRix.Flow.Client.Android.MVP.Shared;
+using ElbeRix.Flow.Client.Android.NG.Shared;
 using ElbeRix.Flow.Client.Android.NG.Composition;
 using ElbeRix.Flow.Client.Presenter.Shared.Logging;
 using ElbeRix.Framework.Util;

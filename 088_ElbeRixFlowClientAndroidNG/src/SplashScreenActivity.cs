@@ -2,10 +2,10 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using AndroidX.AppCompat.App;
-using ElbeRix.Flow.Client.Android.MVP.Home;
-using ElbeRix.Flow.Client.Android.MVP.Login;
-using ElbeRix.Flow.Client.Android.MVP.Shared;
-using ElbeRix.Flow.Client.Android.MVP.Unconnected;
+using ElbeRix.Flow.Client.Android.NG.Home;
+using ElbeRix.Flow.Client.Android.NG.Login;
+using ElbeRix.Flow.Client.Android.NG.Shared;
+using ElbeRix.Flow.Client.Android.NG.Unconnected;
 
 namespace ElbeRix.Flow.Client.Android.NG 
 {

@@ -2,7 +2,7 @@ using FFImageLoading;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ImageSelection.Row;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Execution.Controls.ImageSelection.Row
+namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.ImageSelection.Row
 {
     /// <summary>
     /// Binds an image selection row, passing the presenter and the shared image service to the view

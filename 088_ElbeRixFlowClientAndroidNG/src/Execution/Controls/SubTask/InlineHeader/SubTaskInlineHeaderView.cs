@@ -5,15 +5,15 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using ElbeRix.Flow.Client.Android.MVP.Shared.Graphics;
+using ElbeRix.Flow.Client.Android.NG.Shared.Graphics;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.SubTask.InlineHeader;
 using ElbeRix.Flow.Client.Presenter.Utilities;
 using ElbeRix.Flow.Client.Presenter.Values;
-using static ElbeRix.Flow.Client.Android.MVP.Shared.ColorCodeExtensions;
-using static ElbeRix.Flow.Client.Android.MVP.Shared.Util.ViewFinderExtensions;
+using static ElbeRix.Flow.Client.Android.NG.Shared.ColorCodeExtensions;
+using static ElbeRix.Flow.Client.Android.NG.Shared.Util.ViewFinderExtensions;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Execution.Controls.SubTask.InlineHeader
+namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.SubTask.InlineHeader
 {
     public class SubTaskInlineHeaderView : ControlBase, ISubTaskInlineHeaderView
     {

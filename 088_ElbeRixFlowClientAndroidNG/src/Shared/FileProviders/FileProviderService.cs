@@ -15,7 +15,7 @@ using Java.IO;
 using Android.Net;
 using Environment = Android.OS.Environment;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Shared.FileProviders
+namespace ElbeRix.Flow.Client.Android.NG.Shared.FileProviders
 {
     /// <summary>
     /// A FileProvider subclass built by hand rather than by the system. It is attached to the

@@ -4,12 +4,12 @@ using Android.OS;
 using Android.Runtime;
 using AndroidX.AppCompat.App;
 using AndroidX.Fragment.App;
-using ElbeRix.Flow.Client.Android.MVP.Shared;
-using ElbeRix.Flow.Client.Android.MVP.Shared.Dialog;
-using ElbeRix.Flow.Client.Android.MVP.Shared.Util;
+using ElbeRix.Flow.Client.Android.NG.Shared;
+using ElbeRix.Flow.Client.Android.NG.Shared.Dialog;
+using ElbeRix.Flow.Client.Android.NG.Shared.Util;
 using ElbeRix.Flow.Client.Presenter;
 
-namespace ElbeRix.Flow.Client.Android.MVP {
+namespace ElbeRix.Flow.Client.Android.NG {
 	public abstract class BaseActivity : AppCompatActivity, IViewFinder {
 		private bool _registered = false;
 		private DialogBroadcastReceiver _dialogBroadcastReceiver;

@@ -8,7 +8,7 @@ using Android.Runtime;
 using AndroidX.Browser.CustomTabs;
 using ElbeRix.Flow.Client.Presenter.Shared.Network;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Shared
+namespace ElbeRix.Flow.Client.Android.NG.Shared
 {
     /// <summary>
     /// Opens the start URL in a Custom Tab. Once the user comes back, finishes with Ok if the

@@ -1,6 +1,6 @@
 using AndroidX.Fragment.App;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Shared
+namespace ElbeRix.Flow.Client.Android.NG.Shared
 {
 	public class EjectableFragment : Fragment
 	{

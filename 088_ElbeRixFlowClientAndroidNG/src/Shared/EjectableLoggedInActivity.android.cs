@@ -1,4 +1,4 @@
-namespace ElbeRix.Flow.Client.Android.MVP.Shared
+namespace ElbeRix.Flow.Client.Android.NG.Shared
 {
 	public class EjectableLoggedInActivity : LoggedInActivity
 	{

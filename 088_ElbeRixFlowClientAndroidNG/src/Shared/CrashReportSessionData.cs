@@ -1,4 +1,4 @@
-namespace ElbeRix.Flow.Client.Android.MVP.Shared
+namespace ElbeRix.Flow.Client.Android.NG.Shared
 {
     /// <summary>
     /// Immutable pair of user and server, fixed at construction.

@@ -2,7 +2,7 @@ using FFImageLoading;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ImageViewer;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Execution.Controls.ImageViewer
+namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.ImageViewer
 {
     /// <summary>
     /// Binds the image viewer layout, passing the presenter and the FFImageLoading image service to

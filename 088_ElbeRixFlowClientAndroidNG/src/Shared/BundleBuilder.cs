@@ -1,7 +1,7 @@
 using System;
 using Android.OS;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Shared
+namespace ElbeRix.Flow.Client.Android.NG.Shared
 {
     /// <summary>
     /// Fills one bundle in place. A repeated key overwrites the earlier value, and Build returns

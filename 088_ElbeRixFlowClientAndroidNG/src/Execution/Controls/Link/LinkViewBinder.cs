@@ -1,7 +1,7 @@
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Link;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Execution.Controls.Link
+namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.Link
 {
     public class LinkViewBinder : ControlBinder<LinkView>
     {

@@ -6,7 +6,7 @@ using Android.Content.PM;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Link;
 using ElbeRix.Flow.Client.Presenter.Shared;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Shared
+namespace ElbeRix.Flow.Client.Android.NG.Shared
 {
 	public class LinkHandlingService : ILinkHandlingService
 	{

@@ -2,9 +2,9 @@ using AndroidX.AppCompat.App;
 using Android.Content;
 using Android.OS;
 using ElbeRix.Flow.Client.Presenter.Shared.Network;
-using ElbeRix.Flow.Client.Android.MVP.Shared.Network;
+using ElbeRix.Flow.Client.Android.NG.Shared.Network;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Shared
+namespace ElbeRix.Flow.Client.Android.NG.Shared
 {
     public class AuthenticateActivity : BaseActivity, IRequestCredentialViewer
     {

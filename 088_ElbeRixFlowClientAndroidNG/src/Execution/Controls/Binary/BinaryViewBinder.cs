@@ -1,7 +1,7 @@
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Binary;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Execution.Controls.Binary
+namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.Binary
 {
     /// <summary>
     /// Binds a binary control item: the base class gets the presenter too, but this binder keeps

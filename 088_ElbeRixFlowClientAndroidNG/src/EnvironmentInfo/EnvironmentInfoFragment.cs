@@ -4,8 +4,8 @@ using Android.Graphics;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
-using ElbeRix.Flow.Client.Android.MVP.Shared;
-using ElbeRix.Flow.Client.Android.MVP.Shared.Util;
+using ElbeRix.Flow.Client.Android.NG.Shared;
+using ElbeRix.Flow.Client.Android.NG.Shared.Util;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.EnvironmentInfo;
 using ZXing.QrCode;
@@ -15,7 +15,7 @@ using AndroidX.Fragment.App;
 using System;
 using Android.App;
 
-namespace ElbeRix.Flow.Client.Android.MVP.EnvironmentInfo
+namespace ElbeRix.Flow.Client.Android.NG.EnvironmentInfo
 {
     /// <summary>
     /// Shows server name, address and version, the app version and a QR code of the server address.

@@ -3,7 +3,7 @@ using AndroidX.Fragment.App;
 using ElbeRix.Flow.Client.Presenter;
 using System;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Shared
+namespace ElbeRix.Flow.Client.Android.NG.Shared
 {
 	public abstract class FragmentBase : Fragment
 	{

@@ -1,12 +1,12 @@
 using Android.Views;
 using Android.Views.Animations;
-using ElbeRix.Flow.Client.Android.MVP.Shared.Listeners;
+using ElbeRix.Flow.Client.Android.NG.Shared.Listeners;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Util;
 using Animation = Android.Views.Animations.Animation;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Shared
+namespace ElbeRix.Flow.Client.Android.NG.Shared
 {
     /// <summary>
     /// Fading overlay added once to the given view group and reused. Show and Hide do nothing when

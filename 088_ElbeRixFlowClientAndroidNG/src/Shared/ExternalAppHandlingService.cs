@@ -11,7 +11,7 @@ using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ExternalApp;
 using ElbeRix.Framework.Util;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Shared
+namespace ElbeRix.Flow.Client.Android.NG.Shared
 {
 	public class ExternalAppHandlingService : IExternalHandlingService
 	{
