@@ -167,3 +167,15 @@ namespace Android.OS
     public class VibrationEffect : Java.Lang.Object { public static VibrationEffect CreateOneShot(long milliseconds, int amplitude) => new(); public const int DefaultAmplitude = -1; }
     public class SystemClock { public static long ElapsedRealtime() => System.Environment.TickCount64; public static long UptimeMillis() => System.Environment.TickCount64; }
 }
+
+namespace Android
+{
+    /// <summary>The platform's own resource ids that the apps name.</summary>
+    public static class Resource
+    {
+        public static class Attribute { public const int StateEnabled = 16842910, StateFocused = 16842908, StatePressed = 16842919, StateChecked = 16842912, StateSelected = 16842913, StateActivated = 16843518, SelectableItemBackground = 16843534, ColorAccent = 16843829, ColorPrimary = 16843827, TextColorPrimary = 16842806; }
+        public static class Id { public const int Home = 16908332, Content = 16908290, Text1 = 16908308, List = 16908298; }
+        public static class Layout { public const int SimpleListItem1 = 17367043, SimpleSpinnerItem = 17367048, SimpleSpinnerDropDownItem = 17367049; }
+        public static class Color { public const int White = 17170443, Black = 17170444, Transparent = 17170445; }
+    }
+}
