@@ -57,15 +57,13 @@ public class WorkflowTests
         return (host, new Running(host, flowServer), workflow, text);
     }
 
-    // Under the load of the whole solution's test run the start-up registration with the Flow server
-    // sometimes never lands (no FlowServer partner after 40 s), so the page lists nothing; it passes
-    // on its own: dotnet test tests/Connector.Tests --filter ImportsAWorkflowFromTheFlowServer.
-    [Fact(Skip = "Start-up partner registration is not yet reliable under load (issue 13)")]
+    [Fact]
     public async Task ImportsAWorkflowFromTheFlowServer()
     {
         var (host, running, workflow, _) = await Start();
         await using var _ = running;
         await using var context = new BunitContext();
+        BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(30); // the whole suite's load
         context.JSInterop.Mode = JSRuntimeMode.Loose;
         using var scope = host.Services.CreateScope();
         context.Services.AddFallbackServiceProvider(scope.ServiceProvider);
@@ -75,14 +73,15 @@ public class WorkflowTests
         var partners = host.Services.GetRequiredService<Elberix.Connector.Service.Core.Areas.Partner.Services.IPartnerManagementQueueService>();
         await ConnectorService.Eventually(() => partners.ListPartners(CancellationToken.None), p => p.Any(x => x.Tags?.Any(t => t.Tag == "FlowServer") == true));
         var page = context.Render<ImportFromFlowServer>();
-        page.WaitForElement("tr.rz-data-row td", TimeSpan.FromSeconds(30));
-        page.Find("tr.rz-data-row td").Click();
-        page.Find("tr.rz-data-row td").DoubleClick();
-        page.WaitForAssertion(() => Assert.Contains("Total", page.Find("tr.rz-data-row").TextContent), TimeSpan.FromSeconds(10));
-        page.Find("tr.rz-data-row td").Click();
-        page.Find("tr.rz-data-row td").DoubleClick();
+        // A render between finding the row and clicking it drops the handler the click names: find it again.
+        void Row(Action<AngleSharp.Dom.IElement> click) => page.WaitForAssertion(() => click(page.Find("tr.rz-data-row td")));
+        Row(c => c.Click());
+        Row(c => c.DoubleClick());
+        page.WaitForAssertion(() => Assert.Contains("Total", page.Find("tr.rz-data-row").TextContent));
+        Row(c => c.Click());
+        Row(c => c.DoubleClick());
         page.WaitForAssertion(() => Assert.Contains("Is active version", page.Markup));
-        page.Find("tr.rz-data-row td").DoubleClick();
+        Row(c => c.DoubleClick());
         page.WaitForAssertion(() => Assert.Contains("Ready to import", page.Markup));
         page.FindAll("button").Single(b => b.TextContent.Contains("Import workflow")).Click();
 

@@ -13,8 +13,8 @@ namespace Elberix.Connector.Service.Core.Areas.Partner.Repositories;
 
 /// <summary>
 /// Repository for partner records. Reads go through IMemoryCache under the keys "partner_" + id and
-/// "partner_collection". Writes take a single-slot semaphore and evict those keys before touching
-/// the database.
+/// "partner_collection". Reads and writes take a single-slot semaphore; writes evict those keys
+/// before touching the database.
 /// </summary>
 internal class PartnerRepository<TDb> : IPartnerRepository, ICanCacheData where TDb : DbContext.ConnectorDbContextBase
 {
@@ -37,17 +37,9 @@ internal class PartnerRepository<TDb> : IPartnerRepository, ICanCacheData where 
 
     public async Task<IPartner?> GetByIdAsync(Guid id, CancellationToken cancellationToken)
     {
-        var hadToWait = false;
-        // A reader waits only if a write holds the semaphore at this moment. When the slot is
-        // free, reads run without taking it, so several reads can run at once. A write that starts
-        // after this check is not waited for.
-        if (updateSemaphoreSlim.CurrentCount == 0)
-        {
-            // Once acquired, the slot is kept until the finally block, so the read runs with
-            // writers shut out. Only a read that actually waited releases it.
-            await updateSemaphoreSlim.WaitAsync(cancellationToken);
-            hadToWait = true;
-        }
+        // A read takes the slot as a write does: a read still running when a write evicts the
+        // cache would otherwise store what it read before the write, and keep it there.
+        await updateSemaphoreSlim.WaitAsync(cancellationToken);
         
         try
         {
@@ -71,21 +63,13 @@ internal class PartnerRepository<TDb> : IPartnerRepository, ICanCacheData where 
             });
         } finally
         {
-            if (hadToWait)
-            {
-                updateSemaphoreSlim.Release();
-            }
+            updateSemaphoreSlim.Release();
         }
     }
 
     public async Task<IReadOnlyCollection<IPartner>> ListAsync(CancellationToken cancellationToken)
     {
-        var hadToWait = false;
-        if (updateSemaphoreSlim.CurrentCount == 0)
-        {
-            await updateSemaphoreSlim.WaitAsync(cancellationToken);
-            hadToWait = true;
-        }
+        await updateSemaphoreSlim.WaitAsync(cancellationToken);
 
         try
         {
@@ -98,10 +82,7 @@ internal class PartnerRepository<TDb> : IPartnerRepository, ICanCacheData where 
             });
         } finally
         {
-            if (hadToWait)
-            {
-                updateSemaphoreSlim.Release();
-            }
+            updateSemaphoreSlim.Release();
         }
     }
 
