@@ -20,7 +20,7 @@ namespace ElbeRix.Portal.PortletPlugin
 			{
 				if (_session == null) 
 				{
-					var portalSessionService = (PortalSessionService)System.Net.Http.HttpRequestMessageExtensions.GetDependencyScope(Request).GetService(typeof(PortalSessionService));
+					var portalSessionService = (PortalSessionService)Request.GetDependencyScope().GetService(typeof(PortalSessionService));
 					_session = portalSessionService.Get(Token);
 				}
 				return _session;

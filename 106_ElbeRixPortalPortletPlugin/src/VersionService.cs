@@ -56,6 +56,30 @@ namespace ElbeRix.Portal.PortletPlugin
             return portalVersion >= this.CurrentVersion;
         }
 
+        /// <summary>
+        /// The released versions that plug-in migrations lead to, oldest first.
+        /// </summary>
+        private static readonly Version[] ReleasedVersions =
+        {
+            new Version(5, 10, 1, 0), new Version(5, 10, 2, 0), new Version(5, 10, 2, 1), new Version(5, 10, 2, 2), new Version(5, 10, 4, 0)
+        };
+
+        public string GetShortVersion()
+        {
+            return this.CurrentVersion.ToString(3);
+        }
+
+        /// <summary>
+        /// The first released version after the given one; past the last, the given version's
+        /// successor is CurrentVersion, and CurrentVersion (or a later one) has none but itself.
+        /// </summary>
+        public string GetNextVersion(string version)
+        {
+            var given = new Version(version);
+            var next = ReleasedVersions.FirstOrDefault(x => x > given) ?? this.CurrentVersion;
+            return (next > given ? next : given).ToString();
+        }
+
         public bool MajorVersionsCompatible(Version version)
         {
             // Only Major is compared, so 6.1 and 6.8 are treated as compatible.

@@ -12,6 +12,8 @@ namespace ElbeRix.Portal.DAL.Enums
         /// <summary>
         /// Indicates that the plugin is obsolete.
         /// </summary>
-        Obsolete
+        Obsolete,
+        // a plug-in the portal itself brings (the 6.3.0.4 migration marks them)
+        SystemPlugin
     }
 }

@@ -18,6 +18,9 @@ namespace ElbeRix.Portal.DAL.Enums
         /// </summary>
         FrontEnd,
         // a library other plug-ins use, which the plug-in list leaves out
-        PluginLibrary
+        PluginLibrary,
+        // the kinds the 6.3.0.4 migration gives the edit and filter plug-ins it copies
+        Edit,
+        Filter
     }
 }

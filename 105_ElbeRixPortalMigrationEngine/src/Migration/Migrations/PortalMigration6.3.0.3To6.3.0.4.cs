@@ -1,6 +1,7 @@
 using System;
 using NHibernate;
 using ElbeRix.Portal.DAL.Repositories;
+using ElbeRix.Portal.DAL.Enums;
 using ElbeRix.Portal.Interfaces;
 using NHibernate.Type;
 

@@ -44,7 +44,7 @@ public class PaginableQueryExecutor : IQueryExecutor<PaginableDataSourceExecutio
 
             // Rows and total run in parallel; each task writes only its own captured local
             // variable.
-            var tasks = new[]
+            var tasks = new Task[]
             {
                 Task.Factory.StartNew(() => dataTable = dataProvider.ExecuteQuery(rowQueryExecutionDto, dataSourceExecutionDto.Session.CurrentSharedSession.Login, dataSourceExecutionDto.Session?.CurrentFlowSession?.OpenIdAuthenticationInfo?.AccessToken)),
                 Task.Factory.StartNew(() => total = Convert.ToInt32(dataProvider.ExecuteScalar(countQueryExecutionDto, dataSourceExecutionDto.Session.CurrentSharedSession.Login, dataSourceExecutionDto.Session?.CurrentFlowSession?.OpenIdAuthenticationInfo?.AccessToken)))
