@@ -26,7 +26,7 @@ namespace ElbeRix.Flow.Designer.CodeEditor
         /// empty.
         /// </summary>
         private List<AutocompleteListItem> initialAutocompleteItems = new List<AutocompleteListItem>();
-        public TemplateStringTokenizer(IVariableSpace variableSpace, VariableUsage scopeVariable, bool singleExpression = false, ComplexVariable expectation = null)
+        public TemplateStringTokenizer(IVariableSpace variableSpace, VariableUsage scopeVariable = null, bool singleExpression = false, ComplexVariable expectation = null)
         {
             this.variableSpace = variableSpace;
             this.scopeVariable = scopeVariable;

@@ -83,7 +83,7 @@ namespace ElbeRix.Controls.Assignment
             nameBox.Name = "nameBox";
             nameBox.Size = new System.Drawing.Size(142, 24);
             nameBox.TabIndex = 3;
-            nameBox.VariableType = ElbeRix.Flow.Engine.Model.Variables.WorkflowVariable.VariableType.Undefined;
+            nameBox.VariableType = ElbeRix.Flow.Engine.Model.Variables.WorkflowVariable.VariableType.Untyped;
             // 
             // AssignmentRowEditorControl
             // 

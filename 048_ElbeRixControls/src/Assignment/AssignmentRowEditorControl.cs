@@ -92,11 +92,11 @@ namespace ElbeRix.Controls.Assignment
                 // The await resumes on the caller's context, so when called from the UI thread
                 // nameBox is set there.
                 nameBox.VariableType = expr2.ReturnVariable.Return((WorkflowVariable v) =>
-                    v.Type, WorkflowVariable.VariableType.Undefined);
+                    v.Type, WorkflowVariable.VariableType.Untyped);
             }
             else
             {
-                nameBox.VariableType = WorkflowVariable.VariableType.Undefined;
+                nameBox.VariableType = WorkflowVariable.VariableType.Untyped;
             }
         }
 

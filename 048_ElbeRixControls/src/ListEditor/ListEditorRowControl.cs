@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Windows.Forms;
+using ElbeRix.Controls.Properties;
 
 namespace ElbeRix.Controls.ListEditor
 {

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using ElbeRix.Controls.White;
 
 namespace ElbeRix.Controls.PropertyGrid
 {

@@ -66,7 +66,7 @@ namespace ElbeRix.Controls.PropertyGrid
                         return ScriptEditorIcons.RecordIcon;
                     case WorkflowVariable.VariableType.Table:
                         return ScriptEditorIcons.TableIcon;
-                    case WorkflowVariable.VariableType.Value:
+                    case WorkflowVariable.VariableType.Simple:
                         return ScriptEditorIcons.VariableIcon;
                 }
 
