@@ -20,6 +20,7 @@ using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Framework.Diagnostic;
 using System.Linq;
 using ElbeRix.Framework.Serialization;
+using OperationDescription = ElbeRix.Flow.ApiConnector.Contracts.OperationDescription;
 
 namespace ElbeRix.Flow.Connector.WebService
 {

@@ -62,7 +62,11 @@ namespace ElbeRix.Cryptography
             /// <summary>
             /// SharedSecret for secrets in connector settings
             /// </summary>
-            Connector
+            Connector,
+            /// <summary>
+            /// SharedSecret for web service passwords in connector generator requests
+            /// </summary>
+            FlowEncryption
         }
 
         /// <summary>
@@ -264,6 +268,8 @@ namespace ElbeRix.Cryptography
                     return "<API_CONNECTOR_SHARED_SECRET>";
                 case SharedSecret.Connector:
                     return "<CONNECTOR_SHARED_SECRET>";
+                case SharedSecret.FlowEncryption:
+                    return "<FLOW_ENCRYPTION_SHARED_SECRET>";
             }
             return null;
         }

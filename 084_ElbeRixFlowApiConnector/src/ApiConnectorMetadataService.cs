@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ElbeRix.Flow.ApiConnector.AssemblyApi;
 using ElbeRix.Flow.ApiConnector.Contracts;
 using ElbeRix.Flow.Connector;
+using MetadataService = ElbeRix.Flow.ApiConnector.Contracts.MetadataService;
 
 namespace ElbeRix.Flow.ApiConnector
 {

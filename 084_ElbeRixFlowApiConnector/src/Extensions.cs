@@ -3,7 +3,6 @@ using System.Linq;
 using ElbeRix.Flow.ApiConnector.Contracts;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Engine.Runtime.Data;
-using ElbeRix.Flow.Engine.Runtime.Data.Classes;
 
 namespace ElbeRix.Flow.ApiConnector
 {

@@ -3,7 +3,6 @@ using ElbeRix.Flow.ApiConnector.Contracts;
 using ElbeRix.Flow.Connector.TaskAuthorization;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Engine.Runtime.Data;
-using ElbeRix.Flow.Engine.Runtime.Data.Classes;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Serialization;
 

@@ -220,7 +220,7 @@ namespace ElbeRix.Flow.ApiConnector
                     }
                 }
 
-                if (inputParameterDescription.RuntimeValue.Mode == RuntimeMode.VariableMapping && inputParameterDescription.Type == WorkflowVariable.VariableType.Text)
+                if (inputParameterDescription.RuntimeValue.Mode == RuntimeMode.VariableMapping && inputParameterDescription.Type == WorkflowVariable.VariableType.Simple)
                 {
                     templateStrings.Add(new Tuple<TemplateString, VariableUsage?>(inputParameterDescription.RuntimeValue.MappingExpression, null));
                 }
@@ -298,7 +298,7 @@ namespace ElbeRix.Flow.ApiConnector
             foreach (var apiConnectorVariableMapping in mapping.InputParameterDescriptions)
             {
                 if (ignoreComplexTypes
-                    && apiConnectorVariableMapping.Type != WorkflowVariable.VariableType.Text)
+                    && apiConnectorVariableMapping.Type != WorkflowVariable.VariableType.Simple)
                 {
                     continue;
                 }

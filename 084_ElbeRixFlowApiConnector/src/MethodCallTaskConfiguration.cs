@@ -14,6 +14,7 @@ namespace ElbeRix.Flow.ApiConnector
     using System.Text;
     using System.Xml;
     using System.Xml.Linq;
+    using MetadataService = ElbeRix.Flow.ApiConnector.Contracts.MetadataService;
 
     #endregion
 
@@ -226,7 +227,7 @@ namespace ElbeRix.Flow.ApiConnector
             }
             else
             {
-                mapping.VariableType = WorkflowVariable.VariableType.Value;
+                mapping.VariableType = WorkflowVariable.VariableType.Simple;
             }
 
             var mappingExpressionElement = element.Element(xnamespace + "MappingExpression");
@@ -331,7 +332,7 @@ namespace ElbeRix.Flow.ApiConnector
             var mapping = new VariableMapping();
 
             mapping.VariableName = element.Element(xnamespace + "VariableName").Value;
-            var type = WorkflowVariable.VariableType.Value;
+            var type = WorkflowVariable.VariableType.Simple;
             if (Enum.TryParse(element.Element(xnamespace + "VariableType").Value, out type))
             {
                 mapping.VariableType = type;

@@ -36,6 +36,21 @@ namespace ElbeRix.Framework.Util
         }
 
         /// <summary>
+        /// The evaluator's result, or failureValue when it throws.
+        /// </summary>
+        public static TResult Try<TInput, TResult>(TInput o, Func<TInput, TResult> evaluator, TResult failureValue)
+        {
+            try
+            {
+                return evaluator(o);
+            }
+            catch
+            {
+                return failureValue;
+            }
+        }
+
+        /// <summary>
         /// Like Return, with an evaluator that completes later.
         /// </summary>
         public static async System.Threading.Tasks.Task<TResult> ReturnAsync<TInput, TResult>(this TInput o, Func<TInput, System.Threading.Tasks.Task<TResult>> evaluator, TResult failureValue)

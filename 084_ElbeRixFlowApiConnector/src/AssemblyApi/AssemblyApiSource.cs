@@ -158,7 +158,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                     treasurer,
                     tableTrinketFactory,
                     BindingFlags.Public | BindingFlags.Instance);
-            });
+            }, null);
 
         }
 
@@ -220,8 +220,8 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                         treasurer,
                         tableTrinketFactory,
                         BindingFlags.Public | BindingFlags.Instance);
-                });
-            });
+                }, null);
+            }, null);
         }
 
         private object CreateInstance(string username, string password, MethodInfo mInfo, ITreasurer treasure)

@@ -126,7 +126,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                 }
                 // For value types NoMapping falls through to the later checks and ends in
                 // BuildObject, which creates a default instance.
-                if (operationInput.RuntimeValue.Mode == RuntimeMode.NoMapping)
+                if (operationInput.RuntimeValue.Mode == RuntimeMode.Unassigned)
                 {
                     // only relevant for output parameters but, to be safe, we force
                     // a null in this case
@@ -201,7 +201,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
             object o = Activator.CreateInstance(type);
             foreach (var input in operationInput.InputParameterDescriptions)
             {
-                if (input.RuntimeValue.Mode != RuntimeMode.NoMapping)
+                if (input.RuntimeValue.Mode != RuntimeMode.Unassigned)
                 {
                     var property = type.GetProperty(input.Identifier, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
                     property?.SetValue(o, GetRuntimeObject(input, property.PropertyType, trinkets, referencedObject));
@@ -397,7 +397,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                     // The NoMapping test is on the parent description, so it either sets all
                     // matched members or none. Record keys with no matching public member are
                     // ignored.
-                    if (parameterDescription.RuntimeValue.Mode != RuntimeMode.NoMapping)
+                    if (parameterDescription.RuntimeValue.Mode != RuntimeMode.Unassigned)
                     {
                         propertyInfo.SetValue(externalObject, TrinketToExternalObject(recordTrinket[prop], propertyInfo.PropertyType, parameterDescription));
                     }
@@ -407,7 +407,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                     var fieldInfo = externalObjectType.GetField(prop, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
                     if (fieldInfo != null)
                     {
-                        if (parameterDescription.RuntimeValue.Mode != RuntimeMode.NoMapping)
+                        if (parameterDescription.RuntimeValue.Mode != RuntimeMode.Unassigned)
                         {
                             fieldInfo.SetValue(externalObject, TrinketToExternalObject(recordTrinket[prop], fieldInfo.FieldType, parameterDescription));
                         }
@@ -476,7 +476,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                     {
                         // Under VariableMapping every matched member is set. Otherwise a column
                         // whose own description is NoMapping is skipped.
-                        if (methodParameterDescription.RuntimeValue.Mode == RuntimeMode.VariableMapping || methodParameterDescription[i].RuntimeValue.Mode != RuntimeMode.NoMapping)
+                        if (methodParameterDescription.RuntimeValue.Mode == RuntimeMode.VariableMapping || methodParameterDescription[i].RuntimeValue.Mode != RuntimeMode.Unassigned)
                         {
                             propertyInfo.SetValue(productReference, TrinketToExternalObject(trinkets[i], propertyInfo.PropertyType, methodParameterDescription[i]));
                         }
@@ -486,7 +486,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                         var fieldInfo = elementType.GetField(fields[i], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
                         if (fieldInfo != null)
                         {
-                            if (methodParameterDescription.RuntimeValue.Mode == RuntimeMode.VariableMapping || methodParameterDescription[i].RuntimeValue.Mode != RuntimeMode.NoMapping)
+                            if (methodParameterDescription.RuntimeValue.Mode == RuntimeMode.VariableMapping || methodParameterDescription[i].RuntimeValue.Mode != RuntimeMode.Unassigned)
                             {
                                 fieldInfo.SetValue(productReference, TrinketToExternalObject(trinkets[i], fieldInfo.FieldType, methodParameterDescription[i]));
                             }

@@ -82,7 +82,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
             // Operations sort by Order first, with DisplayName breaking ties, so the listed order
             // is stable.
             node.Operations = (from m in type.GetMethods().Where(methodSelectionPredicate)
-                               select m.ToMethodDescription(node, BindingFlags.Instance | BindingFlags.Public,
+                               select DLLConverter.ToMethodDescription(m, node, BindingFlags.Instance | BindingFlags.Public,
                                    assemblyMethodCreationFunc)).OrderBy(o => o.Order)
                 .ThenBy(o => o.DisplayName).ToList();
 
@@ -115,7 +115,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                     };
 
                     subNode.Operations = (from m in subType.GetMethods().Where(predicate)
-                                          select m.ToMethodDescription(subNode, BindingFlags.Instance | BindingFlags.Public,
+                                          select DLLConverter.ToMethodDescription(m, subNode, BindingFlags.Instance | BindingFlags.Public,
                                               assemblyMethodCreationFunc)).OrderBy(o => o.Order)
                         .ThenBy(o => o.DisplayName).ToList();
 
@@ -153,7 +153,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
         /// input and an output appears once.
         /// </summary>
         public GetParametersResponse GetParameters(GetParametersRequest request)
-            => new GetParametersResponse { Parameters = new List<MethodParameterDescription>(request.Operation.Inputs.Union(request.Operation.Outputs)) };
+            => new GetParametersResponse { Parameters = new List<MethodParameterDescription>(request.Operation.Inputs.Union<MethodParameterDescription>(request.Operation.Outputs)) };
 
 
         /// <summary>

@@ -106,7 +106,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
             var knownDescription = knownDescriptions.FirstOrDefault(ipd => ipd.DotNetType.FullName == sourceType.FullName);
             // An Unknown (scalar) cached entry is not reused. Only complex and table descriptions
             // are shared.
-            if (knownDescription != null && knownDescription.Type != WorkflowVariable.VariableType.Unknown)
+            if (knownDescription != null && knownDescription.Type != WorkflowVariable.VariableType.Simple)
             {
                 // The cached instance is returned as is only when every per-use setting matches.
                 // Otherwise a clone carries this member's identifier, display name, default and
@@ -159,7 +159,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
             // mandatory flag, so only the identifier and display name decide between reuse and
             // clone.
             var knownDescription = knownDescriptions.FirstOrDefault(ipd => ipd.DotNetType.FullName == sourceType.FullName);
-            if (knownDescription != null && knownDescription.Type != WorkflowVariable.VariableType.Unknown)
+            if (knownDescription != null && knownDescription.Type != WorkflowVariable.VariableType.Simple)
             {
                 if (identifier == knownDescription.Identifier && displayName == knownDescription.DisplayName)
                 {
@@ -203,9 +203,9 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
             // A scalar gets no children. A table gets one column set derived from its element
             // type. Everything else gets its public instance properties and fields as children.
             var t = GetVariableType(sourceType);
-            if (t == WorkflowVariable.VariableType.Unknown)
+            if (t == WorkflowVariable.VariableType.Simple)
             {
-                return creationFunc(identifier, displayName, WorkflowVariable.VariableType.Unknown, new MethodParameterDescription[0], isMandatory, sourceType);
+                return creationFunc(identifier, displayName, WorkflowVariable.VariableType.Simple, new MethodParameterDescription[0], isMandatory, sourceType);
             }
 
             if (t == WorkflowVariable.VariableType.Table)
@@ -285,25 +285,25 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
         private static WorkflowVariable.VariableType GetVariableType(Type type)
         {
             if (simpleTypes.Contains(type))
-                return WorkflowVariable.VariableType.Unknown;
+                return WorkflowVariable.VariableType.Simple;
 
             if (type.IsEnum)
-                return WorkflowVariable.VariableType.Unknown;
+                return WorkflowVariable.VariableType.Simple;
 
             if (type.IsPrimitive)
-                return WorkflowVariable.VariableType.Unknown;
+                return WorkflowVariable.VariableType.Simple;
 
             if (type == typeof(Stream) || type.IsSubclassOf(typeof(Stream)) || type == typeof(Treasure))
-                return WorkflowVariable.VariableType.Unknown;
+                return WorkflowVariable.VariableType.Simple;
 
             // DataTable and JObject are classes and enumerable, so they are intercepted here;
             // otherwise they would become Complex or Table. The converter later turns both into
             // strings.
             if (type == typeof(DataTable))
-                return WorkflowVariable.VariableType.Unknown;
+                return WorkflowVariable.VariableType.Simple;
 
             if (type.FullName == "Newtonsoft.Json.Linq.JObject")
-                return WorkflowVariable.VariableType.Unknown;
+                return WorkflowVariable.VariableType.Simple;
 
             // Any type implementing IEnumerable<T> becomes a Table. This includes List<T>, arrays
             // and Dictionary<K,V>, whose rows are KeyValuePair entries.
@@ -311,7 +311,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                 return WorkflowVariable.VariableType.Table;
 
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(KeyValuePair<,>))
-                return WorkflowVariable.VariableType.Complex;
+                return WorkflowVariable.VariableType.Record;
 
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>))
                 return WorkflowVariable.VariableType.Table;
@@ -319,10 +319,10 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
             // object would otherwise fall into the IsClass branch and be described as an empty
             // record.
             if (type == typeof(object))
-                return WorkflowVariable.VariableType.Unknown;
+                return WorkflowVariable.VariableType.Simple;
 
             if (type.IsClass)
-                return WorkflowVariable.VariableType.Complex;
+                return WorkflowVariable.VariableType.Record;
 
             // Nullable<T> is a struct, so it passes IsClass and is unwrapped here. For example,
             // int? becomes int, and so Unknown.
@@ -330,7 +330,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                 return GetVariableType(Nullable.GetUnderlyingType(type));
 
             if (type.IsValueType)
-                return WorkflowVariable.VariableType.Complex;
+                return WorkflowVariable.VariableType.Record;
 
             // Reached only by types that are neither class nor value type, such as pointer types.
             throw new NotSupportedException("Type not understood (" + type.Name + ")");
@@ -362,7 +362,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
 
                 if (simpleTypes.Contains(type.GetElementType()) || type.GetElementType().IsPrimitive)
                 {
-                    var dest = creationFunc("value", "value", WorkflowVariable.VariableType.Unknown, new MethodParameterDescription[0], true, type.GetElementType());
+                    var dest = creationFunc("value", "value", WorkflowVariable.VariableType.Simple, new MethodParameterDescription[0], true, type.GetElementType());
 
                     return new[] { dest };
                 }
@@ -387,7 +387,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
             // Elements that are scalars or Nullable<T> give the single "value" column.
             if (simpleTypes.Contains(genType) || genType.IsPrimitive || (genType.IsGenericType && genType.GetGenericTypeDefinition() == typeof(Nullable<>)))
             {
-                var dest = creationFunc("value", "value", WorkflowVariable.VariableType.Unknown, new MethodParameterDescription[0], true, genType);
+                var dest = creationFunc("value", "value", WorkflowVariable.VariableType.Simple, new MethodParameterDescription[0], true, genType);
                 dest.DotNetTypeNameOfInnerType = genType.FullName;
                 return new[] { dest };
             }
@@ -903,7 +903,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
             // Null values are mapped by the described kind before anything else. A null record
             // gives the nil record, a null table gives an empty table, and any other null gives an
             // empty string.
-            if (value == null && outputDescription.Type == WorkflowVariable.VariableType.Complex)
+            if (value == null && outputDescription.Type == WorkflowVariable.VariableType.Record)
                 return NilRecordTrinket.Instance;
 
             if (value == null && outputDescription.Type == WorkflowVariable.VariableType.Table)
@@ -1040,9 +1040,9 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                 {
                     return new RecordTrinket(
 
-                        from prop in type.GetProperties(bindingFlags).SelectMany(p => outputDescription.OutputParamterDescriptions, (p, opd) => new { p, opd })
+                        (from prop in type.GetProperties(bindingFlags).SelectMany(p => outputDescription.OutputParamterDescriptions, (p, opd) => new { p, opd })
                         where prop.opd.Identifier == prop.p.Name && !prop.opd.Omitted
-                        select new KeyValuePair<string, Trinket>(prop.p.Name, ConvertToTrinket(prop.p.PropertyType, prop.p.GetValue(value), prop.opd, treasurer, tableFactory))
+                        select new KeyValuePair<string, Trinket>(prop.p.Name, ConvertToTrinket(prop.p.PropertyType, prop.p.GetValue(value), prop.opd, treasurer, tableFactory)))
 
                         .Union(
                             from field in type.GetFields(bindingFlags).SelectMany(f => outputDescription.OutputParamterDescriptions, (f, o) => new { f, o })

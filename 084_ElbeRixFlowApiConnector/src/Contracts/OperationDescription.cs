@@ -6,6 +6,7 @@ using System;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Linq;
+using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
 
 namespace ElbeRix.Flow.ApiConnector.Contracts
 {

@@ -24,7 +24,7 @@ namespace ElbeRix.Flow.ApiConnector.Contracts
         {
             // The constructor gets Undefined, but the initializer then sets Type to the caller's
             // variableType, so the caller's value is the one kept.
-            var param = new OutputParamterDescription(ofType.FullName, "unresolved (" + ofType.FullName + ")", WorkflowVariable.VariableType.Undefined, new List<MethodParameterDescription>())
+            var param = new OutputParamterDescription(ofType.FullName, "unresolved (" + ofType.FullName + ")", WorkflowVariable.VariableType.Untyped, new List<MethodParameterDescription>())
                             {IsUnresolved = true, DotNetType = ofType, Type = variableType};
 
             return param;
@@ -69,7 +69,7 @@ namespace ElbeRix.Flow.ApiConnector.Contracts
                 return castedDescription == null || !castedDescription.Omitted;
             }
 
-            return this.GetAsWorkflowVariable(PredicateWhetherToIncludeParameter, name);
+            return this.GetAsWorkflowVariable<MethodParameterDescription>(PredicateWhetherToIncludeParameter, name);
         }
 
         /// <summary>

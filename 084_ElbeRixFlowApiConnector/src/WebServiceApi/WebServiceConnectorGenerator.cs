@@ -10,6 +10,7 @@ using ElbeRix.Flow.ApiConnector.Compiler;
 using ElbeRix.Flow.ApiConnector.Contracts.GeneratorService;
 using ElbeRix.Flow.ApiConnector.WebServiceApi.Compile;
 using ElbeRix.Framework.Diagnostic;
+using CompilationResults = ElbeRix.Flow.ApiConnector.Compiler.CompilationResults;
 
 namespace ElbeRix.Flow.ApiConnector.WebServiceApi
 {

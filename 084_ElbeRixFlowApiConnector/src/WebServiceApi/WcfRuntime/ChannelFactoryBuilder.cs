@@ -88,10 +88,10 @@ namespace ElbeRix.Flow.ApiConnector.WebServiceApi.WcfRuntime
         }
 
         public IWcfChannelFactoryWrapper<T> Create<T>(string endpointConfigurationName) 
-            => Create<T>(null, endpointConfigurationName);
+            => Create<T>((InstanceContext)null, endpointConfigurationName);
 
         public IWcfChannelFactoryWrapper<T> Create<T>(Binding binding, string address) 
-            => Create<T>(null, binding, address);
+            => Create<T>((InstanceContext)null, binding, address);
     }
 
     internal class WcfChannelFactoryWrapper<T> : IWcfChannelFactoryWrapper<T>

@@ -1,4 +1,4 @@
-namespace ElbeRix.Flow.Connector
+namespace ElbeRix.Flow.ApiConnector
 {
 	/// <summary>
 	/// What an API connector calls its operations on; IApiSourceExtended (084) adds execution and metadata.
