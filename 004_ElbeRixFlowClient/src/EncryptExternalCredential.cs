@@ -17,6 +17,7 @@ namespace ElbeRix.Flow.Client
         /// <summary>
         /// No summary is given for this value; its handling is not shown here.
         /// </summary>
-        EnforceNotEncrypt
+        EnforceNotEncrypt,
+        No = NotEnforced
     }
 }

@@ -56,5 +56,30 @@ namespace ElbeRix.Flow.Client.Runtime
                     : Actually.No<TValue>();
             }
         }
+
+        /// <summary>
+        /// The value kept for the key, made with create and kept when there is none yet.
+        /// </summary>
+        public TValue Get(TKey key, Func<TKey, TValue> create)
+        {
+            lock (fetches)
+            {
+                if (!fetches.TryGetValue(key, out var task) || !task.IsCompletedSuccessfully)
+                {
+                    task = Task.FromResult(create(key));
+                    fetches[key] = task;
+                }
+
+                return task.Result;
+            }
+        }
+
+        /// <summary>
+        /// Forgets every value kept.
+        /// </summary>
+        public void ForceClear()
+        {
+            lock (fetches) { fetches.Clear(); }
+        }
     }
 }

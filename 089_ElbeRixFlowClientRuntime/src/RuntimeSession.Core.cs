@@ -65,7 +65,7 @@ namespace ElbeRix.Flow.Client.Runtime
 
         public JobStateContainer Jobs { get; private set; }
 
-        internal RuntimeSessionQueue Queue => queue;
+        public RuntimeSessionQueue Queue => queue;
 
         public IEnumerable<Suitcase> Suitcases => suitcases.Suitcases;
 

@@ -66,6 +66,8 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls
     {
         None,
         OptionOne,
-        OptionTwo
+        OptionTwo,
+        One = OptionOne,
+        Two = OptionTwo
     }
 }

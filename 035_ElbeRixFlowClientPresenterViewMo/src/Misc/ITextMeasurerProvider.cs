@@ -20,6 +20,7 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Misc
     public enum TextMeasurerContext
     {
         GridHeader,
-        GridBody
+        GridBody,
+        Minified = GridHeader
     }
 }

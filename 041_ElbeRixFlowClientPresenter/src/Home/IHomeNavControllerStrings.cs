@@ -7,4 +7,5 @@ public interface IHomeNavControllerStrings : IStrings
     string AreYouSure { get; }
     string Yes { get; }
     string No { get; }
+    string LogOutText { get; }
 }

@@ -5,4 +5,7 @@ public interface IHomeViewStrings : IStrings
 {
     string PreferencesUpdated { get; }
     string PreferenceUpdateFailed { get; }
+    string Paused { get; }
+    string SearchHint { get; }
+    string UpdateMenuText { get; }
 }

@@ -8,6 +8,7 @@ namespace ElbeRix.Flow.Client.Presenter.Login
         Regular,
         Azure,
         OpenId,
-        OpenIdLogin = OpenId
+        OpenIdLogin = OpenId,
+        Credentials = Regular
     }
 }

@@ -9,6 +9,9 @@ namespace ElbeRix.Flow.Client.Presenter.Login
         ExecuteOnly,
         Diagnostic = 2,
         Portal = 4,
-        Development = 8
+        Development = 8,
+        ActualRun = Regular,
+        Normal = Regular,
+        Anonymous = ExecuteOnly
     }
 }

@@ -8,6 +8,11 @@ namespace ElbeRix.Flow.Client.Presenter.Login
         Regular,
         Public,
         Portal,
-        On3P
+        On3P,
+        Worker = Regular,
+        PublicUser = Public,
+        Credential = Public,
+        Anonymous = Regular,
+        Guest = Portal
     }
 }

@@ -8,6 +8,7 @@ namespace ElbeRix.Flow.Client.Presenter.Preferences
     {
         None,
         PreSuffix,
-        Enter
+        Enter,
+        Keyboard = PreSuffix
     }
 }

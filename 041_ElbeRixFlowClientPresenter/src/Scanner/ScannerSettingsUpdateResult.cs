@@ -6,6 +6,7 @@ namespace ElbeRix.Flow.Client.Presenter.Scanner
     public enum ScannerSettingsUpdateResult
     {
         Updated,
-        NothingToUpdate
+        NothingToUpdate,
+        UnsupportedPlatform
     }
 }

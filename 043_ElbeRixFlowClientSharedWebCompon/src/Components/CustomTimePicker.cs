@@ -38,7 +38,7 @@ public class CustomTimePicker : MudTimePicker
         Error = false;
         if (string.IsNullOrEmpty(value)) return null;
         //if Converter can parse the text, we will show the corrected version of it
-        if (DateTime.TryParseExact(value, Converter.Format, CultureInfo.CurrentUICulture, DateTimeStyles.None, out var result))
+        if (DateTime.TryParseExact(value, TimeFormat, CultureInfo.CurrentUICulture, DateTimeStyles.None, out var result))
         {
             return result.TimeOfDay;
         }
@@ -63,7 +63,7 @@ public class CustomTimePicker : MudTimePicker
             if (text == value) return null;
             // Writes the padded text back so the user sees the value that was actually parsed.
             Text = text;
-            return DateTime.TryParseExact(text, Converter.Format, CultureInfo.CurrentUICulture, DateTimeStyles.None, out var resultFix) ? resultFix.TimeOfDay : null;
+            return DateTime.TryParseExact(text, TimeFormat, CultureInfo.CurrentUICulture, DateTimeStyles.None, out var resultFix) ? resultFix.TimeOfDay : null;
         }
     }
 }

@@ -29,7 +29,9 @@ using ElbeRix.Flow.Client.Presenter.Values;
 using ElbeRix.Flow.Client.Runtime;
 using ElbeRix.Flow.Client.SharedWebComponents.Misc;
 using ElbeRix.Flow.Client.SharedWebComponents.Services;
+using ElbeRix.Framework;
 using ElbeRix.Framework.Util;
+using ElbeRix.Flow.Client.Presenter.Shared.Bluetooth;
 
 namespace ElbeRix.Flow.Client.SharedWebComponents.Composition
 {
@@ -84,7 +86,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Composition
                 session.GetQueueCopy,
                 () => session.Suitcases.ToList(),
                 CreateExceptionCatcher(),
-                () => session.FlowSession.Translations.LanguageCode,
+                () => _preferences.LanguageCode,
                 session.RemoveQueueItem,
                 session.ResetQueueItem,
                 session.RemoveOldQueueGroups,
@@ -176,7 +178,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Composition
                 CreateErrorFeedbackService(),
                 _triggerContainer,
                 new WebAutoFocusControlHandler(_preferences),
-                _scannerIntention,
+                (ScannerIntention)_scannerIntention,
                 _walkLoggerService);
             var pinned = _pinnedStepMemories.TryGetValue(startInfo.ExecutionId, out var memory)
                 ? memory
@@ -213,7 +215,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Composition
                 ControlMode,
                 _userLoggedInState.UserType,
                 _executeOnlyState.RunMode,
-                GetWedgeScannerListener(),
+                (ScannerIntention)_scannerIntention,
                 new CameraScannerService());
         }
     }

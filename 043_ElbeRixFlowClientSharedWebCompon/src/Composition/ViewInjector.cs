@@ -95,6 +95,8 @@ using MudBlazor;
 using Microsoft.AspNetCore.Components.WebAssembly.Http;
 using ElbeRix.Flow.Client.Presenter.Unconnected;
 using Console = System.Console;
+using DateTimeStrings = ElbeRix.Flow.Client.Presenter.Impl.DateTimeStrings;
+using DatePickerStrings = ElbeRix.Flow.Client.Presenter.Impl.DatePickerStrings;
 
 namespace ElbeRix.Flow.Client.SharedWebComponents.Composition
 {
@@ -610,7 +612,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Composition
             {
                 await StartExecution(webLink.WorkflowId, webLink.Record);
             }
-            else if (GetCurrentRuntimeSession().IsSome)
+            else if (GetCurrentRuntimeSession().IsSome())
             {
                 _webLinkState.Clear();
                 await StartExecution(webLink.WorkflowId, webLink.Record);
@@ -645,9 +647,9 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Composition
         {
             new ApplicationStartPicker(_applicationStateContainer)
                 .Switch(
-                    doOnUnconnected: NavigateToUnconnectedView,
-                    doOnLogIn: NavigateToLoginView,
-                    doOnHome: GoToHomeView);
+                    whenNoServerConnection: NavigateToUnconnectedView,
+                    whenHasServerConnection: NavigateToLoginView,
+                    whenIsLoggedIn: GoToHomeView);
         }
 
         /// <summary>
@@ -698,12 +700,12 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Composition
         /// </summary>
         public async Task<bool> TryConnectToServer(string serverAddress)
         {
-            if (GetCurrentRuntimeSession().IsSome)
+            if (GetCurrentRuntimeSession().IsSome())
             {
                 await new WebLogoutInvoker(_appBridge, _navigationManager).OnLogOut.Run();
             }
 
-            if (_applicationStateContainer.ReadFlowServerContact().IsSome)
+            if (_applicationStateContainer.ReadFlowServerContact().IsSome())
             {
                 await Disconnect();
             }
@@ -966,7 +968,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Composition
                     ? _httpAuthenticationProvider
                     : new NullHttpAuthProvider(),
                 _exceptionCaughtLogger,
-                configureRequest: request =>
+                setRequestOptions: request =>
                 {
                     request.SetBrowserRequestCache(BrowserRequestCache.NoCache);
                 });
@@ -1308,12 +1310,12 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Composition
 
         public bool HasSession()
         {
-            return _applicationStateContainer.ReadRuntimeSession().IsSome;
+            return _applicationStateContainer.ReadRuntimeSession().IsSome();
         }
 
         public bool HasContact()
         {
-            return _applicationStateContainer.ReadFlowServerContact().IsSome;
+            return _applicationStateContainer.ReadFlowServerContact().IsSome();
         }
 
         /// <summary>

@@ -4,4 +4,5 @@ namespace ElbeRix.Flow.Client.Presenter.Home.Inboxes;
 public interface IInboxStrings : IStrings
 {
     string NoLongerExistError { get; }
+    string SearchHint { get; }
 }

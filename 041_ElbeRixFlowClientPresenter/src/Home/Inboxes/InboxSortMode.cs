@@ -9,5 +9,9 @@ public enum InboxSortMode
     DateAscending,
     DateDescending,
     Starred,
-    Important
+    Important,
+    ById = None,
+    ByDueDate = DateAscending,
+    ByCreatedDate = DateDescending,
+    ByTitle
 }

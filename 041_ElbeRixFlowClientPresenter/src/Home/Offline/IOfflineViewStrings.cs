@@ -5,4 +5,8 @@ public interface IOfflineViewStrings : IStrings
 {
     string CouldNotDownload { get; }
     string Downloading { get; }
+    string TryAgain { get; }
+    string Delete { get; }
+    string MyOfflineData { get; }
+    string MyWork { get; }
 }

@@ -18,7 +18,8 @@ public enum SuitcaseStatus
     Downloaded,
     UpToDate,
     OldData,
-    DownloadFailed
+    DownloadFailed,
+    Failed = DownloadFailed
 }
 
 public enum TransactionStatus
@@ -28,5 +29,8 @@ public enum TransactionStatus
     Sending,
     Sent,
     Completed,
-    Error
+    Error,
+    Failed = Error,
+    Processing = Sending,
+    None = Pending
 }

@@ -10,6 +10,10 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.FileProvider
         Medium,
         Large,
         UserDecide,
-        None
+        None,
+        ActualSize = Original,
+        Quarter = Small,
+        Half = Medium,
+        ThreeQuarter = Large
     }
 }

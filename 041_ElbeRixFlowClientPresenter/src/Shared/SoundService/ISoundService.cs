@@ -16,6 +16,7 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.SoundService
     {
         Toast,
         Error,
-        Success
+        Success,
+        ErrorSound = Error
     }
 }

@@ -7,6 +7,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery
     {
         Image,
         Document,
-        Picture = Image
+        Picture = Image,
+        Unknown = Document
     }
 }

@@ -14,6 +14,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid
         MultiSelection,
         Radio = SingleSelection,
         Action = SingleSelection,
-        Selection = MultiSelection
+        Selection = MultiSelection,
+        DefaultStatic = Computed
     }
 }

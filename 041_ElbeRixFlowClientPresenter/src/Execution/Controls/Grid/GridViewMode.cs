@@ -7,6 +7,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid
     {
         Table,
         Records,
-        RecordPerPage = Records
+        RecordPerPage = Records,
+        Full = Table
     }
 }

@@ -8,6 +8,8 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid
         None,
         Indeterminate,
         Checked,
-        NoneSelected = None
+        NoneSelected = None,
+        Selected = Checked,
+        Deselected = None
     }
 }

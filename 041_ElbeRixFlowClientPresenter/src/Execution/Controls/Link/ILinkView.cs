@@ -19,6 +19,9 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Link
         Call = Phone,
         Website = Web,
         Video = 5,
-        Flow = 6
+        Flow = 6,
+        Map = Address,
+        Mail = Email,
+        WebExternal = 7
     }
 }

@@ -4,4 +4,10 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.TimePicker;
 public interface ITimePickerStrings : IStrings
 {
 
+    string Clear { get; }
+
+    string Cancel { get; }
+
+    string OK { get; }
+
 }

@@ -12,5 +12,6 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.File
         Images = 1 << 0,
         Pdfs = 1 << 1,
         Word = 1 << 2,
+        Supported = Images
     }
 }

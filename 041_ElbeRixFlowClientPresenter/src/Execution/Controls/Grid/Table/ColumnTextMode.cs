@@ -10,6 +10,8 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table
         Break,
         Clipped = Clip,
         Growing = Fit,
-        Plain = Break
+        Plain = Break,
+        Rich = Break,
+        MultilineDisplay = Break
     }
 }

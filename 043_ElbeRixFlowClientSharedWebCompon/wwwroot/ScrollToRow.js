@@ -1,0 +1,4 @@
+// Scrolls the element with the id into view.
+export function ScrollToFragment(id) {
+    document.getElementById(id)?.scrollIntoView({ block: 'nearest' });
+}
