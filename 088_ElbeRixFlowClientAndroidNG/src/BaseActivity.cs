@@ -74,7 +74,7 @@ namespace ElbeRix.Flow.Client.Android.NG {
 		protected InitializationMode InitializationMode() =>
 			WasRecreated ? Presenter.InitializationMode.Resumed : Presenter.InitializationMode.Started;
 
-		public TView View<TView>(int id) where TView : global::Android.Views.View => Bag.View<TView>(id);
+		public TView GetView<TView>(int id) where TView : global::Android.Views.View => Bag.GetView<TView>(id);
 
 		protected bool IsBagAvailable() => Bag != null && !Bag.IsDestroyed();
 

@@ -26,6 +26,7 @@ namespace ElbeRix.Flow.Client.Presenter.Scanner
         public abstract void EditSettings(object context);
         public abstract void EnableScanner();
         public abstract void DisableScanner();
+        public virtual void ReloadProfile() { }
         public abstract ScannerSettingsUpdateResult SetSettings(ScannerPreferences preferences);
 
         public void RegisterScannerReceiver(IExternalScannerReceiver receiver)

@@ -22,5 +22,10 @@ namespace ElbeRix.Flow.Client.Presenter.Scanner
         void OnScanned(string value);
         void EnableScanner();
         void DisableScanner();
+
+        /// <summary>
+        /// Reads the scanner's settings profile again; scanners without a profile do nothing.
+        /// </summary>
+        void ReloadProfile() { }
     }
 }

@@ -11,7 +11,7 @@ using Firebase.Messaging;
 using WindowsAzure.Messaging;
 using Xamarin.Essentials;
 using ElbeRix.Droid.CalendarControl;
-using ElbeRix.Flow.Client.Android.NG.Notification;
+using ElbeRix.Flow.Client.Android.NG.Notifications;
 using ElbeRix.Flow.Client.Android.NG.Shared;
 using ElbeRix.Flow.Client.Android.NG.Shared.Graphics;
 using ElbeRix.Flow.Client.Presenter.Notification;

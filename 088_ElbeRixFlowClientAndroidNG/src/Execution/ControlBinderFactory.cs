@@ -73,6 +73,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution
     using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListPresentation.Item;
     using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListPresentation.Prompt;
     using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.Choice;
+    using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.List;
+    using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListPresentation.List;
     using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.Disclosure;
     using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.Inline;
     using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.Prompt;
@@ -359,6 +361,21 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution
         public IControlBinder ColumnChart(IColumnChartPresenter presenter)
         {
             return new ColumnChartViewBinder(presenter);
+        }
+
+        public IControlBinder CombinedUserStepButtons(ICombinedUserStepButtonsPresenter presenter)
+        {
+            return new CombinedUserStepButtonsViewBinder(presenter);
+        }
+
+        public IControlBinder ListSelectionGroupedList(IListSelectionListPresenter presenter)
+        {
+            return new Controls.ListSelection.List.ListSelectionListViewBinder(presenter);
+        }
+
+        public IControlBinder ListPresentationGroupedList(IListPresentationListPresenter presenter)
+        {
+            return new Controls.ListPresentation.List.ListPresentationListViewBinder(presenter);
         }
 
         public IControlBinder GenericNoDataIndicator(IGenericNoDataIndicatorPresenter presenter)

@@ -602,6 +602,7 @@ namespace AndroidX.ViewPager.Widget
     public class ViewPager : ViewGroup
     {
         public ViewPager(Context context) : base(context) { } public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        protected ViewPager(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         private PagerAdapter adapter;
         public PagerAdapter Adapter { get => adapter; set { adapter = value; Populate(); if (adapter != null) adapter.Changed += Populate; } }
         public int CurrentItem { get; set; }
@@ -611,6 +612,8 @@ namespace AndroidX.ViewPager.Widget
         public event EventHandler<PageScrolledEventArgs> PageScrolled;
         public void AddOnPageChangeListener(IOnPageChangeListener l) { }
         public void ClearOnPageChangeListeners() { }
+        public void RemoveOnPageChangeListener(IOnPageChangeListener l) { }
+        public const int ScrollStateIdle = 0, ScrollStateDragging = 1, ScrollStateSettling = 2;
         private void Populate()
         {
             RemoveAllViews();

@@ -31,6 +31,9 @@ namespace Android.Content
         public virtual ContentResolver ContentResolver => new();
         public string GetString(int resId) => Resources.GetString(resId);
         public string GetString(int resId, params Java.Lang.Object[] args) => Resources.GetString(resId, args);
+        public Res.ColorStateList GetColorStateList(int resId) => Resources.GetColorStateList(resId, null);
+        public int GetColor(int resId) => Resources.GetColor(resId);
+        public Graphics.Drawables.Drawable GetDrawable(int resId) => Resources.GetDrawable(resId);
         public Java.Lang.ICharSequence GetText(int resId) => new Java.Lang.String(GetString(resId));
         public virtual object GetSystemService(string name) => Platform.GetSystemService(name);
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
@@ -39,7 +42,8 @@ namespace Android.Content
         public virtual void StartActivity(Intent intent, Bundle options) => StartActivity(intent);
         public virtual ComponentName StartService(Intent intent) => Platform.StartService(intent);
         public virtual bool StopService(Intent intent) => true;
-        public virtual void SendBroadcast(Intent intent) => Platform.SendBroadcast(this, intent);
+        public virtual void SendBroadcast(Intent intent) => Platform.SendBroadcast(this, intent, false);
+        public virtual void SendOrderedBroadcast(Intent intent, string receiverPermission) => Platform.SendBroadcast(this, intent, true);
         public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) { Platform.RegisterReceiver(receiver, filter); return null; }
         public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter, ActivityFlags flags) => RegisterReceiver(receiver, filter);
         public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter, ReceiverFlags flags) => RegisterReceiver(receiver, filter);
@@ -170,6 +174,10 @@ namespace Android.Content
     public abstract class BroadcastReceiver : Java.Lang.Object
     {
         public abstract void OnReceive(Context context, Intent intent);
+        /// <summary>Whether this receiver stopped the ordered broadcast it is handling.</summary>
+        public bool AbortBroadcast { get; set; }
+        public void InvokeAbortBroadcast() => AbortBroadcast = true;
+        public void ClearAbortBroadcast() => AbortBroadcast = false;
         public PendingResult GoAsync() => new();
         public class PendingResult : Java.Lang.Object { public void Finish() { } }
     }

@@ -17,14 +17,15 @@ namespace Android.Graphics
         public byte A => (byte)(argb >> 24); public byte R => (byte)(argb >> 16); public byte G => (byte)(argb >> 8); public byte B => (byte)argb;
         public int ToArgb() => (int)argb;
         public static implicit operator int(Color c) => (int)c.argb;
+        public static explicit operator Color(int argb) => new(argb);
         public static bool operator ==(Color a, Color b) => a.argb == b.argb;
         public static bool operator !=(Color a, Color b) => a.argb != b.argb;
         public override bool Equals(object obj) => obj is Color c && c.argb == argb;
         public override int GetHashCode() => (int)argb;
         public override string ToString() => $"#{argb:X8}";
         public static Color ParseColor(string text) => new(Content.Res.Resources.ParseColor(text));
-        public static int Argb(int a, int r, int g, int b) => new Color(r, g, b, a).ToArgb();
-        public static int Rgb(int r, int g, int b) => new Color(r, g, b).ToArgb();
+        public static Color Argb(int a, int r, int g, int b) => new Color(r, g, b, a);
+        public static Color Rgb(int r, int g, int b) => new Color(r, g, b);
         public static int GetAlphaComponent(int c) => (byte)(c >> 24); public static int GetRedComponent(int c) => (byte)(c >> 16);
         public static int GetGreenComponent(int c) => (byte)(c >> 8); public static int GetBlueComponent(int c) => (byte)c;
         public static void ColorToHSV(Color c, float[] hsv) { }

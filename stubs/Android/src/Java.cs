@@ -30,6 +30,13 @@ namespace Java.Lang
         public static implicit operator Object(string value) => new String(value);
         public static implicit operator Object(int value) => new Integer(value);
         public static implicit operator Object(bool value) => new Boolean(value);
+        public static implicit operator Object(long value) => new Long(value);
+        public static implicit operator Object(double value) => new Double(value);
+        public static explicit operator long(Object o) => ((Long)o).Value;
+        public static explicit operator int(Object o) => ((Integer)o).Value;
+        public static explicit operator bool(Object o) => ((Boolean)o).Value;
+        public static explicit operator double(Object o) => ((Double)o).Value;
+        public static explicit operator string(Object o) => o?.ToString();
     }
     public interface ICharSequence : IEnumerable<char> { int Length(); char CharAt(int index); }
     public sealed class String : Object, ICharSequence
@@ -43,6 +50,8 @@ namespace Java.Lang
         IEnumerator IEnumerable.GetEnumerator() => value.GetEnumerator();
     }
     public sealed class Integer : Object { public Integer(int v) { Value = v; } public int Value { get; } public int IntValue() => Value; public override string ToString() => Value.ToString(); }
+    public sealed class Long : Object { public Long(long v) { Value = v; } public long Value { get; } public long LongValue() => Value; public override string ToString() => Value.ToString(); }
+    public sealed class Double : Object { public Double(double v) { Value = v; } public double Value { get; } public double DoubleValue() => Value; public override string ToString() => Value.ToString(System.Globalization.CultureInfo.InvariantCulture); }
     public sealed class Boolean : Object { public Boolean(bool v) { Value = v; } public bool Value { get; } public bool BooleanValue() => Value; }
     public class Throwable : System.Exception { public Throwable() { } public Throwable(string message) : base(message) { } public static Throwable FromException(System.Exception e) => new Throwable(e.Message); }
     public class Exception : Throwable { public Exception() { } public Exception(string message) : base(message) { } }

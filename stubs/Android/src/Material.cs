@@ -31,11 +31,13 @@ namespace Google.Android.Material.Card
         public ColorStateList StrokeColorStateList { get; set; } public int StrokeColor { get; set; } public int StrokeWidth { get; set; } public bool Checkable { get; set; } public bool Checked { get; set; }
         public ColorStateList RippleColor { get; set; }
         public void SetStrokeColor(ColorStateList c) => StrokeColorStateList = c;
+        public void SetOnCheckedChangeListener(IOnCheckedChangeListener l) { }
+        public interface IOnCheckedChangeListener { void OnCheckedChanged(MaterialCardView card, bool isChecked); }
     }
 }
 namespace Google.Android.Material.Chip
 {
-    public class Chip : CheckBox
+    public class Chip : global::Android.Widget.CheckBox
     {
         public Chip(Context context) : base(context) { } public Chip(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public ColorStateList ChipBackgroundColor { get; set; } public ColorStateList ChipStrokeColor { get; set; } public float ChipStrokeWidth { get; set; } public ColorStateList ChipIconTint { get; set; }
@@ -199,4 +201,12 @@ namespace Google.Android.Material.ProgressIndicator
 namespace Google.Android.Material.Dialog
 {
     public class MaterialAlertDialogBuilder : AndroidX.AppCompat.App.AlertDialog.Builder { public MaterialAlertDialogBuilder(Context c) : base(c) { } public MaterialAlertDialogBuilder(Context c, int theme) : base(c) { } }
+}
+namespace Google.Android.Material.RadioButton
+{
+    public class MaterialRadioButton : global::Android.Widget.RadioButton { public MaterialRadioButton(Context context) : base(context) { } public MaterialRadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { } public bool UseMaterialThemeColors { get; set; } }
+}
+namespace Google.Android.Material.CheckBox
+{
+    public class MaterialCheckBox : global::Android.Widget.CheckBox { public MaterialCheckBox(Context context) : base(context) { } public MaterialCheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { } }
 }

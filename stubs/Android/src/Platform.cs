@@ -143,11 +143,23 @@ namespace Android.App
         internal static void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) { lock (receivers) receivers.Add((receiver, filter)); }
         internal static void UnregisterReceiver(BroadcastReceiver receiver) { lock (receivers) receivers.RemoveAll(r => r.Receiver == receiver); }
 
-        internal static void SendBroadcast(Context from, Intent intent)
+        /// <summary>Delivers the intent to the receivers registered for its action; an ordered broadcast goes to
+        /// the latest registered first and stops at the first receiver that aborts it.</summary>
+        internal static void SendBroadcast(Context from, Intent intent, bool ordered)
         {
             List<BroadcastReceiver> targets;
             lock (receivers) targets = receivers.Where(r => r.Filter.HasAction(intent.Action)).Select(r => r.Receiver).ToList();
-            foreach (var r in targets) Post(() => r.OnReceive(from, intent));
+            if (!ordered) { foreach (var r in targets) Post(() => r.OnReceive(from, intent)); return; }
+            targets.Reverse();
+            Post(() =>
+            {
+                foreach (var r in targets)
+                {
+                    r.ClearAbortBroadcast();
+                    r.OnReceive(from, intent);
+                    if (r.AbortBroadcast) break;
+                }
+            });
         }
 
         internal static bool Granted(string permission) => granted.Contains(permission);

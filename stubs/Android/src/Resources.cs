@@ -21,8 +21,10 @@ namespace Android.Content.Res
         public Resources(Assembly app, string folder)
         {
             this.folder = folder;
-            var resource = app.GetTypes().FirstOrDefault(t => t.Name == "Resource" && !t.IsNested);
-            foreach (var type in resource?.GetNestedTypes() ?? Type.EmptyTypes)
+            // The app's Resource class and those of the libraries it references (each with its own package id).
+            var assemblies = new[] { app }.Concat(app.GetReferencedAssemblies().Select(a => { try { return Assembly.Load(a); } catch { return null; } }).Where(a => a != null));
+            var resources = assemblies.SelectMany(a => a.GetTypes().Where(t => t.Name == "Resource" && !t.IsNested && t.Namespace != "Android"));
+            foreach (var type in resources.SelectMany(r => r.GetNestedTypes()))
             {
                 var kind = type.Name.ToLowerInvariant() switch { "attribute" => "attr", "dimension" => "dimen", "animation" => "anim", var k => k };
                 foreach (var f in type.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(int)))
@@ -133,6 +135,7 @@ namespace Android.Content.Res
         public int DefaultColor { get; }
         public static ColorStateList ValueOf(Color color) => new(new[] { Array.Empty<int>() }, new[] { color.ToArgb() });
         public int GetColorForState(int[] stateSet, int defaultColor) => DefaultColor;
+        public ColorStateList WithAlpha(int alpha) => ValueOf(new Color((DefaultColor & 0x00ffffff) | (alpha << 24)));
     }
     public class TypedArray : Java.Lang.Object
     {

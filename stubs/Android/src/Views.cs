@@ -305,12 +305,17 @@ namespace Android.Views
         public virtual void Invalidate() { }
         public virtual void RequestLayout() { }
         public void ForceLayout() { }
-        public void Measure(int widthMeasureSpec, int heightMeasureSpec) { }
+        public void Measure(int widthMeasureSpec, int heightMeasureSpec) => OnMeasure(widthMeasureSpec, heightMeasureSpec);
+        protected void SetMeasuredDimension(int width, int height) { Width = width; Height = height; }
         public void Layout(int l, int t, int r, int b) { }
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) { }
         protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom) { }
         protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh) { }
         protected virtual void OnDraw(Canvas canvas) { }
+        protected virtual float BottomFadingEdgeStrength => 1f;
+        protected virtual float TopFadingEdgeStrength => 1f;
+        public bool VerticalFadingEdgeEnabled { get; set; }
+        public int FadingEdgeLength { get; set; }
         public virtual void Draw(Canvas canvas) => OnDraw(canvas);
         protected virtual void OnAttachedToWindow() { ViewAttachedToWindow?.Invoke(this, EventArgs.Empty); }
         protected virtual void OnDetachedFromWindow() { ViewDetachedFromWindow?.Invoke(this, EventArgs.Empty); }
@@ -481,6 +486,7 @@ namespace Android.Views
         }
         public override View FindFocus() => IsFocused ? this : children.Select(c => c.FindFocus()).FirstOrDefault(v => v != null);
         public virtual bool OnInterceptTouchEvent(MotionEvent ev) => false;
+        public virtual void RequestChildFocus(View child, View focused) { }
         public void RequestDisallowInterceptTouchEvent(bool disallow) { }
         public class LayoutParams : Java.Lang.Object
         {

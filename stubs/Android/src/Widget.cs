@@ -432,6 +432,10 @@ namespace Android.Widget
         public string QueryHint { get; set; }
         public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
         public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
+        public interface IOnQueryTextListener { bool OnQueryTextChange(string newText); bool OnQueryTextSubmit(string query); }
+        public interface IOnCloseListener { bool OnClose(); }
+        public void SetOnQueryTextListener(IOnQueryTextListener l) { }
+        public void SetOnCloseListener(IOnCloseListener l) { }
         public class QueryTextChangeEventArgs : EventArgs { public QueryTextChangeEventArgs(bool handled, string newText) { Handled = handled; NewText = newText; } public bool Handled { get; set; } public string NewText { get; } }
         public class QueryTextSubmitEventArgs : EventArgs { public QueryTextSubmitEventArgs(bool handled, string query) { Handled = handled; Query = query; } public bool Handled { get; set; } public string Query { get; } }
     }
