@@ -7,14 +7,13 @@ using ElbeRix.Flow.Client.Android.NG.Execution.Controls.Grid.Fullscreen;
 using ElbeRix.Flow.Client.Android.NG.Execution.Controls.Signature.Fullscreen;
 using ElbeRix.Flow.Client.Android.NG.Execution.Controls.ListSelection.Fullscreen;
 using ElbeRix.Flow.Client.Android.NG.Home;
-using ElbeRix.Flow.Client.Android.NG.Home.Errands;
 using ElbeRix.Flow.Client.Android.NG.Login;
 using ElbeRix.Flow.Client.Android.NG.Shared;
 using ElbeRix.Flow.Client.Android.NG.Shared.Dialog;
 using ElbeRix.Flow.Client.Android.NG.Shared.Graphics;
 using ElbeRix.Flow.Client.Android.NG.Shared.Listeners;
 using ElbeRix.Flow.Client.Android.NG.Shared.Util;
-using ScreenConstants = ElbeRix.Flow.Client.Android.NG.Shared.ScreenConstants;
+using ScreenConstants = ElbeRix.Flow.Client.Android.NG.Execution.ScreenConstants;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 using Android.Content;
 using Android.Content.PM;
@@ -34,20 +33,14 @@ using AndroidX.SwipeRefreshLayout.Widget;
 using Google.Android.Material.BottomSheet;
 using Google.Android.Material.Card;
 using Google.Android.Material.Snackbar;
-using ElbeRix.Flow.Client.Android.NG.Execution.BLE.Data.Pairing;
-using ElbeRix.Flow.Client.Android.NG.Execution.BLE.SelectDevice;
-using ElbeRix.Flow.Client.Android.NG.Execution.BLE.Status;
 using ElbeRix.Flow.Client.Android.NG.Execution.Controls.Camera;
 using ElbeRix.Flow.Client.Android.NG.Execution.Controls.FileGallery.File;
-using ElbeRix.Flow.Client.Android.NG.Execution.Scanning;
 using ElbeRix.Flow.Client.Android.NG.Execution.Controls.SubTask.ErrandList;
 using ElbeRix.Flow.Client.Android.NG.Shared.FileProviders;
 using ElbeRix.Flow.Client.Android.NG.Shared.Gps;
-using ElbeRix.Flow.Client.Android.NG.Shared.Preferences;
 using ElbeRix.Flow.Client.Android.NG.Shared.Util.Recycler;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Execution;
-using ElbeRix.Flow.Client.Presenter.Execution.BLE.Services.Data;
 using ElbeRix.Flow.Client.Presenter.Execution.BLE.Status;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Camera;
@@ -58,15 +51,9 @@ using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature;
 using ElbeRix.Flow.Client.Presenter.Execution.Scanning;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Utilities;
-using ElbeRix.Flow.Client.Android.NG.Shared.BLE.Data.Services;
-using ElbeRix.Flow.Client.Android.NG.Shared.Controls.SubTask.ErrandList;
-using ElbeRix.Flow.Client.Presenter.Execution.BLE.Services;
-using ElbeRix.Flow.Client.Presenter.Execution.BLE.Services.Data.States;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.SubTask.ErrandList.Header;
 using ElbeRix.Flow.Client.Presenter.Scanner;
 using ElbeRix.Framework.Util;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.SubTask.ErrandList;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.News;
 
 namespace ElbeRix.Flow.Client.Android.NG.Execution;
 
@@ -135,7 +122,7 @@ public class ExecutionActivity :
     private PinnedStepBarAdapter? _pinnedStepBarAdapter = null;
     private IPinnedStepMemory? _pinnedStepMemory = null;
     private BleStatusBarVirtualView? _bleStatusBarView = null;
-    public ScannerToken? ReceiverToken { get; set; }
+    public ScannerToken ReceiverToken { get; set; }
 
 
     protected override void OnCreate(Bundle? savedInstanceState)
@@ -374,6 +361,51 @@ public class ExecutionActivity :
                 .IfSome(p => p.OnHardwareMoveForwardClick.Start());
 
         return base.OnKeyDown(keyCode, e);
+    }
+
+    public void Initialize(
+        IBleStatusBarPresenter bleStatusBarPresenter,
+        ITransitionPresenter transitionPresenter,
+        IMaybe<Either<IUserStepPresenter, IJoinStepPresenter>> step,
+        List<PinnedStepItem> pinnedSteps,
+        IMaybe<PinnedStepId> activePinnedStep,
+        ColorCode bannerColor,
+        string workflowName,
+        UserType userType,
+        RunMode runMode,
+        bool canPause,
+        bool canGoBack,
+        bool canQuit,
+        bool canReload,
+        bool canScan,
+        IPinnedStepMemory pinnedStepMemory,
+        bool useAnimations,
+        bool isSubWorkflow,
+        bool hasBleIntention)
+    {
+        _useAnimations = useAnimations;
+        _pinnedStepMemory = pinnedStepMemory;
+        _activePinnedStepId = activePinnedStep;
+
+        var toolbar = this.GetView<Toolbar>(Resource.Id.Toolbar);
+        toolbar.Title = workflowName;
+        toolbar.SetBackgroundColor(bannerColor.ToAndroidColor());
+
+        // The progress overlay and the Bluetooth bar follow their presenters for the whole
+        // execution; the step itself is bound the same way a later step is.
+        _transitionUnenroller.Put(transitionPresenter.Enrol(_transitionProgressOverlay));
+        _transitionProgressOverlay.Inject(transitionPresenter);
+        _bleStatusBarUnenroller.Put(SetCurrentBleStatusBar(bleStatusBarPresenter));
+
+        _pinnedStepBarAdapter = new PinnedStepBarAdapter(pinnedSteps, _iconResolver, _colorMixer, activePinnedStep, this);
+        PinnedStepRecycler?.SetAdapter(_pinnedStepBarAdapter);
+
+        UpdateStep(step, canPause, canGoBack, canQuit, canReload, canScan, hasBleIntention, ExecutionMovement.None);
+    }
+
+    public void AddPinnedSteps(IReadOnlyList<PinnedStepItem> pinnedSteps)
+    {
+        _pinnedStepBarAdapter?.AddPinnedItems(pinnedSteps);
     }
 
     public void UpdateStep(

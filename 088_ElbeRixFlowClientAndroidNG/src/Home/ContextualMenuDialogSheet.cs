@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using ElbeRix.Flow.Client.Presenter.Home;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
@@ -81,6 +83,14 @@ namespace ElbeRix.Flow.Client.Android.NG.Home
             }
 
             return sheetDialog;
+        }
+
+        public void Initialize(Workflow workflow, List<ContextualMenuItem> menuItems)
+        {
+            WorkflowTitle.Text = workflow.Title;
+            WorkflowIcon.SetImageDrawable(_iconResolver.Resolve(workflow.Icon).GetIcon());
+            _adapter = new ContextualMenuViewAdapter(menuItems, ItemClicked, Dismiss, _presenter, _progressOverlay);
+            RecyclerView.SetAdapter(_adapter.ToRealAdapter());
         }
 
         private void ItemClicked()

@@ -33,7 +33,6 @@ using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared.Branding;
 using ElbeRix.Flow.Client.Presenter.Utilities;
 using ElbeRix.Flow.Client.Presenter.Values;
-using ElbeRix.Flow.Client.Runtime.Logging;
 using ElbeRix.Flow.Strings.Translations;
 using ElbeRix.Framework.Util;
 using System.IO;

@@ -9,7 +9,6 @@ using ElbeRix.Flow.Client.Android.NG.Shared.Dialog;
 using ElbeRix.Flow.Client.Android.NG.Unconnected;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Notification;
-using ElbeRix.Flow.Client.Presenter.Shared.Dialog;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using Android.OS;
 using Android.Runtime;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ElbeRix.Flow.Client.Android.NG.Execution;
-using ElbeRix.Flow.Client.Android.NG.Execution.Progress;
 using ElbeRix.Flow.Client.Android.NG.Shared;
 using ElbeRix.Flow.Client.Android.NG.Shared.Bluetooth;
 using ElbeRix.Flow.Client.Presenter;

@@ -1,6 +1,5 @@
 using Android.Text;
 using ElbeRix.Flow.Client.Presenter.Shared;
-using ElbeRix.Flow.Client.Presenter.Shared.Services;
 using Java.Lang;
 using System.Collections.Generic;
 

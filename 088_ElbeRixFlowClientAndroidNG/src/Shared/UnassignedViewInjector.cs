@@ -3,7 +3,6 @@ using AndroidX.AppCompat.App;
 using AndroidX.Fragment.App;
 using ElbeRix.Flow.Client.Android.NG.Execution;
 using ElbeRix.Flow.Client.Android.NG.Execution.Controls.Camera;
-using ElbeRix.Flow.Client.Android.NG.Execution.Controls.Global;
 using ElbeRix.Flow.Client.Android.NG.Execution.Controls.Grid.Detail;
 using ElbeRix.Flow.Client.Android.NG.Execution.Controls.Grid.Fullscreen;
 using ElbeRix.Flow.Client.Android.NG.Execution.Controls.ListSelection.Fullscreen;

@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using Android.App;
 using Android.Views;
-using ElbeRix.Flow.Client.Android.NG.Shared.Errors;
 using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Client.Android.NG.Shared

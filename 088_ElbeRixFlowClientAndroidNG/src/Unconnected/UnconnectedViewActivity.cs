@@ -4,6 +4,7 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using Android.Views.InputMethods;
 using Google.Android.Material.Button;
 using Google.Android.Material.TextField;
 using ElbeRix.Framework.Util;

@@ -12,6 +12,7 @@ using Android.OS;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
+using Android.Views.InputMethods;
 
 namespace AndroidX.Activity
 {

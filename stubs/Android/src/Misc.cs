@@ -138,7 +138,8 @@ namespace Android.Views.InputMethods
     }
     [Flags] public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
     [Flags] public enum ShowFlags { Implicit = 1, Forced = 2 }
-    public class EditorInfo : Java.Lang.Object { public Android.Widget.ImeAction ImeOptions { get; set; } public Android.Text.InputTypes InputType { get; set; } }
+    public enum ImeAction { Unspecified = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6, Previous = 7, ImeNull = 0, ImeFlagNoExtractUi = 0x10000000, ImeFlagNoFullscreen = 0x2000000 }
+    public class EditorInfo : Java.Lang.Object { public ImeAction ImeOptions { get; set; } public Android.Text.InputTypes InputType { get; set; } }
     public interface IInputConnection { }
     public class BaseInputConnection : Java.Lang.Object, IInputConnection { public BaseInputConnection(View targetView, bool fullEditor) { } }
 }

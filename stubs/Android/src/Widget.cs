@@ -11,6 +11,7 @@ using Android.Graphics.Drawables;
 using Android.Text;
 using Android.Util;
 using Android.Views;
+using Android.Views.InputMethods;
 
 namespace Android.Widget
 {
@@ -144,7 +145,6 @@ namespace Android.Widget
         public enum BufferType { Normal, Spannable, Editable }
     }
     public enum AutoSizeTextType { None = 0, Uniform = 1 }
-    public enum ImeAction { Unspecified = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6, Previous = 7, ImeNull = 0, ImeFlagNoExtractUi = 0x10000000, ImeFlagNoFullscreen = 0x2000000 }
 
     public class EditText : TextView
     {

@@ -4,7 +4,6 @@ using Android.Util;
 using Android.Widget;
 using ElbeRix.Flow.Client.Android.NG.Shared.Listeners;
 using ElbeRix.Flow.Client.Android.NG.Shared.Util;
-using ElbeRix.Flow.Client.Android.NG.ViewHelpers;
 using ElbeRix.Flow.Client.Presenter.Home.Inboxes;
 using NV = ElbeRix.Flow.Client.Android.NG.Resource;
 

@@ -18,7 +18,6 @@ using Presenter.Home.Inboxes;
 using Presenter.Shared;
 using Presenter.Shared.Network;
 using Presenter.Utilities;
-using Presenter.Utilities.Extensions;
 using Presenter.Values;
 using Shared;
 using Shared.Graphics;

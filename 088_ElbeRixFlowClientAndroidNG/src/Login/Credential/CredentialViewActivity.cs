@@ -8,13 +8,11 @@ using AndroidX.Core.Content;
 using Google.Android.Material.ProgressIndicator;
 using Google.Android.Material.TextField;
 using ElbeRix.Flow.Client.Android.NG.Home;
-using ElbeRix.Flow.Client.Android.NG.Login.Login;
 using ElbeRix.Flow.Client.Android.NG.Shared;
 using ElbeRix.Flow.Client.Android.NG.Shared.Dialog;
 using ElbeRix.Flow.Client.Android.NG.Shared.Util;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Login;
-using ElbeRix.Flow.Client.Presenter.Login.Shared;
 using ElbeRix.Flow.Client.Presenter.Scanner;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Values;
@@ -113,6 +111,20 @@ public class CredentialViewActivity : BaseActivity, ICredentialsView, IPasswordC
         _presenterUnenroller.Put(presenter.Enrol(this));
         _presenter = presenter;
         _presenter.OnInitialize.Start();
+    }
+
+    public void Initialize(IReadOnlyList<CredentialEntry> credentialEntries, bool canLogin, IExternalScanner externalScanner)
+    {
+        var container = this.LinearLayout(Resource.Id.passwordcredentials_container);
+        container.RemoveAllViews();
+        new CredentialsAdapter(credentialEntries, this, LayoutInflater).Insert(container);
+
+        SignInButton.SetOnClickListener(new ActionClickListener(SignInButtonClicked));
+        CancelButton.SetOnClickListener(new ActionClickListener(Eject));
+        UpdateCanLogin(canLogin);
+
+        _externalScanner = externalScanner;
+        _externalScanner.RegisterScannerReceiver(this);
     }
 
     private Button SignInButton => this.Button(Resource.Id.signinButton);

@@ -7,7 +7,7 @@ using Android.Graphics;
 using Android.Views;
 using ElbeRix.Framework.Util;
 using ElbeRix.Flow.Client.Presenter.Shared.FileProvider;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.Strings;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Camera;
 using ElbeRix.Flow.Client.Android.NG.Shared.Listeners;
 using ElbeRix.Flow.Client.Android.NG.Shared.Util;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;

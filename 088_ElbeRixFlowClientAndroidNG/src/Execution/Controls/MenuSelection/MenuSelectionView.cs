@@ -5,7 +5,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using ElbeRix.Flow.Client.Android.NG.Shared.Listeners;
-using ElbeRix.Flow.Client.Presenter.Common;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.MenuSelection;
 

@@ -3,6 +3,7 @@ using Android.Text;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
+using Android.Views.InputMethods;
 using Google.Android.Material.Button;
 using Google.Android.Material.TextField;
 using ElbeRix.Flow.Client.Android.NG.Shared.Listeners;

@@ -4,7 +4,6 @@ using Android.Views;
 using Android.Widget;
 using ElbeRix.Flow.Client.Android.NG.Shared;
 using ElbeRix.Flow.Client.Android.NG.Shared.Util;
-using ElbeRix.Flow.Client.Android.NG.ViewHelpers;
 using ElbeRix.Flow.Client.Presenter.Values;
 using ElbeRix.Framework.Util;
 

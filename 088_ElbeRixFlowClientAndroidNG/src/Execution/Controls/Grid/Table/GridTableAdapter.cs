@@ -4,7 +4,6 @@ using AndroidX.RecyclerView.Widget;
 using ElbeRix.Flow.Client.Android.NG.Shared;
 using ElbeRix.Flow.Client.Android.NG.Shared.Listeners;
 using ElbeRix.Flow.Client.Android.NG.Shared.Util.Recycler;
-using ElbeRix.Flow.Client.Android.NG.ViewHelpers;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
 using ElbeRix.Framework.Util;

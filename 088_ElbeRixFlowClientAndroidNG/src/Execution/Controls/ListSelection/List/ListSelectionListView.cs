@@ -6,7 +6,7 @@ using Android.Views;
 using Android.Widget;
 using ElbeRix.Framework.Util;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.Strings;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection;
 using ElbeRix.Flow.Client.Android.NG.Shared.Listeners;
 using ElbeRix.Flow.Client.Android.NG.Shared.Util;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;

@@ -25,4 +25,9 @@ public class SubTaskInlineErrandView : ControlBase, ISubTaskInlineErrandView
         _presenter = presenter;
         _presenter.OnInitialize.Start();
     }
+
+    public void Initialize(Errand errand)
+    {
+        ErrandList.ErrandBinder.Bind(errand, this, () => _presenter.OnOpen.Start(), () => _presenter.OnRemove.Start());
+    }
 }

@@ -10,7 +10,7 @@ using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.SubTask.InlineHeader;
 using ElbeRix.Flow.Client.Presenter.Utilities;
 using ElbeRix.Flow.Client.Presenter.Values;
-using static ElbeRix.Flow.Client.Android.NG.Shared.ColorCodeExtensions;
+using static ElbeRix.Flow.Client.Android.NG.ColorCodeExtensions;
 using static ElbeRix.Flow.Client.Android.NG.Shared.Util.ViewFinderExtensions;
 
 namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.SubTask.InlineHeader
