@@ -56,5 +56,38 @@ namespace ElbeRix.Flow.Client.Runtime
                     : Actually.No<TValue>();
             }
         }
+
+        /// <summary>
+        /// The value kept for the key, made by the factory on the first request.
+        /// </summary>
+        public TValue Get(TKey key, Func<TKey, TValue> create)
+        {
+            lock (fetches)
+            {
+                if (!fetches.TryGetValue(key, out var task) || !task.IsCompletedSuccessfully)
+                {
+                    task = Task.FromResult(create(key));
+                    fetches[key] = task;
+                }
+
+                return task.Result;
+            }
+        }
+
+        /// <summary>
+        /// Forgets the value kept for the key.
+        /// </summary>
+        public void Clear(TKey key)
+        {
+            lock (fetches) { fetches.Remove(key); }
+        }
+
+        /// <summary>
+        /// Forgets every value kept.
+        /// </summary>
+        public void ForceClear()
+        {
+            lock (fetches) { fetches.Clear(); }
+        }
     }
 }

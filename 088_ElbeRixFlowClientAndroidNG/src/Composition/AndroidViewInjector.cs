@@ -80,6 +80,7 @@ using ElbeRix.Flow.Client.Presenter.Impl.Login;
 using ElbeRix.Flow.Client.Presenter.Impl.Login.Oidc;
 using ElbeRix.Flow.Client.Presenter.Impl.Network;
 using ElbeRix.Flow.Client.Presenter.Impl.Preferences;
+using ElbeRix.Flow.Client.Presenter.Impl.Preferences.DefaultsProvider;
 using ElbeRix.Flow.Client.Presenter.Impl.Unconnected;
 using ElbeRix.Flow.Client.Presenter.Login;
 using ElbeRix.Flow.Client.Presenter.Login.Oidc;
@@ -209,7 +210,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 		private readonly ReuseProxy<string, LoginViewBridge> _currentLoginViewBridge;
 		private readonly ReuseProxy<Guid, HomeViewBridge> _currentHomeViewBridge;
 		private readonly ReuseProxy<Guid, HomeNavControllerBridge> _currentHomeNavControllerBridge;
-		private readonly ReuseProxyAsync<ExecutionStartInfo, IExecutionViewPresenter> _executionViewPresenter;
+		private readonly ReuseProxy<ExecutionStartInfo, IExecutionViewPresenter> _executionViewPresenter;
 		private readonly ReuseProxy<Guid, IHomeNavControllerPresenter> _homeNavViewPresenter;
 		private readonly ReuseProxy<Guid, IHomeViewPresenter> _homeViewPresenter;
 		private readonly ReuseProxy<Guid, IEnvironmentInfoPresenter<Bitmap>> _envViewPresenter;

@@ -1,3 +1,5 @@
+using ElbeRix.Flow.Client.Presenter.Login;
+using ElbeRix.Flow.Client.Presenter.Values;
 using System;
 using System.Collections.Generic;
 using AndroidX.AppCompat.Widget;

@@ -314,7 +314,7 @@ public class ZebraScannerFragment : DialogFragment, IViewFinder
         }
     }
 
-    TView? IViewFinder.GetView<TView>(int id)
+    TView IViewFinder.GetView<TView>(int id)
     {
         return _bag.GetView<TView>(id);
     }

@@ -33,7 +33,7 @@ using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared.Branding;
 using ElbeRix.Flow.Client.Presenter.Utilities;
 using ElbeRix.Flow.Client.Presenter.Values;
-using ElbeRix.Flow.Strings.Translations;
+using ElbeRix.Flow.Strings;
 using ElbeRix.Framework.Util;
 using System.IO;
 using System.IO.Compression;

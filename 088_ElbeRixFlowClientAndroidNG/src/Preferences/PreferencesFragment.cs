@@ -11,7 +11,6 @@ using ElbeRix.Flow.Client.Presenter.Shared.Bluetooth;
 using ElbeRix.Flow.Strings;
 using AndroidX.Preference;
 using Android.OS;
-using Micro.DataCollection.Bluetooth;
 using ElbeRix.Framework.Extensions;
 using ElbeRix.Framework.Util;
 

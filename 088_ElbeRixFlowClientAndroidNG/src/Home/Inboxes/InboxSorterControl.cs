@@ -1,3 +1,4 @@
+using ElbeRix.Flow.Client.Android.NG.ViewHelpers;
 using Android.Content;
 using Android.Runtime;
 using Android.Util;

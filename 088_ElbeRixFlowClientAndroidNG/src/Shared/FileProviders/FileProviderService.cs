@@ -142,18 +142,18 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared.FileProviders
             }
         }
 
-        public IMaybe<Stream> GetFileStream(string path)
+        public IMaybe<Task<Stream>> GetFileStream(string path)
         {
             try
             {
                 var uri = global::Android.Net.Uri.Parse(path);
                 // The caller owns the returned stream and must dispose it.
-                return Actually.Yes(global::Android.App.Application.Context.ContentResolver.OpenInputStream(uri));
+                return Actually.Yes(Task.FromResult(global::Android.App.Application.Context.ContentResolver.OpenInputStream(uri)));
             }
             catch (Exception e)
             {
                 _exceptionCaughtLogger.Caught(e);
-                return Actually.No<Stream>();
+                return Actually.No<Task<Stream>>();
             }
         }
 

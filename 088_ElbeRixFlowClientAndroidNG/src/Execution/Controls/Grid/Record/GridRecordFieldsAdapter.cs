@@ -1,3 +1,4 @@
+using ElbeRix.Flow.Client.Android.NG.ViewHelpers;
 using System.Collections.Generic;
 using Android.Content.Res;
 using Android.Views;

@@ -28,7 +28,7 @@ internal class GridRecordView : ControlBase, IGridRecordView
 
 	public void Initialize(
 		IMaybe<ColorCode> rowColor,
-		IReadOnlyList<(string FieldName, string Value, IMaybe<ColorCode> Color)> fields, bool isSelectable, bool isSelected, bool isEditable)
+		IReadOnlyList<(string text, string foregroundColorLabel, IMaybe<ColorCode> backgroundColor)> fields, bool isSelectable, bool isSelected, bool isEditable)
 	{
 		var cardView = this.MaterialCardView(Resource.Id.grid_record_card);
 

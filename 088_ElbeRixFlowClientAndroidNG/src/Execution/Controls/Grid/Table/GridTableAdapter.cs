@@ -1,3 +1,4 @@
+using ElbeRix.Flow.Client.Android.NG.ViewHelpers;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;

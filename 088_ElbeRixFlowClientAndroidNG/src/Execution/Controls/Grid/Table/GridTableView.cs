@@ -95,6 +95,33 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.Grid.Table
             _presenter.OnInitialize.Start();
         }
 
+        public async void Initialize(IReadOnlyList<GridTableColumn> columns, IReadOnlyList<GridTableRow> rows, IMaybe<GridSorting> sorting,
+            IGridLayoutFactory layoutFactory, GridSelectionMode gridSelectionMode, bool isReadOnly, bool allowAdd, bool allowDelete,
+            string addText, string deleteText, string searchText, string rowsPerPageText, bool showMore, string showMoreText, string title,
+            string searchFilter, bool isBusy, bool deleteEnabled, SelectednessStatus selectedStatus, GridInstanceId gridInstanceId,
+            GridRowHeight rowHeight, bool supportsCameraScanning, Guid controlId)
+        {
+            _layoutFactory = layoutFactory;
+            _currentSorting = sorting;
+            _rows = rows;
+            _loadMask = this.ViewGroup(Resource.Id.grid_table_load_mask);
+
+            AddButton.Text = addText;
+            AddButton.Visibility = allowAdd && !isReadOnly ? ViewStates.Visible : ViewStates.Gone;
+            AddButton.SetOnClickListener(new ThrottleActionClickListener(UploadButtonClicked, _throttleState));
+            DeleteButton.Text = deleteText;
+            DeleteButton.Visibility = allowDelete && !isReadOnly ? ViewStates.Visible : ViewStates.Gone;
+            DeleteButton.SetOnClickListener(new ThrottleActionClickListener(RemoveSelectedButtonClicked, _throttleState));
+            UpdateDeleteEnabledness(deleteEnabled);
+            SetShowMoreButton(showMore, showMoreText);
+            UpdateBusyness(isBusy);
+
+            TableRecyclerView.SetLayoutManager(CreateLayoutManager());
+            _adapter = await CreateAdapter(columns, rows.Take(15).ToList(), gridSelectionMode, id => _presenter.OnOpenRow.Run(id),
+                TableRecyclerView.Width, isReadOnly, selectedStatus, rowHeight);
+            TableRecyclerView.SetAdapter(_adapter);
+        }
+
         private async ValueTask<GridTableAdapter> CreateAdapter
         (
           IReadOnlyList<GridTableColumn> columns, IReadOnlyList<GridTableRow> rows, GridSelectionMode selectionMode,

@@ -1,6 +1,7 @@
 using Android.Content;
 using Android.Util;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.SubTask.ErrandList;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.SubTask.InlineErrand;
 
 namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.SubTask.InlineErrand;

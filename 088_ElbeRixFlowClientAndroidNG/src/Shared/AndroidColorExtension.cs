@@ -1,6 +1,6 @@
 using Android.Graphics;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Shared;
+namespace ElbeRix.Flow.Client.Android.NG.Shared;
 
 public static class AndroidColorExtension
 {

@@ -2,7 +2,7 @@ using Android.OS;
 using ElbeRix.Framework.Util;
 using System;
 
-namespace ElbeRix.Flow.Client.Android.MVP {
+namespace ElbeRix.Flow.Client.Android.NG {
 	public static class BundleExtensions {
 		public static void PutGuid(this Bundle bundle, string key, Guid value) =>
 			bundle.PutString(key, value.ToString());

@@ -3,9 +3,9 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using AndroidX.Core.Content;
 using ElbeRix.Framework.Util;
-using ElbeRix.Flow.Client.Android.MVP.Shared.Util;
+using ElbeRix.Flow.Client.Android.NG.Shared.Util;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Shared
+namespace ElbeRix.Flow.Client.Android.NG.Shared
 {
 	public static class DrawableExtensions
 	{

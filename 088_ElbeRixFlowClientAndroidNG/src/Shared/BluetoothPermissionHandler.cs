@@ -3,7 +3,7 @@ using ElbeRix.Flow.Client.Presenter.Shared.Bluetooth;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Shared
+namespace ElbeRix.Flow.Client.Android.NG.Shared
 {
     public class BluetoothPermissionHandler : IBluetoothPermissionHandler
     {

@@ -1,6 +1,6 @@
 using Android.Content;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Shared;
+namespace ElbeRix.Flow.Client.Android.NG.Shared;
 
 public static class ContextExtensions
 {
