@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
+using ElbeRix.Framework.DotNet.Storage;
 using Android.App;
 using Android.Content;
 using Android.Graphics;
@@ -46,6 +48,27 @@ using ElbeRix.Flow.Engine.Runtime.State;
 using ElbeRix.Flow.Strings;
 using ElbeRix.Framework.Json;
 using ElbeRix.Framework.Util;
+using ElbeRix.Flow.Client.Android.NG.Preferences;
+using ElbeRix.Flow.Client.Presenter.EnvironmentInfo;
+using ElbeRix.Flow.Client.Presenter.Execution.BLE.Picker;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.List;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature.Fullscreen;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.SubTask.ErrandList;
+using ElbeRix.Flow.Client.Presenter.Home;
+using ElbeRix.Flow.Client.Presenter.Home.Inboxes;
+using ElbeRix.Flow.Client.Presenter.Impl.Authentication;
+using ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Strings;
+using ElbeRix.Flow.Client.Presenter.Impl.Home;
+using ElbeRix.Flow.Client.Presenter.Impl.HomeNav;
+using ElbeRix.Flow.Client.Presenter.Notification;
+using ElbeRix.Flow.Client.Presenter.Services;
+using ElbeRix.Flow.Client.Presenter.Shared.Bluetooth;
+using ElbeRix.Flow.Client.Presenter.Unconnected;
+using ElbeRix.Flow.Client.Presenter.Impl.Execution;
 using FFImageLoading;
 using IdentityModel.OidcClient;
 
@@ -60,7 +83,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 		/// <summary>The address the identity provider returns to after a browser sign-in or sign-out.</summary>
 		public const string OidcCallbackUrl = "se.elberix.flow.ng://oidc-callback";
 
-		public AndroidViewInjector(Application application)
+		public AndroidViewInjector(global::Android.App.Application application)
 		{
 			Context context = application;
 			TopActivityContainer = new TopActivityContainer();
@@ -117,9 +140,10 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 				session => state.PutSession(session), _oidcLoginHandler, _loginConfigHandler,
 				new OidcClientFactory(options => new OidcClient(options), OidcCallbackUrl, _browserCallbackHandler, _loggingOutState),
 				new OidcReAuthenticator(_oidcLoginHandler));
+			var rootStorage = new PersistentStorage(new FileStore(context.FilesDir.Path));
 			var clientContext = GetClientContextFactory(_preferences, _preferencesStore, context, _onlinenessProvider).CreateContext();
 			// The stored state is read away from the main thread, which is busy starting the app.
-			state = Task.Run(() => ApplicationStateContainer.Create(clientContext, clientContext.RootStorage, new SecureStorage(), _exceptionCaughtLogger))
+			state = Task.Run(() => ApplicationStateContainer.Create(clientContext, rootStorage, new SecureStorage(), _exceptionCaughtLogger))
 				.GetAwaiter().GetResult();
 			_applicationStateContainer = state;
 
@@ -146,7 +170,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			_gpsService = GpsServiceFactory.GetGpsService(context, _permissionHandler, new GpsStrings(GetCurrentTranslations));
 			_cameraService = new CameraService(TopActivityContainer, _exceptionCaughtLogger, _permissionHandler, _fileProviderService, _gpsService, _preferences);
 			_cameraScannerService = new CameraScannerService(_exceptionCaughtLogger, application, new CameraScannerServiceStrings(GetCurrentTranslations), _permissionHandler);
-			_externalScanner = new ExternalScannerFactory(new MainLooperRunner(), context.PackageManager, application, clientContext.RootStorage,
+			_externalScanner = new ExternalScannerFactory(new MainLooperRunner(), context.PackageManager, application, rootStorage,
 				_serializer, _exceptionCaughtLogger, new BluetoothDcsZebraScanner(new MainLooperRunner(), application)).GetExternalScanner();
 			_linkService = new LinkHandlingService(context);
 			_externalStateSaver = new ExternalStateService(_preferencesStore);
@@ -164,7 +188,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 
 			_suitcaseStatusManager = new SuitcaseStatusManager(new MainLooperRunner());
 			_queuedTransactionSender = new QueuedTransactionSender(
-				new QueueWorkerBridge(() => state.ReadRuntimeSession().Select(s => s.Queue.Buckets).Otherwise(new List<Runtime.Queue.QueueBucket>())),
+				new QueueWorkerBridge(() => state.ReadRuntimeSession().Select(s => (IReadOnlyCollection<Runtime.Queue.QueueBucket>)s.GetQueueCopy().Groups
+					.Select(g => s.GetQueueBucket(g.Id).Otherwise(() => null)).ToList()).Otherwise(new List<Runtime.Queue.QueueBucket>())),
 				_onlinenessProvider);
 			_offlineQueueTimer = new System.Timers.Timer(TimeSpan.FromSeconds(30).TotalMilliseconds);
 			_gridViewModeProvider = new GridViewModeProvider();

@@ -292,22 +292,22 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			var deviceId = "NG" + Settings.Secure.GetString(applicationContext.ContentResolver, Settings.Secure.AndroidId);
 			var deviceIdentification = Build.Model;
 			var debugMode = false;
-			const DeviceKind deviceKind = DeviceKind.Smartphone;
+			const DeviceKind deviceKind = DeviceKind.Android;
 
 			// Local data is created with encryption enabled; every HTTP channel carries the
 			// current login as a user id header and uses the OIDC refresh handler and the shared
 			// authentication container.
 			return new FlowClientContextFactory(filesRootPath, languageCode, deviceId, deviceIdentification, deviceKind, debugMode,
-				new RemoteChannelProvider(new HttpExceptionHandler().HandleException,
+				new RemoteChannelProvider(onlinenessStatusProvider, new HttpExceptionHandler().HandleException,
 					new DefaultHttpClientResolver(new AndroidClientHandler()),
 					new UserIdHeaderProvider(GetCurrentUserId),
 					_oidcRefreshHandler,
 					preferences,
 					new HttpAuthenticationProvider(_authenticationContainer, _authenticationContainer)),
 				onlinenessStatusProvider, preferences, store,
-				IOFilePersistentStorage.Create,
+				path => new ElbeRix.Framework.DotNet.Storage.PersistentStorage(new ElbeRix.Framework.DotNet.Storage.FileStore(path)),
 				new AndroidMonoSQLitePlatform(),
-				DataEncryptionStrategy.Encrypt);
+				EncryptExternalCredential.Enforce);
 		}
 
 		public void Inject(UnconnectedViewActivity unconnectedView)

@@ -2,7 +2,7 @@ using Android.Content;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Framework.Util;
 
-namespace ElbeRix.Flow.Client.Android.MVP.Shared;
+namespace ElbeRix.Flow.Client.Android.NG.Shared;
 /// <summary>
 /// Reads values pushed by device management as application restrictions; the keys are supplied by
 /// the caller.
