@@ -59,6 +59,7 @@ namespace ElbeRix.Flow.Client.Runtime
 
         /// <summary>
         /// The value kept for the key, made with create and kept when there is none yet.
+        /// The value kept for the key, made by the factory on the first request.
         /// </summary>
         public TValue Get(TKey key, Func<TKey, TValue> create)
         {
@@ -72,6 +73,14 @@ namespace ElbeRix.Flow.Client.Runtime
 
                 return task.Result;
             }
+        }
+
+        /// <summary>
+        /// Forgets the value kept for the key.
+        /// </summary>
+        public void Clear(TKey key)
+        {
+            lock (fetches) { fetches.Remove(key); }
         }
 
         /// <summary>

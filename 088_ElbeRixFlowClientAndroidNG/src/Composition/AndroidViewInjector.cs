@@ -27,7 +27,7 @@ using ElbeRix.Flow.Client.Android.NG.Home.Inboxes;
 using ElbeRix.Flow.Client.Android.NG.Home.Offline;
 using ElbeRix.Flow.Client.Android.NG.Login;
 using ElbeRix.Flow.Client.Android.NG.Login.Credential;
-using ElbeRix.Flow.Client.Android.NG.Notification;
+using ElbeRix.Flow.Client.Android.NG.Notifications;
 using ElbeRix.Flow.Client.Android.NG.Preferences;
 using ElbeRix.Flow.Client.Android.NG.Shared;
 using ElbeRix.Flow.Client.Android.NG.Shared.CameraServices;
@@ -37,14 +37,10 @@ using ElbeRix.Flow.Client.Android.NG.Shared.FileProviders;
 using ElbeRix.Flow.Client.Android.NG.Shared.Gps;
 using ElbeRix.Flow.Client.Android.NG.Shared.Graphics;
 using ElbeRix.Flow.Client.Android.NG.Shared.Network;
-using ElbeRix.Flow.Client.Android.NG.Shared.Scanner;
+using ElbeRix.Flow.Client.Android.NG.Scanner;
 using ElbeRix.Flow.Client.Android.NG.Shared.Thief;
-using ElbeRix.Flow.Client.Android.NG.Shared.Threading;
 using ElbeRix.Flow.Client.Android.NG.Unconnected;
-using ElbeRix.Flow.Client.DataContract;
 using ElbeRix.Flow.Client.Presenter;
-using ElbeRix.Flow.Client.Presenter.Bluetooth;
-using ElbeRix.Flow.Client.Presenter.Bluetooth.Descriptor;
 using ElbeRix.Flow.Client.Presenter.Cloud;
 using ElbeRix.Flow.Client.Presenter.DeepLink;
 using ElbeRix.Flow.Client.Presenter.EnvironmentInfo;
@@ -80,12 +76,11 @@ using ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Strings;
 using ElbeRix.Flow.Client.Presenter.Impl.Home;
 using ElbeRix.Flow.Client.Presenter.Impl.Home.Offline;
 using ElbeRix.Flow.Client.Presenter.Impl.HomeNav;
-using ElbeRix.Flow.Client.Presenter.Impl.Location;
 using ElbeRix.Flow.Client.Presenter.Impl.Login;
 using ElbeRix.Flow.Client.Presenter.Impl.Login.Oidc;
 using ElbeRix.Flow.Client.Presenter.Impl.Network;
-using ElbeRix.Flow.Client.Presenter.Impl.Persistence;
 using ElbeRix.Flow.Client.Presenter.Impl.Preferences;
+using ElbeRix.Flow.Client.Presenter.Impl.Preferences.DefaultsProvider;
 using ElbeRix.Flow.Client.Presenter.Impl.Unconnected;
 using ElbeRix.Flow.Client.Presenter.Login;
 using ElbeRix.Flow.Client.Presenter.Login.Oidc;
@@ -94,43 +89,29 @@ using ElbeRix.Flow.Client.Presenter.Preferences;
 using ElbeRix.Flow.Client.Presenter.Scanner;
 using ElbeRix.Flow.Client.Presenter.Services;
 using ElbeRix.Flow.Client.Presenter.Shared;
-using ElbeRix.Flow.Client.Presenter.Shared.ApplicationStateResolution;
 using ElbeRix.Flow.Client.Presenter.Shared.Authentication;
 using ElbeRix.Flow.Client.Presenter.Shared.Bluetooth;
 using ElbeRix.Flow.Client.Presenter.Shared.Branding;
 using ElbeRix.Flow.Client.Presenter.Shared.Camera;
 using ElbeRix.Flow.Client.Presenter.Shared.CameraScanner;
 using ElbeRix.Flow.Client.Presenter.Shared.ErrorHandling;
-using ElbeRix.Flow.Client.Presenter.Shared.ExecutionState;
 using ElbeRix.Flow.Client.Presenter.Shared.Feedback;
 using ElbeRix.Flow.Client.Presenter.Shared.FileProvider;
 using ElbeRix.Flow.Client.Presenter.Shared.Gps;
 using ElbeRix.Flow.Client.Presenter.Shared.Network;
-using ElbeRix.Flow.Client.Presenter.Shared.Scanner;
 using ElbeRix.Flow.Client.Presenter.Shared.SessionService;
 using ElbeRix.Flow.Client.Presenter.Shared.SoundService;
-using ElbeRix.Flow.Client.Presenter.Shared.Status;
-using ElbeRix.Flow.Client.Presenter.Shared.Thief;
 using ElbeRix.Flow.Client.Presenter.Sync;
 using ElbeRix.Flow.Client.Presenter.Unconnected;
 using ElbeRix.Flow.Client.Presenter.Utilities;
-using ElbeRix.Flow.Client.Presenter.Utilities.Http;
 using ElbeRix.Flow.Client.Presenter.Values;
 using ElbeRix.Flow.Client.Remote;
-using ElbeRix.Flow.Client.Remote.Impl;
-using ElbeRix.Flow.Client.Remote.Impl.Json;
-using ElbeRix.Flow.Client.Remote.Impl.ObjectConversion;
 using ElbeRix.Flow.Client.Runtime;
-using ElbeRix.Flow.Client.Runtime.Activation;
 using ElbeRix.Flow.Client.Runtime.Persistence;
 using ElbeRix.Flow.Client.Runtime.Queue;
 using ElbeRix.Flow.Client.Runtime.Queue2;
 using ElbeRix.Flow.Client.Runtime.Suitcases;
-using ElbeRix.Flow.Client.Runtime.Work;
 using ElbeRix.Flow.Communication.DC.Authentication;
-using ElbeRix.Flow.Communication.DC.ExecutionState;
-using ElbeRix.Flow.DataContract;
-using ElbeRix.Flow.DataContract.Execution;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Engine.Runtime.Data.SQLite.Platform;
 using ElbeRix.Flow.Strings;
@@ -138,13 +119,11 @@ using ElbeRix.Framework;
 using ElbeRix.Framework.Json;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Storage;
-using ElbeRix.Framework.Threading;
 using ElbeRix.Framework.Util;
 using Plugin.SecureStorage;
 using Xamarin.Android.Net;
 using ZXing.Common;
 using EnvironmentInfoBridge = ElbeRix.Flow.Client.Presenter.Impl.EnvironmentInfo.EnvironmentInfoBridge;
-using IScannerService = ElbeRix.Flow.Client.Presenter.Shared.Scanner.IScannerService;
 using AButton = Android.Widget.Button;
 using CalendarStrings = ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Strings.CalendarStrings;
 using CameraStrings = ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Strings.CameraStrings;
@@ -155,9 +134,6 @@ using GridStrings = ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.String
 using InboxStrings = ElbeRix.Flow.Client.Presenter.Impl.Home.InboxStrings;
 using SignatureStrings = ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Strings.SignatureStrings;
 using TimePickerStrings = ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Strings.TimePickerStrings;
-using ElbeRix.Flow.Client.Presenter.Impl.Home.Queues;
-using ElbeRix.Flow.Client.Presenter.RuntimeStateContainer;
-using ElbeRix.Flow.Engine.Runtime.Data.Entities.Types;
 using ElbeRix.Flow.Engine.Runtime.State;
 
 namespace ElbeRix.Flow.Client.Android.NG.Composition
@@ -234,7 +210,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 		private readonly ReuseProxy<string, LoginViewBridge> _currentLoginViewBridge;
 		private readonly ReuseProxy<Guid, HomeViewBridge> _currentHomeViewBridge;
 		private readonly ReuseProxy<Guid, HomeNavControllerBridge> _currentHomeNavControllerBridge;
-		private readonly ReuseProxyAsync<ExecutionStartInfo, IExecutionViewPresenter> _executionViewPresenter;
+		private readonly ReuseProxy<ExecutionStartInfo, IExecutionViewPresenter> _executionViewPresenter;
 		private readonly ReuseProxy<Guid, IHomeNavControllerPresenter> _homeNavViewPresenter;
 		private readonly ReuseProxy<Guid, IHomeViewPresenter> _homeViewPresenter;
 		private readonly ReuseProxy<Guid, IEnvironmentInfoPresenter<Bitmap>> _envViewPresenter;
@@ -316,22 +292,22 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			var deviceId = "NG" + Settings.Secure.GetString(applicationContext.ContentResolver, Settings.Secure.AndroidId);
 			var deviceIdentification = Build.Model;
 			var debugMode = false;
-			const DeviceKind deviceKind = DeviceKind.Smartphone;
+			const DeviceKind deviceKind = DeviceKind.Android;
 
 			// Local data is created with encryption enabled; every HTTP channel carries the
 			// current login as a user id header and uses the OIDC refresh handler and the shared
 			// authentication container.
 			return new FlowClientContextFactory(filesRootPath, languageCode, deviceId, deviceIdentification, deviceKind, debugMode,
-				new RemoteChannelProvider(new HttpExceptionHandler().HandleException,
+				new RemoteChannelProvider(onlinenessStatusProvider, new HttpExceptionHandler().HandleException,
 					new DefaultHttpClientResolver(new AndroidClientHandler()),
 					new UserIdHeaderProvider(GetCurrentUserId),
 					_oidcRefreshHandler,
 					preferences,
 					new HttpAuthenticationProvider(_authenticationContainer, _authenticationContainer)),
 				onlinenessStatusProvider, preferences, store,
-				IOFilePersistentStorage.Create,
+				path => new ElbeRix.Framework.DotNet.Storage.PersistentStorage(new ElbeRix.Framework.DotNet.Storage.FileStore(path)),
 				new AndroidMonoSQLitePlatform(),
-				DataEncryptionStrategy.Encrypt);
+				EncryptExternalCredential.Enforce);
 		}
 
 		public void Inject(UnconnectedViewActivity unconnectedView)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ElbeRix.Flow.Client.Android.NG.Execution;
-using ElbeRix.Flow.Client.Android.NG.Execution.Progress;
 using ElbeRix.Flow.Client.Android.NG.Shared;
 using ElbeRix.Flow.Client.Android.NG.Shared.Bluetooth;
 using ElbeRix.Flow.Client.Presenter;
@@ -12,7 +11,6 @@ using ElbeRix.Flow.Client.Presenter.Shared.Bluetooth;
 using ElbeRix.Flow.Strings;
 using AndroidX.Preference;
 using Android.OS;
-using Micro.DataCollection.Bluetooth;
 using ElbeRix.Framework.Extensions;
 using ElbeRix.Framework.Util;
 

@@ -1,10 +1,10 @@
+using ElbeRix.Flow.Client.Android.NG.ViewHelpers;
 using System.Collections.Generic;
 using Android.Content.Res;
 using Android.Views;
 using Android.Widget;
 using ElbeRix.Flow.Client.Android.NG.Shared;
 using ElbeRix.Flow.Client.Android.NG.Shared.Util;
-using ElbeRix.Flow.Client.Android.NG.ViewHelpers;
 using ElbeRix.Flow.Client.Presenter.Values;
 using ElbeRix.Framework.Util;
 

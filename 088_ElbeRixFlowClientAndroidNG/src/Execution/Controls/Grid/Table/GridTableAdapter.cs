@@ -1,10 +1,10 @@
+using ElbeRix.Flow.Client.Android.NG.ViewHelpers;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using ElbeRix.Flow.Client.Android.NG.Shared;
 using ElbeRix.Flow.Client.Android.NG.Shared.Listeners;
 using ElbeRix.Flow.Client.Android.NG.Shared.Util.Recycler;
-using ElbeRix.Flow.Client.Android.NG.ViewHelpers;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
 using ElbeRix.Framework.Util;

@@ -1,6 +1,7 @@
 using Android.Content;
 using Android.Util;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.SubTask.ErrandList;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.SubTask.InlineErrand;
 
 namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.SubTask.InlineErrand;
@@ -24,5 +25,10 @@ public class SubTaskInlineErrandView : ControlBase, ISubTaskInlineErrandView
     {
         _presenter = presenter;
         _presenter.OnInitialize.Start();
+    }
+
+    public void Initialize(Errand errand)
+    {
+        ErrandList.ErrandBinder.Bind(errand, this, () => _presenter.OnOpen.Start(), () => _presenter.OnRemove.Start());
     }
 }
