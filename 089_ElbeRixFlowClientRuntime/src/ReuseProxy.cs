@@ -59,7 +59,6 @@ namespace ElbeRix.Flow.Client.Runtime
 
         /// <summary>
         /// The value kept for the key, made with create and kept when there is none yet.
-        /// The value kept for the key, made by the factory on the first request.
         /// </summary>
         public TValue Get(TKey key, Func<TKey, TValue> create)
         {
