@@ -83,7 +83,7 @@ public class WorkflowTests
         page.WaitForAssertion(() => Assert.Contains("Is active version", page.Markup));
         Row(c => c.DoubleClick());
         page.WaitForAssertion(() => Assert.Contains("Ready to import", page.Markup));
-        page.FindAll("button").Single(b => b.TextContent.Contains("Import workflow")).Click();
+        page.FindAll("button").Last(b => b.TextContent.Contains("Import workflow")).Click(); // the last: the step header comes first
 
         var repository = host.Services.GetRequiredService<IWorkflowRepository>();
         await ConnectorService.Eventually(() => repository.GetAllWorkflows(CancellationToken.None), w => w.Count > 0);
