@@ -74,7 +74,7 @@ namespace ElbeRix.Portal.Web.Common
                     deviceId, 
                     "Portal", 
                     SharedClientType.Portal, 
-                    SharedClientSize.Medium, 
+                    SharedClientSize.Large, 
                     false,
                     FlowClientRuntimeContextTypeConverters.DefaultResolver,
                     CommonWebConfiguration.ExternalSystemCredentialsEncMethod));

@@ -266,14 +266,15 @@ namespace ElbeRix.Flow.Client.Runtime
         /// Attempts to complete the current step and become absorbed by the next.
         /// </summary>
         /// <param name="listener">Listener for events about handovers</param>
+        /// <param name="walkLogger">Logs the engine's walk through the steps; none when null</param>
         /// <returns>True if this job is not waiting for an external action to complete before continuing.</returns>
-        public async Task<bool> MoveForward(IJobListener listener)
+        public async Task<bool> MoveForward(IJobListener listener = null, IWalkLogger walkLogger = null)
         {
             // The lane must be read before moving forward, because afterwards LastStep reflects
             // the new step. Handover and finish calls report the lane the move started from.
             bool fromOfflineLane = this.execution.State.LastStep().Lane.CanRunOffline;
             JobListenerForwarder listenerForwarder = new JobListenerForwarder(listener, this, fromOfflineLane);
-            var engineResult = await this.execution.MoveForward(listenerForwarder);
+            var engineResult = await this.execution.MoveForward(listenerForwarder, walkLogger);
 
             if (engineResult.IsFailure)
             {

@@ -206,6 +206,8 @@ namespace ElbeRix.Flow.Client.Runtime
                     return WorkflowClientTypes.WindowsPhone;
                 case SharedClientType.BarcodeScanner:
                     return WorkflowClientTypes.BarcodeScanner;
+                case SharedClientType.Portal:
+                    return WorkflowClientTypes.Portal;
                 default:
                     throw new NotSupportedException("Value not supported.");
             }
@@ -235,6 +237,8 @@ namespace ElbeRix.Flow.Client.Runtime
                     return SharedClientType.WindowsPhone;
                 case WorkflowClientTypes.BarcodeScanner:
                     return SharedClientType.BarcodeScanner;
+                case WorkflowClientTypes.Portal:
+                    return SharedClientType.Portal;
                 default:
                     throw new NotSupportedException("Value not supported.");
             }

@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging.Abstractions;
-using ElbeRix.Flow.Client.Web.DataAccessLayer.DataSources;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.Errors;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.Extensions;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.Interfaces;

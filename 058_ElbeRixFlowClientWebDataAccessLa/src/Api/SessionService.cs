@@ -45,7 +45,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Api
                 {
                     // A session whose login differs from the signed-in user, ignoring case, is
                     // rejected instead of being returned.
-                    throw new SessionException(SessionExceptionLevel.Critical, "Incorrect user");
+                    throw new SessionException(SessionExceptionLevel.InvalidSitting, "Incorrect user");
                 }
 
                 return this.currentWebSession;

@@ -27,7 +27,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Factories
         {
             var identifier = ""; 
             var separator = "!";
-            if (resumableWorkflow.Type == ResumableWorkflowType.JobWorkflow)
+            if (resumableWorkflow.Type == ResumableWorkflowType.Seed)
             {
                 identifier = resumableWorkflow.Type + separator + resumableWorkflow.WorkflowId.ToShortGuid() + separator + resumableWorkflow.Identifier;
             }

@@ -208,7 +208,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Factories
 
             // В объект для веб-выводе элементы строк выводятся по-одному;
             // в объекте же IUserStep эта структура "схлопнута" для экономии памяти и удобства мэпинга при сериализации
-            var interactionItemBatches = stepInstance.GetInteractionItems(LayoutDimension.Full);
+            var interactionItemBatches = stepInstance.GetInteractionItems(LayoutDimension.FourColumn);
             // Each batch of interaction items becomes one row, keeping the batch order.
             foreach (var itemBatch in interactionItemBatches)
             {

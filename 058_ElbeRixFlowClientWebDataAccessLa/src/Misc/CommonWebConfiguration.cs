@@ -60,6 +60,13 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Misc
         private static readonly Lazy<bool> persistentStorageEnabled = new Lazy<bool>(() => bool.Parse(WebConfigurationManager.AppSettings["persistentStorageEnabled"]), true);
         
         private static readonly Lazy<string> helpLink = new Lazy<string>(() => WebConfigurationManager.AppSettings["helpLink"]);
+
+        /// <summary>
+        /// How the Flow client keeps external system credentials (Enforce, NotEnforced, EnforceNotEncrypt);
+        /// a missing or unknown value gives NotEnforced.
+        /// </summary>
+        private static readonly Lazy<EncryptExternalCredential> externalSystemCredentialsEncMethod = new Lazy<EncryptExternalCredential>(() =>
+            Enum.TryParse(WebConfigurationManager.AppSettings["externalSystemCredentialsEncMethod"], true, out EncryptExternalCredential result) ? result : EncryptExternalCredential.NotEnforced, true);
         
         public static string FlowServerAddress
         {
@@ -116,6 +123,11 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Misc
         public static string SsoCommonSecret
         {
             get { return ssoCommonSecret.Value; }
+        }
+
+        public static EncryptExternalCredential ExternalSystemCredentialsEncMethod
+        {
+            get { return externalSystemCredentialsEncMethod.Value; }
         }
 
         public static bool PersistentStorageEnabled

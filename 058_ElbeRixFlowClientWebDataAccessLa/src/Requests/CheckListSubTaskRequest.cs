@@ -1,5 +1,4 @@
 using NServiceKit.ServiceHost;
-using NServiceKit.ServiceHost.Support;
 using NServiceKit.ServiceInterface;
 using System;
 

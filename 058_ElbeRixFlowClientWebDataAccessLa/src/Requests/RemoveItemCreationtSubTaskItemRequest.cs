@@ -1,6 +1,5 @@
 using ElbeRix.Flow.Client;
 using NServiceKit.ServiceHost;
-using NServiceKit.ServiceHost.Support;
 using NServiceKit.ServiceInterface;
 using System;
 

@@ -1,7 +1,6 @@
 using ElbeRix.Flow.Client;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels;
 using NServiceKit.ServiceHost;
-using NServiceKit.ServiceHost.Support;
 using NServiceKit.ServiceInterface;
 using System;
 

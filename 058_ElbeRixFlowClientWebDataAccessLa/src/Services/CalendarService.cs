@@ -4,6 +4,7 @@ using System.Linq;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels.Controls;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.Mappers.Calendar;
+using ElbeRix.Flow.Engine.Runtime.Step;
 using ElbeRix.Flow.Engine.Runtime.UI;
 
 namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Services
@@ -40,7 +41,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Services
                 // rowIndex and controlIndex must point at a CalendarItem in the current user step.
                 // Otherwise the indexing or the cast throws.
                 var ci = (CalendarItem)job.CurrentUserStepInstance
-                    .GetInteractionItems().ToArray()[rowIndex]
+                    .GetInteractionItems(LayoutDimension.FourColumn).ToArray()[rowIndex]
                     .ToArray()[controlIndex];
                 var isNavigation = day > 0 && month > 0 && year > 0;
                 // An impossible date, such as day 31 of month 2, makes the DateTime constructor
@@ -59,7 +60,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Services
             return webSession.Work(jobIdentity, job =>
             {
                 var ci = (CalendarItem)job.CurrentUserStepInstance
-                    .GetInteractionItems().ToArray()[rowIndex]
+                    .GetInteractionItems(LayoutDimension.FourColumn).ToArray()[rowIndex]
                     .ToArray()[controlIndex];
 
                 // The new date is stored on the control before the blurbs are recalculated, so

@@ -66,7 +66,7 @@ public class CheckListSubTaskService : ICheckListSubTaskService
                     parentJob.PreventUserToPause)).GetAwaiter().GetResult();
 
                 var createSubWorkflowJobTask =
-                    Task.Run(() => parentJob.CreateSubWorkflowJob(execution, errand.Text, subTask.IconString));
+                    Task.Run(() => parentJob.CreateSubWorkflowJob(execution, errand.Text, subTask.IconString).AsTask());
 
                 var job = createSubWorkflowJobTask.GetAwaiter().GetResult();
 

@@ -12,6 +12,6 @@ public class FlowServerRemoteChannelProvider : IFlowServerRemoteChannelProvider
 {
     public IRemoteChannel GetFlowServerRemoteChannel()
     {
-        return new WebChannelProvider().CreateRemoteChannel(WebConfigurationManager.AppSettings.Get("flowServerAddress"), isSessionless: false);
+        return new WebChannelProvider().CreateRemoteChannel(WebConfigurationManager.AppSettings.Get("flowServerAddress"), false);
     }
 }

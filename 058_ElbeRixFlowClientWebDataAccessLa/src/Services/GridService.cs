@@ -36,9 +36,9 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Services
 		{
 			return webSession.Work(jobIdentity, job =>
 			{
-				// Row and control indexes address the current user step laid out by height; an
+				// Row and control indexes address the current user step in four columns, the rows the step factory sends; an
 				// index out of range throws IndexOutOfRangeException inside the session work.
-				var stepRow = job.CurrentUserStepInstance.GetInteractionItems(LayoutDimension.Height).ToArray()[stepRowIndex];
+				var stepRow = job.CurrentUserStepInstance.GetInteractionItems(LayoutDimension.FourColumn).ToArray()[stepRowIndex];
 				// AppendRow is awaited synchronously on a thread-pool task so the blocking wait
 				// does not capture the ASP.NET request context.
 				var gridRow = Task.Run(() => ((GridItem)stepRow.ToArray()[controlIndex]).AppendRow()).GetAwaiter().GetResult();
@@ -50,7 +50,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Services
 		{
 			return webSession.Work(jobIdentity, job =>
 			{
-				var stepRow = job.CurrentUserStepInstance.GetInteractionItems(LayoutDimension.Height).ToArray()[stepRowIndex];
+				var stepRow = job.CurrentUserStepInstance.GetInteractionItems(LayoutDimension.FourColumn).ToArray()[stepRowIndex];
 				// The same control is read both as a calendar and as a grid, so it must be a type
 				// that both casts accept, or an InvalidCastException is thrown.
 				var selectedDate = ((CalendarItem)stepRow.ToArray()[controlIndex]).SelectedDate;
@@ -72,7 +72,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Services
 		{
 			return webSession.Work(jobIdentity, job =>
 			{
-				var stepRow = job.CurrentUserStepInstance.GetInteractionItems(LayoutDimension.Height).ToArray()[stepRowIndex];
+				var stepRow = job.CurrentUserStepInstance.GetInteractionItems(LayoutDimension.FourColumn).ToArray()[stepRowIndex];
 				var gridItem = (GridItem)stepRow.ToArray()[controlIndex];
 				var rowToUpdate = gridItem.Rows[Guid.Parse(row.Id)];
 				var index = 0;
@@ -84,7 +84,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Services
 					// A column is written when it is always editable, or when it is editable for
 					// new rows and this row was appended for editing.
 					if (webGridColumnEditableMapper.Map(gridItem.Columns[index]) || (webGridColumnEditableForNewMapper.Map(gridItem.Columns[index])
-																					 && rowToUpdate.State == GridRowState.AppendedForEdit))
+																					 && rowToUpdate.State == GridRowState.Added))
 					{
 						if (cell.IsText())
 						{
@@ -163,7 +163,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Services
 		{
 			webSession.Work(jobIdentity, job =>
 			{
-				var stepRow = job.CurrentUserStepInstance.GetInteractionItems(LayoutDimension.Height).ToArray()[stepRowIndex];
+				var stepRow = job.CurrentUserStepInstance.GetInteractionItems(LayoutDimension.FourColumn).ToArray()[stepRowIndex];
 				((GridItem)stepRow.ToArray()[controlIndex]).DeleteRow(Guid.Parse(rowId));
 			});
 		}

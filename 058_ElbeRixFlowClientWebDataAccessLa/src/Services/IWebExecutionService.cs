@@ -1,4 +1,3 @@
-using ElbeRix.Flow.Client.Remote.DC;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.Requests;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels;
 using System.Threading.Tasks;

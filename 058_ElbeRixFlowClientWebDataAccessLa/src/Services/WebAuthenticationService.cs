@@ -53,7 +53,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Services
 			{
 				var flowSession = await flowServerContactResult.Result.StartSession(user, password, externalCredentials, bearerToken);
 
-				var session = new WebSession(await RuntimeSession.Create(flowSession));
+				var session = new WebSession(new RuntimeSession(flowSession));
 
 				// The session is cached only after the server session and runtime session both
 				// exist; if either step throws, nothing is cached.
@@ -92,7 +92,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Services
 				// it in place.
 				flowSession.SetOpenIdAuthenticationInfo(authenticationInfo);
 
-				var session = new WebSession(await RuntimeSession.Create(flowSession));
+				var session = new WebSession(new RuntimeSession(flowSession));
 
 				cacheDataProvider.SetSession(context, session, true);
 
@@ -131,7 +131,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Services
 			{
 				var flowSession = await flowServerContactResult.Result.RestoreSession(sittingKey);
 
-				var session = new WebSession(await RuntimeSession.Create(flowSession));
+				var session = new WebSession(new RuntimeSession(flowSession));
 
 				cacheDataProvider.SetSession(context, session, true);
 

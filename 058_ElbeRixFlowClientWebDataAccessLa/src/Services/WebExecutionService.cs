@@ -20,7 +20,6 @@ using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Flow.Engine.Runtime.Step;
 using ElbeRix.Framework.Diagnostic;
-using ElbeRix.Framework.Exception.Bases;
 using ElbeRix.Framework.Json;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Util;
@@ -279,7 +278,8 @@ public class WebExecutionService : IWebExecutionService
     /// <inheritdoc />
     public Task Pause(IWebSession webSession, string jobIdentity)
     {
-        return webSession.Work(jobIdentity, job => job.Pause());
+        webSession.Work(jobIdentity, job => job.Pause());
+        return Task.CompletedTask;
     }
 
     /// <inheritdoc />
@@ -451,7 +451,7 @@ public class WebExecutionService : IWebExecutionService
                 job.Trail.OfType<UserStepInstance>().FirstOrDefault(u => u.Identity.ToString() == stepId);
             if (userStepToMoveBackTo != null && job.CanMoveBackTo(userStepToMoveBackTo))
             {
-                IReadOnlyCollection<WorkflowStepInstance> removedSteps = job.MoveBack(userStepToMoveBackTo);
+                IReadOnlyCollection<WorkflowStepInstance> removedSteps = job.MoveBack(userStepToMoveBackTo).ToList();
                 WebExecutionState toReturn = webStepFactory.CreateUserStepWebExecutionState(webSession, jobIdentity,
                     job.CurrentUserStepInstance,
                     Enumerable.Empty<WorkflowStepInstance>(),

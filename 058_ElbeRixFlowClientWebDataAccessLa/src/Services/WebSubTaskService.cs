@@ -82,7 +82,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Services
                     var workflowSupplier = parentJob.CreateEmbeddedWorkflowSupplier(session);
                     var userWorkflowExecution = Task.Run(() => oldItem.Revert(workflowSupplier, parentJob.ChildContextCreator, parentJob.PreventUserGoBack, parentJob.PreventUserToPause).AsTask()).GetAwaiter().GetResult();
 
-                    var job = Task.Run(() => parentJob.CreateSubWorkflowJob(userWorkflowExecution, subTask.Text, subTask.IconString)).GetAwaiter().GetResult();
+                    var job = Task.Run(() => parentJob.CreateSubWorkflowJob(userWorkflowExecution, subTask.Text, subTask.IconString).AsTask()).GetAwaiter().GetResult();
                     Task.Run(() => job.SaveState()).GetAwaiter().GetResult();
 
                     childExecutionIdentity = job.ExecutionIdentity;

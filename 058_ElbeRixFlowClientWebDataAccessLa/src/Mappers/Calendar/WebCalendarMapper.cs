@@ -1,5 +1,4 @@
 using ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels.Controls;
-using ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels.Web;
 using ElbeRix.Flow.Engine.Runtime.UI;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.Extensions;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels.SubTasks;
-using ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels.WebInteractionItems;
 using ElbeRix.Flow.Engine.Runtime.UI;
 
 namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Mappers.Web

@@ -1,5 +1,6 @@
 using ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels.Controls;
+using ElbeRix.Flow.Engine.Model.UI;
 using NServiceKit.ServiceHost;
 using System;
 using System.Collections.Concurrent;
@@ -33,7 +34,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Requests.Helpers
 
                     // These cases pass the stream through untouched: the Original mode, or the
                     // UserDefined mode with the Original size.
-                    if ( (fileGallery.SelectedImageSizeMode == (int)ImageSizeMode.UserDefined && fileGallery.UserDefinedSize == (int)UserDefinedImageSizeMode.Original) ||
+                    if ( (fileGallery.SelectedImageSizeMode == (int)ImageSizeMode.UserDefinedSize && fileGallery.UserDefinedSize == (int)UserDefinedImageSizeMode.Original) ||
                          fileGallery.SelectedImageSizeMode == (int)ImageSizeMode.Original)
                     {
                         foreach (var fileref in fileGallery.FileReferences)
@@ -60,7 +61,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Requests.Helpers
                                     // The UserDefined mode looks up its size in UserDefinedSize.
                                     // Other modes pass their own mode value into the same size
                                     // switch.
-                                    if (fileGallery.SelectedImageSizeMode == (int)ImageSizeMode.UserDefined)
+                                    if (fileGallery.SelectedImageSizeMode == (int)ImageSizeMode.UserDefinedSize)
                                     {
                                         fileref.File = ResizeImage(file, fileGallery.UserDefinedSize);
                                     }

@@ -1,6 +1,5 @@
 using ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels.Controls;
 using ElbeRix.Flow.Engine.Runtime.UI.Grid;
-using ElbeRix.Flow.Engine.Runtime.UI.Grid.Cells;
 using System;
 
 namespace ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels.Grid

@@ -1,4 +1,3 @@
-using ElbeRix.Flow.Engine.Runtime.UI.Grid.Cells;
 
 namespace ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels.Grid
 {

@@ -1,5 +1,3 @@
-using ElbeRix.Flow.Engine.Localization.Math;
-using ElbeRix.Flow.Engine.Runtime.UI.Grid.Cells;
 
 namespace ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels.Grid
 {

@@ -9,6 +9,7 @@ namespace ElbeRix.Flow.Client.Web.ErrorHandling.Enums
         Portal = 1,
         Portal2 = 2,
         FlowServer = 3,
-        Portal2SessionService = 4
+        Portal2SessionService = 4,
+        CrmVsOpenJaws = 5
     }
 }
