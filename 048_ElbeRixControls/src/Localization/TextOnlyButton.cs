@@ -47,7 +47,7 @@ namespace ElbeRix.Controls.Localization
         readonly TextFormatFlags textFormatFlags;
 
         /// <summary>        
-        /// Initializes a new instance of the <see cref="Elberix.Connector.UI.TaskConfiguration.Controls.TextOnlyButton"/> class.        
+        /// Initializes a new instance of the <see cref="TextOnlyButton"/> class.        
         /// </summary>        
         public TextOnlyButton()
         {

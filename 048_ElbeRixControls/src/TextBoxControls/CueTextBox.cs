@@ -35,8 +35,8 @@ namespace ElbeRix.Controls.TextBoxControls
         private void UpdateCue()
         {
             // The cue needs a native handle; a value set earlier is stored and applied in
-            // OnHandleCreated.
-            if (IsHandleCreated && _cue != null)
+            // OnHandleCreated. Only Windows' edit control draws a cue banner (Mono has no user32).
+            if (IsHandleCreated && _cue != null && Environment.OSVersion.Platform == PlatformID.Win32NT)
             {
                 // wParam 1 keeps the cue visible while the box has focus.
                 NativeMethods.SendMessageW(Handle, NativeMethods.EM_SETCUEBANNER, new IntPtr(1), _cue);
