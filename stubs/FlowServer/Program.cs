@@ -56,6 +56,7 @@ public static class FlowServerStandIn
         var app = builder.Build();
         var server = app.Services.GetRequiredService<FlowServerState>();
         app.MapConnectorPartner();
+        app.MapConnectorDesigner();
         app.MapGet("/Download/Workflow/{version}", (HttpContext context, string version) => server.DownloadWorkflow(context.Request.Cookies["sid"], version));
         app.Map("/{**apiMethod}", async (HttpContext context, string apiMethod) =>
         {
