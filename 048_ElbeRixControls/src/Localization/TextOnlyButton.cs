@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using PaintEventArgs = System.Windows.Forms.PaintEventArgs;
 
-namespace Elberix.Connector.UI.TaskConfiguration.Controls
+namespace ElbeRix.Controls.Localization
 {
     /// <summary>    
     /// Displays a generic <see cref="T:System.Windows.Forms.Control"/>.    
@@ -47,7 +47,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls
         readonly TextFormatFlags textFormatFlags;
 
         /// <summary>        
-        /// Initializes a new instance of the <see cref="Elberix.Connector.UI.TaskConfiguration.Controls.TextOnlyButton"/> class.        
+        /// Initializes a new instance of the <see cref="TextOnlyButton"/> class.        
         /// </summary>        
         public TextOnlyButton()
         {

@@ -1,13 +1,14 @@
-using Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls;
-using Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTypes;
+using ElbeRix.Controls.TypeControls;
+using ElbeRix.Controls.TypeControls.SimpleTypes;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using ElbeRix.Controls.White;
 
-namespace Elberix.Connector.UI.TaskConfiguration.Controls.PropertyGrid
+namespace ElbeRix.Controls.PropertyGrid
 {
     /// <summary>
     /// Property Grid for AmazingPropertyGrid
