@@ -53,8 +53,10 @@ public static class FlowServerStandIn
         var builder = WebApplication.CreateBuilder(args);
         // A service, so that a test can read the state (e.g. the Portal2 address last reported).
         builder.Services.AddSingleton<FlowServerState>();
+        builder.Services.AddWebClientCors();
         var app = builder.Build();
         var server = app.Services.GetRequiredService<FlowServerState>();
+        app.UseCors();
         app.MapConnectorPartner();
         app.MapGet("/Download/Workflow/{version}", (HttpContext context, string version) => server.DownloadWorkflow(context.Request.Cookies["sid"], version));
         app.Map("/{**apiMethod}", async (HttpContext context, string apiMethod) =>
