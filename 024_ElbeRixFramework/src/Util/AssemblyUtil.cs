@@ -11,7 +11,7 @@ namespace ElbeRix.Framework.Util
             return firstAssemblyVersion.Major == secondAssemblyVersion.Major && firstAssemblyVersion.Minor == secondAssemblyVersion.Minor;
         }
 
-        public static NcAssemblyVersion GetAssemblyVersion(Type type)
+        public static NcAssemblyVersion GetAssemblyVersion(this Type type)
         {
             var version = type.GetTypeInfo().Assembly.GetName();
             return new NcAssemblyVersion()
