@@ -72,7 +72,7 @@ namespace ElbeRix.Flow.Client.Android.NG {
 		}
 
 		protected InitializationMode InitializationMode() =>
-			WasRecreated ? Presenter.InitializationMode.Resumed : Presenter.InitializationMode.Started;
+			WasRecreated ? Presenter.InitializationMode.RecreatingView : Presenter.InitializationMode.EnteringView;
 
 		public TView GetView<TView>(int id) where TView : global::Android.Views.View => Bag.GetView<TView>(id);
 

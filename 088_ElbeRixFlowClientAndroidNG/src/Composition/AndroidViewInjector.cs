@@ -602,7 +602,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			// at creation; those two take GetCurrentTranslations and so read the session's
 			// translations each time.
 			return new ControlPresenterFactory(
-				ControlPresenterModes.Embedded,
+				ControlPresenterModes.None,
 				new ControlPresenterStrings(
 					new FileGalleryStrings(translations),
 					new CameraStrings(translations),

@@ -2,6 +2,7 @@ using System;
 using System.Net;
 using System.Net.Http;
 using Java.IO;
+using IOException = Java.IO.IOException;
 using Java.Net;
 using Java.Security.Cert;
 using ElbeRix.Flow.Communication;

@@ -53,7 +53,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution {
 			if (labelGroup != null) {
 				// The label is disabled while Working, so no device change starts mid-operation.
 				// Initialize leaves Enabled as set in the layout until the first Update.
-				labelGroup.Enabled = status.Status != BluetoothStatus.Working;
+				labelGroup.Enabled = status.Status != BluetoothStatus.Connected;
 			}
 		}
 
@@ -65,21 +65,21 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution {
 		private void UpdateStatusIcon(BluetoothStatus status) {
 			using var icon = _viewGroup?.FindViewById<ImageView>(Resource.Id.virtual_bluetooth_status_icon);
 			icon?.SetImageResource(status switch {
-				BluetoothStatus.Available => Resource.Drawable.round_bluetooth_24,
-				BluetoothStatus.Working => Resource.Drawable.round_bluetooth_24,
+				BluetoothStatus.Idle => Resource.Drawable.round_bluetooth_24,
 				BluetoothStatus.Connected => Resource.Drawable.round_bluetooth_24,
-				BluetoothStatus.OutOfRange => Resource.Drawable.round_bluetooth_disabled_24,
-				BluetoothStatus.Denied => Resource.Drawable.round_bluetooth_disabled_24,
-				BluetoothStatus.Reserved => Resource.Drawable.round_bluetooth_24,
+				BluetoothStatus.Connected => Resource.Drawable.round_bluetooth_24,
+				BluetoothStatus.LostConnection => Resource.Drawable.round_bluetooth_disabled_24,
+				BluetoothStatus.Unavailable => Resource.Drawable.round_bluetooth_disabled_24,
+				BluetoothStatus.Connecting => Resource.Drawable.round_bluetooth_24,
 				_ => Resource.Drawable.round_bluetooth_24
 			});
 			icon?.SetColorFilter(status switch {
-				BluetoothStatus.Available => Color.Gray,
-				BluetoothStatus.Working => Color.LightBlue,
+				BluetoothStatus.Idle => Color.Gray,
+				BluetoothStatus.Connected => Color.LightBlue,
 				BluetoothStatus.Connected => Color.ParseColor("#287AA9"),
-				BluetoothStatus.OutOfRange => ContextCompat.GetColor(icon.Context, Resource.Color.cardview_dark_background).ToAndroidColor(),
-				BluetoothStatus.Denied => ContextCompat.GetColor(icon.Context, Resource.Color.cardview_dark_background).ToAndroidColor(),
-				BluetoothStatus.Reserved => Color.Gray,
+				BluetoothStatus.LostConnection => ContextCompat.GetColor(icon.Context, Resource.Color.cardview_dark_background).ToAndroidColor(),
+				BluetoothStatus.Unavailable => ContextCompat.GetColor(icon.Context, Resource.Color.cardview_dark_background).ToAndroidColor(),
+				BluetoothStatus.Connecting => Color.Gray,
 				_ => Color.Gray
 			}, PorterDuff.Mode.SrcIn);
 

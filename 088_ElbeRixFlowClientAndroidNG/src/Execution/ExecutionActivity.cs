@@ -443,7 +443,7 @@ public class ExecutionActivity :
         {
             // Going back slides the old step out to the left, and moving forward slides it right.
             // The new step then appears in place at alpha 0 and fades in.
-            var newX = movement == ExecutionMovement.GoBack ? -RecyclerView.Width : RecyclerView.Width;
+            var newX = movement == ExecutionMovement.Backward ? -RecyclerView.Width : RecyclerView.Width;
 
             // Pushes the recycler behind sibling views while it slides out.
             RecyclerView.SetZ(-1f);
@@ -608,7 +608,7 @@ public class ExecutionActivity :
         var intent = new Intent(this, typeof(AnnotationActivity));
         intent.PutExtras(new BundleBuilder()
             .WithString(ExecutionBundleKeys.CameraInstanceIdKey, instanceId.Id)
-            .WithInt(ExecutionBundleKeys.ExtensionTypeIdKey, (int)FileExtensionType.Jpeg)
+            .WithInt(ExecutionBundleKeys.ExtensionTypeIdKey, (int)FileExtensionType.Image)
             .Build());
         TransitionToActivity(intent);
     }
@@ -678,10 +678,10 @@ public class ExecutionActivity :
     {
         var currentWidthDp = this.PxToDp(RecyclerView?.Width ?? 0);
         if (currentWidthDp >= ScreenConstants.MinimumWidthDpForLargeLayout) 
-            return ControlWidth.Max4;
+            return ControlWidth.OneFourth;
         if (currentWidthDp >= ScreenConstants.MinimumWidthDpForMediumLayout) 
-            return ControlWidth.Max2;
-        return ControlWidth.Max1;
+            return ControlWidth.Half;
+        return ControlWidth.Whole;
     }
 
     private Unenroller SetCurrentStep(IUserStepPresenter presenter)
@@ -862,7 +862,7 @@ public class ExecutionActivity :
         // manager. RemoveAllItemDecorations keeps spacers from stacking.
         var pinnedStepPresenter = pinnedStep.CreatePresenter();
         var spacerDecoration = new ExecutionSpacerDecoration(24);
-        var pinnedStepView = new UserStepVirtualView(pinnedContentRecycler!, spacerDecoration, _controlBinderFactory, ControlWidth.Max1);
+        var pinnedStepView = new UserStepVirtualView(pinnedContentRecycler!, spacerDecoration, _controlBinderFactory, ControlWidth.Whole);
 
         pinnedContentRecycler!.RemoveAllItemDecorations();
         pinnedContentRecycler!.AddItemDecoration(spacerDecoration);
@@ -1114,7 +1114,7 @@ public class ExecutionActivity :
         // A scan reaches only a user step, but it is reported as consumed even when the current
         // step is a join step or there is none.
         _currentStepPresenter.Bind(e => e.Left()).IfSome(p => p.OnScannedValue.Start(value));
-        return ScanReceiverResult.Consumed;
+        return ScanReceiverResult.Handled;
     }
 
     public void PinnedStepDisplayModeChanged(IPinnedStepMemory pinnedStepMemory)

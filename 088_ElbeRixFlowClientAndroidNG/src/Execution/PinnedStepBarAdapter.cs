@@ -181,8 +181,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution
 				// If the clicked step lies right of the old one, the direction is FromLeft,
 				// otherwise FromRight; there is no direction when nothing was active before.
 				animationDirection = previousSelectionIndex > indexToDeselect ? 
-					PinnedChangedAnimationDirection.FromLeft : 
-					PinnedChangedAnimationDirection.FromRight;
+					PinnedChangedAnimationDirection.Left : 
+					PinnedChangedAnimationDirection.Right;
 				NotifyItemChanged(indexToDeselect);
 			}
 

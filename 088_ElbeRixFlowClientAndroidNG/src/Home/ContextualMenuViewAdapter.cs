@@ -79,9 +79,9 @@ namespace ElbeRix.Flow.Client.Android.NG.Home
         {
             return type switch
             {
-                ContextualMenuItemType.StartWorkflow => Resource.Drawable.play,
-                ContextualMenuItemType.RestartWorkflow => Resource.Drawable.retry,
-                ContextualMenuItemType.StopWorkflow => Resource.Drawable.pause,
+                ContextualMenuItemType.Run => Resource.Drawable.play,
+                ContextualMenuItemType.Restart => Resource.Drawable.retry,
+                ContextualMenuItemType.Stop => Resource.Drawable.pause,
                 _ => Resource.Drawable.cancel
             };
         }
@@ -90,16 +90,16 @@ namespace ElbeRix.Flow.Client.Android.NG.Home
         {
             return type switch
             {
-                ContextualMenuItemType.StartWorkflow => _presenter.OnStartWorkflow.InLoadMask(_progressOverlay).Run(),
-                ContextualMenuItemType.RestartWorkflow => _presenter.OnRestartWorkflow.InLoadMask(_progressOverlay).Run(),
-                ContextualMenuItemType.StopWorkflow => _presenter.OnStopWorkflow.InLoadMask(_progressOverlay).Run(),
+                ContextualMenuItemType.Run => _presenter.OnStartWorkflow.InLoadMask(_progressOverlay).Run(),
+                ContextualMenuItemType.Restart => _presenter.OnRestartWorkflow.InLoadMask(_progressOverlay).Run(),
+                ContextualMenuItemType.Stop => _presenter.OnStopWorkflow.InLoadMask(_progressOverlay).Run(),
                 _ => Task.CompletedTask,
             };
         }
 
         private AndroidColor ColorForItem(ContextualMenuItemType type, global::Android.Content.Context context)
         {
-            return type == ContextualMenuItemType.StopWorkflow
+            return type == ContextualMenuItemType.Stop
                 ? ContextCompat.GetColor(context, Resource.Color.error).ToAndroidColor()
                 : AndroidColor.Black;
         }

@@ -109,7 +109,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Login
 
             // Null until the first injection has run. After that, each resume collects a pending
             // OAuth callback deep link, such as one raised while the browser was in front.
-            _deepLinkService?.Receive(this, DeepLinkType.OAuthCallback);
+            _deepLinkService?.Receive(this, DeepLinkType.Authenticate);
         }
 
         public void Eject()
@@ -336,7 +336,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Login
                 OnLogin(value);
             }
 
-            return ScanReceiverResult.Consumed;
+            return ScanReceiverResult.Handled;
         }
 
         public override void OnBackPressed()
@@ -373,12 +373,12 @@ namespace ElbeRix.Flow.Client.Android.NG.Login
 
         public DeepLinkReceiverResult Receive(DeepLinkEvent deepLinkEvent)
         {
-            if (deepLinkEvent.Type == DeepLinkType.OAuthCallback)
+            if (deepLinkEvent.Type == DeepLinkType.Authenticate)
             {
                 // The whole callback URI goes to the handler. A null handler still consumes the
                 // event.
                 _authenticationCallbackHandler?.HandleAuthenticationResult(deepLinkEvent.Uri.ToString());
-                return DeepLinkReceiverResult.Consumed;
+                return DeepLinkReceiverResult.Handled;
             }
 
             return DeepLinkReceiverResult.NotHandled;

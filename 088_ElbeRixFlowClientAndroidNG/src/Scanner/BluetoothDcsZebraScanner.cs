@@ -30,7 +30,7 @@ internal class BluetoothDcsZebraScanner : AndroidAbstractExternalScanner
     }
     public override ScannerSettingsUpdateResult SetSettings(ScannerPreferences preferences)
     {
-        return ScannerSettingsUpdateResult.NoUpdate;
+        return ScannerSettingsUpdateResult.NothingToUpdate;
     }
 
     public override void ReloadProfile()

@@ -16,7 +16,7 @@ internal class NullScanner : AbstractExternalScanner
 
     public override ScannerSettingsUpdateResult SetSettings(ScannerPreferences preferences)
     {
-        return ScannerSettingsUpdateResult.NoUpdate;
+        return ScannerSettingsUpdateResult.NothingToUpdate;
     }
 
     public override void ReloadProfile()

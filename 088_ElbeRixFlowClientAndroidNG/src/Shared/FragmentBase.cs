@@ -42,6 +42,6 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
 		/// Only valid once OnViewStateRestored has run; before that it always reports
 		/// Initialization.
 		/// </summary>
-		protected Presenter.InitializationMode InitializationMode() => WasRecreated ? Presenter.InitializationMode.Recreation : Presenter.InitializationMode.Initialization;
+		protected Presenter.InitializationMode InitializationMode() => WasRecreated ? Presenter.InitializationMode.RecreatingView : Presenter.InitializationMode.EnteringView;
 	}
 }

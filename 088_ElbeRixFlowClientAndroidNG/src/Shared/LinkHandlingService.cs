@@ -23,7 +23,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
 			{
 				HandleAddressLink(uri);
 			}
-			else if (type == LinkType.Url || type == LinkType.NonSpecified)
+			else if (type == LinkType.Web || type == LinkType.Document)
 			{
 				HandleWebLink(uri);
 			}
@@ -31,7 +31,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
 			{
 				HandleEmailLink(uri);
 			}
-			else if (type == LinkType.PhoneNumber)
+			else if (type == LinkType.Phone)
 			{
 				HandlePhoneLink(uri);
 			}

@@ -59,7 +59,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
             _openBrowserSubscriber?.Subscribe(OpenBrowser);
             // Deep links for login and logout callbacks are picked up each time the screen returns
             // to the foreground.
-            _deepLinkService?.Receive(this, DeepLinkType.LoginCallback, DeepLinkType.LogoutCallback);
+            _deepLinkService?.Receive(this, DeepLinkType.OpenIdLogin, DeepLinkType.OpenIdLogin);
         }
 
         public void Inject(IAuthenticationCallbackHandler authenticationCallbackHandler,
@@ -151,14 +151,14 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
 
         public DeepLinkReceiverResult Receive(DeepLinkEvent deepLinkEvent)
         {
-            if (deepLinkEvent.Type is DeepLinkType.LoginCallback or DeepLinkType.LogoutCallback)
+            if (deepLinkEvent.Type is DeepLinkType.OpenIdLogin or DeepLinkType.OpenIdLogin)
             {
                 // Both callback types go to the same handler with the full URI text.
                 _authenticationCallbackHandler.HandleAuthenticationResult(deepLinkEvent.Uri.ToString());
                 return DeepLinkReceiverResult.Handled;
             }
             
-            return DeepLinkReceiverResult.Unhandled;
+            return DeepLinkReceiverResult.NotHandled;
         }
     }
 }

@@ -109,7 +109,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Unconnected
                 AddressScanCompleted(value);
             }
 
-            return ScanReceiverResult.Consumed;
+            return ScanReceiverResult.Handled;
         }
 
         public void UpdateBusyness(bool busy)

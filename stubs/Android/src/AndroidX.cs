@@ -74,6 +74,9 @@ namespace AndroidX.Fragment.App
     public class Fragment : Java.Lang.Object, Lifecycle.ILifecycleOwner
     {
         public Fragment() { }
+        protected Fragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) { }
+        public Fragment(int contentLayoutId) { ContentLayoutId = contentLayoutId; }
+        private int ContentLayoutId { get; }
         public Bundle Arguments { get; set; }
         public FragmentActivity Activity { get; internal set; }
         public Context Context => Activity;
@@ -87,7 +90,7 @@ namespace AndroidX.Fragment.App
         public bool IsRemoving => removed;
         public bool IsHidden { get; internal set; }
         public bool RetainInstance { get; set; }
-        public bool HasOptionsMenu { get; private set; }
+        public bool HasOptionsMenu { get; set; }
         public bool UserVisibleHint { get; set; } = true;
         public Fragment ParentFragment { get; internal set; }
         public Android.Content.Res.Resources Resources => Platform.Resources;
@@ -114,7 +117,7 @@ namespace AndroidX.Fragment.App
         public bool ShouldShowRequestPermissionRationale(string permission) => false;
         public virtual void OnAttach(Context context) { }
         public virtual void OnCreate(Bundle savedInstanceState) { }
-        public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
+        public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => ContentLayoutId == 0 ? null : inflater.Inflate(ContentLayoutId, container, false);
         public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
         public virtual void OnActivityCreated(Bundle savedInstanceState) { }
         public virtual void OnViewStateRestored(Bundle savedInstanceState) { }
@@ -302,6 +305,7 @@ namespace AndroidX.AppCompat.App
         public string Subtitle { get; set; }
         public bool IsShowing { get; private set; } = true;
         public void SetDisplayHomeAsUpEnabled(bool enabled) { }
+        public void SetDefaultDisplayHomeAsUpEnabled(bool enabled) { }
         public void SetDisplayShowHomeEnabled(bool enabled) { }
         public void SetDisplayShowTitleEnabled(bool enabled) { }
         public void SetDisplayUseLogoEnabled(bool enabled) { }
@@ -320,14 +324,19 @@ namespace AndroidX.AppCompat.App
     }
     public class AlertDialog : Android.App.AlertDialog.Builder { public AlertDialog(Context c) : base(c) { } public new class Builder : Android.App.AlertDialog.Builder { public Builder(Context c) : base(c) { } public Builder(Context c, int theme) : base(c) { } } }
     public class AppCompatDialogFragment : AndroidX.Fragment.App.DialogFragment { }
-    public class ActionBarDrawerToggle : Java.Lang.Object
+    public class ActionBarDrawerToggle : Java.Lang.Object, AndroidX.DrawerLayout.Widget.DrawerLayout.IDrawerListener
     {
         public ActionBarDrawerToggle(Android.App.Activity activity, AndroidX.DrawerLayout.Widget.DrawerLayout drawer, AndroidX.AppCompat.Widget.Toolbar toolbar, int open, int close) { }
         public bool DrawerIndicatorEnabled { get; set; } = true;
         public void SyncState() { }
         public bool OnOptionsItemSelected(IMenuItem item) => false;
-        public Android.Graphics.Drawables.Drawable DrawerArrowDrawable { get; } = new Android.Graphics.Drawables.ColorDrawable();
+        public AndroidX.AppCompat.Graphics.Drawable.DrawerArrowDrawable DrawerArrowDrawable { get; } = new();
     }
+}
+
+namespace AndroidX.AppCompat.Graphics.Drawable
+{
+    public class DrawerArrowDrawable : Android.Graphics.Drawables.Drawable { public int Color { get; set; } public float Progress { get; set; } }
 }
 
 namespace AndroidX.AppCompat.Widget
@@ -373,8 +382,9 @@ namespace AndroidX.AppCompat.Widget
         public bool Iconified { get; set; } = true;
         public bool IsIconified => Iconified;
         public int MaxWidth { get; set; }
+        public void SetMaxWidth(int width) => MaxWidth = width;
         public bool SubmitButtonEnabled { get; set; }
-        public ImeAction ImeOptions { get; set; }
+        public int ImeOptions { get; set; }
         public void SetIconifiedByDefault(bool iconified) => Iconified = iconified;
         public void SetQuery(string query, bool submit)
         {
@@ -433,7 +443,7 @@ namespace AndroidX.Core.Content
     {
         public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file) => Android.Net.Uri.FromFile(file);
     }
-    public abstract class ContentProvider : Java.Lang.Object { }
+    public abstract class ContentProvider : Java.Lang.Object { public void AttachInfo(Context context, Android.Content.PM.ProviderInfo info) { } }
     public static class PermissionChecker { public const int PermissionGranted = 0; }
 }
 
@@ -493,6 +503,7 @@ namespace AndroidX.Core.View
     public class AccessibilityDelegateCompat : Java.Lang.Object { }
     public static class WindowCompat { public static void SetDecorFitsSystemWindows(Window window, bool fits) { } public static WindowInsetsControllerCompat GetInsetsController(Window w, Android.Views.View v) => new(); }
     public class WindowInsetsControllerCompat : Java.Lang.Object { public bool AppearanceLightStatusBars { get; set; } public void Hide(int types) { } public void Show(int types) { } }
+    public static class GravityCompat { public const int Start = 8388611, End = 8388613; }
     public static class MenuItemCompat { public static void SetIconTintList(IMenuItem item, Android.Content.Res.ColorStateList tint) { } }
     public static class MotionEventCompat { }
 }
@@ -521,6 +532,7 @@ namespace AndroidX.Core.Graphics.Drawable
     }
     public static class RoundedBitmapDrawableFactory { public static Android.Graphics.Drawables.BitmapDrawable Create(Android.Content.Res.Resources res, Bitmap b) => new(res, b); }
 }
+namespace AndroidX.Core.OS { public static class BuildCompat { public static Android.App.PendingIntentFlags BackgroundPendingIntentFlags => Android.App.PendingIntentFlags.Immutable; } }
 namespace AndroidX.Core.Location { public static class LocationManagerCompat { public static bool IsLocationEnabled(Android.Locations.LocationManager lm) => lm.IsLocationEnabled; } }
 
 namespace AndroidX.CardView.Widget
@@ -558,6 +570,7 @@ namespace AndroidX.SwipeRefreshLayout.Widget
         public event EventHandler Refresh;
         private IOnRefreshListener listener;
         public void SetOnRefreshListener(IOnRefreshListener l) => listener = l;
+        public void SetDistanceToTriggerSync(int distance) { }
         public void SetColorSchemeColors(params int[] colors) { } public void SetColorSchemeResources(params int[] ids) { } public void SetProgressBackgroundColorSchemeColor(int c) { }
         /// <summary>The user pulls the list down.</summary>
         public void PullToRefresh() { Refreshing = true; Refresh?.Invoke(this, EventArgs.Empty); listener?.OnRefresh(); }
@@ -577,7 +590,8 @@ namespace AndroidX.DrawerLayout.Widget
         public void CloseDrawer(View v) => CloseDrawer(0);
         public void CloseDrawers() => CloseDrawer(0);
         public bool IsDrawerOpen(int gravity) => Open; public bool IsDrawerOpen(View v) => Open;
-        public void AddDrawerListener(IDrawerListener l) { } public void RemoveDrawerListener(IDrawerListener l) { } public void SetDrawerLockMode(int mode) { }
+        public void AddDrawerListener(IDrawerListener l) { }
+        public void SetDrawerListener(IDrawerListener l) { } public void RemoveDrawerListener(IDrawerListener l) { } public void SetDrawerLockMode(int mode) { }
         public event EventHandler<DrawerOpenedEventArgs> DrawerOpened; public event EventHandler<DrawerClosedEventArgs> DrawerClosed;
         public event EventHandler<DrawerStateChangedEventArgs> DrawerStateChanged; public event EventHandler<DrawerSlideEventArgs> DrawerSlide;
         public interface IDrawerListener { }
@@ -802,7 +816,7 @@ namespace AndroidX.Browser.CustomTabs
         public Intent Intent { get; } = new(Intent.ActionView);
         public void LaunchUrl(Context context, Android.Net.Uri url) { Intent.Data = url; Launched.Add(url.ToString()); }
         public static readonly List<string> Launched = new();
-        public class Builder : Java.Lang.Object { public Builder SetShowTitle(bool s) => this; public Builder SetToolbarColor(int c) => this; public Builder SetUrlBarHidingEnabled(bool e) => this; public CustomTabsIntent Build() => new(); }
+        public class Builder : Java.Lang.Object { public Builder SetShowTitle(bool s) => this; public Builder SetToolbarColor(int c) => this; public Builder SetUrlBarHidingEnabled(bool e) => this; public Builder EnableUrlBarHiding() => this; public CustomTabsIntent Build() => new(); }
     }
 }
 namespace AndroidX.Collection { public class ArrayMap<TKey, TValue> : Dictionary<TKey, TValue> { } public class LruCache : Android.Util.LruCache { public LruCache(int max) : base(max) { } } }
@@ -818,8 +832,59 @@ namespace AndroidX.ExifInterface.Media
         public int GetAttributeInt(string tag, int def) => values.TryGetValue(tag, out var v) && int.TryParse(v, out var i) ? i : def;
         public string GetAttribute(string tag) => values.TryGetValue(tag, out var v) ? v : null;
         public void SetAttribute(string tag, string value) => values[tag] = value;
+        public void SetAltitude(double altitude) => values["GPSAltitude"] = altitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
         public void SetLatLong(double lat, double lon) { values[TagGpsLatitude] = lat.ToString(System.Globalization.CultureInfo.InvariantCulture); values[TagGpsLongitude] = lon.ToString(System.Globalization.CultureInfo.InvariantCulture); }
         public void SaveAttributes() { }
     }
 }
-namespace AndroidX.Navigation.Fragment { public class NavHostFragment : AndroidX.Fragment.App.Fragment { } }
+namespace AndroidX.Navigation.Fragment
+{
+    /// <summary>Hosts the destinations of a navigation graph (res/navigation): its start destination
+    /// first, then the one each action leads to.</summary>
+    public class NavHostFragment : AndroidX.Fragment.App.Fragment
+    {
+        private FrameLayout container;
+        public NavController NavController => controller ??= new NavController(this);
+        private NavController controller;
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            this.container = new FrameLayout(inflater.Context) { Id = View.GenerateViewId() };
+            return this.container;
+        }
+        internal int ContainerId => container.Id;
+    }
+    public class NavController : Java.Lang.Object
+    {
+        private readonly NavHostFragment host;
+        private System.Xml.Linq.XElement graph;
+        private System.Xml.Linq.XElement current;
+        internal NavController(NavHostFragment host) { this.host = host; }
+        public int CurrentDestinationId => current == null ? 0 : Platform.Resources.IdOf(Attr(current, "id"));
+        private static string Attr(System.Xml.Linq.XElement e, string name) => e.Attributes().FirstOrDefault(a => a.Name.LocalName == name)?.Value;
+        public void SetGraph(int graphResId, Bundle startDestinationArgs)
+        {
+            graph = Platform.Resources.Xml("navigation", graphResId)?.Root ?? throw new Android.Content.Res.Resources.NotFoundException("navigation " + graphResId);
+            Show(graph.Elements().First(e => Attr(e, "id") == Attr(graph, "startDestination")?.Replace("@id/", "@+id/") || Attr(e, "id")?.Split('/').Last() == Attr(graph, "startDestination")?.Split('/').Last()), startDestinationArgs);
+        }
+        public void Navigate(int resId) => Navigate(resId, null);
+        public void Navigate(int resId, Bundle args)
+        {
+            var action = (current?.Elements() ?? Enumerable.Empty<System.Xml.Linq.XElement>()).Concat(graph.Elements())
+                .FirstOrDefault(e => e.Name.LocalName == "action" && Platform.Resources.IdOf(Attr(e, "id")) == resId);
+            var target = action != null ? Attr(action, "destination") : null;
+            var destination = graph.Elements().FirstOrDefault(e => e.Name.LocalName != "action" &&
+                (target != null ? Attr(e, "id")?.Split('/').Last() == target.Split('/').Last() : Platform.Resources.IdOf(Attr(e, "id")) == resId))
+                ?? throw new Java.Lang.IllegalArgumentException("No destination for " + resId);
+            Show(destination, args);
+        }
+        public bool NavigateUp() => false;
+        private void Show(System.Xml.Linq.XElement destination, Bundle args)
+        {
+            current = destination;
+            var type = Platform.AppAssembly.GetTypes().Concat(typeof(Platform).Assembly.GetTypes()).First(t => t.FullName == Attr(destination, "name") || t.Name == Attr(destination, "name")?.Split('.').Last());
+            var fragment = (AndroidX.Fragment.App.Fragment)Activator.CreateInstance(type);
+            fragment.Arguments = args;
+            host.ChildFragmentManager.BeginTransaction().Replace(host.ContainerId, fragment).Commit();
+        }
+    }
+}

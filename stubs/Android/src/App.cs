@@ -39,6 +39,8 @@ namespace Android.App
     public sealed class MetaDataAttribute : Attribute { public MetaDataAttribute(string name) { } public string Value { get; set; } public string Resource { get; set; } }
 
     public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+    public enum OverrideTransition { Open = 0, Close = 1 }
+    [Flags] public enum NotificationDefaults { Sound = 1, Vibrate = 2, Lights = 4, All = -1 }
 
     public class Application : ContextWrapper
     {
@@ -145,6 +147,9 @@ namespace Android.App
         public void SetShowWhenLocked(bool show) { }
         public void SetTurnScreenOn(bool on) { }
         public void SetTaskDescription(ActivityManager.TaskDescription description) { }
+        public bool IsTaskRoot => Platform.Activities.FirstOrDefault() == this;
+        public void AddContentView(View view, ViewGroup.LayoutParams lp) { if (content is ViewGroup g) g.AddView(view, lp); }
+        public void OverrideActivityTransition(OverrideTransition type, int enterAnim, int exitAnim) { }
 
         internal void PerformCreate(Bundle state)
         {
@@ -205,6 +210,8 @@ namespace Android.App
         public bool IsShowing { get; private set; }
         public Window Window => null;
         public virtual void Show() { IsShowing = true; Platform.Dialogs.Add(this); }
+        public void Hide() { IsShowing = false; }
+        public LayoutInflater LayoutInflater => new(Context);
         public virtual void Dismiss() { IsShowing = false; Platform.Dialogs.Remove(this); DismissEvent?.Invoke(this, EventArgs.Empty); }
         public virtual void Cancel() { CancelEvent?.Invoke(this, EventArgs.Empty); Dismiss(); }
         public void SetCancelable(bool flag) { Cancelable = flag; }
@@ -275,6 +282,8 @@ namespace Android.App
     public class Notification : Java.Lang.Object
     {
         public string Title { get; set; } public string Text { get; set; } public NotificationFlags Flags { get; set; }
+        public class Style : Java.Lang.Object { }
+        public class BigTextStyle : Style { public BigTextStyle BigText(string text) => this; }
         public class Builder : Java.Lang.Object
         {
             private readonly Notification n = new();
@@ -283,12 +292,16 @@ namespace Android.App
             public Builder SetContentText(string text) { n.Text = text; return this; }
             public Builder SetSmallIcon(int icon) => this;
             public Builder SetAutoCancel(bool auto) => this;
+            public Builder(Context context) { }
             public Builder SetContentIntent(PendingIntent intent) => this;
+            public Builder SetLargeIcon(Graphics.Bitmap icon) => this; public Builder SetDefaults(NotificationDefaults d) => this; public Builder SetColor(int color) => this;
+            public Builder SetPriority(int p) => this; public Builder SetStyle(Style s) => this; public Builder SetVisibility(NotificationVisibility v) => this; public Builder SetChannelId(string id) => this;
             public Notification Build() => n;
         }
     }
     public class NotificationManager : Java.Lang.Object
     {
+        public static NotificationManager FromContext(Context context) => (NotificationManager)Platform.GetSystemService(Context.NotificationService);
         public List<NotificationChannel> Channels { get; } = new();
         public Dictionary<int, Notification> Posted { get; } = new();
         public void CreateNotificationChannel(NotificationChannel channel) => Channels.Add(channel);

@@ -14,7 +14,7 @@ namespace Android.Content
         public const string NotificationService = "notification", ConnectivityService = "connectivity", AudioService = "audio",
             VibratorService = "vibrator", InputMethodService = "input_method", LocationService = "location", PowerService = "power",
             BluetoothService = "bluetooth", ClipboardService = "clipboard", LayoutInflaterService = "layout_inflater",
-            WindowService = "window", ActivityService = "activity", KeyguardService = "keyguard";
+            WindowService = "window", ActivityService = "activity", KeyguardService = "keyguard", VibratorManagerService = "vibrator_manager";
         public const int ReceiverExported = 2, ReceiverNotExported = 4;
         public virtual Context ApplicationContext => Platform.Application;
         public virtual Res.Resources Resources => Platform.Resources;
@@ -92,7 +92,8 @@ namespace Android.Content
             CategoryLauncher = "android.intent.category.LAUNCHER", CategoryOpenable = "android.intent.category.OPENABLE",
             ExtraStream = "android.intent.extra.STREAM", ExtraText = "android.intent.extra.TEXT", ExtraAllowMultiple = "android.intent.extra.ALLOW_MULTIPLE",
             ExtraMimeTypes = "android.intent.extra.MIME_TYPES", ActionBootCompleted = "android.intent.action.BOOT_COMPLETED",
-            ActionScreenOff = "android.intent.action.SCREEN_OFF", ActionScreenOn = "android.intent.action.SCREEN_ON";
+            ActionScreenOff = "android.intent.action.SCREEN_OFF", ActionScreenOn = "android.intent.action.SCREEN_ON", ActionDial = "android.intent.action.DIAL",
+            ExtraEmail = "android.intent.extra.EMAIL", ExtraSubject = "android.intent.extra.SUBJECT", ActionSendto = "android.intent.action.SENDTO";
         public Intent() { }
         public Intent(string action) { Action = action; }
         public Intent(string action, Net.Uri uri) { Action = action; Data = uri; }
@@ -271,17 +272,21 @@ namespace Android.Content
     {
         public System.IO.Stream OpenInputStream(Net.Uri uri) => System.IO.File.OpenRead(uri.Path);
         public System.IO.Stream OpenOutputStream(Net.Uri uri) => System.IO.File.Create(uri.Path);
+        public Net.Uri Insert(Net.Uri uri, ContentValues values) => Net.Uri.Parse("file://" + System.IO.Path.Combine(App.Platform.Folder("media").Path, Guid.NewGuid().ToString("N")));
+        public int Delete(Net.Uri uri, string where, string[] args) { if (System.IO.File.Exists(uri.Path)) System.IO.File.Delete(uri.Path); return 1; }
+        public OS.ParcelFileDescriptor OpenFileDescriptor(Net.Uri uri, string mode) => new(uri.Path);
+        public OS.ParcelFileDescriptor OpenFile(Net.Uri uri, string mode, OS.CancellationSignal signal) => new(uri.Path);
         public string GetType(Net.Uri uri) => null;
         public Database.ICursor Query(Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) => null;
         public void TakePersistableUriPermission(Net.Uri uri, ActivityFlags flags) { }
     }
-    public class ContentValues : Java.Lang.Object { public void Put(string key, string value) { } }
-    public class ClipboardManager : Java.Lang.Object { public ClipData PrimaryClip { get; set; } }
+    public class ContentValues : Java.Lang.Object { public void Put(string key, string value) { } public void Put(string key, int value) { } public void Put(string key, long value) { } }
+    public class ClipboardManager : Java.Lang.Object { public ClipData PrimaryClip { get; set; } public string Text { get; set; } }
 }
 
 namespace Android.Database
 {
-    public interface ICursor : IDisposable { bool MoveToFirst(); int GetColumnIndex(string name); string GetString(int index); long GetLong(int index); void Close(); }
+    public interface ICursor : IDisposable { bool MoveToFirst(); bool MoveToNext(); int Count { get; } int GetColumnIndex(string name); string GetString(int index); int GetInt(int index); long GetLong(int index); void Close(); }
 }
 
 namespace Android.Content.PM
@@ -290,7 +295,7 @@ namespace Android.Content.PM
     [Flags] public enum ConfigChanges { Orientation = 0x80, ScreenSize = 0x400, KeyboardHidden = 0x20, Keyboard = 0x10, Locale = 4, UiMode = 0x200, ScreenLayout = 0x100, SmallestScreenSize = 0x800, Density = 0x1000, LayoutDirection = 0x2000, FontScale = 0x40000000 }
     public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, User = 2, Behind = 3, Sensor = 4, Nosensor = 5, FullSensor = 10, Locked = 14, FullUser = 13 }
     public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
-    [Flags] public enum PackageInfoFlags { Activities = 1, MetaData = 128 }
+    [Flags] public enum PackageInfoFlags { Activities = 1, MetaData = 128, MatchDefaultOnly = 65536, UriPermissionPatterns = 2048 }
     [Flags] public enum ApplicationInfoFlags { Debuggable = 2 }
     public class PackageManager : Java.Lang.Object
     {
@@ -301,10 +306,13 @@ namespace Android.Content.PM
         public Intent GetLaunchIntentForPackage(string packageName) => null;
         public bool HasSystemFeature(string name) => false;
         public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>();
+        public ProviderInfo ResolveContentProvider(string authority, PackageInfoFlags flags) => new() { Authority = authority };
+        public IList<ApplicationInfo> GetInstalledApplications(PackageInfoFlags flags) => new List<ApplicationInfo>();
         public ResolveInfo ResolveActivity(Intent intent, PackageInfoFlags flags) => null;
         public class NameNotFoundException : Java.Lang.Exception { }
     }
     public class PackageInfo : Java.Lang.Object { public string PackageName { get; set; } public string VersionName { get; set; } public int VersionCode { get; set; } public long LongVersionCode => VersionCode; }
     public class ApplicationInfo : Java.Lang.Object { public string PackageName { get; set; } public ApplicationInfoFlags Flags { get; set; } public Bundle MetaData { get; set; } = new(); public string DataDir => Platform.Folder("data").Path; }
     public class ResolveInfo : Java.Lang.Object { }
+    public class ProviderInfo : Java.Lang.Object { public string Authority { get; set; } }
 }

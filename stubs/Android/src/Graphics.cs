@@ -109,6 +109,7 @@ namespace Android.Graphics
     {
         public Paint() { } public Paint(PaintFlags flags) { } public Paint(Paint other) { Color = other.Color; TextSize = other.TextSize; }
         public Color Color { get; set; }
+        public PaintFlags Flags { get; set; }
         public int Alpha { get; set; } = 255;
         public float TextSize { get; set; } = 14;
         public float StrokeWidth { get; set; }
@@ -150,8 +151,8 @@ namespace Android.Graphics
     public class ColorFilter : Java.Lang.Object { }
     public class PorterDuffColorFilter : ColorFilter { public PorterDuffColorFilter(Color color, PorterDuff.Mode mode) { Color = color; } public Color Color { get; } }
     public class BlendModeColorFilter : ColorFilter { public BlendModeColorFilter(Color color, BlendMode mode) { } }
-    public enum BlendMode { SrcAtop = 10, SrcIn = 5, Multiply = 24 }
-    public static class PorterDuff { public sealed class Mode : Java.Lang.Object { public static readonly Mode SrcAtop = new(), SrcIn = new(), Multiply = new(), Clear = new(), Src = new(), DstIn = new(), Screen = new(), Add = new(), Darken = new(); } }
+    public enum BlendMode { SrcAtop = 10, SrcIn = 5, SrcOut = 7, Multiply = 24 }
+    public static class PorterDuff { public sealed class Mode : Java.Lang.Object { public static readonly Mode SrcAtop = new(), SrcIn = new(), Multiply = new(), Clear = new(), Src = new(), DstIn = new(), Screen = new(), Add = new(), Darken = new(), SrcOut = new(); } }
     public static class ShaderExtensions { }
     public class Typeface : Java.Lang.Object
     {

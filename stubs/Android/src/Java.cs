@@ -39,6 +39,7 @@ namespace Java.Lang
         public static explicit operator string(Object o) => o?.ToString();
     }
     public interface ICharSequence : IEnumerable<char> { int Length(); char CharAt(int index); }
+    public static class CharSequenceExtensions { public static ICharSequence SubSequenceFormatted(this ICharSequence s, int start, int end) => new String(s.ToString()[start..end]); }
     public sealed class String : Object, ICharSequence
     {
         private readonly string value;
@@ -49,10 +50,10 @@ namespace Java.Lang
         public IEnumerator<char> GetEnumerator() => value.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => value.GetEnumerator();
     }
-    public sealed class Integer : Object { public Integer(int v) { Value = v; } public int Value { get; } public int IntValue() => Value; public override string ToString() => Value.ToString(); }
+    public sealed class Integer : Object { public Integer(int v) { Value = v; } public int Value { get; } public int IntValue() => Value; public static Integer ValueOf(int v) => new(v); public override string ToString() => Value.ToString(); }
     public sealed class Long : Object { public Long(long v) { Value = v; } public long Value { get; } public long LongValue() => Value; public override string ToString() => Value.ToString(); }
     public sealed class Double : Object { public Double(double v) { Value = v; } public double Value { get; } public double DoubleValue() => Value; public override string ToString() => Value.ToString(System.Globalization.CultureInfo.InvariantCulture); }
-    public sealed class Boolean : Object { public Boolean(bool v) { Value = v; } public bool Value { get; } public bool BooleanValue() => Value; }
+    public sealed class Boolean : Object { public Boolean(bool v) { Value = v; } public bool Value { get; } public bool BooleanValue() => Value; public static Boolean ValueOf(bool v) => new(v); }
     public class Throwable : System.Exception { public Throwable() { } public Throwable(string message) : base(message) { } public static Throwable FromException(System.Exception e) => new Throwable(e.Message); }
     public class Exception : Throwable { public Exception() { } public Exception(string message) : base(message) { } }
     public class RuntimeException : Exception { public RuntimeException() { } public RuntimeException(string message) : base(message) { } }
@@ -68,6 +69,20 @@ namespace Java.Lang
         public Thread(IRunnable runnable) : this(runnable.Run) { }
         public void Start() => thread.Start();
         public static void Sleep(long milliseconds) => System.Threading.Thread.Sleep((int)milliseconds);
+    }
+    /// <summary>The process's runtime: commands run on this machine give no output (there is no device log).</summary>
+    public class Runtime : Object
+    {
+        public static Runtime GetRuntime() => new();
+        public Process Exec(string command) => new();
+    }
+    public class Process : Object { public System.IO.Stream InputStream { get; } = new System.IO.MemoryStream(); public int WaitFor() => 0; }
+    public sealed class StringBuilder : Object
+    {
+        private readonly System.Text.StringBuilder text = new();
+        public StringBuilder Append(string s) { text.Append(s); return this; }
+        public StringBuilder Append(char c) { text.Append(c); return this; }
+        public override string ToString() => text.ToString();
     }
     public static class JavaSystem { public static long CurrentTimeMillis() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); }
     public class Class : Object { public Class(Type type) { Type = type; } public Type Type { get; } public string Name => Type.FullName; public static Class FromType(Type type) => new Class(type); }
@@ -119,6 +134,7 @@ namespace Java.IO
         public string Name => System.IO.Path.GetFileName(Path);
         public bool Exists() => System.IO.File.Exists(Path) || System.IO.Directory.Exists(Path);
         public bool Mkdirs() { System.IO.Directory.CreateDirectory(Path); return true; }
+        public bool CreateNewFile() { if (System.IO.File.Exists(Path)) return false; System.IO.File.Create(Path).Dispose(); return true; }
         public bool Delete() { if (System.IO.File.Exists(Path)) System.IO.File.Delete(Path); return true; }
         public long Length() => System.IO.File.Exists(Path) ? new System.IO.FileInfo(Path).Length : 0;
         public static File CreateTempFile(string prefix, string suffix, File directory)
@@ -128,6 +144,8 @@ namespace Java.IO
         }
     }
     public class IOException : Java.Lang.Exception { public IOException() { } public IOException(string message) : base(message) { } }
+    public class InputStreamReader : Java.Lang.Object { public InputStreamReader(System.IO.Stream stream) { Reader = new System.IO.StreamReader(stream); } internal System.IO.StreamReader Reader { get; } }
+    public class BufferedReader : Java.Lang.Object { private readonly InputStreamReader inner; public BufferedReader(InputStreamReader inner) { this.inner = inner; } public string ReadLine() => inner.Reader.ReadLine(); public void Close() { } }
 }
 
 namespace Java.Net

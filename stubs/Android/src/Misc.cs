@@ -138,6 +138,7 @@ namespace Android.Views.InputMethods
     }
     [Flags] public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
     [Flags] public enum ShowFlags { Implicit = 1, Forced = 2 }
+    [Flags] public enum ImeFlags { None = 0, NoExtractUi = 0x10000000, NoFullscreen = 0x2000000 }
     public enum ImeAction { Unspecified = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6, Previous = 7, ImeNull = 0, ImeFlagNoExtractUi = 0x10000000, ImeFlagNoFullscreen = 0x2000000 }
     public class EditorInfo : Java.Lang.Object { public ImeAction ImeOptions { get; set; } public Android.Text.InputTypes InputType { get; set; } }
     public interface IInputConnection { }
@@ -310,6 +311,8 @@ namespace Android.Net
         private readonly List<NetworkCallback> callbacks = new();
         public Network ActiveNetwork => Connected ? new Network() : null;
         public NetworkInfo ActiveNetworkInfo => Connected ? new NetworkInfo() : null;
+        public NetworkInfo GetNetworkInfo(ConnectivityType type) => Connected ? new NetworkInfo() : null;
+        public NetworkInfo GetNetworkInfo(Network network) => Connected ? new NetworkInfo() : null;
         public NetworkCapabilities GetNetworkCapabilities(Network network) => network == null ? null : new NetworkCapabilities();
         public void RegisterDefaultNetworkCallback(NetworkCallback callback) { callbacks.Add(callback); if (Connected) callback.OnAvailable(new Network()); }
         public void RegisterNetworkCallback(NetworkRequest request, NetworkCallback callback) => RegisterDefaultNetworkCallback(callback);
@@ -329,7 +332,8 @@ namespace Android.Net
     public class Network : Java.Lang.Object { }
     public class NetworkInfo : Java.Lang.Object { public bool IsConnected => ConnectivityManager.Connected; public bool IsConnectedOrConnecting => IsConnected; }
     public class NetworkCapabilities : Java.Lang.Object { public const int NetCapabilityInternet = 12, NetCapabilityValidated = 16; public bool HasCapability(int c) => ConnectivityManager.Connected; public bool HasTransport(TransportType t) => true; }
-    public enum TransportType { Cellular = 0, Wifi = 1, Bluetooth = 2, Ethernet = 3 }
+    public enum TransportType { Cellular = 0, Wifi = 1, Bluetooth = 2, Ethernet = 3, Vpn = 4 }
+    public enum ConnectivityType { Mobile = 0, Wifi = 1, Ethernet = 9, Bluetooth = 7, Vpn = 17 }
     public class NetworkRequest : Java.Lang.Object { public class Builder : Java.Lang.Object { public Builder AddCapability(int c) => this; public NetworkRequest Build() => new(); } }
 }
 
@@ -423,6 +427,7 @@ namespace Android.Provider
         public static class Images { public static class Media { public static Net.Uri ExternalContentUri => Net.Uri.Parse("content://media/external/images/media"); } }
     }
     public static class OpenableColumns { public const string DisplayName = "_display_name", Size = "_size"; }
+    public static class IOpenableColumns { public const string DisplayName = "_display_name", Size = "_size"; }
 }
 
 namespace Android.Webkit
@@ -463,7 +468,9 @@ namespace Android.Webkit
     }
     public enum MixedContentHandling { AlwaysAllow = 0, NeverAllow = 1, CompatibilityMode = 2 }
     public enum CacheModes { Default = -1, NoCache = 2 }
-    public class CookieManager : Java.Lang.Object { public static CookieManager Instance { get; } = new(); public void RemoveAllCookies(IValueCallback callback) { } public void RemoveAllCookie() { } public void Flush() { } public void SetAcceptCookie(bool accept) { } }
+    public class CookieManager : Java.Lang.Object { public static CookieManager Instance { get; } = new(); public void RemoveAllCookies(IValueCallback callback) { } public void RemoveAllCookie() { } public void RemoveSessionCookies(IValueCallback callback) { } public void RemoveSessionCookie() { } public void Flush() { } public void SetAcceptCookie(bool accept) { } }
+    public class CookieSyncManager : Java.Lang.Object { public static CookieSyncManager CreateInstance(Content.Context context) => new(); public void StartSync() { } public void StopSync() { } public void Sync() { } }
+    public class WebStorage : Java.Lang.Object { public static WebStorage Instance { get; } = new(); public void DeleteAllData() { } }
     public class MimeTypeMap : Java.Lang.Object
     {
         public static MimeTypeMap Singleton { get; } = new();

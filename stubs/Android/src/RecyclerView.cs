@@ -43,6 +43,7 @@ namespace AndroidX.RecyclerView.Widget
         public ItemDecoration GetItemDecorationAt(int index) => decorations[index];
         public void InvalidateItemDecorations() { }
         public bool HasFixedSize { get; set; }
+        public bool RevealOnFocusHint { get; set; } = true;
         public void SetHasFixedSize(bool fixedSize) => HasFixedSize = fixedSize;
         public void AddOnScrollListener(OnScrollListener l) { }
         public void RemoveOnScrollListener(OnScrollListener l) { }
@@ -144,11 +145,12 @@ namespace AndroidX.RecyclerView.Widget
             public View FindViewByPosition(int position) => RecyclerView?.FindViewHolderForAdapterPosition(position)?.ItemView;
             public int GetPosition(View view) => RecyclerView?.GetChildAdapterPosition(view) ?? -1;
             public virtual void ScrollToPosition(int position) { }
+            public void StartSmoothScroll(SmoothScroller scroller) => ScrollToPosition(scroller.TargetPosition);
             public virtual void SmoothScrollToPosition(RecyclerView rv, State state, int position) { }
             public virtual bool CanScrollVertically() => true;
             public virtual bool CanScrollHorizontally() => false;
-            public virtual IParcelableState OnSaveInstanceState() => null;
-            public virtual void OnRestoreInstanceState(IParcelableState state) { }
+            public virtual Android.OS.IParcelable OnSaveInstanceState() => null;
+            public virtual void OnRestoreInstanceState(Android.OS.IParcelable state) { }
             public virtual void OnLayoutChildren(Recycler recycler, State state) { }
             public virtual int ScrollVerticallyBy(int dy, Recycler recycler, State state) => 0;
             public virtual int ScrollHorizontallyBy(int dx, Recycler recycler, State state) => 0;
@@ -168,6 +170,7 @@ namespace AndroidX.RecyclerView.Widget
             public bool IsAutoMeasureEnabled => AutoMeasureEnabled;
         }
         public interface IParcelableState : Android.OS.IParcelable { }
+        public abstract class SmoothScroller : Java.Lang.Object { public int TargetPosition { get; set; } = -1; }
         public class Recycler : Java.Lang.Object { public View GetViewForPosition(int position) => null; public void RecycleView(View v) { } }
         public class State : Java.Lang.Object { public int ItemCount { get; set; } public bool IsPreLayout => false; public bool DidStructureChange() => false; }
         public class RecycledViewPool : Java.Lang.Object { public void SetMaxRecycledViews(int viewType, int max) { } public void Clear() { } }
@@ -188,6 +191,7 @@ namespace AndroidX.RecyclerView.Widget
         public const int NoPosition = -1, ScrollStateIdle = 0, ScrollStateDragging = 1, HorizontalOrientation = 0, VerticalOrientation = 1;
     }
     public class SimpleItemAnimator : RecyclerView.ItemAnimator { }
+    public class LinearSmoothScroller : RecyclerView.SmoothScroller { public LinearSmoothScroller(Context context) { } protected virtual int VerticalSnapPreference => 0; public const int SnapToStart = -1, SnapToEnd = 1, SnapToAny = 0; }
     public class DefaultItemAnimator : SimpleItemAnimator { }
 
     public class LinearLayoutManager : RecyclerView.LayoutManager

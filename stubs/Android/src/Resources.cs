@@ -179,12 +179,13 @@ namespace Android.Util
     {
         public float Density { get; set; } = 2.625f;
         public float ScaledDensity { get; set; } = 2.625f;
-        public int DensityDpi { get; set; } = 420;
+        public DisplayMetricsDensity DensityDpi { get; set; } = (DisplayMetricsDensity)420;
         public int WidthPixels { get; set; } = 1080;
         public int HeightPixels { get; set; } = 2100;
         public float Xdpi { get; set; } = 420;
         public float Ydpi { get; set; } = 420;
     }
+    public enum DisplayMetricsDensity { Low = 120, Medium = 160, Default = 160, Tv = 213, High = 240, Xhigh = 320, Xxhigh = 480, Xxxhigh = 640 }
     public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
     public class TypedValue : Java.Lang.Object
     {

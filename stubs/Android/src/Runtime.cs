@@ -14,12 +14,24 @@ namespace Android.Runtime
     [AttributeUsage(AttributeTargets.All)] public sealed class PreserveAttribute : Attribute { public bool AllMembers { get; set; } }
     [AttributeUsage(AttributeTargets.All)] public sealed class RegisterAttribute : Attribute { public RegisterAttribute(string name) { } public bool DoNotGenerateAcw { get; set; } }
     public static class ResourceIdManager { public static void UpdateIdValues() { } }
-    public class JavaList<T> : List<T>, IJavaObject
+    public class JavaList<T> : Java.Lang.Object, IList<T>, IReadOnlyList<T>
     {
-        public JavaList() { }
-        public JavaList(IEnumerable<T> items) : base(items) { }
-        public IntPtr Handle => IntPtr.Zero;
-        public void Dispose() { }
+        private readonly List<T> items;
+        public JavaList() { items = new(); }
+        public JavaList(IEnumerable<T> items) { this.items = new(items); }
+        public T this[int index] { get => items[index]; set => items[index] = value; }
+        public int Count => items.Count;
+        public bool IsReadOnly => false;
+        public void Add(T item) => items.Add(item);
+        public void Clear() => items.Clear();
+        public bool Contains(T item) => items.Contains(item);
+        public void CopyTo(T[] array, int index) => items.CopyTo(array, index);
+        public int IndexOf(T item) => items.IndexOf(item);
+        public void Insert(int index, T item) => items.Insert(index, item);
+        public bool Remove(T item) => items.Remove(item);
+        public void RemoveAt(int index) => items.RemoveAt(index);
+        public IEnumerator<T> GetEnumerator() => items.GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => items.GetEnumerator();
     }
     public class JavaDictionary<TKey, TValue> : Dictionary<TKey, TValue>, IJavaObject
     {
@@ -31,7 +43,7 @@ namespace Android.Runtime
 
 namespace Android.OS
 {
-    public enum BuildVersionCodes { Base = 1, Lollipop = 21, M = 23, N = 24, O = 26, P = 28, Q = 29, R = 30, S = 31, Tiramisu = 33, UpsideDownCake = 34 }
+    public enum BuildVersionCodes { Base = 1, Lollipop = 21, M = 23, N = 24, N_Mr1 = 25, O = 26, P = 28, Q = 29, R = 30, S = 31, Tiramisu = 33, UpsideDownCake = 34 }
     public static class Build
     {
         public static string Manufacturer => "stand-in";
@@ -113,6 +125,7 @@ namespace Android.OS
     /// <summary>A string-keyed bag of values (intent extras, saved instance state, arguments).</summary>
     public class Bundle : Java.Lang.Object
     {
+        public static Bundle Empty => new();
         private readonly Dictionary<string, object> values = new();
         public Bundle() { }
         public Bundle(Bundle other) { if (other != null) foreach (var kv in other.values) values[kv.Key] = kv.Value; }
@@ -137,6 +150,8 @@ namespace Android.OS
         public void PutStringArrayList(string key, IList<string> value) => Put(key, value);
         public void PutIntArray(string key, int[] value) => Put(key, value);
         public void PutParcelable(string key, IParcelable value) => Put(key, value);
+        public void PutParcelableArray(string key, IParcelable[] value) => Put(key, value);
+        public void PutParcelableArrayList(string key, IList<IParcelable> value) => Put(key, value);
         public void PutSerializable(string key, object value) => Put(key, value);
         public void PutByteArray(string key, byte[] value) => Put(key, value);
         public string GetString(string key) => Get<string>(key, null);
@@ -160,9 +175,11 @@ namespace Android.OS
     }
 
     public sealed class PowerManager : Java.Lang.Object { public bool IsInteractive => true; }
-    public class Environment { public static Java.IO.File ExternalStorageDirectory => new(System.IO.Path.GetTempPath()); public static string DirectoryPictures => "Pictures"; public static string DirectoryDownloads => "Download"; public static string DirectoryDocuments => "Documents"; }
+    public class Environment { public static string DirectoryDcim => "DCIM"; public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new(System.IO.Path.Combine(System.IO.Path.GetTempPath(), type)); public static Java.IO.File ExternalStorageDirectory => new(System.IO.Path.GetTempPath()); public static string DirectoryPictures => "Pictures"; public static string DirectoryDownloads => "Download"; public static string DirectoryDocuments => "Documents"; }
     public static class Process { public static int MyPid() => System.Environment.ProcessId; public static void KillProcess(int pid) { } }
     public class CancellationSignal : Java.Lang.Object { }
+    public class ParcelFileDescriptor : Java.Lang.Object { public ParcelFileDescriptor(string path) { Path = path; } public string Path { get; } public int Fd => 0; public void Close() { } }
+    public class VibratorManager : Java.Lang.Object { public Vibrator DefaultVibrator { get; } = new(); }
     public class Vibrator : Java.Lang.Object { public bool HasVibrator => false; public void Vibrate(long milliseconds) { } public void Vibrate(VibrationEffect effect) { } }
     public class VibrationEffect : Java.Lang.Object { public static VibrationEffect CreateOneShot(long milliseconds, int amplitude) => new(); public const int DefaultAmplitude = -1; }
     public class SystemClock { public static long ElapsedRealtime() => System.Environment.TickCount64; public static long UptimeMillis() => System.Environment.TickCount64; }

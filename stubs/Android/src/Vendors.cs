@@ -51,7 +51,7 @@ namespace Bumptech.Glide
         public Request.IFutureTarget Submit() => new Request.FutureTarget(Path);
         public Request.Target.ITarget Into(Android.Widget.ImageView view)
         {
-            var target = new Request.Target.ImageViewTarget(view);
+            var target = new Request.Target.DrawableImageViewTarget(view);
             if (Path != null && System.IO.File.Exists(Path))
             {
                 var bitmap = Android.Graphics.BitmapFactory.DecodeFile(Path);
@@ -80,6 +80,7 @@ namespace Bumptech.Glide.Request.Target
 {
     public interface ITarget { }
     public class ImageViewTarget(Android.Widget.ImageView view) : Java.Lang.Object, ITarget { public Android.Widget.ImageView View => view; }
+    public class DrawableImageViewTarget(Android.Widget.ImageView view) : ImageViewTarget(view);
 }
 namespace Bumptech.Glide.Load
 {
@@ -309,6 +310,7 @@ namespace Com.Honeywell.Aidc
         public void SetProperty(string key, bool value) => AllProperties[key] = value;
         public void SetProperty(string key, int value) => AllProperties[key] = value;
         public void AddBarcodeListener(IBarcodeListener l) { } public void RemoveBarcodeListener(IBarcodeListener l) { }
+        public void StartPropertyEditor(Context context) { }
         public void Claim() { } public void Release() { } public void Close() { } public void Aim(bool on) { } public void Light(bool on) { } public void Decode(bool on) { }
         public interface IBarcodeListener { void OnBarcodeEvent(BarcodeReadEvent p0); void OnFailureEvent(BarcodeFailureEvent p0); }
     }

@@ -40,8 +40,9 @@ namespace Android.Views
         void Clear();
         void RemoveItem(int id);
         bool HasVisibleItems { get; }
+        bool PerformIdentifierAction(int id, MenuPerformFlags flags);
     }
-    public interface IMenuItem
+    public interface IMenuItem : IDisposable
     {
         int ItemId { get; }
         string TitleFormatted { get; }
@@ -80,7 +81,9 @@ namespace Android.Views
         public void Clear() => items.Clear();
         public void RemoveItem(int id) => items.RemoveAll(i => i.ItemId == id);
         public bool HasVisibleItems => items.Any(i => i.IsVisible);
+        public bool PerformIdentifierAction(int id, MenuPerformFlags flags) => FindItem(id) is MenuItem m && (m.Listener?.OnMenuItemClick(m) ?? false);
     }
+    [Flags] public enum MenuPerformFlags { None = 0, PerformNoClose = 1 }
     public class MenuItem : Java.Lang.Object, IMenuItem
     {
         private readonly Menu menu;
@@ -140,6 +143,7 @@ namespace Android.Views
         public LayoutInflater(Context context) { Context = context; }
         public Context Context { get; }
         public static LayoutInflater From(Context context) => new(context);
+        public static LayoutInflater FromContext(Context context) => new(context);
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
         {
@@ -368,6 +372,7 @@ namespace Android.Views
         public void AddOnAttachStateChangeListener(IOnAttachStateChangeListener listener) { }
         public void SetFocusable(ViewFocusability focusable) { Focusable = focusable != ViewFocusability.NotFocusable; }
         public void SetOnScrollChangeListener(IOnScrollChangeListener listener) { }
+        public static View Inflate(Context context, int resource, ViewGroup root) => new LayoutInflater(context).Inflate(resource, root);
         public static int GenerateViewId() => System.Threading.Interlocked.Increment(ref nextId);
         private static int nextId = 0x01000000;
         public interface IOnClickListener { void OnClick(View v); }

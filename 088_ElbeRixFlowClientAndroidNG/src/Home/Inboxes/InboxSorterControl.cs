@@ -42,9 +42,9 @@ public class InboxSorterControl : LinearLayout, IViewFinder
         DateButton.SetOnClickListener(new ActionClickListener(DateButtonClicked));
         // Pressing the active filter again returns to None.
         ImportantButton.SetOnClickListener(new ActionClickListener(() =>
-            SetInboxSortMode(_inboxSortMode == InboxSortMode.ImportantOnly ? InboxSortMode.None : InboxSortMode.ImportantOnly)));
+            SetInboxSortMode(_inboxSortMode == InboxSortMode.Important ? InboxSortMode.None : InboxSortMode.Important)));
         StarredButton.SetOnClickListener(new ActionClickListener(() =>
-            SetInboxSortMode(_inboxSortMode == InboxSortMode.StarredOnly ? InboxSortMode.None : InboxSortMode.StarredOnly)));
+            SetInboxSortMode(_inboxSortMode == InboxSortMode.Starred ? InboxSortMode.None : InboxSortMode.Starred)));
         // Runs before the callback is assigned, so the initial mode sets the buttons without
         // notifying the caller.
         SetInboxSortMode(sortMode);
@@ -58,13 +58,13 @@ public class InboxSorterControl : LinearLayout, IViewFinder
     private void DateButtonClicked()
     {
         var newSortMode = InboxSortMode.None;
-        if (_inboxSortMode == InboxSortMode.OldestFirst)
+        if (_inboxSortMode == InboxSortMode.DateAscending)
         {
-            newSortMode = InboxSortMode.LatestFirst;
+            newSortMode = InboxSortMode.DateDescending;
         }
-        else if (_inboxSortMode != InboxSortMode.LatestFirst)
+        else if (_inboxSortMode != InboxSortMode.DateDescending)
         {
-            newSortMode = InboxSortMode.OldestFirst;
+            newSortMode = InboxSortMode.DateAscending;
         }
         SetInboxSortMode(newSortMode);
     }
@@ -75,10 +75,10 @@ public class InboxSorterControl : LinearLayout, IViewFinder
     /// </summary>
     private void SetInboxSortMode(InboxSortMode sortMode)
     {
-        DateButton.SetState(sortMode == InboxSortMode.LatestFirst);
-        DateButton.SetState(sortMode == InboxSortMode.OldestFirst, 1);
-        StarredButton.SetState(sortMode == InboxSortMode.StarredOnly);
-        ImportantButton.SetState(sortMode == InboxSortMode.ImportantOnly);
+        DateButton.SetState(sortMode == InboxSortMode.DateDescending);
+        DateButton.SetState(sortMode == InboxSortMode.DateAscending, 1);
+        StarredButton.SetState(sortMode == InboxSortMode.Starred);
+        ImportantButton.SetState(sortMode == InboxSortMode.Important);
         _inboxSortMode = sortMode;
 
         // Fires on every call, even when the mode did not change.

@@ -14,10 +14,10 @@ namespace ElbeRix.Flow.Client.Android.NG.Home.Offline
         public static int ProgressIcon(this TransactionStatus status) =>
             status switch
             {
-                TransactionStatus.Waiting => Resource.Drawable.icon_schedule,
-                TransactionStatus.Paused => Resource.Drawable.icon_pause,
-                TransactionStatus.Ongoing => Resource.Drawable.progress_activity,
-                TransactionStatus.Failed => Resource.Drawable.icon_warning
+                TransactionStatus.Pending => Resource.Drawable.icon_schedule,
+                TransactionStatus.Pending => Resource.Drawable.icon_pause,
+                TransactionStatus.Running => Resource.Drawable.progress_activity,
+                TransactionStatus.Error => Resource.Drawable.icon_warning
             };
 
         /// <summary>
@@ -26,9 +26,9 @@ namespace ElbeRix.Flow.Client.Android.NG.Home.Offline
         public static Color GetIconColor(this TransactionStatus status, Context context) =>
             status switch
             {
-                TransactionStatus.Failed => ContextCompat.GetColor(context, Resource.Color.c020)
+                TransactionStatus.Error => ContextCompat.GetColor(context, Resource.Color.c020)
                     .ToAndroidColor(),
-                TransactionStatus.Paused => ContextCompat.GetColor(context, Resource.Color.c010)
+                TransactionStatus.Pending => ContextCompat.GetColor(context, Resource.Color.c010)
                     .ToAndroidColor(),
                 _ => Color.Black
             };

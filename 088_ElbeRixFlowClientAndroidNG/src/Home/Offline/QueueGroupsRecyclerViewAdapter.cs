@@ -61,7 +61,7 @@ class QueueGroupsRecyclerViewAdapter : ComposableRecyclerViewAdapter
 
         // Ongoing groups show the progress bar instead of a status icon. The image is only
         // refreshed when it will be visible.
-        if (queueGroup.Status() != TransactionStatus.Ongoing)
+        if (queueGroup.Status() != TransactionStatus.Running)
         {
             viewHolder.ImageView(Resource.Id.query_group_status).SetImageDrawable(
                 ContextCompat.GetDrawable(viewHolder.ItemView.Context, queueGroup.Status().ProgressIcon()));
@@ -70,11 +70,11 @@ class QueueGroupsRecyclerViewAdapter : ComposableRecyclerViewAdapter
                 queueGroup.Status().GetIconColor(viewHolder.ItemView.Context), PorterDuff.Mode.SrcIn);
         }
 
-        viewHolder.ImageView(Resource.Id.query_group_status).Visibility = queueGroup.Status() != TransactionStatus.Ongoing 
+        viewHolder.ImageView(Resource.Id.query_group_status).Visibility = queueGroup.Status() != TransactionStatus.Running 
             ? ViewStates.Visible 
             : ViewStates.Gone;
         
-        viewHolder.ProgressBar(Resource.Id.query_group_progress_bar).Visibility = queueGroup.Status() == TransactionStatus.Ongoing 
+        viewHolder.ProgressBar(Resource.Id.query_group_progress_bar).Visibility = queueGroup.Status() == TransactionStatus.Running 
             ? ViewStates.Visible 
             : ViewStates.Gone;
     }

@@ -61,7 +61,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Home.Offline
             var errorTextView = viewHolder.TextView(Resource.Id.cardSuitcase_error);
             // Visibility follows the status alone. The text below is set only when an error value
             // is present.
-            errorTextView.Visibility = suitcase.Status() == SuitcaseStatus.Error ? global::Android.Views.ViewStates.Visible : global::Android.Views.ViewStates.Gone;
+            errorTextView.Visibility = suitcase.Status() == SuitcaseStatus.DownloadFailed ? global::Android.Views.ViewStates.Visible : global::Android.Views.ViewStates.Gone;
             suitcase.Error().IfSome(t => errorTextView.Text = t);
 
             viewHolder.ProgressBar(Resource.Id.cardSuitcase_progressBar).Visibility = suitcase.IsDownloading() ? global::Android.Views.ViewStates.Visible : global::Android.Views.ViewStates.Gone;

@@ -35,15 +35,15 @@ namespace ElbeRix.Flow.Client.Android.NG.Home.Offline
             var item = _items[position];
             // In-progress rows show the progress bar instead of the status icon, so the icon is
             // set only for other statuses.
-            if (item.Status() != TransactionStatus.InProgress)
+            if (item.Status() != TransactionStatus.Sending)
             {
                 viewHolder.ImageView(Resource.Id.transactionrow_statusIcon).SetImageDrawable(ContextCompat.GetDrawable(viewHolder.ItemView.Context, item.Status().ProgressIcon()));
                 viewHolder.ImageView(Resource.Id.transactionrow_statusIcon)
                     .SetColorFilter(item.Status().GetIconColor(viewHolder.ItemView.Context), PorterDuff.Mode.SrcIn);
             }
 
-            viewHolder.ImageView(Resource.Id.transactionrow_statusIcon).Visibility = item.Status() != TransactionStatus.InProgress ? ViewStates.Visible : ViewStates.Gone;
-            viewHolder.ProgressBar(Resource.Id.transactionrow_statusProgress).Visibility = item.Status() == TransactionStatus.InProgress ? ViewStates.Visible : ViewStates.Gone;
+            viewHolder.ImageView(Resource.Id.transactionrow_statusIcon).Visibility = item.Status() != TransactionStatus.Sending ? ViewStates.Visible : ViewStates.Gone;
+            viewHolder.ProgressBar(Resource.Id.transactionrow_statusProgress).Visibility = item.Status() == TransactionStatus.Sending ? ViewStates.Visible : ViewStates.Gone;
             viewHolder.TextView(Resource.Id.transactionrow_title).Text = item.Title();
 
             var errorTextView = viewHolder.TextView(Resource.Id.transactionrow_error);

@@ -175,7 +175,7 @@ public class CredentialViewActivity : BaseActivity, ICredentialsView, IPasswordC
         var container = this.LinearLayout(Resource.Id.passwordcredentials_container);
 
         if (container == null)
-            return ScanReceiverResult.Failure;
+            return ScanReceiverResult.NotHandled;
 
         var editText = CurrentFocus as EditText;
 
@@ -208,7 +208,7 @@ public class CredentialViewActivity : BaseActivity, ICredentialsView, IPasswordC
             }
         }
 
-        return ScanReceiverResult.Success;
+        return ScanReceiverResult.Handled;
     }
 
     public void Eject()

@@ -38,7 +38,7 @@ internal class DatalogicScanner : AndroidAbstractExternalScanner
     public override ScannerSettingsUpdateResult SetSettings(ScannerPreferences preferences)
     {
         // DataLogic doesn't provide an API to access the scanner settings so we don't do anything
-        return ScannerSettingsUpdateResult.NoChanges;
+        return ScannerSettingsUpdateResult.NothingToUpdate;
     }
 
     public override void EnableScanner()

@@ -65,7 +65,7 @@ internal class IntermecScanner : AndroidAbstractExternalScanner
             _manager.ProfileManager.SetScannerProfile();
         }
 
-        return update ? ScannerSettingsUpdateResult.Success : ScannerSettingsUpdateResult.NoChanges;
+        return update ? ScannerSettingsUpdateResult.Updated : ScannerSettingsUpdateResult.NothingToUpdate;
     }
     
     public override void EnableScanner()

@@ -45,7 +45,7 @@ internal sealed class SymbolScanner : AndroidAbstractExternalScanner
     public override ScannerSettingsUpdateResult SetSettings(ScannerPreferences preferences)
     {
         if (preferences.Symbol.Preferences.Count == 0)
-            return ScannerSettingsUpdateResult.NoChanges;
+            return ScannerSettingsUpdateResult.NothingToUpdate;
         
         var barcodeProps = new Bundle();
         barcodeProps.PutString("scanner_selection", "auto");
@@ -82,7 +82,7 @@ internal sealed class SymbolScanner : AndroidAbstractExternalScanner
         profileIntent.PutExtra(_context.Resources!.GetString(Resource.String.symbol_profile_extraName_data), profileConfig);
         _context.SendBroadcast(profileIntent);
 
-        return ScannerSettingsUpdateResult.Success;
+        return ScannerSettingsUpdateResult.Updated;
     }
     
     public override void EnableScanner()

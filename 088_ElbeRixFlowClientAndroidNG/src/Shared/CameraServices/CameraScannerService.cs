@@ -65,8 +65,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared.CameraServices
             // Any overlay value not handled here is treated as a programming error.
             var viewId = overlay switch
             {
-                CameraScanOverlay.Large => global::ElbeRix.Flow.Client.Android.NG.Resource.Layout.ProgressQrOverlay,
-                CameraScanOverlay.Small => global::ElbeRix.Flow.Client.Android.NG.Resource.Layout.EnableFlashQrOverlay,
+                CameraScanOverlay.QrCode => global::ElbeRix.Flow.Client.Android.NG.Resource.Layout.ProgressQrOverlay,
+                CameraScanOverlay.Regular => global::ElbeRix.Flow.Client.Android.NG.Resource.Layout.EnableFlashQrOverlay,
                 _ => throw new ProgrammerSanityException("Missing implementing type of view"),
             };
             

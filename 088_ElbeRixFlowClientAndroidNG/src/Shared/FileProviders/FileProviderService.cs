@@ -81,7 +81,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared.FileProviders
                 _exceptionCaughtLogger.Caught(e);
             }
 
-            return FileGalleryFileType.Other;
+            return FileGalleryFileType.Document;
         }
         public bool DeleteFile(string path)
         {

@@ -43,11 +43,11 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.Link
         {
             switch (type)
             {
-                case LinkType.Public:
+                case LinkType.Web:
                     return Resource.Drawable.ic_vector_public;
-                case LinkType.Home:
+                case LinkType.Address:
                     return Resource.Drawable.ic_vector_home;
-                case LinkType.Description:
+                case LinkType.Document:
                     return Resource.Drawable.ic_vector_description;
                 case LinkType.Email:
                     return Resource.Drawable.ic_vector_email;

@@ -90,7 +90,7 @@ public class FileGalleryButtonView : ControlBase, IFileGalleryButtonView
             0 => FileSizeMode.Small,
             1 => FileSizeMode.Medium,
             2 => FileSizeMode.Large,
-            3 => FileSizeMode.ActualSize,
+            3 => FileSizeMode.Original,
             _ => throw new SwitchExpressionException(whichClicked)
         };
     }
@@ -104,7 +104,7 @@ public class FileGalleryButtonView : ControlBase, IFileGalleryButtonView
     {
         // Adds 4 dp above the button only when files are listed above it. The `!` only silences
         // the compiler, so null layout parameters still throw.
-        NewFileButton.LayoutParameters!.TopMargin = extraSpacing ? this.DpToPx(4) : 0;
+        ((global::Android.Views.ViewGroup.MarginLayoutParams)NewFileButton.LayoutParameters!).TopMargin = extraSpacing ? this.DpToPx(4) : 0;
     }
 
     private MaterialButton NewFileButton => this.MaterialButton(Resource.Id.NewFileButton);

@@ -185,7 +185,7 @@ public class GridDetailFragment :
     {
         // Unknown movement uses the shrink-and-slide-away animation, which suits a row that is
         // replaced rather than stepped to. Forward and backward slide vertically.
-        if (movement == GridDetailMovement.Unknown)
+        if (movement == GridDetailMovement.Deleted)
         {
             AnimateDisappear(() =>
             {
@@ -195,7 +195,7 @@ public class GridDetailFragment :
         }
         else
         {
-            AnimateStep(movement == GridDetailMovement.Forward, () =>
+            AnimateStep(movement == GridDetailMovement.MovedNext, () =>
             {
                 Bind(cellSelectors, isNew, titleText, hasPrevious, hasNext, isDeletable);
                 BindToolbar();
@@ -280,7 +280,7 @@ public class GridDetailFragment :
     {
         if (isNew)
         {
-            return GridDetailOption.Close;
+            return GridDetailOption.None;
         }
 
         if (isDeletable)

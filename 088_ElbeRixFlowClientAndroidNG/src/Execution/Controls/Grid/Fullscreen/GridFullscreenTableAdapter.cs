@@ -80,7 +80,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.Grid.Fullscreen
         {
             // Only multiple mode unselects an already selected row. In radio mode a tap always
             // sends select, so tapping the chosen radio row again does not clear it.
-            if (_rows[row].IsSelected() && _selectionMode == GridSelectionMode.Multiple)
+            if (_rows[row].IsSelected() && _selectionMode == GridSelectionMode.Multi)
                 OnRowUnselectAction.Start(_rows[row].RowId);
             else OnRowSelectAction.Start(_rows[row].RowId);
         }
@@ -96,7 +96,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.Grid.Fullscreen
         {
             var rowValues = _rows[rowIndex];
             TableCellBinder.BindBodyCell(cell, rowValues.Value(columnIndex),
-            TableLayout.ColumnTextModes[columnIndex] == ColumnTextMode.Limited,
+            TableLayout.ColumnTextModes[columnIndex] == ColumnTextMode.Clipped,
             _heightMap.GetRowHeight(rowValues.RowId),
             TableLayout.ColumnTextAlignments[columnIndex],
             rowValues.Color(), rowValues.ColorOfCell(columnIndex),
@@ -121,7 +121,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.Grid.Fullscreen
                 };
                 // The selection frame holds exactly one inflated button, which BindSelectionCell
                 // reads back as child 0.
-                ViewGroupExtensions.InflateChildren(selectionCell, _selectionMode == GridSelectionMode.Radio ? ResourceIdForRadioSelectionBodyCell : ResourceIdForCheckboxSelectionBodyCell, 1);
+                ViewGroupExtensions.InflateChildren(selectionCell, _selectionMode == GridSelectionMode.Single ? ResourceIdForRadioSelectionBodyCell : ResourceIdForCheckboxSelectionBodyCell, 1);
                 contentRow.AddView(selectionCell);
             }
             // Inflates one body cell per column from the layout chosen for the configured row

@@ -66,7 +66,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.Grid.Header
 
         void UpdateLayoutModeButton(GridViewMode viewMode)
         {
-            LayoutModeButton.SetImageResource(viewMode == GridViewMode.Details ? Resource.Drawable.outline_view_list_24
+            LayoutModeButton.SetImageResource(viewMode == GridViewMode.Records ? Resource.Drawable.outline_view_list_24
                         : Resource.Drawable.outline_table_chart_24);
         }
 
@@ -74,9 +74,9 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.Grid.Header
         {
             // Toggles from the stored _mode, not from the button icon. _mode changes only when the
             // presenter calls UpdateViewMode.
-            _presenter.OnChangeViewMode.Start(_mode == GridViewMode.Details
+            _presenter.OnChangeViewMode.Start(_mode == GridViewMode.Records
                         ? GridViewMode.Grid
-                        : GridViewMode.Details);
+                        : GridViewMode.Records);
         }
 
         Action<string> GetQueryTextHandler()

@@ -131,8 +131,8 @@ public class GridTableAdapter : RecyclerView.Adapter
 
             checkbox.State = selectedStatus switch
             {
-                SelectednessStatus.Unselected => TriStateCheckBox.CheckState.Unchecked,
-                SelectednessStatus.Partial => TriStateCheckBox.CheckState.Indeterminate,
+                SelectednessStatus.NoneSelected => TriStateCheckBox.CheckState.Unchecked,
+                SelectednessStatus.Indeterminate => TriStateCheckBox.CheckState.Indeterminate,
                 _ => TriStateCheckBox.CheckState.Checked
             };
         }
@@ -251,8 +251,8 @@ public class GridTableAdapter : RecyclerView.Adapter
     {
         headerSelectionCell.State = _selectedStatus switch
         {
-            SelectednessStatus.Unselected => TriStateCheckBox.CheckState.Unchecked,
-            SelectednessStatus.Partial => TriStateCheckBox.CheckState.Indeterminate,
+            SelectednessStatus.NoneSelected => TriStateCheckBox.CheckState.Unchecked,
+            SelectednessStatus.Indeterminate => TriStateCheckBox.CheckState.Indeterminate,
             _ => TriStateCheckBox.CheckState.Checked
         };
 
@@ -359,7 +359,7 @@ public class GridTableAdapter : RecyclerView.Adapter
         TableCellBinder.BindBodyCell(
             cell,
             row.Value(columnIndex),
-            TableLayout.ColumnTextModes[columnIndex] == ColumnTextMode.Multiline,
+            TableLayout.ColumnTextModes[columnIndex] == ColumnTextMode.Growing,
             _heightMap.GetRowHeight(row.RowId),
             TableLayout!.ColumnTextAlignments[columnIndex],
             row.Color(),
