@@ -3,6 +3,7 @@ namespace ElbeRix.Flow.Client.Presenter.Home;
 
 public interface IHomeViewStrings : IStrings
 {
+    string Paused { get; }
     string PreferencesUpdated { get; }
     string PreferenceUpdateFailed { get; }
 }

@@ -88,13 +88,13 @@ namespace ElbeRix.Flow.Client.Android.NG.Home
 
         private Task ContextualItemClicked(ContextualMenuItemType type)
         {
-            return type switch
+            // The presenter takes every item through one command that names the item.
+            if (type is ContextualMenuItemType.Run or ContextualMenuItemType.Restart or ContextualMenuItemType.Stop)
             {
-                ContextualMenuItemType.Run => _presenter.OnStartWorkflow.InLoadMask(_progressOverlay).Run(),
-                ContextualMenuItemType.Restart => _presenter.OnRestartWorkflow.InLoadMask(_progressOverlay).Run(),
-                ContextualMenuItemType.Stop => _presenter.OnStopWorkflow.InLoadMask(_progressOverlay).Run(),
-                _ => Task.CompletedTask,
-            };
+                _presenter.OnItemClicked.Start(type);
+            }
+
+            return Task.CompletedTask;
         }
 
         private AndroidColor ColorForItem(ContextualMenuItemType type, global::Android.Content.Context context)

@@ -201,7 +201,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Preferences
             // Codes and names are paired by position, so both collections must list languages in
             // the same order.
             listPreference.SetEntryValues(_languageCollection.AllLanguageCodes().ToArray());
-            listPreference.SetEntries(_languageCollection.AllLanguageNames().ToArray());
+            listPreference.SetEntries(_languageCollection.AllLanguageCodes().Select(code => _languageCollection.NameForLanguageCode(code).Otherwise(code)).ToArray());
             listPreference.OnPreferenceChangeListener = this;
 
             // The status reads Connected only when the service exists and reports a current

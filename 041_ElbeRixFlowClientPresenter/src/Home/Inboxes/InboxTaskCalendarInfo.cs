@@ -40,5 +40,8 @@ namespace ElbeRix.Flow.Client.Presenter.Home.Inboxes
         {
             return _dates.Contains(date.Date);
         }
+
+        public bool IsEquivalentTo(ITaskCalendarInfo other) =>
+            other is InboxTaskCalendarInfo info && info.MinDate == MinDate && info.MaxDate == MaxDate && _dates.SetEquals(info._dates);
     }
 }

@@ -3,6 +3,8 @@ namespace ElbeRix.Flow.Client.Presenter.Home.Offline;
 
 public interface IOfflineViewStrings : IStrings
 {
+    string MyOfflineData { get; }
+    string MyWork { get; }
     string CouldNotDownload { get; }
     string Downloading { get; }
 }

@@ -3,5 +3,6 @@ namespace ElbeRix.Flow.Client.Presenter.Home.Offline;
 
 public interface ITransactionStrings : IStrings
 {
+    string NoTransactions { get; }
 
 }

@@ -60,8 +60,8 @@ public class FileGalleryButtonView : ControlBase, IFileGalleryButtonView
             _strings.ChooseTitle,
             _strings.ChooseMessage,
             true,
-            _canUseCamera ? _strings.ChooseCamera : string.Empty,
-            _strings.ChooseLibrary,
+            _canUseCamera ? _strings.Camera : string.Empty,
+            _strings.Library,
             RequestCameraFileAdd,
             RequestFileSelectorFileAdd
             );
