@@ -1,3 +1,4 @@
+using AndroidX.Core.OS;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -186,7 +187,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
       {
         _hub = new NotificationHub("Clients", "Endpoint=sb://<your-namespace>.servicebus.windows.net/;SharedAccessKeyName=<key-name>;SharedAccessKey=<shared-access-key>", this);
         var reg = _hub.Register(token);
-        Log.Debug(nameof(AzureHubFirebaseMessagingService), $@"Registration: {reg.RegistrationId}");
+        global::Android.Util.Log.Debug(nameof(AzureHubFirebaseMessagingService), $@"Registration: {reg.RegistrationId}");
       }
       catch
       {

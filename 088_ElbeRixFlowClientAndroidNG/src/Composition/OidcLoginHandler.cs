@@ -54,6 +54,6 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
         }
 
         public IEither<OidcRefreshResult, OidcLoginFailure> HandleRefreshResult(OidcRefreshAuthenticationResponse response) =>
-            response.HandleRefreshResult();
+            response.HandleRefreshResult(TimeProvider.System);
     }
 }

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using ElbeRix.Flow.Client.Presenter.Notification;
 using ElbeRix.Flow.Client.Presenter.Preferences;
 using ElbeRix.Flow.Client.Runtime;
-using ElbeRix.Flow.Client.Runtime.Remote;
 using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Client.Android.NG.Composition
@@ -33,9 +32,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
                 return;
             }
 
-            var response = await new RemoteRuntimeServer(session.FlowClient.CreateRemoteChannel(), session.FlowClient.Serializer)
-                .UpdateDeviceToken(session.SittingKey, token);
-            session.IsRegisteredForPushNotifications = response.IsSuccess;
+            await session.UpdateDeviceToken(token);
         }
     }
 }

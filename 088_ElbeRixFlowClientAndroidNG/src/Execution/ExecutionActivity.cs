@@ -179,7 +179,7 @@ public class ExecutionActivity :
         base.OnSaveInstanceState(outState);
         // Scroll position is saved only while the view bag is still available.
         if (IsBagAvailable())
-            outState.PutParcelable(SharedBundleKeys.ScrollStateKey, RecyclerView?.GetLayoutManager()?.OnSaveInstanceState());
+            outState.PutParcelable(SharedStateBundleKeys.ScrollStateKey, RecyclerView?.GetLayoutManager()?.OnSaveInstanceState());
     }
 
     public override bool OnKeyUp(global::Android.Views.Keycode keyCode, KeyEvent? e)
@@ -209,16 +209,16 @@ public class ExecutionActivity :
     {
         base.OnRestoreInstanceState(savedInstanceState);
 
-        if (savedInstanceState is not null && savedInstanceState.ContainsKey(SharedBundleKeys.ScrollStateKey))
+        if (savedInstanceState is not null && savedInstanceState.ContainsKey(SharedStateBundleKeys.ScrollStateKey))
         {
             // From Tiramisu the typed GetParcelable replaces the untyped one.
             if (OperatingSystem.IsAndroidVersionAtLeast((int)BuildVersionCodes.Tiramisu))
             {
-                _scrollState = (savedInstanceState.GetParcelable(SharedBundleKeys.ScrollStateKey, Java.Lang.Class.FromType(typeof(LinearLayoutManager.SavedState))) as IParcelable).ToMaybe();
+                _scrollState = (savedInstanceState.GetParcelable(SharedStateBundleKeys.ScrollStateKey, Java.Lang.Class.FromType(typeof(LinearLayoutManager.SavedState))) as IParcelable).ToMaybe();
             }
             else
             {
-                _scrollState = (savedInstanceState.GetParcelable(SharedBundleKeys.ScrollStateKey) as IParcelable).ToMaybe();
+                _scrollState = (savedInstanceState.GetParcelable(SharedStateBundleKeys.ScrollStateKey) as IParcelable).ToMaybe();
             }
         }
     }

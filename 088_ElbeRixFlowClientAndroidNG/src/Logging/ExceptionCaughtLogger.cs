@@ -11,6 +11,6 @@ public class ExceptionCaughtLogger : IExceptionCaughtLogger
     /// </summary>
     public void Caught(Exception exception)
     {
-        Log.Error("Error", new Java.Lang.Exception(exception.Message), exception.Message);
+        global::Android.Util.Log.Error("Error", new Java.Lang.Exception(exception.Message), exception.Message);
     }
 }

@@ -107,7 +107,7 @@ public class GridDetailFragment :
         (Activity as AppCompatActivity)?.SetSupportActionBar(this.GetView<Toolbar>(Resource.Id.GridDetailToolbar));
 
         RecyclerView.AddItemDecoration(
-            new ControllerSpacerDecoration(spacerHeight: ViewExtensions.DpToPx(view!, 16)));
+            new ExecutionSpacerDecoration(Shared.ViewExtensions.DpToPx(view!, 16)));
 
         return view;
     }

@@ -2,11 +2,11 @@ using ElbeRix.Flow.Client.Presenter.Execution.Controls.ImageSelection.Header;
 
 namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.ImageSelection.Header;
 
-public class ImageSelectionHeaderViewBinder : ControlBinder<ImageSelectionHeaderView>
+public class ImageSelectionHeaderBinder : ControlBinder<ImageSelectionHeaderView>
 {
     private readonly IImageSelectionHeaderPresenter _presenter;
 
-    public ImageSelectionHeaderViewBinder(IImageSelectionHeaderPresenter presenter) : base(presenter)
+    public ImageSelectionHeaderBinder(IImageSelectionHeaderPresenter presenter) : base(presenter)
     {
         _presenter = presenter;
     }
