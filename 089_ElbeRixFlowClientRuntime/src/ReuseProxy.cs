@@ -75,6 +75,22 @@ namespace ElbeRix.Flow.Client.Runtime
         }
 
         /// <summary>
+        /// The value kept for the key, or else the one the factory makes, kept when there is one;
+        /// none when nothing is kept and the factory makes nothing.
+        /// </summary>
+        public IMaybe<TValue> TryGet(TKey key, Func<TKey, IMaybe<TValue>> create)
+        {
+            lock (fetches)
+            {
+                if (fetches.TryGetValue(key, out var task) && task.IsCompletedSuccessfully)
+                    return task.Result.ToSome();
+                var made = create(key);
+                made.IfSome(value => fetches[key] = Task.FromResult(value));
+                return made;
+            }
+        }
+
+        /// <summary>
         /// Forgets the value kept for the key.
         /// </summary>
         public void Clear(TKey key)

@@ -6,4 +6,7 @@ public interface IHomeViewStrings : IStrings
     string Paused { get; }
     string PreferencesUpdated { get; }
     string PreferenceUpdateFailed { get; }
+    string More { get; }
+    string Restart { get; }
+    string Quit { get; }
 }

@@ -120,6 +120,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			_lockedPreferenceKeys = new LockedPreferencesFromStore(_preferencesStore, _serializer, _exceptionCaughtLogger);
 			_defaultTranslations = new Translations(_preferences.LanguageCode);
 			_appConfigurationService = new AppConfigurationService(context, "server", "user");
+			_walkLoggerService = new WalkLoggerService(_preferences, new WalkLogger());
 			_userIdMemory = new PersistentUserIdMemory(_preferencesStore);
 			_onlinenessProvider = new OnlinenessStatusProvider((global::Android.Net.ConnectivityManager)context.GetSystemService(Context.ConnectivityService));
 			_deepLinkService = new DeepLinkService(new DeepLinkUrlDecoder());
@@ -148,7 +149,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			_applicationStateContainer = state;
 
 			_appBridge = new AppBridge(a => new FlowClient(a.Address, clientContext), state, state, _defaultTranslations, _exceptionCaughtLogger,
-				new ExceptionCatcher(), _oidcLoginHandler, _loginConfigHandler, _authenticationContainer, new UserLoggedInState());
+				new ExceptionCatcher(), _oidcLoginHandler, _loginConfigHandler, _authenticationContainer, _userLoggedInState);
 			_pushTokenService = new PushTokenService(_preferencesStore, FcmTokenKey, state.ReadRuntimeSession);
 			_logOutInvoker = new OpenIdLogoutInvoker(_appBridge, new LogoutBroadcastSender(context, _appBridge));
 			_takeBackSessionInvoker = new TakeBackSessionInvoker(_appBridge, _pushTokenService, _dialogBroadcastSender, _thiefState);

@@ -134,6 +134,13 @@ using GridStrings = ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.String
 using InboxStrings = ElbeRix.Flow.Client.Presenter.Impl.Home.InboxStrings;
 using SignatureStrings = ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Strings.SignatureStrings;
 using TimePickerStrings = ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Strings.TimePickerStrings;
+using DateTimeStrings = ElbeRix.Flow.Client.Presenter.Impl.DateTimeStrings;
+using ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Logic;
+using ElbeRix.Flow.Client.Presenter.Impl.Authentication;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.File;
+using PreferencesStrings = ElbeRix.Flow.Client.Presenter.Impl.Preferences.PreferencesStrings;
+using ElbeRix.Flow.Client.Presenter.Impl.Home.Inboxes;
+using ElbeRix.Flow.Client.Presenter.Impl.Notification;
 using ElbeRix.Flow.Engine.Runtime.State;
 
 namespace ElbeRix.Flow.Client.Android.NG.Composition
@@ -240,6 +247,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 		private readonly SignatureMemoryCache _memoryCache;
 		private readonly ILoggingOutState _loggingOutState;
 		private readonly IAppConfigurationService _appConfigurationService;
+		private readonly IWalkLoggerService _walkLoggerService;
+		private readonly UserLoggedInState _userLoggedInState = new();
 		private readonly IScannerIntention _scannerIntention;
 
 		public IApplicationStartPicker ApplicationStartPicker { get; }
@@ -361,6 +370,60 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			activity.Inject(loginViewPresenter, _browserCallbackHandler, _browserCallbackSubscriber, _deepLinkService);
 		}
 
+		/// <summary>
+		/// The login bridge is kept per server address, so the credentials screen that follows
+		/// finds the same one.
+		/// </summary>
+		private ILoginViewPresenter CreateLoginViewPresenter(string address)
+		{
+			var server = GetCurrentServerContactOrFail();
+			var bridge = _currentLoginViewBridge.Get(address, _ => CreateLoginViewBridge(server));
+			return new LoginViewPresenter(
+				bridge,
+				new DispatchingLoginViewMutator(new ResourceCleanUpLoginViewMutator(bridge, CleanUpAtLogin),
+					new ErrorDispatcher(
+						new NullConsequenceHandler<ThiefConsequence>(),
+						new ErrorMessageConsequenceHandler(_dialogBroadcastSender),
+						new NullConsequenceHandler<LoggedOutConsequence>(),
+						new NullConsequenceHandler<AuthChallengeConsequence>())),
+				_userIdMemory,
+				_deepLinkService,
+				_oidcLoginHandler,
+				new LoginStrings(GetCurrentTranslations()),
+				_externalScanner,
+				new Receiver<AuthChallengeConsequence>(),
+				_requestCredentialService,
+				_authenticationContainer.Clear,
+				new MainLooperRunner(),
+				_browserCallbackHandler,
+				_loggingOutState,
+				_appConfigurationService);
+		}
+
+		private IOfflineViewPresenter CreateOfflineViewPresenter(Guid _)
+		{
+			var session = GetCurrentRuntimeSessionOrFail();
+			var bridge = new OfflineViewBridge(
+				session.GetQueueCopy,
+				() => session.Suitcases.ToList(),
+				CreateExceptionCatcher(),
+				() => session.LanguageCode,
+				session.RemoveQueueItem,
+				session.ResetQueueItem,
+				session.RemoveOldQueueGroups,
+				_exceptionCaughtLogger,
+				_applicationStateContainer,
+				_authenticationResolver);
+			return new OfflineViewPresenter(
+				bridge,
+				bridge,
+				_suitcaseStatusManager,
+				_queuedTransactionSender,
+				new DateTimeStrings(session.FlowSession.Translations),
+				new MainLooperRunner(),
+				new TransactionStrings(session.FlowSession.Translations));
+		}
+
 		private IExceptionCatcher CreateExceptionCatcher()
 		{
 			return new ExceptionCatcher();
@@ -392,7 +455,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 		private HomeNavControllerBridge CreateHomeNavControllerBridge(RuntimeSession session)
 		{
 			return new HomeNavControllerBridge(session, new ExecutionRuntimeSessionSaver(_applicationStateContainer, session),
-				CreateExceptionCatcher());
+				CreateExceptionCatcher(), _walkLoggerService);
 		}
 
 		public void Inject(IHomeViewFragment fragment)
@@ -460,7 +523,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 		{
 			var session = GetCurrentRuntimeSessionOrFail();
 			fragment.Inject(new PreferencesStrings(session.FlowSession.Translations), new LanguageCollection(session.FlowSession.FlowServerContact), ChangeLanguageCode,
-				_lockedPreferenceKeys.GetLockedKeys(session.FlowSession.FlowClient.ServerAddress).ToList());
+				_lockedPreferenceKeys.GetLockedKeys(session.FlowSession.FlowClient.ServerAddress).ToList(),
+				new NullBluetoothScannerManager(), new MainLooperRunner());
 		}
 
 		void ChangeLanguageCode(string code)
@@ -564,7 +628,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			var errandViewPresenter = _homeNavViewPresenter.Get(session.SittingKey, CreateHomeNavViewPresenter);
 
 			activity.Inject(errandViewPresenter, new ColorMixer(), 
-				new HomeNavControllerStrings(session.FlowSession.Translations));
+				new HomeNavControllerStrings(session.FlowSession.Translations), _permissionHandler);
 		}
 
 		private IHomeNavControllerPresenter CreateHomeNavViewPresenter(Guid __)
@@ -586,7 +650,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 		{
 			var session = GetCurrentRuntimeSessionOrFail();
 			service.Inject(
-				new SuitcaseDownloadOperationFactory(session, _authenticationResolver), _suitcaseStatusManager,
+				new SuitcaseDownloadOperationFactory(session, _authenticationResolver, _applicationStateContainer), _suitcaseStatusManager,
 				_thiefBroadcastSender);
 		}
 
@@ -602,7 +666,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			// at creation; those two take GetCurrentTranslations and so read the session's
 			// translations each time.
 			return new ControlPresenterFactory(
-				ControlPresenterModes.None,
+				ControlMode,
+				default,
 				new ControlPresenterStrings(
 					new FileGalleryStrings(translations),
 					new CameraStrings(translations),
@@ -615,7 +680,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 					new SignatureStrings(translations),
 					new MenuSelectionStrings(translations),
 					new TimePickerStrings(translations),
-					new DateTimeStrings(translations),
+					new ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Strings.DateTimeStrings(translations),
 					new ExternalAppServiceStrings(GetCurrentTranslations)),
 				_cameraScannerService,
 				_cameraService,
@@ -632,6 +697,10 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 				gridOpenRowAction,
 				listShowAction,
 				signatureShowAction,
+				// Annotating a photo or a gallery file is not offered on this client (its annotation
+				// screen ejects), so these open nothing.
+				(_, _, _, _) => { },
+				(_, _, _, _) => { },
 				openSubworkflowAction,
 				showErrandListAction,
 				new NullNfcReaderService(),
@@ -641,6 +710,17 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 				new FilePreviewStrings(() => translations),
 				new MainLooperRunner());
 		}
+
+		/// <summary>
+		/// The set of control features enabled for every control presenter created here.
+		/// </summary>
+		private const ControlPresenterModes ControlMode =
+			ControlPresenterModes.Scanner |
+			ControlPresenterModes.Camera |
+			ControlPresenterModes.File |
+			ControlPresenterModes.Signature |
+			ControlPresenterModes.FileGallery |
+			ControlPresenterModes.SubTask;
 
 		private IFeedbackService CreateErrorFeedbackService()
 		{
@@ -657,7 +737,6 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			var executionId = new Receiver<Guid>();
 
 			var session = GetCurrentRuntimeSessionOrFail();
-			var controlNotification = new ControlNotification();
 			Action<Guid> openSubworkflowAction = id =>
 			{
 				executionId.Publish(id);
@@ -720,25 +799,65 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			// per-execution receivers created above.
 			var pinnedStepMemory = _pinnedStepMemories.GetOrAdd(session.SittingKey, () => new PinnedStepMemory());
 
-			// Execution progress is not reported on this platform; the callback does nothing.
-			Action<ExecutionId, ExecutionProgress> reportExecutionProgress = (id, _) => { };
+			var translations = session.FlowSession.Translations;
+			var errors = new ErrorDispatcher(
+				new ThiefConsequenceHandler(_thiefBroadcastSender),
+				new ErrorMessageConsequenceHandler(_dialogBroadcastSender),
+				new LoggedOutConsequenceHandler(_dialogBroadcastSender, _logOutInvoker.OnLogOut),
+				new LogOutAuthChallengeHandler(_dialogBroadcastSender, _logOutInvoker.OnLogOut, AuthChallengeError));
+			var controls = CreateControlPresenterFactory(errors, translations, gridsShowAllAction, gridOpenRowAction,
+				listShowAction, signatureShowAction, openSubworkflowAction, showErrandListAction);
+			var bridge = new ExecutionBridge(
+				session,
+				executionSaver,
+				await session.GetActiveJob(executionStartInfo.ExecutionId),
+				controls,
+				_gridViewModeProvider,
+				CreateExceptionCatcher(),
+				_ => { },
+				ColorCode.White,
+				executionStartInfo,
+				_bleIntention,
+				CreateErrorFeedbackService(),
+				_triggerContainer,
+				new AutoFocusControlHandler(_preferences),
+				(IScannerSubscriber)_scannerIntention,
+				_walkLoggerService);
 
-			var job = await session.CreateExecutionJob(executionStartInfo.ExecutionId);
-
-			var operationFactory = new OperationFactory(executionSaver);
-
-			var executionPresenter = new ExecutionViewPresenter(job,
-				new ExecutionSessionSaver(executionSaver), session.FlowSession.FlowServerContact, session.WorkflowExecutionState.WorkflowExecutionStorage,
-				session.WorkflowExecutionState.WorkflowExecutionResourcesStorage, executionSaver, _cameraScannerService, openErrandListReceiver,
-				new ExecutionStrings(GetCurrentTranslations),
-				operationFactory, session,
-				this, gridOpenRowReceiver, gridShowAllReceiver, new TriggerContainer<DecisionPointRestingStateId>(executionStartInfo.JumpToDecisionPointAction),
-				_offlineQueueTimer, _suitcaseStatusManager, new AsyncWorkSynchronization(), openSignatureReceiver,
-				listSelectionOpenReceiver, _reloadRequestState, pinnedStepMemory, locations => session.Locator.AcquireCurrentLocationAsync(locations),
-				new AutomaticExactPairFinder(), new SchemaRuleChecker(GetCurrentTranslations), controlNotification, 
-				new Controls.Runtime.ControlViewSynchronizer(), 
-				new TopActivityViewContainer(TopActivityContainer, new MainLooperRunner()), showErrandListAction, _externalScanner,
-				_deepLinkService, reportExecutionProgress, _sessionStateService, _scannerIntention, _loggingOutState);
+			var executionPresenter = new ExecutionViewPresenter(
+				bridge,
+				new DispatchingExecutionMutator(bridge, errors),
+				new MainLooperRunner(),
+				new ExecutionStrings(translations),
+				new UserStepStrings(translations),
+				new JoinStepStrings(translations),
+				gridShowAllReceiver,
+				gridOpenRowReceiver,
+				listSelectionOpenReceiver,
+				openSignatureReceiver,
+				new Receiver<CameraInstanceId>(),
+				new Receiver<Guid, FileExtensionType>(),
+				executionId,
+				openErrandListReceiver,
+				executionSaver,
+				pinnedStepMemory,
+				_executionAbortReceiver,
+				CreateErrorFeedbackService(),
+				CreateErrorFeedbackService(),
+				_externalAppHandlingService,
+				_deepLinkService,
+				_preferences,
+				_bluetoothService,
+				new Receiver(),
+				_reloadRequestState,
+				new AuthenticationService(_onlinenessProvider, _exceptionCaughtLogger, _applicationStateContainer,
+					_applicationStateContainer, new List<ClientAuthenticationDefinition>(), _authenticationHandler, _browserCallbackHandler),
+				_dialogBroadcastSender,
+				ControlMode,
+				_userLoggedInState.UserType,
+				RunMode.Regular,
+				(IScannerListener)_scannerIntention,
+				_cameraScannerService);
 
 			return executionPresenter;
 		}
@@ -756,9 +875,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			var session = GetCurrentRuntimeSessionOrFail();
 
 			executionActivity.Inject(executionViewPresenter,
-				new ExecutionStrings(session.FlowSession.Translations),
-				new ControlBinderFactory(_iconResolver, _imageService),
-				new ColorMixer(), _permissionHandler, _cameraService, _filePicker, _gpsService, _externalAppHandlingService,
+				new ControlBinderFactory(_iconResolver),
+				new ColorMixer(), _permissionHandler, _filePicker, _gpsService, _externalAppHandlingService,
 				_externalScanner, CreateWedgeScannerListener(), _iconResolver,
 				_preferences.FullscreenMode);
 		}

@@ -67,7 +67,6 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution {
 			icon?.SetImageResource(status switch {
 				BluetoothStatus.Idle => Resource.Drawable.round_bluetooth_24,
 				BluetoothStatus.Connected => Resource.Drawable.round_bluetooth_24,
-				BluetoothStatus.Connected => Resource.Drawable.round_bluetooth_24,
 				BluetoothStatus.LostConnection => Resource.Drawable.round_bluetooth_disabled_24,
 				BluetoothStatus.Unavailable => Resource.Drawable.round_bluetooth_disabled_24,
 				BluetoothStatus.Connecting => Resource.Drawable.round_bluetooth_24,
@@ -75,7 +74,6 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution {
 			});
 			icon?.SetColorFilter(status switch {
 				BluetoothStatus.Idle => Color.Gray,
-				BluetoothStatus.Connected => Color.LightBlue,
 				BluetoothStatus.Connected => Color.ParseColor("#287AA9"),
 				BluetoothStatus.LostConnection => ContextCompat.GetColor(icon.Context, Resource.Color.cardview_dark_background).ToAndroidColor(),
 				BluetoothStatus.Unavailable => ContextCompat.GetColor(icon.Context, Resource.Color.cardview_dark_background).ToAndroidColor(),

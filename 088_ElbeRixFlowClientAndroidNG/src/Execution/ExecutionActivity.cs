@@ -1089,9 +1089,9 @@ public class ExecutionActivity :
         if (this.IsTaskRoot)
         {
             ViewInjector.Instance.ApplicationStartPicker.Switch(
-                unconnectedAction: () => StartActivity(typeof(Unconnected.UnconnectedViewActivity)),
-                loginAction: () => StartActivity(typeof(LoginViewActivity)),
-                loggedInAction: () => StartActivity(typeof(HomeNavControllerActivity))
+                whenNoServerConnection: () => StartActivity(typeof(Unconnected.UnconnectedViewActivity)),
+                whenHasServerConnection: () => StartActivity(typeof(LoginViewActivity)),
+                whenIsLoggedIn: () => StartActivity(typeof(HomeNavControllerActivity))
             );
         }
         else

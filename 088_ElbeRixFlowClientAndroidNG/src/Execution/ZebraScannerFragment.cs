@@ -194,7 +194,7 @@ public class ZebraScannerFragment : DialogFragment, IViewFinder
     void ReloadBarcode()
     {
         // The pairing barcode is needed only while no scanner is connected.
-        if (_externalScannerService is null || _externalScannerService.GetCurrentScanner().IsSome) return;
+        if (_externalScannerService is null || _externalScannerService.GetCurrentScanner().IsSome()) return;
         var  barcodeBytes = _externalScannerService.GetPairingBarcode();
         var  barcodeImage = BitmapFactory.DecodeByteArray(barcodeBytes, 0, barcodeBytes.Length);
         PairBarcodeImageView!.SetImageBitmap(barcodeImage);

@@ -322,7 +322,7 @@ public class HomeViewPhoneFragment : FragmentBase,
             {
                 var buttons = new List<SwipeButton>();
                 // Rows without a workflow, such as inboxes, get an empty button list.
-                _menuCollectionAdapter.GetItem(index).Workflow.IfSome(w =>
+                _menuCollectionAdapter.GetItem(index).Workflow.ToMaybe().IfSome(w =>
                 {
                     buttons.Add(new SwipeButton(Context, _homeViewStrings.More, Color.ParseColor("#717171"),
                         Color.ParseColor("#848484"), Resource.Drawable.icon_arrow_down, () =>

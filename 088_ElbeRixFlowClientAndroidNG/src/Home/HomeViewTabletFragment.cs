@@ -32,7 +32,7 @@ using ActionBar = AndroidX.AppCompat.App.ActionBar;
 
 namespace ElbeRix.Flow.Client.Android.NG.Home
 {
-    public class HomeViewTabletFragment : FragmentBase, IHomeViewFragment
+    public class HomeViewTabletFragment : FragmentBase, IHomeViewFragment, IWorkflowClickListener, Inboxes.IInboxClickListener, IContextualMenuClickListener
     
     {
         private ProgressOverlay _progressOverlay;
@@ -128,7 +128,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Home
             // width.
             searchMenuItem.MaxWidth = int.MaxValue;
             // Keeps the soft keyboard from switching to full-screen extract mode in landscape.
-            searchMenuItem.ImeOptions = (int)ImeFlags.NoExtractUi;
+            searchMenuItem.ImeOptions = (int)global::Android.Views.InputMethods.ImeFlags.NoExtractUi;
             searchMenuItem.SetSearchViewAppropriateColor(_bannerColor, _colorMixer);
             
             base.OnCreateOptionsMenu(menu, inflater);

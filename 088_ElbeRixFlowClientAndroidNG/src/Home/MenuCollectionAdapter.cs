@@ -158,7 +158,7 @@ internal class MenuCollectionAdapter
 
     private IEnumerable<MenuId> AllMenuIds() =>
         _items
-            .Choose(item => item.Menu)
+            .Choose(item => item.Menu.ToMaybe())
             .Select(menu => menu.MenuId);
 
     private void CollapseMenu(Menu menu)
@@ -305,7 +305,7 @@ internal class MenuCollectionAdapter
     /// is collapsed or the workflow is absent.
     /// </summary>
     public IMaybe<int> GetWorkflowPosition(Guid workflowIdentity)
-        => _items.FirstOrNone(i => i.Workflow.SelectOrFalse(w => w.Identity == workflowIdentity))
+        => _items.FirstOrNone(i => i.Workflow.ToMaybe().SelectOrFalse(w => w.Identity == workflowIdentity))
             .Select(i => _items.IndexOf(i));
 
 }

@@ -67,7 +67,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Home
             // Centers the icon plus a caption of about the icon's height as one block; dividing by
             // 1.75 shifts it slightly down from center.
             var iconTopOffset = (rect.Height() - icon.Height * 2) / 1.75f;
-            c.DrawText(_text, rect.Left + rect.Width() / 2, rect.Top + ViewExtensions.DpToPx(_context,2f) + iconTopOffset + bounds.Height() + icon.Height, _paint);
+            c.DrawText(_text, rect.Left + rect.Width() / 2, rect.Top + Shared.Util.ViewExtensions.DpToPx(_context,2f) + iconTopOffset + bounds.Height() + icon.Height, _paint);
             c.DrawBitmap(icon, rect.Left + iconLeftOffset, rect.Top + iconTopOffset, null);
             // Only the last drawn rect is hit-tested; before the first draw no tap or press
             // registers.

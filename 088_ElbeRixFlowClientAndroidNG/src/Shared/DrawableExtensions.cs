@@ -17,16 +17,16 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
 			// The offset is a percentage of the main icon's size, converted through dp and back to
 			// px; at the default 100 the added icon's top-left inset equals the full main icon
 			// size.
-			var width = ViewExtensions.PxToDpFloat(context, drawable.IntrinsicWidth) / 100 * percentage;
-			var height = ViewExtensions.PxToDpFloat(context, drawable.IntrinsicHeight) / 100 * percentage;
+			var width = Util.ViewExtensions.PxToDpFloat(context, drawable.IntrinsicWidth) / 100 * percentage;
+			var height = Util.ViewExtensions.PxToDpFloat(context, drawable.IntrinsicHeight) / 100 * percentage;
 
 			var layerDrawable = new LayerDrawable(new[] { drawable, addDrawable });
 			layerDrawable.SetLayerInset(0, 0, 0, 0, 0);
 			// Layer 1 is inset only from the top and left, so the added icon sits toward the
 			// bottom-right corner.
-			layerDrawable.SetLayerInset(1, ViewExtensions.DpToPx(context, width), ViewExtensions.DpToPx(context, height), 0, 0);
+			layerDrawable.SetLayerInset(1, Util.ViewExtensions.DpToPx(context, width), Util.ViewExtensions.DpToPx(context, height), 0, 0);
 
-			var iconRadius = ViewExtensions.DpToPx(context, 4.0f);
+			var iconRadius = Util.ViewExtensions.DpToPx(context, 4.0f);
 			// Negative left/top and positive right/bottom insets of 4 dp shift the combined image
 			// up and left by that amount.
 			var insetBackgroundDrawable = new InsetDrawable(layerDrawable, -iconRadius, -iconRadius, iconRadius, iconRadius);

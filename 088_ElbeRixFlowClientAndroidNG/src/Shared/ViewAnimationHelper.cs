@@ -12,7 +12,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
         /// Animates from transparent to opaque over duration milliseconds. Visibility is left
         /// unchanged, so a Gone view stays hidden.
         /// </summary>
-        public static void FadeIn(this View view, long duration)
+        public static void FadeIn(this View view, long duration = 300)
         {
             var animation = new AlphaAnimation(0, 1) { Duration = duration };
             view.StartAnimation(animation);

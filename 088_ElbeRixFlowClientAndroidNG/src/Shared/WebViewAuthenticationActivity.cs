@@ -178,7 +178,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
                     // Only a token or certificate result marks authentication complete, and only
                     // while it is still in progress.
                     var result = _deepLinkService.Register(new Uri(url));
-                    if (result == DeepLinkType.Token || result == DeepLinkType.Certificate)
+                    if (result == DeepLinkType.OpenIdLogin || result == DeepLinkType.Authenticate)
                     {
                         if (_authenticationState.IsAuthenticating())
                             _authenticationState.SetAuthenticationCompleted();

@@ -16,8 +16,12 @@ using Android.Views.InputMethods;
 
 namespace AndroidX.Activity
 {
-    public class ComponentActivity : Android.App.Activity
+    public class ComponentActivity : Android.App.Activity, Lifecycle.ILifecycleOwner
     {
+        public ComponentActivity() { }
+        public ComponentActivity(int contentLayoutId) { ContentLayoutId = contentLayoutId; }
+        protected ComponentActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) { }
+        internal int ContentLayoutId { get; }
         public OnBackPressedDispatcher OnBackPressedDispatcher { get; } = new();
         public Result.ActivityResultLauncher RegisterForActivityResult(Result.Contract.ActivityResultContract contract, Result.IActivityResultCallback callback) => new(this, callback);
         public override void OnBackPressed() { if (!OnBackPressedDispatcher.Dispatch()) base.OnBackPressed(); }
@@ -66,6 +70,9 @@ namespace AndroidX.Fragment.App
 {
     public class FragmentActivity : AndroidX.Activity.ComponentActivity
     {
+        public FragmentActivity() { }
+        public FragmentActivity(int contentLayoutId) : base(contentLayoutId) { }
+        protected FragmentActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public FragmentManager SupportFragmentManager => fragments ??= new FragmentManager(this, null);
         private FragmentManager fragments;
         protected internal override void OnStateReached(ActivityState state) => fragments?.MoveTo(state);
@@ -178,6 +185,8 @@ namespace AndroidX.Fragment.App
     public class DialogFragment : Fragment, IDialogInterfaceOnCancelListener, IDialogInterfaceOnDismissListener
     {
         public const int StyleNormal = 0, StyleNoTitle = 1, StyleNoFrame = 2, StyleNoInput = 3;
+        public DialogFragment() { }
+        protected DialogFragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public Dialog Dialog { get; private set; }
         public bool Cancelable { get; set; } = true;
         public bool ShowsDialog { get; set; } = true;
@@ -283,6 +292,9 @@ namespace AndroidX.AppCompat.App
 {
     public class AppCompatActivity : AndroidX.Fragment.App.FragmentActivity
     {
+        public AppCompatActivity() { }
+        public AppCompatActivity(int contentLayoutId) : base(contentLayoutId) { }
+        protected AppCompatActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public ActionBar SupportActionBar { get; private set; }
         public void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar) { SupportActionBar = new ActionBar(toolbar); }
         public virtual bool OnSupportNavigateUp() => false;
@@ -349,7 +361,7 @@ namespace AndroidX.AppCompat.Widget
         public Menu Menu => menu ??= new Menu(Context);
         private Menu menu;
         public void InflateMenu(int resId) => new MenuInflater(Context).Inflate(resId, Menu);
-        public void SetTitleTextColor(Color color) { } public void SetSubtitleTextColor(Color color) { }
+        public void SetTitleTextColor(Color color) { } public void SetTitleTextColor(int color) { } public void SetSubtitleTextColor(Color color) { }
         public Android.Graphics.Drawables.Drawable NavigationIcon { get; set; } public Android.Graphics.Drawables.Drawable OverflowIcon { get; set; } public Android.Graphics.Drawables.Drawable Logo { get; set; }
         public void SetNavigationIcon(int resId) { }
         public void SetLogo(int resId) { }
@@ -442,8 +454,13 @@ namespace AndroidX.Core.Content
     public class FileProvider : ContentProvider
     {
         public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file) => Android.Net.Uri.FromFile(file);
+        public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file, string displayName) => Android.Net.Uri.FromFile(file);
     }
-    public abstract class ContentProvider : Java.Lang.Object { public void AttachInfo(Context context, Android.Content.PM.ProviderInfo info) { } }
+    public abstract class ContentProvider : Java.Lang.Object
+    {
+        public void AttachInfo(Context context, Android.Content.PM.ProviderInfo info) { }
+        public virtual int Delete(Android.Net.Uri uri, string selection, string[] selectionArgs) { if (System.IO.File.Exists(uri.Path)) System.IO.File.Delete(uri.Path); return 1; }
+    }
     public static class PermissionChecker { public const int PermissionGranted = 0; }
 }
 
@@ -828,7 +845,7 @@ namespace AndroidX.ExifInterface.Media
         public const string TagOrientation = "Orientation", TagGpsLatitude = "GPSLatitude", TagGpsLongitude = "GPSLongitude", TagDatetime = "DateTime";
         public const int OrientationNormal = 1, OrientationRotate90 = 6, OrientationRotate180 = 3, OrientationRotate270 = 8, OrientationUndefined = 0;
         private readonly Dictionary<string, string> values = new();
-        public ExifInterface(string path) { } public ExifInterface(System.IO.Stream stream) { }
+        public ExifInterface(string path) { } public ExifInterface(System.IO.Stream stream) { } public ExifInterface(Java.IO.FileDescriptor descriptor) { }
         public int GetAttributeInt(string tag, int def) => values.TryGetValue(tag, out var v) && int.TryParse(v, out var i) ? i : def;
         public string GetAttribute(string tag) => values.TryGetValue(tag, out var v) ? v : null;
         public void SetAttribute(string tag, string value) => values[tag] = value;

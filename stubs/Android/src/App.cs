@@ -217,6 +217,7 @@ namespace Android.App
         public void SetCancelable(bool flag) { Cancelable = flag; }
         public void SetCanceledOnTouchOutside(bool cancel) { }
         public void SetContentView(View view) { ContentView = view; }
+        public void SetContentView(View view, ViewGroup.LayoutParams parameters) { view.LayoutParameters = parameters; ContentView = view; }
         public void SetContentView(int layout) { ContentView = new LayoutInflater(Context).Inflate(layout, null); }
         public void SetTitle(string title) { }
         public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => CancelEvent += (_, _) => listener?.OnCancel(this);

@@ -9,12 +9,15 @@ using Android.OS;
 
 namespace Android.Content
 {
+    /// <summary>Managed app configuration (device-management restrictions); holds what a test puts in.</summary>
+    public class RestrictionsManager : Java.Lang.Object { public Android.OS.Bundle ApplicationRestrictions { get; set; } = new(); }
+    public static class ContentUris { public static Android.Net.Uri WithAppendedId(Android.Net.Uri uri, long id) => Android.Net.Uri.Parse(uri + "/" + id); }
     public abstract class Context : Java.Lang.Object
     {
         public const string NotificationService = "notification", ConnectivityService = "connectivity", AudioService = "audio",
             VibratorService = "vibrator", InputMethodService = "input_method", LocationService = "location", PowerService = "power",
             BluetoothService = "bluetooth", ClipboardService = "clipboard", LayoutInflaterService = "layout_inflater",
-            WindowService = "window", ActivityService = "activity", KeyguardService = "keyguard", VibratorManagerService = "vibrator_manager";
+            WindowService = "window", ActivityService = "activity", KeyguardService = "keyguard", VibratorManagerService = "vibrator_manager", RestrictionsService = "restrictions";
         public const int ReceiverExported = 2, ReceiverNotExported = 4;
         public virtual Context ApplicationContext => Platform.Application;
         public virtual Res.Resources Resources => Platform.Resources;
@@ -133,6 +136,10 @@ namespace Android.Content
         public Intent PutExtra(string key, Bundle value) => Put(key, value);
         public Intent PutExtra(string key, string[] value) => Put(key, value);
         public Intent PutExtra(string key, byte[] value) => Put(key, value);
+        public Intent PutExtra(string key, bool[] value) => Put(key, value);
+        public Intent PutExtra(string key, int[] value) => Put(key, value);
+        public Intent PutExtra(string key, float[] value) => Put(key, value);
+        public Intent PutExtra(string key, float value) => Put(key, value);
         public Intent PutExtra(string key, IParcelable value) => Put(key, value);
         public Intent PutExtras(Bundle bundle) { (extras ??= new Bundle()).PutAll(bundle); return this; }
         public Intent PutStringArrayListExtra(string key, IList<string> value) => Put(key, value);
@@ -147,6 +154,7 @@ namespace Android.Content
         public IList<string> GetStringArrayListExtra(string key) => extras?.GetStringArrayList(key);
         public byte[] GetByteArrayExtra(string key) => extras?.GetByteArray(key);
         public Java.Lang.Object GetParcelableExtra(string key) => extras?.GetParcelable(key);
+        public Java.Lang.Object GetParcelableExtra(string key, Java.Lang.Class clazz) => extras?.GetParcelable(key);
         public void RemoveExtra(string key) => extras?.Remove(key);
         public ComponentName ResolveActivity(PM.PackageManager pm) => Component;
         public static Intent CreateChooser(Intent target, string title) => target;

@@ -21,7 +21,8 @@ namespace Java.Lang
     {
         public Object() { }
         public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
-        public IntPtr Handle => IntPtr.Zero;
+        /// <summary>A handle that JNIEnv turns back into this object.</summary>
+        public IntPtr Handle => Android.Runtime.JNIEnv.HandleOf(this);
         public bool IsDisposed { get; private set; }
         public void Dispose() { Dispose(true); IsDisposed = true; }
         protected virtual void Dispose(bool disposing) { }
@@ -124,6 +125,7 @@ namespace Java.Util.Concurrent.Atomic
 
 namespace Java.IO
 {
+    public class FileDescriptor : Java.Lang.Object { public FileDescriptor(string path) { Path = path; } public string Path { get; } }
     public class File : Java.Lang.Object
     {
         public File(string path) { Path = path; }
@@ -151,6 +153,11 @@ namespace Java.IO
 namespace Java.Net
 {
     public class URL : Java.Lang.Object { public URL(string spec) { Spec = spec; } public string Spec { get; } }
+    public static class URLConnection
+    {
+        public static string GuessContentTypeFromStream(System.IO.Stream stream) { using (stream) return null; }
+        public static string GuessContentTypeFromName(string name) => null;
+    }
     public class SocketTimeoutException : Java.IO.IOException { }
     public class UnknownHostException : Java.IO.IOException { }
     public class ConnectException : Java.IO.IOException { }

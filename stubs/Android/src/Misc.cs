@@ -425,6 +425,7 @@ namespace Android.Provider
         public static class Files { public static Net.Uri GetContentUri(string volume) => Net.Uri.Parse("content://media/" + volume + "/file"); }
         public static class MediaColumns { public const string Id = "_id", DisplayName = "_display_name", MimeType = "mime_type", RelativePath = "relative_path", Size = "_size", Data = "_data"; }
         public static class Images { public static class Media { public static Net.Uri ExternalContentUri => Net.Uri.Parse("content://media/external/images/media"); } }
+        public static class Video { public static class Media { public static Net.Uri ExternalContentUri => Net.Uri.Parse("content://media/external/video/media"); } }
     }
     public static class OpenableColumns { public const string DisplayName = "_display_name", Size = "_size"; }
     public static class IOpenableColumns { public const string DisplayName = "_display_name", Size = "_size"; }

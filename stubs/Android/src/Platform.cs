@@ -197,6 +197,7 @@ namespace Android.App
                     Context.KeyguardService => new KeyguardManager(),
                     Context.ClipboardService => new ClipboardManager(),
                     Context.ActivityService => new ActivityManager(),
+                    Context.RestrictionsService => new RestrictionsManager(),
                     Context.BluetoothService => new Bluetooth.BluetoothManager(),
                     _ => null
                 };

@@ -13,6 +13,34 @@ namespace Android.Runtime
     [AttributeUsage(AttributeTargets.All)] public sealed class GeneratedEnumAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.All)] public sealed class PreserveAttribute : Attribute { public bool AllMembers { get; set; } }
     [AttributeUsage(AttributeTargets.All)] public sealed class RegisterAttribute : Attribute { public RegisterAttribute(string name) { } public bool DoNotGenerateAcw { get; set; } }
+    /// <summary>
+    /// The few raw JNI calls apps make: a class looked up by name, a Java getter by name, and the
+    /// getter called on an object by its handle, answered by the matching .NET property
+    /// (getByteCount reads ByteCount).
+    /// </summary>
+    public static class JNIEnv
+    {
+        private static readonly ConcurrentDictionary<IntPtr, object> objects = new();
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<object, object> handles = new();
+        private static readonly ConcurrentDictionary<IntPtr, string> names = new();
+        private static long next;
+
+        internal static IntPtr HandleOf(object o)
+        {
+            var h = (IntPtr)handles.GetValue(o, x => { var n = (IntPtr)Interlocked.Increment(ref next); objects[n] = new WeakReference(x); return n; });
+            return h;
+        }
+        private static IntPtr Name(string name) { var n = (IntPtr)Interlocked.Increment(ref next); names[n] = name; return n; }
+        public static IntPtr FindClass(string name) => Name(name);
+        public static IntPtr GetMethodID(IntPtr klass, string name, string signature) => Name(name);
+        public static int CallIntMethod(IntPtr handle, IntPtr method)
+        {
+            var target = (objects[handle] as WeakReference)?.Target ?? throw new InvalidOperationException("no object for handle");
+            var getter = names[method];
+            var property = getter.StartsWith("get") ? char.ToUpperInvariant(getter[3]) + getter[4..] : getter;
+            return Convert.ToInt32(target.GetType().GetProperty(property)!.GetValue(target));
+        }
+    }
     public static class ResourceIdManager { public static void UpdateIdValues() { } }
     public class JavaList<T> : Java.Lang.Object, IList<T>, IReadOnlyList<T>
     {
@@ -123,7 +151,7 @@ namespace Android.OS
     public class Parcel : Java.Lang.Object { }
 
     /// <summary>A string-keyed bag of values (intent extras, saved instance state, arguments).</summary>
-    public class Bundle : Java.Lang.Object
+    public class Bundle : Java.Lang.Object, IParcelable
     {
         public static Bundle Empty => new();
         private readonly Dictionary<string, object> values = new();
@@ -171,6 +199,7 @@ namespace Android.OS
         public byte[] GetByteArray(string key) => Get<byte[]>(key, null);
         public Java.Lang.Object GetParcelable(string key) => Get<Java.Lang.Object>(key, null);
         public T GetParcelable<T>(string key) where T : class => Get<object>(key, null) as T;
+        public Java.Lang.Object GetParcelable(string key, Java.Lang.Class clazz) => GetParcelable(key);
         public object GetSerializable(string key) => Get<object>(key, null);
     }
 
@@ -178,7 +207,7 @@ namespace Android.OS
     public class Environment { public static string DirectoryDcim => "DCIM"; public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new(System.IO.Path.Combine(System.IO.Path.GetTempPath(), type)); public static Java.IO.File ExternalStorageDirectory => new(System.IO.Path.GetTempPath()); public static string DirectoryPictures => "Pictures"; public static string DirectoryDownloads => "Download"; public static string DirectoryDocuments => "Documents"; }
     public static class Process { public static int MyPid() => System.Environment.ProcessId; public static void KillProcess(int pid) { } }
     public class CancellationSignal : Java.Lang.Object { }
-    public class ParcelFileDescriptor : Java.Lang.Object { public ParcelFileDescriptor(string path) { Path = path; } public string Path { get; } public int Fd => 0; public void Close() { } }
+    public class ParcelFileDescriptor : Java.Lang.Object { public ParcelFileDescriptor(string path) { Path = path; } public string Path { get; } public int Fd => 0; public Java.IO.FileDescriptor FileDescriptor => new(Path); public void Close() { } }
     public class VibratorManager : Java.Lang.Object { public Vibrator DefaultVibrator { get; } = new(); }
     public class Vibrator : Java.Lang.Object { public bool HasVibrator => false; public void Vibrate(long milliseconds) { } public void Vibrate(VibrationEffect effect) { } }
     public class VibrationEffect : Java.Lang.Object { public static VibrationEffect CreateOneShot(long milliseconds, int amplitude) => new(); public const int DefaultAmplitude = -1; }

@@ -362,7 +362,12 @@ namespace Android.Widget
         public virtual bool IsEnabled(int position) => true;
     }
     public abstract class BaseAdapter<T> : BaseAdapter { public abstract T this[int position] { get; } public override Java.Lang.Object GetItem(int position) => null; }
-    public class ArrayAdapter<T> : BaseAdapter, IFilterable
+    public abstract class ArrayAdapter : BaseAdapter
+    {
+        protected abstract Java.Lang.Object GetItemObject(int position);
+        public override Java.Lang.Object GetItem(int position) => GetItemObject(position);
+    }
+    public class ArrayAdapter<T> : ArrayAdapter, IFilterable
     {
         private readonly List<T> items;
         public ArrayAdapter(Context context, int resource) : this(context, resource, new List<T>()) { }
@@ -371,7 +376,8 @@ namespace Android.Widget
         public ArrayAdapter(Context context, int resource, int textViewResourceId, IList<T> objects) : this(context, resource, objects) { }
         public Context Context { get; }
         public override int Count => items.Count;
-        public override Java.Lang.Object GetItem(int position) => items[position]?.ToString();
+        protected override Java.Lang.Object GetItemObject(int position) => items[position]?.ToString();
+        public new T GetItem(int position) => items[position];
         public T GetItemAt(int position) => items[position];
         public override long GetItemId(int position) => position;
         public override View GetView(int position, View convertView, ViewGroup parent) => new TextView(Context) { Text = items[position]?.ToString() };
@@ -425,6 +431,7 @@ namespace Android.Widget
     public class SearchView : LinearLayout
     {
         public SearchView(Context context) : base(context) { } public SearchView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public void SetMaxWidth(int width) { }
         public string Query { get; private set; } = "";
         public void SetQuery(string query, bool submit) { Query = query; QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(true, query)); if (submit) QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(true, query)); }
         public bool Iconified { get; set; }

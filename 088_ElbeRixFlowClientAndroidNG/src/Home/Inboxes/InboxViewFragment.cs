@@ -29,7 +29,7 @@ using static Framework.Util.Actually;
 using static Framework.Util.MaybeExtensions;
 using static Presenter.Unenroller;
 
-public class InboxViewFragment : Fragment, IInboxViewFragment, IOnClickListener
+public class InboxViewFragment : Fragment, IInboxViewFragment, IOnClickListener, IDayCalendarClickListener, IInboxTaskClickListener, IWorkflowClickListener, IViewFinder
 {
     readonly SingleUse<Unenroller> _presenterUnenroller = new();
     string? _searchFilter;
@@ -223,7 +223,7 @@ public class InboxViewFragment : Fragment, IInboxViewFragment, IOnClickListener
 
         _searchView.SetOnCloseListener(new CloseActionListener(() => QueryTextChangeHandler(string.Empty)));
 
-        _searchView.SetSearchViewAppropriateColor(_bannerColor!, _colorMixer!);
+        _searchView.SetSearchViewAppropriateColor(_bannerColor!.Value, _colorMixer!);
 
         using var calendarItem = menu.FindItem(Resource.Id.action_inbox_calendar)!;
         using var layout = (ViewGroup) calendarItem.ActionView!;
@@ -267,7 +267,7 @@ public class InboxViewFragment : Fragment, IInboxViewFragment, IOnClickListener
     }
 
     global::Android.Graphics.Color GetTextColor() =>
-        _colorMixer!.CreateTextColor(_bannerColor!).ToAndroidColor();
+        _colorMixer!.CreateTextColor(_bannerColor!.Value).ToAndroidColor();
 
     void QueryTextChangeHandler(string text)
     {

@@ -9,14 +9,14 @@ namespace ElbeRix.Flow.Client.Android.NG.Home.Offline
     public static class OfflineIconExtension
     {
         /// <summary>
-        /// No discard arm: a status outside these four throws SwitchExpressionException.
+        /// No discard arm: a status outside these four (sent, completed) throws SwitchExpressionException.
         /// </summary>
         public static int ProgressIcon(this TransactionStatus status) =>
             status switch
             {
                 TransactionStatus.Pending => Resource.Drawable.icon_schedule,
-                TransactionStatus.Pending => Resource.Drawable.icon_pause,
                 TransactionStatus.Running => Resource.Drawable.progress_activity,
+                TransactionStatus.Sending => Resource.Drawable.progress_activity,
                 TransactionStatus.Error => Resource.Drawable.icon_warning
             };
 

@@ -11,6 +11,7 @@ using ElbeRix.Flow.Client.Android.NG.Home;
 using ElbeRix.Flow.Client.Android.NG.Shared;
 using ElbeRix.Flow.Client.Android.NG.Shared.Dialog;
 using ElbeRix.Flow.Client.Android.NG.Shared.Util;
+using ElbeRix.Flow.Client.Android.NG.Shared.Listeners;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Login;
 using ElbeRix.Flow.Client.Presenter.Scanner;

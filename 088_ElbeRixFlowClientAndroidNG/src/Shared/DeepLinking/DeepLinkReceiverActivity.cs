@@ -104,7 +104,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared.DeepLinking
                         StartNewActivity(typeof(HomeNavControllerActivity));
                     });
             }
-            else if (type == DeepLinkType.LoginConfirm || type == DeepLinkType.RemoveTokenConfirm)
+            else if (type == DeepLinkType.OpenIdLogin || type == DeepLinkType.Authenticate)
             {
                 if (_authenticationState.IsAuthenticating())
                 {

@@ -22,7 +22,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared.Dialog
             var actionKey = intent.GetIntExtra(DialogActionConst.MessageActionKey, 0);
             var continuation = DialogBroadcastSender.MessageActionHolder
                 .Where(h => h.MessageActionKey == actionKey)
-                .SelectMany(h => h.ContinuationAction);
+                .Bind(h => h.ContinuationAction);
             var question = intent.GetBundleExtra(DialogActionConst.QuestionMessageDtoKey);
 
             if (question != null)

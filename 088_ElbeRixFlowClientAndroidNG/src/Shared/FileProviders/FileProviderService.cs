@@ -228,6 +228,10 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared.FileProviders
             }
         }
 
+        /// <summary>A content URI for a file of the app's own, through its "&lt;package&gt;.fileprovider" authority.</summary>
+        public static global::Android.Net.Uri GetUriForFile(Java.IO.File file) =>
+            GetUriForFile(global::Android.App.Application.Context, global::Android.App.Application.Context.PackageName + ".fileprovider", file);
+
         public global::Android.Net.Uri CreateImageFileAndroidQ()
         {
             ContentValues contentValues = new ContentValues();
@@ -237,6 +241,28 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared.FileProviders
             contentValues.Put(MediaStore.MediaColumns.RelativePath, Environment.DirectoryDcim + "/Elberix");
 
             return  global::Android.App.Application.Context.ContentResolver.Insert(MediaStore.Images.Media.ExternalContentUri, contentValues);
+        }
+
+        /// <summary>
+        /// A new photo or video entry for the camera app to write into: a MediaStore entry under
+        /// DCIM/Elberix on API 29 and above, otherwise a file in DCIM shared through FileProvider.
+        /// </summary>
+        public global::Android.Net.Uri CreateNewMediaFile(string name, bool photo)
+        {
+            var type = photo ? "image/jpeg" : "video/mp4";
+            if ((int)Build.VERSION.SdkInt >= 29)
+            {
+                var contentValues = new ContentValues();
+                contentValues.Put(MediaStore.MediaColumns.DisplayName, name);
+                contentValues.Put(MediaStore.MediaColumns.MimeType, type);
+                contentValues.Put(MediaStore.MediaColumns.RelativePath, Environment.DirectoryDcim + "/Elberix");
+                return global::Android.App.Application.Context.ContentResolver.Insert(
+                    photo ? MediaStore.Images.Media.ExternalContentUri : MediaStore.Video.Media.ExternalContentUri, contentValues);
+            }
+
+            var file = new Java.IO.File(Environment.GetExternalStoragePublicDirectory(Environment.DirectoryDcim), name);
+            file.CreateNewFile();
+            return GetUriForFile(global::Android.App.Application.Context, global::Android.App.Application.Context.PackageName + ".fileprovider", file);
         }
 
         public global::Android.Net.Uri CreateImageFileAndroidN()

@@ -68,12 +68,12 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared.Thief
 			TakeBackProgress.Visibility = ViewStates.Gone;
 			TakeBackButton.SetOnClickListener(new ActionClickListener(() =>
 			{
-				takeBackSessionInvoker.Invoke(this);
+				takeBackSessionInvoker.OnTakeBackSession.InLoadMask(this).Start();
 			}));
 			
 			LogOutButton.SetOnClickListener(new ActionClickListener(() =>
 			{
-				logOutInvoker.Invoke(this);
+				logOutInvoker.OnLogOut.Start();
 			}));
 		}
 

@@ -107,7 +107,7 @@ public class GridDetailFragment :
         (Activity as AppCompatActivity)?.SetSupportActionBar(this.GetView<Toolbar>(Resource.Id.GridDetailToolbar));
 
         RecyclerView.AddItemDecoration(
-            new ExecutionSpacerDecoration(Shared.ViewExtensions.DpToPx(view!, 16)));
+            new ExecutionSpacerDecoration(Shared.Util.ViewExtensions.DpToPx(view!, 16)));
 
         return view;
     }
@@ -307,7 +307,7 @@ public class GridDetailFragment :
             _controlPresenterFactory!,
             _userStepStrings!,
             _gridStrings!,
-            _buttonColorCode!,
+            _buttonColorCode!.Value,
             _errorFeedbackService!,
             CreateGridDetailOption(isNew, isDeletable),
             Delete,
@@ -315,10 +315,10 @@ public class GridDetailFragment :
             new MainLooperRunner());
 
         var virtualView = new UserStepVirtualView(
-            recyclerList: RecyclerView,
-            spacerDecoration: new ExecutionSpacerDecoration(24),
-            controlBinderFactory: new ControlBinderFactory(_iconResolver!),
-            controlWidth: ControlWidth.Wide);
+            RecyclerView,
+            new ExecutionSpacerDecoration(24),
+            new ControlBinderFactory(_iconResolver!),
+            ControlWidth.Whole);
 
         // The presenter is enrolled with the view before the view is injected with it.
         _userStepPresenter.Enrol(virtualView);

@@ -75,7 +75,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.Grid.Header
             // Toggles from the stored _mode, not from the button icon. _mode changes only when the
             // presenter calls UpdateViewMode.
             _presenter.OnChangeViewMode.Start(_mode == GridViewMode.Records
-                        ? GridViewMode.Grid
+                        ? GridViewMode.Table
                         : GridViewMode.Records);
         }
 

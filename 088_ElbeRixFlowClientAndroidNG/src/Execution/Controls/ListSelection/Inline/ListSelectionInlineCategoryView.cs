@@ -30,7 +30,7 @@ public class ListSelectionInlineCategoryView : ControlBase, IListSelectionInline
         this.TextView(Resource.Id.listSelectionCategoryTitle).Text = title;
         var header = this.LinearLayout(Resource.Id.listSelectionCategoryHeader);
         header.SetOnClickListener(new ActionClickListener(() => _presenter.OnToggle.Start()));
-        header.SetOnLongClickListener(new ActionClickListener(() => _presenter.OnLongToggle.Start()));
+        header.SetOnLongClickListener(new ActionLongClickListener(() => _presenter.OnLongToggle.Start()));
         Update(collapsed);
     }
 

@@ -63,13 +63,13 @@ public class ListSelectionListView : ControlBase, IListSelectionListView
     {
         var title = new TextView(Context) { Text = category.Title };
         title.SetOnClickListener(new ActionClickListener(() => _presenter.OnToggleCategory.Start(category.Category)));
-        title.SetOnLongClickListener(new ActionClickListener(() => _presenter.OnLongToggleCategory.Start(category.Category)));
+        title.SetOnLongClickListener(new ActionLongClickListener(() => _presenter.OnLongToggleCategory.Start(category.Category)));
         return title;
     }
 
     private View Row(ListSelectionListRow row)
     {
-        CompoundButton button = _allowMulti ? new CheckBox(Context) : new RadioButton(Context);
+        CompoundButton button = _allowMulti ? new global::Android.Widget.CheckBox(Context) : new RadioButton(Context);
         button.Text = string.IsNullOrEmpty(row.SmallText) ? row.LargeText : row.LargeText + "\n" + row.SmallText;
         button.Checked = row.IsSelected;
         button.Click += (_, _) => _presenter.OnToggleSelected.Start(row.Position);
