@@ -3,9 +3,13 @@ namespace ElbeRix.Flow.Client.Presenter.Home;
 
 public interface IHomeViewStrings : IStrings
 {
+    string Paused { get; }
     string PreferencesUpdated { get; }
     string PreferenceUpdateFailed { get; }
     string Paused { get; }
     string SearchHint { get; }
     string UpdateMenuText { get; }
+    string More { get; }
+    string Restart { get; }
+    string Quit { get; }
 }

@@ -21,7 +21,8 @@ namespace Java.Lang
     {
         public Object() { }
         public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
-        public IntPtr Handle => IntPtr.Zero;
+        /// <summary>A handle that JNIEnv turns back into this object.</summary>
+        public IntPtr Handle => Android.Runtime.JNIEnv.HandleOf(this);
         public bool IsDisposed { get; private set; }
         public void Dispose() { Dispose(true); IsDisposed = true; }
         protected virtual void Dispose(bool disposing) { }
@@ -39,6 +40,7 @@ namespace Java.Lang
         public static explicit operator string(Object o) => o?.ToString();
     }
     public interface ICharSequence : IEnumerable<char> { int Length(); char CharAt(int index); }
+    public static class CharSequenceExtensions { public static ICharSequence SubSequenceFormatted(this ICharSequence s, int start, int end) => new String(s.ToString()[start..end]); }
     public sealed class String : Object, ICharSequence
     {
         private readonly string value;
@@ -49,10 +51,10 @@ namespace Java.Lang
         public IEnumerator<char> GetEnumerator() => value.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => value.GetEnumerator();
     }
-    public sealed class Integer : Object { public Integer(int v) { Value = v; } public int Value { get; } public int IntValue() => Value; public override string ToString() => Value.ToString(); }
+    public sealed class Integer : Object { public Integer(int v) { Value = v; } public int Value { get; } public int IntValue() => Value; public static Integer ValueOf(int v) => new(v); public override string ToString() => Value.ToString(); }
     public sealed class Long : Object { public Long(long v) { Value = v; } public long Value { get; } public long LongValue() => Value; public override string ToString() => Value.ToString(); }
     public sealed class Double : Object { public Double(double v) { Value = v; } public double Value { get; } public double DoubleValue() => Value; public override string ToString() => Value.ToString(System.Globalization.CultureInfo.InvariantCulture); }
-    public sealed class Boolean : Object { public Boolean(bool v) { Value = v; } public bool Value { get; } public bool BooleanValue() => Value; }
+    public sealed class Boolean : Object { public Boolean(bool v) { Value = v; } public bool Value { get; } public bool BooleanValue() => Value; public static Boolean ValueOf(bool v) => new(v); }
     public class Throwable : System.Exception { public Throwable() { } public Throwable(string message) : base(message) { } public static Throwable FromException(System.Exception e) => new Throwable(e.Message); }
     public class Exception : Throwable { public Exception() { } public Exception(string message) : base(message) { } }
     public class RuntimeException : Exception { public RuntimeException() { } public RuntimeException(string message) : base(message) { } }
@@ -68,6 +70,20 @@ namespace Java.Lang
         public Thread(IRunnable runnable) : this(runnable.Run) { }
         public void Start() => thread.Start();
         public static void Sleep(long milliseconds) => System.Threading.Thread.Sleep((int)milliseconds);
+    }
+    /// <summary>The process's runtime: commands run on this machine give no output (there is no device log).</summary>
+    public class Runtime : Object
+    {
+        public static Runtime GetRuntime() => new();
+        public Process Exec(string command) => new();
+    }
+    public class Process : Object { public System.IO.Stream InputStream { get; } = new System.IO.MemoryStream(); public int WaitFor() => 0; }
+    public sealed class StringBuilder : Object
+    {
+        private readonly System.Text.StringBuilder text = new();
+        public StringBuilder Append(string s) { text.Append(s); return this; }
+        public StringBuilder Append(char c) { text.Append(c); return this; }
+        public override string ToString() => text.ToString();
     }
     public static class JavaSystem { public static long CurrentTimeMillis() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); }
     public class Class : Object { public Class(Type type) { Type = type; } public Type Type { get; } public string Name => Type.FullName; public static Class FromType(Type type) => new Class(type); }
@@ -109,6 +125,7 @@ namespace Java.Util.Concurrent.Atomic
 
 namespace Java.IO
 {
+    public class FileDescriptor : Java.Lang.Object { public FileDescriptor(string path) { Path = path; } public string Path { get; } }
     public class File : Java.Lang.Object
     {
         public File(string path) { Path = path; }
@@ -119,6 +136,7 @@ namespace Java.IO
         public string Name => System.IO.Path.GetFileName(Path);
         public bool Exists() => System.IO.File.Exists(Path) || System.IO.Directory.Exists(Path);
         public bool Mkdirs() { System.IO.Directory.CreateDirectory(Path); return true; }
+        public bool CreateNewFile() { if (System.IO.File.Exists(Path)) return false; System.IO.File.Create(Path).Dispose(); return true; }
         public bool Delete() { if (System.IO.File.Exists(Path)) System.IO.File.Delete(Path); return true; }
         public long Length() => System.IO.File.Exists(Path) ? new System.IO.FileInfo(Path).Length : 0;
         public static File CreateTempFile(string prefix, string suffix, File directory)
@@ -128,11 +146,18 @@ namespace Java.IO
         }
     }
     public class IOException : Java.Lang.Exception { public IOException() { } public IOException(string message) : base(message) { } }
+    public class InputStreamReader : Java.Lang.Object { public InputStreamReader(System.IO.Stream stream) { Reader = new System.IO.StreamReader(stream); } internal System.IO.StreamReader Reader { get; } }
+    public class BufferedReader : Java.Lang.Object { private readonly InputStreamReader inner; public BufferedReader(InputStreamReader inner) { this.inner = inner; } public string ReadLine() => inner.Reader.ReadLine(); public void Close() { } }
 }
 
 namespace Java.Net
 {
     public class URL : Java.Lang.Object { public URL(string spec) { Spec = spec; } public string Spec { get; } }
+    public static class URLConnection
+    {
+        public static string GuessContentTypeFromStream(System.IO.Stream stream) { using (stream) return null; }
+        public static string GuessContentTypeFromName(string name) => null;
+    }
     public class SocketTimeoutException : Java.IO.IOException { }
     public class UnknownHostException : Java.IO.IOException { }
     public class ConnectException : Java.IO.IOException { }

@@ -11,6 +11,7 @@ using ElbeRix.Flow.Client.Android.NG.Home;
 using ElbeRix.Flow.Client.Android.NG.Shared;
 using ElbeRix.Flow.Client.Android.NG.Shared.Dialog;
 using ElbeRix.Flow.Client.Android.NG.Shared.Util;
+using ElbeRix.Flow.Client.Android.NG.Shared.Listeners;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Login;
 using ElbeRix.Flow.Client.Presenter.Scanner;
@@ -175,7 +176,7 @@ public class CredentialViewActivity : BaseActivity, ICredentialsView, IPasswordC
         var container = this.LinearLayout(Resource.Id.passwordcredentials_container);
 
         if (container == null)
-            return ScanReceiverResult.Failure;
+            return ScanReceiverResult.NotHandled;
 
         var editText = CurrentFocus as EditText;
 
@@ -208,7 +209,7 @@ public class CredentialViewActivity : BaseActivity, ICredentialsView, IPasswordC
             }
         }
 
-        return ScanReceiverResult.Success;
+        return ScanReceiverResult.Handled;
     }
 
     public void Eject()
