@@ -4,66 +4,6 @@ using ElbeRix.Flow.Strings;
 namespace ElbeRix.Flow.Client.Presenter.Impl.Preferences
 {
     /// <summary>
-    /// The preference screen's texts: the shared translations where they hold the text, plain
-    /// English for the labels they do not hold.
-    /// </summary>
-    public class PreferencesStrings : IPreferencesStrings
-    {
-        private readonly Translations _translations;
-
-        public PreferencesStrings(Translations translations)
-        {
-            _translations = translations;
-        }
-
-        public string Settings => _translations.Settings;
-        public string DoneText => "Done";
-        public string ShouldUpdateAutomaticallyShortText => "Should update automatically short";
-        public string ShouldUpdateAutomaticallyText => "Should update automatically";
-        public string LanguageSettingsText => "Language settings";
-        public string WorkflowSettingsText => "Workflow settings";
-        public string LanguageText => "Language";
-        public string KeyboardCompatibilityText => "Keyboard compatibility";
-        public string KeyboardCompatibilityDescText => "Keyboard compatibility";
-        public string DeviceSettingsText => "Device settings";
-        public string ShowWorkflowAnimationsText => "Show workflow animations";
-        public string CameraGpsPositionText => "Camera gps position";
-        public string SoundOnErrorText => "Sound on error";
-        public string SoundOnCheckpointText => "Sound on checkpoint";
-        public string VibrationOnErrorText => "Vibration on error";
-        public string KeepAliveConnectionText => "Keep alive connection";
-        public string AutoFocusInputFieldText => "Auto focus input field";
-        public string AutoFocusInputFieldDesc => _translations.AutoFocusInputFieldDesc;
-        public string StaticTextFocusableText => _translations.StaticTextFocusableText;
-        public string StaticTextFocusableDescText => _translations.StaticTextFocusableDescText;
-        public string ScannerSettingsText => "Scanner settings";
-        public string GridSettingsText => "Grid settings";
-        public string GridRowsPerPageText => _translations.GridRowsPerPageText;
-        public string ScannerListenerText => _translations.ScannerListenerText;
-        public string BarcodePreSuffixText => _translations.BarcodePreSuffixText;
-        public string AreYouSure => _translations.AreYouSure;
-        public string Yes => _translations.Yes;
-        public string No => _translations.No;
-        public string EnterListenerModeText => _translations.EnterListenerModeText;
-        public string PreSuffixListenerModeText => _translations.PreSuffixListenerModeText;
-        public string NoneListenerModeText => _translations.NoneListenerModeText;
-        public string FullscreenModeText => _translations.FullscreenModeText;
-        public string UserStepExpandedPerDefaultText => _translations.UserStepExpandedPerDefaultText;
-        public string UserStepExpandedPerDefaultDescText => _translations.UserStepExpandedPerDefaultDescText;
-        public string CommaCharacter => "Comma character";
-        public string SemicolonCharacter => ";";
-        public string PipeCharacter => "|";
-        public string CurlyBracketCharacter => "Curly bracket character";
-        public string Clear => _translations.Clear;
-        public string ScrollBarSizeText => _translations.ScrollBarSizeText;
-        public string ExternalScanners => _translations.ExternalScanners;
-        public string ZebraScanner => _translations.ZebraScanner;
-        public string NotConnected => "Not connected";
-        public string Connected => _translations.Connected;
-        public string PerformanceMeasurementModeText => _translations.PerformanceMeasurementModeText;
-        public string PerformanceMeasurementModeDescText => _translations.PerformanceMeasurementModeDescText;
-        public string ConnectorHttpRequestTimeoutText => _translations.ConnectorHttpRequestTimeoutText;
-        public string ConnectorHttpRequestTimeoutDescText => _translations.ConnectorHttpRequestTimeoutDescText;
     /// Settings-screen labels from the shared translations; each read returns the current
     /// translation. The separator characters offered for scanner pre/suffixes are shown as the
     /// characters themselves, and "not connected" reads the scanner's disconnected text.

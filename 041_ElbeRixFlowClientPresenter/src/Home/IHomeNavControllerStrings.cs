@@ -16,5 +16,4 @@ public interface IHomeNavControllerStrings : IStrings
     string AreYouSure { get; }
     string Yes { get; }
     string No { get; }
-    string LogOutText { get; }
 }

@@ -6,7 +6,6 @@ public interface IHomeViewStrings : IStrings
     string Paused { get; }
     string PreferencesUpdated { get; }
     string PreferenceUpdateFailed { get; }
-    string Paused { get; }
     string SearchHint { get; }
     string UpdateMenuText { get; }
     string More { get; }

@@ -139,7 +139,6 @@ using ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Logic;
 using ElbeRix.Flow.Client.Presenter.Impl.Authentication;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.File;
 using PreferencesStrings = ElbeRix.Flow.Client.Presenter.Impl.Preferences.PreferencesStrings;
-using ElbeRix.Flow.Client.Presenter.Impl.Home.Inboxes;
 using ElbeRix.Flow.Client.Presenter.Impl.Notification;
 using ElbeRix.Flow.Engine.Runtime.State;
 

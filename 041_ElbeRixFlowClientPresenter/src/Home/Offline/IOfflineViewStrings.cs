@@ -9,6 +9,4 @@ public interface IOfflineViewStrings : IStrings
     string Downloading { get; }
     string TryAgain { get; }
     string Delete { get; }
-    string MyOfflineData { get; }
-    string MyWork { get; }
 }
