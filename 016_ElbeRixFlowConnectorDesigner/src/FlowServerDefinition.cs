@@ -237,8 +237,8 @@ namespace ElbeRix.Flow.Connector.Designer
       try
       {
         var connector = ConnectorFactory.CreateConnector(config.AssemblyName, config.ClassName);
-        // The second argument to Initialize is always null here.
-        connector.Initialize(config.Settings, null);
+        // The storage and the connector id are always null here.
+        connector.Initialize(config.Settings, null, connectorInstanceName, null);
         return connector;
       }
       catch(Exception ex)
@@ -258,5 +258,32 @@ namespace ElbeRix.Flow.Connector.Designer
         return null;
       }
     }
+
+    // The provider members a package from a Flow server has: its connectors carry no ids, no species
+    // beyond their connector name, and are reloaded by FlowServerDefinitionCollection.UpdateAsync.
+    public Guid TempRevisionId => Guid.Empty;
+
+    public IEnumerable<Communication.DC.SharedDesignerConnector> Configurations => connectors.Select(c => new Communication.DC.SharedDesignerConnector
+      { Name = c.ConnectorInstanceName, Species = c.ConnectorName, Type = c.ClassName, AssemblyName = c.AssemblyName, Configuration = c.Settings.ToDictionary(kv => kv.Key, kv => kv.Value), Version = c.ConnectorVersion.ToString() });
+
+    public IEnumerable<Communication.DC.SharedApplicationPackageDesignerConnector> ApplicationPackageConnectorConfigurations => Enumerable.Empty<Communication.DC.SharedApplicationPackageDesignerConnector>();
+
+    public IReadOnlyList<Communication.DC.Administration.SharedCustomProperty> CustomProperties => environmentCustomProperties.Concat(userCustomProperties)
+      .Select(p => new Communication.DC.Administration.SharedCustomProperty { Name = p.Name }).ToList();
+
+    public IFlowConnectorUI GetConnectorUIByIdOrNull(Guid id) => null;
+
+    public string GetConnectorSpeciesByInstanceName(string connectorInstanceName) => GetConfigurationOrNull(connectorInstanceName)?.ConnectorName;
+
+    public string GetConnectorSpeciesById(Guid id) => null;
+
+    public System.Threading.Tasks.Task ReloadConnectors(bool silent, bool checkLicense) => System.Threading.Tasks.Task.CompletedTask;
+
+    public System.Threading.Tasks.Task ReloadCustomProperties(bool silent) => System.Threading.Tasks.Task.CompletedTask;
+
+    public System.Threading.Tasks.Task<string[]> GetMissingConnectorsAsync() => System.Threading.Tasks.Task.FromResult(
+      connectors.Where(c => !ConnectorFactory.CanCreateConnectorAndUI(c.AssemblyName, c.ClassName)).Select(c => c.ConnectorInstanceName).ToArray());
+
+    public IFlowConnector GetConnectorByIdOrNull(Guid connectorId) => null;
   }
 }

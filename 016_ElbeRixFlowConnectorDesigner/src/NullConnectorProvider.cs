@@ -34,7 +34,10 @@ namespace ElbeRix.Flow.Connector.Designer
     /// <summary>
     /// With nothing to load, reload requests are ignored whatever flags are passed.
     /// </summary>
-    public void ReloadConnectors(bool silent, bool checkLicense) { }
-    public void ReloadCustomProperties(bool silent) { }
+    public Task ReloadConnectors(bool silent, bool checkLicense) => Task.CompletedTask;
+    public Task ReloadCustomProperties(bool silent) => Task.CompletedTask;
+    public System.Guid TempRevisionId => System.Guid.Empty;
+    public IFlowConnectorUI GetConnectorUIByIdOrNull(System.Guid id) => null;
+    public string GetConnectorSpeciesById(System.Guid id) { throw new System.NotSupportedException(); }
   }
 }
