@@ -27,7 +27,9 @@ namespace ElbeRix.Controls.Localization
 
         protected override void WndProc(ref Message m)
         {
-            if (m.Msg == WM_SETCURSOR)
+            // Only Windows has user32's cursors (Mono has none): elsewhere the message goes to the
+            // base handler.
+            if (m.Msg == WM_SETCURSOR && Environment.OSVersion.Platform == PlatformID.Win32NT)
             {
                 // Display a hand cursor when mouse is over the control
                 TextOnlyButton.SetCursor(TextOnlyButton.LoadCursor(IntPtr.Zero, TextOnlyButton.IDC_HAND));
