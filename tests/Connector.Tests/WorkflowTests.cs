@@ -90,6 +90,30 @@ public class WorkflowTests
         Assert.Equal(workflow.Version, Assert.Single(await repository.GetAllWorkflows(CancellationToken.None)).Id);
     }
 
+    /// <summary>The Flow server list and the main page's queues and worker services.</summary>
+    [Fact]
+    public async Task ListsTheFlowServerTheQueuesAndTheWorkers()
+    {
+        var (host, running, _, _) = await Start();
+        await using var _ = running;
+        await using var context = new BunitContext();
+        context.JSInterop.Mode = JSRuntimeMode.Loose;
+        using var scope = host.Services.CreateScope();
+        context.Services.AddFallbackServiceProvider(scope.ServiceProvider);
+        context.Services.AddScoped<Radzen.DialogService>().AddScoped<Radzen.TooltipService>();
+        context.AddAuthorization().SetAuthorized("admin");
+        context.JSInterop.Setup<Radzen.Blazor.Rendering.Rect>(_ => true).SetResult(new() { Width = 400, Height = 200 }); // the gauges measure themselves
+
+        var partners = host.Services.GetRequiredService<Elberix.Connector.Service.Core.Areas.Partner.Services.IPartnerManagementQueueService>();
+        var listed = await ConnectorService.Eventually(() => partners.ListPartners(CancellationToken.None), p => p.Any(x => x.Tags?.Any(t => t.Tag == "FlowServer") == true));
+        var servers = context.Render<Elberix.Connector.Service.Core.Areas.FlowServer.Pages.Index>();
+        servers.WaitForAssertion(() => Assert.Contains(listed.Single().HttpPoll.RegistrationUrl, servers.Find("tbody").TextContent), TimeSpan.FromSeconds(30));
+        var main = context.Render<Elberix.Connector.Service.Core.Pages.Index>(p => p.Add(x => x.TabIndex, 1));
+        main.WaitForAssertion(() => Assert.Contains("Execution Poll", main.Markup), TimeSpan.FromSeconds(30));
+        main.FindAll("button").First(b => b.TextContent.Contains("Queues")).Click();
+        main.WaitForAssertion(() => Assert.Contains("Partner Management Queue Service", main.Markup), TimeSpan.FromSeconds(30));
+    }
+
     /// <summary>A stored workflow run by the engine as the service runs one for a request.</summary>
     [Fact]
     public async Task RunsAStoredWorkflowWithTheEngine()
