@@ -45,6 +45,7 @@ public class WorkflowTests
         var text = await packing.Writer.WriteManual(workflow, packing);
         File.WriteAllText(Path.Combine(folder, "total.json"), text);
 
+        BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(30); // the pages' waits, under the whole suite's load
         var flowServer = FlowServerStandIn.Create(["--urls", "http://127.0.0.1:0", "--ConnectorPollWait", "1", "--WorkflowFolder", folder]);
         await flowServer.StartAsync();
         var host = Infrastructure.CreateHostBuilder<Elberix.Connector.Service.Core.Private.Startup>(["--urls", "http://127.0.0.1:0",
@@ -63,7 +64,6 @@ public class WorkflowTests
         var (host, running, workflow, _) = await Start();
         await using var _ = running;
         await using var context = new BunitContext();
-        BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(30); // the whole suite's load
         context.JSInterop.Mode = JSRuntimeMode.Loose;
         using var scope = host.Services.CreateScope();
         context.Services.AddFallbackServiceProvider(scope.ServiceProvider);
@@ -107,11 +107,11 @@ public class WorkflowTests
         var partners = host.Services.GetRequiredService<Elberix.Connector.Service.Core.Areas.Partner.Services.IPartnerManagementQueueService>();
         var listed = await ConnectorService.Eventually(() => partners.ListPartners(CancellationToken.None), p => p.Any(x => x.Tags?.Any(t => t.Tag == "FlowServer") == true));
         var servers = context.Render<Elberix.Connector.Service.Core.Areas.FlowServer.Pages.Index>();
-        servers.WaitForAssertion(() => Assert.Contains(listed.Single().HttpPoll.RegistrationUrl, servers.Find("tbody").TextContent), TimeSpan.FromSeconds(30));
+        servers.WaitForAssertion(() => Assert.Contains(listed.Single().HttpPoll.RegistrationUrl, servers.Find("tbody").TextContent));
         var main = context.Render<Elberix.Connector.Service.Core.Pages.Index>(p => p.Add(x => x.TabIndex, 1));
-        main.WaitForAssertion(() => Assert.Contains("Execution Poll", main.Markup), TimeSpan.FromSeconds(30));
-        main.FindAll("button").First(b => b.TextContent.Contains("Queues")).Click();
-        main.WaitForAssertion(() => Assert.Contains("Partner Management Queue Service", main.Markup), TimeSpan.FromSeconds(30));
+        main.WaitForAssertion(() => Assert.Contains("Execution Poll", main.Markup));
+        main.WaitForAssertion(() => main.FindAll("button").First(b => b.TextContent.Contains("Queues")).Click());
+        main.WaitForAssertion(() => Assert.Contains("Partner Management Queue Service", main.Markup));
     }
 
     /// <summary>A stored workflow run by the engine as the service runs one for a request.</summary>
