@@ -35,4 +35,26 @@ public class ErrorHandlingTests
         Assert.Equal("Unexpected error: boom", service.CreateErrorResponse(RootErrorComponent.Portal2, new Exception("boom")).DetailedText);
         Assert.Contains("\"DetailText\":\"d\"", service.CreateErrorResponse(RootErrorComponent.Portal2, cases[3].Item1).TechnicalInfo);
     }
+
+    [Fact]
+    public void TheWebCheckersGiveEachKindItsStatus()
+    {
+        var service = new ElbeRix.Flow.Client.Web.DataAccessLayer.Errors.ErrorHandlingService(null);
+        (Exception, HttpStatusCode)[] cases =
+        [
+            (new AggregateException(new Exception("inner")), HttpStatusCode.InternalServerError),
+            (new ElbeRix.Flow.Client.FlowClientUserMessageException("gone") { IsInactiveSittingError = true }, HttpStatusCode.Conflict),
+            (new ElbeRix.Flow.Client.FlowClientUserMessageException("who") { IsInvalidSittingError = true }, HttpStatusCode.Unauthorized),
+            (new ElbeRix.Flow.Client.FlowClientUserMessageException("x"), HttpStatusCode.BadGateway),
+            (new ElbeRix.Flow.Client.Web.ErrorHandling.Exceptions.HttpWebException("teapot", 418), (HttpStatusCode)418),
+            (new ElbeRix.Framework.ProgrammerSanityException("bad"), HttpStatusCode.BadGateway),
+            (new ElbeRix.Flow.Client.SessionException(ElbeRix.Flow.Client.SessionExceptionLevel.InvalidSitting), HttpStatusCode.Unauthorized),
+            (new ElbeRix.Flow.Client.SessionException(ElbeRix.Flow.Client.SessionExceptionLevel.InactiveSitting), HttpStatusCode.Forbidden),
+            (new ElbeRix.Flow.Client.Web.ErrorHandling.Exceptions.PortalCallException("portal"), HttpStatusCode.BadGateway),
+            (new ElbeRix.Flow.Client.Web.ErrorHandling.Exceptions.ConnectorNotFoundException("none"), HttpStatusCode.BadGateway),
+            (new InvalidOperationException("boom"), HttpStatusCode.InternalServerError)
+        ];
+
+        Assert.Equal(cases.Select(c => c.Item2), cases.Select(c => service.CreateErrorResponse(ElbeRix.Flow.Client.Web.ErrorHandling.Enums.RootErrorComponent.Portal, c.Item1).ErrorCode));
+    }
 }

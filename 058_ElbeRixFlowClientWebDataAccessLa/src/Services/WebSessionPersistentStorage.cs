@@ -3,11 +3,12 @@ using System.Threading.Tasks;
 using System.Web;
 using ElbeRix.Flow.Client.Runtime.Persistence;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.Interfaces;
+using ElbeRix.Flow.Client.Web.DataAccessLayer.Storage;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels;
 using ElbeRix.Framework.Configuration;
 using ElbeRix.Framework.Diagnostic.Log;
 
-namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Storage
+namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Services
 {
     /// <summary>
     /// Saves a web session's client state in the user's folder under persistentStorageVirtualPath

@@ -6,7 +6,7 @@ using ElbeRix.Flow.Client.Web.DataAccessLayer.Misc;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels;
 using ElbeRix.Flow.Strings;
 
-namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Storage
+namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Services
 {
     /// <summary>
     /// Keeps the web sessions in memory (shared by every instance, as one is made per request) under
