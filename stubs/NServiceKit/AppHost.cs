@@ -54,7 +54,7 @@ namespace Funq
 
 namespace NServiceKit.WebHost.Endpoints
 {
-    public abstract class AppHostBase : IHttpHandler
+    public abstract class AppHostBase : IHttpHandler, IAppHost
     {
         private readonly List<(RouteAttribute Route, string[] Segments, Type RequestType)> _routes = new List<(RouteAttribute, string[], Type)>();
         private readonly Dictionary<Type, (Type Service, Dictionary<string, MethodInfo> Methods)> _services = new Dictionary<Type, (Type, Dictionary<string, MethodInfo>)>();
@@ -146,11 +146,43 @@ namespace NServiceKit.WebHost.Endpoints
                 var service = (Service)Container.Autowire(serviceType);
                 service.Request = request;
                 service.Response = response;
-                var result = method.Invoke(service, new[] { dto });
+                var result = typeof(AppHostBase).GetMethod(nameof(Run), BindingFlags.NonPublic | BindingFlags.Instance).MakeGenericMethod(requestType)
+                    .Invoke(this, new[] { request, service, method, dto });
                 ResponseFilters.ForEach(f => f(request, response, result));
-                return method.ReturnType == typeof(void) ? new HttpResult(HttpStatusCode.NoContent) : result;
+                foreach (var filter in serviceType.GetCustomAttributes<ResponseFilterAttribute>().Concat(method.GetCustomAttributes<ResponseFilterAttribute>())
+                    .Concat(requestType.GetCustomAttributes<ResponseFilterAttribute>()))
+                {
+                    filter.Execute(request, response, result);
+                }
+                return method.ReturnType == typeof(void) && result == null ? new HttpResult(HttpStatusCode.NoContent) : result;
             }
             throw new HttpError(HttpStatusCode.NotFound, $"No route for {verb} /{string.Join("/", path)}");
+        }
+
+        /// <summary>The runner a host gives each call; override to act before calls or to answer their exceptions.</summary>
+        public virtual ServiceRunner<TRequest> CreateServiceRunner<TRequest>(ActionContext actionContext)
+        {
+            return new ServiceRunner<TRequest>(this, actionContext);
+        }
+
+        private object Run<TRequest>(IHttpRequest request, Service service, MethodInfo method, TRequest dto)
+        {
+            var runner = CreateServiceRunner<TRequest>(new ActionContext { ServiceType = service.GetType(), RequestType = typeof(TRequest) });
+            return runner.Execute(new RequestContext(request), r => method.Invoke(service, new object[] { r }), dto);
+        }
+
+        private sealed class RequestContext : IRequestContext
+        {
+            private readonly IHttpRequest _request;
+
+            public RequestContext(IHttpRequest request)
+            {
+                _request = request;
+            }
+
+            public string PathInfo => _request.PathInfo;
+
+            public string GetHeader(string name) => _request.Headers[name];
         }
 
         private static Dictionary<string, string> Match(string[] segments, string[] path)

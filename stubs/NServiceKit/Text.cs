@@ -23,6 +23,13 @@ namespace NServiceKit.Text
         public static object DeserializeFromString(string value, Type type) => string.IsNullOrEmpty(value) ? null : JsonConvert.DeserializeObject(value, type, Settings);
     }
 
+    public class JsonSerializer<T>
+    {
+        public string SerializeToString(T value) => JsonSerializer.SerializeToString(value);
+
+        public T DeserializeFromString(string value) => JsonSerializer.DeserializeFromString<T>(value);
+    }
+
     public static class StringExtensions
     {
         public static string ToJson<T>(this T obj) => JsonSerializer.SerializeToString(obj);
