@@ -31,19 +31,6 @@ namespace AutoMapper
         public static TDestination Map<TSource, TDestination>(TSource source, TDestination destination) =>
             Current.Map(source, destination);
 
-        public static object Map(object source, Type sourceType, Type destinationType) =>
-            Current.Map(source, sourceType, destinationType);
-
-        /// <summary>Forgets every map.</summary>
-        public static void Reset()
-        {
-            lock (Sync)
-            {
-                Maps.Clear();
-                _mapper = null;
-            }
-        }
-
         private static Served::AutoMapper.IMapper Current
         {
             get

@@ -14,27 +14,15 @@ using NServiceKit.Text;
 
 namespace Funq
 {
-    /// <summary>The host's container: registered instances first, then the adapter, then autowiring by constructor.</summary>
+    /// <summary>The host's container: the adapter's registrations, else autowiring by constructor.</summary>
     public class Container
     {
-        private readonly Dictionary<Type, object> _instances = new Dictionary<Type, object>();
-
         public IContainerAdapter Adapter { get; set; }
-
-        public void Register<T>(T instance) => _instances[typeof(T)] = instance;
-
-        public T Resolve<T>() => (T)Resolve(typeof(T));
-
-        public T TryResolve<T>() => (T)TryResolve(typeof(T));
 
         public object Resolve(Type type) => TryResolve(type) ?? throw new InvalidOperationException($"{type.Name} is not registered");
 
         public object TryResolve(Type type)
         {
-            if (_instances.TryGetValue(type, out var instance))
-            {
-                return instance;
-            }
             if (Adapter == null)
             {
                 return null;
@@ -167,7 +155,7 @@ namespace NServiceKit.WebHost.Endpoints
 
         private object Run<TRequest>(IHttpRequest request, Service service, MethodInfo method, TRequest dto)
         {
-            var runner = CreateServiceRunner<TRequest>(new ActionContext { ServiceType = service.GetType(), RequestType = typeof(TRequest) });
+            var runner = CreateServiceRunner<TRequest>(new ActionContext());
             return runner.Execute(new RequestContext(request), r => method.Invoke(service, new object[] { r }), dto);
         }
 
