@@ -5,8 +5,9 @@ using System.IO;
 namespace ElbeRix.Framework.DotNet.Log
 {
     /// <summary>
-    /// Appends each event as a line to a file; past the size limit the file is rolled over to
-    /// file.1 … file.N (the oldest dropped). One writer per path.
+    /// Appends each event as a line to walk.log in a folder ("~" is the application's folder); past
+    /// the size limit the file is rolled over to walk.log.1 … walk.log.N (the oldest dropped). One
+    /// writer per folder.
     /// </summary>
     public class SimpleDiskEventLogger : ILogWriter
     {
@@ -24,9 +25,14 @@ namespace ElbeRix.Framework.DotNet.Log
             this.maxFiles = maxFiles;
         }
 
-        public static ILogWriter GetLogger(string path, long maxSize, int maxFiles)
+        public static ILogWriter GetLogger(string folder, long maxSize, int maxFiles)
         {
-            return Loggers.GetOrAdd(Path.GetFullPath(path), p => new SimpleDiskEventLogger(p, maxSize, maxFiles));
+            folder = folder.Replace('\\', '/');
+            if (folder.StartsWith("~"))
+            {
+                folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folder.TrimStart('~', '/'));
+            }
+            return Loggers.GetOrAdd(Path.GetFullPath(Path.Combine(folder, "walk.log")), p => new SimpleDiskEventLogger(p, maxSize, maxFiles));
         }
 
         public void LogEvent(string message)
