@@ -13,8 +13,14 @@ public static class App
 {
     public const string Package = "se.elberix.flow.ng.android";
 
+    /// <summary>What went wrong on the main looper since the launch.</summary>
+    public static readonly List<Exception> Crashes = new();
+
+    static App() => Looper.UnhandledException += e => { lock (Crashes) Crashes.Add(e); };
+
     public static void Launch()
     {
+        lock (Crashes) Crashes.Clear();
         Platform.Start<FlowBootApp>(Package);
         Platform.Launch();
         Platform.Idle();
@@ -26,7 +32,10 @@ public static class App
         var until = DateTime.UtcNow.AddSeconds(seconds);
         while (!Looper.Run(condition))
         {
-            if (DateTime.UtcNow > until) throw new TimeoutException("The app did not get there.");
+            if (DateTime.UtcNow > until)
+                throw new TimeoutException("The app did not get there. On top: " + Looper.Run(() => Platform.Top?.GetType().Name) +
+                    "; dialogs: " + string.Join(" | ", Looper.Run(() => Platform.Dialogs.OfType<AlertDialog>().Select(d => d.Title + ": " + d.Message).ToList())) +
+                    "; crashes: " + string.Join("\n", Crashes) + "\nlog: " + string.Join("\n", global::Android.Util.Log.Lines.TakeLast(15)));
             Thread.Sleep(20);
         }
     }

@@ -116,7 +116,9 @@ namespace Android.App
         public virtual bool DispatchKeyEvent(KeyEvent e) => e.Action == KeyEventActions.Down ? OnKeyDown(e.KeyCode, e) : OnKeyUp(e.KeyCode, e);
         public virtual void OnWindowFocusChanged(bool hasFocus) { }
         public virtual void OnConfigurationChanged(Content.Res.Configuration newConfig) { }
+        /// <summary>Called once, after the first resume, as the window is first drawn.</summary>
         public virtual void OnAttachedToWindow() { }
+        private bool attached;
         public virtual void OnUserInteraction() { }
         public virtual void OnLowMemory() { }
         public virtual void OnTrimMemory([Runtime.GeneratedEnum] Content.TrimMemory level) { }
@@ -162,7 +164,7 @@ namespace Android.App
             if (OnCreateOptionsMenu(menu)) OptionsMenu = menu;
         }
         internal void PerformStart() { State = ActivityState.Started; OnStart(); OnStateReached(State); foreach (var c in Platform.LifecycleCallbacks.ToList()) c.OnActivityStarted(this); }
-        internal void PerformResume() { State = ActivityState.Resumed; OnResume(); OnPostResume(); OnStateReached(State); foreach (var c in Platform.LifecycleCallbacks.ToList()) c.OnActivityResumed(this); }
+        internal void PerformResume() { State = ActivityState.Resumed; OnResume(); OnPostResume(); OnStateReached(State); if (!attached) { attached = true; OnAttachedToWindow(); } foreach (var c in Platform.LifecycleCallbacks.ToList()) c.OnActivityResumed(this); }
         internal void PerformPause() { State = ActivityState.Paused; OnStateReached(State); OnPause(); foreach (var c in Platform.LifecycleCallbacks.ToList()) c.OnActivityPaused(this); }
         internal void PerformStop() { State = ActivityState.Stopped; OnStateReached(State); OnStop(); foreach (var c in Platform.LifecycleCallbacks.ToList()) c.OnActivityStopped(this); }
         internal void PerformDestroy() { OnStateReached(ActivityState.Destroyed); OnDestroy(); State = ActivityState.Destroyed; foreach (var c in Platform.LifecycleCallbacks.ToList()) c.OnActivityDestroyed(this); }

@@ -94,7 +94,15 @@ namespace Google.Android.Material.Navigation
 {
     public class NavigationView : FrameLayout
     {
-        public NavigationView(Context context) : base(context) { } public NavigationView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public NavigationView(Context context) : base(context) { }
+        /// <summary>The layout's app:headerLayout and app:menu are inflated as on a device.</summary>
+        public NavigationView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            var header = attrs?.GetAttributeResourceValue(null, "headerLayout", 0) ?? 0;
+            if (header != 0) InflateHeaderView(header);
+            var menuRes = attrs?.GetAttributeResourceValue(null, "menu", 0) ?? 0;
+            if (menuRes != 0) InflateMenu(menuRes);
+        }
         public IMenu Menu => menu ??= new global::Android.Views.Menu(Context);
         private global::Android.Views.Menu menu;
         private readonly List<View> headers = new();

@@ -34,6 +34,15 @@ namespace Android.App
         /// <summary>Starts the app: its Application class (the one marked [Application]) is created on the main looper.</summary>
         public static TApp Start<TApp>(string packageName) where TApp : Application, new()
         {
+            // A new start is a fresh install: nothing running, nothing kept from an earlier start.
+            Looper.Run(() =>
+            {
+                Activities.Clear(); Finished.Clear(); Dialogs.Clear(); LifecycleCallbacks.Clear(); Services.Clear();
+                lock (receivers) receivers.Clear();
+                lock (services) services.Clear();
+                granted.Clear(); RefusedPermissions.Clear();
+                SharedPreferences.ClearAll();
+            });
             AppAssembly = typeof(TApp).Assembly;
             PackageName = packageName;
             dataFolder = System.IO.Directory.CreateTempSubdirectory("android-" + packageName).FullName;

@@ -1,0 +1,30 @@
+using Client.Tests;
+using Microsoft.AspNetCore.Builder;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Android.Tests;
+
+/// <summary>
+/// The Flow server stand-in on 127.0.0.1 with one user (anna, password secret), over https with
+/// the test certificate, started the way tests/Presenter.Tests starts it.
+/// </summary>
+public sealed class ServerFixture : IAsyncLifetime
+{
+    private WebApplication server;
+
+    public string Address { get; private set; }
+
+    public string WorkflowFolder { get; } = Directory.CreateTempSubdirectory("flow-workflows").FullName;
+
+    public async Task InitializeAsync()
+    {
+        server = FlowServerStandIn.Create(["--urls", "https://127.0.0.1:0", "--Kestrel:Certificates:Default:Path", TestCertificate.PfxPath,
+            "--Kestrel:Certificates:Default:Password", TestCertificate.Password, "--Users:0:Login=anna", "--Users:0:Password=secret",
+            "--WorkflowFolder", WorkflowFolder]);
+        await server.StartAsync();
+        Address = server.Urls.First();
+    }
+
+    public async Task DisposeAsync() => await server.DisposeAsync();
+}
