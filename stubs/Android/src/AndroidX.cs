@@ -241,6 +241,12 @@ namespace AndroidX.Fragment.App
             }
             else fragment.MoveTo(state, Container(container));
         }
+        internal void AddInLayout(Fragment fragment, ViewGroup frame)
+        {
+            fragment.Activity = activity; fragment.Id = frame.Id; fragment.ParentFragmentManager = this; fragment.ParentFragment = parent;
+            fragments.Add((fragment, frame.Id));
+            fragment.MoveTo(state == ActivityState.Destroyed ? ActivityState.Created : state, frame);
+        }
         internal void Remove(Fragment fragment)
         {
             fragments.RemoveAll(f => f.Fragment == fragment);

@@ -164,6 +164,25 @@ namespace Android.Views
                 if (id != null) included.Id = App.Platform.Resources.IdOf(id);
                 return included;
             }
+            if (name is "fragment" or "androidx.fragment.app.FragmentContainerView")
+            {
+                // A fragment declared in the layout: a frame with the layout's id, the fragment
+                // added to the activity in it at once (as the inflater does on a device).
+                var frame = new Widget.FrameLayout(Context);
+                frame.Apply(e);
+                var className = MenuInflater.Attr(e, "name") ?? MenuInflater.Attr(e, "class");
+                if (className != null && Context is AndroidX.Fragment.App.FragmentActivity host)
+                {
+                    var fragmentType = App.Platform.AppAssembly.GetTypes().Concat(typeof(View).Assembly.GetTypes())
+                        .First(t => t.FullName == className || t.Name == className.Split('.').Last());
+                    var fragment = (AndroidX.Fragment.App.Fragment)Activator.CreateInstance(fragmentType);
+                    host.SupportFragmentManager.AddInLayout(fragment, frame);
+                    var graph = MenuInflater.Attr(e, "navGraph");
+                    if (graph != null && fragment is AndroidX.Navigation.Fragment.NavHostFragment navHost)
+                        navHost.NavController.SetGraph(App.Platform.Resources.IdOf(graph), null);
+                }
+                return frame;
+            }
             var type = App.Platform.ViewType(name.Contains('.') ? name : name, name.Split('.').Last());
             var attrs = new AttributeSet(e);
             var view = (View)(type.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) }) is { } c2
