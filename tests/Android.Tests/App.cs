@@ -35,10 +35,29 @@ public static class App
             if (DateTime.UtcNow > until)
                 throw new TimeoutException("The app did not get there. On top: " + Looper.Run(() => Platform.Top?.GetType().Name) +
                     "; dialogs: " + string.Join(" | ", Looper.Run(() => Platform.Dialogs.OfType<AlertDialog>().Select(d => d.Title + ": " + d.Message).ToList())) +
-                    "; crashes: " + string.Join("\n", Crashes) + "\nlog: " + string.Join("\n", global::Android.Util.Log.Lines.TakeLast(15)));
+                    "; crashes: " + string.Join("\n", Crashes) + "\nlog: " + string.Join("\n", global::Android.Util.Log.Lines.TakeLast(15)) + "\nscreen: " + Looper.Run(Screen));
             Thread.Sleep(20);
         }
     }
+
+    /// <summary>The top activity's views, one a line, for a failure's message.</summary>
+    public static string Screen() => Platform.Top?.ContentView == null ? "" : string.Join("\n", Tree(Platform.Top.ContentView).Select(v =>
+        new string(' ', Depth(v)) + v.GetType().Name + " " + (v.Id > 0 ? v.Id.ToString() : "") + (v is global::Android.Widget.TextView t ? " '" + t.Text + "'" : "")));
+
+    private static int Depth(View v) { var d = 0; for (var p = v.Parent; p != null; p = p.Parent) d++; return d; }
+
+    /// <summary>Every view under the root, depth first.</summary>
+    public static IEnumerable<View> Tree(View root)
+    {
+        yield return root;
+        if (root is ViewGroup group)
+            for (var i = 0; i < group.ChildCount; i++)
+                foreach (var v in Tree(group.GetChildAt(i))) yield return v;
+    }
+
+    /// <summary>The text view showing the text, in the activity's window.</summary>
+    public static global::Android.Widget.TextView Text(Activity activity, string text) =>
+        Tree(activity.ContentView).OfType<global::Android.Widget.TextView>().FirstOrDefault(t => t.Text == text);
 
     public static T View<T>(Activity activity, int id) where T : View => Looper.Run(() => activity.FindViewById<T>(id));
 }

@@ -1,5 +1,9 @@
 using Client.Tests;
+using ElbeRix.Flow.Engine.TypeConverters;
+using ElbeRix.Framework.Json;
+using ElbeRix.Framework.Serialization;
 using Microsoft.AspNetCore.Builder;
+using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -24,6 +28,13 @@ public sealed class ServerFixture : IAsyncLifetime
             "--WorkflowFolder", WorkflowFolder]);
         await server.StartAsync();
         Address = server.Urls.First();
+    }
+
+    /// <summary>Saves the workflow as the stand-in's file; the app downloads it from there.</summary>
+    public async Task Publish(FlowWorkflow workflow)
+    {
+        var packing = new PackingContext(new JsonDotNetWriter(), FlowEngineTypeConverters.DefaultResolver, FlowEngineCompactTypeFields.TypeFields);
+        File.WriteAllText(Path.Combine(WorkflowFolder, workflow.Identity + ".json"), await packing.Writer.WriteManual(workflow, packing));
     }
 
     public async Task DisposeAsync() => await server.DisposeAsync();

@@ -129,6 +129,8 @@ namespace Android.Views
                 var res = App.Platform.Resources;
                 var item = (MenuItem)menu.Add(0, res.IdOf(Attr(e, "id")), 0, res.Text(Attr(e, "title")));
                 item.SetVisible(Attr(e, "visible") != "false");
+                var actionLayout = Attr(e, "actionLayout");
+                if (actionLayout != null) item.SetActionView(new LayoutInflater(context).Inflate(res.IdOf(actionLayout), null));
                 var sub = e.Element("menu");
                 if (sub != null) { item.Sub = new Menu(context); Fill(sub, item.Sub); }
             }
@@ -275,6 +277,7 @@ namespace Android.Views
         public IOnTouchListener TouchListener { get; private set; }
         public IOnFocusChangeListener FocusChangeListener { get; private set; }
         public event EventHandler Click;
+        public bool HasOnClickListeners => ClickListener != null || Click != null;
         public event EventHandler<LongClickEventArgs> LongClick;
         public event EventHandler<KeyEventArgs> KeyPress;
         public event EventHandler<TouchEventArgs> Touch;
