@@ -129,6 +129,8 @@ namespace Android.Views
                 var res = App.Platform.Resources;
                 var item = (MenuItem)menu.Add(0, res.IdOf(Attr(e, "id")), 0, res.Text(Attr(e, "title")));
                 item.SetVisible(Attr(e, "visible") != "false");
+                var actionLayout = Attr(e, "actionLayout");
+                if (actionLayout != null) item.SetActionView(new LayoutInflater(context).Inflate(res.IdOf(actionLayout), null));
                 var sub = e.Element("menu");
                 if (sub != null) { item.Sub = new Menu(context); Fill(sub, item.Sub); }
             }
@@ -163,6 +165,25 @@ namespace Android.Views
                 var id = MenuInflater.Attr(e, "id");
                 if (id != null) included.Id = App.Platform.Resources.IdOf(id);
                 return included;
+            }
+            if (name is "fragment" or "androidx.fragment.app.FragmentContainerView")
+            {
+                // A fragment declared in the layout: a frame with the layout's id, the fragment
+                // added to the activity in it at once (as the inflater does on a device).
+                var frame = new Widget.FrameLayout(Context);
+                frame.Apply(e);
+                var className = MenuInflater.Attr(e, "name") ?? MenuInflater.Attr(e, "class");
+                if (className != null && Context is AndroidX.Fragment.App.FragmentActivity host)
+                {
+                    var fragmentType = App.Platform.AppAssembly.GetTypes().Concat(typeof(View).Assembly.GetTypes())
+                        .First(t => t.FullName == className || t.Name == className.Split('.').Last());
+                    var fragment = (AndroidX.Fragment.App.Fragment)Activator.CreateInstance(fragmentType);
+                    host.SupportFragmentManager.AddInLayout(fragment, frame);
+                    var graph = MenuInflater.Attr(e, "navGraph");
+                    if (graph != null && fragment is AndroidX.Navigation.Fragment.NavHostFragment navHost)
+                        navHost.NavController.SetGraph(App.Platform.Resources.IdOf(graph), null);
+                }
+                return frame;
             }
             var type = App.Platform.ViewType(name.Contains('.') ? name : name, name.Split('.').Last());
             var attrs = new AttributeSet(e);
@@ -256,6 +277,7 @@ namespace Android.Views
         public IOnTouchListener TouchListener { get; private set; }
         public IOnFocusChangeListener FocusChangeListener { get; private set; }
         public event EventHandler Click;
+        public bool HasOnClickListeners => ClickListener != null || Click != null;
         public event EventHandler<LongClickEventArgs> LongClick;
         public event EventHandler<KeyEventArgs> KeyPress;
         public event EventHandler<TouchEventArgs> Touch;
