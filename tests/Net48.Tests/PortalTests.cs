@@ -1,0 +1,70 @@
+using Autofac;
+using ElbeRix.Portal.DAL.NHibernateConfiguration;
+using ElbeRix.Portal.DAL.Repositories;
+using ElbeRix.Portal.DTO;
+using ElbeRix.Portal.Interfaces;
+using ElbeRix.Portal.MigrationEngine.Installation;
+using ElbeRix.Portal.MigrationEngine.Migration;
+using ElbeRix.Portal.PortletPlugin;
+using ElbeRix.Portal.Services;
+using ElbeRix.Portal.Services.Portal;
+using ElbeRix.Portal.TranslationEngine;
+
+namespace Net48.Tests;
+
+/// <summary>
+/// The portal's services joined as the web app's bootstrapper joins them, on a fresh SQLite database
+/// under the PortalDataPath of App.config.
+/// </summary>
+public class PortalTests
+{
+    internal static readonly IContainer Container = Build();
+
+    static IContainer Build()
+    {
+        if (Directory.Exists("portal-data"))
+            Directory.Delete("portal-data", true);
+        ServiceMapping.RegistersMappings();
+        var builder = new ContainerBuilder();
+        builder.RegisterAssemblyTypes(typeof(ServiceMapping).Assembly, typeof(LanguageService).Assembly,
+                typeof(MigrationExecutor).Assembly, typeof(VersionService).Assembly)
+            .AsSelf().AsImplementedInterfaces();
+        builder.RegisterType<PortalSession>();
+        builder.RegisterType<PortalSqlServerSession>();
+        builder.RegisterType<PortalUnitOfWork>().AsSelf().InstancePerLifetimeScope();
+        builder.RegisterType<PortalSqlServerUnitOfWork>().AsSelf().InstancePerLifetimeScope();
+        var container = builder.Build();
+        using (var scope = container.BeginLifetimeScope())
+            scope.Resolve<IInstallationExecutor>().Execute();
+        using (var scope = container.BeginLifetimeScope())
+            scope.Resolve<IMigrationExecutor>().Execute();
+        return container;
+    }
+
+    internal static T In<T>(Func<ILifetimeScope, T> work)
+    {
+        using var scope = Container.BeginLifetimeScope();
+        return work(scope);
+    }
+
+    [Fact]
+    public void FreshDatabaseIsMigratedAndHoldsAPortalWithTabsSectionsContainersAndPortlets()
+    {
+        var tabId = In(s => s.Resolve<IHierarchicalEntityService<TabDto>>().Add(s.Resolve<IPortalService>().GetPortalIdentifier(),
+            new TabDto { Title = "Orders", InternalName = "orders", FlowRoles = new List<string>() }));
+        var sectionId = In(s => s.Resolve<IHierarchicalEntityService<SectionDto>>().Add(tabId, new SectionDto()));
+        var containerId = In(s => s.Resolve<IHierarchicalEntityService<PortletContainerDto>>().Add(sectionId,
+            new PortletContainerDto { Title = "Overview", InternalName = "overview", Layout = "Row" }));
+        In(s => s.Resolve<IHierarchicalEntityService<PortletDto>>().Add(containerId,
+            new PortletDto { Title = "Open orders", InternalName = "open", PortletType = "Html", Content = "<p>3</p>" }));
+
+        In(s =>
+        {
+            Assert.True(s.Resolve<IVersionService>().IsPortalUpToDate());
+            var tab = s.Resolve<IPortalService>().Get<PortalDto>().Tabs.Single(x => x.InternalName == "orders");
+            var portlet = tab.Sections.Single().PortletContainers.Single().Portlets.Single();
+            Assert.Equal(("Open orders", "<p>3</p>"), (portlet.Title, portlet.Content));
+            return 0;
+        });
+    }
+}
