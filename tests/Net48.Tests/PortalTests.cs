@@ -14,8 +14,9 @@ namespace Net48.Tests;
 
 /// <summary>
 /// The portal's services joined as the web app's bootstrapper joins them, on a fresh SQLite database
-/// under the PortalDataPath of App.config.
+/// under the PortalDataPath of App.config; the tests on it run one at a time.
 /// </summary>
+[Collection("Portal database")]
 public class PortalTests
 {
     internal static readonly IContainer Container = Build();

@@ -13,6 +13,7 @@ using OfficeOpenXml;
 
 namespace Net48.Tests;
 
+[Collection("Portal database")]
 public class TranslationTests
 {
     [Fact]
