@@ -52,7 +52,7 @@ public class PortalTests
     public void FreshDatabaseIsMigratedAndHoldsAPortalWithTabsSectionsContainersAndPortlets()
     {
         var tabId = In(s => s.Resolve<IHierarchicalEntityService<TabDto>>().Add(s.Resolve<IPortalService>().GetPortalIdentifier(),
-            new TabDto { Title = "Orders", InternalName = "orders", FlowRoles = new List<string>() }));
+            new TabDto { Code = Guid.NewGuid(), Title = "Orders", InternalName = "orders", FlowRoles = new List<string>() }));
         var sectionId = In(s => s.Resolve<IHierarchicalEntityService<SectionDto>>().Add(tabId, new SectionDto()));
         var containerId = In(s => s.Resolve<IHierarchicalEntityService<PortletContainerDto>>().Add(sectionId,
             new PortletContainerDto { Title = "Overview", InternalName = "overview", Layout = "Row" }));

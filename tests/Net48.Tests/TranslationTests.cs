@@ -35,9 +35,10 @@ public class TranslationTests
             var address = line.Substring(line.IndexOf("http", StringComparison.Ordinal)).Trim();
             var flowSession = await (await new FlowClient(address, context).MakeContact(true)).Result.StartSession("anna", "secret", []);
 
-            var tabId = PortalTests.In(s => s.Resolve<IHierarchicalEntityService<TabDto>>().Add(s.Resolve<IPortalService>().GetPortalIdentifier(),
-                new TabDto { Title = "Sales", InternalName = "sales", FlowRoles = new List<string>() }));
-            var code = PortalTests.In(s => s.Resolve<IHierarchicalEntityService<TabDto>>().Get(tabId).Code) + "-Title";
+            var tabCode = Guid.NewGuid();
+            PortalTests.In(s => s.Resolve<IHierarchicalEntityService<TabDto>>().Add(s.Resolve<IPortalService>().GetPortalIdentifier(),
+                new TabDto { Code = tabCode, Title = "Sales", InternalName = "sales", FlowRoles = new List<string>() }));
+            var code = tabCode + "-Title";
             PortalTests.In(s => { s.Resolve<ITranslationManagementService>().Synchronize(flowSession); return 0; });
 
             var search = new List<SearchPredicateDto> { new SearchPredicateDto { Key = "Language", Value = "de" } };
