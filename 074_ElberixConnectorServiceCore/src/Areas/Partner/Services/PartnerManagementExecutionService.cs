@@ -191,8 +191,8 @@ public class PartnerManagementExecutionService<TConfig> : ExecutionServiceBase, 
         private async Task<PartnerOperationResponseMessage> InternalAddPartner(IRequestContext requestContext,
             InternalAddPartnerRequest internalAddPartnerRequest)
         {
-            // An empty id is replaced before storing, but only on the request; the stored Partner
-            // object is passed as-is, so its own id decides what is stored.
+            // An empty id is replaced on the request only; the stored Partner object is passed
+            // as-is, so its own id decides what is stored and is the one read back.
             if (internalAddPartnerRequest.PartnerId == Guid.Empty)
             {
                 internalAddPartnerRequest.PartnerId = EnvironmentService.GuidService.NewGuid();
@@ -200,7 +200,7 @@ public class PartnerManagementExecutionService<TConfig> : ExecutionServiceBase, 
 
             await partnerRepository.AddAsync(internalAddPartnerRequest.Partner, CancellationTokenSource.Token);
 
-            var p = await partnerRepository.GetByIdAsync(internalAddPartnerRequest.PartnerId, CancellationTokenSource.Token);
+            var p = await partnerRepository.GetByIdAsync(internalAddPartnerRequest.Partner.Id, CancellationTokenSource.Token);
             eventAggregator.GetEvent<PartnerAddedEvent>().Publish(p, requestContext, "Occurred");
             
             return new PartnerOperationResponseMessage
