@@ -57,7 +57,7 @@ public class UserStepControls : ComponentBase, IDisposable
         __builder.AddComponentParameter(1, "ItemsProvider", new ItemsProviderRequestDelegate<RowViewModel>(FetchRows));
         // ItemCount is the full row count, not the loaded count, so the provider knows the total
         // size of the list.
-        __builder.AddComponentParameter(2, "ItemCount", Rows.Count);
+        __builder.AddComponentParameter(2, "TotalItems", Rows.Count);
         __builder.AddComponentParameter(3, "ItemTemplate", (RenderFragment<RowViewModel>)(controlRow => __builder2 =>
         {
             // A row can hold several controls, and each one gets its own grid cell.

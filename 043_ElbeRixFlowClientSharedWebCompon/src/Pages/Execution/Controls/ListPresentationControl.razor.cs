@@ -55,7 +55,7 @@ public class ListPresentationControl : BaseControl<ListPresentationListViewModel
                     __builder3.AddAttribute(12, "tabindex", "0");
                     __builder3.OpenComponent<InfiniteScroll<ListPresentationListItemViewModel>>(13);
                     __builder3.AddComponentParameter(14, "ItemsProvider", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<ItemsProviderRequestDelegate<ListPresentationListItemViewModel>>(FetchRows));
-                    __builder3.AddComponentParameter(15, "TotalItemsCount", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(model.Items.Count));
+                    __builder3.AddComponentParameter(15, "TotalItems", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(model.Items.Count));
                     __builder3.AddComponentParameter(16, "ItemTemplate", (object)(Microsoft.AspNetCore.Components.RenderFragment<ListPresentationListItemViewModel>) (row => __builder4 => {
                         __builder4.OpenComponent<ListPresentationRowItemControl>(17);
                         __builder4.AddComponentParameter(18, "ViewModel", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<ListPresentationListItemViewModel>(row));
@@ -63,12 +63,12 @@ public class ListPresentationControl : BaseControl<ListPresentationListViewModel
                         __builder4.AddComponentParameter(20, "MakeItemStyleSpace", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(model.HasRowStyles));
                         __builder4.CloseComponent();
                     }));
-                    __builder3.AddComponentParameter(21, "PlaceholderTemplate", (object)(Microsoft.AspNetCore.Components.RenderFragment) (__builder4 => {
+                    __builder3.AddComponentParameter(21, "LoadingTemplate", (object)(Microsoft.AspNetCore.Components.RenderFragment) (__builder4 => {
                         __builder4.OpenComponent<MudSkeleton>(22);
                         __builder4.AddComponentParameter(23, "Animation", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Animation>(MudBlazor.Animation.Wave));
                         __builder4.CloseComponent();
                     }));
-                    __builder3.AddComponentParameter(24, "NoDataTemplate", (object)(Microsoft.AspNetCore.Components.RenderFragment) (__builder4 => {
+                    __builder3.AddComponentParameter(24, "EmptyTemplate", (object)(Microsoft.AspNetCore.Components.RenderFragment) (__builder4 => {
                         __builder4.OpenComponent<MudText>(25);
                         __builder4.AddComponentParameter(26, "Class", (object)"listSelectionNoData");
                         __builder4.AddAttribute(27, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment) (__builder5 => {
