@@ -96,6 +96,7 @@ public abstract class WebClientContext(Server server) : BunitContext, IDialogVie
 
     public bool IsOnline() => true;
 
+
     public ValueTask WaitConnection(CancellationToken token) => ValueTask.CompletedTask;
 
     public void WritePreference(string id, Action<Stream> writer)
