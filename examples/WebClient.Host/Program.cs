@@ -2,7 +2,6 @@
 // 020's Startup registers them for its window, with the browser's own parts (storage in the
 // browser's memory file system, onlineness from navigator.onLine, no self-update, sign-in pages
 // in the same tab).
-using Elberix.Flow.Client.Web.Forms;
 using ElbeRix.Flow.Client.Presenter.EnvironmentInfo;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
@@ -132,32 +131,34 @@ services.AddTransient<ThiefViewModel>(provider => provider.GetService<IViewInjec
 services.AddTransient<PreferenceViewModel>(provider => provider.GetService<IViewInjector>().CreatePreferenceViewModel());
 services.AddSingleton(_ => new WebLinkState(Actually.No<ExecutionWebLink>()));
 services.AddSingleton<IWebLinkHandlingService>(provider => provider.GetService<IViewInjector>().CreateWebLinkHandlingService());
-services.AddSingleton<JSRuntimeResolver>();
-services.AddSingleton<IViewInjector>(_ => new SpecialViewInjectorManager(Prepare));
+services.AddSingleton<IViewInjector, ViewInjectorManager>();
 await builder.Build().RunAsync();
 
 /// <summary>The view injector, made once the page runs, as 020's PrepareAsync makes it.</summary>
-static async Task Prepare(IServiceProvider provider)
+public static class Preparation
 {
-    var storage = new InMemoryStorage();
-    var preferencesStorage = new MemoryPreferencesStorage();
-    var secure = new MemorySecureStorage();
-    var js = provider.GetService<IJSRuntime>();
-    var injector = await ViewInjector.Create(true, provider.GetService<IHttpClientFactory>(), provider.GetService<INavigationManager>(), storage,
-        new PreferenceStore(preferencesStorage), secure, preferencesStorage, provider.GetService<IDialogViewer>(),
-        provider.GetService<ILinkHandlingService>(), provider.GetService<IThiefViewer>(), provider.GetService<IThiefState>(),
-        provider.GetService<IAuthenticationNavigationManager>(), provider.GetService<BrowserCallbackHandler>(),
-        provider.GetService<IQrCodeGenerator<string>>(), provider.GetService<IGpsService>(), js, provider.GetService<IAppConfigurationService>(),
-        provider.GetService<StartedExecutionState>(), Guid.NewGuid().ToString(), provider.GetService<ISQLitePlatform>(),
-        provider.GetService<UserLoggedInState>(), provider.GetService<ExecuteOnlyState>(), provider.GetService<WebLinkState>(),
-        provider.GetService<GridColumnSizingCacheService>(), provider.GetService<CultureThreadHandler>(), provider.GetService<ISuitcaseStatusManager>(),
-        provider.GetService<IOnlinenessStatusProvider>(), provider.GetService<MudBlazor.IDialogService>(), provider.GetService<IWalkLogger>());
-    await provider.GetService<WindowSizeManagerService>().Initialize();
-    await provider.GetService<KeyEventService>().Initialize();
-    await provider.GetService<FocusManager>().Setup();
-    await provider.GetService<ITextMeasurerProvider>().Setup();
-    await provider.GetService<ShowBlobImageService>().Setup();
-    await provider.GetService<TextAreaResizerService>().Setup();
-    injector.CheckRegularAuthState();
-    ((SpecialViewInjectorManager)provider.GetService<IViewInjector>()).Set(injector);
+    public static async Task Prepare(IServiceProvider provider)
+    {
+        var storage = new InMemoryStorage();
+        var preferencesStorage = new MemoryPreferencesStorage();
+        var secure = new MemorySecureStorage();
+        var js = provider.GetService<IJSRuntime>();
+        var injector = await ViewInjector.Create(true, provider.GetService<IHttpClientFactory>(), provider.GetService<INavigationManager>(), storage,
+            new PreferenceStore(preferencesStorage), secure, preferencesStorage, provider.GetService<IDialogViewer>(),
+            provider.GetService<ILinkHandlingService>(), provider.GetService<IThiefViewer>(), provider.GetService<IThiefState>(),
+            provider.GetService<IAuthenticationNavigationManager>(), provider.GetService<BrowserCallbackHandler>(),
+            provider.GetService<IQrCodeGenerator<string>>(), provider.GetService<IGpsService>(), js, provider.GetService<IAppConfigurationService>(),
+            provider.GetService<StartedExecutionState>(), Guid.NewGuid().ToString(), provider.GetService<ISQLitePlatform>(),
+            provider.GetService<UserLoggedInState>(), provider.GetService<ExecuteOnlyState>(), provider.GetService<WebLinkState>(),
+            provider.GetService<GridColumnSizingCacheService>(), provider.GetService<CultureThreadHandler>(), provider.GetService<ISuitcaseStatusManager>(),
+            provider.GetService<IOnlinenessStatusProvider>(), provider.GetService<MudBlazor.IDialogService>(), provider.GetService<IWalkLogger>());
+        await provider.GetService<WindowSizeManagerService>().Initialize();
+        await provider.GetService<KeyEventService>().Initialize();
+        await provider.GetService<FocusManager>().Setup();
+        await provider.GetService<ITextMeasurerProvider>().Setup();
+        await provider.GetService<ShowBlobImageService>().Setup();
+        await provider.GetService<TextAreaResizerService>().Setup();
+        injector.CheckRegularAuthState();
+        ((ViewInjectorManager)provider.GetService<IViewInjector>()).Set(injector);
+    }
 }
