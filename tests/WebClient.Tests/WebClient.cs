@@ -94,7 +94,9 @@ public abstract class WebClientContext(Server server) : BunitContext, IDialogVie
     public void ShowQuestionDialog(string title, string message, bool cancelable, string positiveText, string negativeText,
         Action onPositiveAction, Action onNegativeAction, bool setCancelAction = true) => onPositiveAction();
 
-    public bool IsOnline() => true;
+    protected bool Online { get; set; } = true;
+
+    public bool IsOnline() => Online;
 
 
     public ValueTask WaitConnection(CancellationToken token) => ValueTask.CompletedTask;

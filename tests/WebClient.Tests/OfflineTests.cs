@@ -1,0 +1,47 @@
+using ElbeRix.Flow.Engine.Model;
+using ExecutionPage = ElbeRix.Flow.Client.SharedWebComponents.Pages.Execution.Execution;
+using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
+
+namespace WebClient.Tests;
+
+public class OfflineTests(Server server) : WebClientContext(server), IClassFixture<Server>
+{
+    [Fact]
+    public async Task QueuesAStartOfflineAndSendsItOnline()
+    {
+        var workflow = new FlowWorkflow("Offline form", false, false, [], Guid.NewGuid(), Guid.NewGuid(),
+            [new Lane(LaneMode.OfflineOnly), new Lane(LaneMode.OnlineOnly)]);
+        var start = workflow.AddEntryPoint(new UserEntryPoint(workflow));
+        var handover = new HandoverStep(workflow, [], false, null, null, null, null) { Lane = workflow.Lanes.Last() };
+        var end = new EndStep(workflow, [], Guid.Empty, Guid.Empty, null) { Lane = workflow.Lanes.Last() };
+        start.Connection = new Connection(handover);
+        handover.Connection = new Connection(end);
+        await server.Publish(workflow);
+        await SignIn();
+        // A request without a workflow loads the menus (and the offline workflow) and is then refused.
+        await Assert.ThrowsAsync<ElbeRix.Flow.Engine.Scripting.ProgramExecutionException>(() =>
+            Injector.ProcessStartPortalRequest(null, null, null, null, null, null, null));
+
+        Online = false;
+        await Injector.ProcessStartPortalRequest(workflow.Identity, null, null, null, null, null, null);
+        Render<MudBlazor.MudPopoverProvider>();
+        Render<ExecutionPage>(p => p.Add(e => e.ExecutionId, Guid.Parse(Uri.Uri.Split('/').Last())));
+        // The execution is queued and the page goes back home; nothing reaches the server while offline.
+        await Until(() => Uri.Uri == Uri.BaseUri);
+        Assert.Empty(server.State.Executions);
+
+        Online = true;
+        await Until(() => server.State.Executions.Any());
+        await DisposeAsync();
+    }
+
+    private static async Task Until(Func<bool> condition)
+    {
+        for (var i = 0; i < 300 && !condition(); i++)
+        {
+            await Task.Delay(100);
+        }
+
+        Assert.True(condition());
+    }
+}
