@@ -34,14 +34,4 @@ public class OfflineTests(Server server) : WebClientContext(server), IClassFixtu
         await Until(() => server.State.Executions.Any());
         await DisposeAsync();
     }
-
-    private static async Task Until(Func<bool> condition)
-    {
-        for (var i = 0; i < 300 && !condition(); i++)
-        {
-            await Task.Delay(100);
-        }
-
-        Assert.True(condition());
-    }
 }

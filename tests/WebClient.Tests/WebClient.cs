@@ -128,6 +128,17 @@ public abstract class WebClientContext(Server server) : BunitContext, IDialogVie
 
     public string ReadEntry(string id) => _secrets[id];
 
+    /// <summary>Waits (up to 30 s) until the condition holds.</summary>
+    protected static async Task Until(Func<bool> condition)
+    {
+        for (var i = 0; i < 300 && !condition(); i++)
+        {
+            await Task.Delay(100);
+        }
+
+        Assert.True(condition());
+    }
+
     /// <summary>Connects (an empty address leaves Connect disabled) and signs in, a wrong password first.</summary>
     protected async Task SignIn()
     {
@@ -148,6 +159,8 @@ public abstract class WebClientContext(Server server) : BunitContext, IDialogVie
         Services.AddTransient(_ => Injector.CreateDatePickerStrings());
         Services.AddTransient(_ => Injector.CreateDateTimeStrings());
         Services.AddTransient(_ => Injector.CreateDialogStrings());
+        Services.AddTransient(_ => Injector.CreateHomeViewStrings());
+        Services.AddTransient(_ => Injector.CreateInboxStrings());
         Services.AddSingleton<IDialogViewer>(this);
         Services.AddSingleton<IColorHelper, ColorHelper>();
         Services.AddSingleton<IColorMixer, ColorMixer>();
