@@ -8,7 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using Elberix.Connector.Shared.DataContracts;
+using ElbeRix.Flow.Connector.ConnectorService;
 using Elberix.Connector.Shared.DesignTime.Model;
 using Elberix.Connector.Shared.DesignTime.Requests;
 using Elberix.Connector.Shared.DesignTime.Responses;
@@ -20,6 +20,7 @@ using ElbeRix.Flow.ApiConnector.WebServiceApi.WcfRuntime;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Framework.Diagnostic;
+using VariableType = Elberix.Connector.Shared.DesignTime.Model.VariableType;
 
 namespace ElbeRix.Flow.Connector.UI
 {
@@ -334,11 +335,11 @@ namespace ElbeRix.Flow.Connector.UI
         {
             switch (vv.Type)
             {
-                case ElbeRix.Flow.Engine.Model.Variables.WorkflowVariable.VariableType.SimpleVariable:
+                case ElbeRix.Flow.Engine.Model.Variables.WorkflowVariable.VariableType.Simple:
                     return new SimpleWorkflowVariable { Name = vv.Name };
-                case ElbeRix.Flow.Engine.Model.Variables.WorkflowVariable.VariableType.RecordVariable:
+                case ElbeRix.Flow.Engine.Model.Variables.WorkflowVariable.VariableType.Record:
                     return new RecordWorkflowVariable { Name = vv.Name, Children = vv.AsRecord().ComplexContents.Members.Values.Select(ToWorkflowVariable).ToList() };
-                case ElbeRix.Flow.Engine.Model.Variables.WorkflowVariable.VariableType.TableVariable:
+                case ElbeRix.Flow.Engine.Model.Variables.WorkflowVariable.VariableType.Table:
                     return new TableWorkflowVariable { Name = vv.Name, Children = vv.AsTable().ComplexContents.Members.Values.Select(ToWorkflowVariable).ToList() };
                 default:
                     // Any variable kind other than simple, record or table cannot be passed to the

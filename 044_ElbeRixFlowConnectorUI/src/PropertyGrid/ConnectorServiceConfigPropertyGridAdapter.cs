@@ -74,10 +74,6 @@ namespace ElbeRix.Flow.Connector.UI.PropertyGrid
                 this.key = key;
             }
 
-            // 048's item keeps no sub adapter of its own: the one CreateControl makes for a sub section
-            private IAmazingPropertyGridAdapter subAdapterOrNull;
-            public override IAmazingPropertyGridAdapter SubAdapter => subAdapterOrNull;
-
             public override string Name => !string.IsNullOrWhiteSpace(key.DisplayName) ? key.DisplayName : key.Key;
             public override bool ReadOnly => false;
 
@@ -131,7 +127,7 @@ namespace ElbeRix.Flow.Connector.UI.PropertyGrid
                         parent.OnValueChanged(args.Id, args.NewValue);
                         parent.OnPropertyChanged(this, args.NewValue);
                     };
-                    subAdapterOrNull = subAdapter;
+                    SubAdapter = subAdapter;
                     return new Label();
                 }
                 var control = GetTextBoxContainer(parent.dictionary[key.Id.ToString()], key.Type == "Password");

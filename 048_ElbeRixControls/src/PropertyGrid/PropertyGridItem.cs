@@ -28,7 +28,7 @@ namespace ElbeRix.Controls.PropertyGrid
 
         public abstract Control CreateControl();
 
-        public virtual IAmazingPropertyGridAdapter SubAdapter => null;
+        public virtual IAmazingPropertyGridAdapter SubAdapter { get; set; }
 
         public virtual IEnumerable<IPropertyGridItem> Children => null;
     }

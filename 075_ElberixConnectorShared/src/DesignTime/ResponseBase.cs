@@ -9,5 +9,14 @@ namespace Elberix.Connector.Shared.DesignTime
 	public abstract class ResponseBase : IExtensibleDataObject
 	{
 		public ExtensionDataObject ExtensionData { get; set; }
+
+		/// <summary>
+		/// Set when the editor could not do what was asked; ErrorMessage tells why.
+		/// </summary>
+		[DataMember]
+		public bool HasFailed { get; set; }
+
+		[DataMember]
+		public string ErrorMessage { get; set; }
 	}
 }

@@ -12,6 +12,10 @@ namespace ElbeRix.Flow.ApiConnector.WebServiceApi.WcfRuntime
         private readonly IEndpointBehavior[] behaviors;
         private readonly IExtension<IContextChannel>[] channelExtensions;
 
+        public ChannelFactoryBuilder() : this(null, new IEndpointBehavior[0], null)
+        {
+        }
+
         public ChannelFactoryBuilder(IWcfConfiguration wcfConfiguration, IEndpointBehavior[] behaviors, IExtension<IContextChannel>[] channelExtensions)
         {
             this.wcfConfiguration = wcfConfiguration;

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using Elberix.Connector.Shared.DesignTime;
 using Timer = System.Threading.Timer;
 
-namespace Elberix.Connector.UI.TaskConfiguration
+namespace ElbeRix.Controls.Forms
 {
     public partial class OperationProgressInfoForm : Form, IOperationProgressInfo
     {
@@ -18,6 +18,10 @@ namespace Elberix.Connector.UI.TaskConfiguration
         private int stepAutoIncrease;
         private readonly Timer timer;
         private readonly IWin32Window parentForm;
+
+        public OperationProgressInfoForm() : this(null)
+        {
+        }
 
         public OperationProgressInfoForm(IWin32Window parentForm)
         {
@@ -198,7 +202,7 @@ namespace Elberix.Connector.UI.TaskConfiguration
             }));
         }
 
-        public void AutoIncreaseProgress(int max, int interval, int step)
+        public void AutoIncreaseProgress(int max, int interval, int step = 1)
         {
             this.maxAutoIncrease = max;
             this.stepAutoIncrease = step;
@@ -242,6 +246,11 @@ namespace Elberix.Connector.UI.TaskConfiguration
             get => this.progressBar1.Maximum;
             set => this.Invoke(new Action(() => this.progressBar1.Maximum = value));
         }
+
+        /// <summary>
+        /// The framework's levels carry the same numbers as SourceLevels.
+        /// </summary>
+        public void AddLog(ElbeRix.Framework.Diagnostic.OperationProgressSourceLevels level, string log) => this.AddLog((SourceLevels)level, log);
 
         public void AddLog(SourceLevels level, string log)
         {

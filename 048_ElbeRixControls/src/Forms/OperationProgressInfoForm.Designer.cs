@@ -1,4 +1,4 @@
-namespace Elberix.Connector.UI.TaskConfiguration
+namespace ElbeRix.Controls.Forms
 {
     partial class OperationProgressInfoForm
     {
