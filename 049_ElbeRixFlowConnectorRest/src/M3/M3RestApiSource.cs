@@ -4,7 +4,6 @@ using ElbeRix.Flow.ApiConnector.AssemblyApi;
 using ElbeRix.Flow.ApiConnector.Contracts;
 using ElbeRix.Flow.Connector.Rest.M3.Configuration;
 using ElbeRix.Flow.Connector.Rest.M3.Model;
-using ElbeRix.Flow.Connector.Rest.Model;
 using ElbeRix.Flow.Connector.TaskAuthorization;
 using ElbeRix.Flow.Engine.Extensions;
 using ElbeRix.Flow.Engine.Runtime;

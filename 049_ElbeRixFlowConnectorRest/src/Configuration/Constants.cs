@@ -1,0 +1,7 @@
+namespace ElbeRix.Flow.Connector.Rest.Configuration
+{
+    public static class Constants
+    {
+        public const string RestConnectorConfigurationNameSpace = ConfigurationVersion.Namespace;
+    }
+}
