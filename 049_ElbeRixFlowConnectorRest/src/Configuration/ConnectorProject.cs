@@ -706,7 +706,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
                         Value = parameter.Default?.ToString() ?? string.Empty,
                         AllowOverride = true,
                         Inherited = false,
-                        ParameterType = parameter.Type,
+                        ParameterType = (ParameterType)parameter.Type,
                         ParameterFormat = parameter.Format,
                         IsMandatory = parameter.IsRequired,
                         IsArray = parameter.IsArray
@@ -719,11 +719,11 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
                         Name = parameter.Name,
                         DisplayName = parameter.Name,
                         Description = parameter.Description,
-                        ParameterType = parameter.Type,
+                        ParameterType = (ParameterType)parameter.Type,
                         ParameterFormat = parameter.Format,
                         IsMandatory = parameter.IsRequired,
                         IsArray = parameter.IsArray,
-                        CollectionFormat = parameter.CollectionFormat,
+                        CollectionFormat = (ParameterCollectionFormat)parameter.CollectionFormat,
                         MaxLength = parameter.MaxLength ?? 0,
                         MinLength = parameter.MinLength ?? 0,
                         Maximum = parameter.Maximum ?? 0,
@@ -740,7 +740,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
                     // When the parameter has no type of its own, the schema type is used. A schema
                     // with no type counts as Object. The cast assumes ParameterType and
                     // JsonObjectType share numeric values.
-                    if (bodyParameter.ParameterType == ParameterType.Undefined &&
+                    if (bodyParameter.ParameterType == ParameterType.None &&
                         parameter.ActualSchema != null)
                         bodyParameter.ParameterType = parameter.ActualSchema.Type == JsonObjectType.None
                             ? ParameterType.Object
@@ -823,11 +823,11 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
                     param.Name = parameter.Name;
                     param.DisplayName = parameter.Name;
                     param.Description = parameter.Description;
-                    param.ParameterType = parameter.Type;
+                    param.ParameterType = (ParameterType)parameter.Type;
                     param.ParameterFormat = parameter.Format;
                     param.IsMandatory = parameter.IsRequired;
                     param.IsArray = parameter.IsArray;
-                    param.CollectionFormat = parameter.CollectionFormat;
+                    param.CollectionFormat = (ParameterCollectionFormat)parameter.CollectionFormat;
                     param.IsEmptyValue = parameter.AllowEmptyValue;
 
                     param.MaxLength = parameter.MaxLength ?? 0;
@@ -1111,13 +1111,13 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
                 param.Name = parameter.Value.Name;
                 param.DisplayName = parameter.Value.Name;
                 param.Description = parameter.Value.Description;
-                param.ParameterType = parameter.Value.Type;
+                param.ParameterType = (ParameterType)parameter.Value.Type;
                 // A file on a form parameter becomes FileGallery.
                 if (param is FormParameter && param.ParameterType == ParameterType.File)
                     param.ParameterType = ParameterType.FileGallery;
                 param.ParameterFormat = parameter.Value.Format;
                 param.IsMandatory = parameter.Value.IsRequired;
-                param.CollectionFormat = parameter.Value.CollectionFormat;
+                param.CollectionFormat = (ParameterCollectionFormat)parameter.Value.CollectionFormat;
                 param.IsEmptyValue = parameter.Value.AllowEmptyValue;
 
                 param.MaxLength = parameter.Value.MaxLength ?? 0;

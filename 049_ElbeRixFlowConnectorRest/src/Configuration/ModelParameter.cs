@@ -817,7 +817,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration {
         IsArray = property.IsArray,
         Description = property.ActualTypeSchema.Description,
         DisplayName = property.Name,
-        ParameterType = property.ActualTypeSchema.Type,
+        ParameterType = (ParameterType)property.ActualTypeSchema.Type,
         ParameterFormat = property.ActualTypeSchema.Format,
         DefaultValue = property.ActualTypeSchema.Default?.ToString(),
         Maximum = property.ActualTypeSchema.Maximum,
@@ -828,7 +828,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration {
         UniqueItems = property.ActualTypeSchema.UniqueItems,
         IsExclusiveMaximum = property.ActualTypeSchema.IsExclusiveMaximum,
         IsExclusiveMinimum = property.ActualTypeSchema.IsExclusiveMinimum,
-        ModelParameterType = property.ActualTypeSchema.Type,
+        ModelParameterType = (ModelParameterType)property.ActualTypeSchema.Type,
         JsonNullHandling = JSONRequirement.NotRequired,
         JsonNullValueHandling = JSONNullValueHandling.Ignore,
       };
@@ -954,7 +954,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration {
               }
             } else {
               // this is an unknown construct for now, use a data type that is related to the type in the item but set it as an array
-              p.ModelParameterType = property.Item.ActualSchema.Type;
+              p.ModelParameterType = (ModelParameterType)property.Item.ActualSchema.Type;
               p.ParameterFormat = property.Item.ActualSchema.Format;
               // An item with no type is treated as an untyped object.
               if (p.ModelParameterType == ModelParameterType.None) {

@@ -12,6 +12,8 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
     public enum ModelParameterType
     {
         [EnumMember]
+        None = ParameterType.None,
+        [EnumMember]
         Array = ParameterType.Array,
         [EnumMember]
         Boolean = ParameterType.Boolean,

@@ -309,7 +309,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
                 {
                     // Each header is optional and requested in the output. The display name falls
                     // back to the header key, and a missing default becomes an empty string.
-                    headers.Add(new Header { Name = headerAsSchema.Key, DisplayName = headerAsSchema.Value.Description ?? headerAsSchema.Key, Value = headerAsSchema.Value.Default?.ToString() ?? String.Empty, ParameterType = headerAsSchema.Value.Type, ParameterFormat = headerAsSchema.Value.Format, IsMandatory = false, IsArray = headerAsSchema.Value.IsArray, RequestedToBeIncludedInOutput = true});
+                    headers.Add(new Header { Name = headerAsSchema.Key, DisplayName = headerAsSchema.Value.Description ?? headerAsSchema.Key, Value = headerAsSchema.Value.Default?.ToString() ?? String.Empty, ParameterType = (ParameterType)headerAsSchema.Value.Type, ParameterFormat = headerAsSchema.Value.Format, IsMandatory = false, IsArray = headerAsSchema.Value.IsArray, RequestedToBeIncludedInOutput = true});
                 }
             }
 
@@ -322,7 +322,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
                     HttpStatusCode = httpStatusCode,
                     Name = httpStatusCode == -1 ? "Default" : $"Response {httpStatusCode}",
                     Description = outputResponseSchema.Description,
-                    ParameterType = outputResponseSchema.Type,
+                    ParameterType = (ParameterType)outputResponseSchema.Type,
                     ParameterFormat = outputResponseSchema.Format,
                     IsArray = outputResponseSchema.IsArray,
                     UniqueItems = outputResponseSchema.UniqueItems,
