@@ -106,6 +106,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Composition
         /// The set of control features enabled for every control presenter created here.
         /// </summary>
         private const ControlPresenterModes ControlMode =
+            ControlPresenterModes.ListSelectionGrouped |
             ControlPresenterModes.Scanner |
             ControlPresenterModes.Camera |
             ControlPresenterModes.File |

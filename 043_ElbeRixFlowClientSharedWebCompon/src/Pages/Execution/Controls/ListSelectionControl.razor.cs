@@ -61,7 +61,7 @@ public class ListSelectionControl : BaseControl<ListSelectionListViewModel> {
                     __builder3.OpenComponent<InfiniteScroll<ListSelectionFullscreenItemViewModel>>(13);
                     __builder3.AddComponentParameter(14, "ItemsProvider", new ItemsProviderRequestDelegate<ListSelectionFullscreenItemViewModel>(FetchRows));
                     __builder3.AddComponentParameter(15, "TotalItems", model.Items.Count);
-                    __builder3.AddComponentParameter(16, "ItemView", (RenderFragment<ListSelectionFullscreenItemViewModel>)(row => __builder4 => {
+                    __builder3.AddComponentParameter(16, "ItemTemplate", (RenderFragment<ListSelectionFullscreenItemViewModel>)(row => __builder4 => {
                         // Only category and normal rows get a running index from 1 upward; any
                         // other item type gets index 0 and so shares one element id.
                         var rowIndex = 0;
@@ -77,12 +77,12 @@ public class ListSelectionControl : BaseControl<ListSelectionListViewModel> {
                         __builder4.AddComponentParameter(22, "ChangeSelection", new Action<ListSelectionFullscreenRowViewModel>(r => ChangeSelection(model, r)));
                         __builder4.CloseComponent();
                     }));
-                    __builder3.AddComponentParameter(23, "ItemPlaceholder", (RenderFragment)(__builder4 => {
+                    __builder3.AddComponentParameter(23, "LoadingTemplate", (RenderFragment)(__builder4 => {
                         __builder4.OpenComponent<MudSkeleton>(24);
                         __builder4.AddComponentParameter(25, "Animation", Animation.Wave);
                         __builder4.CloseComponent();
                     }));
-                    __builder3.AddComponentParameter(26, "NoItemsContent", (RenderFragment)(__builder4 => {
+                    __builder3.AddComponentParameter(26, "EmptyTemplate", (RenderFragment)(__builder4 => {
                         __builder4.OpenComponent<MudText>(27);
                         __builder4.AddComponentParameter(28, "Style", "min-height: 48px; height: calc(100% - 8px); padding: 8px; justify-content: center; align-items: center; display: flex");
                         __builder4.AddAttribute(29, "ChildContent", (RenderFragment)(__builder5 => __builder5.AddContent(30, model.Strings.NoDataAvailableText)));
