@@ -13,14 +13,18 @@ public static class App
 {
     public const string Package = "se.elberix.flow.ng.android";
 
-    /// <summary>What went wrong on the main looper since the launch.</summary>
-    public static readonly List<Exception> Crashes = new();
+    private static readonly List<Exception> crashes = new();
+    private static readonly List<(Exception Error, Microsoft.AppCenter.Crashes.ErrorAttachmentLog[])> tracked = Microsoft.AppCenter.Crashes.Crashes.Tracked;
 
-    static App() => Looper.UnhandledException += e => { lock (Crashes) Crashes.Add(e); };
+    /// <summary>What went wrong since the launch: on the main looper, or caught by the app and sent to its crash service.</summary>
+    public static List<Exception> Crashes { get { lock (crashes) lock (tracked) return crashes.Concat(tracked.Select(t => t.Error)).ToList(); } }
+
+    static App() => Looper.UnhandledException += e => { lock (crashes) crashes.Add(e); };
 
     public static void Launch()
     {
-        lock (Crashes) Crashes.Clear();
+        lock (crashes) crashes.Clear();
+        lock (tracked) tracked.Clear();
         Platform.Start<FlowBootApp>(Package);
         Platform.Launch();
         Platform.Idle();

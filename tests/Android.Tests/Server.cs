@@ -3,6 +3,7 @@ using ElbeRix.Flow.Engine.TypeConverters;
 using ElbeRix.Framework.Json;
 using ElbeRix.Framework.Serialization;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -18,6 +19,8 @@ public sealed class ServerFixture : IAsyncLifetime
     private WebApplication server;
 
     public string Address { get; private set; }
+
+    public FlowServerState State => server.Services.GetRequiredService<FlowServerState>();
 
     public string WorkflowFolder { get; } = Directory.CreateTempSubdirectory("flow-workflows").FullName;
 

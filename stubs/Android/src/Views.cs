@@ -452,7 +452,8 @@ namespace Android.Views
     public class ViewPropertyAnimator : Java.Lang.Object
     {
         private readonly View view;
-        internal ViewPropertyAnimator(View view) { this.view = view; }
+        // As on a device, the animation starts by itself on the next turn of the looper; here it ends at once.
+        internal ViewPropertyAnimator(View view) { this.view = view; new Handler(Looper.MainLooper).Post(Start); }
         public ViewPropertyAnimator Alpha(float value) { view.Alpha = value; return this; }
         public ViewPropertyAnimator TranslationX(float value) { view.TranslationX = value; return this; }
         public ViewPropertyAnimator TranslationY(float value) { view.TranslationY = value; return this; }
@@ -468,8 +469,9 @@ namespace Android.Views
         public ViewPropertyAnimator WithStartAction(Action action) { action(); return this; }
         private Animation.Animator.IAnimatorListener end;
         private Action endAction;
-        public void Start() { end?.OnAnimationEnd(null); endAction?.Invoke(); }
-        public void Cancel() { }
+        private bool done;
+        public void Start() { if (done) return; done = true; end?.OnAnimationEnd(null); endAction?.Invoke(); }
+        public void Cancel() => done = true;
     }
 
     public class ViewGroup : View
