@@ -44,25 +44,31 @@ public class HomeTests(ServerFixture server) : IClassFixture<ServerFixture>
         return workflow;
     }
 
+    /// <summary>Clicks the workflow's row on the home screen; its execution screen opens.</summary>
+    public static Activity Open(Activity home, string title)
+    {
+        App.Until(() => App.Text(home, title) != null);
+        // A click while home still loads its menu starts nothing (seen now and then): it is clicked again.
+        for (var i = 0; i < 4 && Platform.Top is not ExecutionActivity; i++)
+        {
+            Looper.Run(() =>
+            {
+                View row = App.Text(home, title);
+                while (row != null && !row.HasOnClickListeners) row = row.Parent as View;
+                row.PerformClick();
+            });
+            try { App.Until(() => Platform.Top is ExecutionActivity, 5); } catch (TimeoutException) { }
+        }
+        return Platform.Top;
+    }
+
     [Fact]
     public async Task HomeStartsTheWorkflowWhoseControlsAreFilledToTheEnd()
     {
         var form = Form("Form");
         await server.Publish(form);
         var home = LoginTests.LogIn(server.Address);
-        App.Until(() => App.Text(home, "Form") != null);
-        // A click while home still loads its menu starts nothing (seen now and then): it is clicked again.
-        for (var i = 0; i < 4 && Platform.Top is not ExecutionActivity; i++)
-        {
-            Looper.Run(() =>
-            {
-                View row = App.Text(home, "Form");
-                while (row != null && !row.HasOnClickListeners) row = row.Parent as View;
-                row.PerformClick();
-            });
-            try { App.Until(() => Platform.Top is ExecutionActivity, 5); } catch (TimeoutException) { }
-        }
-        var execution = Platform.Top;
+        var execution = Open(home, "Form");
         T Find<T>(int id) where T : View => App.Tree(execution.ContentView).Select(v => v.Id == id ? v : null).OfType<T>().FirstOrDefault();
         App.Until(() => Find<View>(Ids.signatureCard) != null && App.Text(execution, "green") != null);
         Looper.Run(() =>

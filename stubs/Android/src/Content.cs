@@ -312,7 +312,7 @@ namespace Android.Content.PM
         public PackageInfo GetPackageInfo(string packageName, int flags) => GetPackageInfo(packageName, (PackageInfoFlags)flags);
         public ApplicationInfo GetApplicationInfo(string packageName, PackageInfoFlags flags) => new() { PackageName = packageName };
         public Intent GetLaunchIntentForPackage(string packageName) => null;
-        public bool HasSystemFeature(string name) => false;
+        public bool HasSystemFeature(string name) => App.Platform.Features.Contains(name);
         public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>();
         public ProviderInfo ResolveContentProvider(string authority, PackageInfoFlags flags) => new() { Authority = authority };
         public IList<ApplicationInfo> GetInstalledApplications(PackageInfoFlags flags) => new List<ApplicationInfo>();

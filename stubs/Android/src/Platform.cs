@@ -29,6 +29,8 @@ namespace Android.App
         /// <summary>Permissions the user refuses when asked (all others are granted).</summary>
         public static HashSet<string> RefusedPermissions { get; } = new();
         private static readonly HashSet<string> granted = new();
+        /// <summary>The device's hardware features (camera, NFC, ...); none unless a test adds them.</summary>
+        public static HashSet<string> Features { get; } = new();
         public static Activity Top => Activities.LastOrDefault();
 
         /// <summary>Starts the app: its Application class (the one marked [Application]) is created on the main looper.</summary>
@@ -40,7 +42,7 @@ namespace Android.App
                 Activities.Clear(); Finished.Clear(); Dialogs.Clear(); LifecycleCallbacks.Clear(); Services.Clear();
                 lock (receivers) receivers.Clear();
                 lock (services) services.Clear();
-                granted.Clear(); RefusedPermissions.Clear();
+                granted.Clear(); RefusedPermissions.Clear(); Features.Clear();
                 SharedPreferences.ClearAll();
             });
             AppAssembly = typeof(TApp).Assembly;
@@ -208,6 +210,7 @@ namespace Android.App
                     Context.ActivityService => new ActivityManager(),
                     Context.RestrictionsService => new RestrictionsManager(),
                     Context.BluetoothService => new Bluetooth.BluetoothManager(),
+                    Context.LayoutInflaterService => new Views.LayoutInflater(Application),
                     _ => null
                 };
                 return services[name] = s;

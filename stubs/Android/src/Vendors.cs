@@ -276,7 +276,7 @@ namespace ZXing.Mobile
 {
     public interface IMobileBarcodeScanner { Task<ZXing.Result> Scan(); Task<ZXing.Result> Scan(MobileBarcodeScanningOptions options); void Cancel(); void ToggleTorch(); bool UseCustomOverlay { get; set; } View CustomOverlay { get; set; } string TopText { get; set; } string BottomText { get; set; } }
     public class MobileBarcodeScanningOptions { public bool? TryHarder { get; set; } public List<ZXing.BarcodeFormat> PossibleFormats { get; set; } public bool AutoRotate { get; set; } public static MobileBarcodeScanningOptions Default => new(); }
-    /// <summary>No camera here: a scan answers the next text a caller queued (a cancelled scan when none is).</summary>
+    /// <summary>No camera here: a scan opens the scanner activity, which answers the next text a caller queued (a cancelled scan when none is) and closes.</summary>
     public class MobileBarcodeScanner : IMobileBarcodeScanner
     {
         public static readonly Queue<string> Queued = new();
@@ -284,10 +284,24 @@ namespace ZXing.Mobile
         public bool UseCustomOverlay { get; set; } public View CustomOverlay { get; set; } public string TopText { get; set; } public string BottomText { get; set; }
         public bool IsTorchOn { get; private set; }
         public Task<ZXing.Result> Scan() => Scan(null);
-        public Task<ZXing.Result> Scan(MobileBarcodeScanningOptions options) { lock (Queued) return Task.FromResult(Queued.Count > 0 ? new ZXing.Result(Queued.Dequeue(), null, null, ZXing.BarcodeFormat.QR_CODE) : null); }
+        public Task<ZXing.Result> Scan(MobileBarcodeScanningOptions options)
+        {
+            var scan = new TaskCompletionSource<ZXing.Result>();
+            ZxingActivity.Scan = scan;
+            Platform.StartActivity(Platform.Application, new Android.Content.Intent(Platform.Application, typeof(ZxingActivity)) { Flags = Android.Content.ActivityFlags.NewTask }, null);
+            return scan.Task;
+        }
         public void Cancel() { } public void ToggleTorch() => IsTorchOn = !IsTorchOn;
     }
-    public class ZxingActivity : Activity { }
+    public class ZxingActivity : Activity
+    {
+        internal static TaskCompletionSource<ZXing.Result> Scan;
+        protected override void OnCreate(Android.OS.Bundle savedInstanceState)
+        {
+            lock (MobileBarcodeScanner.Queued) Scan.TrySetResult(MobileBarcodeScanner.Queued.Count > 0 ? new ZXing.Result(MobileBarcodeScanner.Queued.Dequeue(), null, null, ZXing.BarcodeFormat.QR_CODE) : null);
+            Finish();
+        }
+    }
 }
 
 namespace Com.Honeywell.Aidc
