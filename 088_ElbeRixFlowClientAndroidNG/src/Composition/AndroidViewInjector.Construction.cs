@@ -143,8 +143,9 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 				new OidcReAuthenticator(_oidcLoginHandler));
 			var rootStorage = new PersistentStorage(new FileStore(context.FilesDir.Path));
 			var clientContext = GetClientContextFactory(_preferences, _preferencesStore, context, _onlinenessProvider).CreateContext();
-			// The stored state is read away from the main thread, which is busy starting the app.
-			state = Task.Run(() => ApplicationStateContainer.Create(clientContext, rootStorage, new SecureStorage(), _exceptionCaughtLogger))
+			// The stored state is read away from the main thread, which is busy starting the app. It has a
+			// subsector of its own, as saving it empties its storage (the workflows stay beside it).
+			state = Task.Run(() => ApplicationStateContainer.Create(clientContext, rootStorage.Subsector("state"), new SecureStorage(), _exceptionCaughtLogger))
 				.GetAwaiter().GetResult();
 			_applicationStateContainer = state;
 
@@ -192,7 +193,10 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 				new QueueWorkerBridge(() => state.ReadRuntimeSession().Select(s => (IReadOnlyCollection<Runtime.Queue.QueueBucket>)s.GetQueueCopy().Groups
 					.Select(g => s.GetQueueBucket(g.Id).Otherwise(() => null)).ToList()).Otherwise(new List<Runtime.Queue.QueueBucket>())),
 				_onlinenessProvider);
-			_offlineQueueTimer = new System.Timers.Timer(TimeSpan.FromSeconds(30).TotalMilliseconds);
+			_offlineQueueTimer = new System.Timers.Timer(TimeSpan.FromSeconds(10).TotalMilliseconds);
+			// As in the web client, every tick sends the queue (the sender does nothing while offline).
+			_offlineQueueTimer.Elapsed += (_, _) => _queuedTransactionSender.Run();
+			_offlineQueueTimer.Start();
 			_gridViewModeProvider = new GridViewModeProvider();
 			_executionAbortReceiver = new SingleReceiverAsync();
 			_sessionStateService = new SessionStateService();
