@@ -130,8 +130,9 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			_browserCallbackSubscriber = new SingleSubscriber<OpenUrlInfo>();
 			_browserCallbackHandler = new BrowserCallbackHandler(_browserCallbackSubscriber, _authenticationState);
 			_loginConfigHandler = new LoginConfigHandler();
-			_oidcLoginHandler = new OidcLoginHandler(() => new OidcClientFactory(options => new OidcClient(options), OidcCallbackUrl,
-				_browserCallbackHandler, _loggingOutState));
+			var oidcClientFactory = new OidcClientFactory(options => new OidcClient(options), OidcCallbackUrl,
+				_browserCallbackHandler, _loggingOutState);
+			_oidcLoginHandler = new OidcLoginHandler(oidcClientFactory);
 
 			// The client state needs the HTTP channels, whose token refresh reads the state back:
 			// the refresh handler reaches it through the container once that exists.
@@ -139,7 +140,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			_authenticationContainer = new AuthenticationContainer(() => state?.ReadRuntimeSession() ?? Actually.No<RuntimeSession>());
 			_oidcRefreshHandler = new OidcRefreshHandler(() => state?.ReadRuntimeSession() ?? Actually.No<RuntimeSession>(),
 				session => state.PutSession(session), _oidcLoginHandler, _loginConfigHandler,
-				new OidcClientFactory(options => new OidcClient(options), OidcCallbackUrl, _browserCallbackHandler, _loggingOutState),
+				oidcClientFactory,
 				new OidcReAuthenticator(_oidcLoginHandler));
 			var rootStorage = new PersistentStorage(new FileStore(context.FilesDir.Path));
 			var clientContext = GetClientContextFactory(_preferences, _preferencesStore, context, _onlinenessProvider).CreateContext();
