@@ -28,6 +28,11 @@ namespace NServiceKit.Common.Web
             ContentType = contentType;
         }
 
+        public HttpResult(object response, HttpStatusCode statusCode) : this(response, null)
+        {
+            StatusCode = statusCode;
+        }
+
         public HttpStatusCode StatusCode { get; set; }
 
         public string StatusDescription { get; set; }
@@ -52,6 +57,8 @@ namespace NServiceKit.Common.Web
             StatusCode = statusCode;
             ErrorCode = errorCode;
         }
+
+        public static HttpError NotFound(string message) => new HttpError(HttpStatusCode.NotFound, message);
 
         public HttpStatusCode StatusCode { get; set; }
 

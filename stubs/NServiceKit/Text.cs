@@ -37,6 +37,19 @@ namespace NServiceKit.Text
         public static T FromJson<T>(this string json) => JsonSerializer.DeserializeFromString<T>(json);
     }
 
+    public static class StreamExtensions
+    {
+        /// <summary>The rest of the stream, read to its end.</summary>
+        public static byte[] ToBytes(this Stream stream)
+        {
+            using (var copy = new MemoryStream())
+            {
+                stream.CopyTo(copy);
+                return copy.ToArray();
+            }
+        }
+    }
+
     public static class WebRequestExtensions
     {
         public static string GetJsonFromUrl(this string url, Action<HttpWebRequest> requestFilter = null, Action<HttpWebResponse> responseFilter = null)

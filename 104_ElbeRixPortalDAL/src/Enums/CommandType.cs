@@ -12,6 +12,10 @@ namespace ElbeRix.Portal.DAL.Enums
         /// <summary>
         /// Send Command
         /// </summary>
-        Send
+        Send,
+        /// <summary>
+        /// The older name of Send (the portal's command services ask for it)
+        /// </summary>
+        Outbox = Send
     }
 }

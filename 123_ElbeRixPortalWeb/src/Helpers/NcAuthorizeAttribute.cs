@@ -1,4 +1,5 @@
 using ElbeRix.Flow.Client.Web.DataAccessLayer.Api;
+using ElbeRix.Flow.Communication.DC;
 using NServiceKit.Common.Web;
 using NServiceKit.ServiceHost;
 using NServiceKit.ServiceInterface;
@@ -18,7 +19,7 @@ namespace ElbeRix.Portal.Web.Helpers
             var deviceId = Uri.UnescapeDataString(req.Headers["DEVICE_ID"]);
             var accessLevel = sessionService.GetSession(HttpContext.Current, cacheDataService, req.Headers["SESSION_KEY"], req.Headers["SITTING_KEY"], req.Headers["Language"], user, deviceId).AccessLevel;
 
-            if (accessLevel == AccessLevel.None)
+            if (accessLevel == SharedAccessLevel.ReadOnly)
             {
                 res.StatusCode = 403;
             }

@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Web.Compilation;
 using Autofac;
 using Autofac.Integration.Mvc;
+using Autofac.Integration.WebApi;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.Interfaces;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.Listeners;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.Misc;
@@ -93,6 +94,7 @@ public class Bootstrapper : AutofacBootstraper
         // Only controllers in the assembly that defines MvcApplication are registered. Controllers
         // from plugin assemblies have to be registered by the plugins themselves.
         Builder.RegisterControllers(typeof(MvcApplication).Assembly);
+        Builder.RegisterApiControllers(typeof(MvcApplication).Assembly);
         // InstancePerRequest components can only be resolved inside a web request scope. Resolving
         // them from the root container or a background thread throws.
         Builder.RegisterType<PortalSession>().InstancePerRequest();

@@ -11,6 +11,8 @@ using ElbeRix.Portal.Web.Models.Commanding;
 using ElbeRix.Portal.Web.Models.GlobalVariable;
 using ElbeRix.Portal.Web.Models.Lov;
 using ElbeRix.Portal.Web.Models.Translations;
+using HeaderViewModel = ElbeRix.Flow.Communication.DC.Portal.Models.HeaderViewModel;
+using GroupViewModel = ElbeRix.Flow.Communication.DC.Portal.Models.GroupViewModel;
 
 namespace ElbeRix.Portal.Web.Misc
 {

@@ -3,7 +3,6 @@ using AutoMapper;
 using ElbeRix.Portal.Web.Helpers;
 using ElbeRix.Portal.Web.Requests;
 using NServiceKit.ServiceInterface;
-using ElbeRix.Portal.DAL.Read.Interfaces;
 using ElbeRix.Portal.Services;
 using ElbeRix.Portal.DTO;
 using ElbeRix.Portal.Web.Models;

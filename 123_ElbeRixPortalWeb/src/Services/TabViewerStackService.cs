@@ -4,7 +4,6 @@ using ElbeRix.Portal.DAL.Entities.Portal;
 using ElbeRix.Portal.Web.Requests;
 using NServiceKit.ServiceInterface;
 using NServiceKit.Common.Web;
-using ElbeRix.Portal.DAL.Read.Interfaces;
 using ElbeRix.Portal.Services;
 using ElbeRix.Portal.DTO;
 using ElbeRix.Portal.Web.Models;

@@ -17,11 +17,9 @@ using ElbeRix.Flow.Communication.DC.Portal;
 using ElbeRix.Flow.Communication.DC.Portal.Flow;
 using ElbeRix.Portal.Web.Requests.DatasourceWorkflow;
 using ElbeRix.Portal.Web.Requests.WorkflowExecution;
-using ElbeRix.Portal.DAL.Read.Interfaces;
 using ElbeRix.Portal.DTO.Translation;
 using ElbeRix.Portal.TranslationEngine;
 using ElbeRix.Flow.Communication.DC.Portal.Models;
-using ComposerViewModel = ElbeRix.Portal.Web.Common.Models.ComposerViewModel;
 
 namespace ElbeRix.Portal.Web.Services
 {

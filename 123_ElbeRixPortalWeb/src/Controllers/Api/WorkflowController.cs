@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Web.Configuration;
 using ElbeRix.Flow.DistributedSystem.Core;
-using ElbeRix.Portal.DTO.Workflow;
 using Newtonsoft.Json.Linq;
 using ElbeRix.Portal.PortletPlugin.Filters;
 using System.Web.Http;

@@ -1,4 +1,5 @@
 using System.Xml.Serialization;
+using ElbeRix.Portal.Web.Serialization;
 using NServiceKit.ServiceHost;
 
 namespace ElbeRix.Portal.Web.Models.GlobalVariable

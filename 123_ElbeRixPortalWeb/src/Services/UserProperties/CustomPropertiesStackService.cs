@@ -3,8 +3,6 @@ using ElbeRix.Flow.Client.Web.DataAccessLayer;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.Api;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.Interfaces;
 using ElbeRix.Flow.Communication.DC.Administration;
-using ElbeRix.Flow.Communication.OperationResult;
-using ElbeRix.Portal.Misc.Caching;
 using ElbeRix.Portal.Web.Requests;
 
 namespace ElbeRix.Portal.Web.Services.UserProperties

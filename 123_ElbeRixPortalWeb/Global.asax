@@ -1,0 +1,1 @@
+<%@ Application Inherits="ElbeRix.Portal.Web.MvcApplication" Language="C#" %>
