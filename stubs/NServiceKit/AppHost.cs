@@ -120,7 +120,7 @@ namespace NServiceKit.WebHost.Endpoints
             foreach (var (route, segments, requestType) in _routes)
             {
                 var variables = Match(segments, path);
-                if (variables == null || (route.Verbs != null && !route.Verbs.ToUpperInvariant().Split(',').Select(v => v.Trim()).Contains(verb)))
+                if (variables == null || (route.Verbs != null && !route.Verbs.ToUpperInvariant().Split(',', ' ').Select(v => v.Trim()).Contains(verb)))
                 {
                     continue;
                 }
@@ -175,14 +175,20 @@ namespace NServiceKit.WebHost.Endpoints
 
         private static Dictionary<string, string> Match(string[] segments, string[] path)
         {
-            if (segments.Length != path.Length)
+            // a last variable ending in * ("{Id*}") takes the rest of the path, which may be empty
+            var wildcard = segments[segments.Length - 1].EndsWith("*}");
+            if (segments.Length != path.Length && !(wildcard && path.Length >= segments.Length - 1))
             {
                 return null;
             }
             var variables = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-            for (var i = 0; i < segments.Length; i++)
+            for (var i = 0; i < segments.Length && i < path.Length; i++)
             {
-                if (segments[i].StartsWith("{") && segments[i].EndsWith("}"))
+                if (wildcard && i == segments.Length - 1)
+                {
+                    variables[segments[i].Trim('{', '}', '*')] = Uri.UnescapeDataString(string.Join("/", path.Skip(i)));
+                }
+                else if (segments[i].StartsWith("{") && segments[i].EndsWith("}"))
                 {
                     variables[segments[i].Trim('{', '}')] = Uri.UnescapeDataString(path[i]);
                 }

@@ -4,7 +4,7 @@ using NServiceKit.ServiceInterface.ServiceModel;
 
 namespace NServiceKit.ServiceHost
 {
-    /// <summary>Binds a request DTO to a path ("/jobs/{Id}") for the verbs listed ("GET,POST"; none means any).</summary>
+    /// <summary>Binds a request DTO to a path ("/jobs/{Id}") for the verbs listed ("GET,POST" or "GET POST"; none means any).</summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public class RouteAttribute : Attribute
     {
