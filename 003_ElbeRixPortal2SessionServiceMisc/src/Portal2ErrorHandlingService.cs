@@ -1,6 +1,7 @@
 using System;
 using ElbeRix.Flow.Client.Web.ErrorHandling.Enums;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.Errors;
+using ElbeRix.Framework.Diagnostic.Log;
 using NServiceKit.Common.Web;
 
 namespace ElbeRix.Portal2.Session.Service.Misc
@@ -11,6 +12,10 @@ namespace ElbeRix.Portal2.Session.Service.Misc
     /// </summary>
     public class Portal2ErrorHandlingService : ErrorHandlingService
     {
+        public Portal2ErrorHandlingService(INcLogger logger) : base(logger)
+        {
+        }
+
         public HttpError CreateResponseAndThrowError(Exception ex)
         {
             // Fixes the root component to Portal so callers only supply the exception.

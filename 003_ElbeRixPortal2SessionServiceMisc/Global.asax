@@ -1,0 +1,1 @@
+<%@ Application Inherits="ElbeRix.Portal2.Session.Service.Misc.Global" Language="C#" %>
