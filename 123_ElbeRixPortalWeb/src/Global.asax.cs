@@ -13,7 +13,8 @@ namespace ElbeRix.Portal.Web
 {
     /// <summary>
     /// Application start (Global.asax): the mappings, the container, MVC's and Web API's resolvers and routes,
-    /// then the NServiceKit host, which serves every request no route takes.
+    /// then the NServiceKit host, which serves every request no route takes (the MVC pages answer GET only, so the
+    /// services' POST routes /installation and /migration stay theirs).
     /// </summary>
     public class MvcApplication : HttpApplication
     {
@@ -31,7 +32,7 @@ namespace ElbeRix.Portal.Web
                 config.Routes.MapHttpRoute("DefaultApi", "api/{controller}/{id}", new { id = RouteParameter.Optional });
             });
             RouteTable.Routes.MapRoute("Default", "{controller}/{action}", new { controller = "Home", action = "Index" },
-                new { controller = "Home|Message|Installation|Migration" });
+                new { controller = "Home|Message|Installation|Migration", httpMethod = new HttpMethodConstraint("GET") });
             new AppHost().Init();
         }
     }

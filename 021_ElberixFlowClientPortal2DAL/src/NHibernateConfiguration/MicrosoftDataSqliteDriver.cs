@@ -1,6 +1,7 @@
 namespace Elberix.Flow.Client.Portal2.DAL.NHibernateConfiguration;
 
 using NHibernate.Driver;
+using NHibernate.Engine;
 
 /// <summary>
 /// NHibernate driver for Microsoft.Data.Sqlite, which NHibernate does not ship; its SQLite20Driver
@@ -24,6 +25,9 @@ public class MicrosoftDataSqliteDriver : ReflectionBasedDriver
     public override bool SupportsMultipleOpenReaders => false;
 
     public override bool SupportsMultipleQueries => true;
+
+    /// <summary>Futures and multi-queries run as one command of several statements, read result set by result set.</summary>
+    public override IResultSetsCommand GetResultSetsCommand(ISessionImplementor session) => new BasicResultSetsCommand(session);
 
     public override bool SupportsNullEnlistment => false;
 
