@@ -5,6 +5,7 @@ using ElbeRix.Portal.DAL.Entities.Portal;
 using ElbeRix.Portal.DAL.NHibernateConfiguration;
 using ElbeRix.Portal.DAL.Repositories;
 using ElbeRix.Portal.Interfaces;
+using NHibernate.Mapping;
 using NHibernate.Tool.hbm2ddl;
 
 namespace ElbeRix.Portal.MigrationEngine.Installation
@@ -36,8 +37,15 @@ namespace ElbeRix.Portal.MigrationEngine.Installation
 
             // The tables are made in the unit of work's own transaction, which holds the database's
             // write lock.
+            // The mappings mark each reference to a parent unique; the tables keep them plain, or a container
+            // could hold one portlet only (a section one container, a tab one section).
+            var configuration = NHibernateConfigurator.BuildPortalConfiguration();
+            foreach (var column in configuration.ClassMappings.SelectMany(c => c.PropertyIterator).Where(p => p.Value is ManyToOne).SelectMany(p => p.ColumnIterator).OfType<Column>())
+            {
+                column.Unique = false;
+            }
             var statements = new List<string>();
-            new SchemaExport(NHibernateConfigurator.BuildPortalConfiguration()).Execute(statements.Add, false, false);
+            new SchemaExport(configuration).Execute(statements.Add, false, false);
             foreach (var statement in statements)
             {
                 portalUnitOfWork.GetSession().CreateSQLQuery(statement).ExecuteUpdate();
