@@ -27,7 +27,7 @@ using System.Threading.Tasks;
 
 namespace Elberix.Connector.Database.Db2
 {
-    public class Startup : StartupBase<Db2DatabaseConnectorConfiguration>
+    public class Startup : Elberix.Connector.Service.Core.Startup.StartupBase<Db2DatabaseConnectorConfiguration>
     {
         public Startup(IWebHostEnvironment env, IConfiguration configuration)
             : base(env, configuration)
@@ -39,7 +39,7 @@ namespace Elberix.Connector.Database.Db2
         /// </summary>
         public void ConfigureServices(IServiceCollection services)
         {
-            if (CurrentDatabaseType == DatabaseType.MicrosoftSqlServer)
+            if (CurrentDatabaseType == DatabaseType.SqlServer)
             {
                 ConfigureServicesBase<DatabaseConnectorDbContext>(services, Configuration);
                 // The repository registration must come before Decorate, because Decorate wraps an

@@ -311,7 +311,7 @@ namespace Elberix.Connector.Service.Core
             return services;
         }
 
-        public static IServiceCollection AddWorkerManager<T, TU, THealthCheck>(this IServiceCollection services, StartupOptions startupOptions, string nameOfHealthCheck = null)
+        public static IServiceCollection AddWorkerManager<T, TU, THealthCheck>(this IServiceCollection services, StartupOptions startupOptions = null, string nameOfHealthCheck = null)
             where T : class, IWorkerManager
             where TU : class, T, IHostedService
             where THealthCheck : WorkerManagerHealthCheckBase<T>

@@ -16,5 +16,7 @@ namespace Elberix.Connector.Database.Shared.Query
         string ToTaskConfiguration();
 
         WorkflowVariable GetOutputVariable();
+
+        bool IsReversible { get; }
     }
 }

@@ -17,7 +17,7 @@ namespace Elberix.Connector.Service.Core.DbContext
     /// partner-specific settings, queue settings and log, scaling settings, feature flags,
     /// workflows and cache refresh notes. A connector's own context adds its configuration table.
     /// </summary>
-    public abstract class ConnectorDbContextBase : IdentityDbContext<IdentityUser>, IDataProtectionKeyContext
+    public abstract partial class ConnectorDbContextBase : IdentityDbContext<IdentityUser>, IDataProtectionKeyContext
     {
         protected ConnectorDbContextBase(IConnectorServiceInformation connectorServiceInformation, IDataProtectionProvider provider, DbContextOptions options)
             : base(options)

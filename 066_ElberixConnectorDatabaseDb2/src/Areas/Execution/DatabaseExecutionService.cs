@@ -21,12 +21,13 @@ using System.Runtime.ExceptionServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
+using Script = Elberix.Connector.Database.Db2.Areas.Operations.Script;
 
 namespace Elberix.Connector.Database.Db2.Areas.Execution
 {
     [LoggingCategory(DatabaseExecutionService.LoggingCategoryKey)]
     public class DatabaseExecutionService :
-        ExecutionServiceBase
+        ExecutionServiceBase, IExecutionService
     {
         public const string LoggingCategoryKey = "DatabaseExecutionService";
 
@@ -52,7 +53,7 @@ namespace Elberix.Connector.Database.Db2.Areas.Execution
         protected override IWorker CreateNewWorker()
         {
             return new DatabaseExecutorWorker(executionQueueService, configurationRepository, CancellationToken,
-                Logger, eventAggregator, EnvironmentService, this);
+                Logger, EventAggregator, EnvironmentService, this);
         }
 
         public override string Name => "Database Execution";

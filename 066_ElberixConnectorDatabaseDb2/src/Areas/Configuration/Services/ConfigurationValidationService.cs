@@ -54,7 +54,7 @@ public class ConfigurationValidationService : ConfigurationValidationServiceBase
         });
     }
 
-    public override async Task<TestCredentialsResponse> TestCredentialsAsync(Db2DatabaseConnectorConfiguration connectorConfiguration, IRequestContext requestContext, CancellationToken cancellationToken)
+    public override async Task<TestCredentialsResponse> TestCredentialsAsync(Db2DatabaseConnectorConfiguration connectorConfiguration, string flowUser, IRequestContext requestContext, CancellationToken cancellationToken)
     {
         logger.LogInformation("Testing credentials");
 

@@ -8,7 +8,7 @@ namespace Elberix.Connector.Shared.Configuration.Model.Attributes
 	[AttributeUsage(AttributeTargets.Property)]
 	public class UserConfigurableAttribute : Attribute
 	{
-		public UserConfigurableAttribute(string id, int order, string displayName, bool isOptional)
+		public UserConfigurableAttribute(string id, int order, string displayName = null, bool isOptional = false)
 		{
 			Id = Guid.Parse(id);
 			Order = order;
