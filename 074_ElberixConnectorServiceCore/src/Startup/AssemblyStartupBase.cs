@@ -55,6 +55,7 @@ public abstract class AssemblyStartupBase<TConfig> : ApiConnectorStartupBase<TCo
         services.AddSingleton<IKnownTypeRepository, KnownTypeRepository>();
 
         services.AddSingleton<IOperationAvailabilityService<TConfig>, OperationAvailabilityService<TConfig>>();
+        services.AddSingleton<IMetadataAvailabilityService<TConfig>, MetadataAvailabilityService<TConfig>>();
     }
 
     protected override EnabledCategory[] GetEnabledLiveLoggingCategories()

@@ -22,6 +22,8 @@ namespace Elberix.Connector.Shared.DesignTime.Model
 		Manual,
 		ConfigurationMapping,
 		Authored,
-		BranchedOn
+		BranchedOn,
+		VariableMapping,
+		CustomRecordMapping
 	}
 }

@@ -177,7 +177,7 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Assembly
                     var trinketRow = ReadFromExpression(iteratorRow, runtimeConfiguration.MappingExpression);
                     return TrinketToExternalObject(trinketRow, operationInput, type, binaryData, createdStreams);
                 }
-                if (runtimeConfiguration.Mode == RuntimeMode.TriggerTrinket)
+                if (runtimeConfiguration.Mode == RuntimeMode.TriggerTrinket || runtimeConfiguration.Mode == RuntimeMode.VariableMapping)
                 {
                     var trinket = ReadFromExpression(trinkets, runtimeConfiguration.MappingExpression);
                     return TrinketToExternalObject(trinket, operationInput, type, binaryData, createdStreams);

@@ -13,8 +13,12 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Attributes;
 public class HasSideEffectsAttribute : Attribute
 {
     /// <summary>
-    /// There is no default value, so each use must state true or false. Passing false is an
-    /// explicit declaration, which differs from leaving the attribute off.
+    /// The attribute without a value states that the method has side-effects.
+    /// </summary>
+    public HasSideEffectsAttribute() : this(true) { }
+
+    /// <summary>
+    /// Passing false is an explicit declaration, which differs from leaving the attribute off.
     /// </summary>
     public HasSideEffectsAttribute(bool hasSideEffects)
     {

@@ -6,6 +6,8 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Attributes;
 [AttributeUsage(AttributeTargets.Method)]
 public class OperationAttribute : Attribute
 {
+    public OperationAttribute() : this(null) { }
+
     public OperationAttribute(string id, int order = 0, string version = null, string outputParameterId = null)
     {
         Order = order;
