@@ -35,14 +35,14 @@ namespace ElbeRix.Workflow
         public WorkflowExecution() : this(null, null, null, null, null, null, null, null)
         {
         }
-        public WorkflowExecution(Flow.Common.Workflow workflow = null, string userName = null,
+        public WorkflowExecution(Workflow workflow = null, string userName = null,
             string deviceId = null, string languageCode = null, Dictionary<string, string> systemUsers = null,
             Dictionary<string, CustomProperty> environmentCustomProperties = null,
             Dictionary<string, CustomProperty> userCustomProperties = null,
             IDictionary<string, Trinket> startTrinkets = null, bool isOffline = false, bool moveForwardOnly = false,
             ClientTypes clientType = ClientTypes.Machine, ClientSizes clientSize = ClientSizes.None)
         {
-            workflow = workflow ?? new Flow.Common.Workflow();
+            workflow = workflow ?? new Workflow();
             languageCode = languageCode ?? "en";
             startTrinkets = startTrinkets ?? new Dictionary<string, Trinket>();
             // The workflow name comes from the requested language, falling back to the workflow's
@@ -131,7 +131,7 @@ namespace ElbeRix.Workflow
             Trinkets[name] = value;
         }
 
-        public async Task<int> ReplayAsync(Flow.Common.Workflow workflow, IWorkflowExecutionListener listener, IWorkflowTaskScheduler workflowTaskScheduler)
+        public async Task<int> ReplayAsync(Workflow workflow, IWorkflowExecutionListener listener, IWorkflowTaskScheduler workflowTaskScheduler)
         {
             if (workflowTaskScheduler == null)
                 throw new ArgumentNullException("workflowTaskScheduler");
@@ -183,7 +183,7 @@ namespace ElbeRix.Workflow
         }
 
         // Move to the next step in the sequence.
-        public async Task<int> MoveNextAsync(Flow.Common.Workflow workflow, IWorkflowExecutionListener listener, IWorkflowTaskScheduler workflowTaskScheduler, IDictionary<string, Trinket> trinkets = null)
+        public async Task<int> MoveNextAsync(Workflow workflow, IWorkflowExecutionListener listener, IWorkflowTaskScheduler workflowTaskScheduler, IDictionary<string, Trinket> trinkets = null)
         {
             using (var log = new MethodCallLog("WorkflowExecution.MoveNextAsync"))
             {
@@ -249,7 +249,7 @@ namespace ElbeRix.Workflow
             }
         }
 
-        public async Task<int> MoveToPreviousAsync(Flow.Common.Workflow workflow, IWorkflowExecutionListener listener, IWorkflowTaskScheduler workflowTaskScheduler, Guid stepInstanceGuid, IDictionary<string, Trinket> trinkets)
+        public async Task<int> MoveToPreviousAsync(Workflow workflow, IWorkflowExecutionListener listener, IWorkflowTaskScheduler workflowTaskScheduler, Guid stepInstanceGuid, IDictionary<string, Trinket> trinkets)
         {
             if (workflowTaskScheduler == null)
                 throw new ArgumentNullException("workflowTaskScheduler");
@@ -295,7 +295,7 @@ namespace ElbeRix.Workflow
                     throw new Exception($"Unknown custom property type: {x.Value.Value.GetType().Name}");
                 }));
 
-        async Task UpdatePublicValues(Flow.Common.Workflow workflow, IWorkflowTaskScheduler taskScheduler)
+        async Task UpdatePublicValues(Workflow workflow, IWorkflowTaskScheduler taskScheduler)
         {
             if (workflow.PublicVariableDefinitions != null)
             {
@@ -315,7 +315,7 @@ namespace ElbeRix.Workflow
             }
         }
 
-        async Task<int> MoveUntilBreakAsync(Flow.Common.Workflow workflow, IWorkflowExecutionListener listener, IWorkflowTaskScheduler workflowTaskScheduler, Step currentStep)
+        async Task<int> MoveUntilBreakAsync(Workflow workflow, IWorkflowExecutionListener listener, IWorkflowTaskScheduler workflowTaskScheduler, Step currentStep)
         {
             var count = 0;
             using (var log = new MethodCallLog("WorkflowExecution.MoveUntilBreakAsync"))
@@ -364,7 +364,7 @@ namespace ElbeRix.Workflow
                 }
             }
         }
-        async Task<Step> MoveStepAsync(Flow.Common.Workflow workflow, IWorkflowExecutionListener listener, IWorkflowTaskScheduler workflowTaskScheduler, Step currentStep, bool newNode)
+        async Task<Step> MoveStepAsync(Workflow workflow, IWorkflowExecutionListener listener, IWorkflowTaskScheduler workflowTaskScheduler, Step currentStep, bool newNode)
         {
             using (var log = new MethodCallLog("WorkflowExecution.MoveStepAsync"))
             {
@@ -576,7 +576,7 @@ namespace ElbeRix.Workflow
                 : new TaskFactory(TaskScheduler.FromCurrentSynchronizationContext());
         }
 
-        async Task<int> DoMoveToPreviousAsync(Flow.Common.Workflow workflow, IWorkflowExecutionListener listener, IWorkflowTaskScheduler workflowTaskScheduler, Guid stepInstanceGuid)
+        async Task<int> DoMoveToPreviousAsync(Workflow workflow, IWorkflowExecutionListener listener, IWorkflowTaskScheduler workflowTaskScheduler, Guid stepInstanceGuid)
         {
             // The target instance must be in the executed history. The loop then steps back one
             // instance at a time until it is current, and returns how many were popped.

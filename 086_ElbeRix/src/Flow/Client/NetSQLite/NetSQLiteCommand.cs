@@ -1,5 +1,5 @@
 using System.Data;
-using Mono.Data.Sqlite;
+using Microsoft.Data.Sqlite;
 using ElbeRix.Flow.Engine.Runtime.Data.SQLite.Platform;
 
 namespace ElbeRix.Flow.Client.NetSQLite
