@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using ElbeRix.Connector.Data;
+using ElbeRix.Workflow.Trinkets;
 
 namespace ElbeRix.Workflow
 {
@@ -10,6 +11,11 @@ namespace ElbeRix.Workflow
     /// </summary>
     public interface IWorkflowTaskScheduler
     {
+        /// <summary>
+        /// Hands a task to whoever runs it and returns the future its result resolves through.
+        /// </summary>
+        Task<TrinketProxy> BeginAsync(WorkflowTask workflowTask);
+
         /// <summary>
         /// Waits for the task to finish and returns its result.
         /// </summary>

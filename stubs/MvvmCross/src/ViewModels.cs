@@ -121,6 +121,9 @@ namespace Cirrious.MvvmCross.ViewModels
         public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 
+    [AttributeUsage(AttributeTargets.Class)]
+    public class MvxViewForAttribute : Attribute { public MvxViewForAttribute(Type viewModel) { ViewModel = viewModel; } public Type ViewModel { get; } }
+
     public interface IMvxAppStart { void Start(object hint = null); }
     public interface IMvxApplication { void Initialize(); }
     public abstract class MvxApplication : IMvxApplication
@@ -139,6 +142,4 @@ namespace Cirrious.MvvmCross.Views
         bool ChangePresentation(MvxPresentationHint hint);
     }
     public interface IMvxView { object DataContext { get; set; } IMvxViewModel ViewModel { get; set; } }
-    [AttributeUsage(AttributeTargets.Class)]
-    public class MvxViewForAttribute : Attribute { public MvxViewForAttribute(Type viewModel) { ViewModel = viewModel; } public Type ViewModel { get; } }
 }

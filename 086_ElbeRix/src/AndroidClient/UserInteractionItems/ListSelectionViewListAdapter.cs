@@ -8,7 +8,7 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 
-using ElbeRix.Flow.Common.Step.Controls.ListSelection;
+using static ElbeRix.Flow.Common.Step.Controls.ListSelection;
 using ElbeRix.Flow.Client.Android.Helpers;
 
 namespace ElbeRix.AndroidClient.UserInteractionItems

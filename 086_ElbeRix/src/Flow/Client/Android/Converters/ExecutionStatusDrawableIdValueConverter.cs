@@ -1,7 +1,7 @@
 using System;
 using Cirrious.CrossCore.Converters;
 using Cirrious.CrossCore.Droid.Platform;
-using ElbeRix.Flow.Common.ExecutionInfo;
+using static ElbeRix.Flow.Common.ExecutionInfo;
 
 namespace ElbeRix.Flow.Client.Android.Converters
 {

@@ -1,6 +1,6 @@
 using System;
 using Cirrious.CrossCore.Converters;
-using ElbeRix.Flow.Common.ExecutionInfo;
+using static ElbeRix.Flow.Common.ExecutionInfo;
 
 namespace ElbeRix.Flow.Client.Android.Converters
 {

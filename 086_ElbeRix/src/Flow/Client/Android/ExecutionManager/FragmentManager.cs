@@ -9,7 +9,7 @@ using Cirrious.MvvmCross.Droid.Fragging;
 using Cirrious.MvvmCross.Droid.FullFragging.Fragments;
 using Cirrious.MvvmCross.ViewModels;
 using ElbeRix.Flow.Client.Android.Helpers;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels;
+using ElbeRix.Flow.Client.Core.ViewModels;
 using System.Linq;
 using ElbeRix.Flow.Client.Android.ExecutionManager.Fragments.DataEditor;
 using ElbeRix.Framework;

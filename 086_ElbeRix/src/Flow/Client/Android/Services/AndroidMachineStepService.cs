@@ -7,7 +7,7 @@ using Android.Widget;
 using ElbeRix.Flow.Client.Android.ExecutionManager.Activities;
 using ElbeRix.Flow.Client.Android.Helpers;
 using ElbeRix.Flow.Client.MvvmCross.Services.Interfaces;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution;
+using ElbeRix.Flow.Client.Core.ViewModels.Execution;
 using Cirrious.CrossCore;
 using Cirrious.CrossCore.Droid.Platform;
 

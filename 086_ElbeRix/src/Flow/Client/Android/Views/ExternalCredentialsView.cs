@@ -1,4 +1,4 @@
-using ElbeRix.Flow.Client.MvvmCross.ViewModels;
+using ElbeRix.Flow.Client.Core.ViewModels;
 using Android.App;
 using Android.Content.PM;
 using Android.OS;

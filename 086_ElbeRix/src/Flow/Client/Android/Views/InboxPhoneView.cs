@@ -1,4 +1,4 @@
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Home;
+using ElbeRix.Flow.Client.Core.ViewModels.Home;
 using ElbeRix.Flow.Client.Android.Helpers;
 using ElbeRix.Flow.Client.Android.Views.Helpers.HeaderRecyclerView;
 using System;
@@ -18,7 +18,7 @@ using ElbeRix.Flow.Client.Android.Views.Helpers;
 using ElbeRix.Flow.Client.MvvmCross;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels;
+using ElbeRix.Flow.Client.Core.ViewModels;
 using ElbeRix.Flow.Strings;
 
 namespace ElbeRix.Flow.Client.Android.Views

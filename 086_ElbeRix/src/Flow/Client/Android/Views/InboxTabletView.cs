@@ -9,7 +9,7 @@ using System;
 using Android.Support.V7.Widget;
 using System.Collections.Generic;
 using Android.Widget;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Home;
+using ElbeRix.Flow.Client.Core.ViewModels.Home;
 using System.Linq;
 using ElbeRix.Flow.Client.Android.Views.Helpers.HeaderRecyclerView;
 using Cirrious.MvvmCross.Droid.FullFragging.Fragments;

@@ -1,6 +1,6 @@
 using Android.App;
 using ElbeRix.Flow.Client.MvvmCross.Helpers;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels;
+using ElbeRix.Flow.Client.Core.ViewModels;
 using System.Collections.Specialized;
 using Cirrious.CrossCore;
 using Cirrious.CrossCore.Core;

@@ -2,7 +2,7 @@ using Android.App;
 using Android.Content.PM;
 using Android.OS;
 using Cirrious.MvvmCross.ViewModels;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels;
+using ElbeRix.Flow.Client.Core.ViewModels;
 using System;
 using ElbeRix.Coding.FeatureFlags;
 using ElbeRix.Flow.Client.MvvmCross.Helpers;

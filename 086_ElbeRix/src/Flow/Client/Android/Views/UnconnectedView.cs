@@ -14,7 +14,7 @@ using Android.Content;
 using ElbeRix.Flow.Client.Android.Helpers;
 using Android.Views.InputMethods;
 using ElbeRix.Flow.Client.MvvmCross.Helpers;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels;
+using ElbeRix.Flow.Client.Core.ViewModels;
 using MainApp = ElbeRix.Flow.Client.MvvmCross.App;
 
 namespace ElbeRix.Flow.Client.Android.Views

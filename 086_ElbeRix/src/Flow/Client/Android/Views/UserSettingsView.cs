@@ -6,7 +6,7 @@ using Android.Views;
 using Android.Widget;
 using Cirrious.MvvmCross.Droid.Fragging;
 using Cirrious.MvvmCross.ViewModels;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Home;
+using ElbeRix.Flow.Client.Core.ViewModels.Home;
 
 namespace ElbeRix.Flow.Client.Android.Views
 {

@@ -19,8 +19,8 @@ using ElbeRix.Flow.Client.Android.Views.Helpers;
 using ElbeRix.Flow.Client.Android.Views.Helpers.HeaderRecyclerView;
 using ElbeRix.Flow.Client.Android.Views.Helpers.PinnedSteps;
 using ElbeRix.Flow.Client.MvvmCross.Helpers;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution;
+using ElbeRix.Flow.Client.Core.ViewModels;
+using ElbeRix.Flow.Client.Core.ViewModels.Execution;
 
 namespace ElbeRix.Flow.Client.Android.ExecutionManager.Fragments
 {

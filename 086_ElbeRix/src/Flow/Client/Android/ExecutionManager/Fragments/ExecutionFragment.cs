@@ -20,7 +20,7 @@ using ElbeRix.Flow.Client.Android.Views.Helpers;
 using ElbeRix.Flow.Client.Android.Views.Helpers.ExecutionRecyclerView;
 using ElbeRix.Flow.Client.Android.Views.Helpers.HeaderRecyclerView;
 using ElbeRix.Flow.Client.MvvmCross.Helpers;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels;
+using ElbeRix.Flow.Client.Core.ViewModels;
 using ElbeRix.Flow.Engine.Runtime.Step;
 
 namespace ElbeRix.Flow.Client.Android.ExecutionManager.Fragments

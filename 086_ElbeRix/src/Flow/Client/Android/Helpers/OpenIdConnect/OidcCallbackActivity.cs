@@ -12,7 +12,7 @@ using Cirrious.CrossCore;
 using Cirrious.MvvmCross.ViewModels;
 
 using ElbeRix.Flow.Client.MvvmCross.Services.Interfaces;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels;
+using ElbeRix.Flow.Client.Core.ViewModels;
 
 namespace ElbeRix.Flow.Client.Android.Helpers.OpenIdConnect
 {

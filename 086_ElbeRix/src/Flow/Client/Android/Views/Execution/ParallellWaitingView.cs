@@ -8,7 +8,7 @@ using Android.Widget;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
 using ElbeRix.Flow.Client.Android.ExecutionManager.Activities;
 using ElbeRix.Flow.Client.Android.Views.Helpers;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution;
+using ElbeRix.Flow.Client.Core.ViewModels.Execution;
 using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.UserSteps;
 
 namespace ElbeRix.Flow.Client.Android.Views.Execution

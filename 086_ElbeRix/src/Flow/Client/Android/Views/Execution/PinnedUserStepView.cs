@@ -16,7 +16,7 @@ using ElbeRix.Flow.Client.Android.Views.Helpers.ExecutionRecyclerView;
 using ElbeRix.Flow.Client.Android.Views.Helpers.HeaderRecyclerView;
 using ElbeRix.Flow.Client.MvvmCross;
 using ElbeRix.Flow.Client.MvvmCross.Executor;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution;
+using ElbeRix.Flow.Client.Core.ViewModels.Execution;
 using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.Authentication;
 using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.HistoryEvents;
 using ElbeRix.Flow.Client.Runtime.Authentication;

@@ -6,7 +6,7 @@ using ElbeRix.Flow.Client.Android.Helpers;
 using ElbeRix.Flow.Client.Android.Views.Execution;
 using ElbeRix.Flow.Client.MvvmCross.Helpers;
 using ElbeRix.Flow.Client.Android.Views.Helpers.ExecutionRecyclerView;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution;
+using ElbeRix.Flow.Client.Core.ViewModels.Execution;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Views;

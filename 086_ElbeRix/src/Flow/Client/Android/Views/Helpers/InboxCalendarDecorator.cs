@@ -3,7 +3,7 @@ using Android.Views;
 using ElbeRix.Flow.Client.Android.Helpers;
 using Square.TimesSquare;
 using System;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Home;
+using ElbeRix.Flow.Client.Core.ViewModels.Home;
 using Cirrious.MvvmCross.Binding.Droid.Views;
 using Cirrious.MvvmCross.Droid.Views;
 using Cirrious.MvvmCross.Views;

@@ -3,7 +3,7 @@ using Android.Util;
 using Android.Widget;
 using Cirrious.CrossCore.Core;
 using Cirrious.MvvmCross.Binding.Droid.Views;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Home;
+using ElbeRix.Flow.Client.Core.ViewModels.Home;
 using Square.TimesSquare;
 using System;
 using System.Collections.Generic;

@@ -3,10 +3,10 @@ using System;
 using Android.Views;
 using Android.Support.Percent;
 using ElbeRix.Flow.Client.Android.Views.Helpers.HeaderRecyclerView;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution;
+using ElbeRix.Flow.Client.Core.ViewModels.Execution;
 using ElbeRix.Flow.Client.Android.Views.Execution;
 using ElbeRix.Flow.Client.Android.ExecutionManager.Fragments;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels;
+using ElbeRix.Flow.Client.Core.ViewModels;
 using ElbeRix.Flow.Client.Android.Helpers;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
 

@@ -17,7 +17,7 @@ using ElbeRix.AndroidClient.UserInteractionItems;
 using ElbeRix.Flow.Client.Android.Helpers;
 using ElbeRix.Flow.Client.Android.Views.Helpers;
 using ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls;
-using ElbeRix.Flow.Common.Step.Controls.ListSelection;
+using static ElbeRix.Flow.Common.Step.Controls.ListSelection;
 using ElbeRix.Flow.Client.Core.ViewModels.Execution;
 
 namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls

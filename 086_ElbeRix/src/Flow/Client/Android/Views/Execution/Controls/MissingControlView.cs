@@ -2,7 +2,7 @@ using Android.Content;
 using Android.Graphics;
 using Android.Util;
 using Android.Widget;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.Controls;
+using ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls;
 
 namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
 {

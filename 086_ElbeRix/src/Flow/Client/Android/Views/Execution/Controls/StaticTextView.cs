@@ -1,4 +1,4 @@
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.Controls;
+using ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls;
 using Android.Content;
 using Android.Runtime;
 using Android.Util;

@@ -15,7 +15,7 @@ using Cirrious.MvvmCross.Binding.Droid.Views;
 using ElbeRix.Flow.Client.Android.Helpers;
 using ElbeRix.Flow.Client.Android.Views.Helpers;
 using ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls;
-using ElbeRix.Flow.Common.Step.Controls.TablePresentation;
+using static ElbeRix.Flow.Common.Step.Controls.TablePresentation;
 
 namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
 {

@@ -3,7 +3,7 @@ using ElbeRix.Flow.Client.Android.Views.Helpers.HeaderRecyclerView;
 using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.HistoryEvents;
 using Android.Support.V7.Widget;
 using Android.Views;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.Controls;
+using ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls;
 
 
 namespace ElbeRix.Flow.Client.Android.Views.Execution.ImageSelection

@@ -11,7 +11,7 @@ using ElbeRix.Flow.Client.Android.Helpers;
 using ElbeRix.Flow.Client.Android.ExecutionManager.Activities;
 using ElbeRix.Flow.Client.Android.Views.Helpers.HeaderRecyclerView;
 using ElbeRix.Flow.Client.MvvmCross.Helpers;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.Controls;
+using ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls;
 using ElbeRix.Flow.Client.Android.ExecutionManager.Templates;
 using System.ComponentModel;
 using Android.Support.V7.Widget;

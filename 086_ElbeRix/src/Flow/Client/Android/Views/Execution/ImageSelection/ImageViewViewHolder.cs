@@ -7,7 +7,7 @@ using ElbeRix.Flow.Client.MvvmCross.Resources;
 using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.HistoryEvents;
 using Android.Support.V7.Widget;
 using Android.Views;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.Controls;
+using ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls;
 using ElbeRix.Flow.Client.Android.ExecutionManager.Templates;
 using ElbeRix.Flow.Client.Android.Helpers;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;

@@ -5,8 +5,8 @@ using Android.Views;
 using Android.Widget;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.Controls;
+using ElbeRix.Flow.Client.Core.ViewModels.Execution;
+using ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls;
 
 namespace ElbeRix.Flow.Client.Android.Views.Helpers.ExecutionRecyclerView
 {

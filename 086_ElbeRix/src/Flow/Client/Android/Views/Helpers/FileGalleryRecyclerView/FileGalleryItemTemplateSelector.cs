@@ -1,5 +1,5 @@
 using ElbeRix.Flow.Client.Android.Views.Helpers.HeaderRecyclerView;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.Controls;
+using ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls;
 
 namespace ElbeRix.Flow.Client.Android.Views.Helpers.FileGalleryRecyclerView
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Cirrious.MvvmCross.Binding.Droid.BindingContext;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Home;
+using ElbeRix.Flow.Client.Core.ViewModels.Home;
 
 namespace ElbeRix.Flow.Client.Android.Views.Helpers.HeaderRecyclerView
 {

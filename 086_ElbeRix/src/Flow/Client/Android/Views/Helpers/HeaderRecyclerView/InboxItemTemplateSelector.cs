@@ -1,4 +1,4 @@
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Home;
+using ElbeRix.Flow.Client.Core.ViewModels.Home;
 
 namespace ElbeRix.Flow.Client.Android.Views.Helpers.HeaderRecyclerView
 {

@@ -1,5 +1,5 @@
-using ElbeRix.Flow.Client.MvvmCross.ViewModels;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Home;
+using ElbeRix.Flow.Client.Core.ViewModels;
+using ElbeRix.Flow.Client.Core.ViewModels.Home;
 
 namespace ElbeRix.Flow.Client.Android.Views.Helpers.HeaderRecyclerView
 {

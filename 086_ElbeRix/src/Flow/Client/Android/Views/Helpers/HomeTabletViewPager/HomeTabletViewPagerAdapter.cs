@@ -1,7 +1,7 @@
 using Android.Support.V4.App;
 using Java.Lang;
 using ElbeRix.Flow.Client.Android.Views.Helpers.HeaderRecyclerView;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Home;
+using ElbeRix.Flow.Client.Core.ViewModels.Home;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -4,7 +4,7 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using ElbeRix.Flow.Client.Android.Helpers;
 using ElbeRix.Flow.Client.Android.Views.Helpers.HeaderRecyclerView;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels;
+using ElbeRix.Flow.Client.Core.ViewModels;
 
 namespace ElbeRix.Flow.Client.Android.Views.Helpers.SuitCaseRecyclerView
 {

@@ -12,8 +12,8 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls.CalendarView
     using Cirrious.CrossCore.WeakSubscription;
     using ElbeRix.Flow.Client.Android.Views.Helpers;
     using ElbeRix.Flow.Client.MvvmCross.Helpers;
-    using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution;
-    using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.Controls;
+    using ElbeRix.Flow.Client.Core.ViewModels.Execution;
+    using ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls;
     using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.Controls.Calendar;
     using Square.TimesSquare;
 

@@ -15,7 +15,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls.ImageViewer
     using FFImageLoading.Cache;
     using FFImageLoading.Views;
     using FFImageLoading.Work;
-    using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.Controls;
+    using ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls;
     using Color = global::Android.Graphics.Color;
 
     /// <summary>

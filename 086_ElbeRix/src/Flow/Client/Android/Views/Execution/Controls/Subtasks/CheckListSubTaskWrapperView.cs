@@ -6,7 +6,7 @@ using Android.Util;
 
 using Cirrious.MvvmCross.Binding.Droid.Views;
 
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.Controls;
+using ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls;
 
 
 namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls.Subtasks

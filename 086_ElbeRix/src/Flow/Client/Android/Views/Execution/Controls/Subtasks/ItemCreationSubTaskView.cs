@@ -10,7 +10,7 @@ using ElbeRix.Flow.Client.Android.Helpers;
 using ElbeRix.Flow.Client.Android.Views.Helpers;
 using ElbeRix.Flow.Client.Android.Views.Helpers.HeaderRecyclerView;
 using ElbeRix.Flow.Client.MvvmCross.Helpers;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.Controls;
+using ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls;
 
 namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls.Subtasks
 {

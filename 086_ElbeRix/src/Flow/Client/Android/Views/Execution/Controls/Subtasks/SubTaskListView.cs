@@ -9,7 +9,7 @@ using Cirrious.MvvmCross.Binding.Droid.BindingContext;
 
 using ElbeRix.Flow.Client.Android.Helpers;
 using ElbeRix.Flow.Client.Android.Views.Helpers.HeaderRecyclerView;
-using ElbeRix.Flow.Client.MvvmCross.ViewModels.Execution.Controls;
+using ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls;
 
 namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls.Subtasks
 {
