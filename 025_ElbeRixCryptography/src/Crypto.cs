@@ -66,7 +66,15 @@ namespace ElbeRix.Cryptography
             /// <summary>
             /// SharedSecret for web service passwords in connector generator requests
             /// </summary>
-            FlowEncryption
+            FlowEncryption,
+            /// <summary>
+            /// SharedSecret for the REST connector's stored global parameter values
+            /// </summary>
+            MigrationTool,
+            /// <summary>
+            /// SharedSecret for the M3 REST connector's client secret
+            /// </summary>
+            SharedSecret1
         }
 
         /// <summary>
@@ -270,6 +278,10 @@ namespace ElbeRix.Cryptography
                     return "<CONNECTOR_SHARED_SECRET>";
                 case SharedSecret.FlowEncryption:
                     return "<FLOW_ENCRYPTION_SHARED_SECRET>";
+                case SharedSecret.MigrationTool:
+                    return "<MIGRATION_TOOL_SHARED_SECRET>";
+                case SharedSecret.SharedSecret1:
+                    return "<SHARED_SECRET_1>";
             }
             return null;
         }

@@ -66,11 +66,11 @@ namespace ElbeRix.Flow.Connector.Rest
             return handler;
         }
 
-        public RestApi(RestConnectorConfiguration configuration, ISerializer jsonSerializer, IEnumerable<ITaskAuthorization> taskAuthorization)
+        public RestApi(RestConnectorConfiguration configuration, ISerializer jsonSerializer, IEnumerable<ITaskAuthorization> taskAuthorization = null)
         {
             this.connectorConfiguration = configuration;
             this.jsonSerializer = jsonSerializer;
-            this.taskAuthorization = taskAuthorization;
+            this.taskAuthorization = taskAuthorization ?? Enumerable.Empty<ITaskAuthorization>();
         }
 
         public NameValueCollection GetQueryStringCollection()

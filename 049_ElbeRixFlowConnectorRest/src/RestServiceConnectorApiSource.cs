@@ -153,7 +153,7 @@ namespace ElbeRix.Flow.Connector.Rest
                             ConnectorName = instanceName,
                             ConnectorTypeName = connector.ToString(),
                             TargetVersion = currentVersion,
-                            Project = RestConnectorGenerator.GetCompilationProject(ConnectorProject.FromBase64String(connectorConfiguration.ConnectorProjectBasis, client))
+                            Project = RestConnectorGenerator.GetCompilationProject(Configuration.ConnectorProject.FromBase64String(connectorConfiguration.ConnectorProjectBasis, client))
                         }).PathToGeneratedConnectorAssembly;
                 }
                 catch

@@ -53,7 +53,7 @@ public class ConnectorTests
 
     internal static ConnectorHost HostOf(params FlowConnectorConfiguration[] configurations) => new(RoundTrip(configurations));
 
-    static ConnectorTask TaskFor(IFlowConnector connector, string instance, string operation, params string[] inputExpressions)
+    internal static ConnectorTask TaskFor(IFlowConnector connector, string instance, string operation, params string[] inputExpressions)
     {
         var api = (IApiSourceExtended)((ApiConnectorBase)connector).ApiSource;
         var op = api.MetadataService.GetRootNodes(new GetRootNodesRequest()).ApiTreeNodes.SelectMany(n => n.Operations).Single(o => o.Identifier == operation);

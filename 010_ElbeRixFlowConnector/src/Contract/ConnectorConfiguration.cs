@@ -49,6 +49,14 @@ namespace ElbeRix.Flow.Connector
 			return result;
 		}
 
+		/// <summary>
+		/// The reverse of FromDictionary: sub sections as their XML, other set values as invariant text.
+		/// </summary>
+		public Dictionary<string, string> ToDictionary() => ConfigurableProperties(GetType())
+			.Select(pa => (pa.Item2.Key, Value: pa.Item1.GetValue(this)))
+			.Where(kv => kv.Value != null)
+			.ToDictionary(kv => kv.Key, kv => kv.Value is ConnectorConfigurationSubSection section ? section.ToXml() : Convert.ToString(kv.Value, System.Globalization.CultureInfo.InvariantCulture));
+
 		private static IEnumerable<(PropertyInfo, UserConfigurableAttribute)> ConfigurableProperties(Type type) => type.GetProperties()
 			.Select(p => (p, p.GetCustomAttribute<UserConfigurableAttribute>()))
 			.Where(pa => pa.Item2 != null)

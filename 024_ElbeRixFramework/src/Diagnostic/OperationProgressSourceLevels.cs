@@ -8,6 +8,10 @@ namespace ElbeRix.Framework.Diagnostic
         All = -1,
         Off = 0,
         /// <summary>
+        /// A message that is always shown: like All, it passes every mask.
+        /// </summary>
+        LogAlways = All,
+        /// <summary>
         /// Each level adds one bit to the one below it, for example Warning 7 = Error 3 | 4, so a
         /// mask includes all more severe levels.
         /// </summary>

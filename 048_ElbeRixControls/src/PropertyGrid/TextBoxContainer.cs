@@ -7,5 +7,10 @@ namespace ElbeRix.Controls.PropertyGrid
     /// </summary>
     public class TextBoxContainer : NoBorderTextBox
     {
+        public bool ReadOnly
+        {
+            get => TextBox.ReadOnly;
+            set => TextBox.ReadOnly = value;
+        }
     }
 }

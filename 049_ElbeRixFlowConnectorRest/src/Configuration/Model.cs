@@ -20,8 +20,6 @@ using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using Microsoft.CSharp;
-using ElbeRix.Flow.Engine.Session;
-using ElbeRix.Framework.Types;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

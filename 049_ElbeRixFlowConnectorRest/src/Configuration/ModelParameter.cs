@@ -10,9 +10,7 @@ using Newtonsoft.Json;
 using NJsonSchema;
 using ElbeRix.Controls;
 using ElbeRix.Controls.PropertyGrid;
-using ElbeRix.Controls.TypeControls.CustomTypes;
 using ElbeRix.Controls.TypeControls.SimpleTypes;
-using ElbeRix.Flow.Connector.Rest.Configuration.zMigrated;
 using ElbeRix.Flow.Connector.Rest.ProjectTool;
 using ElbeRix.Flow.Connector.Rest.ProjectTool.TreeNodes;
 
@@ -1083,7 +1081,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration {
       return EqualsWhenModelNotConsidered(other, false) && Equals(Model, other.Model);
     }
 
-    internal bool EqualsWhenModelNotConsidered(ModelParameter other, bool ignoreXml) {
+    internal bool EqualsWhenModelNotConsidered(ModelParameter other, bool ignoreXml = false) {
       bool ExamineMembers(List<Model> alreadyExaminedModels, List<ModelParameter> members, List<ModelParameter> otherMembers) {
         if (members.Count != otherMembers.Count)
           return false;

@@ -245,7 +245,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
 
 			// Union drops duplicates between general and request headers. A single overridable
 			// header adds one optional headers object, whatever the count.
-			var allRequestAndGeneralHeaders = RestOperation.GeneralHeaders.AllHeaders.Cast<Headers.Header>().Union(RestOperation.RequestHeaders.AllHeaders.Cast<Headers.Header>()).ToList();
+			var allRequestAndGeneralHeaders = RestOperation.GeneralHeaders.AllHeaders.Cast<Header>().Union(RestOperation.RequestHeaders.AllHeaders.Cast<Header>()).ToList();
 			var anyRequestOverridableHeaders = allRequestAndGeneralHeaders.Any(h => h.AllowOverride);
 			if (anyRequestOverridableHeaders)
 			{
@@ -383,7 +383,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
 					}
 				}
 
-				var allRequestAndGeneralHeaders = RestOperation.GeneralHeaders.AllHeaders.Cast<Headers.Header>().Union(RestOperation.RequestHeaders.AllHeaders.Cast<Headers.Header>()).ToList();
+				var allRequestAndGeneralHeaders = RestOperation.GeneralHeaders.AllHeaders.Cast<Header>().Union(RestOperation.RequestHeaders.AllHeaders.Cast<Header>()).ToList();
 				var anyRequestOverridableHeaders = allRequestAndGeneralHeaders.Any(h => h.AllowOverride);
 				if (anyRequestOverridableHeaders)
 				{

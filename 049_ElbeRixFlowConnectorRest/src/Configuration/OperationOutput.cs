@@ -42,7 +42,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
 		/// <summary>
 		/// Headers to include in the response from the endpoint.
 		/// </summary>
-		public List<Headers.Header> HeadersToReturn => RestOperation.GeneralHeaders.RequestedToBeIncludedInOutput.Union(RestOperation.ResponseHeaders.RequestedToBeIncludedInOutput).ToList();
+		public List<Header> HeadersToReturn => RestOperation.GeneralHeaders.RequestedToBeIncludedInOutput.Union<Header>(RestOperation.ResponseHeaders.RequestedToBeIncludedInOutput).ToList();
 
 		/// <summary>
 		/// The type name of the output from the operation.

@@ -12,6 +12,7 @@ using Newtonsoft.Json.Linq;
 using NJsonSchema;
 using ElbeRix.Controls;
 using ElbeRix.Controls.PropertyGrid;
+using ElbeRix.Controls.Localization;
 using ElbeRix.Flow.Connector.Rest.ProjectTool;
 using System.ComponentModel.DataAnnotations;
 using System.Drawing.Design;

@@ -14,5 +14,10 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
         String = ParameterType.String,
         File = ParameterType.File,
         FileGallery = ParameterType.FileGallery,
+        /// <summary>
+        /// No parameter type reads as this: the response headers are returned by the operation's
+        /// output, not as output parameters.
+        /// </summary>
+        Header = -1,
     }
 }

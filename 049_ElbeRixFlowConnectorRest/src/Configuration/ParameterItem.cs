@@ -104,6 +104,17 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
 		[ApplicableForParameterItemType(ParameterItemType.Array)]
 		public ParameterItemCollectionFormat CollectionFormat { get; set; }
 
+        /// <summary>
+        /// The path form of CollectionFormat (shown for path items), mapped as PathParameter maps it.
+        /// </summary>
+        [DisplayName("Array item separation format")]
+        [Category("Array options")]
+        public PathParameterCollectionFormat PathParameterCollectionFormat
+        {
+            get => Enum.TryParse(CollectionFormat.ToString(), out PathParameterCollectionFormat result) ? result : PathParameterCollectionFormat.Csv;
+            set => CollectionFormat = (ParameterItemCollectionFormat)value;
+        }
+
         [DataMember]
         [DisplayName("Max items")]
         [Category("Array options")]

@@ -5,6 +5,7 @@ using ElbeRix.Flow.ApiConnector.Contracts;
 using ElbeRix.Flow.Connector.Rest.M3.Configuration;
 using ElbeRix.Flow.Connector.Rest.M3.Model;
 using ElbeRix.Flow.Connector.TaskAuthorization;
+using ElbeRix.Flow.Connector.Exceptions;
 using ElbeRix.Flow.Engine.Extensions;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Engine.Runtime.Data;
@@ -165,7 +166,7 @@ namespace ElbeRix.Flow.Connector.Rest.M3
                     // Falls back to the normal runtime value when the numeric read gave nothing,
                     // for example when the mapped value is not a NumericTrinket or has no value;
                     // Unset inputs stay null and are left out of the query.
-                    if (value == null && input.RuntimeValue.Mode != RuntimeMode.Unset)
+                    if (value == null && input.RuntimeValue.Mode != RuntimeMode.Unassigned)
                     {
                         value = input.GetRuntimeObject(input.DotNetType, trinkets);
                     }
@@ -475,7 +476,7 @@ namespace ElbeRix.Flow.Connector.Rest.M3
         }
 
         /// <summary>
-        /// Returns the decimal only for Numeric or Expression mappings that resolve to a
+        /// Returns the decimal only for expression (variable) mappings that resolve to a
         /// NumericTrinket with a value; every other case gives null so the caller falls back to its
         /// normal conversion.
         /// </summary>
@@ -483,8 +484,7 @@ namespace ElbeRix.Flow.Connector.Rest.M3
         {
             switch (input.RuntimeValue.Mode)
             {
-                case RuntimeMode.Numeric:
-                case RuntimeMode.Expression:
+                case RuntimeMode.VariableMapping:
                     var mappingExpression = input.RuntimeValue?.MappingExpression;
                     if (string.IsNullOrEmpty(mappingExpression))
                     {

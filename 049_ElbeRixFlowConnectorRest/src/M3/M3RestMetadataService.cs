@@ -372,28 +372,28 @@ namespace ElbeRix.Flow.Connector.Rest.M3
             // a reference to the list, so those later additions show up in it.
             var rowParameters = new List<MethodParameterDescription>
             {
-                new OutputParamterDescription("RowIndex", "RowIndex", WorkflowVariable.VariableType.NUMBER)
+                new OutputParamterDescription("RowIndex", "RowIndex", WorkflowVariable.VariableType.Simple)
             };
             // Records is a table whose row shape is rowParameters, capped at 100 rows.
-            var recordsParam = new OutputParamterDescription("Records", "Records", WorkflowVariable.VariableType.TABLE, rowParameters)
+            var recordsParam = new OutputParamterDescription("Records", "Records", WorkflowVariable.VariableType.Table, rowParameters)
             {
                 RowLimit = 100
             };
             var recordParameters = new List<MethodParameterDescription>
             {
-                new OutputParamterDescription("Program", "Program", WorkflowVariable.VariableType.NUMBER),
-                new OutputParamterDescription("Transaction", "Transaction", WorkflowVariable.VariableType.NUMBER),
+                new OutputParamterDescription("Program", "Program", WorkflowVariable.VariableType.Simple),
+                new OutputParamterDescription("Transaction", "Transaction", WorkflowVariable.VariableType.Simple),
                 recordsParam
             };
-            var okParam = new OutputParamterDescription("OK", "OK", WorkflowVariable.VariableType.STRING, recordParameters);
+            var okParam = new OutputParamterDescription("OK", "OK", WorkflowVariable.VariableType.Simple, recordParameters);
 
             // The fixed output envelope is built before the server is queried, so the error path
             // can return it as it stands.
             var outputParameters = new List<MethodParameterDescription>
             {
-                new OutputParamterDescription("HttpStatusCode", "HttpStatusCode", WorkflowVariable.VariableType.NUMBER),
-                new OutputParamterDescription("ReasonPhrase", "ReasonPhrase", WorkflowVariable.VariableType.NUMBER),
-                new OutputParamterDescription("AllHeaders", "AllHeaders", WorkflowVariable.VariableType.NUMBER),
+                new OutputParamterDescription("HttpStatusCode", "HttpStatusCode", WorkflowVariable.VariableType.Simple),
+                new OutputParamterDescription("ReasonPhrase", "ReasonPhrase", WorkflowVariable.VariableType.Simple),
+                new OutputParamterDescription("AllHeaders", "AllHeaders", WorkflowVariable.VariableType.Simple),
                 okParam,
                 DLLConverter.GetOutputParamterDescription("Error", "Error", typeof(ErrorMessage))
             };
@@ -414,7 +414,7 @@ namespace ElbeRix.Flow.Connector.Rest.M3
                         ((MethodParameterDescription)outputField).DotNetTypeName = mi["TYPE"] == "N" ? typeof(decimal).FullName : typeof(string).FullName;
                         return outputField;
                     }));
-                    return new OutputParamterDescription("Output", "Output", WorkflowVariable.VariableType.STRING, outputParameters);
+                    return new OutputParamterDescription("Output", "Output", WorkflowVariable.VariableType.Simple, outputParameters);
                 }
                 
                 var taskResponse = restApi.ParseResponse<MIResponse>(restRequest, response);
@@ -429,7 +429,7 @@ namespace ElbeRix.Flow.Connector.Rest.M3
                     ((MethodParameterDescription)outputField).DotNetTypeName = mi["TYPE"] == "N" ? typeof(decimal).FullName : typeof(string).FullName;
                     return outputField;
                 }));
-                return new OutputParamterDescription("Output", "Output", WorkflowVariable.VariableType.STRING, outputParameters);
+                return new OutputParamterDescription("Output", "Output", WorkflowVariable.VariableType.Simple, outputParameters);
             }
             catch
             {
@@ -438,7 +438,7 @@ namespace ElbeRix.Flow.Connector.Rest.M3
                 {
                     //This is a special case where the M3 API doesn't have a parameter registered for a particular transaction.
                     //Just treat it as non query, but we'll give one record of output.  This was found for DistCalc/GetRow
-                    return new OutputParamterDescription("Output", "Output", WorkflowVariable.VariableType.STRING, outputParameters);
+                    return new OutputParamterDescription("Output", "Output", WorkflowVariable.VariableType.Simple, outputParameters);
                 }
                 throw new System.Exception("Metadata call to M3 failed with code:" + error.Code + "\r\nMessage:" + error.Message);
             }

@@ -36,7 +36,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
             this.panelScintilla = new System.Windows.Forms.Panel();
             this.panel4 = new System.Windows.Forms.Panel();
             this.label1 = new System.Windows.Forms.Label();
-            this.buttonTestCompile = new ElbeRix.Controls.TextOnlyButton();
+            this.buttonTestCompile = new ElbeRix.Controls.Localization.TextOnlyButton();
             this.panel2 = new System.Windows.Forms.Panel();
             this.panel3 = new System.Windows.Forms.Panel();
             this.panelBottom.SuspendLayout();
@@ -176,7 +176,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
         private System.Windows.Forms.TreeView treeView1;
         private System.Windows.Forms.Panel panel4;
         private System.Windows.Forms.Label label1;
-        private global::ElbeRix.Controls.TextOnlyButton buttonTestCompile;
+        private global::ElbeRix.Controls.Localization.TextOnlyButton buttonTestCompile;
         private System.Windows.Forms.Panel panel3;
         private System.Windows.Forms.Panel panel2;
     }

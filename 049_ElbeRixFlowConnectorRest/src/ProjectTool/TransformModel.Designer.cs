@@ -31,7 +31,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
             this.panelScintilla = new System.Windows.Forms.Panel();
             this.panel2 = new System.Windows.Forms.Panel();
             this.label1 = new System.Windows.Forms.Label();
-            this.buttonTestCompile = new ElbeRix.Controls.TextOnlyButton();
+            this.buttonTestCompile = new ElbeRix.Controls.Localization.TextOnlyButton();
             this.panelScintilla.SuspendLayout();
             this.panel2.SuspendLayout();
             this.SuspendLayout();
@@ -101,7 +101,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
 
         private System.Windows.Forms.Panel panelScintilla;
         private System.Windows.Forms.Panel panel2;
-        private ElbeRix.Controls.TextOnlyButton buttonTestCompile;
+        private ElbeRix.Controls.Localization.TextOnlyButton buttonTestCompile;
         private System.Windows.Forms.Label label1;
     }
 }

@@ -13,7 +13,7 @@ using ElbeRix.Flow.Engine.Extensions;
 
 namespace ElbeRix.Flow.ApiConnector.AssemblyApi
 {
-    public class AssemblyCaller
+    public static class AssemblyCaller
     {
         private const BindingFlags BindingFlags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public;
 
@@ -74,7 +74,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
             }
         }
 
-        public static object GetRuntimeObject(InputParameterDescription operationInput, Type type, TrinketDictionary trinkets, object referencedObject = null)
+        public static object GetRuntimeObject(this InputParameterDescription operationInput, Type type, TrinketDictionary trinkets, object referencedObject = null)
         {
             try
             {

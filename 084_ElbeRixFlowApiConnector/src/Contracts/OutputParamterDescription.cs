@@ -36,7 +36,7 @@ namespace ElbeRix.Flow.ApiConnector.Contracts
         [DataMember]
         public int RowLimit { get; set; } = -1;
 
-        public OutputParamterDescription(string identifier, string displayName, WorkflowVariable.VariableType variableType, IList<MethodParameterDescription> complexContents)
+        public OutputParamterDescription(string identifier, string displayName, WorkflowVariable.VariableType variableType = WorkflowVariable.VariableType.Simple, IList<MethodParameterDescription> complexContents = null)
             : base(identifier, displayName, variableType, complexContents)
         {
         }

@@ -28,7 +28,7 @@ namespace ElbeRix.Controls.TypeControls.SimpleTypes
             Initialize(new List<EnumItem>(), null);
         }
 
-        public EnumControl(List<EnumItem> enumItems, TypeControlValueChanged changed)
+        public EnumControl(List<EnumItem> enumItems, TypeControlValueChanged changed = null)
         {
             enumItems = enumItems ?? new List<EnumItem>();
             Initialize(enumItems, changed);
@@ -38,7 +38,7 @@ namespace ElbeRix.Controls.TypeControls.SimpleTypes
         /// Each key becomes the item Value and each string its DisplayValue. A null dictionary
         /// gives an empty list.
         /// </summary>
-        public EnumControl(Dictionary<object, string> enumValues, TypeControlValueChanged changed)
+        public EnumControl(Dictionary<object, string> enumValues, TypeControlValueChanged changed = null)
         {
             var itemList = enumValues?.Select(p => new EnumItem() { Value = p.Key, DisplayValue = p.Value }).ToList();
             itemList = itemList ?? new List<EnumItem>();

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using ElbeRix.Flow.Connector.Rest.Configuration.Connector.Legacy;
 
 namespace ElbeRix.Flow.Connector.Rest.Configuration.Legacy.v1._0
 {
