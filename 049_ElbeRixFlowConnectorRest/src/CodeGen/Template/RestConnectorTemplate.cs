@@ -47,12 +47,18 @@ namespace ElbeRix.Flow.Connector.Rest.CodeGen.Template
             sb.AppendLine("        private readonly IRestApi restApi;");
             sb.AppendLine($"        public {ApiClassName}(IRestApi restApi) {{ this.restApi = restApi; }}");
             sb.AppendLine($"        public {ApiClassName}(IRestApi restApi, Dictionary<string, string> globalParameters) : this(restApi) {{ Global.Values = globalParameters; }}");
-            sb.AppendLine("        private static string Text(object value) => value is bool b ? (b ? \"true\" : \"false\") : value is System.Collections.IEnumerable e && !(value is string) ? string.Join(\",\", e.Cast<object>().Select(Text)) : Convert.ToString(value, CultureInfo.InvariantCulture);");
+            sb.AppendLine("        private static string Text(object value) => value is bool b ? (b ? \"true\" : \"false\") : value is Enum ? ((System.Runtime.Serialization.EnumMemberAttribute)Attribute.GetCustomAttribute(value.GetType().GetField(value.ToString()), typeof(System.Runtime.Serialization.EnumMemberAttribute))).Value : value is System.Collections.IEnumerable e && !(value is string) ? string.Join(\",\", e.Cast<object>().Select(Text)) : Convert.ToString(value, CultureInfo.InvariantCulture);");
             foreach (var operation in project.GetAllOperations().Where(o => !o.IsInternal))
             {
                 AppendOperation(sb, operation);
             }
             sb.AppendLine("    }");
+            // the enum types of parameters with members (Parameter.ClassName); the request sends each member's own text
+            foreach (var parameter in project.GetAllOperations().SelectMany(o => o.Input.AllParameters).Where(p => p.IsEnum).GroupBy(p => p.ClassName).Select(g => g.First()))
+            {
+                var members = parameter.GetEnumMembers().Select(m => $"[System.Runtime.Serialization.EnumMember(Value = {CSharpCode.Literal(m)})] {CSharpCode.Identifier(m)}");
+                sb.AppendLine($"    public enum {parameter.ClassName} {{ {string.Join(", ", members)} }}");
+            }
             sb.AppendLine("}");
             return sb.ToString();
         }
@@ -69,7 +75,7 @@ namespace ElbeRix.Flow.Connector.Rest.CodeGen.Template
             sb.AppendLine("            public int HttpStatusCode { get; set; }");
             sb.AppendLine("            public string ReasonPhrase { get; set; }");
             foreach (var output in outputs)
-                sb.AppendLine($"            public {OutputType(output)} {OutputName(output)} {{ get; set; }}");
+                sb.AppendLine($"            public {OutputType(output)} {OutputName(output, outputs)} {{ get; set; }}");
             foreach (var header in headersToReturn)
                 sb.AppendLine($"            public string {header.OutputVariableName} {{ get; set; }}");
             sb.AppendLine("        }");
@@ -81,7 +87,7 @@ namespace ElbeRix.Flow.Connector.Rest.CodeGen.Template
             sb.AppendLine($"        [Description({CSharpCode.Literal(operation.Description)})]");
             sb.AppendLine($"        public {outputClass} {operation.CodeName}({input.ParameterString})");
             sb.AppendLine("        {");
-            sb.AppendLine($"            var request = new RestRequest {{ ContentType = {CSharpCode.Literal(operation.ContentType)}, ContentEncoding = Encoding.GetEncoding({operation.ContentEncodingCodepage}), OverrideResponseContentType = {CSharpCode.Literal(operation.Output.OverrideContentType)} }};");
+            sb.AppendLine($"            var request = new RestRequest {{ ContentType = {CSharpCode.Literal(operation.ContentType ?? project.EntityHeaders.ContentType.Value ?? "application/json")}, ContentEncoding = Encoding.GetEncoding({operation.ContentEncodingCodepage}), OverrideResponseContentType = {CSharpCode.Literal(operation.Output.OverrideContentType)} }};");
             // relative to the connector's base address (a leading "/" would also read as a file path under Mono)
             sb.AppendLine($"            var url = {CSharpCode.Literal(operation.GetCompletePath().TrimStart('/'))};");
             foreach (var p in input.PathParameters)
@@ -126,7 +132,7 @@ namespace ElbeRix.Flow.Connector.Rest.CodeGen.Template
             foreach (var output in outputs.Where(o => o.OutputParameterType != OutputParameterType.None).OrderBy(o => o.Priority))
             {
                 var when = output.HttpStatusCode == -1 ? $"!({answered})" : "output.HttpStatusCode == " + output.HttpStatusCode;
-                sb.AppendLine($"            if ({when}) output.{OutputName(output)} = {Parse(output)};");
+                sb.AppendLine($"            if ({when}) output.{OutputName(output, outputs)} = {Parse(output)};");
             }
             foreach (var header in headersToReturn)
                 sb.AppendLine($"            output.{header.OutputVariableName} = response.Headers.Concat(response.Content.Headers).Where(h => string.Equals(h.Key, {CSharpCode.Literal(header.Name)}, StringComparison.OrdinalIgnoreCase)).SelectMany(h => h.Value).FirstOrDefault();");
@@ -158,8 +164,9 @@ namespace ElbeRix.Flow.Connector.Rest.CodeGen.Template
         private static string Value(Parameter p) =>
             p.IsConstant || p.ParameterType == ParameterType.Computed ? CSharpCode.Literal(p.DefaultValue) : p.VariableName;
 
-        private static string OutputName(OutputParameter output) =>
-            CSharpCode.Identifier(output.Name) + (output.HttpStatusCode == -1 ? "_Default" : "_" + output.HttpStatusCode);
+        /// <summary>The output parameter's name; where several share it, with its status code ("Default" for -1).</summary>
+        private static string OutputName(OutputParameter output, List<OutputParameter> outputs) =>
+            CSharpCode.Identifier(output.Name) + (outputs.Count(o => o.Name == output.Name) < 2 ? "" : output.HttpStatusCode == -1 ? "_Default" : "_" + output.HttpStatusCode);
 
         private static string OutputType(OutputParameter output) =>
             output.OutputParameterType == OutputParameterType.File ? "System.IO.Stream" : output.GetDotNetTypeName() + (output.IsArray && output.OutputParameterType == OutputParameterType.Object ? "[]" : "");
