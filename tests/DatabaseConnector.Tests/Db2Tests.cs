@@ -1,0 +1,71 @@
+using Bunit;
+using Elberix.Connector.Database.Db2.Areas.Configuration.Model;
+using Elberix.Connector.Database.Db2.Areas.Configuration.Pages;
+using Elberix.Connector.Database.Db2.DbContext;
+using Elberix.Connector.Service.Core;
+using Elberix.Connector.Service.Core.Areas.Configuration.Repositories;
+using Elberix.Connector.Service.Core.Areas.Execution.Services;
+using Elberix.Connector.Service.Core.Areas.Runtime;
+using Elberix.Connector.Shared.Execution;
+using Microsoft.Data.Sqlite;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+
+/// <summary>
+/// The DB2 connector service's own host (in-process, on SQLite), its database a SQLite file behind the
+/// DB2 provider stand-in.
+/// </summary>
+public class Db2Tests
+{
+    [Fact]
+    public async Task ConfiguredOnItsPageItRunsACommandAQueryAndAScriptAndReportsASyntaxError()
+    {
+        var folder = Directory.CreateTempSubdirectory("db2").FullName;
+        var database = Path.Combine(folder, "SAMPLE.db");
+        using (var connection = new SqliteConnection($"Data Source={database}"))
+        {
+            connection.Open();
+            new SqliteCommand("CREATE TABLE person (id INTEGER, name TEXT)", connection).ExecuteNonQuery();
+        }
+        using var host = Infrastructure.CreateHostBuilder<Elberix.Connector.Database.Db2.Startup>(["--urls", "http://127.0.0.1:0",
+            "--ConnectionStrings:LocalDb", $"Data Source={Path.Combine(folder, "connector.db")}"]).Build();
+        using (var scope = host.Services.CreateScope())
+            scope.ServiceProvider.GetRequiredService<DatabaseConnectorSqliteDbContext>().Database.EnsureCreated();
+        await host.StartAsync();
+
+        var repository = host.Services.GetRequiredService<IConfigurationRepository<Db2DatabaseConnectorConfiguration>>();
+        await using (var context = new BunitContext())
+        {
+            context.JSInterop.Mode = JSRuntimeMode.Loose;
+            using var scope = host.Services.CreateScope();
+            context.Services.AddFallbackServiceProvider(scope.ServiceProvider);
+            context.Services.AddScoped<Radzen.DialogService>().AddScoped<Radzen.NotificationService>();
+            context.AddAuthorization().SetAuthorized("admin");
+            var page = context.Render<Create>();
+            foreach (var (name, value) in new[] { ("ConfigName", "sample"), ("Hostname", "127.0.0.1"), ("DatabaseName", database), ("Username", "db2inst1") })
+                page.Find($"input[name={name}]").Change(value);
+            page.Find("form").Submit();
+            // The page cancels its request when it closes: it stays open until the configuration is stored.
+            for (var i = 0; i < 150 && (await repository.GetAllConfigurationsAsync(default)).Count == 0; i++)
+                await Task.Delay(200);
+        }
+        var configuration = (await repository.GetAllConfigurationsAsync(default)).Single();
+        Assert.Equal(database, configuration.DatabaseName);
+
+        var queue = host.Services.GetRequiredService<IExecutionQueueService>();
+        var requestContext = host.Services.GetRequiredService<IRequestContextFactory>().CreateContext(Guid.NewGuid(), Elberix.Connector.Service.Core.Areas.Partner.Model.Partner.InternalPartner);
+        Task<ExecutionResponseMessage> Run(string kind, string code, string parameters = "{}") => queue.AddSynchronousRequestAndWaitForResponse(new ExecutionRequestMessage
+        {
+            CorrelationId = Guid.NewGuid(), CreationTime = DateTime.UtcNow, FlowUser = "admin", ConnectorId = configuration.Id, TargetName = "result",
+            Parameters = parameters, OperationInformation = $"<{kind} xmlns='http://elberix.se/connector/database/1.0'><code>{code}</code></{kind.Split(' ')[0]}>"
+        }, requestContext, default);
+
+        Assert.False((await Run("script", "INSERT INTO person VALUES (1, 'Anna')")).HasFailed);
+        Assert.False((await Run("script iterator='people'", "INSERT INTO person VALUES (:id, :name)", "{\"people\":[{\"id\":2,\"name\":\"Bo\"},{\"id\":3,\"name\":\"Cy\"}]}")).HasFailed);
+        Assert.Equal("{\"result\":[{\"name\":\"Cy\"}]}", (await Run("query", "SELECT name FROM person WHERE id = :id", "{\"id\":3}")).Response);
+        var error = await Run("query", "SELEC name FROM person");
+        Assert.True(error.HasFailed);
+        Assert.Contains("syntax error", error.ErrorMessage);
+        await host.StopAsync();
+    }
+}
