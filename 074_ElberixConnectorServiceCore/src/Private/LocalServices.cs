@@ -205,7 +205,7 @@ namespace Elberix.Connector.Service.Core.Private
 }
 namespace Elberix.Connector.Service.Core.Private
 {
-    internal class MigrationService<TConfig> : IMigrationService<TConfig> where TConfig : Elberix.Connector.Shared.Configuration.Model.ConnectorConfigurationBase
+    public class MigrationService<TConfig> : IMigrationService<TConfig> where TConfig : Elberix.Connector.Shared.Configuration.Model.ConnectorConfigurationBase
     {
         public Task<Areas.Migration.Model.MigrateTaskResults> UpgradeTask(string oldConfig, TConfig connectorConfiguration, string oldVersion, string byUser, IRequestContext requestContext, CancellationToken cancellationToken)
         {

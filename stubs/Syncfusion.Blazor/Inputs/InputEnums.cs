@@ -11,5 +11,6 @@ public enum InputType
 public enum FloatLabelType
 {
     Never,
-    Auto
+    Auto,
+    Always
 }

@@ -13,10 +13,10 @@ public class ToastModel
     public int Timeout { get; set; } = 5000;
 }
 
-/// <summary>X is Left, Center or Right; Y is Top or Bottom.</summary>
-public class ToastPosition
+/// <summary>X is Left, Center or Right; Y is Top or Bottom. Also a child component of SfToast.</summary>
+public class ToastPosition : Microsoft.AspNetCore.Components.ComponentBase
 {
-    public string X { get; set; }
+    [Microsoft.AspNetCore.Components.Parameter] public string X { get; set; }
 
-    public string Y { get; set; }
+    [Microsoft.AspNetCore.Components.Parameter] public string Y { get; set; }
 }

@@ -70,7 +70,7 @@ namespace Elberix.Connector.Database.WELTADOR10.Areas.Configuration.Pages
 
                 // The dialog is not awaited, because its task ends only when the dialog closes and
                 // the test has to run while it is open.
-                var _ = DialogService.Open<ProgressDialog>("Testing...",
+                DialogService.Open<ProgressDialog>("Testing...",
                     new System.Collections.Generic.Dictionary<string, object> {{"DialogModel", dialogModel}},
                     new DialogOptions {Width = "450px", Height = "230px"});
 
