@@ -100,6 +100,9 @@ namespace Elberix.Connector.Service.Core
                     // becomes "A;Elberix.Connector.Service.Core", and an empty setting becomes
                     // just the name.
                     webBuilder.UseSetting("hostingStartupAssemblies", assemblies + (!string.IsNullOrWhiteSpace(assemblies) ? ";" : "") + "Elberix.Connector.Service.Core");
+                    // A connector service's own hosting startups (its OData actions) come from its startup's assembly.
+                    if (typeof(TStartup).Assembly != typeof(Infrastructure).Assembly)
+                        webBuilder.UseSetting("hostingStartupAssemblies", webBuilder.GetSetting("hostingStartupAssemblies") + ";" + typeof(TStartup).Assembly.GetName().Name);
                 });
         }
         

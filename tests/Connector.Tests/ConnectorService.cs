@@ -13,16 +13,22 @@ public sealed class ConnectorService : IDisposable
     private readonly TaskCompletionSource<string> password = new(TaskCreationOptions.RunContinuationsAsynchronously);
     private readonly TaskCompletionSource listening = new(TaskCreationOptions.RunContinuationsAsynchronously);
 
-    public ConnectorService(params string[] settings)
+    public ConnectorService(params string[] settings) : this(typeof(Elberix.Connector.Service.Core.Program).Assembly, settings)
+    {
+    }
+
+    /// <summary>A connector service program (074 or one built on it) with its own settings files.</summary>
+    public ConnectorService(System.Reflection.Assembly program, params string[] settings)
     {
         Folder = Directory.CreateTempSubdirectory("connector").FullName;
-        File.Copy(Path.Combine(AppContext.BaseDirectory, "appsettings.xml"), Path.Combine(Folder, "appsettings.xml"));
+        foreach (var file in new[] { "appsettings.xml", "uisettings.json" }.Where(f => File.Exists(Path.Combine(AppContext.BaseDirectory, f))))
+            File.Copy(Path.Combine(AppContext.BaseDirectory, file), Path.Combine(Folder, file));
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         Address = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
         listener.Stop();
         var start = new ProcessStartInfo("dotnet") { WorkingDirectory = Folder, RedirectStandardOutput = true, RedirectStandardError = true };
-        foreach (var argument in new[] { typeof(Elberix.Connector.Service.Core.Program).Assembly.Location, "--urls", Address,
+        foreach (var argument in new[] { program.Location, "--urls", Address,
                      "--ServiceInformation:HostingAddresses:HostingAddress:0:Url", Address }.Concat(settings))
             start.ArgumentList.Add(argument);
         process = Process.Start(start)!;

@@ -94,6 +94,9 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Model
 			set;
 		}
 
+		/// <summary>The output runtime values of the operation being run (row limits, omitted columns).</summary>
+		public IList<Elberix.Connector.ApiConnector.Shared.DesignTime.OutputParameterRuntimeValue> OutputParameters { get; set; } = new List<Elberix.Connector.ApiConnector.Shared.DesignTime.OutputParameterRuntimeValue>();
+
 		public Guid CorrelationId
 		{
 			get;

@@ -217,7 +217,8 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Assembly.Services
                     Logger = this.loggerFactory.CreateLogger(config.Name),
                     CorrelationId = request.CorrelationId,
                     Configuration = config,
-                    CancellationToken = cancellationToken
+                    CancellationToken = cancellationToken,
+                    OutputParameters = command.OutputRuntimeValues
                 };
                 
                 MethodInfo methodInfo;
