@@ -8,6 +8,7 @@ using Microsoft.Extensions.Hosting;
 using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
 using Elberix.Connector.Service.Core.Areas.Configuration.Model;
 using Elberix.Connector.Service.Core.Areas.Execution.Assembly.Services;
+using Elberix.Connector.Service.Core.Areas.Import;
 using Elberix.Connector.Service.Core.Areas.Logging;
 using Elberix.Connector.Service.Core.Areas.Metadata.Assembly.Services;
 using Elberix.Connector.Service.Core.Areas.Metadata.HealthCheck;
@@ -80,6 +81,7 @@ public abstract class AssemblyStartupBase<TConfig> : ApiConnectorStartupBase<TCo
         IConnectorServiceInformation connectorServiceInformation) where TDb : ConnectorDbContextBase
     {
         ConfigureBase(app, env, userManager, connectorServiceInformation);
+        app.MapPersonImportExport<TConfig>();
     }
 
     protected override IEnumerable<Type> GetKnownTypes()
