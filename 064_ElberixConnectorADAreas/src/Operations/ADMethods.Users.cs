@@ -6,7 +6,6 @@ using Elberix.Connector.AD.Areas.Operations.Model;
 using Elberix.Connector.Service.Core.Areas.Execution.Exceptions;
 using Elberix.Connector.Service.Core.Areas.Execution.Model;
 using Elberix.Connector.Service.Core.Areas.Metadata.Attributes;
-using Elberix.Connector.Service.Core.Areas.Metadata.Extensions;
 using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
 using Elberix.Connector.Shared.DesignTime.Model;
 using Elberix.Connector.AD.Areas.Configuration.Model;
@@ -23,31 +22,10 @@ namespace Elberix.Connector.AD.Areas.Operations;
 
 public partial class ActiveDirectoryOperations
 {
-    /// <summary>
-    /// Escapes a value for use inside an LDAP search filter, so user input cannot add clauses or
-    /// wildcards. Null and empty input come back unchanged.
-    /// </summary>
-    private static string EscapeLdapFilterValue(string value)
-    {
-        if (string.IsNullOrEmpty(value))
-        {
-            return value;
-        }
-
-        // The backslash must be replaced first. If it ran later, it would escape the backslashes
-        // just added by the other replacements, so "*" would end up as "\5c2a" instead of "\2a".
-        return value
-            .Replace("\\", "\\5c")
-            .Replace("*", "\\2a")
-            .Replace("(", "\\28")
-            .Replace(")", "\\29")
-            .Replace("\0", "\\00");
-    }
-
     [DisplayName("Users (obsolete)")]
     [Description("Methods for managing Users")]
     [Container("EA4A84E0-02AD-4DD9-B49C-776A23C49863", 10)]
-    public class Users : ActiveDirectoryOperations
+    public partial class Users : ActiveDirectoryOperations
     {
         /// <summary>
         /// Sets the properties for the active directory user account, creates the account if it doesn't exist.
@@ -140,7 +118,7 @@ public partial class ActiveDirectoryOperations
     [Description("Operations for managing Users")]
     [Container("E711CA33-B267-4B29-B160-9699227F649C", 0)]
     [ODataContainer("UserMethods")]
-    public class UsersV2 : ActiveDirectoryOperations
+    public partial class UsersV2 : ActiveDirectoryOperations
     {
         private static string UserNotFoundErrorMessage(string username) => $"User '{username}' not found";
 
@@ -306,7 +284,7 @@ public partial class ActiveDirectoryOperations
                     // server instead of throwing here.
                     user.Invoke("ChangePassword", new[]
                     {
-                        input.NewPassword ?? "", input.OldPassword ?? ""
+                        input.OldPassword ?? "", input.NewPassword ?? ""
                     });
                     user.CommitChanges();
                 }

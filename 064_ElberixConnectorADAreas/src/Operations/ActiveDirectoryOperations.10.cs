@@ -5,14 +5,13 @@ using System.ComponentModel;
 using System.DirectoryServices;
 using System.Linq;
 using System.Text;
-using Elberix.Connector.AD.Areas.Shared;
-using Elberix.Connector.Service.Core.Areas.Execution.AdditionalContent.Abstractions.Models;
 using Elberix.Connector.Service.Core.Areas.Execution.Model;
 using Elberix.Connector.Service.Core.Areas.Execution.Exceptions;
 using Elberix.Connector.Service.Core.Areas.Metadata.Attributes;
 using Elberix.Connector.AD.Areas.Configuration.Model;
 using Elberix.Connector.AD.Areas.Operations.Model;
 using Elberix.Connector.AD.Areas.Operations.ModelV2;
+using ADUserDetail = Elberix.Connector.AD.Areas.Operations.ModelV2.ADUserDetail;
 using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
 using Elberix.Connector.Service.Core.Areas.Logging;
 using Elberix.Connector.Shared.DesignTime.Model;
@@ -394,42 +393,5 @@ public partial class ActiveDirectoryOperations
             }
         }
 
-        /// <summary>
-        /// Escapes the RFC 4515 filter metacharacters (backslash, asterisk, parentheses, NUL) as
-        /// backslash plus two hex digits, so a group name is matched literally. For example "Sales
-        /// (EU)*" becomes "Sales \28EU\29\2a". Backslash must map to \5c so existing backslashes
-        /// are not read as escape starts. Each character is handled once, so nothing is escaped
-        /// twice.
-        /// </summary>
-        private static string EscapeLdapFilterValue(string value)
-        {
-            var escaped = new StringBuilder();
-            foreach (var ch in value)
-            {
-                switch (ch)
-                {
-                    case '\\':
-                        escaped.Append(@"\5c");
-                        break;
-                    case '*':
-                        escaped.Append(@"\2a");
-                        break;
-                    case '(':
-                        escaped.Append(@"\28");
-                        break;
-                    case ')':
-                        escaped.Append(@"\29");
-                        break;
-                    case '\0':
-                        escaped.Append(@"\00");
-                        break;
-                    default:
-                        escaped.Append(ch);
-                        break;
-                }
-            }
-
-            return escaped.ToString();
-        }
     }
 }

@@ -10,18 +10,12 @@ namespace Elberix.Connector.AD.Areas.Operations;
 /// <summary>
 /// General Active Directory Operations
 /// </summary>
-[DisplayName("ActiveDirectoryMethods")]
-[Container<ActiveDirectoryOperations>("5AFA768D-BF22-4A5F-933D-B36ABBA777E3")]
-public class ActiveDirectoryOperations
+public partial class ActiveDirectoryOperations
 {
     /// <summary>
     /// Operations for managing Users
     /// </summary>
-    [DisplayName("Users")]
-    [Description("Operations for managing Users")]
-    [Container<ActiveDirectoryOperations.UsersV2>("E711CA33-B267-4B29-B160-9699227F649C")]
-    [ODataContainer("UserMethods")]
-    public class UsersV2 : ActiveDirectoryOperations
+    public partial class UsersV2 : ActiveDirectoryOperations
     {
         /// <summary>
         /// Bundles the account name and the property to read in one input; DisplayName on
@@ -85,7 +79,35 @@ public class ActiveDirectoryOperations
             [property: DisplayName("New password")]
             string Password);
         
-        public record struct RetrieveGroupsForUserAccountInput(
+        public partial record struct RetrieveGroupsForUserAccountInput(
             string Username);
+        
+        /// <summary>
+        /// Returns a list of user accounts based on the search criteria provided (wildcards can be used).
+        /// </summary>
+        /// <param name="Criteria">Search criteria (like 'first name, last name or username').</param>
+        /// <param name="AccountName">Account name.</param>
+        /// <param name="OnlyEnabled">Get enabled (true), disabled (false) or all (not set).</param>
+        public record struct GetListOfUsersBasedOnCriteriaInput(
+            [FromODataBody] string? Criteria,
+            [property: DisplayName("Account name")]
+            [FromODataBody] string? AccountName,
+            [property: DisplayName("Get enabled (true), disabled (false) or all (not set)")]
+            [FromODataBody] bool? OnlyEnabled);
+        
+        /// <summary>
+        /// Gets the password expiration date of a user.
+        /// </summary>
+        /// <param name="Username">User logon name (without domain specification).</param>
+        /// <remarks>Will only work for domain users, not for local users.</remarks>
+        public record struct GetPasswordExpirationDateInput(
+            [FromODataBody] string? Username);
+        
+        /// <summary>
+        /// Gets the user properties of a user.
+        /// </summary>
+        /// <param name="Username">User logon name (without domain specification).</param>
+        public record struct GetUserPropertiesInput(
+            [FromODataBody] string? Username);
     }
 }

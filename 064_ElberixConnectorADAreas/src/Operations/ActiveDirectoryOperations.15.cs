@@ -7,7 +7,6 @@ using System.DirectoryServices.AccountManagement;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
 using Elberix.Connector.AD.Areas.Configuration.Model;
-using Elberix.Connector.AD.Areas.Model;
 using Elberix.Connector.AD.Areas.Operations.Model;
 using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
 using Elberix.Connector.Generators.API.OData;

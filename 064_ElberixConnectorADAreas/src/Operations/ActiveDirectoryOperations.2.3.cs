@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.DirectoryServices;
 using System.Linq;
 
-using Elberix.Connector.AD.Areas.ActiveDirectory.Models;
 using Elberix.Connector.AD.Areas.Configuration.Model;
 using Elberix.Connector.AD.Areas.Operations.Model;
 using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
@@ -27,7 +26,7 @@ namespace Elberix.Connector.AD.Areas.Operations
             [Description("Gets the name of the list of groups based on criteria by login (SAMAccountName).")]
             [HasSideEffects(false)]
             [Operation("22C1AA9B-C845-4970-8C15-118AF332CC20")]
-            [OData.ODataAction]
+            [ODataAction]
             [AvailableIteratorOptions(IteratorOptions.IndependentOperations | IteratorOptions.ContinueOnError)]
             [DefaultIteratorOptions(IteratorOptions.IndependentOperations)]
 

@@ -11,19 +11,6 @@ public partial class ActiveDirectoryOperations
     public partial class UsersV2 : ActiveDirectoryOperations
     {
         /// <summary>
-        /// Returns a list of user accounts based on the search criteria provided (wildcards can be used).
-        /// </summary>
-        /// <param name="Criteria">Search criteria (like 'first name, last name or username').</param>
-        /// <param name="AccountName">Account name.</param>
-        /// <param name="OnlyEnabled">Get enabled (true), disabled (false) or all (not set).</param>
-        public record struct GetListOfUsersBasedOnCriteriaInput(
-            [FromODataBody] string? Criteria,
-            [property: DisplayName("Account name")]
-            [FromODataBody] string? AccountName,
-            [property: DisplayName("Get enabled (true), disabled (false) or all (not set)")]
-            [FromODataBody] bool? OnlyEnabled);
-
-        /// <summary>
         /// Unlike the other inputs, OnlyEnabled is a nullable bool, so null is a separate third
         /// state. true asks for enabled users, false for disabled users, and null for all users.
         /// Making it a plain bool would merge "all" into "disabled". Criteria may contain

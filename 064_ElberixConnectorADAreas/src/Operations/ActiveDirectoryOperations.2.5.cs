@@ -1,16 +1,8 @@
-using Generators.ManualAction;
 using Elberix.Connector.ApiConnector.Shared;
-using Elberix.Connector.AD.Areas.Configuration.FormBuilding;
-using Elberix.Connector.AD.Areas.Connector.Service;
-using Elberix.Connector.AD.Areas.Metadata.Attributes;
-using Elberix.Connector.AD.Areas.Metadata.Constants;
-using Elberix.Connector.AD.Shared.Model;
 using Elberix.Connector.Generators.API.OData;
 using Elberix.Connector.Service.Core.Areas.Configuration;
-using Elberix.Connector.Service.Core.Areas.Configuration.Database;
 using Elberix.Connector.Service.Core.Areas.Execution.Model;
 using Elberix.Connector.Service.Core.Areas.Metadata.Attributes;
-using Elberix.Connector.Service.Core.Shared.FormBuilding.Model;
 using System.ComponentModel;
 using System.DirectoryServices;
 namespace Elberix.Connector.AD.Areas.Operations;

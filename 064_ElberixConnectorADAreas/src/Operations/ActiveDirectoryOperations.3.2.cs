@@ -22,7 +22,7 @@ namespace Elberix.Connector.AD.Areas.Operations
             [Description("Checks if Group exists in Active Directory")]
             [HasSideEffects(false)]
             [Operation("84C8637F-96A3-42A0-80B5-4EAAF11C2BCD")]
-            [OData.ODataAction]
+            [ODataAction]
             public OperationResultPrimitive<bool> GroupExists(
                 [InputParameter("9994E48F-7D9E-4E99-BB10-74692202097A", 0)]
                 [DefaultRuntimeMode(RuntimeMode.CustomRecordMapping)]
@@ -67,21 +67,6 @@ namespace Elberix.Connector.AD.Areas.Operations
                 }
             }
 
-            /// <summary>
-            /// Escapes LDAP filter special characters as backslash plus two hex digits.
-            /// </summary>
-            private static string EscapeLdapFilterValue(string value)
-            {
-                if (string.IsNullOrEmpty(value))
-                {
-                    return value;
-                }
-
-                // The backslash is replaced first. Otherwise the backslashes added by the later
-                // replacements would be escaped again, so "(" would end up as \5c28 instead of
-                // \28.
-                return value.Replace("\\", "\\5c").Replace("*", "\\2a").Replace("(", "\\28").Replace(")", "\\29").Replace("\0", "\\00");
-            }
         }
     }
 }

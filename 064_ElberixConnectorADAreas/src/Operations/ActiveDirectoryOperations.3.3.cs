@@ -11,14 +11,6 @@ public partial class ActiveDirectoryOperations
     public partial class UsersV2 : ActiveDirectoryOperations
     {
         /// <summary>
-        /// Gets the password expiration date of a user.
-        /// </summary>
-        /// <param name="Username">User logon name (without domain specification).</param>
-        /// <remarks>Will only work for domain users, not for local users.</remarks>
-        public record struct GetPasswordExpirationDateInput(
-            [FromODataBody] string? Username);
-
-        /// <summary>
         /// Username is the bare logon name without a domain, and the remarks limit this to domain
         /// users. The result is a string, not a DateTime, so it can carry "never" as well as a
         /// date. The date is converted with DateTime.ToLocalTime, so the same account can read

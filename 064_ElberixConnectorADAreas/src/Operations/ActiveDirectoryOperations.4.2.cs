@@ -11,13 +11,6 @@ public partial class ActiveDirectoryOperations
     public partial class UsersV2 : ActiveDirectoryOperations
     {
         /// <summary>
-        /// Gets the user properties of a user.
-        /// </summary>
-        /// <param name="Username">User logon name (without domain specification).</param>
-        public record struct GetUserPropertiesInput(
-            [FromODataBody] string? Username);
-
-        /// <summary>
         /// Even though a single user is requested, the result is wrapped in an
         /// ODataQueryContractResult of UserAccountProperties, which matches the shape of the
         /// criteria search. Username is expected without a domain prefix.

@@ -20,7 +20,7 @@ namespace Elberix.Connector.AD.Areas.Operations
             [Description("Removes Group from Active Directory")]
             [HasSideEffects(true)]
             [Operation("88955EB7-2116-4E2E-83D6-FE8CCCF8BCD1")]
-            [OData.ODataAction]
+            [ODataAction]
             public OperationResult RemoveGroup(
                 [InputParameter("B82A3485-F220-4BDC-96A5-FC536EFE4D9E", 0)]
                 [DefaultRuntimeMode(RuntimeMode.CustomRecordMapping)]

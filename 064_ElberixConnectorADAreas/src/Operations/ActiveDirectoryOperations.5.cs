@@ -22,7 +22,7 @@ namespace Elberix.Connector.AD.Areas.Operations
             [Description("Updates Active Directory Group")]
             [HasSideEffects(true)]
             [Operation("58B9F790-70C5-4EEB-B9E2-C0E4ABFC1780")]
-            [OData.ODataAction]
+            [ODataAction]
             public OperationResult UpdateGroup(
                [InputParameter("A79185CF-FC98-47CD-B224-B0FBAADAC315", 0)]
                 [DefaultRuntimeMode(RuntimeMode.CustomRecordMapping)]

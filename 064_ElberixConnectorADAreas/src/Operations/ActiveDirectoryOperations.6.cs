@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.DirectoryServices;
 using System.Linq;
 
-using Elberix.Connector.AD.Areas.ActiveDirectory.Models;
 using Elberix.Connector.AD.Areas.Configuration.Model;
 using Elberix.Connector.AD.Areas.Operations.Model;
 using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
@@ -28,7 +27,7 @@ namespace Elberix.Connector.AD.Areas.Operations
             [Description("Gets groups that meet certain criteria")]
             [HasSideEffects(false)]
             [Operation("F33E669B-AEEC-4BC1-AE6D-4A58116C22E5")]
-            [OData.ODataAction]
+            [ODataAction]
 
             [AvailableIteratorOptions(IteratorOptions.IndependentOperations | IteratorOptions.ContinueOnError)]
             [DefaultIteratorOptions(IteratorOptions.IndependentOperations)]

@@ -1,18 +1,11 @@
-using Elberix.Connector.AD.Areas.AuthenticationModel.Models;
-using Elberix.Connector.AD.Areas.Operations.Factory;
 using Elberix.Connector.AD.Areas.Operations.Model;
-using Elberix.Connector.AD.Areas.Operations.Security;
-using Elberix.Connector.Generators.API.OData.Model;
 using Elberix.Connector.Service.Core.Areas.Metadata.Attributes;
-using Elberix.Connector.Service.Core.Areas.Execution.Interfaces;
 using Elberix.Connector.Service.Core.Areas.Execution.Model;
-using Elberix.Connector.Service.Core.Extensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.DirectoryServices;
-using System.DirectoryServices.ActiveDirectory;
 using System.DirectoryServices.AccountManagement;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -467,53 +460,6 @@ namespace Elberix.Connector.AD.Areas.Operations
 
             #endregion
 
-            /// <summary>
-            /// Escapes characters with special meaning in an LDAP search filter value
-            /// </summary>
-            private static string EscapeLdapFilterValue(string value)
-            {
-                // Null and empty input are returned unchanged, so callers get null back for null.
-                // The search methods never reach here with an empty value, because they check
-                // IsNullOrEmpty first.
-                if (string.IsNullOrEmpty(value))
-                {
-                    return value;
-                }
-
-                // Each special character becomes a backslash followed by its two hex digits. All
-                // other characters, including non-ASCII ones, are copied as they are. For example,
-                // a*(b)\c becomes a\2a\28b\29\5cc.
-                var escaped = new StringBuilder();
-                foreach (var character in value)
-                {
-                    switch (character)
-                    {
-                        // The backslash has to be escaped too. Otherwise a backslash in the input
-                        // would combine with the next characters and be read as an escape sequence
-                        // of its own.
-                        case '\\':
-                            escaped.Append("\\5c");
-                            break;
-                        case '*':
-                            escaped.Append("\\2a");
-                            break;
-                        case '(':
-                            escaped.Append("\\28");
-                            break;
-                        case ')':
-                            escaped.Append("\\29");
-                            break;
-                        case '\0':
-                            escaped.Append("\\00");
-                            break;
-                        default:
-                            escaped.Append(character);
-                            break;
-                    }
-                }
-
-                return escaped.ToString();
-            }
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.DirectoryServices;
 using System.DirectoryServices.AccountManagement;
-using System.DirectoryServices.ActiveDirectory;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -12,8 +11,6 @@ using System.Text;
 using Microsoft.OData.Edm;
 using Elberix.Connector.AD.Areas.Operations.Model;
 using Elberix.Connector.Service.Core.Areas.Metadata.Attributes;
-using Elberix.Connector.Service.Core.Areas.Operations.Logic.Data;
-using Elberix.Connector.Shared.Models;
 using TSUSEREXLib;
 
 namespace Elberix.Connector.AD.Areas.Operations
@@ -430,35 +427,6 @@ namespace Elberix.Connector.AD.Areas.Operations
                 return timespan;
             }
 
-            /// <summary>
-            /// Escapes the characters that are special in an LDAP filter value, using the \hh hex
-            /// form from RFC 4515. For example, "a*(b)" becomes "a\2a\28b\29". Null and empty input
-            /// come back unchanged.
-            /// </summary>
-            private static string EscapeLdapFilterValue(string value)
-            {
-                if (string.IsNullOrEmpty(value))
-                {
-                    return value;
-                }
-
-                var escaped = new StringBuilder(value.Length);
-                // Each character is handled once, so the backslashes added here are never escaped
-                // again.
-                foreach (char c in value)
-                {
-                    switch (c)
-                    {
-                        case '\\': escaped.Append("\\5c"); break;
-                        case '*': escaped.Append("\\2a"); break;
-                        case '(': escaped.Append("\\28"); break;
-                        case ')': escaped.Append("\\29"); break;
-                        case '\0': escaped.Append("\\00"); break;
-                        default: escaped.Append(c); break;
-                    }
-                }
-                return escaped.ToString();
-            }
         }
     }
 }

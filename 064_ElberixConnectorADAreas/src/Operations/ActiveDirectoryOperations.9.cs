@@ -1,5 +1,6 @@
 using Elberix.Connector.Service.Core.Areas.Execution.Exceptions;
 using Elberix.Connector.AD.Areas.Operations.ModelV2;
+using ADUserDetail = Elberix.Connector.AD.Areas.Operations.ModelV2.ADUserDetail;
 using Elberix.Connector.Service.Core.Areas.Execution.Model;
 using Elberix.Connector.Service.Core.Areas.Metadata.Attributes;
 using Elberix.Connector.Shared.DesignTime.Model;
@@ -394,35 +395,6 @@ namespace Elberix.Connector.AD.Areas.Operations
                 return OperationResult.Success;                
             }
 
-            /// <summary>
-            /// Every user-supplied value goes through here before it is put into an LDAP filter.
-            /// Null or empty input comes back unchanged, which the callers only reach after their
-            /// own null or empty checks.
-            /// </summary>
-            private static string EscapeLdapFilterValue(string value)
-            {
-                if (string.IsNullOrEmpty(value))
-                {
-                    return value;
-                }
-                var builder = new StringBuilder(value.Length);
-                foreach (var character in value)
-                {
-                    switch (character)
-                    {
-                        // RFC 4515 filter escaping: each special character becomes a backslash and
-                        // its two-digit hex code, so "a*b" turns into "a\2ab" and can only match
-                        // literally instead of acting as a wildcard or closing a group.
-                        case '\\': builder.Append("\\5c"); break;
-                        case '*': builder.Append("\\2a"); break;
-                        case '(': builder.Append("\\28"); break;
-                        case ')': builder.Append("\\29"); break;
-                        case '\0': builder.Append("\\00"); break;
-                        default: builder.Append(character); break;
-                    }
-                }
-                return builder.ToString();
-            }
         }
     }
 }

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.DirectoryServices;
 using System.DirectoryServices.AccountManagement;
-using Elberix.Connector.AD.Areas.Operations.Exceptions;
 using Elberix.Connector.Generators.API.OData;
 using Elberix.Connector.Service.Core.Areas.Execution.Model;
 using Elberix.Connector.Service.Core.Areas.Metadata.Attributes;

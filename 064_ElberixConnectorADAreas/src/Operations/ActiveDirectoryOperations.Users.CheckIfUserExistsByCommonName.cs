@@ -16,7 +16,7 @@ namespace Elberix.Connector.AD.Areas.Operations
             /// Looks the user up by common name rather than by account name. The DisplayName
             /// attribute sets the field label.
             /// </summary>
-            public record struct CheckIfUserExistsByCommonNameInput(
+            public partial record struct CheckIfUserExistsByCommonNameInput(
                 [property: DisplayName("Common name")] string CommonName);
         }
     }

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.DirectoryServices;
 using System.DirectoryServices.AccountManagement;
 using Elberix.Connector.AD.Areas.Configuration.Model;
-using Elberix.Connector.AD.Areas.Operations.Exceptions;
 using Elberix.Connector.AD.Areas.Operations.ModelV2;
 using Elberix.Connector.Generators.API.OData;
 using Elberix.Connector.Service.Core.Areas.Execution.Exceptions;

@@ -1,5 +1,4 @@
 using Elberix.Connector.AD.Areas.Configuration.Model;
-using Elberix.Connector.AD.Areas.Operations.Exceptions;
 using Elberix.Connector.AD.Areas.Operations.ModelV2;
 using Elberix.Connector.Generators.API.OData;
 using Elberix.Connector.Service.Core.Areas.Execution.Exceptions;
@@ -342,30 +341,6 @@ namespace Elberix.Connector.AD.Areas.Operations
                 return errResult;
             }
 
-            /// <summary>
-            /// Escapes the characters that are special in RFC 4515 filter values, each as a
-            /// backslash followed by two hex digits. For example "a*b" becomes "a\2ab". Null or
-            /// empty input is returned unchanged.
-            /// </summary>
-            private static string EscapeLdapFilterValue(string value)
-            {
-                if (string.IsNullOrEmpty(value))
-                    return value;
-                var sb = new StringBuilder(value.Length);
-                foreach (char ch in value)
-                {
-                    switch (ch)
-                    {
-                        case '\\': sb.Append("\\5c"); break;
-                        case '*': sb.Append("\\2a"); break;
-                        case '(': sb.Append("\\28"); break;
-                        case ')': sb.Append("\\29"); break;
-                        case '\0': sb.Append("\\00"); break;
-                        default: sb.Append(ch); break;
-                    }
-                }
-                return sb.ToString();
-            }
         }
     }
 }

@@ -1,6 +1,5 @@
 using Microsoft.OData.Edm;
 using Elberix.Connector.AD.Areas.Configuration.Model;
-using Elberix.Connector.AD.Areas.Operations.Generated;
 using Elberix.Connector.AD.Areas.Operations.ModelV2;
 using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
 using Elberix.Connector.Generators.API.OData;
@@ -27,7 +26,7 @@ namespace Elberix.Connector.AD.Areas.Operations
             [Operation("4A7BBFE6-D7E5-4974-A2F4-2245A6C47FA4")]
             [DisplayName("Get users with password about to expire")]
             [Description("Gets the users with password about to expire")]
-            [HasSideEffects(sideEffects: false)]
+            [HasSideEffects(hasSideEffects: false)]
             [AvailableIteratorOptions(IteratorOptions.ContinueOnError | IteratorOptions.IndependentOperations)]
             [DefaultIteratorOptions(IteratorOptions.IndependentOperations)]
             [ODataAction]
@@ -52,7 +51,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                     // the results to accounts whose password falls due inside the window.
                     using var directorySearcher = new DirectorySearcher(SearchRoot)
                     {
-                        Filter = GetExpirationFilter(from: DateTime.Today, to: DateTime.Today.AddDays(input.DaysToExpire), maxPasswordAge)
+                        Filter = GetExpirationFilter(DateTime.Today, DateTime.Today.AddDays(input.DaysToExpire), maxPasswordAge)
                     };
                     var queryResults = directorySearcher.FindAll();
 
@@ -93,7 +92,7 @@ namespace Elberix.Connector.AD.Areas.Operations
             [Operation("E30F55FD-E877-4F06-80B3-09CB8353A3E4")]
             [DisplayName("Object exists")]
             [Description("Checks if object with given name exists in Active Directory")]
-            [HasSideEffects(sideEffects: false)]
+            [HasSideEffects(hasSideEffects: false)]
             [AvailableIteratorOptions(IteratorOptions.ContinueOnError | IteratorOptions.IndependentOperations)]
             [DefaultIteratorOptions(IteratorOptions.IndependentOperations)]
             [ODataAction]
@@ -137,7 +136,7 @@ namespace Elberix.Connector.AD.Areas.Operations
             [Operation("A36FFED5-AF06-4877-8398-BC9A7A31E8CF")]
             [DisplayName("Remove user")]
             [Description("Removes User from Active Directory. Returns empty string if succesful.")]
-            [HasSideEffects(sideEffects: true)]
+            [HasSideEffects(hasSideEffects: true)]
             [AvailableIteratorOptions(IteratorOptions.ContinueOnError | IteratorOptions.IndependentOperations)]
             [DefaultIteratorOptions(IteratorOptions.IndependentOperations)]
             [ODataAction]
@@ -214,7 +213,7 @@ namespace Elberix.Connector.AD.Areas.Operations
             [Operation("38DE5261-D3B1-4C22-A029-E612F9C0CBE5")]
             [DisplayName("Reset user password")]
             [Description("Changes password for User. Returns empty string if succesful.")]
-            [HasSideEffects(sideEffects: true)]
+            [HasSideEffects(hasSideEffects: true)]
             [AvailableIteratorOptions(IteratorOptions.ContinueOnError | IteratorOptions.IndependentOperations)]
             [DefaultIteratorOptions(IteratorOptions.IndependentOperations)]
             [ODataAction]
@@ -274,7 +273,7 @@ namespace Elberix.Connector.AD.Areas.Operations
             [Operation("DD957F16-62F2-449E-A5EB-8AED6EFAD165")]
             [DisplayName("Retrieve groups for user account")]
             [Description("Get Groups where specified User exists.")]
-            [HasSideEffects(sideEffects: false)]
+            [HasSideEffects(hasSideEffects: false)]
             [AvailableIteratorOptions(IteratorOptions.ContinueOnError | IteratorOptions.IndependentOperations)]
             [DefaultIteratorOptions(IteratorOptions.IndependentOperations)]
             [ODataAction]
@@ -339,7 +338,7 @@ namespace Elberix.Connector.AD.Areas.Operations
             [Operation("131CA484-EDA9-4AE6-8228-0A21A27556E0")]
             [DisplayName("Update user account")]
             [Description("Updates Active Directory User. Returns empty string if succesful.")]
-            [HasSideEffects(sideEffects: true)]
+            [HasSideEffects(hasSideEffects: true)]
             [AvailableIteratorOptions(IteratorOptions.ContinueOnError | IteratorOptions.IndependentOperations)]
             [DefaultIteratorOptions(IteratorOptions.IndependentOperations)]
             [ODataAction]

@@ -2,10 +2,8 @@ using System.ComponentModel;
 using System.DirectoryServices.AccountManagement;
 
 using Elberix.Connector.AD.Areas.Operations.Model;
-using Elberix.Connector.Service.Core.Areas.Execution.Model.Code;
 using Elberix.Connector.Service.Core.Areas.Metadata.Attributes;
 using Elberix.Connector.Shared.DesignTime.Model;
-using Elberix.Connector.Shared.DesignTime.Model.Result;
 
 namespace Elberix.Connector.AD.Areas.Operations
 {

@@ -2,7 +2,6 @@ using Elberix.Connector.Generators.API.OData;
 using Elberix.Connector.Service.Core.Areas.Configuration;
 using Elberix.Connector.Service.Core.Areas.Metadata.Attributes;
 using Elberix.Connector.Generators.API.OData;
-using Elberix.Connector.AD.Areas.Metadata.Constants;
 using System.ComponentModel;
 using Input = Elberix.Connector.Service.Core.Areas.Metadata.Attributes.InputParameterAttribute;
 using Output = Elberix.Connector.Service.Core.Areas.Metadata.Attributes.OutputParameterAttribute;
@@ -12,9 +11,6 @@ using Elberix.Connector.ApiConnector.Shared;
 using System.DirectoryServices.AccountManagement;
 using System.DirectoryServices;
 using System.Linq;
-using Elberix.Connector.AD.Areas.Connector.Service;
-using Elberix.Connector.AD.Areas.Configuration.FormBuilding;
-using Elberix.Connector.AD.Shared.Model;
 
 namespace Elberix.Connector.AD.Areas.Operations;
 

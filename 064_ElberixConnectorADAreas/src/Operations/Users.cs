@@ -9,9 +9,6 @@ public partial class ActiveDirectoryOperations
     /// <summary>
     /// Methods for managing Users
     /// </summary>
-    [Description("Methods for managing Users")]
-    [DisplayName("Users (obsolete)")]
-    [Container("EA4A84E0-02AD-4DD9-B49C-776A23C49863", 10)]
     public partial class Users : ActiveDirectoryOperations
     {
         /// <summary>

@@ -16,10 +16,6 @@ public partial class ActiveDirectoryOperations
     /// <summary>
     /// Operations for userData
     /// </summary>
-    [Description("Operations for managing Users")]
-    [DisplayName("Users")]
-    [Container("E711CA33-B267-4B29-B160-9699227F649C")]
-    [ODataContainer("UserMethods")]
     public partial class UsersV2 : ActiveDirectoryOperations
     {
         /// <summary>

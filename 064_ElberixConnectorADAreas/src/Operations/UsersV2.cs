@@ -1,18 +1,11 @@
-using Elberix.Connector.AD.Helpers;
 using System.ComponentModel;
 using Elberix.Connector.Generators.API.OData;
 using Elberix.Connector.Service.Core.Areas.Metadata.Attributes;
 
 namespace Elberix.Connector.AD.Areas.Operations;
 
-[DisplayName("ActiveDirectoryMethods")]
-[ContainerAttribute("5AFA768D-BF22-4A5F-933D-B36ABBA777E3")]
 public partial class ActiveDirectoryOperations
 {
-    [DisplayName("Users")]
-    [Description("Operations for managing Users")]
-    [ContainerAttribute("E711CA33-B267-4B29-B160-9699227F649C")]
-    [ODataContainer("UserMethods")]
     public partial class UsersV2 : ActiveDirectoryOperations
     {
         public partial record struct CheckIfUserExistsByCommonNameInput

@@ -5,7 +5,6 @@ using Elberix.Connector.Service.Core.Areas.Configuration.Repositories;
 using Elberix.Connector.Service.Core.Areas.Configuration.Services;
 using Elberix.Connector.Service.Core.Areas.Logging;
 using Elberix.Connector.Service.Core.Areas.Runtime;
-using Elberix.Connector.Service.Core.Areas.Secrets;
 using Elberix.Connector.Shared;
 using Elberix.Connector.Shared.Configuration.Model;
 using Elberix.Connector.Shared.Misc.Responses;

@@ -39,7 +39,8 @@ namespace Elberix.Connector.AD.Areas.Operations.Model
         /// <summary> Security group </summary>
         public bool SecurityGroup { get; set; }
 
-        /// <inheritdoc />
+        /// <summary>Also the one the OData actions read a result with.</summary>
+        [System.Text.Json.Serialization.JsonConstructor]
         internal ADGroupDetail()
 		{
 		}

@@ -3,7 +3,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using Elberix.Connector.AD.Areas.Configuration.DBModel;
+using ADConnectorConfigurationDBModel = Elberix.Connector.AD.Areas.Configuration.DBModel.ADConnectorConfiguration;
 using Elberix.Connector.AD.Areas.Configuration.Model;
 using Elberix.Connector.AD.Areas.Configuration.Services;
 using Elberix.Connector.AD.Areas.Export.Services;
@@ -42,7 +42,7 @@ public class Startup : AssemblyStartupBase<ADConnectorConfiguration>
     {
         // Only LocalDB runs on SQL Server, and every other database type falls to SQLite. The base
         // services and the repository must name the same context type.
-        if (CurrentDatabaseType == Service.Core.Areas.Management.Database.Model.DatabaseType.LocalDB)
+        if (CurrentDatabaseType == Service.Core.Areas.Management.Database.Model.DatabaseType.SqlServer)
         {
             ConfigureServicesBase<ADConnectorDbContext>(services, Configuration);
             services.AddSingleton<IConfigurationRepository<ADConnectorConfiguration>, ConfigurationRepository<ADConnectorConfiguration, ADConnectorConfigurationDBModel, ADConnectorDbContext>>();
@@ -87,7 +87,7 @@ public class Startup : AssemblyStartupBase<ADConnectorConfiguration>
     {
         // This must make the same choice as ConfigureServices, or the pipeline is set up for a
         // context that was never registered.
-        if (CurrentDatabaseType == Service.Core.Areas.Management.Database.Model.DatabaseType.LocalDB)
+        if (CurrentDatabaseType == Service.Core.Areas.Management.Database.Model.DatabaseType.SqlServer)
         {
             base.Configure<ADConnectorDbContext>(scopedFactory, app, env, assemblyBasedConnector, userManager, connectorServiceInformation);
             // Returning here keeps the SQLite setup from running as well.

@@ -3,7 +3,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Elberix.Connector.Service.Core;
 using Elberix.Connector.Service.Core.DbContext;
-using Elberix.Connector.Service.Core.Extensions;
 
 namespace Elberix.Connector.AD.DbContext;
 

@@ -5,7 +5,7 @@ using System.DirectoryServices.AccountManagement;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Elberix.Connector.ApiConnector.Shared.DesignTime;
-using Elberix.Connector.AD.Areas.Operations.ActiveDirectoryOperations.GroupsV2;
+using static Elberix.Connector.AD.Areas.Operations.ActiveDirectoryOperations.GroupsV2;
 using Elberix.Connector.Shared.DesignTime.Model;
 using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
 using Elberix.Connector.AD.Areas.Configuration.Model;

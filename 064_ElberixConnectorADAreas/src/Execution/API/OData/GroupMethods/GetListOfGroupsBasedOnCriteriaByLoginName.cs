@@ -28,7 +28,7 @@ using Elberix.Connector.ApiConnector.Shared.DesignTime;
 using Microsoft.OData;
 using Elberix.Connector.Shared.DesignTime.Model;
 using Elberix.Connector.Shared.Configuration.Model;
-using Elberix.Connector.AD.Areas.Operations.ActiveDirectoryOperations.GroupsV2;
+using static Elberix.Connector.AD.Areas.Operations.ActiveDirectoryOperations.GroupsV2;
 using Elberix.Connector.AD.Areas.Operations.Model;
 
 namespace Elberix.Connector.AD.Areas.Execution.API.OData.GroupMethods {

@@ -10,7 +10,7 @@ using Microsoft.OData;
 using Microsoft.OData.ModelBuilder;
 using Elberix.Connector.ApiConnector.Shared.DesignTime;
 using Elberix.Connector.AD.Areas.Configuration.Model;
-using Elberix.Connector.AD.Areas.Operations.ActiveDirectoryOperations.GroupsV2;
+using static Elberix.Connector.AD.Areas.Operations.ActiveDirectoryOperations.GroupsV2;
 using Elberix.Connector.Service.Core;
 using Elberix.Connector.Service.Core.Areas.Configuration.Repositories;
 using Elberix.Connector.Service.Core.Areas.Execution.Model;

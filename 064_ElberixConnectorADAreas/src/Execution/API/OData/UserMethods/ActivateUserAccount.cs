@@ -6,7 +6,6 @@ using Microsoft.Extensions.Primitives;
 using Microsoft.OData.ModelBuilder;
 using Elberix.Connector.Service.Core.Areas.Execution.Model;
 using Microsoft.OData;
-using Elberix.Connector.Service.Core.Areas.Execution.Repositories;
 using Elberix.Connector.Service.Core;
 using Elberix.Connector.Service.Core.Areas.Runtime;
 using Elberix.Connector.Service.Core.Areas.Metadata.Services;

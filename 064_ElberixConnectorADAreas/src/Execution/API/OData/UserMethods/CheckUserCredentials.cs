@@ -14,7 +14,7 @@ using Elberix.Connector.Service.Core.Areas.Runtime;
 using Elberix.Connector.AD.Areas.Configuration.Model;
 using Elberix.Connector.ApiConnector.Shared.DesignTime;
 using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
-using Elberix.Connector.AD.Areas.Operations.ActiveDirectoryOperations.UsersV2;
+using static Elberix.Connector.AD.Areas.Operations.ActiveDirectoryOperations.UsersV2;
 using Elberix.Connector.Shared.DesignTime.Model;
 using Elberix.Connector.Shared.Execution;
 

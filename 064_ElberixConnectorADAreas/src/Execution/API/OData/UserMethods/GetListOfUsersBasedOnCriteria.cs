@@ -8,7 +8,7 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods
     using Microsoft.OData;
     using Microsoft.OData.ModelBuilder;
     using Elberix.Connector.AD.Areas.Configuration.Model;
-    using Elberix.Connector.AD.Areas.Operations.ActiveDirectoryOperations.UsersV2;
+    using static Elberix.Connector.AD.Areas.Operations.ActiveDirectoryOperations.UsersV2;
     using Elberix.Connector.AD.Areas.Operations.ModelV2;
     using Elberix.Connector.ApiConnector.Shared.DesignTime;
     using Elberix.Connector.ApiConnector.Shared.Metadata.Model;

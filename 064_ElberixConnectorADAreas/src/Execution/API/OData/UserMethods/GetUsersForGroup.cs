@@ -6,7 +6,6 @@ using Microsoft.OData;
 using Microsoft.AspNetCore.OData.Query;
 using Microsoft.AspNetCore.OData.Routing.Controllers;
 using Microsoft.AspNetCore.OData.Formatter;
-using Elberix.Connector.Service.Core.Areas.Auth.Model;
 using System.Security.Claims;
 using Elberix.Connector.ApiConnector.Shared.DesignTime;
 using Microsoft.AspNetCore.OData.Deltas;

@@ -28,7 +28,6 @@ using Elberix.Connector.ApiConnector.Shared.DesignTime;
 using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
 using Elberix.Connector.Generators.API.OData.Services;
 using Elberix.Connector.Service.Core;
-using Elberix.Connector.Service.Core.Areas.Configuration.Constants;
 using Elberix.Connector.Service.Core.Areas.Configuration.Model;
 using Elberix.Connector.Service.Core.Areas.Configuration.Repositories;
 using Elberix.Connector.Service.Core.Areas.Execution.Model;
@@ -42,7 +41,6 @@ using Elberix.Connector.Shared.Configuration.Model;
 using Elberix.Connector.Shared.DesignTime.Model;
 using Elberix.Connector.Shared.Execution;
 using Elberix.Connector.Service.Core.Areas.Metadata;
-using Elberix.Connector.Service.Core.Areas.Metadata.Model;
 
 namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods {
     /// <summary>

@@ -5,7 +5,7 @@ using Microsoft.AspNetCore.OData.Routing.Controllers;
 using Microsoft.OData;
 using Microsoft.OData.ModelBuilder;
 using Elberix.Connector.AD.Areas.Configuration.Model;
-using Elberix.Connector.AD.Areas.Operations.ActiveDirectoryOperations.UsersV2;
+using static Elberix.Connector.AD.Areas.Operations.ActiveDirectoryOperations.UsersV2;
 using Elberix.Connector.ApiConnector.Shared.DesignTime;
 using Elberix.Connector.Shared.DesignTime.Model;
 using Elberix.Connector.ApiConnector.Shared.Extensions;
@@ -17,7 +17,6 @@ using Elberix.Connector.Service.Core.Areas.Metadata.Services;
 using Elberix.Connector.Service.Core.Areas.Partner.Services;
 using Elberix.Connector.Service.Core.Areas.Runtime;
 using Elberix.Connector.Shared.Execution;
-using Elberix.Connector.Shared.Odata;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -98,7 +97,7 @@ public class ObjectExists(
 			var requestContext = _requestContextFactory
 				.CreateContext(
 					correlationId: Guid.NewGuid(),
-					runForPartner: partner,
+					partner: partner,
 					cancellationToken: cancellationToken);
 
 			ADConnectorConfiguration? config = null;

@@ -4,7 +4,6 @@ using Microsoft.OData.UriParser;
 using Elberix.Connector.ApiConnector.Shared.DesignTime;
 using Elberix.Connector.AD.Areas.Configuration.Model;
 using Elberix.Connector.AD.Areas.Operations.Model;
-using Elberix.Connector.ApiConnector.Shared.Mapping;
 using Elberix.Connector.Service.Core.Areas.Execution.Model;
 using Elberix.Connector.Service.Core.Areas.Execution.Services;
 using Elberix.Connector.Service.Core.Areas.Metadata.Services;
@@ -21,12 +20,10 @@ using Microsoft.AspNetCore.OData.Routing.Controllers;
 using Microsoft.OData;
 using System.Security.Claims;
 using Elberix.Connector.AD.Areas.Operations;
-using Elberix.Connector.ApiConnector.Shared.DesignTime.Model;
 using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
 using Elberix.Connector.Service.Core;
 using Elberix.Connector.Service.Core.Areas.Configuration.Repositories;
 using System.ComponentModel.DataAnnotations;
-using DataType = Elberix.Connector.ApiConnector.Shared.Mapping.DataType;
 
 namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods
 {

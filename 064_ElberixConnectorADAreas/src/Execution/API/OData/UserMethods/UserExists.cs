@@ -7,7 +7,6 @@ using System.Security.Claims;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using Elberix.Connector.Shared.DesignTime.Model;
-using Elberix.Connector.Shared.Configuration.Interfaces;
 using Elberix.Connector.Service.Core;
 using System.Collections.Generic;
 using System.Linq;
@@ -97,7 +96,7 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods
 
                 var partner = await _partnerManagementQueueService.GetPartnerById(callingPartnerId, cancellationToken);
 
-                var context = _requestContextFactory.CreateContext(RequestId: Guid.NewGuid(), Partner: partner, CallingCancellationToken: cancellationToken);
+                var context = _requestContextFactory.CreateContext(correlationId: Guid.NewGuid(), partner: partner, cancellationToken: cancellationToken);
                 ADConnectorConfiguration? config = null;
 
                 if (Guid.TryParse(connectorConfiguration, out var configurationId))

@@ -19,7 +19,7 @@ using Elberix.Connector.Shared.Execution;
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using Elberix.Connector.AD.Areas.Operations.ActiveDirectoryOperations.UsersV2;
+using static Elberix.Connector.AD.Areas.Operations.ActiveDirectoryOperations.UsersV2;
 using Elberix.Connector.AD.Areas.Configuration.Model;
 using Elberix.Connector.Service.Core.Areas.Configuration.Repositories;
 

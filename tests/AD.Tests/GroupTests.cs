@@ -1,0 +1,28 @@
+using System.Net;
+
+[Collection("directory")]
+public class GroupTests(AdDirectory directory)
+{
+    [Fact]
+    public async Task AGroupGetsAndLosesAMemberAndAUsersGroupsAreListed()
+    {
+        await directory.Post("UserMethods", "CreateUserAccount", "\"input\":{\"LoginName\":\"guser\",\"DisplayName\":\"Gus User\",\"LastName\":\"User\",\"Container\":\"People\",\"Enabled\":true}");
+        var (status, body) = await directory.Post("GroupMethods", "CreateGroup", "\"input\":{\"LoginName\":\"Editors\",\"Description\":\"Edits\",\"GroupType\":\"Global\",\"SecurityGroup\":true}");
+        Assert.True(status == HttpStatusCode.OK, body?.ToJsonString());
+
+        (status, body) = await directory.Post("UserToGroupMethods", "AddUserAccountToGroup", "\"input\":{\"Username\":\"guser\",\"GroupName\":\"Editors\"}");
+        Assert.True(status == HttpStatusCode.OK && (bool)body!["Results"]!, body?.ToJsonString());
+        Assert.Contains("Editors", await Groups("guser"));
+
+        (status, body) = await directory.Post("UserToGroupMethods", "RemoveUserAccountFromGroup", "\"input\":{\"Username\":\"guser\",\"GroupName\":\"Editors\"}");
+        Assert.True(status == HttpStatusCode.OK && (bool)body!["Results"]!, body?.ToJsonString());
+        Assert.DoesNotContain("Editors", await Groups("guser"));
+    }
+
+    private async Task<string> Groups(string user)
+    {
+        var (status, body) = await directory.Post("UserMethods", "RetrieveGroupsForUserAccount", $"\"input\":{{\"Username\":\"{user}\"}}");
+        Assert.True(status == HttpStatusCode.OK, body?.ToJsonString());
+        return body!["Results"]!.ToJsonString();
+    }
+}
