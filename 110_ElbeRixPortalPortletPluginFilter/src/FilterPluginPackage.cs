@@ -6,6 +6,7 @@ using System.Web.Script.Serialization;
 using ElbeRix.Portal.DAL.Entities.Portal;
 using ElbeRix.Portal.DAL.Repositories;
 using ElbeRix.Portal.Interfaces;
+using Workflow = ElbeRix.Portal.Interfaces.Workflow;
 using ElbeRix.Portal.PortletPlugin.Filter.Translations;
 using NServiceKit.Text;
 using ElbeRix.Portal.PortletPlugin.Models.Mappers;

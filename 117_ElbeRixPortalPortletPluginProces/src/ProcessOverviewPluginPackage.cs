@@ -4,6 +4,8 @@ using ElbeRix.Portal.DAL.Entities.Portal;
 using ElbeRix.Portal.DAL.Repositories;
 using ElbeRix.Portal.DTO.ImportExport;
 using ElbeRix.Portal.Interfaces;
+using Workflow = ElbeRix.Portal.Interfaces.Workflow;
+using WorkflowType = ElbeRix.Portal.Interfaces.WorkflowType;
 using System;
 using System.Collections.Generic;
 using System.Linq;

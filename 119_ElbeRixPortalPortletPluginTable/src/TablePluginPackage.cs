@@ -9,6 +9,7 @@ namespace ElbeRix.Portal.PortletPlugin.Table
     using Interfaces;
     using PortletPlugin.Models.Mappers;
     using NServiceKit.Text;
+    using WorkflowType = ElbeRix.Portal.Interfaces.WorkflowType;
 
     public class TablePluginPackage : IPluginPackage, IInstallable, ITranslatable, IPluginManifest, IChangeable, IConfigurable
     {

@@ -37,6 +37,13 @@ namespace NServiceKit.Common.Web
         public string ContentType { get; set; }
 
         public Dictionary<string, string> Headers { get; } = new Dictionary<string, string>();
+
+        /// <summary>The redirect address: the Location header.</summary>
+        public string Location
+        {
+            get { return Headers.TryGetValue("Location", out var location) ? location : null; }
+            set { Headers["Location"] = value; }
+        }
     }
 
     /// <summary>Thrown (or returned) to answer with an error status and a response DTO.</summary>

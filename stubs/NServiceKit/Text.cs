@@ -49,6 +49,16 @@ namespace NServiceKit.Text
             return Send(url, "POST", data == null ? "" : data as string ?? data.ToJson(), requestFilter, responseFilter);
         }
 
+        public static string PutJsonToUrl(this string url, object data = null, Action<HttpWebRequest> requestFilter = null, Action<HttpWebResponse> responseFilter = null)
+        {
+            return Send(url, "PUT", data == null ? "" : data as string ?? data.ToJson(), requestFilter, responseFilter);
+        }
+
+        public static string DeleteFromUrl(this string url, string acceptContentType = "*/*", Action<HttpWebRequest> requestFilter = null, Action<HttpWebResponse> responseFilter = null)
+        {
+            return Send(url, "DELETE", null, request => { request.Accept = acceptContentType; requestFilter?.Invoke(request); }, responseFilter);
+        }
+
         /// <summary>Sends the request and reads the answer; an error status throws the WebException.</summary>
         private static string Send(string url, string method, string body, Action<HttpWebRequest> requestFilter, Action<HttpWebResponse> responseFilter)
         {

@@ -51,7 +51,7 @@ namespace ElbeRix.Portal.PortletPlugin.GenericTree.StackServices
                 {
                     Key = genericTreeRequest.ParentNode,
                     Value = genericTreeRequest.Id,
-                    Operator = SearchOperator.Equals
+                    Operator = SearchOperator.Equal
                 });
             }
             else if(genericTreeRequest.DisplayType == Model.DisplayType.Node)
@@ -64,7 +64,7 @@ namespace ElbeRix.Portal.PortletPlugin.GenericTree.StackServices
                     searchKey.Operator = SearchOperator.IsNull;
                 else
                 {
-                    searchKey.Operator = SearchOperator.Equals;
+                    searchKey.Operator = SearchOperator.Equal;
                     searchKey.Value = genericTreeRequest.StartNodeValue;
                 }
 
@@ -76,14 +76,14 @@ namespace ElbeRix.Portal.PortletPlugin.GenericTree.StackServices
                 {
                     Key = genericTreeRequest.ParentNode,
                     Value = genericTreeRequest.StartNodeValue,
-                    Operator = SearchOperator.Equals
+                    Operator = SearchOperator.Equal
                 };
 
                 if (string.IsNullOrEmpty(genericTreeRequest.StartNodeValue))
                     startNode.Operator = SearchOperator.IsNull;
                 else
                 {
-                    startNode.Operator = SearchOperator.Equals;
+                    startNode.Operator = SearchOperator.Equal;
                     startNode.Value = genericTreeRequest.StartNodeValue;
                 }
 

@@ -6,6 +6,8 @@ namespace ElbeRix.Portal.PortletPlugin.NewsViewer.Models
 
         public int PostId { get; set; }
 
+        public int UserId { get; set; }
+
         public string UserName { get; set; }
 
         /// <summary>

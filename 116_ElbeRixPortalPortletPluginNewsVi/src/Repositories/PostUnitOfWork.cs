@@ -1,9 +1,9 @@
 namespace ElbeRix.Portal.PortletPlugin.NewsViewer.Repositories
 {
     using System.Data;
-    using DAL.NHibernateConfiguration;
+    using ElbeRix.Portal.DAL.NHibernateConfiguration;
     using DAL.Entities;
-    using DAL.Repositories;
+    using ElbeRix.Portal.DAL.Repositories;
     using global::NHibernate;
 
 

@@ -66,7 +66,7 @@ namespace ElbeRix.Portal.PortletPlugin.Table.DataSourceExecutors
             }
 
             // The arguments 0 and true are passed on to the shared row builder as they stand.
-            result.Rows = Services.Query.ModelBuilders.RowBuilder.Build(result.Headers, response.Output, 0, true);
+            result.Rows = ElbeRix.Portal.Services.Query.ModelBuilders.RowBuilder.Build(result.Headers, response.Output, 0, true);
             // Total comes from the workflow's count, which can differ from the number of rows
             // returned.
             result.Total = response.TotalCount;

@@ -95,7 +95,7 @@ namespace ElbeRix.Portal.PortletPlugin.Table.Services
                                 ws.Cells[currentRow, currentCell].Value = DateTime.TryParse(cell.Value.ToString(), out tempTime) ? Convert.ToDateTime(cell.Value).ToString("T", currentUICulture) : String.Empty;
                                 ws.Cells[currentRow, currentCell].Style.HorizontalAlignment = ExcelHorizontalAlignment.Right;
                             }
-                            else if (columnsDictionary[cell.Key] == EditorType.Integer)
+                            else if (columnsDictionary[cell.Key] == EditorType.Numeric)
                             {
                                 // First throws if no mapper has this column, but the dictionary
                                 // check above already ensures one exists.

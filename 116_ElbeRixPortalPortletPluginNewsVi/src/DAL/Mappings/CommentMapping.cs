@@ -1,5 +1,4 @@
 using FluentNHibernate.Mapping;
-using ElbeRix.Portal.DAL.Mappings.Conventions;
 using ElbeRix.Portal.PortletPlugin.NewsViewer.DAL.Entities;
 
 namespace ElbeRix.Portal.PortletPlugin.NewsViewer.DAL.Mappings
