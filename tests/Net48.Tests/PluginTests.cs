@@ -1,0 +1,163 @@
+using System.Collections.Specialized;
+using System.Configuration;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Http;
+using System.Reflection;
+using System.Web;
+using Autofac;
+using ElbeRix.Flow.Client.Web.DataAccessLayer.Interfaces;
+using ElbeRix.Flow.Client.Web.DataAccessLayer.Misc;
+using ElbeRix.Flow.Client.Web.DataAccessLayer.Requests;
+using ElbeRix.Flow.Client.Web.DataAccessLayer.Services;
+using ElbeRix.Flow.Client.Web.DataAccessLayer.ViewModels;
+using ElbeRix.Flow.Communication.DC.Portal;
+using ElbeRix.Framework.Configuration;
+using ElbeRix.Framework.Diagnostic.Log;
+using ElbeRix.Portal.DAL.DataProviders;
+using ElbeRix.Portal.DAL.NHibernateConfiguration;
+using ElbeRix.Portal.DTO.DataSource;
+using ElbeRix.Portal.Services.Query.QueryExecutors;
+using ElbeRix.Portal.DAL.Repositories;
+using ElbeRix.Portal.Interfaces;
+using ElbeRix.Portal.MigrationEngine.Migration;
+using ElbeRix.Portal.PortletPlugin;
+using ElbeRix.Portal.Services;
+using ElbeRix.Portal.TranslationEngine;
+using ElbeRix.Portal.Web.Common;
+using ElbeRix.Portal.Web.Common.Ioc;
+using Newtonsoft.Json.Linq;
+using NServiceKit.Text;
+using NServiceKit.WebHost.Endpoints;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Net48.Tests;
+
+/// <summary>
+/// The portlet plug-ins' services hosted as the portal hosts them: the portal's and the web client's services
+/// in one Autofac container, each plug-in registered through its IPortletPlugin, signed in against the Flow
+/// server stand-in, whose data-source workflows hand their input rows back.
+/// </summary>
+[Collection("Portal database")]
+public class PluginTests : IClassFixture<PluginTests.Portal>
+{
+    internal static readonly Assembly[] Plugins = new[] { "Html", "RecordView", "Table", "GenericDocumentViewer", "GenericTree" }
+        .Select(p => Assembly.Load("ElbeRix.Portal.PortletPlugin." + p)).ToArray();
+
+    public sealed class Portal : IDisposable
+    {
+        private readonly Process server;
+        private readonly Host host;
+        public readonly HttpClient Client;
+        public readonly Guid Workflow;
+
+        private sealed class Host() : AppHostHttpListenerBase("Portal", Plugins.Append(typeof(WebExecutionService).Assembly).ToArray())
+        {
+            public override void Configure(Funq.Container container)
+            {
+                var builder = new ContainerBuilder();
+                builder.RegisterAssemblyTypes(typeof(WebExecutionService).Assembly, typeof(PortalClientProvider).Assembly,
+                    typeof(ServiceMapping).Assembly, typeof(LanguageService).Assembly, typeof(MigrationExecutor).Assembly, typeof(VersionService).Assembly, typeof(DataProviderFactory).Assembly)
+                    .AsSelf().AsImplementedInterfaces();
+                builder.RegisterType<QueryExecutor>().As<IQueryExecutor<DataSourceExecutionResultDto, DataSourceExecutionDto>>();
+                builder.RegisterType<PaginableQueryExecutor>().As<IQueryExecutor<PaginableDataSourceExecutionResultDto, PaginableDataSourceExecutionDto>>();
+                builder.RegisterType<PortalSession>();
+                builder.RegisterType<PortalUnitOfWork>().AsSelf().InstancePerLifetimeScope();
+                builder.RegisterType<ContextProvider>().As<IWebContextProvider>();
+                builder.RegisterInstance(new NcLoggerEmpty()).As<INcLogger>();
+                builder.RegisterInstance(new ConfigurationManagerEmpty()).As<IConfigurationManager>();
+                foreach (var plugin in Plugins)
+                    ((IPortletPlugin)PortletPluginManager.CreateInstance(plugin))?.Register(builder);
+                builder.RegisterAssemblyTypes(Plugins).Where(t => typeof(IPluginPackage).IsAssignableFrom(t)).AsImplementedInterfaces();
+                this.UseAutofac(builder.Build());
+            }
+        }
+
+        private sealed class ContextProvider : IWebContextProvider
+        {
+            public string MapServerPath(HttpContext context, string path) => path;
+        }
+
+        public Portal()
+        {
+            _ = PortalTests.Container;
+            var root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "Elberix.slnx")))
+                root = Path.GetDirectoryName(root.TrimEnd('/'));
+            server = Process.Start(new ProcessStartInfo("dotnet", $"\"{root}/stubs/FlowServer/bin/Debug/net10.0/FlowServer.dll\" --urls http://127.0.0.1:0 " +
+                "--Users:0:Login=anna --Users:0:Password=secret --CommonSecret plugin-tests") { UseShellExecute = false, RedirectStandardOutput = true });
+            string line;
+            while (!(line = server.StandardOutput.ReadLine()).Contains("Now listening on: "))
+            {
+            }
+            var flow = line.Substring(line.IndexOf("http", StringComparison.Ordinal)).Trim() + "/";
+            foreach (var settings in new[] { ConfigurationManager.GetSection("appSettings"), System.Web.Configuration.WebConfigurationManager.GetSection("appSettings") }.Cast<NameValueCollection>())
+            {
+                typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, false);
+                settings["flowServerAddress"] = flow;
+                settings["ssoCommonSecret"] = "plugin-tests";
+                settings["persistentStorageEnabled"] = "false";
+            }
+            // the web services read their settings once a process: the stand-in's address is known only now
+            foreach (var name in new[] { "flowServerAddress", "ssoCommonSecret" })
+                typeof(CommonWebConfiguration).GetField(name, BindingFlags.NonPublic | BindingFlags.Static)
+                    .SetValue(null, new Lazy<string>(() => ConfigurationManager.AppSettings[name]));
+            var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            port.Start();
+            var url = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/";
+            port.Stop();
+            host = new Host();
+            host.Init();
+            host.Start(url);
+            Client = new HttpClient { BaseAddress = new Uri(url) };
+            Client.DefaultRequestHeaders.Add("DEVICE_ID", "browser-1");
+            Client.DefaultRequestHeaders.Add("Language", "en");
+            Client.DefaultRequestHeaders.Add("User", "anna");
+            var session = Send<WebSharedSessionDto>("login", new LoginRequest { UserName = "anna", Password = "secret", Language = "en" }).FromJson<WebSharedSessionDto>();
+            Client.DefaultRequestHeaders.Add("SESSION_KEY", session.SessionKey);
+            Client.DefaultRequestHeaders.Add("SITTING_KEY", session.SittingKey);
+            // a data-source workflow on the stand-in: its input rows come back as its output
+            var created = (flow + "PortalExecutionCreateServerObject").PostJsonToUrl(new SharedPortalWorkflow { Name = "Rows", OutputVariable = "rows",
+                WorkflowTemplate = SharedPortalWorkflowTemplate.DataSource }, r => { r.Headers.Add("SITTING_KEY", session.SittingKey); r.Headers.Add("SECRET_TOKEN", "plugin-tests"); });
+            Workflow = Guid.Parse((string)JObject.Parse(created)["Result"]);
+        }
+
+        public string Send<T>(string path, object request)
+        {
+            var response = Client.PostAsync(path, new StringContent(request.ToJson(), System.Text.Encoding.UTF8, "application/json")).Result;
+            var text = response.Content.ReadAsStringAsync().Result;
+            Assert.True(response.IsSuccessStatusCode, text);
+            return text;
+        }
+
+        public void Dispose()
+        {
+            host.Dispose();
+            server.Kill();
+        }
+    }
+
+    private readonly Portal portal;
+
+    public PluginTests(Portal portal) => this.portal = portal;
+
+    private T Rows<T>(T request, params (string, string)[] row) where T : PaginableDataSourceExecutionDto
+    {
+        request.DataSourceType = "Workflow";
+        request.WorkflowId = portal.Workflow;
+        request.OutputVariable = "rows";
+        request.PageNumber = 1;
+        request.PageSize = 10;
+        request.RowFilter = row.ToDictionary(c => c.Item1, c => c.Item2);
+        return request;
+    }
+
+    [Fact]
+    public void HtmlPortletGetsItsDataSourceRows()
+    {
+        var result = JObject.Parse(portal.Send<object>("plugins/htmlData", Rows(new ElbeRix.Portal.PortletPlugin.Html.Request.HtmlRequest(), ("name", "Ada"), ("city", "Oslo"))));
+        Assert.Equal(1, (int)result["Total"]);
+        Assert.Equal("Oslo", (string)result["Rows"][0]["Details"].Single(d => (string)d["Name"] == "city")["Value"]);
+    }
+}
