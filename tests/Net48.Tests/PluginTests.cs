@@ -15,6 +15,7 @@ using ElbeRix.Flow.Communication.DC.Portal;
 using ElbeRix.Framework.Configuration;
 using ElbeRix.Framework.Diagnostic.Log;
 using ElbeRix.Portal.DAL.DataProviders;
+using ElbeRix.Portal.DTO;
 using ElbeRix.Portal.DAL.NHibernateConfiguration;
 using ElbeRix.Portal.DTO.DataSource;
 using ElbeRix.Portal.Services.Query.QueryExecutors;
@@ -29,8 +30,6 @@ using ElbeRix.Portal.Web.Common.Ioc;
 using Newtonsoft.Json.Linq;
 using NServiceKit.Text;
 using NServiceKit.WebHost.Endpoints;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Net48.Tests;
 
@@ -62,6 +61,7 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
                     .AsSelf().AsImplementedInterfaces();
                 builder.RegisterType<QueryExecutor>().As<IQueryExecutor<DataSourceExecutionResultDto, DataSourceExecutionDto>>();
                 builder.RegisterType<PaginableQueryExecutor>().As<IQueryExecutor<PaginableDataSourceExecutionResultDto, PaginableDataSourceExecutionDto>>();
+                builder.RegisterType<System.Web.Script.Serialization.JavaScriptSerializer>().SingleInstance();
                 builder.RegisterType<PortalSession>();
                 builder.RegisterType<PortalUnitOfWork>().AsSelf().InstancePerLifetimeScope();
                 builder.RegisterType<ContextProvider>().As<IWebContextProvider>();
@@ -99,10 +99,7 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
                 settings["ssoCommonSecret"] = "plugin-tests";
                 settings["persistentStorageEnabled"] = "false";
             }
-            // the web services read their settings once a process: the stand-in's address is known only now
-            foreach (var name in new[] { "flowServerAddress", "ssoCommonSecret" })
-                typeof(CommonWebConfiguration).GetField(name, BindingFlags.NonPublic | BindingFlags.Static)
-                    .SetValue(null, new Lazy<string>(() => ConfigurationManager.AppSettings[name]));
+            Reread();
             var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
             port.Start();
             var url = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/";
@@ -131,10 +128,20 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
             return text;
         }
 
+        // the web services read these settings once a process: this stand-in's address is known only now,
+        // and the next host of the collection (PortalWebTests) sets its own
+        private static void Reread()
+        {
+            foreach (var name in new[] { "flowServerAddress", "ssoCommonSecret" })
+                typeof(CommonWebConfiguration).GetField(name, BindingFlags.NonPublic | BindingFlags.Static)
+                    .SetValue(null, new Lazy<string>(() => System.Web.Configuration.WebConfigurationManager.AppSettings[name]));
+        }
+
         public void Dispose()
         {
             host.Dispose();
             server.Kill();
+            Reread();
         }
     }
 
@@ -159,5 +166,50 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
         var result = JObject.Parse(portal.Send<object>("plugins/htmlData", Rows(new ElbeRix.Portal.PortletPlugin.Html.Request.HtmlRequest(), ("name", "Ada"), ("city", "Oslo"))));
         Assert.Equal(1, (int)result["Total"]);
         Assert.Equal("Oslo", (string)result["Rows"][0]["Details"].Single(d => (string)d["Name"] == "city")["Value"]);
+    }
+
+    [Fact]
+    public void RecordViewFillsItsColumnsFromTheFirstRow()
+    {
+        var request = Rows(new ElbeRix.Portal.PortletPlugin.RecordView.Requests.RecordViewRequest(), ("name", "Ada"));
+        request.Groups = [new() { Title = "Person", Columns = [new() { Name = "name" }] }];
+        var result = JObject.Parse(portal.Send<object>("plugins/recordView", request));
+        Assert.Equal("Ada", (string)result["Groups"][0]["Columns"][0]["Value"]);
+    }
+
+    [Fact]
+    public void TableRowsAreExportedToExcel()
+    {
+        var mappers = new[] { new { DatabaseColumn = "amount", ColumnName = "Amount", Code = Guid.NewGuid().ToString() } }.ToJson();
+        var tab = PortalTests.In(s => s.Resolve<IHierarchicalEntityService<TabDto>>().Add(s.Resolve<ElbeRix.Portal.Services.Portal.IPortalService>().GetPortalIdentifier(),
+            new TabDto { Code = Guid.NewGuid(), Title = "Sales", InternalName = "sales", FlowRoles = [] }));
+        var section = PortalTests.In(s => s.Resolve<IHierarchicalEntityService<SectionDto>>().Add(tab, new SectionDto()));
+        var container = PortalTests.In(s => s.Resolve<IHierarchicalEntityService<PortletContainerDto>>().Add(section, new PortletContainerDto { Title = "T", InternalName = "t", Layout = "Row" }));
+        var portletId = PortalTests.In(s => s.Resolve<IHierarchicalEntityService<PortletDto>>().Add(container, new PortletDto { Title = "Orders", InternalName = "orders",
+            PortletType = "Table", Properties = [new PortletPropertyDto { PropertyKey = "mappers", PropertyValue = mappers }] }));
+        var request = Rows(new ElbeRix.Portal.PortletPlugin.Table.Requests.TableExportRequest { CurrentUICulture = "en-US", PortletId = portletId }, ("amount", "12"));
+        var response = portal.Client.PostAsync("plugins/action/tableExport", new StringContent(request.ToJson(), System.Text.Encoding.UTF8, "application/json")).Result;
+        Assert.True(response.IsSuccessStatusCode, response.Content.ReadAsStringAsync().Result);
+        using var excel = new OfficeOpenXml.ExcelPackage(response.Content.ReadAsStreamAsync().Result);
+        var sheet = excel.Workbook.Worksheets.First();
+        Assert.Equal(("Amount", "12"), (sheet.Cells[1, 1].Text, sheet.Cells[2, 1].Text));
+    }
+
+    [Fact]
+    public void GenericDocumentViewerServesTheDocumentOfItsRow()
+    {
+        var request = Rows(new ElbeRix.Portal.PortletPlugin.GenericDocumentViewer.Requests.DocumentViewerRequest { DataColumnName = "file", FileNameColumn = "name" },
+            ("file", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("Hello"))), ("name", "greeting.txt"));
+        var response = portal.Client.PostAsync("plugins/genericDocumentViewer", new StringContent(request.ToJson(), System.Text.Encoding.UTF8, "application/json")).Result;
+        Assert.Equal(("text/plain", "Hello"), (response.Content.Headers.ContentType.MediaType, response.Content.ReadAsStringAsync().Result));
+    }
+
+    [Fact]
+    public void GenericTreeListsTheChildrenOfANode()
+    {
+        var request = Rows(new ElbeRix.Portal.PortletPlugin.GenericTree.Requests.GenericTreeRequest { Id = "1", Node = "id", ParentNode = "parent", Title = "title" },
+            ("id", "2"), ("parent", "1"), ("title", "Child"));
+        var nodes = JArray.Parse(portal.Send<object>("plugins/genericTree", request));
+        Assert.Equal("Child", (string)Assert.Single(nodes)["Title"]);
     }
 }

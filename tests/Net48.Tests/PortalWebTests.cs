@@ -28,6 +28,7 @@ using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
 
 namespace Net48.Tests;
 
+[Collection("Portal database")]
 public class PortalWebTests
 {
     private sealed class Host() : AppHostHttpListenerBase("Flow web client", typeof(WebExecutionService).Assembly)
