@@ -41,7 +41,7 @@ namespace Net48.Tests;
 [Collection("Portal database")]
 public class PluginTests : IClassFixture<PluginTests.Portal>
 {
-    internal static readonly Assembly[] Plugins = new[] { "Html", "RecordView", "Table", "GenericDocumentViewer", "GenericTree" }
+    internal static readonly Assembly[] Plugins = new[] { "Html", "RecordView", "Table", "GenericDocumentViewer", "GenericTree", "IFrame", "FlowMenu", "ProcessOverview" }
         .Select(p => Assembly.Load("ElbeRix.Portal.PortletPlugin." + p)).ToArray();
 
     public sealed class Portal : IDisposable
@@ -50,6 +50,8 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
         private readonly Host host;
         public readonly HttpClient Client;
         public readonly Guid Workflow;
+
+        public static IContainer Built;
 
         private sealed class Host() : AppHostHttpListenerBase("Portal", Plugins.Append(typeof(WebExecutionService).Assembly).ToArray())
         {
@@ -70,7 +72,7 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
                 foreach (var plugin in Plugins)
                     ((IPortletPlugin)PortletPluginManager.CreateInstance(plugin))?.Register(builder);
                 builder.RegisterAssemblyTypes(Plugins).Where(t => typeof(IPluginPackage).IsAssignableFrom(t)).AsImplementedInterfaces();
-                this.UseAutofac(builder.Build());
+                this.UseAutofac(Built = builder.Build());
             }
         }
 
@@ -160,6 +162,16 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
         return request;
     }
 
+    private static int AddPortlet(string type, string key, string value)
+    {
+        var tab = PortalTests.In(s => s.Resolve<IHierarchicalEntityService<TabDto>>().Add(s.Resolve<ElbeRix.Portal.Services.Portal.IPortalService>().GetPortalIdentifier(),
+            new TabDto { Code = Guid.NewGuid(), Title = type, InternalName = type + Guid.NewGuid(), FlowRoles = [] }));
+        var section = PortalTests.In(s => s.Resolve<IHierarchicalEntityService<SectionDto>>().Add(tab, new SectionDto()));
+        var container = PortalTests.In(s => s.Resolve<IHierarchicalEntityService<PortletContainerDto>>().Add(section, new PortletContainerDto { Title = "T", InternalName = "t", Layout = "Row" }));
+        return PortalTests.In(s => s.Resolve<IHierarchicalEntityService<PortletDto>>().Add(container, new PortletDto { Title = type, InternalName = type.ToLower(),
+            PortletType = type, Properties = [new PortletPropertyDto { PropertyKey = key, PropertyValue = value }] }));
+    }
+
     [Fact]
     public void HtmlPortletGetsItsDataSourceRows()
     {
@@ -181,12 +193,7 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
     public void TableRowsAreExportedToExcel()
     {
         var mappers = new[] { new { DatabaseColumn = "amount", ColumnName = "Amount", Code = Guid.NewGuid().ToString() } }.ToJson();
-        var tab = PortalTests.In(s => s.Resolve<IHierarchicalEntityService<TabDto>>().Add(s.Resolve<ElbeRix.Portal.Services.Portal.IPortalService>().GetPortalIdentifier(),
-            new TabDto { Code = Guid.NewGuid(), Title = "Sales", InternalName = "sales", FlowRoles = [] }));
-        var section = PortalTests.In(s => s.Resolve<IHierarchicalEntityService<SectionDto>>().Add(tab, new SectionDto()));
-        var container = PortalTests.In(s => s.Resolve<IHierarchicalEntityService<PortletContainerDto>>().Add(section, new PortletContainerDto { Title = "T", InternalName = "t", Layout = "Row" }));
-        var portletId = PortalTests.In(s => s.Resolve<IHierarchicalEntityService<PortletDto>>().Add(container, new PortletDto { Title = "Orders", InternalName = "orders",
-            PortletType = "Table", Properties = [new PortletPropertyDto { PropertyKey = "mappers", PropertyValue = mappers }] }));
+        var portletId = AddPortlet("Table", "mappers", mappers);
         var request = Rows(new ElbeRix.Portal.PortletPlugin.Table.Requests.TableExportRequest { CurrentUICulture = "en-US", PortletId = portletId }, ("amount", "12"));
         var response = portal.Client.PostAsync("plugins/action/tableExport", new StringContent(request.ToJson(), System.Text.Encoding.UTF8, "application/json")).Result;
         Assert.True(response.IsSuccessStatusCode, response.Content.ReadAsStringAsync().Result);
@@ -211,5 +218,31 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
             ("id", "2"), ("parent", "1"), ("title", "Child"));
         var nodes = JArray.Parse(portal.Send<object>("plugins/genericTree", request));
         Assert.Equal("Child", (string)Assert.Single(nodes)["Title"]);
+    }
+
+    [Fact]
+    public void PluginPackagesInstallTheirPluginsAndCommandsAtStart()
+    {
+        using (var scope = Portal.Built.BeginLifetimeScope())
+            scope.Resolve<IMigrationExecutor>().Execute();
+        var plugins = PortalTests.In(s => s.Resolve<PortalUnitOfWork>().PluginRepository.Get().ToList()
+            .ToDictionary(p => p.Code, p => string.Join(",", p.Commands.Select(c => c.Code))));
+        Assert.Equal("onRowSelected,onRefresh", plugins["Iframe"]);
+        Assert.True(plugins.ContainsKey("FlowMenu"));
+        Assert.Contains("onFilter", plugins["ProcessOverview"]);
+    }
+
+    [Fact]
+    public void ProcessOverviewNamesItsWorkflowAndTakesAnImportedOne()
+    {
+        var old = Guid.NewGuid();
+        var portletId = AddPortlet("ProcessOverview", "workFlowDoubleClick", new { Id = old.ToString(), Name = "Open", RootElementName = "Order" }.ToJson());
+        var imported = new ElbeRix.Portal.Interfaces.Workflow { Id = Guid.NewGuid(), Name = "Open order" };
+        using var scope = Portal.Built.BeginLifetimeScope();
+        var package = scope.Resolve<IEnumerable<IPluginPackage>>().Single(p => p.Code == "ProcessOverview");
+        Assert.Equal("Open", package.GetAssociatedWorkflows(portletId)[old].Name);
+        package.SetNewWorkflowIds(portletId, new Dictionary<Guid, ElbeRix.Portal.Interfaces.Workflow> { [old] = imported });
+        var workflows = package.GetAssociatedWorkflows(portletId);
+        Assert.Equal(("Open order", "Order"), (workflows[imported.Id].Name, workflows[imported.Id].RootElementName));
     }
 }

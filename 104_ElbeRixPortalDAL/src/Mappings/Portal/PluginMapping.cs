@@ -24,7 +24,8 @@ namespace ElbeRix.Portal.DAL.Mappings.Portal
 
             Map(x => x.Type).CustomType<PluginType>();
 
-            Map(x => x.IsRedrawable).Not.Nullable();
+            // the plug-in packages insert their rows without it: a new plug-in is not redrawn
+            Map(x => x.IsRedrawable).Not.Nullable().Default("0");
 
             // Foreign keys
             HasMany(x => x.Commands)
