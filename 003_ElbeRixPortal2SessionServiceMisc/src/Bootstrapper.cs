@@ -117,6 +117,10 @@ namespace ElbeRix.Portal2.Session.Service.Misc
             Builder.RegisterType<DataProviderFactory>().As<IDataProviderFactory>().SingleInstance();
 
             Builder.RegisterType<QueryParametrizationService>().As<IQueryParametrizationService>();
+            // The query services read a stored query (by its id) from the portal database.
+            Builder.RegisterType<QueryService>().As<ElbeRix.Portal.Services.IEntityService<QueryDto>>();
+            Builder.RegisterType<ElbeRix.Portal.DAL.Repositories.PortalUnitOfWork>();
+            Builder.RegisterType<ElbeRix.Portal.DAL.NHibernateConfiguration.PortalSession>().InstancePerRequest();
             // Executors are told apart by their closed generic interface. The DTO pair in
             // IQueryExecutor<,> picks between the plain and the paginable executor.
             Builder.RegisterType<QueryExecutor>().As<IQueryExecutor<DataSourceExecutionResultDto, DataSourceExecutionDto>>();
