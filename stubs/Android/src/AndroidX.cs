@@ -179,8 +179,6 @@ namespace AndroidX.Fragment.App
         internal ActivityState State => state;
         public class SavedState : Java.Lang.Object { }
     }
-    public interface IContextMenu : IMenu { }
-    public interface IContextMenuContextMenuInfo { }
 
     public class DialogFragment : Fragment, IDialogInterfaceOnCancelListener, IDialogInterfaceOnDismissListener
     {

@@ -65,7 +65,7 @@ namespace Android.App
 
     public enum ActivityState { Created, Started, Resumed, Paused, Stopped, Destroyed }
 
-    public class Activity : ContextThemeWrapper
+    public partial class Activity : ContextThemeWrapper
     {
         private View content;
         private readonly Window window;

@@ -289,7 +289,7 @@ namespace Android.Content
         public void TakePersistableUriPermission(Net.Uri uri, ActivityFlags flags) { }
     }
     public class ContentValues : Java.Lang.Object { public void Put(string key, string value) { } public void Put(string key, int value) { } public void Put(string key, long value) { } }
-    public class ClipboardManager : Java.Lang.Object { public ClipData PrimaryClip { get; set; } public string Text { get; set; } }
+    public class ClipboardManager : Android.Text.ClipboardManager { public ClipData PrimaryClip { get; set; } }
 }
 
 namespace Android.Database

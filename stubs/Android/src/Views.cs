@@ -195,11 +195,12 @@ namespace Android.Views
                 foreach (var child in e.Elements()) group.AddView(Create(child, group));
             else if (view is ViewGroup custom)
                 foreach (var child in e.Elements()) custom.AddView(Create(child, custom));
+            view.FinishInflate();
             return view;
         }
     }
 
-    public class View : Java.Lang.Object
+    public partial class View : Java.Lang.Object
     {
         public View(Context context) { Context = context; }
         public View(Context context, IAttributeSet attrs) : this(context) { }
@@ -286,7 +287,7 @@ namespace Android.Views
         public event EventHandler ViewAttachedToWindow;
         public event EventHandler ViewDetachedFromWindow;
         public void SetOnClickListener(IOnClickListener listener) => ClickListener = listener;
-        public void SetOnLongClickListener(IOnLongClickListener listener) => LongClickListener = listener;
+        public virtual void SetOnLongClickListener(IOnLongClickListener listener) => LongClickListener = listener;
         public void SetOnKeyListener(IOnKeyListener listener) => KeyListener = listener;
         public void SetOnTouchListener(IOnTouchListener listener) => TouchListener = listener;
         public void SetOnFocusChangeListener(IOnFocusChangeListener listener) => FocusChangeListener = listener;
@@ -375,7 +376,7 @@ namespace Android.Views
         public void GetHitRect(Rect r) => r.Set(0, 0, Width, Height);
         public void GetDrawingRect(Rect r) => r.Set(0, 0, Width, Height);
         public bool PerformHapticFeedback(FeedbackConstants feedback) => true;
-        public void ScrollTo(int x, int y) { ScrollX = x; ScrollY = y; }
+        public virtual void ScrollTo(int x, int y) { ScrollX = x; ScrollY = y; }
         public void ScrollBy(int x, int y) { ScrollX += x; ScrollY += y; }
         public bool CanScrollVertically(int direction) => false;
         public bool CanScrollHorizontally(int direction) => false;
@@ -474,7 +475,7 @@ namespace Android.Views
         public void Cancel() => done = true;
     }
 
-    public class ViewGroup : View
+    public partial class ViewGroup : View
     {
         private readonly List<View> children = new();
         public ViewGroup(Context context) : base(context) { }
@@ -494,7 +495,7 @@ namespace Android.Views
         public virtual void AddView(View child, LayoutParams lp) { child.LayoutParameters = lp; AddView(child); }
         public virtual void AddView(View child, int index, LayoutParams lp) { child.LayoutParameters = lp; AddView(child, index); }
         public virtual void AddView(View child, int width, int height) => AddView(child, new LayoutParams(width, height));
-        public virtual void RemoveView(View child) { if (children.Remove(child)) child.Parent = null; }
+        public virtual void RemoveView(View child) { if (children.Remove(child)) { child.Parent = null; ChildViewRemoved?.Invoke(this, new ChildViewRemovedEventArgs(child, this)); } }
         public virtual void RemoveViewAt(int index) => RemoveView(children[index]);
         public virtual void RemoveAllViews() { foreach (var c in children.ToList()) RemoveView(c); }
         public void RemoveAllViewsInLayout() => RemoveAllViews();
@@ -616,7 +617,7 @@ namespace Android.Views
     public interface IWindowManager { Display DefaultDisplay { get; } }
     public class Display : Java.Lang.Object { public void GetMetrics(DisplayMetrics metrics) { } public SurfaceOrientation Rotation => SurfaceOrientation.Rotation0; public void GetSize(Point size) { size.X = 1080; size.Y = 1920; } }
     public enum SurfaceOrientation { Rotation0 = 0, Rotation90 = 1, Rotation180 = 2, Rotation270 = 3 }
-    public class ActionMode : Java.Lang.Object { public void Finish() { } }
+    public partial class ActionMode : Java.Lang.Object { public void Finish() { } }
     public class HapticFeedbackConstants { public const int VirtualKey = 1, LongPress = 0, KeyboardTap = 3; }
     public class ViewConfiguration : Java.Lang.Object { public static ViewConfiguration Get(Context context) => new(); public int ScaledTouchSlop => 8; public static int LongPressTimeout => 500; public static int TapTimeout => 100; }
 }

@@ -387,7 +387,7 @@ namespace Android.Widget
         public void SetDropDownViewResource(int resource) { }
         public virtual Filter Filter => null;
     }
-    public abstract class AdapterView : ViewGroup
+    public abstract partial class AdapterView : ViewGroup
     {
         protected AdapterView(Context context) : base(context) { }
         protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }

@@ -149,7 +149,10 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
         public View BindingInflate(int resourceId, ViewGroup viewGroup) => BindingInflate(resourceId, viewGroup, viewGroup != null);
         public View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot)
         {
-            var view = LayoutInflater.Inflate(resourceId, null, false);
+            MvxAndroidBindingContextHelpers.Stack.Push(this);
+            View view;
+            try { view = LayoutInflater.Inflate(resourceId, null, false); }
+            finally { MvxAndroidBindingContextHelpers.Stack.Pop(); }
             var xml = Android.App.Platform.Resources.Xml("layout", resourceId);
             if (xml != null) Bind(xml.Root, view);
             if (attachToRoot && viewGroup != null) { viewGroup.AddView(view); return viewGroup; }
@@ -340,7 +343,7 @@ namespace Cirrious.MvvmCross.Droid.Views
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            MvxAndroidSetupSingleton.EnsureInitialized(this);
+            Platform.MvxAndroidSetupSingleton.EnsureInitialized(this);
             if (viewModel == null) ViewModel = MvxViewModelLoader.Load(Intent);
         }
         public override void SetContentView(int layoutResId) => SetContentView(((IMvxAndroidBindingContext)BindingContext).BindingInflate(layoutResId, null));
@@ -357,7 +360,7 @@ namespace Cirrious.MvvmCross.Droid.Views
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            MvxAndroidSetupSingleton.EnsureInitialized(this);
+            Platform.MvxAndroidSetupSingleton.EnsureInitialized(this);
             if (viewModel == null) ViewModel = MvxViewModelLoader.Load(Intent);
         }
         public override void SetContentView(int layoutResId) => SetContentView(((IMvxAndroidBindingContext)BindingContext).BindingInflate(layoutResId, null));
@@ -395,6 +398,13 @@ namespace Cirrious.MvvmCross.Droid.Views
             Mvx.Resolve<IMvxAppStart>().Start();
         }
     }
+
+}
+
+namespace Cirrious.MvvmCross.Droid.Platform
+{
+    using Cirrious.MvvmCross.Binding.Bindings.Target.Construction;
+    using Cirrious.MvvmCross.Droid.Views;
 
     public class MvxAndroidSetupSingleton
     {
@@ -455,4 +465,3 @@ namespace Cirrious.MvvmCross.Droid.Views
     }
 }
 
-namespace Cirrious.MvvmCross.Droid.Platform { }

@@ -124,3 +124,32 @@ namespace Cirrious.MvvmCross.Plugins.DownloadCache { public class PluginLoader :
 namespace Cirrious.MvvmCross.Plugins.Visibility { public class PluginLoader : IMvxPluginLoader { public void EnsureLoaded() { } } }
 namespace Cirrious.MvvmCross.Plugins.Network { public class PluginLoader : IMvxPluginLoader { public void EnsureLoaded() { } } }
 namespace Cirrious.MvvmCross.Plugins.Messenger { public class PluginLoader : IMvxPluginLoader { public void EnsureLoaded() { if (!Mvx.CanResolve<IMvxMessenger>()) Mvx.RegisterSingleton(typeof(IMvxMessenger), new MvxMessengerHub()); } } }
+
+namespace Cirrious.MvvmCross.Plugins.Network.Droid { public partial class Resource { public partial class String { public static int ApplicationName; public static int Hello; } } }
+
+namespace Cirrious.CrossCore.IoC { public class MvxPropertyInjector { } }
+
+namespace Acr.MvvmCross.Plugins.BarCodeScanner
+{
+    public class BarCodeResult { public bool Success { get; set; } public string Code { get; set; } }
+    public interface IBarCodeService { Task<BarCodeResult> Read(); }
+    /// <summary>Reads a barcode with the camera scanner (ZXing's, on the stand-in); a cancelled scan is no success.</summary>
+    public class PluginLoader : IMvxPluginLoader, IBarCodeService
+    {
+        public void EnsureLoaded() => Mvx.RegisterSingleton(typeof(IBarCodeService), this);
+        public async Task<BarCodeResult> Read()
+        {
+            var result = await new ZXing.Mobile.MobileBarcodeScanner().Scan();
+            return new BarCodeResult { Success = result != null, Code = result?.Text };
+        }
+    }
+    namespace Droid
+    {
+        public partial class Resource
+        {
+            public partial class Id { public static int contentFrame; }
+            public partial class Layout { public static int zxingscanneractivitylayout; public static int zxingscannerfragmentlayout; }
+            public partial class String { public static int ApplicationName; public static int Hello; }
+        }
+    }
+}

@@ -9,6 +9,7 @@ using ElbeRix.Flow.Client.Android.Services.Interfaces;
 using ElbeRix.Flow.Client.MvvmCross.Services.Interfaces;
 using System;
 using System.IO;
+using Stream = System.IO.Stream;
 using ExifInterface = Android.Support.Media.ExifInterface;
 using File = Java.IO.File;
 using Uri = Android.Net.Uri;

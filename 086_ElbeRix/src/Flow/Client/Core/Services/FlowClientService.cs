@@ -31,6 +31,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;

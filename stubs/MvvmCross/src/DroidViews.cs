@@ -1,0 +1,204 @@
+// A plain stand-in for MvvmCross 3's bindable Android views (Cirrious.MvvmCross.Binding.Droid.Views): adapters
+// over an ItemsSource that make each item's view from its template layout (bound to the item), a linear layout
+// that shows its adapter's items as children, list views and list item views, the current binding context
+// during inflation, and the binding helpers the legacy app (086) calls. Called members only.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
+using Android.Content;
+using Android.Util;
+using Android.Views;
+using Android.Widget;
+using Cirrious.MvvmCross.Binding.BindingContext;
+using Cirrious.MvvmCross.Binding.Droid.BindingContext;
+
+namespace Cirrious.MvvmCross.Binding
+{
+    public static class MvxBindingTrace { public static void Warning(string message, params object[] args) => CrossCore.Platform.MvxTrace.Warning(message, args); }
+}
+
+namespace Cirrious.MvvmCross.Binding.Attributes
+{
+    [AttributeUsage(AttributeTargets.Property)] public class MvxSetToNullAfterBindingAttribute : Attribute { }
+}
+
+namespace Cirrious.MvvmCross.Binding.ExtensionMethods
+{
+    public static class MvxEnumerableExtensions
+    {
+        public static int Count(this IEnumerable items) => items?.Cast<object>().Count() ?? 0;
+        public static object ElementAt(this IEnumerable items, int position) => items.Cast<object>().ElementAt(position);
+        public static int GetPosition(this IEnumerable items, object item) => items.Cast<object>().ToList().IndexOf(item);
+    }
+}
+
+namespace Cirrious.MvvmCross.Binding.BindingContext
+{
+    public static class MvxBindingContextOwnerExtensions
+    {
+        public static void ClearAllBindings(this IMvxBindingContextOwner owner) => owner.BindingContext?.ClearAllBindings();
+    }
+}
+
+namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
+{
+    /// <summary>The binding context whose layout is being inflated (views made from it bind through it).</summary>
+    public static class MvxAndroidBindingContextHelpers
+    {
+        [ThreadStatic] private static Stack<IMvxAndroidBindingContext> current;
+        internal static Stack<IMvxAndroidBindingContext> Stack => current ??= new Stack<IMvxAndroidBindingContext>();
+        public static IMvxAndroidBindingContext Current() => Stack.Count > 0 ? Stack.Peek() : null;
+    }
+    public static class MvxBindingContextOwnerDroidExtensions
+    {
+        public static View BindingInflate(this IMvxBindingContextOwner owner, int resourceId, ViewGroup viewGroup) =>
+            ((IMvxAndroidBindingContext)owner.BindingContext).BindingInflate(resourceId, viewGroup);
+        public static View BindingInflate(this IMvxBindingContextOwner owner, int resourceId, ViewGroup viewGroup, bool attachToRoot) =>
+            ((IMvxAndroidBindingContext)owner.BindingContext).BindingInflate(resourceId, viewGroup, attachToRoot);
+    }
+}
+
+namespace Cirrious.MvvmCross.Binding.Droid.Views
+{
+    public static class MvxAttributeHelpers
+    {
+        /// <summary>The layout named by a view's MvxItemTemplate attribute ("@layout/name"), 0 without one.</summary>
+        public static int ReadListItemTemplateId(Context context, IAttributeSet attrs)
+        {
+            var value = attrs?.GetAttributeValue(null, "MvxItemTemplate");
+            return value == null ? 0 : Android.App.Platform.Resources.IdOf(value);
+        }
+    }
+
+    public interface IMvxAdapter : IListAdapter
+    {
+        IEnumerable ItemsSource { get; set; }
+        int ItemTemplateId { get; set; }
+        object GetRawItem(int position);
+        new View GetView(int position, View convertView, ViewGroup parent);
+    }
+    public interface IMvxAdapterWithChangedEvent : IMvxAdapter
+    {
+        new event EventHandler<NotifyCollectionChangedEventArgs> DataSetChanged;
+    }
+    public interface IMvxWithChangeAdapter { void AdapterOnDataSetChanged(object sender, NotifyCollectionChangedEventArgs eventArgs); }
+
+    /// <summary>An adapter over ItemsSource: each item's view is its template layout, bound to the item.</summary>
+    public class MvxAdapter : BaseAdapter, IMvxAdapter
+    {
+        private IEnumerable itemsSource;
+        public MvxAdapter(Context context) : this(context, MvxAndroidBindingContextHelpers.Current()) { }
+        public MvxAdapter(Context context, IMvxAndroidBindingContext bindingContext)
+        {
+            Context = context;
+            BindingContext = bindingContext ?? new MvxAndroidBindingContext(context, null);
+        }
+        protected Context Context { get; }
+        protected IMvxAndroidBindingContext BindingContext { get; }
+        public int ItemTemplateId { get; set; }
+        public int DropDownItemTemplateId { get; set; }
+        public virtual IEnumerable ItemsSource
+        {
+            get => itemsSource;
+            set
+            {
+                if (itemsSource is INotifyCollectionChanged old) old.CollectionChanged -= OnItemsSourceCollectionChanged;
+                itemsSource = value;
+                if (itemsSource is INotifyCollectionChanged now) now.CollectionChanged += OnItemsSourceCollectionChanged;
+                NotifyDataSetChanged();
+            }
+        }
+        private void OnItemsSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => NotifyDataSetChanged(e);
+        public new virtual void NotifyDataSetChanged() => NotifyDataSetChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+        public virtual void NotifyDataSetChanged(NotifyCollectionChangedEventArgs e) => base.NotifyDataSetChanged();
+        public override int Count => itemsSource?.Cast<object>().Count() ?? 0;
+        public virtual bool AreAllItemsEnabled() => true;
+        public virtual bool IsEmpty => Count == 0;
+        public virtual object GetRawItem(int position) => itemsSource.Cast<object>().ElementAt(position);
+        public override Java.Lang.Object GetItem(int position) => null;
+        public override long GetItemId(int position) => position;
+        public override View GetView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent, ItemTemplateId);
+        protected virtual View GetView(int position, View convertView, ViewGroup parent, int templateId) =>
+            GetBindableView(convertView, GetRawItem(position), templateId);
+        protected virtual View GetBindableView(View convertView, object source, int templateId)
+        {
+            if (convertView is MvxListItemView item && item.TemplateId == templateId) { item.DataContext = source; return item; }
+            return new MvxListItemView(Context, BindingContext.LayoutInflater, source, templateId);
+        }
+        protected override void Dispose(bool disposing) { if (disposing) ItemsSource = null; base.Dispose(disposing); }
+    }
+
+    public class MvxAdapterWithChangedEvent : MvxAdapter, IMvxAdapterWithChangedEvent
+    {
+        public MvxAdapterWithChangedEvent(Context context) : base(context) { }
+        public new event EventHandler<NotifyCollectionChangedEventArgs> DataSetChanged;
+        public override void NotifyDataSetChanged(NotifyCollectionChangedEventArgs e)
+        {
+            base.NotifyDataSetChanged(e);
+            DataSetChanged?.Invoke(this, e);
+        }
+    }
+
+    /// <summary>An item's view: its template layout inflated and bound with the item as data context.</summary>
+    public class MvxListItemView : FrameLayout, IMvxDataConsumer, IMvxBindingContextOwner
+    {
+        public MvxListItemView(Context context, LayoutInflater layoutInflater, object dataContext, int templateId) : base(context)
+        {
+            TemplateId = templateId;
+            BindingContext = new MvxAndroidBindingContext(context, null, dataContext);
+            if (templateId != 0) ((IMvxAndroidBindingContext)BindingContext).BindingInflate(templateId, this, true);
+        }
+        public int TemplateId { get; }
+        public IMvxBindingContext BindingContext { get; set; }
+        public object DataContext { get => BindingContext.DataContext; set => BindingContext.DataContext = value; }
+    }
+
+    /// <summary>A linear layout whose children are its adapter's item views, rebuilt when the items change.</summary>
+    public class MvxLinearLayout : LinearLayout, IMvxWithChangeAdapter
+    {
+        private IMvxAdapterWithChangedEvent adapter;
+        public MvxLinearLayout(Context context, IAttributeSet attrs) : this(context, attrs, new MvxAdapterWithChangedEvent(context)) { }
+        public MvxLinearLayout(Context context, IAttributeSet attrs, IMvxAdapterWithChangedEvent adapter) : base(context, attrs)
+        {
+            var templateId = MvxAttributeHelpers.ReadListItemTemplateId(context, attrs);
+            if (adapter != null) { Adapter = adapter; Adapter.ItemTemplateId = templateId; }
+        }
+        public IMvxAdapterWithChangedEvent Adapter
+        {
+            get => adapter;
+            protected set
+            {
+                if (adapter != null) adapter.DataSetChanged -= AdapterOnDataSetChanged;
+                if (adapter != null && value != null) { value.ItemsSource = adapter.ItemsSource; value.ItemTemplateId = adapter.ItemTemplateId; }
+                adapter = value;
+                if (adapter != null) adapter.DataSetChanged += AdapterOnDataSetChanged;
+            }
+        }
+        [Attributes.MvxSetToNullAfterBinding]
+        public IEnumerable ItemsSource { get => Adapter.ItemsSource; set => Adapter.ItemsSource = value; }
+        public int ItemTemplateId { get => Adapter.ItemTemplateId; set => Adapter.ItemTemplateId = value; }
+        public virtual void AdapterOnDataSetChanged(object sender, NotifyCollectionChangedEventArgs eventArgs)
+        {
+            RemoveAllViews();
+            for (var i = 0; i < adapter.Count; i++) AddView(adapter.GetView(i, null, this));
+        }
+    }
+
+    public class MvxListView : ListView
+    {
+        public MvxListView(Context context, IAttributeSet attrs) : this(context, attrs, new MvxAdapter(context)) { }
+        public MvxListView(Context context, IAttributeSet attrs, IMvxAdapter adapter) : base(context, attrs)
+        {
+            if (adapter == null) return;
+            adapter.ItemTemplateId = MvxAttributeHelpers.ReadListItemTemplateId(context, attrs);
+            Adapter = adapter;
+            ItemClick += (s, e) => { if (ItemClickCommand?.CanExecute(((IMvxAdapter)Adapter).GetRawItem(e.Position)) == true) ItemClickCommand.Execute(((IMvxAdapter)Adapter).GetRawItem(e.Position)); };
+        }
+        public new IMvxAdapter Adapter { get => base.Adapter as IMvxAdapter; set => base.Adapter = value; }
+        public IEnumerable ItemsSource { get => Adapter.ItemsSource; set => Adapter.ItemsSource = value; }
+        public int ItemTemplateId { get => Adapter.ItemTemplateId; set => Adapter.ItemTemplateId = value; }
+        public System.Windows.Input.ICommand ItemClickCommand { get; set; }
+    }
+}
