@@ -90,6 +90,8 @@ namespace ElbeRix.Workflow.Language
         /// <returns>String in the first language specified, or first non-empty string if the first specified language does not exist in the multi-language string.</returns>
         /// <exception cref="System.ArgumentNullException">languageCodes cannot be null.</exception>
         /// <exception cref="System.ArgumentException">Language code cannot be null or empty.</exception>
+        public VariableString FirstOrEmpty(params string[] languageCodes) => FirstOrEmpty((IEnumerable<string>)languageCodes);
+
         public VariableString FirstOrEmpty(IEnumerable<string> languageCodes)
         {
             if(languageCodes == null)                               { throw new ArgumentNullException("languageCodes"); }

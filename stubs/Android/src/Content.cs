@@ -80,7 +80,7 @@ namespace Android.Content
     [Flags]
     public enum ActivityFlags
     {
-        NewTask = 0x10000000, ClearTask = 0x8000, ClearTop = 0x4000000, SingleTop = 0x20000000, NoHistory = 0x40000000,
+        NewTask = 0x10000000, IncludeStoppedPackages = 0x20, ClearTask = 0x8000, ClearTop = 0x4000000, SingleTop = 0x20000000, NoHistory = 0x40000000,
         ReorderToFront = 0x20000, GrantReadUriPermission = 1, GrantWriteUriPermission = 2, NoAnimation = 0x10000,
         ExcludeFromRecents = 0x800000, ResetTaskIfNeeded = 0x200000, BroughtToFront = 0x400000, ForwardResult = 0x2000000,
         LaunchedFromHistory = 0x100000, ReceiverForeground = 0x10000000

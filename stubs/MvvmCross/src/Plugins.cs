@@ -27,6 +27,7 @@ namespace Cirrious.MvvmCross.Plugins.Messenger
         MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage;
         MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage;
         void Publish<TMessage>(TMessage message) where TMessage : MvxMessage;
+        void Unsubscribe<TMessage>(MvxSubscriptionToken token) where TMessage : MvxMessage;
     }
     /// <summary>Delivers each published message to the subscribers of its type (on the main thread where asked).</summary>
     public class MvxMessengerHub : IMvxMessenger
@@ -40,6 +41,7 @@ namespace Cirrious.MvvmCross.Plugins.Messenger
         }
         public MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage => Add(deliveryAction, false);
         public MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage => Add(deliveryAction, true);
+        public void Unsubscribe<TMessage>(MvxSubscriptionToken token) where TMessage : MvxMessage => token?.Dispose();
         public void Publish<TMessage>(TMessage message) where TMessage : MvxMessage
         {
             List<(Guid Id, Type Type, Action<object> Action, bool Main)> targets;

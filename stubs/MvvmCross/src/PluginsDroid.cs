@@ -100,11 +100,11 @@ namespace Cirrious.MvvmCross.Plugins.PhoneCall
 
 namespace Cirrious.MvvmCross.Plugins.Email
 {
-    public interface IMvxComposeEmailTask { void ComposeEmail(string to, string cc, string subject, string body, bool isHtml, string dialogTitle, object attachments); }
+    public interface IMvxComposeEmailTask { void ComposeEmail(string to, string cc, string subject, string body, bool? isHtml, string dialogTitle, IEnumerable<object> attachments); }
     public class PluginLoader : IMvxPluginLoader, IMvxComposeEmailTask
     {
         public void EnsureLoaded() => Mvx.RegisterSingleton(typeof(IMvxComposeEmailTask), this);
-        public void ComposeEmail(string to, string cc, string subject, string body, bool isHtml, string dialogTitle, object attachments) =>
+        public void ComposeEmail(string to, string cc, string subject, string body, bool? isHtml, string dialogTitle, IEnumerable<object> attachments) =>
             Application.Context.StartActivity(new Intent(Intent.ActionSendto, Android.Net.Uri.Parse("mailto:" + to)).AddFlags(ActivityFlags.NewTask));
     }
 }

@@ -15,7 +15,8 @@ namespace ElbeRix.Flow.Common
             Faulted,
             RanToCompletion,
             Running,
-			Canceled
+			Canceled,
+			ScheduledExecution
         }
 
 		/// <summary>

@@ -20,6 +20,7 @@ using ElbeRix.Flow.Common;
 using ElbeRix.Flow.Common.Embedded;
 using ElbeRix.Flow.Client.Core.Extensions;
 using ElbeRix.Flow.Client.Core.Proxy;
+using ElbeRix.Flow.Client.Core.Workflows.Trinkets;
 using ElbeRix.Workflow;
 using ElbeRix.Workflow.Execution;
 using ElbeRix.Workflow.Scheduling.Direct;

@@ -206,13 +206,13 @@ namespace ElbeRix.Flow.Client.Core.ViewModels
                 // The execution is read-only once it has been canceled or has run to completion,
                 // and only when no tasks are still running for it.
                 if (this.executionInfo.Status == ExecutionInfo.ExecutionStatus.Canceled &&
-                    this.executionInfo.TasksStatus == ExecutionInfo.TasksExecutionStatus.Idle)
+                    this.executionInfo.TasksStatus == ExecutionInfo.TaskStatus.None)
                 {
                     return false;
                 }
 
                 if (this.executionInfo.Status == ExecutionInfo.ExecutionStatus.RanToCompletion &&
-                    this.executionInfo.TasksStatus == ExecutionInfo.TasksExecutionStatus.Idle)
+                    this.executionInfo.TasksStatus == ExecutionInfo.TaskStatus.None)
                 {
                     return false;
                 }
@@ -358,7 +358,7 @@ namespace ElbeRix.Flow.Client.Core.ViewModels
                     {
                         // Sets the session id on the shared log context before the work runs, so
                         // the log entries it writes carry this session.
-                        LogContext logContext = NcResolver.ContextLogInfo;
+                        IContextLogInfo logContext = NcResolver.ContextLogInfo;
                         logContext.SessionId = this.session.Token;
                     }
 
@@ -509,7 +509,7 @@ namespace ElbeRix.Flow.Client.Core.ViewModels
                     //setup context logger to use the correct session Id
                     if (this.session != null)
                     {
-                        LogContext logContext = NcResolver.ContextLogInfo;
+                        IContextLogInfo logContext = NcResolver.ContextLogInfo;
                         logContext.SessionId = this.session.Token;
                     }
 
@@ -555,7 +555,7 @@ namespace ElbeRix.Flow.Client.Core.ViewModels
                        {
                            //setup context logger to use the correct session Id
                            if (this.session != null) {
-                               LogContext logContext = NcResolver.ContextLogInfo;
+                               IContextLogInfo logContext = NcResolver.ContextLogInfo;
                                logContext.SessionId = this.session.Token;
                            }
 
@@ -661,7 +661,7 @@ namespace ElbeRix.Flow.Client.Core.ViewModels
                     //setup context logger to use the correct session Id
                     if (this.session != null)
                     {
-                        LogContext logContext = NcResolver.ContextLogInfo;
+                        IContextLogInfo logContext = NcResolver.ContextLogInfo;
                         logContext.SessionId = this.session.Token;
                     }
 

@@ -161,8 +161,8 @@ namespace ElbeRix.Flow.Client.Android.Views.Helpers
 
             // Integer attribute values map to the enum order. Direction 0 is Left and type 0 is
             // None.
-            arrowDirection = (ArrowDirection)(a.GetInt(Resource.Styleable.BubbleLayout_direction, 0));
-            arrowType = (ArrowType)a.GetInt(Resource.Styleable.BubbleLayout_type, 0);
+            arrowDirection = (ArrowDirection)(a.GetInt(Resource.Styleable.BubbleLayout_arrowDirection, 0));
+            arrowType = (ArrowType)a.GetInt(Resource.Styleable.BubbleLayout_arrowType, 0);
 
             UpdateArrow();
         }

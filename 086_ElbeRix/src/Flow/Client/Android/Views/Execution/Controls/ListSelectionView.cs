@@ -13,7 +13,6 @@ using Android.Views;
 using Android.Widget;
 using Cirrious.CrossCore;
 using Newtonsoft.Json;
-using ElbeRix.AndroidClient.UserInteractionItems;
 using ElbeRix.Flow.Client.Android.Helpers;
 using ElbeRix.Flow.Client.Android.Views.Helpers;
 using ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls;

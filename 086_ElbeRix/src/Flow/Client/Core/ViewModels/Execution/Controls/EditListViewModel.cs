@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ElbeRix.Flow.Common.Step;
 using ElbeRix.Flow.Common.Step.Controls;
+using ElbeRix.Flow.Common.Step.Controls.Columns;
 using static ElbeRix.Flow.Common.Step.Controls.EditList;
 using ElbeRix.Connector.Data;
 using System.Windows.Input;

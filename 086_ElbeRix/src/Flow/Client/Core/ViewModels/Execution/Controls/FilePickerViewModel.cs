@@ -152,7 +152,7 @@ namespace ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls
                 // Writes one row per path. mimeType is always an empty string, and size is the
                 // byte count, 0 when the bytes were not loaded.
                 var headers = new[] { "data", "filename", "mimeType", "size" };
-                IRecordSetContract contract = new RecordSetContract(headers);
+                RecordSetContract contract = new RecordSetContract(headers);
                 var provider = new RecordSetTrinket.SerializableRecordSetTrinketProvider(
                     this.Value.Select(x => new Dictionary<string, Trinket>
                         {

@@ -76,7 +76,7 @@ namespace ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls
                     headers.Add("RowState");
                 }
 
-                IRecordSetContract contract = new RecordSetContract(headers);
+                RecordSetContract contract = new RecordSetContract(headers);
                 var provider = new RecordSetTrinket.SerializableRecordSetTrinketProvider(rowDictionaries.ToList(), headers);
                 var recordset = new RecordSetTrinket(contract, provider);
                 return new KeyValuePair<string, Trinket>(this.Model.Target, recordset);
