@@ -26,20 +26,6 @@ namespace Elberix.Connector.Service.Core.DbContext
             DataProtectionProvider = provider;
         }
 
-        /// <summary>
-        /// A SQLite connection string whose relative Data Source is made absolute against the working
-        /// folder; null or blank stays as it is.
-        /// </summary>
-        public static string GetRootedSqliteConnectionString(string connectionString)
-        {
-            if (string.IsNullOrWhiteSpace(connectionString))
-                return connectionString;
-            var builder = new Microsoft.Data.Sqlite.SqliteConnectionStringBuilder(connectionString);
-            if (!string.IsNullOrEmpty(builder.DataSource) && builder.DataSource != ":memory:" && !System.IO.Path.IsPathRooted(builder.DataSource))
-                builder.DataSource = System.IO.Path.GetFullPath(builder.DataSource);
-            return builder.ToString();
-        }
-
         protected IConnectorServiceInformation ConnectorServiceInformation { get; }
 
         protected IDataProtectionProvider DataProtectionProvider { get; }
