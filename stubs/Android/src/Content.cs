@@ -80,7 +80,7 @@ namespace Android.Content
     [Flags]
     public enum ActivityFlags
     {
-        NewTask = 0x10000000, ClearTask = 0x8000, ClearTop = 0x4000000, SingleTop = 0x20000000, NoHistory = 0x40000000,
+        NewTask = 0x10000000, IncludeStoppedPackages = 0x20, ClearTask = 0x8000, ClearTop = 0x4000000, SingleTop = 0x20000000, NoHistory = 0x40000000,
         ReorderToFront = 0x20000, GrantReadUriPermission = 1, GrantWriteUriPermission = 2, NoAnimation = 0x10000,
         ExcludeFromRecents = 0x800000, ResetTaskIfNeeded = 0x200000, BroughtToFront = 0x400000, ForwardResult = 0x2000000,
         LaunchedFromHistory = 0x100000, ReceiverForeground = 0x10000000
@@ -289,7 +289,7 @@ namespace Android.Content
         public void TakePersistableUriPermission(Net.Uri uri, ActivityFlags flags) { }
     }
     public class ContentValues : Java.Lang.Object { public void Put(string key, string value) { } public void Put(string key, int value) { } public void Put(string key, long value) { } }
-    public class ClipboardManager : Java.Lang.Object { public ClipData PrimaryClip { get; set; } public string Text { get; set; } }
+    public class ClipboardManager : Android.Text.ClipboardManager { public ClipData PrimaryClip { get; set; } }
 }
 
 namespace Android.Database

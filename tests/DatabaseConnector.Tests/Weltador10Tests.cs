@@ -1,0 +1,25 @@
+using Bunit;
+using Elberix.Connector.Database.WELTADOR10.Areas.Configuration.Model;
+using Elberix.Connector.Database.WELTADOR10.Areas.Configuration.Pages;
+using Elberix.Connector.Database.WELTADOR10.DbContext;
+using Elberix.Connector.Service.Core.Areas.Configuration.Repositories;
+
+public class Weltador10Tests
+{
+    [Fact]
+    public async Task AnInstanceConfiguredOnItsPageIsPingedByTheValidator()
+    {
+        await using var service = await ConnectorHost.Start<Elberix.Connector.Database.WELTADOR10.Startup, DatabaseConnectorSqliteDbContext>();
+        var repository = service.Get<IConfigurationRepository<WELTADOR10DatabaseConnectorConfiguration>>();
+        var page = service.Pages.Render<Create>();
+        foreach (var (field, value) in new[] { ("Name", "erp"), ("Server", "http://127.0.0.1:1/"), ("Global User ID", "ifsapp"), ("Global Password", "secret") })
+            page.Find($"input[placeholder='{field}']").Change(value);
+        page.Find("form").Submit();
+        await ConnectorHost.Until(async () => (await repository.GetAllConfigurationsAsync(default)).Count > 0);
+        var configuration = (await repository.GetAllConfigurationsAsync(default)).Single();
+        Assert.Equal("http://127.0.0.1:1/", configuration.Instance);
+
+        configuration.UseOpenIdLogin = "Yes";
+        await service.ValidatorPingsTheInstance(configuration, instance => configuration.Instance = instance);
+    }
+}
