@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
 using ElbeRix.Portal.Interfaces;
-using Workflow = ElbeRix.Portal.Interfaces.Workflow;
 using ElbeRix.Portal.PortletPlugin.Chart.DAL.Repositories;
 using ElbeRix.Portal.PortletPlugin.Chart.Migrations;
 using ElbeRix.Portal.DAL.Repositories;
 using System.Collections.Generic;
+using ElbeRix.Portal.Services.MultiLingual;
 using ElbeRix.Portal.DAL.Entities.Portal;
 using ElbeRix.Portal.PortletPlugin.Chart.DAL.Entities;
 
@@ -151,44 +151,6 @@ namespace ElbeRix.Portal.PortletPlugin.Chart
         public IList<IError> Uninstall()
         {
             throw new NotSupportedException();
-        }
-
-        // A chart names no workflows, lists of values or other portlets: a copied portlet keeps its
-        // chart row as it is.
-        public IReadOnlyDictionary<string, string> SetNewObjectIdsForPortletProperties(int portletId)
-        {
-            return new Dictionary<string, string>();
-        }
-
-        public void SetNewQueryIdsForPortletProperties(int portletId, IReadOnlyDictionary<Guid, Guid> mappings)
-        {
-        }
-
-        public void SetNewWorkflowIds(int portletId, IReadOnlyDictionary<Guid, Workflow> mappings)
-        {
-        }
-
-        public IReadOnlyDictionary<Guid, Workflow> GetAssociatedWorkflows(int id)
-        {
-            return new Dictionary<Guid, Workflow>();
-        }
-
-        public IReadOnlyList<string> GetAssociatedListOfValues(int id)
-        {
-            return new List<string>();
-        }
-
-        public void SetNewPortletIds(int portletId, Dictionary<int, int> portletIdsDictionary)
-        {
-        }
-
-        public string GetEmptyConfigurationObject()
-        {
-            return string.Empty;
-        }
-
-        public void ValidateModel(int id)
-        {
         }
     }
 }

@@ -223,7 +223,7 @@ public partial class FlowServerState
                 "PutTreasure" => WithSitting(call, sitting => PutTreasure(sitting, call)),
                 "GetTreasure" => WithSitting(call, sitting => GetTreasure(sitting, call)),
                 "GetSuitcases" => Suitcases(call),
-                _ => HandleWorkflowAdmin(apiMethod, call) ?? Fail(FlowServerFailureReason.ServerUnavailable, $"The Flow server stand-in has no operation '{apiMethod}'.")
+                _ => HandleWorkflowAdmin(apiMethod, call) ?? HandlePortalV1(apiMethod, call) ?? Fail(FlowServerFailureReason.ServerUnavailable, $"The Flow server stand-in has no operation '{apiMethod}'.")
             };
         }
         catch (Exception e) when (e is JsonException or FormatException)

@@ -41,12 +41,13 @@ namespace Net48.Tests;
 [Collection("Portal database")]
 public class PluginTests : IClassFixture<PluginTests.Portal>
 {
-    internal static readonly Assembly[] Plugins = new[] { "Html", "RecordView", "Table", "GenericDocumentViewer", "GenericTree", "IFrame", "FlowMenu", "ProcessOverview" }
+    internal static readonly Assembly[] Plugins = new[] { "Html", "RecordView", "Table", "GenericDocumentViewer", "GenericTree", "IFrame", "FlowMenu", "ProcessOverview", "DocumentManagement", "NewsViewer" }
         .Select(p => Assembly.Load("ElbeRix.Portal.PortletPlugin." + p)).ToArray();
 
     public sealed class Portal : IDisposable
     {
-        private readonly Process server;
+        private readonly List<Process> servers = [];
+        public readonly string Documents;
         private readonly Host host;
         public readonly HttpClient Client;
         public readonly Guid Workflow;
@@ -87,19 +88,16 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
             var root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "Elberix.slnx")))
                 root = Path.GetDirectoryName(root.TrimEnd('/'));
-            server = Process.Start(new ProcessStartInfo("dotnet", $"\"{root}/stubs/FlowServer/bin/Debug/net10.0/FlowServer.dll\" --urls http://127.0.0.1:0 " +
-                "--Users:0:Login=anna --Users:0:Password=secret --CommonSecret plugin-tests") { UseShellExecute = false, RedirectStandardOutput = true });
-            string line;
-            while (!(line = server.StandardOutput.ReadLine()).Contains("Now listening on: "))
-            {
-            }
-            var flow = line.Substring(line.IndexOf("http", StringComparison.Ordinal)).Trim() + "/";
+            Documents = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "portal-documents-" + Guid.NewGuid())).FullName;
+            var storage = Start(root, "FlowStorageServices", $"--DocumentFolder {Documents} --Posts:0:Title Launch");
+            var flow = Start(root, "FlowServer", "--Users:0:Login=anna --Users:0:Password=secret --CommonSecret plugin-tests") + "/";
             foreach (var settings in new[] { ConfigurationManager.GetSection("appSettings"), System.Web.Configuration.WebConfigurationManager.GetSection("appSettings") }.Cast<NameValueCollection>())
             {
                 typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, false);
                 settings["flowServerAddress"] = flow;
                 settings["ssoCommonSecret"] = "plugin-tests";
                 settings["persistentStorageEnabled"] = "false";
+                settings["Elberix.Flow.Storage.Services"] = storage;
             }
             Reread();
             var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
@@ -122,6 +120,18 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
             Workflow = Guid.Parse((string)JObject.Parse(created)["Result"]);
         }
 
+        private string Start(string root, string name, string arguments)
+        {
+            var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{root}/stubs/{name}/bin/Debug/net10.0/{name}.dll\" --urls http://127.0.0.1:0 {arguments}")
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            servers.Add(server);
+            string line;
+            while (!(line = server.StandardOutput.ReadLine()).Contains("Now listening on: "))
+            {
+            }
+            return line.Substring(line.IndexOf("http", StringComparison.Ordinal)).Trim();
+        }
+
         public string Send<T>(string path, object request)
         {
             var response = Client.PostAsync(path, new StringContent(request.ToJson(), System.Text.Encoding.UTF8, "application/json")).Result;
@@ -142,7 +152,7 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
         public void Dispose()
         {
             host.Dispose();
-            server.Kill();
+            servers.ForEach(s => s.Kill());
             Reread();
         }
     }
@@ -244,5 +254,21 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
         package.SetNewWorkflowIds(portletId, new Dictionary<Guid, ElbeRix.Portal.Interfaces.Workflow> { [old] = imported });
         var workflows = package.GetAssociatedWorkflows(portletId);
         Assert.Equal(("Open order", "Order"), (workflows[imported.Id].Name, workflows[imported.Id].RootElementName));
+    }
+
+    [Fact]
+    public void DocumentInTheStorageServiceIsReadBackThroughTheDocumentManagementEndpoint()
+    {
+        File.WriteAllText(Path.Combine(portal.Documents, "report.txt"), "Q3 figures");
+        var response = portal.Client.PostAsync("plugins/documentManagement", new StringContent(new { Id = "report.txt" }.ToJson(), System.Text.Encoding.UTF8, "application/json")).Result;
+        Assert.Equal(("text/plain", "Q3 figures"), (response.Content.Headers.ContentType.MediaType, response.Content.ReadAsStringAsync().Result));
+    }
+
+    [Fact]
+    public void NewsViewerShowsAPostWithACommentAddedToIt()
+    {
+        portal.Send<object>("plugins/action/comment", new { PostId = 1, Text = "Well done" });
+        var post = JArray.Parse(portal.Client.GetStringAsync("plugins/getNewsViewer/1").Result).Single();
+        Assert.Equal(("Launch", "anna", "Well done"), ((string)post["Title"], (string)post["Comments"][0]["UserName"], (string)post["Comments"][0]["Text"]));
     }
 }

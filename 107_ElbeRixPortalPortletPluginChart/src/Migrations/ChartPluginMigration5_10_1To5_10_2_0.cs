@@ -1,5 +1,6 @@
 using System;
 using ElbeRix.Portal.Interfaces;
+using ElbeRix.Portal.Services.MultiLingual;
 using ElbeRix.Portal.PortletPlugin.Chart.DAL.Entities;
 using ElbeRix.Portal.PortletPlugin.Chart.DAL.Repositories;
 using ElbeRix.Portal.DAL.Repositories;
