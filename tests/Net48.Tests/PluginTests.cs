@@ -41,7 +41,7 @@ namespace Net48.Tests;
 [Collection("Portal database")]
 public class PluginTests : IClassFixture<PluginTests.Portal>
 {
-    internal static readonly Assembly[] Plugins = new[] { "Html", "RecordView", "Table", "GenericDocumentViewer", "GenericTree", "IFrame", "FlowMenu", "ProcessOverview", "DocumentManagement", "NewsViewer" }
+    internal static readonly Assembly[] Plugins = new[] { "Html", "RecordView", "Table", "GenericDocumentViewer", "GenericTree", "IFrame", "FlowMenu", "ProcessOverview", "DocumentManagement", "NewsViewer", "Filter", "FlowClient" }
         .Select(p => Assembly.Load("ElbeRix.Portal.PortletPlugin." + p)).ToArray();
 
     public sealed class Portal : IDisposable
@@ -238,7 +238,7 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
         var plugins = PortalTests.In(s => s.Resolve<PortalUnitOfWork>().PluginRepository.Get().ToList()
             .ToDictionary(p => p.Code, p => string.Join(",", p.Commands.Select(c => c.Code))));
         Assert.Equal("onRowSelected,onRefresh", plugins["Iframe"]);
-        Assert.True(plugins.ContainsKey("FlowMenu"));
+        Assert.Subset(new HashSet<string>(plugins.Keys), new HashSet<string> { "FlowMenu", "Filter", "FlowClient", "NewsViewer", "DocManTree" });
         Assert.Contains("onFilter", plugins["ProcessOverview"]);
     }
 
