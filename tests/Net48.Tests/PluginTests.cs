@@ -34,6 +34,15 @@ using NServiceKit.WebHost.Endpoints;
 namespace Net48.Tests;
 
 /// <summary>
+/// The portal's database and web hosts, run alone: the Windows Forms tests' GDI+ calls do not take other threads' drawing
+/// (EPPlus measures fonts) at the same time.
+/// </summary>
+[CollectionDefinition("Portal database", DisableParallelization = true)]
+public class PortalDatabase
+{
+}
+
+/// <summary>
 /// The portlet plug-ins' services hosted as the portal hosts them: the portal's and the web client's services
 /// in one Autofac container, each plug-in registered through its IPortletPlugin, signed in against the Flow
 /// server stand-in, whose data-source workflows hand their input rows back.
@@ -108,6 +117,8 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
             host.Init();
             host.Start(url);
             Client = new HttpClient { BaseAddress = new Uri(url) };
+            // a connection a request: Mono's HttpListener now and then answers a reused one wrongly
+            Client.DefaultRequestHeaders.ConnectionClose = true;
             Client.DefaultRequestHeaders.Add("DEVICE_ID", "browser-1");
             Client.DefaultRequestHeaders.Add("Language", "en");
             Client.DefaultRequestHeaders.Add("User", "anna");
@@ -152,6 +163,7 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
         public void Dispose()
         {
             host.Dispose();
+            Built.Dispose();
             servers.ForEach(s => s.Kill());
             Reread();
         }
