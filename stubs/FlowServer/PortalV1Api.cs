@@ -1,12 +1,13 @@
 using ElbeRix.Flow.Communication.DC.Extensions;
 using Elberix.Flow.Client.Portal2.Server.Communication.Portal;
+using SharedPortalUserLogin = ElbeRix.Flow.Communication.DC.Portal.SharedPortalUserLogin;
 using SharedPortalWorkflowExecution = ElbeRix.Flow.Communication.DC.Portal.SharedPortalWorkflowExecution;
 using ElbeRix.Flow.Communication.DC.Portal.Flow;
 using Elberix.Flow.Client.Portal2.Server.Communication.Failures;
 
 /// <summary>
 /// The calls of the Portal v1 web app (121's workflow, data-source and environment services): the portal's
-/// workflows as trees (all, machine ones, data sources), the served menus as the portal's menus, and runs.
+/// workflows as trees (all, machine ones, data sources), the served menus as the portal's menus, runs, and the users' logins.
 /// </summary>
 public partial class FlowServerState
 {
@@ -22,6 +23,8 @@ public partial class FlowServerState
         // A run is recorded as a job of the user (the stand-in runs no portal workflow), which the inbox then lists.
         "PortalExecutionRunMachineWorkflow" => WithPortalSitting(call, sitting => call.Read<SharedPortalWorkflowExecution>() is { } run
             ? WithWorkflow(run.WorkflowIdentity.ToString(), w => Ok(StartJob(w, sitting, run.Input).Identifier.ToString())) : Fail(FlowServerFailureReason.ServerCrush, "No execution.")),
+        // the users' logins and full names (the news viewer names the authors of comments by them)
+        "PortalUsersAccessGetUserLogins" => WithPortalSitting(call, _ => Ok(users.Select(u => new SharedPortalUserLogin { Login = u.Login, FullUserName = u.FullName }).ToList())),
         _ => null
     };
 }
