@@ -133,12 +133,17 @@ public class PortalHostTests(PortalFixture fixture) : IClassFixture<PortalFixtur
         Assert.False((await client.GetAsync("tabs")).IsSuccessStatusCode);
     }
 
-    [Fact]
-    public async Task EditsTabsSectionsContainersAndPortletsAndTheirOrderAndShowsThePage()
+    private async Task<(int Tab, int Container)> Container()
     {
         var tab = (int)await portal.Json(HttpMethod.Post, "tab", new { Title = "Orders", InternalName = "orders", PortalId = 1, FlowRoles = new string[0] });
         var section = (int)await portal.Json(HttpMethod.Post, "section", new { TabId = tab });
-        var container = (int)await portal.Json(HttpMethod.Post, "pc", new { SectionId = section, Title = "Overview", InternalName = "overview", Layout = "Row" });
+        return (tab, (int)await portal.Json(HttpMethod.Post, "pc", new { SectionId = section, Title = "Overview", InternalName = "overview", Layout = "Row" }));
+    }
+
+    [Fact]
+    public async Task EditsTabsSectionsContainersAndPortletsAndTheirOrderAndShowsThePage()
+    {
+        var (tab, container) = await Container();
         var first = await portal.Json(HttpMethod.Post, "portlet", new { PortletContainerId = container, Title = "Open", InternalName = "open", PortletType = "Html", Content = "<p>3</p>" });
         var second = await portal.Json(HttpMethod.Post, "portlet", new { PortletContainerId = container, Title = "Late", InternalName = "late", PortletType = "Html", Content = "<p>1</p>" });
         await portal.Json(HttpMethod.Post, "portletOrder", new { Order = new[] { new { Id = (int)second["Id"], OrderId = 1 }, new { Id = (int)first["Id"], OrderId = 2 } } });
@@ -219,5 +224,39 @@ public class PortalHostTests(PortalFixture fixture) : IClassFixture<PortalFixtur
         Assert.Contains("Restock", (await portal.Json(HttpMethod.Get, "plugins/inboxes")).Select(i => (string)i["Title"]));
         var result = await portal.Json(HttpMethod.Post, "plugins/queryExecution", new { DataSourceType = "Workflow", WorkflowId = source, OutputVariable = "rows", PageSize = 10, PageNumber = 1 });
         Assert.Equal(0, (int)result["Total"]);
+    }
+
+    /// <summary>A query on a data-source workflow of the Flow server stand-in, which gives back the row filter as its one row.</summary>
+    private async Task<object> Query(int portletId = 0)
+    {
+        var create = new FormUrlEncodedContent(new Dictionary<string, string> { ["Name"] = "Parts", ["WorkflowTemplate"] = "DataSource", ["OutputVariable"] = "rows" });
+        var source = (await (await portal.Client.PostAsync("workflows/create", create)).Content.ReadAsStringAsync()).Trim('"');
+        return new { PortletId = portletId, DataSourceType = "Workflow", WorkflowId = source, OutputVariable = "rows", PageSize = 10, PageNumber = 1,
+            RowFilter = new { item = "bolts" }, CurrentUICulture = "en-US", Groups = new object[0] };
+    }
+
+    [Fact]
+    public async Task HtmlAndRecordViewPortletsShowTheirDataSourceRows()
+    {
+        var html = await portal.Json(HttpMethod.Post, "plugins/htmlData", await Query());
+        Assert.Contains(html["Rows"][0]["Details"], d => (string)d["Name"] == "item" && (string)d["Value"] == "bolts");
+        Assert.Equal(1, (int)(await portal.Json(HttpMethod.Post, "plugins/recordView", await Query()))["Total"]);
+    }
+
+    [Fact]
+    public async Task TablePortletRowsAreExportedToExcel()
+    {
+        var mappers = new[] { new { PropertyKey = "mappers", PropertyValue = "[{\"DatabaseColumn\":\"item\",\"ColumnName\":\"Item\"}]" } };
+        var portlet = await portal.Json(HttpMethod.Post, "portlet", new { PortletContainerId = (await Container()).Container, Title = "Parts", InternalName = "parts", PortletType = "Table", Properties = mappers });
+        var excel = await portal.Send(HttpMethod.Post, "plugins/action/tableExport", await Query((int)portlet["Id"]));
+        using var package = new ExcelPackage(await excel.Content.ReadAsStreamAsync());
+        Assert.Equal("bolts", package.Workbook.Worksheets.First().Cells[2, 1].Text);
+    }
+
+    [Fact]
+    public async Task GenericDocumentViewerReadsALocalAddress()
+    {
+        var document = await portal.Send(HttpMethod.Post, "plugins/genericDocumentViewerUrl", new { Url = fixture.FlowAddress + "/GetServerInfo" });
+        Assert.Contains("Flow server stand-in", await document.Content.ReadAsStringAsync());
     }
 }
