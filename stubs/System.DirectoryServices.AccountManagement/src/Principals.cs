@@ -54,15 +54,18 @@ public class PrincipalContext : IDisposable
 
     internal DirectoryEntry Root => root;
 
-    /// <summary>Binds as the user found under the context's container with the given password.</summary>
+    /// <summary>
+    /// Binds as the user (a distinguished name, or the user found by it under the context's container)
+    /// with the given password.
+    /// </summary>
     public bool ValidateCredentials(string userName, string password)
     {
-        var user = Find(IdentityType.SamAccountName, userName, "user");
-        if (user == null || string.IsNullOrEmpty(password))
+        var dn = userName != null && userName.Contains('=') ? userName : Find(IdentityType.SamAccountName, userName, "user")?.DistinguishedName;
+        if (dn == null || string.IsNullOrEmpty(password))
             return false;
         try
         {
-            using (DirectoryEntry.Connect(Name, user.DistinguishedName, password))
+            using (DirectoryEntry.Connect(Name, dn, password))
                 return true;
         }
         catch (DirectoryServicesCOMException e) when (e.InnerException is LdapException { ErrorCode: 49 })

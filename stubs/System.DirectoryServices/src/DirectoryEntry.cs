@@ -79,8 +79,6 @@ public class DirectoryEntry : IDisposable
 
     public object NativeObject => this;
 
-    public Guid Guid => Guid.Empty;
-
     public PropertyCollection Properties => properties ??= Load();
 
     public DirectoryEntries Children => new(this);
