@@ -298,6 +298,9 @@ namespace ElbeRix.Flow.Connector.Database.WELTADOR10
             /// minutes after the last use.
             /// </summary>
             public bool IsTooOld => (DateTime.Now - LastUsageTime).TotalMinutes > 60.00;
+
+            /// <summary>Releases the item back to the pool; the connection stays open for the next user.</summary>
+            public void Dispose() => IsInUse = false;
         }
     }
 }
