@@ -7,7 +7,8 @@ namespace Syncfusion.Blazor.Navigations;
 
 public enum AnimationEffect
 {
-    None
+    None,
+    FadeIn
 }
 
 public class SelectingEventArgs

@@ -20,3 +20,21 @@ public class ToastPosition : Microsoft.AspNetCore.Components.ComponentBase
 
     [Microsoft.AspNetCore.Components.Parameter] public string Y { get; set; }
 }
+
+/// <summary>What an SfMessage tells.</summary>
+public enum MessageSeverity
+{
+    Normal,
+    Success,
+    Info,
+    Warning,
+    Error
+}
+
+/// <summary>How an SfMessage is drawn.</summary>
+public enum MessageVariant
+{
+    Text,
+    Outlined,
+    Filled
+}

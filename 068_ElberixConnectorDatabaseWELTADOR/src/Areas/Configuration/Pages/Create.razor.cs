@@ -2,11 +2,9 @@
 
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Hosting;
-using Elberix.Connector.Service.Core.Model.MessageData;
 using Elberix.Connector.Shared.Configuration.Model;
 using Elberix.Connector.Database.WELTADOR9.Areas.Configuration.Model;
 using Elberix.Connector.Service.Core.Areas.Configuration.Pages;
-using Elberix.Connector.Service.Core.Services;
 using Syncfusion.Blazor.Notifications;
 
 namespace Elberix.Connector.Database.WELTADOR9.Areas.Configuration.Pages;

@@ -20,7 +20,7 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Pages;
     /// validation and post-store work through the two virtual methods, and an empty or whitespace
     /// string from either means success.
     /// </summary>
-    public class CreateBase<T> : ComponentBase, IDisposable
+    public partial class CreateBase<T> : ComponentBase, IDisposable
         where T : CoreConnectorConfigurationBase, new()
     {
         protected bool HasFailed;

@@ -21,7 +21,7 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Pages;
     /// Base for pages that edit an existing configuration. Unlike create, it changes no partner
     /// authorizations, so a failure needs no revert.
     /// </summary>
-    public class EditBase<T> : ComponentBase, IDisposable where T : CoreConnectorConfigurationBase, new()
+    public partial class EditBase<T> : ComponentBase, IDisposable where T : CoreConnectorConfigurationBase, new()
     {
         protected CancellationTokenSource cts  = new CancellationTokenSource();
         
