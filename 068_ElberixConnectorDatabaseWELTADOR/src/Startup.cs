@@ -35,6 +35,7 @@ public class Startup : Elberix.Connector.Service.Core.Startup.StartupBase<WELTAD
         // Legacy tasks are migrated by the net48 runtime (072), not part of this host: none here.
         services.AddSingleton<IMigrationService<WELTADOR9DatabaseConnectorConfiguration>, Elberix.Connector.Service.Core.Private.MigrationService<WELTADOR9DatabaseConnectorConfiguration>>();
         services.AddSingleton<IKnownTypeRepository, KnownTypeRepository>();
+        services.AddScoped<Elberix.Connector.Service.Core.Shared.IUIService, Elberix.Connector.Service.Core.Shared.UIService>();
     }
 
     private void AddStore<TDb>(IServiceCollection services) where TDb : DatabaseConnectorDbContext

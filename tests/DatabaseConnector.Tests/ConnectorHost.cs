@@ -29,7 +29,8 @@ public sealed class ConnectorHost : IAsyncDisposable
         var pages = new BunitContext();
         pages.JSInterop.Mode = JSRuntimeMode.Loose;
         pages.Services.AddFallbackServiceProvider(host.Services.CreateScope().ServiceProvider);
-        pages.Services.AddScoped<Radzen.DialogService>().AddScoped<Radzen.NotificationService>();
+        pages.Services.AddScoped<Radzen.DialogService>().AddScoped<Radzen.NotificationService>()
+            .AddScoped<Elberix.Connector.Service.Core.Shared.IUIService, Elberix.Connector.Service.Core.Shared.UIService>(); // on the page's own dialog service
         pages.AddAuthorization().SetAuthorized("admin");
         return new ConnectorHost { Host = host, Pages = pages, Folder = folder };
     }

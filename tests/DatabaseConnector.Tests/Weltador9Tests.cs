@@ -18,6 +18,8 @@ public class Weltador9Tests
         await ConnectorHost.Until(async () => (await repository.GetAllConfigurationsAsync(default)).Count > 0);
         var configuration = (await repository.GetAllConfigurationsAsync(default)).Single();
         page.WaitForAssertion(() => Assert.Contains("successfully saved", page.Markup));
+        var list = service.Pages.Render<Elberix.Connector.Database.WELTADOR9.Areas.Configuration.Pages.Index>();
+        list.WaitForAssertion(() => Assert.Contains("http://127.0.0.1:1/", list.Markup));
 
         configuration.RunAsFlowUser = "Yes";
         await service.ValidatorPingsTheInstance(configuration, instance => configuration.Instance = instance);

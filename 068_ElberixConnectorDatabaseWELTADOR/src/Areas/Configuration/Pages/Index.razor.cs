@@ -327,7 +327,7 @@ private void AddNew()
 /// </summary>
 private async Task Delete()
 {
-    await ConfigurationRepository.DeleteConfiguration(selectedConfiguration);
+    await DeleteConfiguration(selectedConfiguration);
     Configurations = await ConfigurationRepository.GetAllConfigurationsAsync(cts.Token);
     // After a delete the first remaining configuration becomes the selection. On an empty list
     // both selections are cleared, which hides the detail card and its buttons.
