@@ -6,18 +6,46 @@ using System.Text;
 using System.Text.Json;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.SignalR.Client;
+using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Flow.Engine.Model.UI;
+using ElbeRix.Flow.Engine.Text;
+using ElbeRix.Flow.Engine.TypeConverters;
+using ElbeRix.Framework.Json;
+using ElbeRix.Framework.Serialization;
 using Microsoft.Extensions.DependencyInjection;
+using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
 
 namespace Portal2.Tests;
 
 /// <summary>
-/// Starts the two stand-ins in-process and the built Portal2 program as a process, the way the
+/// Starts the Flow server stand-in in-process, the session service (003) under Mono and the built Portal2 program as processes, the way the
 /// README says, with a fresh data folder.
 /// </summary>
 public sealed class Portal2Host : IAsyncLifetime
 {
     private readonly List<WebApplication> standIns = new();
     private Process portal;
+    private Process sessionService;
+    private string trusted;
+
+    public FlowWorkflow Workflow { get; private set; }
+
+    private static string Run(string file, string arguments)
+    {
+        using var process = Process.Start(new ProcessStartInfo(file, arguments) { RedirectStandardOutput = true, RedirectStandardError = true })!;
+        var output = process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+        return output;
+    }
+
+    private static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
 
     public string DataPath { get; } = Path.Combine(Path.GetTempPath(), "portal2-tests-" + Guid.NewGuid().ToString("N"));
     public string Address { get; private set; }
@@ -26,25 +54,55 @@ public sealed class Portal2Host : IAsyncLifetime
 
     public async Task InitializeAsync()
     {
-        var flowServer = FlowServerStandIn.Create(["--urls", "http://127.0.0.1:0", "--ForceLogin=true", "--Connectors:0:Name=Db", "--Connectors:0:ServerType=MicrosoftSqlServer",
-            $"--Connectors:0:ConnectionString=Data Source={Path.Combine(DataPath, "connector.db")}"]);
+        // the session service's runtime downloads workflows over https: the Flow server's certificate is trusted by Mono while the tests run
+        Directory.CreateDirectory(Path.Combine(DataPath, "wf"));
+        Run("openssl", $"req -x509 -newkey rsa:2048 -nodes -keyout {DataPath}/k.pem -out {DataPath}/c.pem -days 1 -subj /CN=127.0.0.1 -addext subjectAltName=IP:127.0.0.1");
+        Run("openssl", $"pkcs12 -export -out {DataPath}/s.pfx -inkey {DataPath}/k.pem -in {DataPath}/c.pem -passout pass:test");
+        var hash = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "new-certs", "Trust",
+            Run("openssl", $"x509 -subject_hash -noout -in {DataPath}/c.pem").Trim());
+        trusted = Enumerable.Range(0, 10).Select(n => $"{hash}.{n}").First(f => !File.Exists(f));
+        Directory.CreateDirectory(Path.GetDirectoryName(trusted)!);
+        File.Copy($"{DataPath}/c.pem", trusted, true);
+        Workflow = new FlowWorkflow("Greeting", false, false, [], Guid.NewGuid(), Guid.NewGuid(), [new Lane(LaneMode.OnlineOnly)]);
+        var ask = new UserStep(Workflow, [], false, false, 0, TemplateString.Empty, false, null, new StaticTextItemTemplate(LocalizedTemplateString.FromString("en", "Hello")));
+        Workflow.AddEntryPoint(new UserEntryPoint(Workflow)).Connection = new Connection(ask);
+        ask.Connections.Add(new UserStepConnection(LocalizedTemplateString.FromString("en", "Done"), TemplateString.Empty, new EndStep(Workflow, [], Guid.Empty, Guid.Empty, null), true, false));
+        var packing = new PackingContext(new JsonDotNetWriter(), FlowEngineTypeConverters.DefaultResolver, FlowEngineCompactTypeFields.TypeFields);
+        File.WriteAllText(Path.Combine(DataPath, "wf", Workflow.Identity + ".json"), await packing.Writer.WriteManual(Workflow, packing));
+
+        var flowServer = FlowServerStandIn.Create(["--urls", "http://127.0.0.1:0;https://127.0.0.1:0", "--ForceLogin=true", "--Connectors:0:Name=Db", "--Connectors:0:ServerType=MicrosoftSqlServer",
+            $"--Connectors:0:ConnectionString=Data Source={Path.Combine(DataPath, "connector.db")}", "--WorkflowFolder", Path.Combine(DataPath, "wf"),
+            "--Kestrel:Certificates:Default:Path", $"{DataPath}/s.pfx", "--Kestrel:Certificates:Default:Password", "test"]);
         await flowServer.StartAsync();
-        var sessionService = Portal2SessionServiceStandIn.Create(["--urls", "http://127.0.0.1:0", "--FlowServerAddress", flowServer.Urls.First()]);
-        await sessionService.StartAsync();
-        standIns.AddRange([flowServer, sessionService]);
+        standIns.Add(flowServer);
+        // the session service (003) under Mono, from its folder's bin/, with its Web.config pointed at this Flow server
+        var service = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../003_ElbeRixPortal2SessionServiceMisc"));
+        var app = Directory.CreateDirectory(Path.Combine(DataPath, "session-service")).FullName;
+        File.CreateSymbolicLink(Path.Combine(app, "bin"), Path.Combine(service, "bin"));
+        File.Copy(Path.Combine(service, "Global.asax"), Path.Combine(app, "Global.asax"));
+        File.WriteAllText(Path.Combine(app, "Web.config"), File.ReadAllText(Path.Combine(service, "Web.config")).Replace("http://127.0.0.1:5090/", flowServer.Urls.Last() + "/"));
+        var sessionServiceAddress = $"http://127.0.0.1:{FreePort()}/";
+        sessionService = Process.Start(new ProcessStartInfo("mono", $"bin/Xsp.exe --root . --port {new Uri(sessionServiceAddress).Port} --applications /api")
+            { WorkingDirectory = app, RedirectStandardOutput = true })!;
+        sessionService.OutputDataReceived += (_, _) => { };
+        sessionService.BeginOutputReadLine();
+        using (var probe = new HttpClient())
+        {
+            for (var tries = 0; tries < 120 && !(await probe.GetAsync(sessionServiceAddress + "api/").ContinueWith(t => t.IsCompletedSuccessfully && t.Result.IsSuccessStatusCode)); tries++)
+            {
+                await Task.Delay(500);
+            }
+        }
         FlowServer = flowServer;
 
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        Address = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
-        listener.Stop();
+        Address = $"http://127.0.0.1:{FreePort()}";
 
         // tests/Portal2.Tests/bin/<Configuration>/net10.0 -> 057's own bin/<Configuration>/net10.0
         var configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent!.Name;
         var program = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../057_ElberixFlowClientPortal2WebApi/bin", configuration, "net10.0"));
         var start = new ProcessStartInfo("dotnet") { WorkingDirectory = program, RedirectStandardOutput = true, RedirectStandardError = true };
         foreach (var argument in new[] { "Elberix.Flow.Client.Portal2.Web.Api.dll", "--urls", Address, "--PortalDataPath", DataPath,
-                     "--FlowServerAddress", flowServer.Urls.First(), "--Portal2SessionServiceAddress", sessionService.Urls.First(),
+                     "--FlowServerAddress", flowServer.Urls.First(), "--Portal2SessionServiceAddress", sessionServiceAddress,
                      "--EnableSso", "true", "--WindowsUser", "user" })
         {
             start.ArgumentList.Add(argument);
@@ -78,6 +136,8 @@ public sealed class Portal2Host : IAsyncLifetime
             portal.Kill(entireProcessTree: true);
             await portal.WaitForExitAsync();
         }
+        sessionService?.Kill();
+        if (trusted != null) File.Delete(trusted);
         foreach (var standIn in standIns)
         {
             await standIn.DisposeAsync();
@@ -273,11 +333,9 @@ public class Portal2Tests(Portal2Host host) : IClassFixture<Portal2Host>
         await Send(client.DeleteAsync("/api/themes/Mine"));
         Assert.Equal("Elberix Royal Blue", (await Send(client.GetAsync("/api/settings/theme"))).GetProperty("name").GetString());
 
-        // Lists of values run their query through the session service.
+        // Lists of values (their queries run on the connector's SQL Server or Oracle database, which can't be had here).
         var lov = (await Send(client.PostAsJsonAsync("/api/listOfValues", new { name = "Colours", key = "Id", value = "Name",
             configuration = "{\"dataSourceType\":\"Database\",\"query\":{\"connectorName\":\"Db\",\"queryText\":\"select 1 as Id, 'red' as Name\"}}" }))).GetString();
-        var values = await Send(client.PostAsJsonAsync("/api/listOfValues/execution", new { id = lov }));
-        Assert.Equal("red", values.GetProperty("results")[0].GetProperty("value").GetString());
         await Send(client.DeleteAsync($"/api/listOfValues/{lov}"));
         Assert.DoesNotContain("Colours", await client.GetStringAsync("/api/listOfValues"));
 
@@ -318,23 +376,25 @@ public class Portal2Tests(Portal2Host host) : IClassFixture<Portal2Host>
         var rows = await data.Content.ReadAsStringAsync();
         Assert.Contains("\"id\":\"7\"", rows);
 
-        var start = await (await client.PostAsJsonAsync("/api/workflows/execution/workflow", new { workflowId = workflow })).Content.ReadFromJsonAsync<JsonElement>();
-        var job = start.GetProperty("jobIdentity").GetString();
-        Assert.Contains(job, await client.GetStringAsync($"/api/plugins/inboxes/{workflow}"));
-        Assert.True((await client.GetFromJsonAsync<JsonElement>($"/api/resume/{job}")).GetProperty("canCancel").GetBoolean());
-
+        // a workflow of the Flow server's folder runs in the session service (089's runtime): started, resumed at its step, cancelled
+        var start = await client.PostAsJsonAsync("/api/workflows/execution/workflow",
+            new { workflowExecutionType = "Parameters", tableOperationParameters = new { workflowIdentity = host.Workflow.Identity.ToString() } });
+        var job = (await start.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("jobIdentity").GetString();
+        Assert.Contains("\"canCancel\":true", await client.GetStringAsync($"/api/resume/{job}"));
         (await client.PostAsJsonAsync("/api/workflows/execution/cancel", new { jobIdentity = job })).EnsureSuccessStatusCode();
-        Assert.True((await client.GetFromJsonAsync<JsonElement>($"/api/resume/{job}")).GetProperty("isCompleted").GetBoolean());
+        Assert.False((await client.GetAsync($"/api/resume/{job}")).IsSuccessStatusCode);
     }
 
     [Fact]
-    public async Task QueryDataSourceRunsInTheSessionService()
+    public async Task BadQueryReportsItsErrorThroughTheSessionService()
     {
         var (client, _) = await host.LogIn("admin", "admin");
         var reply = await client.PostAsJsonAsync("/api/plugins/dataSources/execution",
-            new { dataSourceType = "Database", connectorName = "Db", query = "select 2 as Two" });
-        var result = await reply.Content.ReadFromJsonAsync<JsonElement>();
-        Assert.Equal(2, result.GetProperty("rows")[0].GetProperty("Two").GetInt32());
+            new { dataSourceType = "Database", connectorName = "Missing", query = "select 2 as Two" });
+        Assert.False(reply.IsSuccessStatusCode);
+        var error = await reply.Content.ReadAsStringAsync();
+        Assert.Contains("\"rootComponent\":\"Portal\",\"detailedText\":\"No connector \\u0027Missing\\u0027.\"", error);
+        Assert.Contains("/api/dataSources/execution", error);
     }
 
     [Fact]

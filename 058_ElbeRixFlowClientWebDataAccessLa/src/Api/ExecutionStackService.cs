@@ -161,7 +161,8 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Api
 					Work(context, session => webExecutionService.CancelJob(session, cancelJobRequest.ParentJobIdentity));
 				}
 
-				return new HttpResult(HttpStatusCode.OK);
+				// no body: 204 (Portal2's client takes an empty answer only with that status)
+				return new HttpResult(HttpStatusCode.NoContent);
 			}
 			catch (ServiceResponseException ex)
 			{

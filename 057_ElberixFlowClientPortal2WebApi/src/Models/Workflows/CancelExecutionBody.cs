@@ -7,9 +7,9 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Models.Workflows
     {
         public CancelExecutionBody(T data)
         {
-            Data = data;
+            JobIdentity = data;
         }
 
-        public T Data { get; }
+        public T JobIdentity { get; }
     }
 }
