@@ -59,6 +59,7 @@ public static class FlowServerStandIn
         app.UseCors();
         app.MapConnectorPartner();
         app.MapConnectorDesigner();
+        app.MapLegacyClient();
         app.MapGet("/Download/Workflow/{version}", (HttpContext context, string version) => server.DownloadWorkflow(context.Request.Cookies["sid"], version));
         app.Map("/{**apiMethod}", async (HttpContext context, string apiMethod) =>
         {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ElbeRix.Workflow.ExecutionModel;
 using ElbeRix.Workflow.Language;
-using ElbeRix.Workflow.Inspection;
 using ElbeRix.Workflow.Steps;
 using ElbeRix.Workflow.Variables;
 

@@ -17,7 +17,7 @@ namespace Android.Graphics
         public byte A => (byte)(argb >> 24); public byte R => (byte)(argb >> 16); public byte G => (byte)(argb >> 8); public byte B => (byte)argb;
         public int ToArgb() => (int)argb;
         public static implicit operator int(Color c) => (int)c.argb;
-        public static explicit operator Color(int argb) => new(argb);
+        public static implicit operator Color(int argb) => new(argb);
         public static bool operator ==(Color a, Color b) => a.argb == b.argb;
         public static bool operator !=(Color a, Color b) => a.argb != b.argb;
         public override bool Equals(object obj) => obj is Color c && c.argb == argb;
@@ -105,7 +105,7 @@ namespace Android.Graphics
         public bool ClipRect(Rect r) => true; public bool ClipRect(RectF r) => true; public bool ClipRect(float l, float t, float r, float b) => true; public bool ClipPath(Path p) => true;
         public bool GetClipBounds(Rect r) => true;
     }
-    public class Paint : Java.Lang.Object
+    public partial class Paint : Java.Lang.Object
     {
         public Paint() { } public Paint(PaintFlags flags) { } public Paint(Paint other) { Color = other.Color; TextSize = other.TextSize; }
         public Color Color { get; set; }

@@ -21,9 +21,21 @@ namespace Android.Views
         public virtual void ComputeScroll() { }
         protected virtual void OnScrollChanged(int l, int t, int oldl, int oldt) { }
         protected virtual IParcelable OnSaveInstanceState() => null;
+        public void OffsetTopAndBottom(int offset) => TranslationY += offset;
     }
+    public partial class KeyEvent { public bool HasModifiers(MetaKeyStates modifiers) => false; }
+    public partial class ViewConfiguration { public int ScaledMinimumFlingVelocity => 50; }
     public partial class ViewGroup
     {
+        public event EventHandler<ChildViewAddedEventArgs> ChildViewAdded;
+        public class ChildViewAddedEventArgs : EventArgs
+        {
+            public ChildViewAddedEventArgs(View child, View parent) { Child = child; Parent = parent; }
+            public View Child { get; } public View Parent { get; }
+        }
+        public View FocusedChild => Children.FirstOrDefault(c => c.IsFocused || (c is ViewGroup g && g.FocusedChild != null));
+        public static int GetChildMeasureSpec(int spec, int padding, int childDimension) =>
+            childDimension >= 0 ? MeasureSpec.MakeMeasureSpec(childDimension, MeasureSpecMode.Exactly) : MeasureSpec.MakeMeasureSpec(Math.Max(0, MeasureSpec.GetSize(spec) - padding), MeasureSpec.GetMode(spec));
         public event EventHandler<ChildViewRemovedEventArgs> ChildViewRemoved;
         public class ChildViewRemovedEventArgs : EventArgs
         {
@@ -40,7 +52,7 @@ namespace Android.Views
             bool OnPrepareActionMode(ActionMode mode, IMenu menu);
         }
     }
-    public interface IContextMenu : IMenu { }
+    public interface IContextMenu : IMenu { IContextMenu SetHeaderTitle(string title); }
     public interface IContextMenuContextMenuInfo { }
 
     /// <summary>Reports a single tap (a down followed by an up) and a down to its listener.</summary>
@@ -117,6 +129,14 @@ namespace Android.Widget
         }
     }
 
+    public partial class TextView { public void SetMinHeight(int minHeight) => MinHeight = minHeight; public int MinHeight { get; private set; } }
+    public partial class ListView
+    {
+        private readonly List<View> headers = new();
+        public void AddHeaderView(View v) { headers.Add(v); AddView(v, headers.Count - 1); }
+        public int HeaderViewsCount => headers.Count;
+    }
+
     public class CheckedTextView : TextView
     {
         public CheckedTextView(Context context) : base(context) { }
@@ -173,8 +193,23 @@ namespace Android.Widget
 
 namespace Android.App
 {
+    /// <summary>The action bar of an activity with the platform's own (non-support) bar.</summary>
+    public class ActionBar : Java.Lang.Object
+    {
+        public string Title { get; set; }
+        public Java.Lang.ICharSequence TitleFormatted { get; set; }
+        public bool DisplayShowHomeEnabled { get; private set; } = true;
+        public bool DisplayShowTitleEnabled { get; private set; } = true;
+        public bool DisplayHomeAsUpEnabled { get; private set; }
+        public void SetDisplayShowHomeEnabled(bool value) => DisplayShowHomeEnabled = value;
+        public void SetDisplayShowTitleEnabled(bool value) => DisplayShowTitleEnabled = value;
+        public void SetDisplayHomeAsUpEnabled(bool value) => DisplayHomeAsUpEnabled = value;
+        public void SetTitle(int resId) => Title = Application.Context.GetString(resId);
+    }
     public partial class Activity
     {
+        private ActionBar actionBar;
+        public ActionBar ActionBar => actionBar ??= new ActionBar();
         public virtual bool DispatchTouchEvent(MotionEvent ev) => (FindViewById(global::Android.Resource.Id.Content) ?? content)?.DispatchTouchEvent(ev) ?? false;
         public virtual bool OnContextItemSelected(IMenuItem item) => false;
         public virtual void OnCreateContextMenu(IContextMenu menu, View v, IContextMenuContextMenuInfo menuInfo) { }
@@ -220,6 +255,18 @@ namespace Android.Text.Util
 }
 
 namespace Android.Animation { public interface ITimeInterpolator { } }
+
+namespace Android.Util
+{
+    public enum LogPriority { Verbose = 2, Debug = 3, Info = 4, Warn = 5, Error = 6, Assert = 7 }
+    public static partial class Log { public static int WriteLine(LogPriority priority, string tag, string msg) => Add(priority.ToString(), tag, msg); }
+}
+
+namespace Android.Text.Style { public class TypefaceSpan : CharacterStyle { public TypefaceSpan(string family) { } } }
+
+namespace Android.Graphics { public partial class Paint { public Shader SetShader(Shader shader) => Shader = shader; } }
+
+namespace Android.Views.Animations { public partial class TranslateAnimation { public bool FillEnabled { get; set; } } }
 
 namespace ModernHttpClient
 {

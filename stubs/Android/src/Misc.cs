@@ -60,7 +60,7 @@ namespace Android.Text
     }
     public class Editable : SpannableStringBuilder { public Editable(string text) : base(text) { } }
     [Flags] public enum SpanTypes { ExclusiveExclusive = 33, InclusiveExclusive = 17, InclusiveInclusive = 18, ExclusiveInclusive = 34 }
-    [Flags] public enum InputTypes { Null = 0, ClassText = 1, ClassNumber = 2, ClassPhone = 3, ClassDatetime = 4, NumberFlagSigned = 4096, NumberFlagDecimal = 8192, TextVariationPassword = 128, TextVariationVisiblePassword = 144, TextVariationEmailAddress = 32, TextVariationUri = 16, TextFlagMultiLine = 131072, TextFlagNoSuggestions = 524288, TextFlagCapSentences = 16384, NumberVariationPassword = 16, TextVariationWebPassword = 224 }
+    [Flags] public enum InputTypes { Null = 0, ClassText = 1, TextFlagAutoCorrect = 32768, ClassNumber = 2, ClassPhone = 3, ClassDatetime = 4, NumberFlagSigned = 4096, NumberFlagDecimal = 8192, TextVariationPassword = 128, TextVariationVisiblePassword = 144, TextVariationEmailAddress = 32, TextVariationUri = 16, TextFlagMultiLine = 131072, TextFlagNoSuggestions = 524288, TextFlagCapSentences = 16384, NumberVariationPassword = 16, TextVariationWebPassword = 224 }
     public interface IInputFilter { Java.Lang.ICharSequence FilterFormatted(Java.Lang.ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend); }
     public static class InputFilter { public class LengthFilter : Java.Lang.Object, IInputFilter { public LengthFilter(int max) { Max = max; } public int Max { get; } public Java.Lang.ICharSequence FilterFormatted(Java.Lang.ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend) => null; } }
     public static class TextUtils
@@ -178,7 +178,7 @@ namespace Android.Views.Animations
     public enum RepeatMode { Restart = 1, Reverse = 2 }
     public enum Dimension { Absolute = 0, RelativeToSelf = 1, RelativeToParent = 2 }
     public class AlphaAnimation : Animation { public AlphaAnimation(float from, float to) { } }
-    public class TranslateAnimation : Animation { public TranslateAnimation(float fx, float tx, float fy, float ty) { } public TranslateAnimation(Dimension a, float fx, Dimension b, float tx, Dimension c, float fy, Dimension d, float ty) { } }
+    public partial class TranslateAnimation : Animation { public TranslateAnimation(float fx, float tx, float fy, float ty) { } public TranslateAnimation(Dimension a, float fx, Dimension b, float tx, Dimension c, float fy, Dimension d, float ty) { } }
     public class ScaleAnimation : Animation { public ScaleAnimation(float fx, float tx, float fy, float ty) { } public ScaleAnimation(float fx, float tx, float fy, float ty, Dimension px, float pxv, Dimension py, float pyv) { } }
     public class RotateAnimation : Animation { public RotateAnimation(float from, float to, Dimension px, float pxv, Dimension py, float pyv) { } public RotateAnimation(float from, float to) { } }
     public class AnimationSet : Animation { public AnimationSet(bool shareInterpolator) { } public void AddAnimation(Animation a) { } }

@@ -194,7 +194,7 @@ namespace Android.Util
         public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics) => unit switch { ComplexUnitType.Px => value, ComplexUnitType.Dip => value * metrics.Density, ComplexUnitType.Sp => value * metrics.ScaledDensity, _ => value * metrics.Xdpi / 72 };
         public static int ComplexToDimensionPixelSize(int data, DisplayMetrics metrics) => data;
     }
-    public static class Log
+    public static partial class Log
     {
         public static readonly List<string> Lines = new();
         private static int Add(string level, string tag, string msg) { lock (Lines) Lines.Add($"{level}/{tag}: {msg}"); return 0; }

@@ -45,6 +45,7 @@ namespace Android.Views
     public interface IMenuItem : IDisposable
     {
         int ItemId { get; }
+        IContextMenuContextMenuInfo MenuInfo { get; }
         string TitleFormatted { get; }
         IMenuItem SetTitle(string title);
         IMenuItem SetVisible(bool visible);
@@ -86,6 +87,7 @@ namespace Android.Views
     [Flags] public enum MenuPerformFlags { None = 0, PerformNoClose = 1 }
     public class MenuItem : Java.Lang.Object, IMenuItem
     {
+        public IContextMenuContextMenuInfo MenuInfo { get; internal set; }
         private readonly Menu menu;
         internal MenuItem(Menu menu, int id, string title) { this.menu = menu; ItemId = id; TitleFormatted = title; }
         public int ItemId { get; }
@@ -491,6 +493,7 @@ namespace Android.Views
             child.Parent?.RemoveView(child);
             if (index < 0 || index > children.Count) children.Add(child); else children.Insert(index, child);
             child.Parent = this;
+            ChildViewAdded?.Invoke(this, new ChildViewAddedEventArgs(child, this));
         }
         public virtual void AddView(View child, LayoutParams lp) { child.LayoutParameters = lp; AddView(child); }
         public virtual void AddView(View child, int index, LayoutParams lp) { child.LayoutParameters = lp; AddView(child, index); }
@@ -537,7 +540,7 @@ namespace Android.Views
     }
     public enum DescendantFocusability { BeforeDescendants = 0x20000, AfterDescendants = 0x40000, BlockDescendants = 0x60000 }
 
-    public class KeyEvent : Java.Lang.Object
+    public partial class KeyEvent : Java.Lang.Object
     {
         public KeyEvent(KeyEventActions action, Keycode code) { Action = action; KeyCode = code; }
         public KeyEventActions Action { get; }
@@ -560,7 +563,7 @@ namespace Android.Views
     [Flags] public enum MetaKeyStates { None = 0, ShiftOn = 1, AltOn = 2, CtrlOn = 0x1000 }
     public enum Keycode
     {
-        Unknown = 0, Back = 4, Num0 = 7, Num1 = 8, Num2 = 9, Num3 = 10, Num4 = 11, Num5 = 12, Num6 = 13, Num7 = 14, Num8 = 15, Num9 = 16,
+        Unknown = 0, V = 50, Back = 4, Num0 = 7, Num1 = 8, Num2 = 9, Num3 = 10, Num4 = 11, Num5 = 12, Num6 = 13, Num7 = 14, Num8 = 15, Num9 = 16,
         DpadUp = 19, DpadDown = 20, DpadLeft = 21, DpadRight = 22, DpadCenter = 23, VolumeUp = 24, VolumeDown = 25, Camera = 27,
         A = 29, Tab = 61, Space = 62, Enter = 66, Del = 67, Semicolon = 74, Menu = 82, Search = 84, Escape = 111, ForwardDel = 112,
         NumpadEnter = 160, F1 = 131, F2 = 132, F3 = 133, F4 = 134, F5 = 135, F6 = 136, F7 = 137, F8 = 138, F9 = 139, F10 = 140, F11 = 141, F12 = 142,
@@ -619,5 +622,5 @@ namespace Android.Views
     public enum SurfaceOrientation { Rotation0 = 0, Rotation90 = 1, Rotation180 = 2, Rotation270 = 3 }
     public partial class ActionMode : Java.Lang.Object { public void Finish() { } }
     public class HapticFeedbackConstants { public const int VirtualKey = 1, LongPress = 0, KeyboardTap = 3; }
-    public class ViewConfiguration : Java.Lang.Object { public static ViewConfiguration Get(Context context) => new(); public int ScaledTouchSlop => 8; public static int LongPressTimeout => 500; public static int TapTimeout => 100; }
+    public partial class ViewConfiguration : Java.Lang.Object { public static ViewConfiguration Get(Context context) => new(); public int ScaledTouchSlop => 8; public static int LongPressTimeout => 500; public static int TapTimeout => 100; }
 }

@@ -15,7 +15,7 @@ using Android.Views.InputMethods;
 
 namespace Android.Widget
 {
-    public class TextView : View
+    public partial class TextView : View
     {
         private string text = "";
         private readonly List<ITextWatcher> watchers = new();
@@ -409,7 +409,7 @@ namespace Android.Widget
         public class ItemSelectedEventArgs : ItemClickEventArgs { public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id) { } }
         public class NothingSelectedEventArgs : EventArgs { }
     }
-    public class ListView : AdapterView
+    public partial class ListView : AdapterView
     {
         public ListView(Context context) : base(context) { } public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public IListAdapter Adapter { get; set; }

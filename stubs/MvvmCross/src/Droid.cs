@@ -409,15 +409,16 @@ namespace Cirrious.MvvmCross.Droid.Platform
     public class MvxAndroidSetupSingleton
     {
         private static MvxAndroidSetup setup;
-        /// <summary>Runs the app's Setup (the class of that name deriving from MvxAndroidSetup) once.</summary>
+        private static Context setupFor;
+        /// <summary>Runs the app's Setup (the class deriving from MvxAndroidSetup) once per start of the app.</summary>
         public static void EnsureInitialized(Context context)
         {
-            if (setup != null) return;
+            if (setup != null && setupFor == Android.App.Application.Context) return;
+            setupFor = Android.App.Application.Context;
             var type = Android.App.Platform.AppAssembly.GetTypes().First(t => typeof(MvxAndroidSetup).IsAssignableFrom(t) && !t.IsAbstract);
             setup = (MvxAndroidSetup)Activator.CreateInstance(type, context.ApplicationContext ?? context);
             setup.Initialize();
         }
-        internal static void Reset() => setup = null;
     }
 
     public abstract class MvxAndroidSetup : IMvxAndroidCurrentTopActivity, IMvxViewDispatcher

@@ -83,7 +83,21 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
     {
         new event EventHandler<NotifyCollectionChangedEventArgs> DataSetChanged;
     }
-    public interface IMvxWithChangeAdapter { void AdapterOnDataSetChanged(object sender, NotifyCollectionChangedEventArgs eventArgs); }
+    public interface IMvxWithChangeAdapter
+    {
+        IMvxAdapterWithChangedEvent Adapter { get; }
+        void AdapterOnDataSetChanged(object sender, NotifyCollectionChangedEventArgs eventArgs);
+    }
+    public static class MvxViewGroupExtensions
+    {
+        /// <summary>Shows the adapter's items as the group's children again, after its items changed.</summary>
+        public static void UpdateDataSetFromChange<T>(this T viewGroup, object sender, NotifyCollectionChangedEventArgs eventArgs) where T : ViewGroup, IMvxWithChangeAdapter
+        {
+            viewGroup.RemoveAllViews();
+            var adapter = viewGroup.Adapter;
+            for (var i = 0; i < adapter.Count; i++) viewGroup.AddView(adapter.GetView(i, null, viewGroup));
+        }
+    }
 
     /// <summary>An adapter over ItemsSource: each item's view is its template layout, bound to the item.</summary>
     public class MvxAdapter : BaseAdapter, IMvxAdapter
@@ -141,8 +155,13 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
         }
     }
 
+    public abstract class MvxBaseListItemView : FrameLayout
+    {
+        protected MvxBaseListItemView(Context context) : base(context) { }
+    }
+
     /// <summary>An item's view: its template layout inflated and bound with the item as data context.</summary>
-    public class MvxListItemView : FrameLayout, IMvxDataConsumer, IMvxBindingContextOwner
+    public class MvxListItemView : MvxBaseListItemView, IMvxDataConsumer, IMvxBindingContextOwner
     {
         public MvxListItemView(Context context, LayoutInflater layoutInflater, object dataContext, int templateId) : base(context)
         {
@@ -179,11 +198,7 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
         [Attributes.MvxSetToNullAfterBinding]
         public IEnumerable ItemsSource { get => Adapter.ItemsSource; set => Adapter.ItemsSource = value; }
         public int ItemTemplateId { get => Adapter.ItemTemplateId; set => Adapter.ItemTemplateId = value; }
-        public virtual void AdapterOnDataSetChanged(object sender, NotifyCollectionChangedEventArgs eventArgs)
-        {
-            RemoveAllViews();
-            for (var i = 0; i < adapter.Count; i++) AddView(adapter.GetView(i, null, this));
-        }
+        public virtual void AdapterOnDataSetChanged(object sender, NotifyCollectionChangedEventArgs eventArgs) => this.UpdateDataSetFromChange(sender, eventArgs);
     }
 
     public class MvxListView : ListView

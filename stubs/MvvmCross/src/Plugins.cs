@@ -139,14 +139,14 @@ namespace Cirrious.MvvmCross.Community.Plugins.Sqlite
         void Close();
     }
 
-    /// <summary>The plugin's loader: registers the connection factory, whose databases are files under the app's data folder.</summary>
+    /// <summary>The plugin's loader: registers the connection factory, whose databases are files in the app's files folder.</summary>
     public class PluginLoader : CrossCore.Plugins.IMvxPluginLoader
     {
-        public static string Folder { get; set; } = Path.GetTempPath();
         public void EnsureLoaded() => Mvx.RegisterSingleton(typeof(ISQLiteConnectionFactory), new SQLiteConnectionFactory());
         private sealed class SQLiteConnectionFactory : ISQLiteConnectionFactory
         {
-            public ISQLiteConnection Create(string address) => new SQLiteConnection(Path.IsPathRooted(address) ? address : Path.Combine(Folder, address));
+            public ISQLiteConnection Create(string address) =>
+                new SQLiteConnection(Path.IsPathRooted(address) ? address : Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, address));
         }
     }
 

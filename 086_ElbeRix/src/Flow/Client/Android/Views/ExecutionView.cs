@@ -19,8 +19,6 @@ using Cirrious.MvvmCross.ViewModels;
 using ElbeRix.Flow.Client.Android.Views.Execution.Controls;
 using ElbeRix.Flow.Client.Android.Views.Helpers;
 using ElbeRix.Flow.Client.Core.ViewModels;
-using ElbeRix.Flow.Client.Core.ViewModels.Execution.Base;
-using ElbeRix.Flow.Client.Core.ViewModels.Workflows;
 
 namespace ElbeRix.Flow.Client.Android.Views
 {

@@ -5,6 +5,7 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.OS;
+using Environment = System.Environment;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
@@ -109,7 +110,7 @@ namespace ElbeRix.Flow.Client.Android.Views
             {
                 // Runs that are not Done may still have pending transactions, so removal asks for
                 // confirmation first.
-                if (selectedItem.TasksStatus != ExecutionTaskStatus.Done)
+                if (selectedItem.TasksStatus != ElbeRix.Flow.Common.ExecutionInfo.TaskStatus.None)
                 {
                     var builder = new AlertDialog.Builder(this);
                     builder.SetTitle("Remove: " + selectedItem.WorkflowName + Environment.NewLine +

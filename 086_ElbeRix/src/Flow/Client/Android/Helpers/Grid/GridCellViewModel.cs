@@ -5,7 +5,6 @@ using Android.Content;
 
 namespace ElbeRix.Flow.Client.Android.Helpers.Grid
 {
-    using ElbeRix.Flow.Engine.General.EntityGrids;
 
     /// <summary>
     /// Placeholder type with a single unused property.

@@ -9,7 +9,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Helpers
         /// A non-group view yields just itself. For a group, each child's subtree is preceded by
         /// the group itself. A group with two leaf children gives [v, c1, v, c2].
         /// </summary>
-        public static IEnumerable<View> GetAllChildren(View v)
+        public static IEnumerable<View> GetAllChildren(this View v)
         {
             if (!(v is ViewGroup))
             {

@@ -14,7 +14,6 @@ using Cirrious.CrossCore.Plugins;
 using Cirrious.MvvmCross.ViewModels;
 using Cirrious.MvvmCross.Binding.Droid.Views;
 using ElbeRix.Flow.Client.Android.Views.Execution.Controls;
-using ElbeRix.Flow.Client.Core.Contracts;
 
 namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
 {    

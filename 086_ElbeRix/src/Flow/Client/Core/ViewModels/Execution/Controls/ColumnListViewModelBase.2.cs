@@ -8,7 +8,6 @@ using ElbeRix.Flow.Common.Step;
 using ElbeRix.Flow.Common.Step.Controls;
 using ElbeRix.Flow.Common.Step.Controls.Columns;
 using ElbeRix.Connector.Data;
-using ElbeRix.Extensions;
 
 namespace ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls
 {

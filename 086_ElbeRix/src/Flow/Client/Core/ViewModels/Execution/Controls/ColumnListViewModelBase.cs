@@ -5,7 +5,6 @@ using ElbeRix.Flow.Common.Step.Controls;
 using ElbeRix.Flow.Common.Step.Controls.Columns;
 using ElbeRix.Flow.Client.Core.Helpers;
 using System.ComponentModel;
-using ElbeRix.Flow.Common.Step.Controls.Columns.Attributes;
 
 namespace ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls
 {

@@ -3,7 +3,6 @@ using ElbeRix.Flow.Common.Step.Controls;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ElbeRix.Connector.Helpers;
 using System.Globalization;
 
 namespace ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls
