@@ -210,11 +210,13 @@ namespace Android.App
         public Dialog(Context context, int theme) { Context = context; }
         public Context Context { get; }
         public bool IsShowing { get; private set; }
-        public Window Window => null;
+        private Window window;
+        public Window Window => window ??= new Window(Context);
         public virtual void Show() { IsShowing = true; Platform.Dialogs.Add(this); }
         public void Hide() { IsShowing = false; }
         public LayoutInflater LayoutInflater => new(Context);
-        public virtual void Dismiss() { IsShowing = false; Platform.Dialogs.Remove(this); DismissEvent?.Invoke(this, EventArgs.Empty); }
+        // As on a device, the dismiss listeners hear of it through the main looper, after the code that dismissed it.
+        public virtual void Dismiss() { IsShowing = false; Platform.Dialogs.Remove(this); Platform.Post(() => DismissEvent?.Invoke(this, EventArgs.Empty)); }
         public virtual void Cancel() { CancelEvent?.Invoke(this, EventArgs.Empty); Dismiss(); }
         public void SetCancelable(bool flag) { Cancelable = flag; }
         public void SetCanceledOnTouchOutside(bool cancel) { }

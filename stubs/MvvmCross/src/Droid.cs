@@ -183,7 +183,7 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
         internal static readonly MvxTargetBindingFactoryRegistry Registry = new();
         private readonly View view; private readonly string targetName; private readonly string[] path;
         private readonly IMvxValueConverter converter; private readonly object converterParameter;
-        private IMvxTargetBinding custom; private object source; private INotifyPropertyChanged watched;
+        private IMvxTargetBinding custom; private object source;
         private bool setting;
 
         private Binding(View view, string targetName, string path, IMvxValueConverter converter, object parameter)
@@ -211,13 +211,20 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
 
         internal object Source
         {
-            set
+            set { source = value; Rewire(); Update(); }
+        }
+        // Every object along the path that tells of its changes is watched: a change of the next step's
+        // property re-reads the path.
+        private readonly List<INotifyPropertyChanged> watchedAlongPath = new();
+        private void Rewire()
+        {
+            foreach (var w in watchedAlongPath) w.PropertyChanged -= Changed;
+            watchedAlongPath.Clear();
+            var o = source;
+            for (var i = 0; i < path.Length && o != null; i++)
             {
-                if (watched != null) watched.PropertyChanged -= Changed;
-                source = value;
-                watched = Owner() as INotifyPropertyChanged;
-                if (watched != null) watched.PropertyChanged += Changed;
-                Update();
+                if (o is INotifyPropertyChanged n) { n.PropertyChanged += Changed; watchedAlongPath.Add(n); }
+                if (i < path.Length - 1) o = o.GetType().GetProperty(path[i])?.GetValue(o);
             }
         }
         private object Owner()
@@ -234,7 +241,7 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
         }
         private void Changed(object sender, PropertyChangedEventArgs e)
         {
-            if (string.IsNullOrEmpty(e.PropertyName) || path.Length == 0 || e.PropertyName == path[^1]) Post(Update);
+            if (string.IsNullOrEmpty(e.PropertyName) || path.Length == 0 || path.Contains(e.PropertyName)) Post(() => { Rewire(); Update(); });
         }
         private static void Post(Action action)
         {
@@ -271,7 +278,7 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
         }
         public void Dispose()
         {
-            if (watched != null) watched.PropertyChanged -= Changed;
+            foreach (var w in watchedAlongPath) w.PropertyChanged -= Changed;
             custom?.Dispose();
         }
     }
