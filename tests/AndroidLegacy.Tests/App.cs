@@ -32,6 +32,7 @@ public static class App
     public static void Launch()
     {
         lock (crashes) crashes.Clear();
+        console.GetStringBuilder().Clear();
         Platform.Start<FlowApplication>("se.elberix.flow");
         Platform.Launch();
         Platform.Idle();

@@ -10,7 +10,7 @@ namespace AndroidLegacy.Tests;
 
 public class StartTests(ServerFixture server) : IClassFixture<ServerFixture>
 {
-    private static void Answer(string address) => Looper.Run(() =>
+    internal static void Answer(string address) => Looper.Run(() =>
     {
         var dialog = Platform.Dialogs.Last();
         var form = (ViewGroup)dialog.ContentView;

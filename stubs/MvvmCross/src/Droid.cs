@@ -183,7 +183,8 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
         internal static readonly MvxTargetBindingFactoryRegistry Registry = new();
         private readonly View view; private readonly string targetName; private readonly string[] path;
         private readonly IMvxValueConverter converter; private readonly object converterParameter;
-        private IMvxTargetBinding custom; private object source;
+        private IMvxTargetBinding custom; private object source; private ICommand command;
+        private void CommandChanged(object sender, EventArgs e) => Post(() => view.Enabled = command?.CanExecute(null) ?? false);
         private bool setting;
 
         private Binding(View view, string targetName, string path, IMvxValueConverter converter, object parameter)
@@ -249,7 +250,14 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
         }
         private void Update()
         {
-            if (targetName == "Click") { if (Read() is ICommand c) view.Enabled = c.CanExecute(null); return; }
+            if (targetName == "Click" && custom == null)
+            {
+                // The view is enabled while its command can run.
+                if (command != null) command.CanExecuteChanged -= CommandChanged;
+                command = Read() as ICommand;
+                if (command != null) { command.CanExecuteChanged += CommandChanged; view.Enabled = command.CanExecute(null); }
+                return;
+            }
             var value = Read();
             if (converter != null) value = converter.Convert(value, typeof(object), converterParameter, CultureInfo.CurrentUICulture);
             setting = true;
@@ -279,6 +287,7 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
         public void Dispose()
         {
             foreach (var w in watchedAlongPath) w.PropertyChanged -= Changed;
+            if (command != null) command.CanExecuteChanged -= CommandChanged;
             custom?.Dispose();
         }
     }
