@@ -183,7 +183,8 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
         internal static readonly MvxTargetBindingFactoryRegistry Registry = new();
         private readonly View view; private readonly string targetName; private readonly string[] path;
         private readonly IMvxValueConverter converter; private readonly object converterParameter;
-        private IMvxTargetBinding custom; private object source; private INotifyPropertyChanged watched;
+        private IMvxTargetBinding custom; private object source; private ICommand command;
+        private void CommandChanged(object sender, EventArgs e) => Post(() => view.Enabled = command?.CanExecute(null) ?? false);
         private bool setting;
 
         private Binding(View view, string targetName, string path, IMvxValueConverter converter, object parameter)
@@ -211,13 +212,20 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
 
         internal object Source
         {
-            set
+            set { source = value; Rewire(); Update(); }
+        }
+        // Every object along the path that tells of its changes is watched: a change of the next step's
+        // property re-reads the path.
+        private readonly List<INotifyPropertyChanged> watchedAlongPath = new();
+        private void Rewire()
+        {
+            foreach (var w in watchedAlongPath) w.PropertyChanged -= Changed;
+            watchedAlongPath.Clear();
+            var o = source;
+            for (var i = 0; i < path.Length && o != null; i++)
             {
-                if (watched != null) watched.PropertyChanged -= Changed;
-                source = value;
-                watched = Owner() as INotifyPropertyChanged;
-                if (watched != null) watched.PropertyChanged += Changed;
-                Update();
+                if (o is INotifyPropertyChanged n) { n.PropertyChanged += Changed; watchedAlongPath.Add(n); }
+                if (i < path.Length - 1) o = o.GetType().GetProperty(path[i])?.GetValue(o);
             }
         }
         private object Owner()
@@ -234,7 +242,7 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
         }
         private void Changed(object sender, PropertyChangedEventArgs e)
         {
-            if (string.IsNullOrEmpty(e.PropertyName) || path.Length == 0 || e.PropertyName == path[^1]) Post(Update);
+            if (string.IsNullOrEmpty(e.PropertyName) || path.Length == 0 || path.Contains(e.PropertyName)) Post(() => { Rewire(); Update(); });
         }
         private static void Post(Action action)
         {
@@ -242,7 +250,14 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
         }
         private void Update()
         {
-            if (targetName == "Click") { if (Read() is ICommand c) view.Enabled = c.CanExecute(null); return; }
+            if (targetName == "Click" && custom == null)
+            {
+                // The view is enabled while its command can run.
+                if (command != null) command.CanExecuteChanged -= CommandChanged;
+                command = Read() as ICommand;
+                if (command != null) { command.CanExecuteChanged += CommandChanged; view.Enabled = command.CanExecute(null); }
+                return;
+            }
             var value = Read();
             if (converter != null) value = converter.Convert(value, typeof(object), converterParameter, CultureInfo.CurrentUICulture);
             setting = true;
@@ -271,7 +286,8 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
         }
         public void Dispose()
         {
-            if (watched != null) watched.PropertyChanged -= Changed;
+            foreach (var w in watchedAlongPath) w.PropertyChanged -= Changed;
+            if (command != null) command.CanExecuteChanged -= CommandChanged;
             custom?.Dispose();
         }
     }
@@ -409,15 +425,16 @@ namespace Cirrious.MvvmCross.Droid.Platform
     public class MvxAndroidSetupSingleton
     {
         private static MvxAndroidSetup setup;
-        /// <summary>Runs the app's Setup (the class of that name deriving from MvxAndroidSetup) once.</summary>
+        private static Context setupFor;
+        /// <summary>Runs the app's Setup (the class deriving from MvxAndroidSetup) once per start of the app.</summary>
         public static void EnsureInitialized(Context context)
         {
-            if (setup != null) return;
+            if (setup != null && setupFor == Android.App.Application.Context) return;
+            setupFor = Android.App.Application.Context;
             var type = Android.App.Platform.AppAssembly.GetTypes().First(t => typeof(MvxAndroidSetup).IsAssignableFrom(t) && !t.IsAbstract);
             setup = (MvxAndroidSetup)Activator.CreateInstance(type, context.ApplicationContext ?? context);
             setup.Initialize();
         }
-        internal static void Reset() => setup = null;
     }
 
     public abstract class MvxAndroidSetup : IMvxAndroidCurrentTopActivity, IMvxViewDispatcher
