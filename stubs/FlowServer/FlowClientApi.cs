@@ -132,7 +132,7 @@ public partial class FlowServerState
                             new SharedInboxWorkflowSieve { Identifier = h.Identity, Type = SieveType.Seed, WorkflowIdentity = h.Identity, CurrentVersionHeaderOrNull = h, TitleTemplate = h.Title }
                         ]
                     }
-                })).ToList(),
+                })).Concat(HandoverInboxes(headers)).ToList(),
                 Categories = new()
             }
         ];

@@ -194,8 +194,7 @@ public partial class FlowServerState
                     : Fail(FlowServerFailureReason.ConnectorError, $"No connector '{call["CONNECTOR_NAME"]}'.")),
                 "PortalExecutionCreateServerObject" => WithPortalSitting(call, _ => Ok(CreateWorkflow(call.Read<SharedPortalWorkflow>()))),
                 "PortalWorkflowGetWorkflowItemsByParameter" => WithPortalSitting(call, _ => Ok(WorkflowItems(call.Read<SharedPortalWorkflowRequest>()))),
-                "PortalWorkflowGetAllInboxItems" => WithPortalSitting(call, sitting => Ok(jobs.Values.Where(j => j.Login == sitting.Login && j.Status != "Completed")
-                    .Select(j => new SharedPortalInboxItem { Id = j.WorkflowIdentity.ToString(), Title = j.Title }))),
+                "PortalWorkflowGetAllInboxItems" => WithPortalSitting(call, _ => Ok(InboxItems(call["LANGUAGE_CODE"]))),
                 "PortalDataSourceGetDataSourceWorkflowConfig" => WithPortalSitting(call, _ => WithWorkflow(call["WORKFLOW_IDENTITY"], w => Ok(DataSourceConfig(w)))),
                 "PortalDataSourceGetWorkflowDataFieldNames" => WithPortalSitting(call, _ => WithWorkflow(call["WORKFLOW_IDENTITY"], w => Ok(FieldNames(w, call["CUSTOM_PROPERTY_NAME"])))),
                 "PortalDataSourceGetWorkflowData" => WithPortalSitting(call, _ => WorkflowData(call.Read<SharedDataSourceWorkflowRequest>())),

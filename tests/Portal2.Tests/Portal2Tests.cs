@@ -30,6 +30,8 @@ public sealed class Portal2Host : IAsyncLifetime
 
     public FlowWorkflow Workflow { get; private set; }
 
+    public FlowWorkflow Relay { get; private set; }
+
     private static string Run(string file, string arguments)
     {
         using var process = Process.Start(new ProcessStartInfo(file, arguments) { RedirectStandardOutput = true, RedirectStandardError = true })!;
@@ -67,12 +69,22 @@ public sealed class Portal2Host : IAsyncLifetime
         var ask = new UserStep(Workflow, [], false, false, 0, TemplateString.Empty, false, null, new StaticTextItemTemplate(LocalizedTemplateString.FromString("en", "Hello")));
         Workflow.AddEntryPoint(new UserEntryPoint(Workflow)).Connection = new Connection(ask);
         ask.Connections.Add(new UserStepConnection(LocalizedTemplateString.FromString("en", "Done"), TemplateString.Empty, new EndStep(Workflow, [], Guid.Empty, Guid.Empty, null), true, false));
+        // the first lane hands over; the second picks up and asks for a name
+        Relay = new FlowWorkflow("Relay", false, false, [], Guid.NewGuid(), Guid.NewGuid(), [new Lane(LaneMode.OnlineOnly), new Lane(LaneMode.OnlineOnly)]);
+        var pickup = new PickupStep(Relay) { Lane = Relay.Lanes.Last() };
+        var name = new UserStep(Relay, [], false, false, 0, TemplateString.Empty, false, null, new StaticTextItemTemplate(LocalizedTemplateString.FromString("en", "Name"))) { Lane = Relay.Lanes.Last() };
+        Relay.AddEntryPoint(new UserEntryPoint(Relay)).Connection = new Connection(new HandoverStep(Relay, [], false, null, null, null, null) { Lane = Relay.Lanes.Last(), Connection = new Connection(pickup) });
+        pickup.Connection = new Connection(name);
+        name.Connections.Add(new UserStepConnection(LocalizedTemplateString.FromString("en", "Done"), TemplateString.Empty, new EndStep(Relay, [], Guid.Empty, Guid.Empty, null) { Lane = Relay.Lanes.Last() }, true, false));
         var packing = new PackingContext(new JsonDotNetWriter(), FlowEngineTypeConverters.DefaultResolver, FlowEngineCompactTypeFields.TypeFields);
-        File.WriteAllText(Path.Combine(DataPath, "wf", Workflow.Identity + ".json"), await packing.Writer.WriteManual(Workflow, packing));
+        foreach (var workflow in new[] { Workflow, Relay })
+        {
+            File.WriteAllText(Path.Combine(DataPath, "wf", workflow.Identity + ".json"), await packing.Writer.WriteManual(workflow, packing));
+        }
 
         var flowServer = FlowServerStandIn.Create(["--urls", "http://127.0.0.1:0;https://127.0.0.1:0", "--ForceLogin=true", "--Connectors:0:Name=Db", "--Connectors:0:ServerType=MicrosoftSqlServer",
             $"--Connectors:0:ConnectionString=Data Source={Path.Combine(DataPath, "connector.db")}", "--WorkflowFolder", Path.Combine(DataPath, "wf"),
-            "--Kestrel:Certificates:Default:Path", $"{DataPath}/s.pfx", "--Kestrel:Certificates:Default:Password", "test"]);
+            "--Kestrel:Certificates:Default:Path", $"{DataPath}/s.pfx", "--Kestrel:Certificates:Default:Password", "test", $"--HandoverInboxes:{Relay.Identity}=Relay inbox"]);
         await flowServer.StartAsync();
         standIns.Add(flowServer);
         // the session service (003) under Mono, from its folder's bin/, with its Web.config pointed at this Flow server
@@ -383,6 +395,40 @@ public class Portal2Tests(Portal2Host host) : IClassFixture<Portal2Host>
         Assert.Contains("\"canCancel\":true", await client.GetStringAsync($"/api/resume/{job}"));
         (await client.PostAsJsonAsync("/api/workflows/execution/cancel", new { jobIdentity = job })).EnsureSuccessStatusCode();
         Assert.False((await client.GetAsync($"/api/resume/{job}")).IsSuccessStatusCode);
+    }
+
+    private async Task HandOverARelay()
+    {
+        var (client, _) = await host.LogIn("admin", "admin");
+        (await client.PostAsJsonAsync("/api/workflows/execution/workflow",
+            new { workflowExecutionType = "Parameters", tableOperationParameters = new { workflowIdentity = host.Relay.Identity.ToString() } })).EnsureSuccessStatusCode();
+    }
+
+    [Fact]
+    public async Task HandoverStepHandsTheJobOverToTheFlowServer()
+    {
+        var flowServer = host.FlowServer.Services.GetRequiredService<FlowServerState>();
+        var before = flowServer.Executions.Count();
+        await HandOverARelay();
+        Assert.Equal(before + 1, flowServer.Executions.Count(e => e.Login == "admin" && e.Handover != null));
+    }
+
+    [Fact]
+    public async Task InboxListsTheHandedOverJobWhichIsTakenAndResumed()
+    {
+        await HandOverARelay();
+        var (client, _) = await host.LogIn("user", "user");
+        var inbox = (await client.GetFromJsonAsync<JsonElement>("/api/plugins/inboxes")).EnumerateArray().Single();
+        Assert.Equal("Relay inbox", inbox.GetProperty("title").GetString());
+        var open = await client.GetFromJsonAsync<JsonElement>($"/api/plugins/inboxes/{inbox.GetProperty("id").GetString()}");
+        var handover = open.GetProperty("webExecutionInfos")[0].GetProperty("identifier").GetString();
+
+        var taken = await client.PostAsJsonAsync("/api/takeJob", new { handoverIdentity = handover });
+        var job = (await taken.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("jobIdentity").GetString();
+        // the picked-up job stands at its user step, ready to move forward
+        var resumed = await client.GetStringAsync($"/api/resume/{job}");
+        Assert.StartsWith($"{{\"jobIdentity\":\"{job}\"", resumed);
+        Assert.Contains("\"canMoveForward\":true", resumed);
     }
 
     [Fact]
