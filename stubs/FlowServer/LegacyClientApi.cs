@@ -2,7 +2,9 @@
 // bodies. The environments of --Environments (comma separated, default Production), each offering the
 // language codes of --LegacyLanguages (comma separated, default en); the users of the stand-in log in with
 // their Flow credential (a wrong password answers 500 with an ExceptionMessage, as the client reads it);
-// calls after the log-in carry the session's token in the Token header. No workflows are published to it.
+// calls after the log-in carry the session's token in the Token header. The workflows published to it are the
+// files `*.json` in the folder --LegacyWorkflows, each in the client's own workflow JSON (Guid, Name by language,
+// Steps with their `$type`, Targets); the file's name is the workflow's path.
 using System.Collections.Concurrent;
 using Newtonsoft.Json;
 
@@ -33,9 +35,21 @@ public static class LegacyClientApi
         });
         IResult Signed(HttpContext context, Func<IResult> answer) =>
             Guid.TryParse(context.Request.Headers["Token"], out var token) && tokens.ContainsKey(token) ? answer() : Refuse("The session token is not valid.");
-        app.MapGet("/api/Workflows/GetGuids2", (HttpContext context) => Signed(context, () => Json(Array.Empty<Guid>())));
-        app.MapGet("/api/Workflows/GetInfo2", (HttpContext context) => Signed(context, () => Json(Array.Empty<object>())));
+        app.MapGet("/api/Workflows/GetGuids2", (HttpContext context) => Signed(context, () => Json(Workflows(configuration).Select(w => w.Guid))));
+        app.MapGet("/api/Workflows/GetInfo2", (HttpContext context) => Signed(context, () => Json(Workflows(configuration).Select(w => new
+            { w.Guid, Title = w.Name, Path = w.Path, Category = "", Description = "", StartParameters = Array.Empty<string>() }))));
+        app.MapGet("/api/Workflows/GetSingle2", (HttpContext context, Guid workflowGuid) => Signed(context, () =>
+            Workflows(configuration).FirstOrDefault(w => w.Guid == workflowGuid) is { } w ? Results.Text(w.Json, "application/json") : Results.NotFound()));
     }
+
+    private static IEnumerable<(Guid Guid, string Name, string Path, string Json)> Workflows(IConfiguration configuration) =>
+        configuration["LegacyWorkflows"] is { } folder && Directory.Exists(folder)
+            ? Directory.GetFiles(folder, "*.json").Select(file => (File.ReadAllText(file), System.IO.Path.GetFileNameWithoutExtension(file))).Select(f =>
+            {
+                var workflow = Newtonsoft.Json.Linq.JObject.Parse(f.Item1);
+                return ((Guid)workflow["Guid"], (string)workflow["Name"]?.First?.First, f.Item2, f.Item1);
+            })
+            : [];
 
     private static IResult Json(object value) => Results.Text(JsonConvert.SerializeObject(value), "application/json");
     private static IResult Refuse(string message) => Results.Text(JsonConvert.SerializeObject(new { ExceptionMessage = message }), "application/json", statusCode: 500);

@@ -12,10 +12,11 @@ public sealed class ServerFixture : IAsyncLifetime
 {
     private WebApplication server;
     public string Address { get; private set; }
+    public string Workflows { get; } = Directory.CreateTempSubdirectory().FullName;
 
     public async Task InitializeAsync()
     {
-        server = FlowServerStandIn.Create(["--urls", "http://127.0.0.1:0", "--Users:0:Login=anna", "--Users:0:Password=secret"]);
+        server = FlowServerStandIn.Create(["--urls", "http://127.0.0.1:0", "--Users:0:Login=anna", "--Users:0:Password=secret", "--LegacyWorkflows=" + Workflows]);
         await server.StartAsync();
         Address = server.Urls.First();
     }

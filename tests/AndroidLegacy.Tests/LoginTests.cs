@@ -8,12 +8,11 @@ namespace AndroidLegacy.Tests;
 
 public class LoginTests(ServerFixture server) : IClassFixture<ServerFixture>
 {
-    [Fact]
-    public void LogsInWithTheFlowPasswordAfterAWrongOneWasRefusedAndShowsTheHomeMenu()
+    internal static void Enter(string address)
     {
         App.Launch();
         App.Until(() => Platform.Top is EnterView && Platform.Dialogs.Count == 1);
-        StartTests.Answer(server.Address);
+        StartTests.Answer(address);
         App.Until(() => ((EnterView)Platform.Top).ViewModel.SelectedLanguage != null);
         Looper.Run(() =>
         {
@@ -21,13 +20,19 @@ public class LoginTests(ServerFixture server) : IClassFixture<ServerFixture>
             Platform.Top.FindViewById<Button>(Resource.Id.enterButton).PerformClick();
         });
         App.Until(() => Platform.Top is LoginView login && login.ViewModel.Credentials.Count == 1);
+    }
 
-        void LogIn(string password) => Looper.Run(() =>
-        {
-            var list = Platform.Top.FindViewById<MvxListView2>(Resource.Id.credentialList);
-            list.Adapter.GetView(0, null, list).FindViewById<EditText>(Resource.Id.credentialPassword).Text = password;
-            Platform.Top.FindViewById<Button>(Resource.Id.loginButton).PerformClick();
-        });
+    internal static void LogIn(string password) => Looper.Run(() =>
+    {
+        var list = Platform.Top.FindViewById<MvxListView2>(Resource.Id.credentialList);
+        list.Adapter.GetView(0, null, list).FindViewById<EditText>(Resource.Id.credentialPassword).Text = password;
+        Platform.Top.FindViewById<Button>(Resource.Id.loginButton).PerformClick();
+    });
+
+    [Fact]
+    public void LogsInWithTheFlowPasswordAfterAWrongOneWasRefusedAndShowsTheHomeMenu()
+    {
+        Enter(server.Address);
         LogIn("wrong");
         App.Until(() => Platform.Dialogs.OfType<AlertDialog>().Any(d => d.Title == "Error"));
         Assert.IsType<LoginView>(Platform.Top);

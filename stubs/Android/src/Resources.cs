@@ -96,7 +96,7 @@ namespace Android.Content.Res
         public int GetDimensionPixelOffset(int id) => (int)GetDimension(id);
         public int GetInteger(int id) => int.Parse(Value("integer", NameOf(id)));
         public bool GetBoolean(int id) => bool.Parse(Value("bool", NameOf(id)));
-        public Graphics.Drawables.Drawable GetDrawable(int id, Theme theme) => new Graphics.Drawables.ResourceDrawable(id);
+        public Graphics.Drawables.Drawable GetDrawable(int id, Theme theme) => Xml("drawable", id)?.Root?.Name.LocalName == "animation-list" ? new Graphics.Drawables.AnimationDrawable() : new Graphics.Drawables.ResourceDrawable(id);
         public Graphics.Drawables.Drawable GetDrawable(int id) => GetDrawable(id, null);
         public global::System.IO.Stream OpenRawResource(int id) => global::System.IO.File.OpenRead(global::System.IO.Directory.GetFiles(global::System.IO.Path.Combine(folder, "raw"), NameOf(id) + ".*").First());
         public Android.Views.Animations.Animation LoadAnimation(int id) => new Android.Views.Animations.Animation();

@@ -215,6 +215,7 @@ namespace Android.Widget
         public Bitmap ImageBitmap { get; private set; }
         public void SetImageDrawable(Drawable d) => Drawable = d;
         public void SetImageResource(int id) { ImageResource = id; Drawable = new ResourceDrawable(id); }
+        internal override void Apply(XElement e) { base.Apply(e); if (Resources.IdOf(MenuInflater.Attr(e, "src")) is var id and not 0) { ImageResource = id; Drawable = Resources.GetDrawable(id); } }
         public void SetImageBitmap(Bitmap b) { ImageBitmap = b; Drawable = b == null ? null : new BitmapDrawable(b); }
         public void SetImageURI(Net.Uri uri) { }
         public void SetColorFilter(Color color) { ColorFilter = new PorterDuffColorFilter(color, PorterDuff.Mode.SrcAtop); }

@@ -50,7 +50,8 @@ namespace ElbeRix.Flow.Client.Core.Services
 
             public override Type BindToType(string assemblyName, string typeName)
             {
-                return Type.GetType(typeName);
+                // the workflow's control factories and trinkets are 125's (ElbeRix.Workflow), no longer in this assembly
+                return Type.GetType(typeName) ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(t => t != null);
             }
         }
 

@@ -1,0 +1,35 @@
+using Android.App;
+using Android.OS;
+using Android.Widget;
+using ElbeRix.Flow.Client.Android;
+using ElbeRix.Flow.Client.Android.Views;
+
+namespace AndroidLegacy.Tests;
+
+public class WorkflowTests(ServerFixture server) : IClassFixture<ServerFixture>
+{
+    [Fact]
+    public void StartsAPublishedWorkflowAndStepsThroughItsUserStepToTheEnd()
+    {
+        File.WriteAllText(Path.Combine(server.Workflows, "Greeting.json"), """
+            {"Guid":"6f7c1d1e-5b0a-4c2e-9a51-0d8e2b7f4a10","Name":{"en":"Greeting"},"AutoLoop":false,"PublicVariableDefinitions":[],
+             "Steps":[{"$type":"ElbeRix.Workflow.Steps.UserStep","Name":"Name","Controls":[
+               {"$type":"ElbeRix.Workflow.Factories.TextBoxFactory","Target":"name","Prompt":{"en":"Your name"},"DefaultValue":{"en":""}}]}],
+             "Targets":[[]],"DefaultLanguageCode":"en"}
+            """);
+        LoginTests.Enter(server.Address);
+        LoginTests.LogIn("secret");
+        App.Until(() => Platform.Top is HomeView home && home.ViewModel.Workflows?.Count == 1);
+        Looper.Run(() => ((HomeView)Platform.Top).ViewModel.StartExecutionCommand.Execute(((HomeView)Platform.Top).ViewModel.Workflows[0]));
+        App.Until(() => Platform.Top is ExecutionView && Platform.Top.FindViewById<EditText>(Resource.Id.editText) != null);
+        Looper.Run(() =>
+        {
+            var text = Platform.Top.FindViewById<EditText>(Resource.Id.editText);
+            Assert.Equal("Your name", text.Hint);
+            text.Text = "Anna";
+        });
+        App.Until(() => ((ExecutionView)Platform.Top).ViewModel.MoveNextCommand.CanExecute(null));
+        Looper.Run(() => Platform.Top.FindViewById<Button>(Resource.Id.nextButton).PerformClick());
+        App.Until(() => Platform.Top is HomeView);
+    }
+}
