@@ -3,8 +3,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using Elberix.Connector.Service.Core.Areas.Configuration.Helpers;
-using Elberix.Connector.Service.Core.Areas.Configuration.Models;
 using Elberix.Connector.Shared;
 using Syncfusion.Blazor.Buttons;
 using Syncfusion.Blazor.Cards;

@@ -81,8 +81,10 @@ public class IndexBase<T> : ComponentBase, IDisposable
         _ = InvokeAsync(StateHasChanged);
     }
 
-    protected async Task DeleteConfiguration(T configToDelete)
+    /// <summary>True when the configuration was deleted (confirmed, and the queue reported no failure).</summary>
+    protected async Task<bool> DeleteConfiguration(T configToDelete)
     {
+        var deleted = false;
         // Nothing is sent unless the user confirms with Yes. A cancelled or dismissed dialog
         // returns false or null and skips the delete.
         if (await DialogService.Confirm($"Are you sure you want to delete {configToDelete.Name}?", "Confirm", new ConfirmOptions() { OkButtonText = "Yes", CancelButtonText = "No" }) == true)
@@ -128,7 +130,8 @@ public class IndexBase<T> : ComponentBase, IDisposable
 
                 // The item is removed from the local list only when the response does not report
                 // failure. On failure the item stays and no dialog is shown.
-                if (!response.Message.HasFailed)
+                deleted = !response.Message.HasFailed;
+                if (deleted)
                     Configurations.Remove(configToDelete);
             }
             catch (Exception ex)
@@ -147,6 +150,7 @@ public class IndexBase<T> : ComponentBase, IDisposable
                 StateHasChanged();
             }
         }
+        return deleted;
     }
 
     /// <summary>
