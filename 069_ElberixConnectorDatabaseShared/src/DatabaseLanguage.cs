@@ -41,6 +41,14 @@ namespace Elberix.Connector.Database.Shared
 		public DatabaseType Type { get; private set; }
 
 		/// <summary>
+		/// The value as the connector hands it on: a database null becomes null, keeping its field type.
+		/// </summary>
+		public DatabaseValue ConvertValue(DatabaseValue value)
+		{
+			return value.Value is DBNull ? new DatabaseValue((object)null, value.FieldType) : value;
+		}
+
+		/// <summary>
 		/// For Oracle-based types only, returns just the application text of a server error,
 		/// keeping the original message whenever no such text is found.
 		/// </summary>

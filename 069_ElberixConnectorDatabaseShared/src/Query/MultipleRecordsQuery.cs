@@ -21,6 +21,11 @@ namespace Elberix.Connector.Database.Shared.Query
 			this.uiHost = uiHost;
 		}
 
+		public MultipleRecordsQuery(string commandText, DatabaseLanguage language)
+			: this(commandText, language, null)
+		{
+		}
+
         /// <summary>
         /// Distinct quoted strings from the command that the UI host accepts as variable names.
         /// These become the output columns. The UI host must be non-null here.

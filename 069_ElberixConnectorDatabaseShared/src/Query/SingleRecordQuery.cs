@@ -22,6 +22,11 @@ namespace Elberix.Connector.Database.Shared.Query
 			this.uiHost = uiHost;
 		}
 
+		public SingleRecordQuery(string commandText, DatabaseLanguage language)
+			: this(commandText, language, null)
+		{
+		}
+
         /// <summary>
         /// Distinct quoted strings that the UI host accepts form the record's field names. The UI
         /// host must not be null.

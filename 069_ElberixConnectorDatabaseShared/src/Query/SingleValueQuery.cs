@@ -24,6 +24,11 @@ namespace Elberix.Connector.Database.Shared.Query
             this.DefaultValueOrNull = defaultValueOrNull;
 		}
 
+		public SingleValueQuery(string commandText, DatabaseLanguage language)
+			: this(commandText, language, null)
+		{
+		}
+
         public virtual Task<DatabaseValue> ExecuteAsync(IDbConnection connection, IDbTransaction transaction, IDictionary<string, object> parameters, CancellationToken cancellationToken)
 		{
 			this.ValidateParameters(parameters);
