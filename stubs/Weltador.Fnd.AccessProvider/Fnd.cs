@@ -232,6 +232,10 @@ namespace Weltador.Fnd.AccessProvider.Db
             connection = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = database, Pooling = false }.ToString());
             connection.Open();
             this.debug = debug;
+            // The server ends a client's sessions when its process or app domain ends (an open transaction rolls back
+            // here rather than in a finalizer, which crashes Mono).
+            AppDomain.CurrentDomain.ProcessExit += (_, _) => Dispose();
+            AppDomain.CurrentDomain.DomainUnload += (_, _) => Dispose();
         }
 
         public FndDataTable Execute(string statement, List<PLSQL.FndBindVariable> bindVariables, FndDataTable result)
