@@ -73,6 +73,13 @@ namespace ElbeRix.Flow.Client.Runtime
 
                 string data = await RootTimeMeasurement.MeasureAsync(async (tm) =>
                 {
+                    // The web client sends all its calls through the channel's injected HTTP client
+                    // (in a browser, fetch takes no decompression setting and drops the Cookie header).
+                    if (FlowClient.ClientContext.ClientType == SharedClientType.Web)
+                    {
+                        return await GetSerializedWorkflow(workflowVersion, tm);
+                    }
+
                     // The handler decompresses gzip automatically, which goes with the
                     // Accept-Encoding header set below.
                     using (HttpClientHandler handler = new HttpClientHandler
@@ -295,8 +302,8 @@ namespace ElbeRix.Flow.Client.Runtime
             // The constructor cannot await, so each async step is run on the thread pool and
             // blocked on. Running it through Task.Run keeps continuations off any captured
             // synchronization context, which could otherwise deadlock the blocking wait.
-            queue = Task.Run(async () => await RuntimeSessionQueue.Read(this, storageManager.QueueReader(), PackingKit)).GetAwaiter().GetResult();
-            suitcases = Task.Run(async () => await SuitcaseCollection.Read(storageManager.SuitcasesReader(), this, storageManager.SuitcaseStorageCoordinator, PackingKit, storageManager.SuitcasesWriter())).GetAwaiter().GetResult();
+            queue = BlockableTask.Run(async () => await RuntimeSessionQueue.Read(this, storageManager.QueueReader(), PackingKit)).GetAwaiter().GetResult();
+            suitcases = BlockableTask.Run(async () => await SuitcaseCollection.Read(storageManager.SuitcasesReader(), this, storageManager.SuitcaseStorageCoordinator, PackingKit, storageManager.SuitcasesWriter())).GetAwaiter().GetResult();
 
             // These must be pushed before any Unpack call below, because the unpackers read the
             // session, the SQLite platform and the coordinator from the context.
@@ -314,7 +321,7 @@ namespace ElbeRix.Flow.Client.Runtime
             {
                 this.queue = unpackedQueue;
 
-                Task.Run(async () => await this.queue.Save()).GetAwaiter().GetResult();
+                BlockableTask.Run(async () => await this.queue.Save()).GetAwaiter().GetResult();
             }
 
             // Jobs are always taken from the packed data and get an environment bound to this
@@ -329,17 +336,17 @@ namespace ElbeRix.Flow.Client.Runtime
             {
                 this.suitcases = unpackedSuitcases;
 
-                Task.Run(async () => await this.suitcases.Save()).GetAwaiter().GetResult();
+                BlockableTask.Run(async () => await this.suitcases.Save()).GetAwaiter().GetResult();
             }
 
             packed.ExecutionSeeds.IfExists(x =>
             {
-                Task.Run(async () => await seeds.Update(x)).GetAwaiter().GetResult();
+                BlockableTask.Run(async () => await seeds.Update(x)).GetAwaiter().GetResult();
             });
 
             packed.ExecutionInfos.IfExists(x =>
             {
-                Task.Run(async () => await executions.Update(x)).GetAwaiter().GetResult();
+                BlockableTask.Run(async () => await executions.Update(x)).GetAwaiter().GetResult();
             });
 
             // This runs last so that the inboxes are filled from the queue and executions restored

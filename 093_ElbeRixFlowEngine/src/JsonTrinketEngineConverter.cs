@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Engine
 {
@@ -63,10 +64,10 @@ namespace ElbeRix.Flow.Engine
 				writer.WriteStartObject();
 				// Task.Run moves the async work off the caller's synchronization context so the
 				// blocking GetResult cannot deadlock on it.
-				foreach (var trinket in Task.Run(async () => await space.ToNamedTrinkets()).GetAwaiter().GetResult())
+				foreach (var trinket in BlockableTask.Run(async () => await space.ToNamedTrinkets()).GetAwaiter().GetResult())
 				{
 					writer.WritePropertyName(trinket.Name);
-					Task.Run(async () => await WriteTrinket(writer, trinket.Trinket)).GetAwaiter().GetResult();
+					BlockableTask.Run(async () => await WriteTrinket(writer, trinket.Trinket)).GetAwaiter().GetResult();
 				}
 				writer.WriteEndObject();
 			}
@@ -87,7 +88,7 @@ namespace ElbeRix.Flow.Engine
 			{
 				// Normalization happens after every member is read, so it sees the whole
 				// dictionary.
-				Task.Run(() => TypeNormalizer.Normalize(result, expectedTypeContentsOrNull)).GetAwaiter().GetResult();
+				BlockableTask.Run(() => TypeNormalizer.Normalize(result, expectedTypeContentsOrNull)).GetAwaiter().GetResult();
 			}
 
 			return result;
@@ -276,7 +277,7 @@ namespace ElbeRix.Flow.Engine
 				: first.Keys.Where(k => rows.All(r => r.ContainsKey(k)));
 
 			var tableReader = new RecordTrinketEnumerableReader(rows, columns);
-			return Task.Run(async () => await tableFactory.CreateTableTrinket(tableReader, columns)).GetAwaiter().GetResult();
+			return BlockableTask.Run(async () => await tableFactory.CreateTableTrinket(tableReader, columns)).GetAwaiter().GetResult();
 		}
 
 		public RecordTrinket ReadRecordTrinket(JsonReaderWrapper reader, ITableTrinketFactory tableFactory, IComplexContents? typeContentsOrNull)
@@ -298,7 +299,7 @@ namespace ElbeRix.Flow.Engine
 			// If an expected type is present, normalize the trinket against the type.
 			if (typeContentsOrNull != null)
 			{
-				Task.Run(() => builder.Normalize(typeContentsOrNull)).GetAwaiter().GetResult();
+				BlockableTask.Run(() => builder.Normalize(typeContentsOrNull)).GetAwaiter().GetResult();
 			}
 
 			return builder.ToTrinket();

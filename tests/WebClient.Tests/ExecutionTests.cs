@@ -16,8 +16,8 @@ public class ExecutionTests(Server server) : WebClientContext(server), IClassFix
 {
     private static LocalizedTemplateString Text(string text) => LocalizedTemplateString.FromString("en", text);
 
-    [Fact]
-    public async Task StartsAWorkflowAndFillsItsStepToTheEnd()
+    /// <summary>A form with text, number, date, inline list and grid controls; its end event holds what was entered.</summary>
+    internal static FlowWorkflow Form()
     {
         var workflow = new FlowWorkflow("Form", false, false, [], Guid.NewGuid(), Guid.NewGuid(), [new Lane(LaneMode.OnlineOnly)]);
         var start = workflow.AddEntryPoint(new UserEntryPoint(workflow));
@@ -43,6 +43,13 @@ public class ExecutionTests(Server server) : WebClientContext(server), IClassFix
         colors.Connection = new Connection(ask);
         ask.Connections.Add(new UserStepConnection(Text("Send"), TemplateString.Empty, picked, true, false));
         picked.Connection = new Connection(end);
+        return workflow;
+    }
+
+    [Fact]
+    public async Task StartsAWorkflowAndFillsItsStepToTheEnd()
+    {
+        var workflow = Form();
         await server.Publish(workflow);
         await SignIn();
 

@@ -43,8 +43,8 @@ using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
 namespace WebClient.Tests;
 
 /// <summary>
-/// The Flow server stand-in on 127.0.0.1 with one user and a folder of workflows, over https (the client
-/// downloads workflows over https only) with the test certificate.
+/// The Flow server stand-in on 127.0.0.1 with one user and a folder of workflows, over https with the test
+/// certificate.
 /// </summary>
 public sealed class Server : IAsyncLifetime
 {

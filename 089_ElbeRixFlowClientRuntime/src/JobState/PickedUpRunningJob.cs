@@ -2,6 +2,7 @@ using System.Linq;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Framework.Serialization;
 using System.Threading.Tasks;
+using ElbeRix.Framework.Util;
 using ElbeRix.Flow.Client.Runtime.Watchable;
 using ElbeRix.Flow.Client.Runtime.JobState.Packed;
 using ElbeRix.Flow.Client.Runtime.JobState.TypeConverters.Containers;
@@ -46,7 +47,7 @@ namespace ElbeRix.Flow.Client.Runtime.JobState
         {
             // The constructor cannot await, so it blocks on the async creation on a pool thread to
             // avoid capturing the caller's synchronization context.
-            ExecutionInfo = Task.Run(async () =>
+            ExecutionInfo = BlockableTask.Run(async () =>
                 await Client.Runtime.ExecutionInfo.Create(packed.ExecutionInfo.Thing,
                     packingContext.Peek<IPackingKit>())).GetAwaiter().GetResult();
         }

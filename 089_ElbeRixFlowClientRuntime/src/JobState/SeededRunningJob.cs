@@ -7,6 +7,7 @@ using ElbeRix.Framework.Serialization;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Client.Runtime.JobState
 {
@@ -60,7 +61,7 @@ namespace ElbeRix.Flow.Client.Runtime.JobState
         {
             // Creating the seed is asynchronous but constructors cannot await, so this blocks on
             // the result.
-            Seed = Task.Run(async () => await ExecutionSeed.Create(packed.Seed.Thing, context.Peek<IPackingKit>())).GetAwaiter().GetResult();
+            Seed = BlockableTask.Run(async () => await ExecutionSeed.Create(packed.Seed.Thing, context.Peek<IPackingKit>())).GetAwaiter().GetResult();
         }
 
         /// <summary>

@@ -145,10 +145,10 @@ namespace ElbeRix.Flow.Engine.Runtime
                 ParallelExecutionStack = ParallelExecutionStack.Pack(packingContext),
                 PreviousHandoverIdentity = PreviousHandoverIdentityOrNull.HasValue ? (PackedString)PreviousHandoverIdentityOrNull.Value : null,
                 Trail = Trail.Cast<ICanBePacked>().PackMany(packingContext),
-                Trinkets = trinketNames.PackDictionary(Task.Run(async () => await trinketNames.SelectAsyncValue(Trinkets.Read))
+                Trinkets = trinketNames.PackDictionary(BlockableTask.Run(async () => await trinketNames.SelectAsyncValue(Trinkets.Read))
                     .GetAwaiter().GetResult()
                     .Cast<ICanBePacked>(), packingContext),
-                PublicProperties = propertyNames.PackDictionary(Task.Run(async () => await propertyNames.SelectAsyncValue(PublicProperties.Read))
+                PublicProperties = propertyNames.PackDictionary(BlockableTask.Run(async () => await propertyNames.SelectAsyncValue(PublicProperties.Read))
                     .GetAwaiter().GetResult()
                     .Cast<ICanBePacked>(), packingContext),
                 Title = Title != null ? Title.ToLocalizedTemplateString().Pack(packingContext) : LocalizedTemplateString.Empty.Pack(packingContext),
@@ -202,7 +202,7 @@ namespace ElbeRix.Flow.Engine.Runtime
             WorkflowVersion = Guid.Parse(packed.WorkflowVersion);
             WorkflowIdentity = Guid.Parse(packed.WorkflowIdentity);
             // Blocks on the asynchronous workflow supplier because constructors cannot await.
-            Workflow workflow = Task.Run(async () => await packingContext.Peek<IWorkflowSupplier>().SupplyWorkflowAsync(WorkflowVersion)).GetAwaiter().GetResult();
+            Workflow workflow = BlockableTask.Run(async () => await packingContext.Peek<IWorkflowSupplier>().SupplyWorkflowAsync(WorkflowVersion)).GetAwaiter().GetResult();
             ParallelExecutionStack = packed.ParallelExecutionStack.Unpack<ParallelExecutionStack>(packingContext);
             Trinkets = new TrinketDictionary(packed.Trinkets.UnpackDictionary<Trinket>(packingContext));
             PublicProperties = new TrinketDictionary(packed.PublicProperties.UnpackDictionary<Trinket>(packingContext));

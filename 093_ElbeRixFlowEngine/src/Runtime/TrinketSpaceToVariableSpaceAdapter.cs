@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using ElbeRix.Framework.Util;
 using ElbeRix.Flow.Engine.Model.Variables;
 
 namespace ElbeRix.Flow.Engine.Runtime {
@@ -25,7 +26,7 @@ namespace ElbeRix.Flow.Engine.Runtime {
 
         public WorkflowVariable GetVariable(string variableName) {
             // The variable space is read synchronously, so the asynchronous reads are waited for.
-            return Task.Run(async () => await (await trinketSpace.Read(variableName)).ToVariable(variableName)).GetAwaiter().GetResult();
+            return BlockableTask.Run(async () => await (await trinketSpace.Read(variableName)).ToVariable(variableName)).GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -43,9 +44,9 @@ namespace ElbeRix.Flow.Engine.Runtime {
         }
 
         private IEnumerable<WorkflowVariable> ToVariables() {
-            var trinkets = Task.Run(async () => await trinketSpace.ToNamedTrinkets()).GetAwaiter().GetResult();
+            var trinkets = BlockableTask.Run(async () => await trinketSpace.ToNamedTrinkets()).GetAwaiter().GetResult();
             return from nt in trinkets
-                   let v = Task.Run(async () => await nt.Trinket.ToVariable(nt.Name)).GetAwaiter().GetResult()
+                   let v = BlockableTask.Run(async () => await nt.Trinket.ToVariable(nt.Name)).GetAwaiter().GetResult()
                    select v;
         }
     }

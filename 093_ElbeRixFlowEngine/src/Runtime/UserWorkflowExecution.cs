@@ -440,10 +440,10 @@ namespace ElbeRix.Flow.Engine.Runtime
             parallelExecutions = packed.ParallelExecutionStack.Unpack<ParallelExecutionStack>(packingContext) ?? new ParallelExecutionStack();
             // Constructors cannot await, so workflow and state loading block on Task.Run, which
             // avoids deadlocking on a captured synchronization context.
-            workflow = Task.Run(async () => await context.WorkflowSupplier.SupplyWorkflowAsync(packed.WorkflowVersion)).GetAwaiter().GetResult();
+            workflow = BlockableTask.Run(async () => await context.WorkflowSupplier.SupplyWorkflowAsync(packed.WorkflowVersion)).GetAwaiter().GetResult();
             context.ChildExecutionFinished += Context_ChildExecutionFinished;
             packingContext.Push(context.ExecutionStateStorage.StateStorage);
-            state = Task.Run(async () => await Storable<RestingState>.Get(packed.StateIdentifier, context.ExecutionStateStorage.StateStorage, packingContext, workflow)).GetAwaiter().GetResult();
+            state = BlockableTask.Run(async () => await Storable<RestingState>.Get(packed.StateIdentifier, context.ExecutionStateStorage.StateStorage, packingContext, workflow)).GetAwaiter().GetResult();
             if (!(packed.WorkflowTrinketStack is null))
             {
                 Stack<TrinketDictionary> restoredSavedTrinkets = new Stack<TrinketDictionary>(packed.WorkflowTrinketStack.UnpackMany<TrinketDictionary>(packingContext));
@@ -466,7 +466,7 @@ namespace ElbeRix.Flow.Engine.Runtime
             {
                 Identity = Identity,
                 WorkflowVersion = WorkflowVersion,
-                StateIdentifier = Task.Run(async () => await state.Store(this.Identity, this.context.ExecutionStateStorage.StateStorage, packingContext)).GetAwaiter().GetResult(),
+                StateIdentifier = BlockableTask.Run(async () => await state.Store(this.Identity, this.context.ExecutionStateStorage.StateStorage, packingContext)).GetAwaiter().GetResult(),
                 ParallelExecutionStack = Packer.Pack(parallelExecutions, packingContext),
             };
         }

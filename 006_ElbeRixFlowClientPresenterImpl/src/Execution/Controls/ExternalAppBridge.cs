@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using ElbeRix.Framework.Util;
 using ElbeRix.Framework.Json;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ExternalApp;
 using ElbeRix.Flow.Engine;
@@ -60,12 +61,12 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls
         {
             // Blocks until the async text is ready; Task.Run keeps the wait off the calling
             // context.
-            return Task.Run(() => _item.GetLargeText().AsTask()).GetAwaiter().GetResult();
+            return BlockableTask.Run(() => _item.GetLargeText().AsTask()).GetAwaiter().GetResult();
         }
 
         public string SmallText()
         {
-            return Task.Run(() => _item.GetSmallText().AsTask()).GetAwaiter().GetResult();
+            return BlockableTask.Run(() => _item.GetSmallText().AsTask()).GetAwaiter().GetResult();
         }
 
         public string Uri(ExternalClient client)

@@ -122,7 +122,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
         {
             // A provider that cannot pack itself is first copied into memory, so packing such a
             // table reads every row.
-            var packable = provider as ICanBePacked ?? Task.Run(async () => await MemoryTableTrinketDataProvider.FromReader(await provider.GetReader(), FieldNames)).GetAwaiter().GetResult();
+            var packable = provider as ICanBePacked ?? BlockableTask.Run(async () => await MemoryTableTrinketDataProvider.FromReader(await provider.GetReader(), FieldNames)).GetAwaiter().GetResult();
             return new PackedTableTrinket { DataProvider = packingContext.Pack(packable) };
         }
 

@@ -169,11 +169,11 @@ namespace ElbeRix.Flow.Engine.Runtime.State
             var trinketNames = Trinkets.Names.ToArray();
             // Reads every trinket by blocking on an async read, so packing waits for all reads to
             // finish.
-            creation.Trinkets = Packer.PackDictionary(trinketNames, Task.Run(async () => await trinketNames.SelectAsyncValue(Read)).GetAwaiter().GetResult().Cast<ICanBePacked>(), packingContext);
+            creation.Trinkets = Packer.PackDictionary(trinketNames, BlockableTask.Run(async () => await trinketNames.SelectAsyncValue(Read)).GetAwaiter().GetResult().Cast<ICanBePacked>(), packingContext);
             // The previous state is stored on its own if needed and referenced by the result, not
             // packed inline.
             if (previousOrNull != null)
-                creation.Previous = Task.Run(async () =>  await previousOrNull.StoreIfNeeded(ExecutionIdentifier, packingContext.Peek<IPersistentStorage>(), packingContext))
+                creation.Previous = BlockableTask.Run(async () =>  await previousOrNull.StoreIfNeeded(ExecutionIdentifier, packingContext.Peek<IPersistentStorage>(), packingContext))
                     .GetAwaiter().GetResult();
 
             return creation;
@@ -186,7 +186,7 @@ namespace ElbeRix.Flow.Engine.Runtime.State
             // The previous state is loaded first and blocks until loaded, before this state's own
             // data is built.
             var previousState = packed.Previous != null
-                ? Task.Run(Deserialize).GetAwaiter().GetResult()
+                ? BlockableTask.Run(Deserialize).GetAwaiter().GetResult()
             : null;
 
             ExecutionIdentifier = packed.ExecutionIdentifier;

@@ -284,7 +284,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI {
                 BlockedDaysExpression = packingContext.Pack((ICanBePacked)BlockedDaysExpression),
                 ReadOnlyDaysExpression = packingContext.Pack((ICanBePacked)ReadOnlyDaysExpression),
                 StylingTrinkets = Packer.Pack(
-                    Task.Run(async () => await TrinketDictionary.Create(specialTrinkets)).GetAwaiter().GetResult(),
+                    BlockableTask.Run(async () => await TrinketDictionary.Create(specialTrinkets)).GetAwaiter().GetResult(),
                     packingContext),
                 StartDate = StartDate == null ? string.Empty : StartDate.Value.ToString(CultureInfo.InvariantCulture),
                 EndDate = EndDate == null ? string.Empty : EndDate.Value.ToString(CultureInfo.InvariantCulture),

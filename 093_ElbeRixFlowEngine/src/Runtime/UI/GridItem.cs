@@ -394,7 +394,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
                 ItemStyle = packingContext.Pack(Style),
                 SelectedRowIds = Rows.VisibleRows.Where(r => r.IsSelected).Select(r => r.Identifier).ToList(),
                 Extras = Packer.PackDictionary(Rows.VisibleRows.Select(r => r.Identifier.ToShortGuid()), Rows.VisibleRows.Select(r => r.Extras).Cast<ICanBePacked>(), packingContext),
-                KeeperTrinkets = Packer.Pack(Task.Run(async () => await TrinketDictionary.Create(outerTrinkets)).GetAwaiter().GetResult(), packingContext),
+                KeeperTrinkets = Packer.Pack(BlockableTask.Run(async () => await TrinketDictionary.Create(outerTrinkets)).GetAwaiter().GetResult(), packingContext),
                 IntrinsicSortedColumnIdOrEmpty = IntrinsicSorting.Select(s => s.ColumnId.ToString()).Otherwise(string.Empty),
                 InstrisicSortingDescending = IntrinsicSorting.Select(s => s.Descending).Otherwise(false)
             }.WithParent(base.Pack(packingContext));

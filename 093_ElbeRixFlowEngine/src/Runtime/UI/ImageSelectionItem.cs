@@ -141,7 +141,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
         {
             Prompt = packed.Prompt;
             var selected = new HashSet<int>(packed.SelectedItems.Thing);
-            Cells = Task.Run(() => Template.CreateCells(context.Peek<ITrinketSpace>().Chain(context.Peek<IExecutionContext>().CommonTrinkets),
+            Cells = BlockableTask.Run(() => Template.CreateCells(context.Peek<ITrinketSpace>().Chain(context.Peek<IExecutionContext>().CommonTrinkets),
                 context.Peek<IExecutionContext>().LanguageCode)).GetAwaiter().GetResult().ToList();
             foreach(var cell in Cells)
                 cell.IsSelected = selected.Contains(cell.Index);

@@ -1,0 +1,93 @@
+using System.Diagnostics;
+using System.Text.RegularExpressions;
+using OpenQA.Selenium;
+using OpenQA.Selenium.Chrome;
+using OpenQA.Selenium.Support.UI;
+
+namespace WebClient.Tests;
+
+/// <summary>
+/// The example host (examples/WebClient.Host, built with the solution) on a free port, shown in Debian's
+/// headless chromium (chromium, chromium-driver); the Flow server stand-in's test certificate is not checked.
+/// </summary>
+public sealed class Browser : IDisposable
+{
+    private readonly Process _host;
+
+    public ChromeDriver Driver { get; }
+
+    public string Address { get; }
+
+    public Browser()
+    {
+        var root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "Elberix.slnx"))) root = Path.GetDirectoryName(root);
+        _host = Process.Start(new ProcessStartInfo("dotnet", ["run", "--no-build", "--project", Path.Combine(root, "examples/WebClient.Host"),
+            "--", "--urls", "http://127.0.0.1:0"]) { RedirectStandardOutput = true });
+        for (string line; (line = _host.StandardOutput.ReadLine()) != null && Address == null;)
+        {
+            Address = Regex.Match(line, @"Now listening on: (\S+)") is { Success: true } m ? m.Groups[1].Value : null;
+        }
+        var options = new ChromeOptions { BinaryLocation = "/usr/bin/chromium" };
+        options.AddArguments("--headless=new", "--no-sandbox", "--disable-dev-shm-usage", "--ignore-certificate-errors", "--window-size=1280,900");
+        Driver = new ChromeDriver(ChromeDriverService.CreateDefaultService("/usr/bin"), options, TimeSpan.FromSeconds(60));
+    }
+
+    /// <summary>Waits (up to 60 s) for what the condition finds.</summary>
+    public T Until<T>(Func<IWebDriver, T> condition)
+    {
+        try
+        {
+            return new WebDriverWait(Driver, TimeSpan.FromSeconds(60)) { PollingInterval = TimeSpan.FromMilliseconds(200) }.Until(condition);
+        }
+        catch (WebDriverTimeoutException)
+        {
+            Shoot("timeout");
+            throw;
+        }
+    }
+
+    public IWebElement Button(string text) =>
+        Until(d => d.FindElements(By.CssSelector("button")).FirstOrDefault(b => b.Displayed && b.Enabled && b.Text.Contains(text, StringComparison.OrdinalIgnoreCase)));
+
+    /// <summary>Saves a screenshot of the page to the temp folder.</summary>
+    public void Shoot(string name) => Driver.GetScreenshot().SaveAsFile(Path.Combine(Path.GetTempPath(), $"webclient-{name}.png"));
+
+    public void Dispose()
+    {
+        Driver.Quit();
+        _host.Kill(true);
+    }
+}
+
+public class BrowserTests(Server server, Browser browser) : IClassFixture<Server>, IClassFixture<Browser>
+{
+    [Fact]
+    public async Task StartsAWorkflowFromTheMenuAndFillsItsStepToTheEnd()
+    {
+        var workflow = ExecutionTests.Form();
+        await server.Publish(workflow);
+        var driver = browser.Driver;
+        driver.Navigate().GoToUrl(browser.Address);
+        browser.Until(d => d.FindElements(By.CssSelector("input")).FirstOrDefault()).SendKeys(server.Address);
+        browser.Button("Connect").Click();
+        browser.Until(d => d.Url.EndsWith("/login") ? d.FindElements(By.CssSelector("input")).FirstOrDefault() : null).SendKeys("anna");
+        browser.Button("Sign in").Click();
+        browser.Until(d => d.FindElements(By.CssSelector("input[type=password]")).FirstOrDefault()).SendKeys("secret");
+        browser.Button("Sign in").Click();
+        browser.Until(d => d.FindElements(By.XPath("//*[text()='Form']")).FirstOrDefault(e => e.Displayed)).Click();
+        var inputs = browser.Until(d => d.FindElements(By.CssSelector("input")) is { Count: 8 } found ? found : null);
+        inputs[0].SendKeys("Ada");
+        inputs[1].SendKeys("42");
+        // The date picker's own text box takes a date on change (typing into it reformats it key by key).
+        driver.ExecuteScript("arguments[0].value = '12/24/2026'; arguments[0].dispatchEvent(new Event('change', { bubbles: true }))", inputs[2]);
+        inputs[5].Clear();
+        inputs[5].SendKeys("pink" + Keys.Tab);
+        browser.Until(d => d.FindElements(By.CssSelector(".listSelectionContainer button")).FirstOrDefault(b => b.Text.Contains("green"))).Click();
+        browser.Shoot("step");
+        browser.Button("Send").Click();
+        browser.Until(_ => server.State.Events.Any(e => e.Kind == "RegisterEndWorkflowEvent" && e.Body.Contains("Ada") && e.Body.Contains("42")
+            && e.Body.Contains("2026-12-24") && e.Body.Contains("green") && e.Body.Contains("pink")));
+        browser.Shoot("end");
+    }
+}
