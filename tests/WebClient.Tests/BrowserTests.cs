@@ -2,6 +2,7 @@ using System.Diagnostics;
 using System.Text.RegularExpressions;
 using OpenQA.Selenium;
 using OpenQA.Selenium.Chrome;
+using OpenQA.Selenium.Chromium;
 using OpenQA.Selenium.Support.UI;
 
 namespace WebClient.Tests;
@@ -62,20 +63,25 @@ public sealed class Browser : IDisposable
 
 public class BrowserTests(Server server, Browser browser) : IClassFixture<Server>, IClassFixture<Browser>
 {
-    [Fact]
-    public async Task StartsAWorkflowFromTheMenuAndFillsItsStepToTheEnd()
+    /// <summary>Connects, signs in and finds the workflow's card on the home menu.</summary>
+    private IWebElement SignIn(string workflow)
     {
-        var workflow = ExecutionTests.Form();
-        await server.Publish(workflow);
-        var driver = browser.Driver;
-        driver.Navigate().GoToUrl(browser.Address);
+        browser.Driver.Navigate().GoToUrl(browser.Address);
         browser.Until(d => d.FindElements(By.CssSelector("input")).FirstOrDefault()).SendKeys(server.Address);
         browser.Button("Connect").Click();
         browser.Until(d => d.Url.EndsWith("/login") ? d.FindElements(By.CssSelector("input")).FirstOrDefault() : null).SendKeys("anna");
         browser.Button("Sign in").Click();
         browser.Until(d => d.FindElements(By.CssSelector("input[type=password]")).FirstOrDefault()).SendKeys("secret");
         browser.Button("Sign in").Click();
-        browser.Until(d => d.FindElements(By.XPath("//*[text()='Form']")).FirstOrDefault(e => e.Displayed)).Click();
+        return browser.Until(d => d.FindElements(By.XPath($"//*[text()='{workflow}']")).FirstOrDefault(e => e.Displayed));
+    }
+
+    [Fact]
+    public async Task StartsAWorkflowFromTheMenuAndFillsItsStepToTheEnd()
+    {
+        await server.Publish(ExecutionTests.Form());
+        var driver = browser.Driver;
+        SignIn("Form").Click();
         var inputs = browser.Until(d => d.FindElements(By.CssSelector("input")) is { Count: 8 } found ? found : null);
         inputs[0].SendKeys("Ada");
         inputs[1].SendKeys("42");
@@ -89,5 +95,20 @@ public class BrowserTests(Server server, Browser browser) : IClassFixture<Server
         browser.Until(_ => server.State.Events.Any(e => e.Kind == "RegisterEndWorkflowEvent" && e.Body.Contains("Ada") && e.Body.Contains("42")
             && e.Body.Contains("2026-12-24") && e.Body.Contains("green") && e.Body.Contains("pink")));
         browser.Shoot("end");
+    }
+
+    [Fact]
+    public async Task QueuesAStartOfflineAndSendsItOnline()
+    {
+        await server.Publish(OfflineTests.OfflineForm());
+        var card = SignIn("Offline form");
+        // The browser goes offline (navigator.onLine): the start is queued and the page goes back home.
+        browser.Driver.NetworkConditions = new ChromiumNetworkConditions { IsOffline = true };
+        card.Click();
+        browser.Until(d => d.Url.TrimEnd('/') == browser.Address.TrimEnd('/') && d.FindElements(By.XPath("//*[text()='Offline form']")).Any(e => e.Displayed));
+        Assert.Empty(server.State.Executions);
+        browser.Driver.NetworkConditions = new ChromiumNetworkConditions { IsOffline = false };
+        browser.Until(_ => server.State.Executions.Any());
+        browser.Shoot("offline");
     }
 }

@@ -6,8 +6,8 @@ namespace WebClient.Tests;
 
 public class OfflineTests(Server server) : WebClientContext(server), IClassFixture<Server>
 {
-    [Fact]
-    public async Task QueuesAStartOfflineAndSendsItOnline()
+    /// <summary>Its start lane runs offline only and hands over to an online lane.</summary>
+    internal static FlowWorkflow OfflineForm()
     {
         var workflow = new FlowWorkflow("Offline form", false, false, [], Guid.NewGuid(), Guid.NewGuid(),
             [new Lane(LaneMode.OfflineOnly), new Lane(LaneMode.OnlineOnly)]);
@@ -16,6 +16,13 @@ public class OfflineTests(Server server) : WebClientContext(server), IClassFixtu
         var end = new EndStep(workflow, [], Guid.Empty, Guid.Empty, null) { Lane = workflow.Lanes.Last() };
         start.Connection = new Connection(handover);
         handover.Connection = new Connection(end);
+        return workflow;
+    }
+
+    [Fact]
+    public async Task QueuesAStartOfflineAndSendsItOnline()
+    {
+        var workflow = OfflineForm();
         await server.Publish(workflow);
         await SignIn();
         // A request without a workflow loads the menus (and the offline workflow) and is then refused.
