@@ -15,6 +15,7 @@ public static class SyncfusionBlazorServiceCollectionExtensions
     public static IServiceCollection AddSyncfusionBlazor(this IServiceCollection services)
     {
         services.TryAddScoped<SfDialogService>();
+        services.TryAddSingleton<ISyncfusionStringLocalizer, Localization.SyncfusionStringLocalizer>();
         return services;
     }
 }

@@ -24,6 +24,7 @@ public class AnnotationTests : BunitContext, IAnnotationQuerist, IAnnotationMuta
     public void OpensTheImageAndSavesTheAnnotatedCopy()
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
+        Syncfusion.Blazor.SyncfusionBlazorServiceCollectionExtensions.AddSyncfusionBlazor(Services);
         var get = JSInterop.SetupModule("./_content/ElbeRix.Flow.Client.SharedWebComponents/ImageEditorModule.js").Setup<string>("get", _ => true);
         var editor = JSInterop.SetupModule("./_content/Syncfusion.Blazor/imageeditor.js");
         editor.Setup<byte[]>("getImageData", _ => true).SetResult([1, 2, 3]);
@@ -34,7 +35,8 @@ public class AnnotationTests : BunitContext, IAnnotationQuerist, IAnnotationMuta
         // The image's address comes back from the script after the editor has rendered, as in the browser.
         get.SetResult("data:image/png;base64,iVBORw==");
         page.WaitForAssertion(() => Assert.Contains(editor.Invocations, i => i.Identifier == "open" && (string)i.Arguments[1] == "data:image/png;base64,iVBORw=="));
-        page.Find("#FlowAnnotationSave").Click();
+        // The editor renders again once its toolbar has been handed to its script.
+        page.WaitForAssertion(() => page.Find("#FlowAnnotationSave").Click());
         page.WaitForAssertion(() => Assert.Equal([1, 2, 3], _saved));
     }
 }

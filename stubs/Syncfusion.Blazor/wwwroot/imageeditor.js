@@ -1,4 +1,5 @@
-// Stand-in image editor script: the image on a canvas, freehand red strokes drawn with the pointer.
+// Stand-in image editor script: the image on a canvas, freehand red strokes drawn with the pointer; the
+// editor's (007) calls by its element's id (dataId): Reset from the toolbar; no other tool is drawn.
 const state = new WeakMap();
 
 export async function open(canvas, url) {
@@ -31,4 +32,28 @@ export function reset(canvas) {
 export async function getImageData(canvas) {
     const blob = await new Promise(resolve => canvas.toBlob(resolve, 'image/png'));
     return new Uint8Array(await blob.arrayBuffer());
+}
+
+export function initialize(dataId, element, attributes, delegates, dotnet) {
+    return false;
+}
+
+export function toolbarClicked(dataId, action) {
+    const canvas = document.getElementById(dataId)?.querySelector('canvas');
+    if (action === 'reset' && canvas && state.has(canvas)) {
+        reset(canvas);
+    }
+}
+
+export function onPropertyChanged() {
+}
+
+export function toolbarCreated() {
+}
+
+export function quickAccessToolbarClicked() {
+}
+
+export function getFrameSettings() {
+    return { type: 'None', size: 20 };
 }
