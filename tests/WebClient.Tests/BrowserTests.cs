@@ -63,15 +63,24 @@ public sealed class Browser : IDisposable
 
 public class BrowserTests(Server server, Browser browser) : IClassFixture<Server>, IClassFixture<Browser>
 {
-    /// <summary>Connects, signs in and finds the workflow's card on the home menu.</summary>
+    /// <summary>Connects (Connect stays disabled without an address), signs in with a wrong, then the right password and finds the workflow's card on the home menu.</summary>
     private IWebElement SignIn(string workflow)
     {
         browser.Driver.Navigate().GoToUrl(browser.Address);
-        browser.Until(d => d.FindElements(By.CssSelector("input")).FirstOrDefault()).SendKeys(server.Address);
+        var address = browser.Until(d => d.FindElements(By.CssSelector("input")).FirstOrDefault());
+        Assert.False(browser.Driver.FindElements(By.CssSelector("button")).First(b => b.Text.Contains("Connect", StringComparison.OrdinalIgnoreCase)).Enabled);
+        address.SendKeys(server.Address);
         browser.Button("Connect").Click();
         browser.Until(d => d.Url.EndsWith("/login") ? d.FindElements(By.CssSelector("input")).FirstOrDefault() : null).SendKeys("anna");
         browser.Button("Sign in").Click();
-        browser.Until(d => d.FindElements(By.CssSelector("input[type=password]")).FirstOrDefault()).SendKeys("secret");
+        var password = browser.Until(d => d.FindElements(By.CssSelector("input[type=password]")).FirstOrDefault());
+        password.SendKeys("wrong");
+        browser.Button("Sign in").Click();
+        browser.Until(d => d.FindElements(By.XPath("//*[contains(text(), 'Invalid user name or password')]")).FirstOrDefault(e => e.Displayed));
+        browser.Shoot("login");
+        browser.Button("OK").Click();
+        password.Clear();
+        password.SendKeys("secret");
         browser.Button("Sign in").Click();
         return browser.Until(d => d.FindElements(By.XPath($"//*[text()='{workflow}']")).FirstOrDefault(e => e.Displayed));
     }
