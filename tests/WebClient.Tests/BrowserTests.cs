@@ -120,4 +120,19 @@ public class BrowserTests(Server server, Browser browser) : IClassFixture<Server
         browser.Until(_ => server.State.Executions.Any());
         browser.Shoot("offline");
     }
+
+    [Fact]
+    public async Task ListsAHandedOverExecutionInTheInboxAndTakesItToTheEnd()
+    {
+        await server.Publish(InboxTests.Relay());
+        SignIn("Relay").Click();
+        // Handed over to the next lane, the execution shows in the home's inbox card (its title opens it).
+        browser.Until(d => d.FindElements(By.XPath("//*[text()='Inbox']")).FirstOrDefault(e => e.Displayed)).Click();
+        browser.Until(d => d.FindElements(By.CssSelector("#inbox-item-1")).FirstOrDefault(e => e.Displayed && e.Text.Contains("Relay", StringComparison.OrdinalIgnoreCase)));
+        browser.Shoot("inbox");
+        browser.Driver.FindElement(By.CssSelector("#inbox-item-1")).Click();
+        browser.Until(d => d.FindElements(By.CssSelector("input")).FirstOrDefault(e => e.Displayed)).SendKeys("Grace");
+        browser.Button("Send").Click();
+        browser.Until(_ => server.State.Events.Any(e => e.Kind == "RegisterEndWorkflowEvent" && e.Body.Contains("Grace")));
+    }
 }

@@ -14,10 +14,9 @@ namespace WebClient.Tests;
 
 public class InboxTests(Server server) : WebClientContext(server), IClassFixture<Server>
 {
-    [Fact]
-    public async Task ListsAHandedOverExecutionAndTakesItToTheEnd()
+    /// <summary>The first lane starts and hands over; the second lane picks up, asks for a name and ends.</summary>
+    internal static FlowWorkflow Relay()
     {
-        // The first lane starts and hands over; the second lane picks up, asks for a name and ends.
         var workflow = new FlowWorkflow("Relay", false, false, [], Guid.NewGuid(), Guid.NewGuid(),
             [new Lane(LaneMode.OnlineOnly), new Lane(LaneMode.OnlineOnly)]);
         var start = workflow.AddEntryPoint(new UserEntryPoint(workflow));
@@ -32,6 +31,13 @@ public class InboxTests(Server server) : WebClientContext(server), IClassFixture
         handover.Connection = new Connection(pickup);
         pickup.Connection = new Connection(ask);
         ask.Connections.Add(new UserStepConnection(LocalizedTemplateString.FromString("en", "Send"), TemplateString.Empty, end, true, false));
+        return workflow;
+    }
+
+    [Fact]
+    public async Task ListsAHandedOverExecutionAndTakesItToTheEnd()
+    {
+        var workflow = Relay();
         await server.Publish(workflow);
         await SignIn();
         await Injector.ProcessStartPortalRequest(workflow.Identity, null, null, null, null, null, null);
