@@ -8,5 +8,6 @@ dotnet build ../../stubs/FlowStorageServices -v q -nologo -clp:ErrorsOnly
 # the portal web app (123) that PortalHostTests starts under Mono's ASP.NET
 dotnet build ../../123_ElbeRixPortalWeb -v q -nologo -clp:ErrorsOnly
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
-# the Windows Forms tests need a display: Xvfb
-xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll
+# the Windows Forms tests need a display: Xvfb; one test class at a time, as libgdiplus (its text drawing through
+# pango) is not safe across threads and crashed the runner natively when forms tests ran side by side
+xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll -parallel none
