@@ -76,7 +76,7 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
                 builder.RegisterType<System.Web.Script.Serialization.JavaScriptSerializer>().SingleInstance();
                 builder.RegisterType<PortalSession>();
                 builder.RegisterType<PortalUnitOfWork>().AsSelf().InstancePerLifetimeScope();
-                builder.RegisterType<ContextProvider>().As<IWebContextProvider>();
+                builder.RegisterType<PortalWebTests.ContextProvider>().As<IWebContextProvider>();
                 builder.RegisterInstance(new NcLoggerEmpty()).As<INcLogger>();
                 builder.RegisterInstance(new ConfigurationManagerEmpty()).As<IConfigurationManager>();
                 foreach (var plugin in Plugins)
@@ -84,11 +84,6 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
                 builder.RegisterAssemblyTypes(Plugins).Where(t => typeof(IPluginPackage).IsAssignableFrom(t)).AsImplementedInterfaces();
                 this.UseAutofac(Built = builder.Build());
             }
-        }
-
-        private sealed class ContextProvider : IWebContextProvider
-        {
-            public string MapServerPath(HttpContext context, string path) => path;
         }
 
         public Portal()

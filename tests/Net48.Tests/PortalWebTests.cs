@@ -44,7 +44,7 @@ public class PortalWebTests
         }
     }
 
-    private sealed class ContextProvider : IWebContextProvider
+    internal sealed class ContextProvider : IWebContextProvider
     {
         public string MapServerPath(HttpContext context, string path) => path;
     }
