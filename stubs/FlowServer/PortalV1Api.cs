@@ -20,7 +20,7 @@ public partial class FlowServerState
             { DataSourceWorkflows = true, DataSourceWithPagingAndFilteringWorkflow = true }))),
         "PortalFlowEnvironmentGetPortalMenus" => WithPortalSitting(call, _ => Ok(Menus().Select(m => new PortalMenu
             { Id = m.Identifier.ToString(), Title = m.Title.LanguageOrFirstOrEmptyValue(call["LANGUAGE_CODE"]) }))),
-        // A run is recorded as a job of the user (the stand-in runs no portal workflow), which the inbox then lists.
+        // A run is recorded as a job of the user (the stand-in runs no portal workflow).
         "PortalExecutionRunMachineWorkflow" => WithPortalSitting(call, sitting => call.Read<SharedPortalWorkflowExecution>() is { } run
             ? WithWorkflow(run.WorkflowIdentity.ToString(), w => Ok(StartJob(w, sitting, run.Input).Identifier.ToString())) : Fail(FlowServerFailureReason.ServerCrush, "No execution.")),
         // the users' logins and full names (the news viewer names the authors of comments by them)
