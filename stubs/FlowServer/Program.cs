@@ -101,7 +101,7 @@ public class FlowCall(HttpContext context, byte[] bytes)
     public string BaseAddress => $"{context.Request.Scheme}://{context.Request.Host}";
 }
 
-public class FlowUser
+public partial class FlowUser
 {
     public string Login { get; set; }
     public string Password { get; set; }
@@ -223,7 +223,7 @@ public partial class FlowServerState
                 "PutTreasure" => WithSitting(call, sitting => PutTreasure(sitting, call)),
                 "GetTreasure" => WithSitting(call, sitting => GetTreasure(sitting, call)),
                 "GetSuitcases" => Suitcases(call),
-                _ => HandleWorkflowAdmin(apiMethod, call) ?? HandlePortalV1(apiMethod, call) ?? Fail(FlowServerFailureReason.ServerUnavailable, $"The Flow server stand-in has no operation '{apiMethod}'.")
+                _ => HandleAdmin(apiMethod, call) ?? HandleWorkflowAdmin(apiMethod, call) ?? HandlePortalV1(apiMethod, call) ?? Fail(FlowServerFailureReason.ServerUnavailable, $"The Flow server stand-in has no operation '{apiMethod}'.")
             };
         }
         catch (Exception e) when (e is JsonException or FormatException)
@@ -281,7 +281,7 @@ public partial class FlowServerState
     {
         var user = FindUser(call["USER_NAME"]);
         var password = call.Read<JObject>()?["FlowPassword"]?.ToString();
-        return user == null || user.Password != password
+        return !PasswordMatches(user, password)
             ? Fail(FlowServerFailureReason.InvalidUserNameOrPassword, "Invalid user name or password.")
             : OpenSitting(user, call["DEVICE_ID"]);
     }
@@ -342,23 +342,23 @@ public partial class FlowServerState
     {
         InstallationName = configuration["InstallationName"] ?? "Flow server stand-in",
         ServerAddress = call.BaseAddress,
-        Languages = (configuration["Languages"] ?? "en,de").Split(',').Select(code => new SharedLanguage(code.Trim(), code.Trim())).ToList(),
+        Languages = ServerLanguages().Select(l => new SharedLanguage(l.Code, l.Name)).ToList(),
         // The stand-in's build version (FlowServer.csproj): the server generation whose calls it answers.
         NcAssemblyVersion = typeof(FlowServerState).Assembly.GetName().Version is { } v ? new() { Major = v.Major, Minor = v.Minor, Build = v.Build, Revision = v.Revision } : new(),
         Features = Features
     };
 
-    private SharedUltimateOpenIdConfiguration OpenIdConfiguration() =>
+    private SharedUltimateOpenIdConfiguration OpenIdConfiguration() => savedOpenId ??
         configuration.GetSection("OpenId").Get<SharedUltimateOpenIdConfiguration>() ?? new SharedUltimateOpenIdConfiguration { AllowUserPasswordLogin = true };
 
     /// <summary>
     /// One tree per first path segment of the users' roles ("Portal/Administrators" lies in tree
     /// "Portal"), each role nested under its parent path.
     /// </summary>
-    private List<SharedRoleTree> RoleTrees() => users.SelectMany(u => u.Roles).Distinct()
+    private List<SharedRoleTree> RoleTrees() => WithSavedRoleTrees(users.SelectMany(u => u.Roles).Distinct()
         .GroupBy(path => path.Split('/')[0])
         .Select(tree => new SharedRoleTree { Name = tree.Key, DisplayName = tree.Key, Roles = NestRoles(tree.Key, tree.ToList()) })
-        .ToList();
+        .ToList());
 
     private static List<SharedRole> NestRoles(string parent, List<string> paths) => paths
         .Where(p => p.StartsWith(parent + "/"))
