@@ -33,7 +33,8 @@ public partial class FlowServerState
     private PortalOpenIdConfiguration savedOpenId;
 
     public object HandleAdmin(string apiMethod, FlowCall call) =>
-        HandleBasicAdmin(apiMethod, call) ?? HandleAdminWorkflows(apiMethod, call) ?? HandleAdminPackages(apiMethod, call) ?? HandleAdminEnvironment(apiMethod, call);
+        HandleBasicAdmin(apiMethod, call) ?? HandleAdminWorkflows(apiMethod, call) ?? HandleAdminPackages(apiMethod, call) ?? HandleAdminEnvironment(apiMethod, call)
+        ?? HandleAdminConnectors(apiMethod, call);
 
     private object HandleBasicAdmin(string apiMethod, FlowCall call) => apiMethod switch
     {
