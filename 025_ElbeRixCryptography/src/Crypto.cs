@@ -74,7 +74,11 @@ namespace ElbeRix.Cryptography
             /// <summary>
             /// SharedSecret for the M3 REST connector's client secret
             /// </summary>
-            SharedSecret1
+            SharedSecret1,
+            /// <summary>
+            /// SharedSecret for connector service metadata requests of the admin client
+            /// </summary>
+            NCADM
         }
 
         /// <summary>
@@ -282,6 +286,8 @@ namespace ElbeRix.Cryptography
                     return "<MIGRATION_TOOL_SHARED_SECRET>";
                 case SharedSecret.SharedSecret1:
                     return "<SHARED_SECRET_1>";
+                case SharedSecret.NCADM:
+                    return "<NCADM_SHARED_SECRET>";
             }
             return null;
         }

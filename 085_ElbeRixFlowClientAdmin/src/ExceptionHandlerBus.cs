@@ -28,8 +28,14 @@ namespace ElbeRix.Flow.Client.Admin
         /// Returns default(TResult) on any failure; callers tell failure from a real default value
         /// only through LastCallHadError.
         /// </summary>
-        public async Task<TResult> TryCallAsync<TResult>(Func<T, TimeMeasurement, Task<Communication.FlowServerResponse<TResult>>> call, TimeMeasurement measurement, bool silent = false)
+        public async Task<TResult> TryCallAsync<TResult>(Func<T, TimeMeasurement, Task<Communication.FlowServerResponse<TResult>>> call, TimeMeasurement measurement, bool silent = false, bool throwWhenException = false)
         {
+            if (throwWhenException)
+            {
+                var result = await base.CallAsync(call, measurement);
+                CallSuccessful();
+                return result;
+            }
             try
             {
                 var result = await base.CallAsync(call, measurement);
@@ -84,6 +90,14 @@ namespace ElbeRix.Flow.Client.Admin
                 this.LastCallHadError = true;
                 return default(TResult);
             }
+        }
+
+        /// <summary>
+        /// The same call for replies that carry no result.
+        /// </summary>
+        public Task TryCallAsync(Func<T, TimeMeasurement, Task<Communication.FlowServerVoidResponse>> call, TimeMeasurement measurement, bool silent = false)
+        {
+            return TryCallAsync<string>(async (server, m) => await call(server, m), measurement, silent);
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using ElbeRix.Communication.Wcf.Client;
 using ElbeRix.Flow.Client.Admin.Remote;
 using ElbeRix.Flow.Communication;
 using ElbeRix.Flow.Communication.DC.Administration;

@@ -271,7 +271,7 @@ namespace ElbeRix.Flow.Client.Admin
         public Task<IEnumerable<SharedUserProfile>> GetPublicUsers()
         {
             return RootTimeMeasurement.MeasureAsync(measurement => this.serverBus.TryCallAsync(
-                (s, m) => s.GetUsersByType(this.FlowSession.SittingKey, SharedUserType.Public), measurement));
+                (s, m) => s.GetUsersByType(this.FlowSession.SittingKey, SharedUserType.PublicUser), measurement));
         }
 
         /// <summary>
@@ -281,7 +281,7 @@ namespace ElbeRix.Flow.Client.Admin
         public Task<IEnumerable<SharedUserProfile>> GetMachineUsers()
         {
             return RootTimeMeasurement.MeasureAsync(measurement => this.serverBus.TryCallAsync(
-                (s, m) => s.GetUsersByType(this.FlowSession.SittingKey, SharedUserType.Machine), measurement));
+                (s, m) => s.GetUsersByType(this.FlowSession.SittingKey, SharedUserType.MachineUser), measurement));
         }
 
         /// <summary>
@@ -721,11 +721,11 @@ namespace ElbeRix.Flow.Client.Admin
             return ServerObjects.SelectMany(x => x.Versions).FirstOrDefault(x => x.VersionIdentifier == versionIdentifier);
         }
 
-        public Task<IEnumerable<SharedFlowServerObjectVersion>> GetServerVersions(IEnumerable<Guid> versionIdentifiers)
+        public async Task<IEnumerable<SharedFlowServerObjectVersion>> GetServerVersions(IEnumerable<Guid> versionIdentifiers)
         {
             // Each identifier resolves through the non-silent overload, so each failure may alert
             // the user.
-            return versionIdentifiers.SelectAsync<Guid, SharedFlowServerObjectVersion>(this.GetServerVersion);
+            return await versionIdentifiers.SelectAsync<Guid, SharedFlowServerObjectVersion>(this.GetServerVersion);
         }
 
         /// <summary>
@@ -810,8 +810,8 @@ namespace ElbeRix.Flow.Client.Admin
                 WorkflowId = workflowIdentity,
                 WorkflowVersion = workflowVersion,
                 DesignerLabel = machineStepDesignerLabel,
-                PackedArguments = new PackedContent(await packingKit.PackAndWrite(arguments)),
-                PackedConnectorTask = new PackedContent(await packingKit.PackAndWrite(connectorTask))
+                PackedArguments = new PackedContent(packingKit.PackAndWrite(arguments)),
+                PackedConnectorTask = new PackedContent(packingKit.PackAndWrite(connectorTask))
             };
 
             // Ad hoc execution cannot be cancelled from this session.
@@ -830,7 +830,7 @@ namespace ElbeRix.Flow.Client.Admin
             // The treasurer is pushed onto the packing context before unpacking the result.
             return await packingKit.CreatePackingContext()
                 .Push(treasurer)
-                .ReadAndUnpack<TrinketDictionary>(resultData.Data);
+                .ReadAndUnpackAsync<TrinketDictionary>(resultData.Data);
         }
 
         #region - Asynchronous Calling -

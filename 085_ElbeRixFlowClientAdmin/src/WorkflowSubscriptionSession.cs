@@ -8,7 +8,6 @@ using ElbeRix.Flow.Client.Remote;
 using ElbeRix.Flow.Communication;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Communication.DC.WorkflowSubscription;
-using ElbeRix.Flow.Communication.Diagnostic;
 using ElbeRix.Flow.Communication.Interfaces;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Diagnostic;

@@ -14,7 +14,7 @@ namespace ElbeRix.Flow.Client.Remote
 {
     public abstract class RemoteBase
     {
-        private ISerializer Serializer { get; set; }
+        protected ISerializer Serializer { get; private set; }
         private IDiagnosticConfiguration DiagnosticConfiguration { get; set; }
         protected IRemoteChannel RemoteChannel { get; private set; }
 
@@ -68,6 +68,11 @@ namespace ElbeRix.Flow.Client.Remote
             FlowServerResponse<string> flowResponse = await Post<string>(apiMethod, parameters, async requestStream => await writeRequestData(requestStream), timeout, cancellationToken);
 
             return flowResponse.IsSuccess ? new FlowServerVoidResponse() : new FlowServerVoidResponse(flowResponse.Failure);
+        }
+
+        protected async ValueTask<FlowServerResponse<T>> PostAsync<T>(string apiMethod, IDictionary<string, string> parameters, Func<Stream, ValueTask> writeRequestData, TimeSpan? timeout = null, CancellationToken cancellationToken = default)
+        {
+            return await Post<T>(apiMethod, parameters, async requestStream => await writeRequestData(requestStream), timeout, cancellationToken);
         }
 
         protected T DeserializeResponse<T>(RemoteResponse response)

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Communication.DC.Administration;
 using ElbeRix.Flow.Connector;
+using ElbeRix.Flow.Connector.ConnectorService;
 using ElbeRix.Flow.Connector.Designer;
 using ElbeRix.Flow.Connector.UI;
 using ElbeRix.Framework.Util;

@@ -65,7 +65,7 @@ namespace ElbeRix.Flow.Client.Admin.Providers
                     return result;
 
                 result = Crypto.DecryptStringAESOrNull(encrypted,
-                    Crypto.GetSharedSecret(Crypto.SharedSecret.Connectors));
+                    Crypto.GetSharedSecret(Crypto.SharedSecret.Connector));
                 // A null result is cached too, so a value that failed to decrypt is not tried
                 // again.
                 ConnectorPasswordCache.Add(encrypted, result);

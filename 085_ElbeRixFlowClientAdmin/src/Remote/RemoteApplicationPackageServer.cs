@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
-using ElbeRix.Flow.Client.Admin.ModelFactories;
 using ElbeRix.Flow.Client.Remote;
 using ElbeRix.Flow.Communication;
 using ElbeRix.Flow.Communication.DC.Administration;

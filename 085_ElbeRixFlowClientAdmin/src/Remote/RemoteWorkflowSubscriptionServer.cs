@@ -6,7 +6,6 @@ using ElbeRix.Flow.Client.Remote;
 using ElbeRix.Flow.Communication;
 using ElbeRix.Flow.Communication.DC.WorkflowSubscription;
 using ElbeRix.Flow.Communication.Interfaces;
-using ElbeRix.Flow.Communication.Util;
 using ElbeRix.Framework.Diagnostic;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Util;

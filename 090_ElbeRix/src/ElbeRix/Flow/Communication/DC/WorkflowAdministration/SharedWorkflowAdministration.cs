@@ -22,7 +22,9 @@ namespace ElbeRix.Flow.Communication.DC.WorkflowAdministration
         // States the Flow server data source reads (046 FlowServerObjectArchiver); appended so
         // the values above stay.
         CheckedIn,
-        Released
+        Released,
+        // The admin client (085) looks for a version still being edited under this name.
+        WorkInProgress
     }
 
     /// <summary>
