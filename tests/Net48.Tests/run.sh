@@ -4,6 +4,7 @@ set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build -v q -nologo -clp:ErrorsOnly
 dotnet build ../../stubs/FlowServer -v q -nologo -clp:ErrorsOnly
+dotnet build ../../stubs/FlowHome -v q -nologo -clp:ErrorsOnly
 dotnet build ../../stubs/FlowStorageServices -v q -nologo -clp:ErrorsOnly
 # the portal web app (123) that PortalHostTests starts under Mono's ASP.NET
 dotnet build ../../123_ElbeRixPortalWeb -v q -nologo -clp:ErrorsOnly

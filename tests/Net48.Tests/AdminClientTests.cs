@@ -1,0 +1,112 @@
+using System.Diagnostics;
+using System.Text;
+using ElbeRix.Flow.Client;
+using ElbeRix.Flow.Client.Admin;
+using ElbeRix.Flow.Client.Remote.Default;
+using ElbeRix.Flow.Communication.DC;
+using ElbeRix.Flow.Communication.DC.Administration;
+using ElbeRix.Flow.Communication.DC.WorkflowAdministration;
+using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Flow.Engine.TypeConverters;
+using ElbeRix.Framework.Json;
+using ElbeRix.Framework.Serialization;
+using ElbeRix.Framework.Storage;
+using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
+
+namespace Net48.Tests;
+
+/// <summary>The Flow server stand-in (asking the FlowHome stand-in for its licence) and an admin signed in through 085.</summary>
+public sealed class AdminServer : IDisposable
+{
+    private readonly List<Process> servers = new();
+    public IAdminSession Admin { get; }
+    public List<string> Prompts { get; } = new();
+
+    public AdminServer()
+    {
+        var root = AppDomain.CurrentDomain.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "Elberix.slnx")))
+            root = Path.GetDirectoryName(root.TrimEnd('/'));
+        var flowHome = Start($"\"{root}/stubs/FlowHome/bin/Debug/net10.0/FlowHome.dll\" --urls http://127.0.0.1:0");
+        var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "admin-" + Guid.NewGuid())).FullName;
+        var address = Start($"\"{root}/stubs/FlowServer/bin/Debug/net10.0/FlowServer.dll\" --urls http://127.0.0.1:0 --FlowHomeAddress {flowHome} --WorkflowFolder {folder}");
+        var context = new FlowClientContext(new WebChannelProvider(), new InMemoryStorage(), new InMemoryStorage(), new NullIconStorage(), null, null, null, "en",
+            LoginCommon.GetDeviceId(), LoginCommon.GetDeviceName(), SharedClientType.Designer, SharedClientSize.Large, false, null, EncryptExternalCredential.NotEnforced);
+        var session = new FlowClient(address, context).MakeContact(true).Result.Result.StartSession("admin", "admin", []).Result;
+        Admin = new AdminSession(session);
+        Admin.ServerBusState.PromptError += (e, _) => Prompts.Add(e.Message);
+        SessionHandler.Current.StartSession(Admin);
+    }
+
+    private string Start(string arguments)
+    {
+        var server = Process.Start(new ProcessStartInfo("dotnet", arguments) { UseShellExecute = false, RedirectStandardOutput = true });
+        servers.Add(server);
+        string line;
+        while (!(line = server.StandardOutput.ReadLine()).Contains("Now listening on: "))
+        {
+        }
+        return line.Substring(line.IndexOf("http", StringComparison.Ordinal)).Trim();
+    }
+
+    public void Dispose() => servers.ForEach(s => s.Kill());
+}
+
+public class AdminClientTests(AdminServer server) : IClassFixture<AdminServer>
+{
+    private readonly IAdminSession admin = server.Admin;
+
+    [Fact]
+    public async Task CreatesListsAndEditsAUserAndARole()
+    {
+        var users = admin.BasicAdminSession;
+        Assert.Contains(await users.GetUserProfiles(), u => u.Login == "admin");
+        Assert.True(await users.SaveUserProfile(new SharedUserProfile("carla") { FullName = "Carla", Type = SharedUserType.WorkflowUser }));
+        var carla = (await users.GetUserProfilesWithId("carla")).Single();
+        carla.FullName = "Carla Berg";
+        Assert.True(await users.SaveUserProfile(carla));
+        Assert.Contains(await users.GetUserProfiles(), u => u.Login == "carla" && u.FullName == "Carla Berg");
+
+        var sales = new SharedRoleTree { Name = "Sales", DisplayName = "Sales", Roles = [new SharedRole { Path = "Sales/North", DisplayName = "North" }] };
+        Assert.True(await users.SaveRoleTree(sales));
+        sales.Roles.Add(new SharedRole { Path = "Sales/South", DisplayName = "South" });
+        Assert.True(await users.SaveRoleTree(sales));
+        Assert.Equal(["Sales/North", "Sales/South"], (await users.GetRoleTrees()).Single(t => t.Name == "Sales").Roles.Select(r => r.Path));
+    }
+
+    [Fact]
+    public async Task PublishesAWorkflowVersionAndReadsItBack()
+    {
+        var workflows = admin.WorkflowAdminSession;
+        var orders = new SharedFlowServerObject(Guid.NewGuid(), "Orders", Guid.Empty, ServerObjectType.User);
+        Assert.True(await workflows.CreateServerObjectWithTemplate(orders, ""));
+        await workflows.ReloadOnlyServerObjects(false);
+        var version = workflows.GetLatestVersionOrNull(orders.Identifier);
+        var workflow = new FlowWorkflow("Orders", false, false, [], orders.Identifier, version.VersionIdentifier, [new Lane(LaneMode.OnlineOnly)]);
+        var packing = new PackingContext(new JsonDotNetWriter(), FlowEngineTypeConverters.DefaultResolver, FlowEngineCompactTypeFields.TypeFields);
+        var text = await packing.Writer.WriteManual(workflow, packing);
+
+        Assert.True(await workflows.Publish(version, new SharedDesignerWorkflowHeader { Identity = orders.Identifier, Version = version.VersionIdentifier }, text, null));
+        await workflows.ReloadOnlyServerObjects(false);
+        Assert.Equal(ServerObjectVersionState.Published, workflows.GetLatestVersionOrNull(orders.Identifier).State);
+        Assert.Equal(text, await workflows.GetLatestWorkflowData(orders.Identifier));
+    }
+
+    [Fact]
+    public async Task ImportsAnApplicationPackage()
+    {
+        var packages = admin.ApplicationPackageConfigurationSession;
+        var document = Encoding.UTF8.GetBytes("{\"Package\":{\"Name\":\"Purchasing\"}}");
+        Assert.True(await packages.ImportPackage(s => new ValueTask(s.WriteAsync(document, 0, document.Length)), true));
+        await packages.ReloadApplicationPackageConfigurations(false);
+        Assert.Contains(packages.ApplicationPackageBasicConfigurations, p => p.Name == "Purchasing");
+    }
+
+    [Fact]
+    public async Task ShowsFlowHomesRefusalOfTheLicence()
+    {
+        Assert.Null(await admin.EnvironmentConfigurationSession.GetLicenceInfo());
+        Assert.Contains("The server license is not valid.", server.Prompts);
+        Assert.Contains(await admin.EnvironmentConfigurationSession.CheckLicense(), v => v.Message.Contains("Licence refused by the FlowHome stand-in"));
+    }
+}
