@@ -6,8 +6,10 @@ using ElbeRix.Flow.Client.Remote.Default;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Communication.DC.Administration;
 using ElbeRix.Flow.Communication.DC.WorkflowAdministration;
+using ElbeRix.Flow.Communication.Interfaces;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.TypeConverters;
+using ElbeRix.Framework.Diagnostic;
 using ElbeRix.Framework.Json;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Storage;
@@ -21,6 +23,7 @@ public sealed class AdminServer : IDisposable
     private readonly List<Process> servers = new();
     public IAdminSession Admin { get; }
     public List<string> Prompts { get; } = new();
+    public Func<IFlowSession> LogIn { get; }
 
     public AdminServer()
     {
@@ -30,10 +33,10 @@ public sealed class AdminServer : IDisposable
         var flowHome = Start($"\"{root}/stubs/FlowHome/bin/Debug/net10.0/FlowHome.dll\" --urls http://127.0.0.1:0");
         var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "admin-" + Guid.NewGuid())).FullName;
         var address = Start($"\"{root}/stubs/FlowServer/bin/Debug/net10.0/FlowServer.dll\" --urls http://127.0.0.1:0 --FlowHomeAddress {flowHome} --WorkflowFolder {folder}");
-        var context = new FlowClientContext(new WebChannelProvider(), new InMemoryStorage(), new InMemoryStorage(), new NullIconStorage(), null, null, null, "en",
-            LoginCommon.GetDeviceId(), LoginCommon.GetDeviceName(), SharedClientType.Designer, SharedClientSize.Large, false, null, EncryptExternalCredential.NotEnforced);
-        var session = new FlowClient(address, context).MakeContact(true).Result.Result.StartSession("admin", "admin", []).Result;
-        Admin = new AdminSession(session);
+        LogIn = () => new FlowClient(address, new FlowClientContext(new WebChannelProvider(), new InMemoryStorage(), new InMemoryStorage(), new NullIconStorage(),
+                null, null, null, "en", LoginCommon.GetDeviceId(), LoginCommon.GetDeviceName(), SharedClientType.Designer, SharedClientSize.Large, false, null,
+                EncryptExternalCredential.NotEnforced)).MakeContact(true).Result.Result.StartSession("admin", "admin", []).Result;
+        Admin = new AdminSession(LogIn());
         Admin.ServerBusState.PromptError += (e, _) => Prompts.Add(e.Message);
         SessionHandler.Current.StartSession(Admin);
     }
@@ -100,6 +103,20 @@ public class AdminClientTests(AdminServer server) : IClassFixture<AdminServer>
         Assert.True(await packages.ImportPackage(s => new ValueTask(s.WriteAsync(document, 0, document.Length)), true));
         await packages.ReloadApplicationPackageConfigurations(false);
         Assert.Contains(packages.ApplicationPackageBasicConfigurations, p => p.Name == "Purchasing");
+    }
+
+    [Fact]
+    public async Task AnEndedSittingEndsTheSessionOnceThePromptIsAnswered()
+    {
+        var ended = new AdminSession(server.LogIn());
+        ended.ServerBusState.PromptError += (_, prompt) => prompt.UserInteractionDone.SetResult(true);
+        var loginShown = false;
+        SessionHandler.Current.ShowLogin += (_, _) => loginShown = true;
+        await ended.FlowSession.CreateAuthenticationBus().CallAsync((IAuthenticationServer auth, TimeMeasurement _) =>
+            auth.LogOut(ended.FlowSession.SessionKey, ended.FlowSession.SittingKey), new TimeMeasurement());
+
+        Assert.Null(await ended.BasicAdminSession.GetUserProfiles());
+        Assert.True(loginShown);
     }
 
     [Fact]
