@@ -146,4 +146,22 @@ namespace Elberix.EventAggregator
 
 		public void Publish(TPayload payload) => InternalPublish(payload, a => ((Action<TPayload>)a)(payload));
 	}
+
+	/// <summary>
+	/// One event instance per event type (the task configuration host hands one to each editor it starts).
+	/// </summary>
+	public class EventAggregator : IEventAggregator
+	{
+		private readonly Dictionary<Type, EventBase> events = new Dictionary<Type, EventBase>();
+
+		public TEventType GetEvent<TEventType>() where TEventType : EventBase, new()
+		{
+			lock (events)
+			{
+				if (!events.TryGetValue(typeof(TEventType), out var existing))
+					events[typeof(TEventType)] = existing = new TEventType();
+				return (TEventType)existing;
+			}
+		}
+	}
 }

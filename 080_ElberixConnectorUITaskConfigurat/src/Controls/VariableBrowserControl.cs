@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Elberix.Connector.Shared.DesignTime.Model;
 using Elberix.Connector.UI.TaskConfiguration.Properties;
 using Elberix.Connector.UI.TaskConfiguration.Variables;
+using ElbeRix.Controls;
 
 namespace Elberix.Connector.UI.TaskConfiguration.Controls
 {
@@ -143,7 +144,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls
                 // Example: Total inside record Order gets the path Order, Total.
                 VariableUsage variableUsage = new VariableUsage(variable.VariableType, parentList.Union(Enumerable.Repeat(variable.Name, 1)));
 
-                if (variable is SimpleWorkflowVariable && this.TargetTypes.Contains(VariableType.SimpleVariable))
+                if (variable is SimpleWorkflowVariable && this.TargetTypes.Contains(VariableType.Simple))
                 {
                     node = new ComboTreeNode(((WorkflowVariable)variable).Name)
                     {
@@ -152,7 +153,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls
                         Tag = variableUsage
                     };
                 }
-                else if (variable is TableWorkflowVariable && this.TargetTypes.Contains(VariableType.TableVariable))
+                else if (variable is TableWorkflowVariable && this.TargetTypes.Contains(VariableType.Table))
                 {
                     node = new ComboTreeNode(((WorkflowVariable)variable).Name)
                     {
@@ -170,7 +171,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls
                 {
                     // Records are listed either as selectable targets or because a nested child
                     // has a target type. This keeps nested fields reachable.
-                    if (this.TargetTypes.Contains(VariableType.RecordVariable) || this.HasDescendantsOfType(record, this.TargetTypes, new List<RecordWorkflowVariable>()))
+                    if (this.TargetTypes.Contains(VariableType.Record) || this.HasDescendantsOfType(record, this.TargetTypes, new List<RecordWorkflowVariable>()))
                     {
                         // A record without children is never listed, even when records are a
                         // target type.

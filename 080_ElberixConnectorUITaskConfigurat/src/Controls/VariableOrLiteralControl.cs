@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Elberix.Connector.Shared.DesignTime.Model;
 using Elberix.Connector.UI.TaskConfiguration.Properties;
+using wyDay.Controls;
 
 namespace Elberix.Connector.UI.TaskConfiguration.Controls
 {
@@ -194,7 +195,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls
             this.IsVariableUsage = true;
             // Only simple and table variables are selectable, with no empty entry. Records appear
             // only as containers.
-            this.variableBrowser.Bind(variableSpace, variableUsageOrNull, false, new[] { VariableType.SimpleVariable, VariableType.TableVariable }, true, expandTable);
+            this.variableBrowser.Bind(variableSpace, variableUsageOrNull, false, new[] { VariableType.Simple, VariableType.Table }, true, expandTable);
         }
 
         public void BindLiteral(WorkflowVariableCollection variableCollection, string literal)
@@ -218,7 +219,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls
         /// VariableUsage throws outside variable mode, so it is reached only when neither of the
         /// other modes is set.
         /// </summary>
-        public bool IsAcceptable => this.IsLiteral || this.IsEnum || (this.VariableUsage != null && this.VariableUsage.ExpectedType != VariableType.RecordVariable);
+        public bool IsAcceptable => this.IsLiteral || this.IsEnum || (this.VariableUsage != null && this.VariableUsage.ExpectedType != VariableType.Record);
 
         public event EventHandler AcceptableChanged;
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using ElbeRix.Controls.TypeControls;
+using ElbeRix.Flow.Connector.Util;
 
 namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows.Forms;
 using Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTypes;
+using ElbeRix.Controls.TypeControls;
 
 namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using ElbeRix.Controls.TypeControls;
 
 namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTypes
 {

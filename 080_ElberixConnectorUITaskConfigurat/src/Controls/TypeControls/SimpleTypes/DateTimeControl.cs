@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using ElbeRix.Controls.TypeControls;
 
 namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTypes
 {

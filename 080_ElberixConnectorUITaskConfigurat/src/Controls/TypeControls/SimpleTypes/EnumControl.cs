@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using ElbeRix.Controls.TypeControls;
+using ElbeRix.Controls.White;
 
 namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTypes
 {

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using ElbeRix.Controls.TypeControls;
+using ElbeRix.Controls.TextBoxControls;
 
 namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTypes
 {

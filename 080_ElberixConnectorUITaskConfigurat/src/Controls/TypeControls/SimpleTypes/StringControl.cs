@@ -3,6 +3,8 @@ using System.Drawing;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using ElbeRix.Controls.TypeControls;
+using ElbeRix.Controls.TextBoxControls;
 
 namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTypes
 {
