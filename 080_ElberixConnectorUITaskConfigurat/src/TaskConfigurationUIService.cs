@@ -128,7 +128,7 @@ namespace Elberix.Connector.UI.TaskConfiguration
 
             // The editor's window is reparented into the caller's window by handle. The helper's
             // own form is minimized so that only the embedded screen is visible.
-            SetParent(this.ctrl.GetUIImplementation().Handle, new IntPtr(request.HostUIHandle));
+            Reparent(this.ctrl.GetUIImplementation().Handle, new IntPtr(request.HostUIHandle));
             hostForm.WindowState = System.Windows.Forms.FormWindowState.Minimized;
             mostLikelyVisible = true;
 
@@ -165,7 +165,7 @@ namespace Elberix.Connector.UI.TaskConfiguration
                 catch { }
                 if (this.ctrl != null)
                 {
-                    SetParent(this.ctrl.GetUIImplementation().Handle, this.hostForm.RestingPlace);
+                    Reparent(this.ctrl.GetUIImplementation().Handle, this.hostForm.RestingPlace);
                     mostLikelyVisible = false;
                 }
             }
@@ -187,6 +187,22 @@ namespace Elberix.Connector.UI.TaskConfiguration
 
         [DllImport("user32.dll", SetLastError = true)]
         private static extern IntPtr SetParent(IntPtr hWndChild, IntPtr hWndNewParent);
+
+        /// <summary>
+        /// Mono has no SetParent: there the control is moved as a Windows Forms control, which
+        /// reaches a window of this process only.
+        /// </summary>
+        private static void Reparent(IntPtr child, IntPtr newParent)
+        {
+            try
+            {
+                SetParent(child, newParent);
+            }
+            catch (EntryPointNotFoundException)
+            {
+                Control.FromHandle(child).Parent = Control.FromHandle(newParent);
+            }
+        }
 
         public HostingEnvironmentChangeResponse HostingEnvironmentChange(HostingEnvironmentChangeRequest request)
         {
