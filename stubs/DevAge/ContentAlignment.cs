@@ -1,6 +1,6 @@
 // Stand-in for DevAge (SourceGrid's drawing and forms library; not served here): the members the
 // project's code uses. The designer controls (048) import the DevAge.Drawing namespace; the
-// installer (060) aligns text with ContentAlignment.
+// installer (060) aligns text with ContentAlignment and uses the controls in Controls.cs.
 namespace DevAge.Drawing
 {
     public enum ContentAlignment

@@ -19,7 +19,7 @@ using ElbeRix.Flow.Installer.Forms.UninstallForm;
 using ElbeRix.Flow.Installer.Helpers;
 using ElbeRix.Flow.Installer.Properties;
 using ElbeRix.Framework.Diagnostic.Log;
-using ElbeRix.Framework.Diagnostic.Log.Extensions;
+using ISite = ElbeRix.Flow.Installer.Engine.Wrappers.ISite;
 using ElbeRix.Framework.DotNet;
 using ElbeRix.Framework.WinForms.MVP;
 using ElbeRix.Flow.Installer.Engine.Components;

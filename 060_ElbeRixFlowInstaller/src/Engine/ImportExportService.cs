@@ -71,9 +71,9 @@ namespace ElbeRix.Flow.Installer.Engine
 
                 var exitCode = (ExitCodeEnum)ImportWithForm(logger, serverPath, storagePath, openFileDialog.FileName, serverManager, appPoolName);
 
-                // Only ExceptionError is treated as failure; every other exit code is reported as
+                // Only FileLocked (the storage folder was locked) is treated as failure; every other exit code is reported as
                 // success.
-                if (exitCode == ExitCodeEnum.ExceptionError)
+                if (exitCode == ExitCodeEnum.FileLocked)
                 {
                     MessageBox.Show($@"Import Failed because the storage folder was locked, please close all processes accessing the storage folder: {storagePath}", "Import", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }

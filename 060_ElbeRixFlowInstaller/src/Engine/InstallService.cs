@@ -6,11 +6,9 @@ using ElbeRix.Flow.Installer.Engine.Wrappers;
 using ElbeRix.Flow.Installer.Factories;
 using ElbeRix.Flow.Installer.Forms;
 using ElbeRix.Flow.Installer.Helpers;
-using ElbeRix.Flow.Installer.Models;
 using ElbeRix.Flow.Installer.Services;
 using ElbeRix.Flow.Server.Export;
 using ElbeRix.Framework.Diagnostic.Log;
-using ElbeRix.Framework.Web.Administration;
 using ElbeRix.Framework.WinForms.Wrappers;
 
 using System;

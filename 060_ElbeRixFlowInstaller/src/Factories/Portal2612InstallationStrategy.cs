@@ -1,6 +1,5 @@
 using ElbeRix.Flow.Installer.Domain;
 using ElbeRix.Flow.Installer.Domain.Configuration;
-using ElbeRix.Flow.Installer.Domain.Exceptions;
 using ElbeRix.Flow.Installer.Engine;
 using ElbeRix.Flow.Installer.Engine.Components;
 using ElbeRix.Flow.Installer.Engine.Containers;

@@ -44,7 +44,7 @@ namespace ElbeRix.Flow.Installer.Forms
         private Panel panelStep1;
         private DevAge.Windows.Forms.LinkLabel linkLabel2;
 
-        public UpdateForm(INcLogger logger, IPackageService packageService, Dictionary<IPackageWrapper, UpgradeType> packageVersions, string physicalPath, InstanceConfig instanceConfig, string storagePath, bool isServicePack)
+        public UpdateForm(INcLogger logger, IPackageService packageService, Dictionary<IPackageWrapper, UpgradeType> packageVersions, string physicalPath, InstanceConfig instanceConfig, string storagePath, bool isServicePack = false)
         {
             this.instanceConfig = instanceConfig;
             this.storagePath = storagePath;

@@ -4,7 +4,7 @@ using Newtonsoft.Json.Linq;
 using ElbeRix.Flow.Installer.Engine.Components.Configurations;
 using ElbeRix.Flow.Installer.Engine.Components.InstallationResults;
 using ElbeRix.Flow.Installer.Engine.Containers;
-using ElbeRix.Flow.Installer.Engine.Helpers;
+using ElbeRix.Flow.Installer.Helpers;
 using ElbeRix.Flow.Installer.Engine.Wrappers;
 using ElbeRix.Framework.Diagnostic.Log;
 using System;
@@ -48,7 +48,7 @@ namespace ElbeRix.Flow.Installer.Engine.Components
         /// <summary>
         /// bitConfigurator is not used by this component.
         /// </summary>
-        public Task<IInstallationResult> Install(IServerManager serverManager, InstallConfig config, Action<(ApplicationPool applicationPool, Version newWebAppBinaryVersion)> bitConfigurator)
+        public Task<IInstallationResult> Install(IServerManager serverManager, InstallConfig config, Action<(ApplicationPool, Version)> bitConfigurator)
         {
             return Task.Run(() =>
             {

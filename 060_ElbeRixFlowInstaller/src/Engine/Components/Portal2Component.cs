@@ -2,7 +2,7 @@ using Microsoft.Web.Administration;
 using ElbeRix.Flow.Installer.Engine.Components.Configurations;
 using ElbeRix.Flow.Installer.Engine.Components.InstallationResults;
 using ElbeRix.Flow.Installer.Engine.Containers;
-using ElbeRix.Flow.Installer.Engine.Helpers;
+using ElbeRix.Flow.Installer.Helpers;
 using ElbeRix.Flow.Installer.Engine.Wrappers;
 using ElbeRix.Flow.Installer.Helpers;
 using ElbeRix.Framework.Diagnostic.Log;
@@ -42,7 +42,7 @@ namespace ElbeRix.Flow.Installer.Engine.Components
         {
         }
 
-        public Task<IInstallationResult> Install(IServerManager serverManager, InstallConfig config, Action<(ApplicationPool applicationPool, Version newWebAppBinaryVersion)> bitConfigurator)
+        public Task<IInstallationResult> Install(IServerManager serverManager, InstallConfig config, Action<(ApplicationPool, Version)> bitConfigurator)
         {
             return Task.Run(() =>
             {

@@ -10,8 +10,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Configuration;
 using ElbeRix.Framework.Diagnostic.Log;
-using Component=ElbeRix.Flow.Installer.Engine.Components.Component;
-using IWebConfiguration = ElbeRix.Flow.Installer.Engine.Components.Configurations.IDotNetConfiguration;
+using IWebConfiguration = ElbeRix.Flow.Installer.Engine.Components.Configurations.IConfiguration;
 
 namespace ElbeRix.Flow.Installer.Engine.Components
 {
@@ -44,7 +43,7 @@ namespace ElbeRix.Flow.Installer.Engine.Components
 
         }
 
-        public Task<IInstallationResult> Install(IServerManager serverManager, InstallConfig config, Action<(ApplicationPool applicationPool, Version version)> bitConfigurator)
+        public Task<IInstallationResult> Install(IServerManager serverManager, InstallConfig config, Action<(ApplicationPool, Version)> bitConfigurator)
         {
             return Task.Run(() => InstallWebApp(serverManager, config, "Portal", PackageType, FolderName, logger, bitConfigurator));
         }

@@ -10,10 +10,9 @@ using System.IO;
 using System.Linq;
 using System.Security.AccessControl;
 using System.Threading.Tasks;
-using IWebConfiguration = ElbeRix.Flow.Installer.Engine.Components.Configurations.IDotNetConfiguration;
+using IWebConfiguration = ElbeRix.Flow.Installer.Engine.Components.Configurations.IConfiguration;
 using ElbeRix.Framework.Diagnostic.Log;
 using static ElbeRix.Flow.Installer.Engine.AppComponent;
-using Component=ElbeRix.Flow.Installer.Engine.Components.Component;
 
 namespace ElbeRix.Flow.Installer.Engine.Components
 {
@@ -37,9 +36,9 @@ namespace ElbeRix.Flow.Installer.Engine.Components
 
 		public ServerComponent(INcLogger logger) : this(logger, new InstallToolsWrappers(logger), new DotNetWebConfigurationManager()) { }
 
-		public Task<IInstallationResult> Install(IServerManager serverManager, InstallConfig config, Action<(ApplicationPool applicationPool, Version version)> bitConfigurator)
+		public Task<IInstallationResult> Install(IServerManager serverManager, InstallConfig config, Action<(ApplicationPool, Version)> bitConfigurator)
 		{
-			return Task.Run(async () =>
+			return Task.Run<IInstallationResult>(async () =>
 			{
 				logger.LogInfo($"{config.EnvironmentName} {FolderName}: INSTALLING");
 

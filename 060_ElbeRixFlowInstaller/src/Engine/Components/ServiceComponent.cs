@@ -7,7 +7,6 @@ using System.Xml.Linq;
 using ElbeRix.Flow.Installer.Engine.Containers;
 using ElbeRix.Flow.Installer.Engine.Components.InstallationResults;
 using ElbeRix.Flow.Installer.Engine.ServiceManager;
-using ElbeRix.Flow.Installer.Engine.Utils;
 using ElbeRix.Flow.Installer.Engine.Wrappers;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Diagnostic.Log;
@@ -41,7 +40,7 @@ namespace ElbeRix.Flow.Installer.Engine.Components
         }
 
         public Task<IInstallationResult> Install(IServerManager serverManager, InstallConfig config,
-            Action<(ApplicationPool appPool, Version version)> bitConfigurator)
+            Action<(ApplicationPool, Version)> bitConfigurator)
         {
             // Runs on a worker thread so the caller can await the extraction without blocking.
             return Task.Run<IInstallationResult>(async () =>

@@ -5,12 +5,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Configuration;
 using ElbeRix.Flow.Installer.Engine.Containers;
-using ElbeRix.Flow.Installer.Engine.Utils;
 using ElbeRix.Flow.Installer.Engine.Wrappers;
 using ElbeRix.Flow.Installer.Engine.Components.Configurations;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Diagnostic.Log;
-using IInstallTools = ElbeRix.Flow.Installer.Engine.Utils.IInstallTools;
+using IInstallTools = ElbeRix.Flow.Installer.Engine.IInstallTools;
 
 namespace ElbeRix.Flow.Installer.Engine.Components
 {
@@ -47,7 +46,7 @@ namespace ElbeRix.Flow.Installer.Engine.Components
         public override PackageType PackageType => PackageType.WebClient;
 
         //## HandlerInstall
-        public Task<IInstallationResult> Install(IServerManager serverManager, InstallConfig config, Action<(Microsoft.Web.Administration.ApplicationPool appPool, Version version)> bitConfigurator)
+        public Task<IInstallationResult> Install(IServerManager serverManager, InstallConfig config, Action<(Microsoft.Web.Administration.ApplicationPool, Version)> bitConfigurator)
         {
             return Task.Run<IInstallationResult>(() =>
             {

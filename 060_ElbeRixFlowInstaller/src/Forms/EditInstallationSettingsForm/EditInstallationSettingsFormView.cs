@@ -1,4 +1,3 @@
-using Elberix.FlowHome.Flow.Contract.Client.Queries;
 using ElbeRix.Flow.Installer.Engine.Containers;
 using ElbeRix.Flow.Installer.Helpers;
 using ElbeRix.Flow.Installer.Services.VersionService;

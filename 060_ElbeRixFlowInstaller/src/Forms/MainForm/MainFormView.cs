@@ -3,6 +3,7 @@ using ElbeRix.Flow.Installer.Forms.ComponentForms;
 using ElbeRix.Flow.Installer.Forms.InstallForm;
 using ElbeRix.Flow.Installer.Helpers;
 using ElbeRix.Flow.Installer.Properties;
+using Settings = ElbeRix.Flow.Installer.Properties.Settings;
 using ElbeRix.Framework.WinForms.MVP;
 using NuGet.Common;
 using NuGet.Configuration;
