@@ -83,14 +83,14 @@ public class AdminClientTests(AdminServer server) : IClassFixture<AdminServer>
         var workflows = admin.WorkflowAdminSession;
         var orders = new SharedFlowServerObject(Guid.NewGuid(), "Orders", Guid.Empty, ServerObjectType.User);
         Assert.True(await workflows.CreateServerObjectWithTemplate(orders, ""));
-        await workflows.ReloadOnlyServerObjects(false);
+        await workflows.ReloadServerObjects(false);
         var version = workflows.GetLatestVersionOrNull(orders.Identifier);
         var workflow = new FlowWorkflow("Orders", false, false, [], orders.Identifier, version.VersionIdentifier, [new Lane(LaneMode.OnlineOnly)]);
         var packing = new PackingContext(new JsonDotNetWriter(), FlowEngineTypeConverters.DefaultResolver, FlowEngineCompactTypeFields.TypeFields);
         var text = await packing.Writer.WriteManual(workflow, packing);
 
         Assert.True(await workflows.Publish(version, new SharedDesignerWorkflowHeader { Identity = orders.Identifier, Version = version.VersionIdentifier }, text, null));
-        await workflows.ReloadOnlyServerObjects(false);
+        await workflows.ReloadServerObjects(false);
         Assert.Equal(ServerObjectVersionState.Published, workflows.GetLatestVersionOrNull(orders.Identifier).State);
         Assert.Equal(text, await workflows.GetLatestWorkflowData(orders.Identifier));
     }
