@@ -10,7 +10,11 @@ using ElbeRix.Flow.Communication.DC.ExtendedQuery;
 using ElbeRix.Flow.Communication.DC.Monitoring;
 using ElbeRix.Flow.Communication.DC.WorkflowAdministration;
 using ElbeRix.Flow.Communication.Failures;
+using Elberix.Connector.Shared;
 using Elberix.Connector.Shared.Configuration;
+using Elberix.Connector.Shared.Misc;
+using Elberix.Connector.Shared.Misc.Requests;
+using Elberix.Connector.Shared.Misc.Responses;
 using PortalAccessLevel = Elberix.Flow.Client.Portal2.Server.Communication.SharedAccessLevel;
 
 public partial class FlowServerState
@@ -32,6 +36,20 @@ public partial class FlowServerState
             })
             : Refuse(FlowServerFailureReason.ConnectorError, $"No connector service '{call["CONNECTOR_SERVICE_ID"]}' is registered.")),
         "BasicAdminPingConnectorService" => WithAdmin(call, _ => Ok<bool?>(connectorServices.ContainsKey(ParseGuid(call["CONNECTOR_SERVICE_ID"])))),
+        "BasicAdminTestConnectorCredentials" => WithAdmin(call, sitting => AskConnectorService(sitting, ParseGuid(call["CONNECTOR_ID"]), MiscOperation.TestCredentials,
+            new TestCredentialsRequest { Configuration = call.Read<Dictionary<Guid, string>>() ?? new() }, (TestCredentialsResponse r) => new SharedConnectorTestCredentialsResult
+            {
+                Success = r.Success, Message = r.Message, ResultType = (SharedConnectorTestResultType)(int)r.ResultType
+            })),
+        "BasicAdminGetConnectorManagementUI" => WithAdmin(call, sitting => AskConnectorService(sitting, ParseGuid(call["CONNECTOR_ID"]), MiscOperation.GetManagementUI,
+            new GetManagementUIRequest { FlowUser = sitting.Login }, (GetManagementUIResponse r) => TaskUI(r.FileName, r.Editor, r.Version, r.UIData))),
+        "BasicAdminGetConnectorTaskConfigurationUI" => WithAdmin(call, sitting => AskConnectorService(sitting, ParseGuid(call["CONNECTOR_ID"]), MiscOperation.GetTaskUI,
+            new GetTaskUIRequest { FlowUser = sitting.Login, InformationOnly = call["WITH_ARCHIVE"] == "True" }, (GetTaskUIResponse r) => TaskUI(r.FileName, r.Editor, r.Version, r.UIData)),
+            PortalAccessLevel.AdministerWorkflows),
+        "WorkflowAdminMigrateConnectorServiceTask" => WithAdmin(call, sitting => AskConnectorService(sitting, ParseGuid(call["CONNECTOR_ID"]), MiscOperation.TaskMigration,
+            new TaskMigrationRequest { ToConnectorId = ParseGuid(call["CONNECTOR_ID"]), TaskConfig = call.Body, FromVersion = call["CONNECTOR_TASK_MIGRATE_FROM_VERSION"] },
+            (TaskMigrationResponse r) => new SharedConnectorTaskMigrationResults { MigratedTaskConfig = r.MigratedTaskConfig?.TaskConfig, MigrationFailed = r.MigrationFailed, ErrorMessage = r.ErrorMessage }),
+            PortalAccessLevel.AdministerWorkflows),
         "BasicAdminGetConnectorSpecies" => WithAdmin(call, _ => Ok(ConnectorSpecies())),
         "WorkflowAdminGetConnectorSpecies" => WithAdmin(call, _ => Ok(ConnectorSpecies()), PortalAccessLevel.AdministerWorkflows),
         "WorkflowAdminGetConnectors" => WithAdmin(call, _ => Ok(AdminConnectorConfigurations().Select(c => new SharedDesignerConnector
@@ -133,6 +151,38 @@ public partial class FlowServerState
             return $"The connector service '{service}' did not answer.";
         }
     }
+
+    /// <summary>
+    /// Asks the connector's service (its configuration names it) on the misc channel and maps its
+    /// answer; a failed answer is refused with its message.
+    /// </summary>
+    private object AskConnectorService<TResponse>(Sitting sitting, Guid connectorId, MiscOperation operation, MiscOperationRequest request, Func<TResponse, object> map)
+        where TResponse : MiscOperationResponse
+    {
+        var connector = AdminConnectorConfigurations().FirstOrDefault(c => c.Id == connectorId);
+        if (connector?.ConnectorService is not { } service || !connectorServices.ContainsKey(service))
+        {
+            return Refuse(FlowServerFailureReason.ConnectorError, $"No registered connector service holds the connector '{connectorId}'.");
+        }
+        var message = new MiscOperationRequestMessage { CorrelationId = Guid.NewGuid(), CreationTime = DateTime.UtcNow, FlowUser = sitting.Login, ConnectorId = connectorId, Operation = operation, Request = request };
+        EnqueueConnectorWork(service, "misc", message);
+        try
+        {
+            var answer = WaitForConnectorAnswerAsync(message.CorrelationId, TimeSpan.FromSeconds(configuration.GetValue("ConnectorAnswerSeconds", 30))).GetAwaiter().GetResult() as MiscOperationResponseMessage;
+            return answer is { HasFailed: false, Response: TResponse response } ? Ok(map(response))
+                : Refuse(FlowServerFailureReason.ConnectorError, answer?.ErrorMessage ?? $"The connector service answered no {typeof(TResponse).Name}.");
+        }
+        catch (TimeoutException)
+        {
+            return Refuse(FlowServerFailureReason.ConnectorError, $"The connector service '{service}' did not answer.");
+        }
+    }
+
+    private static SharedConnectorTaskUI TaskUI(string fileName, Elberix.Connector.Shared.Misc.Model.Editor editor, string version, byte[] data) => new()
+    {
+        FileName = fileName, Assembly = data, Version = version, EditorName = editor?.Name, EditorVersion = editor?.Version,
+        EditorAssemblyName = editor?.Assembly, EditorAssemblyVersion = editor?.AssemblyVersion
+    };
 
     private Guid WorkflowOfVersion(Guid version) => Workflows().FirstOrDefault(w => w.Workflow.Version == version).Workflow?.Identity ?? Guid.Empty;
 

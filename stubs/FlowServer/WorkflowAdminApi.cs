@@ -24,12 +24,9 @@ public partial class FlowServerState
 
     public object HandleWorkflowAdmin(string apiMethod, FlowCall call) => apiMethod switch
     {
-        "WorkflowAdminGetServerObjects" => WithSitting(call, _ => Ok(ServerObjects())),
-        "WorkflowAdminGetServerObject" => WithSitting(call, _ => ServerObjects().FirstOrDefault(o => o.Identifier == ParseGuid(call["ADMIN_SERVER_OBJECT_ID"])) is { } found
-            ? Ok(found) : Refuse(FlowServerFailureReason.WorkflowDoesntExist, $"No server object '{call["ADMIN_SERVER_OBJECT_ID"]}'.")),
-        "WorkflowAdminGetServerObjectVersionData" => WithSitting(call, _ => WithVersion(call["ADMIN_SERVER_OBJECT_VERSION_ID"], v => Ok(v.Text))),
+        // The server objects, their versions' data and the connector configurations: AdminApi.Workflows.cs and
+        // AdminApi.Connectors.cs, which add what the admin client keeps to these.
         "GetSerializedTasks" => WithSitting(call, _ => WithVersion(call["WORKFLOW_VERSION"], v => Ok(new PackedContent(SerializedTasks(v.File))))),
-        "BasicAdminGetConnectorConfigurations" => WithSitting(call, _ => Ok(ConnectorConfigurations())),
         _ => null
     };
 
