@@ -1,5 +1,5 @@
 // Stand-in for the ScintillaNET code editor (not served here): a multi-line text box with the members the
-// REST connector's designer (049) calls. Lexers, margins, styles and indentation settings are kept and not drawn;
+// REST connector's designer (049) and the database command editor (079) call. Lexers, margins, styles and indentation settings are kept and not drawn;
 // the completion list is shown as a context menu that inserts the picked word.
 using System.Collections.Generic;
 using System.Drawing;
@@ -8,7 +8,7 @@ using System.Windows.Forms;
 
 namespace ScintillaNET
 {
-    public class Scintilla : TextBox, INativeScintilla
+    public partial class Scintilla : TextBox, INativeScintilla
     {
         public Scintilla()
         {
@@ -25,7 +25,7 @@ namespace ScintillaNET
         public StyleCollection Styles { get; } = new StyleCollection();
         public Lexing Lexing { get; } = new Lexing();
         public AutoComplete AutoComplete { get; }
-        public Caret Caret => new Caret { LineNumber = GetLineFromCharIndex(SelectionStart) };
+        public Caret Caret => new Caret { LineNumber = GetLineFromCharIndex(SelectionStart), Position = SelectionStart };
         public new List<string> Lines => base.Lines.ToList();
 
         public int CurrentPos
@@ -44,7 +44,11 @@ namespace ScintillaNET
         void AutoCSetChooseSingle(bool chooseSingle);
     }
 
-    public class ConfigurationManager { public string Language { get; set; } }
+    public class ConfigurationManager
+    {
+        public string Language { get; set; }
+        public string CustomLocation { get; set; }
+    }
 
     public enum MarginType { Symbol, Number }
 
@@ -84,7 +88,11 @@ namespace ScintillaNET
 
     public class Lexing { public void Colorize() { } }
 
-    public class Caret { public int LineNumber { get; set; } }
+    public class Caret
+    {
+        public int LineNumber { get; set; }
+        public int Position { get; set; }
+    }
 
     public class AutoComplete
     {
@@ -94,6 +102,11 @@ namespace ScintillaNET
         public string StopCharacters { get; set; }
         public bool DropRestOfWord { get; set; }
         public bool ChooseSingle { get; set; }
+        public bool IsCaseSensitive { get; set; }
+        public int MaxHeight { get; set; }
+        /// <summary>The list is shown as a context menu, which closes when a word is picked.</summary>
+        public bool IsActive => menu?.Visible == true;
+        private ContextMenuStrip menu;
         public List<string> List { get; } = new List<string>();
 
         /// <summary>Offers the words at the caret; the picked one replaces the last lengthEntered characters.</summary>
@@ -106,7 +119,7 @@ namespace ScintillaNET
                 Insert(lengthEntered, List[0]);
                 return;
             }
-            var menu = new ContextMenuStrip();
+            menu = new ContextMenuStrip();
             foreach (var word in List)
             {
                 menu.Items.Add(word, null, (s, e) => Insert(lengthEntered, word));

@@ -203,7 +203,7 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
 				}
 
 				return null;
-			}, null, null, logProgressAssumption: true, logFinalDuration: true);
+			}, null, null, clearLog: true, closeWhenDone: true);
 
 			// Nodes are appended. Callers that rebuild must clear the tree first, as the refresh
 			// handler does.
@@ -297,7 +297,7 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
 					}
 
 					return null;
-				}, null, _ => false, logProgressAssumption: true, logFinalDuration: true);
+				}, null, _ => false, clearLog: true, closeWhenDone: true);
 
 				// Child folders are added before operations, so folders list first.
 				foreach (var childContainer in opcTreeNode.Container.ChildNodes)
