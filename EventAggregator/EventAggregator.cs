@@ -22,7 +22,10 @@ namespace Elberix.EventAggregator
 		PublisherThread,
 		UIThread,
 		BackgroundThread,
-		Async
+		Async,
+
+		// as the API connector editor (077) names it
+		UiThread = UIThread
 	}
 
 	/// <summary>Names one subscription; disposing it ends the subscription.</summary>

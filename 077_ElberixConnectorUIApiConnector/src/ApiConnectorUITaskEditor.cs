@@ -249,10 +249,10 @@ namespace Elberix.Connector.UI.ApiConnector
 
                 labelOperation.Text = (breadcrumb.Length > 0 ? breadcrumb + " ― " : "") + task.Operation.DisplayName;
 
-                // The recovery control is used only when some issue has RecoverAction.None and a
+                // The recovery control is used only when some issue has RecoverAction.RequiresRecoveryUi and a
                 // recovery control is named. Otherwise the operation's configuration control is
                 // used, or the default control when none is named.
-                if (task.OperationConfigurationIssues != null && task.OperationConfigurationIssues.Any(t => t.RecoverAction == RecoverAction.None) && !string.IsNullOrWhiteSpace(task.IssueRecoveryControl))
+                if (task.OperationConfigurationIssues != null && task.OperationConfigurationIssues.Any(t => t.RecoverAction == RecoverAction.RequiresRecoveryUi) && !string.IsNullOrWhiteSpace(task.IssueRecoveryControl))
                 {
                     LoadOperationControl(true, knownTypes, task.IssueRecoveryControl);
                 }
@@ -330,7 +330,7 @@ namespace Elberix.Connector.UI.ApiConnector
         /// <summary>
         /// Wildcard is reported while no sub-editor is loaded.
         /// </summary>
-        public VariableType OutputType => subEditor?.OutputType ?? VariableType.Wildcard;
+        public VariableType OutputType => subEditor?.OutputType ?? VariableType.Dynamic;
 
         public WorkflowVariable GetOutputVariable()
         {
@@ -377,7 +377,7 @@ namespace Elberix.Connector.UI.ApiConnector
                     new ValidationIssue
                     {
                         Message = "Task not properly configured",
-                        Severity = Severity.Critical
+                        Severity = Severity.Error
                     }
                 };
             }

@@ -1,26 +1,19 @@
 using Elberix.Connector.ApiConnector.Shared.DesignTime;
-using Elberix.Connector.ApiConnector.Shared.Enums;
 using Elberix.Connector.ApiConnector.Shared.Extensions;
 using Elberix.Connector.ApiConnector.Shared.Metadata;
 using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
 using Elberix.Connector.Shared.DesignTime.Model;
 using Elberix.Connector.Shared.DesignTime.Requests;
 using Elberix.Connector.Shared.DesignTime.Responses;
-using Elberix.Connector.Shared.Extensions;
 using Elberix.Connector.UI.ApiConnector.Controls.PropertyGrid;
-using Elberix.Connector.UI.Interop.Requests;
-using Elberix.Connector.UI.Interop.Responses;
 using Elberix.Connector.UI.Interop.Services;
 using Elberix.Connector.UI.TaskConfiguration;
-using Elberix.Connector.UI.TaskConfiguration.Controls.PropertyGrid;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Elberix.Connector.Shared.DesignTime;
-using Elberix.Connector.UI.ApiConnector.Extensions;
-using Elberix.Connector.UI.Interop.Extensions;
 
 namespace Elberix.Connector.UI.ApiConnector
 {
@@ -567,7 +560,7 @@ namespace Elberix.Connector.UI.ApiConnector
                 this.panelErrors.Visible = true;
                 // Dismiss is offered only for issues whose recover action allows ignoring or
                 // adding the key.
-                this.linkLabelDismiss.Visible = currentIssue.RecoverAction == RecoverAction.AllowOrAddKey || currentIssue.RecoverAction == RecoverAction.RestoreOrAllowOrAddKey;
+                this.linkLabelDismiss.Visible = currentIssue.RecoverAction == RecoverAction.CanBeDismissed || currentIssue.RecoverAction == RecoverAction.ManualInTaskUi;
             }
 
             panelIterator.Visible = false;
@@ -731,12 +724,12 @@ namespace Elberix.Connector.UI.ApiConnector
                 {
                     if (task.Operation == null)
                     {
-                        return VariableType.Text;
+                        return VariableType.Scalar;
                     }
 
                     if (!task.Operation.Outputs.Any())
                     {
-                        return VariableType.Text;
+                        return VariableType.Scalar;
                     }
 
                     // The iterator check comes before the single-output checks. With an iterator
@@ -757,7 +750,7 @@ namespace Elberix.Connector.UI.ApiConnector
                         // catch below turns that into Text.
                         if (task.OutputRuntimeValues.First().Omitted)
                         {
-                            return VariableType.Text;
+                            return VariableType.Scalar;
                         }
 
                         // Convert accepts only Value, Object and Table. Any other type throws, and
@@ -766,23 +759,23 @@ namespace Elberix.Connector.UI.ApiConnector
                     }
 
                     // Two or more outputs with no iterator are exposed as a single Object.
-                    return VariableType.Object;
+                    return VariableType.Record;
                 }
                 catch
                 {
                     // Any failure while working out the output type falls back to Text, so the
                     // host always receives a value.
-                    return VariableType.Text;
+                    return VariableType.Scalar;
                 }
 
                 VariableType Convert(VariableType variableType)
                 {
                     switch (variableType)
                     {
-                        case VariableType.Value:
-                            return VariableType.Value;
-                        case VariableType.Object:
-                            return VariableType.Object;
+                        case VariableType.Scalar:
+                            return VariableType.Scalar;
+                        case VariableType.Record:
+                            return VariableType.Record;
                         case VariableType.Table:
                             return VariableType.Table;
                         default:
@@ -954,7 +947,7 @@ namespace Elberix.Connector.UI.ApiConnector
 
                         // Only parameters that default to Static mode get the metadata default
                         // value; other modes start without a value.
-                        if (parameterMetadata.DefaultRuntimeMode == RuntimeMode.Static)
+                        if (parameterMetadata.DefaultRuntimeMode == RuntimeMode.StaticValue)
                         {
                             input.Value = parameterMetadata.DefaultValue;
                         }
@@ -1022,7 +1015,7 @@ namespace Elberix.Connector.UI.ApiConnector
                     // Object outputs that are still unmatched reuse an already built runtime value
                     // with the same .NET type name. Different object outputs of one type therefore
                     // share a single runtime value.
-                    if (output == null && parameterMetadata.Type == VariableType.Object) // object need to compare .net type (unless we pass the actual parameter...)
+                    if (output == null && parameterMetadata.Type == VariableType.Record) // object need to compare .net type (unless we pass the actual parameter...)
                     {
                         output = alreadyProcessed.FirstOrDefault(p => p.OutputParameter.DotNetTypeName == parameterMetadata.DotNetTypeName);
                     }
@@ -1273,8 +1266,8 @@ namespace Elberix.Connector.UI.ApiConnector
                 {
                     currentIssue = configurationIssues.First();
                     this.sqlWarningLabel.Text = currentIssue.Message.TrimEnd('.') + ". " + currentIssue.DetailedInformation;
-                    this.linkLabelDismiss.Visible = currentIssue.RecoverAction == RecoverAction.AllowOrAddKey ||
-                                                    currentIssue.RecoverAction == RecoverAction.RestoreOrAllowOrAddKey;
+                    this.linkLabelDismiss.Visible = currentIssue.RecoverAction == RecoverAction.CanBeDismissed ||
+                                                    currentIssue.RecoverAction == RecoverAction.ManualInTaskUi;
                 }
 
             }
@@ -1315,8 +1308,8 @@ namespace Elberix.Connector.UI.ApiConnector
 
                 this.sqlWarningLabel.Text = currentIssue.Message.TrimEnd('.') + ". " + currentIssue.DetailedInformation;
 
-                this.linkLabelDismiss.Visible = currentIssue.RecoverAction == RecoverAction.AllowOrAddKey ||
-                                                currentIssue.RecoverAction == RecoverAction.RestoreOrAllowOrAddKey;
+                this.linkLabelDismiss.Visible = currentIssue.RecoverAction == RecoverAction.CanBeDismissed ||
+                                                currentIssue.RecoverAction == RecoverAction.ManualInTaskUi;
             }
         }
 
@@ -1339,8 +1332,8 @@ namespace Elberix.Connector.UI.ApiConnector
 
                 this.currentIssue = configurationIssues[index];
                 this.sqlWarningLabel.Text = currentIssue.Message.TrimEnd('.') + ". " + currentIssue.DetailedInformation;
-                this.linkLabelDismiss.Visible = currentIssue.RecoverAction == RecoverAction.AllowOrAddKey ||
-                                                currentIssue.RecoverAction == RecoverAction.RestoreOrAllowOrAddKey;
+                this.linkLabelDismiss.Visible = currentIssue.RecoverAction == RecoverAction.CanBeDismissed ||
+                                                currentIssue.RecoverAction == RecoverAction.ManualInTaskUi;
             }
         }
 

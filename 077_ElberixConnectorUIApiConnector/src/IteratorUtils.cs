@@ -14,24 +14,24 @@ namespace Elberix.Connector.UI.ApiConnector
         {
             switch (option)
             {
-                // NoOptions has no label, so it shows as an empty string.
-                case IteratorOptions.NoOptions: return string.Empty;
+                // None has no label, so it shows as an empty string.
+                case IteratorOptions.None: return string.Empty;
                 case IteratorOptions.IndependentOperations: return "Independent operations";
-                case IteratorOptions.ContinueIterationOnError: return "Continue iteration on error";
-                case IteratorOptions.GroupInSingleChangesSet: return "Batch with single change set";
-                case IteratorOptions.GroupInIndependentOperations: return "Batch with independent operations";
-                case IteratorOptions.UseRelativeUri: return "Use relative uri";
-                case IteratorOptions.UseJsonBatch: return "Use json batch";
+                case IteratorOptions.ContinueOnError: return "Continue iteration on error";
+                case IteratorOptions.ODataBatchWithSingleChangeSet: return "Batch with single change set";
+                case IteratorOptions.ODataBatchWithIndependentOperations: return "Batch with independent operations";
+                case IteratorOptions.ODataUseRelativeUri: return "Use relative uri";
+                case IteratorOptions.ODataUseJsonBatch: return "Use json batch";
                 case IteratorOptions.KeepConnectionOpen: return "Keep connection open";
-                case IteratorOptions.UseSameTransaction: return "Use same transaction for all operations";
-                case IteratorOptions.UseBulkRequest: return "Bulk request";
+                case IteratorOptions.DatabaseSameTransaction: return "Use same transaction for all operations";
+                case IteratorOptions.M3Bulk: return "Bulk request";
                 default: throw new ArgumentOutOfRangeException(nameof(option), option, null);
             }
         }
 
         /// <summary>
         /// Each flag is tested on its own, so the summary order follows this if chain and not the
-        /// order the flags were set. NoOptions is never tested, so it adds no entry.
+        /// order the flags were set. None is never tested, so it adds no entry.
         /// </summary>
         public static string GetIteratorOptionFullDescription(IteratorOptions option)
         {
@@ -41,29 +41,29 @@ namespace Elberix.Connector.UI.ApiConnector
                 values.Add( GetIteratorOptionDescription(IteratorOptions.IndependentOperations));
             }
 
-            if (option.HasFlag(IteratorOptions.ContinueIterationOnError))
+            if (option.HasFlag(IteratorOptions.ContinueOnError))
             {
-                values.Add( GetIteratorOptionDescription(IteratorOptions.ContinueIterationOnError));
+                values.Add( GetIteratorOptionDescription(IteratorOptions.ContinueOnError));
             }
 
-            if (option.HasFlag(IteratorOptions.GroupInSingleChangesSet))
+            if (option.HasFlag(IteratorOptions.ODataBatchWithSingleChangeSet))
             {
-                values.Add( GetIteratorOptionDescription(IteratorOptions.GroupInSingleChangesSet));
+                values.Add( GetIteratorOptionDescription(IteratorOptions.ODataBatchWithSingleChangeSet));
             }
 
-            if (option.HasFlag(IteratorOptions.GroupInIndependentOperations))
+            if (option.HasFlag(IteratorOptions.ODataBatchWithIndependentOperations))
             {
-                values.Add( GetIteratorOptionDescription(IteratorOptions.GroupInIndependentOperations));
+                values.Add( GetIteratorOptionDescription(IteratorOptions.ODataBatchWithIndependentOperations));
             }
 
-            if (option.HasFlag(IteratorOptions.UseRelativeUri))
+            if (option.HasFlag(IteratorOptions.ODataUseRelativeUri))
             {
-                values.Add( GetIteratorOptionDescription(IteratorOptions.UseRelativeUri));
+                values.Add( GetIteratorOptionDescription(IteratorOptions.ODataUseRelativeUri));
             }
 
-            if (option.HasFlag(IteratorOptions.UseJsonBatch))
+            if (option.HasFlag(IteratorOptions.ODataUseJsonBatch))
             {
-                values.Add( GetIteratorOptionDescription(IteratorOptions.UseJsonBatch));
+                values.Add( GetIteratorOptionDescription(IteratorOptions.ODataUseJsonBatch));
             }
 
             if (option.HasFlag(IteratorOptions.KeepConnectionOpen))
@@ -71,14 +71,14 @@ namespace Elberix.Connector.UI.ApiConnector
                 values.Add( GetIteratorOptionDescription(IteratorOptions.KeepConnectionOpen));
             }
 
-            if (option.HasFlag(IteratorOptions.UseSameTransaction))
+            if (option.HasFlag(IteratorOptions.DatabaseSameTransaction))
             {
-                values.Add( GetIteratorOptionDescription(IteratorOptions.UseSameTransaction));
+                values.Add( GetIteratorOptionDescription(IteratorOptions.DatabaseSameTransaction));
             }
 
-            if (option.HasFlag(IteratorOptions.UseBulkRequest))
+            if (option.HasFlag(IteratorOptions.M3Bulk))
             {
-                values.Add( GetIteratorOptionDescription(IteratorOptions.UseBulkRequest));
+                values.Add( GetIteratorOptionDescription(IteratorOptions.M3Bulk));
             }
 
             // Joined with a bare comma and no space, e.g. "Use relative uri,Keep connection open".

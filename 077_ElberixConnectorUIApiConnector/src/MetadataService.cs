@@ -66,8 +66,8 @@ namespace Elberix.Connector.UI.ApiConnector
 
             relayMessage.AddMessage(request, types);
 
-            response = uiHostService.Call(service => service.GetOperationMetadata(new GetOperationMetadataRequest {Request = relayMessage.ToBase64String(types)}))
-                .Response.FromBase64String(types).GetMessage<MetadataResponseMessage>(types);
+            response = RelayMessage.FromBase64String(uiHostService.Call(service => service.GetOperationMetadata(new GetOperationMetadataRequest {Request = relayMessage.ToBase64String(types)}))
+                .Response, types).GetMessage<MetadataResponseMessage>(types);
 
             // Failed responses are never written, so a later request retries the host instead of
             // replaying the failure.
@@ -103,7 +103,7 @@ namespace Elberix.Connector.UI.ApiConnector
                     case MetadataType.RootNodes:
                         File.WriteAllText(Path.Combine(connectorPath, "GetRootNodes.txt"), responseResponse);
                         break;
-                    case MetadataType.ChildContainers:
+                    case MetadataType.ChildNodes:
 
                         // Child container and operation files differ only by the C_ and O_ prefix,
                         // so one container identifier can have both without a clash.
@@ -144,7 +144,7 @@ namespace Elberix.Connector.UI.ApiConnector
                         File.WriteAllText(Path.Combine(connectorPath, $"{sr.OperationIdentifier}.txt"), responseResponse);
 
                         break;
-                    case MetadataType.MiscOperations:
+                    case MetadataType.Misc:
 
                         var cr = request.Request as WrappedMiscOperationRequest;
 
@@ -186,7 +186,7 @@ namespace Elberix.Connector.UI.ApiConnector
                     case MetadataType.RootNodes:
                         responseData = File.ReadAllText(Path.Combine(path, "GetRootNodes.txt"));
                         break;
-                    case MetadataType.ChildContainers:
+                    case MetadataType.ChildNodes:
                         responseData = File.ReadAllText(Path.Combine(path, $"C_{(request.Request as GetChildContainersRequest)?.ContainerIdentifier}.txt"));
                         break;
                     case MetadataType.Operations:
@@ -195,7 +195,7 @@ namespace Elberix.Connector.UI.ApiConnector
                     case MetadataType.Parameters:
                         responseData = File.ReadAllText(Path.Combine(path, $"{(request.Request as GetParametersRequest)?.OperationIdentifier}.txt"));
                         break;
-                    case MetadataType.MiscOperations:
+                    case MetadataType.Misc:
 
                         var cr = request.Request as WrappedMiscOperationRequest;
 

@@ -30,7 +30,22 @@ namespace ScintillaNET
         public Range GetRange(int startPosition, int endPosition) => new Range(startPosition, endPosition, this);
 
         /// <summary>The 0-based column of a position on its line.</summary>
-        public int GetColumn(int position) => position - GetFirstCharIndexFromLine(GetLineFromCharIndex(position));
+        public int GetColumn(int position) => position - LineStart(LineFromPosition(position));
+
+        /// <summary>The 0-based line of a position (counted here: Mono's text box counts its lines from 1).</summary>
+        internal int LineFromPosition(int position) => Text.Substring(0, System.Math.Min(position, TextLength)).Count(c => c == '\n');
+
+        /// <summary>The position a 0-based line starts at, or -1 past the last line.</summary>
+        internal int LineStart(int line)
+        {
+            var start = 0;
+            for (var i = 0; i < line; i++)
+            {
+                start = Text.IndexOf('\n', start) + 1;
+                if (start == 0) return -1;
+            }
+            return start;
+        }
 
         protected override void OnKeyUp(KeyEventArgs e)
         {
@@ -83,8 +98,8 @@ namespace ScintillaNET
         {
             get
             {
-                var number = owner.GetLineFromCharIndex(Start);
-                return new Line { Number = number, StartPosition = owner.GetFirstCharIndexFromLine(number) };
+                var number = owner.LineFromPosition(Start);
+                return new Line { Number = number, StartPosition = owner.LineStart(number) };
             }
         }
 
@@ -120,7 +135,7 @@ namespace ScintillaNET
 
         public void Line(int number)
         {
-            var start = owner.GetFirstCharIndexFromLine(number);
+            var start = owner.LineStart(number);
             Position(start < 0 ? owner.TextLength : start);
         }
 

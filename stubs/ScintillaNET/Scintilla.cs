@@ -25,7 +25,7 @@ namespace ScintillaNET
         public StyleCollection Styles { get; } = new StyleCollection();
         public Lexing Lexing { get; } = new Lexing();
         public AutoComplete AutoComplete { get; }
-        public Caret Caret => new Caret { LineNumber = GetLineFromCharIndex(SelectionStart), Position = SelectionStart };
+        public Caret Caret => new Caret { LineNumber = LineFromPosition(SelectionStart), Position = SelectionStart };
         public new List<string> Lines => base.Lines.ToList();
 
         public int CurrentPos

@@ -11,7 +11,6 @@ using Elberix.Connector.Shared.DesignTime.Model;
 using Elberix.Connector.UI.TaskConfiguration.Controls;
 using Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls;
 using Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTypes;
-using Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.ValidatedTypes;
 using Elberix.Connector.UI.TaskConfiguration.Properties;
 
 namespace Elberix.Connector.UI.ApiConnector.Controls
@@ -29,7 +28,7 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
         private static readonly Image constantImage;
         private static readonly Image notSetImage;
         private static readonly Image referenceImage;
-        private Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.ITypeControl visibleControl = null;
+        private ITypeControl visibleControl = null;
         private readonly TypeControl typeControl;
         private readonly EmptyOrDefaultControl emptyControl;
         private VariableBrowserWrapper browserControl;
@@ -120,7 +119,7 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
 
         private void constantItem_Click(object sender, EventArgs e)
         {
-            this.InputParameter.Mode = RuntimeMode.SpecificValue;
+            this.InputParameter.Mode = RuntimeMode.Constant;
             this.ValueChanged?.Invoke(this, EventArgs.Empty);
             if (this.flaggedEnumControl != null)
             {
@@ -137,14 +136,14 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
 
         private void emptyItem_Click(object sender, EventArgs e)
         {
-            this.InputParameter.Mode = RuntimeMode.Default;
+            this.InputParameter.Mode = RuntimeMode.None;
             this.ValueChanged?.Invoke(this, EventArgs.Empty);
             this.ShowControl(this.emptyControl);
         }
 
         private void refItem_Click(object sender, EventArgs e)
         {
-            this.InputParameter.Mode = RuntimeMode.ConnectorConfigRef;
+            this.InputParameter.Mode = RuntimeMode.ConfigurationMapping;
             this.ShowControl(this.referenceControl);
         }
 
@@ -242,10 +241,10 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
 
             switch (InputParameter.Mode)
             {
-                case RuntimeMode.Default:
+                case RuntimeMode.None:
                     this.ShowControl(emptyControl);
                     break;
-                case RuntimeMode.SpecificValue:
+                case RuntimeMode.Constant:
                     try
                     {
                         if (this.flaggedEnumControl != null)
@@ -294,7 +293,7 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
                     }
                     this.ShowControl(this.browserControl);
                     break;
-                case RuntimeMode.ConnectorConfigRef:
+                case RuntimeMode.ConfigurationMapping:
                     this.ShowControl(this.referenceControl);
                     break;
                 default:
@@ -436,7 +435,7 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
         /// <summary>
         /// Passing null only clears the tracked editor. The panel keeps whatever it last showed.
         /// </summary>
-        private void ShowControl(Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.ITypeControl control)
+        private void ShowControl(ITypeControl control)
         {
             if (control == null)
             {
@@ -863,17 +862,17 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
                     }
 
                     break;
-                case RuntimeMode.Default:
+                case RuntimeMode.None:
                     this.labelCurrentValue.Text = "Not set";
                     this.labelCurrentValue.Font = new System.Drawing.Font(normalFont.FontFamily, normalFont.Size, FontStyle.Italic);
                     break;
-                case RuntimeMode.SpecificValue:
+                case RuntimeMode.Constant:
 
                     // For protected values the real text is never shown. The dot count is random
                     // from 5 to 24 on every refresh, so the label also hides the value's length.
                     this.labelCurrentValue.Text = InputParameterMetadata.IsProtected ? "".PadLeft(new Random().Next(5, 25), '•') : this.InputParameter.Value != null ? this.InputParameter.Value.ToString() : string.Empty;
                     break;
-                case RuntimeMode.ConnectorConfigRef:
+                case RuntimeMode.ConfigurationMapping:
                     this.labelCurrentValue.Font = new System.Drawing.Font(normalFont.FontFamily, normalFont.Size, FontStyle.Bold | FontStyle.Italic);
                     this.labelCurrentValue.Text = "Specified in connector configuration";
                     break;

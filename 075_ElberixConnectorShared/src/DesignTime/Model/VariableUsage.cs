@@ -22,7 +22,25 @@ namespace Elberix.Connector.Shared.DesignTime.Model
 
 		public IReadOnlyList<string> Path { get; }
 
+		/// <summary>Separates the names of a path ("order.id").</summary>
+		public const char PathSeparator = '.';
+
 		public static VariableUsage Simple(string nameOrPath) => Parse(nameOrPath, VariableType.Simple);
+
+		public static VariableUsage Record(string nameOrPath) => Parse(nameOrPath, VariableType.Record);
+
+		public static VariableUsage Table(string nameOrPath) => Parse(nameOrPath, VariableType.Table);
+
+		/// <summary>The variable the path names (a member of the record before it for each later name), or null.</summary>
+		public WorkflowVariable ResolveVariable(WorkflowVariableCollection variableSpace)
+		{
+			var variable = variableSpace.FirstOrDefault(v => v.Name == Path[0]);
+			foreach (var segment in Path.Skip(1))
+			{
+				variable = (variable as ComplexWorkflowVariable)?.Children.FirstOrDefault(v => v.Name == segment);
+			}
+			return variable;
+		}
 
 		public static VariableUsage Parse(string nameOrPath, VariableType expectedType) => new VariableUsage(expectedType, nameOrPath.Split('.'));
 
@@ -37,6 +55,15 @@ namespace Elberix.Connector.Shared.DesignTime.Model
 		public WorkflowVariableCollection(IEnumerable<WorkflowVariable> variables)
 		{
 			this.variables = variables.ToList();
+		}
+
+		/// <summary>
+		/// A usage resolves when its path names a variable of the expected type.
+		/// </summary>
+		public bool CanResolve(VariableUsage usage)
+		{
+			var variable = usage.ResolveVariable(this);
+			return variable != null && variable.VariableType == usage.ExpectedType;
 		}
 
 		public IEnumerator<WorkflowVariable> GetEnumerator() => variables.GetEnumerator();

@@ -44,6 +44,8 @@ namespace Elberix.Connector.Shared.DesignTime.Model
 
 		public ComplexWorkflowVariable AsComplex() => (ComplexWorkflowVariable)this;
 
+		public TableWorkflowVariable AsTable() => (TableWorkflowVariable)this;
+
 		public ExtensionDataObject ExtensionData { get; set; }
 	}
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Elberix.Connector.ApiConnector.Shared.DesignTime;
 using Elberix.Connector.Shared.DesignTime.Model;
-using Elberix.Connector.UI.TaskConfiguration.Controls.PropertyGrid;
 
 namespace Elberix.Connector.UI.ApiConnector.Controls.PropertyGrid
 {
@@ -48,8 +47,8 @@ namespace Elberix.Connector.UI.ApiConnector.Controls.PropertyGrid
                         item.OmitStatusChanged += (sender, args) => OmitStatusChanged?.Invoke(sender, EventArgs.Empty);
                         items.Add(item);
                         break;
-                    case VariableType.ComplexObject:
-                    case VariableType.ComplexList:
+                    case VariableType.Record:
+                    case VariableType.Table:
                         var complexItem = new OutputParameterGridItem(runtimeValueDescription);
                         complexItem.OmitStatusChanged += (sender, args) => OmitStatusChanged?.Invoke(sender, EventArgs.Empty);
                         // Nested adapters start expanded, so child fields show without a click.

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Elberix.Connector.ApiConnector.Shared.DesignTime;
 using Elberix.Connector.Shared.DesignTime.Model;
-using Elberix.Connector.UI.TaskConfiguration.Controls.PropertyGrid;
 using Elberix.Connector.UI.TaskConfiguration.Properties;
 
 namespace Elberix.Connector.UI.ApiConnector.Controls.PropertyGrid
@@ -130,12 +129,12 @@ namespace Elberix.Connector.UI.ApiConnector.Controls.PropertyGrid
 
             switch (outputParameter.OutputParameter.Type)
             {
-                case VariableType.ComplexObject:
+                case VariableType.Record:
                     AddIncludeExcludeControls(panel.Controls);
                     panel.Controls.Add(cb);
                     control = panel;
                     break;
-                case VariableType.ComplexList:
+                case VariableType.Table:
                     // Fixed width, because this row is crowded with the limit box, the label and
                     // the links.
                     cb.Width = 50;
@@ -192,9 +191,9 @@ namespace Elberix.Connector.UI.ApiConnector.Controls.PropertyGrid
             {
                 switch (outputParameter.OutputParameter.Type)
                 {
-                    case VariableType.ComplexObject:
+                    case VariableType.Record:
                         return Resources.record;
-                    case VariableType.ComplexList:
+                    case VariableType.Table:
                         return Resources.application_view_columns;
                     case VariableType.Scalar:
                         return Resources.bullet_blue;

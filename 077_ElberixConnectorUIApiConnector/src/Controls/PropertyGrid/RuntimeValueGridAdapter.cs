@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Elberix.Connector.ApiConnector.Shared.DesignTime;
 using Elberix.Connector.Shared.DesignTime.Model;
-using Elberix.Connector.UI.TaskConfiguration.Controls.PropertyGrid;
 
 namespace Elberix.Connector.UI.ApiConnector.Controls.PropertyGrid
 {
@@ -60,8 +59,8 @@ namespace Elberix.Connector.UI.ApiConnector.Controls.PropertyGrid
                         };
                         items.Add(rvi);
                         break;
-                    case VariableType.ComplexObject:
-                    case VariableType.ComplexList:
+                    case VariableType.Record:
+                    case VariableType.Table:
                         var item = new RuntimeValueItem(runtimeValueDescription, variableSpace, parentMappingItem, scope)
                         {
                             ColumnNamesMustMatch = true
@@ -77,7 +76,7 @@ namespace Elberix.Connector.UI.ApiConnector.Controls.PropertyGrid
                         // Starts expanded only when the parameter is mapped and this level has
                         // fewer than 5 parameters, including hidden ones, so large forms stay
                         // collapsed.
-                        ga.IsExpanded = runtimeValueDescription.Mode == RuntimeMode.Mapped && inputParameterDescriptions.Count < 5;
+                        ga.IsExpanded = runtimeValueDescription.Mode == RuntimeMode.Record && inputParameterDescriptions.Count < 5;
                         item.SubAdapter = ga;
                         // Forwards nested changes upward with the original item as sender, so the
                         // top adapter hears edits at any depth.

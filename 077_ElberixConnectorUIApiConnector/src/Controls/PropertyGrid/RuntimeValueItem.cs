@@ -7,7 +7,6 @@ using Elberix.Connector.ApiConnector.Shared.DesignTime;
 
 using Elberix.Connector.ApiConnector.Shared.Metadata.Model;
 using Elberix.Connector.Shared.DesignTime.Model;
-using Elberix.Connector.UI.TaskConfiguration.Controls.PropertyGrid;
 using Elberix.Connector.UI.TaskConfiguration.Variables;
 
 
@@ -70,7 +69,7 @@ namespace Elberix.Connector.UI.ApiConnector.Controls.PropertyGrid
                 // trimmed, so "{Customer}" becomes "Customer".
                 ctrl.Bind(compatibleVariables, 
                     string.IsNullOrEmpty(runtimeValue.MappingExpression) ||
-                    runtimeValue.Mode != RuntimeMode.LiveField ? null : 
+                    runtimeValue.Mode != RuntimeMode.Variable ? null : 
                     VariableUsage.Record(runtimeValue.MappingExpression.Trim('{', '}')), runtimeValue,
                     VariableType.Record, null, false);
                 control = ctrl;
@@ -96,12 +95,12 @@ namespace Elberix.Connector.UI.ApiConnector.Controls.PropertyGrid
                                 c.variableSpace = ctrl.VariableUsage == null ? variableSpace : new WorkflowVariableCollection(ctrl.VariableUsage.ResolveVariable(variableSpace).AsTable().Children);
                                 // Without a scope, IterateAll cannot apply, so it is reset to
                                 // Default.
-                                if (scope == null && c.runtimeValue.Mode == RuntimeMode.IterateAll)
+                                if (scope == null && c.runtimeValue.Mode == RuntimeMode.IteratorEntireData)
                                 {
-                                    c.runtimeValue.Mode = RuntimeMode.Default;
+                                    c.runtimeValue.Mode = RuntimeMode.None;
                                 }
                                 // Only Descend mode hands the scope down to nested entries.
-                                if (runtimeValue.Mode != RuntimeMode.Descend)
+                                if (runtimeValue.Mode != RuntimeMode.Record)
                                 {
                                     c.scope = null;
                                 }
@@ -127,7 +126,7 @@ namespace Elberix.Connector.UI.ApiConnector.Controls.PropertyGrid
                         VariableUsage.Table(runtimeValue.MappingExpression.Trim('{', '}')), runtimeValue,
                     VariableType.Table,
                     ColumnNamesMustMatch
-                        ? inputParameter.ComplexContents.Where(c => c.Type == VariableType.Text)
+                        ? inputParameter.ComplexContents.Where(c => c.Type == VariableType.Scalar)
                             .Select(c => c.Name)
                         : null, true);
                 if (SubAdapter != null)
@@ -212,7 +211,7 @@ namespace Elberix.Connector.UI.ApiConnector.Controls.PropertyGrid
             get
             {
                 if (!string.IsNullOrWhiteSpace(inputParameter.ValidationPattern) &&
-                    runtimeValue.Mode == RuntimeMode.InlineValue)
+                    runtimeValue.Mode == RuntimeMode.Constant)
                 {
                     // The pattern is checked only for inline values; a null value is tested as an
                     // empty string.
@@ -224,13 +223,13 @@ namespace Elberix.Connector.UI.ApiConnector.Controls.PropertyGrid
                 }
 
                 // An inline value must be set, even when no pattern is given.
-                if (runtimeValue.Mode == RuntimeMode.InlineValue && runtimeValue.Value == null)
+                if (runtimeValue.Mode == RuntimeMode.Constant && runtimeValue.Value == null)
                 {
                     return false;
                 }
 
                 // A mandatory parameter left in Default mode counts as not filled in.
-                if (inputParameter.IsMandatory && runtimeValue.Mode == RuntimeMode.Default)
+                if (inputParameter.IsMandatory && runtimeValue.Mode == RuntimeMode.None)
                 {
                     return false;
                 }

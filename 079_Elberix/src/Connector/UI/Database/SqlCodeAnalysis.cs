@@ -64,7 +64,7 @@ namespace Elberix.Connector.UI.Database
                             issues.Add(new ValidationIssue
                             {
                                 Message = validationError.ErrorMessage,
-                                Severity = Severity.Information
+                                Severity = Severity.Info
                             });
                         }
                         break;
@@ -72,7 +72,7 @@ namespace Elberix.Connector.UI.Database
                         issues.Add(new ValidationIssue
                         {
                             Message = validationError.ErrorMessage,
-                            Severity = Severity.Information
+                            Severity = Severity.Info
                         });
                         break;
                     case SqlValidationErrorType.ApplicationOwnerMissing:
