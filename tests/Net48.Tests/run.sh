@@ -7,7 +7,11 @@ dotnet build ../../stubs/FlowServer -v q -nologo -clp:ErrorsOnly
 dotnet build ../../stubs/FlowStorageServices -v q -nologo -clp:ErrorsOnly
 # the portal web app (123) that PortalHostTests starts under Mono's ASP.NET
 dotnet build ../../123_ElbeRixPortalWeb -v q -nologo -clp:ErrorsOnly
+# the exporter tool (013) that the installer's upgrade test runs as a process
+dotnet build ../../013_ElbeRixFlowServerExporterTool -v q -nologo -clp:ErrorsOnly
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
 # the Windows Forms tests need a display: Xvfb; one test class at a time, as libgdiplus (its text drawing through
 # pango) is not safe across threads and crashed the runner natively when forms tests ran side by side
-xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll -parallel none
+# MONO_IOMAP=all: the installer (060) writes Windows paths (backslashes) to its files; -noshadow: Mono finds the
+# native SQLite (libe_sqlite3.so) the installer seeds its server database with next to the assemblies, not in a shadow copy
+MONO_IOMAP=all xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll -parallel none -noshadow

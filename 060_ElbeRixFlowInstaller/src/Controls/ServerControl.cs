@@ -599,7 +599,7 @@ namespace ElbeRix.Flow.Installer.Controls
         /// This is read from web.config on every access, so it reflects edits made by other
         /// dialogs. It is null when the storagePath key is missing.
         /// </summary>
-        protected string StoragePath => WebConfigurationManager.OpenWebConfiguration(_applicationPath, _site.Name())
+        protected string StoragePath => _site.OpenWebConfiguration(_applicationPath)
             .AppSettings.Settings["storagePath"]?.Value;
 
         private void ValidateAndFixDirectories(string appPath)

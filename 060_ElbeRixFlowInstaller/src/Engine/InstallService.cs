@@ -299,21 +299,21 @@ namespace ElbeRix.Flow.Installer.Engine
       };
 
       // The physical path is expected to end in <environment>\<component>. For example,
-      // C:\Apps\My.Env\Server splits into ["C:","Apps","My.Env","Server"]. That gives
-      // ApplicationPath "C:\Apps\" and EnvironmentName "My Env".
-      var pathList = site.PhysicalPath(applicationPath).Trim('\\').Split('\\');
-      config.ApplicationPath =
-        Path.Combine(pathList.Take(pathList.Length - 2).Select(p => p + @"\").ToArray());
+      // C:\Apps\My.Env\Server splits into ["C:","Apps","My.Env","Server"] (at either kind of
+      // separator). That gives ApplicationPath "C:\Apps\" and EnvironmentName "My Env".
+      var physicalPath = site.PhysicalPath(applicationPath).TrimEnd('\\', '/');
+      var pathList = physicalPath.Trim('\\', '/').Split('\\', '/');
+      config.ApplicationPath = Path.GetDirectoryName(Path.GetDirectoryName(physicalPath)) + Path.DirectorySeparatorChar;
       // Dots in the environment folder name are turned back into spaces. This path needs at least
       // two segments, or the index goes negative and throws.
       config.EnvironmentName = pathList[pathList.Length - 2].Replace('.', ' ');
       config.ServerBaseUrl = instanceConfig.ServerBaseUrl;
       
-      // Reads the installed web.config of this application under the registered site name. The
-      // indexer yields null when "SsoCommonSecret" is absent, so reading Value then throws a
+      // Reads the installed web.config of this application from the site's folder for it. The
+      // indexer yields null when "ssoCommonSecret" (as the server component writes it) is absent, so reading Value then throws a
       // NullReferenceException.
-      var configuration = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration(applicationPath, instanceConfig.SiteName);
-      config.SsoCommonSecret = configuration.AppSettings.Settings["SsoCommonSecret"].Value;
+      var configuration = site.OpenWebConfiguration(applicationPath);
+      config.SsoCommonSecret = configuration.AppSettings.Settings["ssoCommonSecret"].Value;
 
       return config;
     }

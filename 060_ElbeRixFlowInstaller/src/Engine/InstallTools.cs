@@ -100,7 +100,7 @@ namespace ElbeRix.Flow.Installer.Engine
         {
             // The list is ordered by Priority, so callers get components in handler priority
             // order, not folder order.
-            var installedComponents = Directory.GetDirectories(appPath).Select(s => s.Split('\\').Last())
+            var installedComponents = Directory.GetDirectories(appPath).Select(Path.GetFileName)
                 .Where(h => ComponentHandlerFactory.CanCreateComponentHandler(logger, h)).Select(h => ComponentHandlerFactory.CreateComponentHandler(logger, h)).ToList().OrderBy(c=>c.Priority).ToList();
 
 

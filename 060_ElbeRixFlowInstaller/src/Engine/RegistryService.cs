@@ -27,7 +27,7 @@ namespace ElbeRix.Flow.Installer.Engine
             subKey.SetValue(RegistryValues.INSTANCE_NAME, config.InstanceName, RegistryValueKind.String);
             subKey.SetValue(RegistryValues.SERVER_SITE_NAME, config.SiteName, RegistryValueKind.String);
             subKey.SetValue(RegistryValues.APPLICATION_PATH, config.ApplicationPath, RegistryValueKind.String);
-            subKey.SetValue(RegistryValues.VERSION, config.Version, RegistryValueKind.String);
+            subKey.SetValue(RegistryValues.VERSION, config.Version.ToString(), RegistryValueKind.String);
             subKey.SetValue(RegistryValues.DIRECTORY, config.Directory, RegistryValueKind.String);
             subKey.SetValue(RegistryValues.STORAGE_DIRECTORY, config.StorageDirectory, RegistryValueKind.String);
             // The base URL is optional; an empty or whitespace URL writes no value, and the reader

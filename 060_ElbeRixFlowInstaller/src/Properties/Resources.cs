@@ -4,7 +4,7 @@ using System.Resources;
 namespace ElbeRix.Flow.Installer.Properties
 {
     /// <summary>
-    /// The installer's images (Resources.resx; the art is missing, so each is a blank placeholder).
+    /// The installer's images (Resources.resx; the art is missing: yes and no are a green and a red square, the others blank).
     /// </summary>
     internal static class Resources
     {

@@ -52,7 +52,7 @@ namespace ElbeRix.Flow.Installer.Engine.Components
                 var error = SetDirectorySecurity(serverManager, config, FolderName, logger, appName);
                 var server = (ServerInstallationResult)installationResults[PackageType.Server];
 
-                var configuration = WebConfigurationManager.OpenWebConfiguration("/" + appName, config.SelectedSite.Name());
+                var configuration = config.SelectedSite.OpenWebConfiguration("/" + appName);
                 configuration.AppSettings.Settings["flowServerAddress"].Value = server.ComponentUrl;
                 configuration.AppSettings.Settings["ssoCommonSecret"].Value = server.SsoCommonSecret;
                 configuration.Save();

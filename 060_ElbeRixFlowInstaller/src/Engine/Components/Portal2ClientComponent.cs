@@ -66,7 +66,7 @@ namespace ElbeRix.Flow.Installer.Engine.Components
                 // The Portal2Client, Server and Portal2 entries must be present or indexing
                 // throws. Authenticator is optional.
                 var iisAppName = installationResults[PackageType.Portal2Client].AppName;
-                var componentPath = Path.GetDirectoryName(WebConfigurationManager.OpenWebConfiguration("/" + iisAppName, site.Name()).FilePath);
+                var componentPath = Path.GetDirectoryName(site.OpenWebConfiguration("/" + iisAppName).FilePath);
                 var serverInstallationResult = (ServerInstallationResult)installationResults[PackageType.Server];
                 var flowServerAddress = config.ServerBaseUrl.TrimEnd('/') + "/" + serverInstallationResult.AppName;
                 var portalInstallationResults = (SimpleWebAppInstallationResult)installationResults[PackageType.Portal2];

@@ -66,7 +66,7 @@ namespace ElbeRix.Flow.Installer.Engine.Components
 
                 var site = config.SelectedSite;
 
-                var configuration = WebConfigurationManager.OpenWebConfiguration("/" + iisAppName, site.Name());
+                var configuration = site.OpenWebConfiguration("/" + iisAppName);
                 // flowServerAddress, ssoCommonSecret and enableSSO must already exist in
                 // appSettings. A missing key makes the indexer return null, and the assignment
                 // throws.

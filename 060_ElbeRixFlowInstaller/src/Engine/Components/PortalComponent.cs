@@ -66,7 +66,7 @@ namespace ElbeRix.Flow.Installer.Engine.Components
                 var flowServerAddress = serverResult.ComponentUrl;
 
                 var site = config.SelectedSite;
-                var portalConfiguration = WebConfigurationManager.OpenWebConfiguration("/" + portalAppName, site.Name());
+                var portalConfiguration = site.OpenWebConfiguration("/" + portalAppName);
 
                 // Optional keys are only written when the shipped web.config already has them.
                 // flowServerAddress and ssoCommonSecret are assigned without a check, so the

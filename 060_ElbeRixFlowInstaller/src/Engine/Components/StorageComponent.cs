@@ -78,7 +78,7 @@ namespace ElbeRix.Flow.Installer.Engine.Components
                 var flowApiUrl = server.ComponentUrl;
                 var site = config.SelectedSite;
 
-                var configuration = WebConfigurationManager.OpenWebConfiguration("/" + appName, site.Name());
+                var configuration = site.OpenWebConfiguration("/" + appName);
                 // Both keys must already exist in the deployed web.config, since the indexer gives
                 // null for an absent key.
                 configuration.AppSettings.Settings["flowServerAddress"].Value = flowApiUrl;

@@ -71,7 +71,7 @@ namespace ElbeRix.Flow.Installer.Engine.Components
 
                 var site = config.SelectedSite;
 
-                var conf = WebConfigurationManager.OpenWebConfiguration($"/{appName}", site.Name());
+                var conf = site.OpenWebConfiguration($"/{appName}");
                 // The indexer returns null when a key is absent, so each of these keys must
                 // already exist in the web.config from the package.
                 conf.AppSettings.Settings["flowServerAddress"].Value = serverComponentUrl;

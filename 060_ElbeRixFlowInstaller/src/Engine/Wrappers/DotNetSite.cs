@@ -73,6 +73,7 @@ namespace ElbeRix.Flow.Installer.Engine.Wrappers
 
         public Dictionary<string, string> WebConfiguration(string appName) => GetSettings(appName);
 
-        public Application GetApplication(string appName) => site.Applications[appName];
+        /// <summary> The site's application by its name, with or without the leading slash. </summary>
+        public Application GetApplication(string appName) => site.Applications["/" + appName.TrimStart('/')];
     }
 }

@@ -14,7 +14,7 @@ namespace ElbeRix.Flow.Installer.Engine.Components.Configurations
 
         public DotNetConfiguration(string appName, ISite site)
         {
-            configuration = WebConfigurationManager.OpenWebConfiguration($"/{appName}", site.Name());
+            configuration = site.OpenWebConfiguration($"/{appName}");
         }
 
         public void Save()

@@ -70,7 +70,7 @@ namespace ElbeRix.Flow.Installer.Engine.Components.Configurations
         {
             // The virtual path is built as "/" plus appName, so appName is expected without a
             // leading slash.
-            return WebConfigurationManager.OpenWebConfiguration($"/{appName}", site.Name());
+            return site.OpenWebConfiguration($"/{appName}");
         }
 
         private static Configuration GetExeConfig(string configFilePath)
