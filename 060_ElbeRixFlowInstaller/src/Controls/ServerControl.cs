@@ -283,11 +283,13 @@ namespace ElbeRix.Flow.Installer.Controls
                 ContextMenuHelper.CreateMenuItem("Manage Portal 2...", (s, e) => ManagePortal2OnClick(s, e, false));
 
             // Only the second constructor reaches this point, and it binds nothing earlier.
-            lblServerName.DataBindings.Add("Text", ServerName, "Value");
-            lblVersion.DataBindings.Add("Text", ServerVersion, "Value");
-
+            // The values are set before binding, so the labels show them where bindings do not follow
+            // later changes (Mono).
             ServerName.Value = _config.InstanceName + (_showSiteName ? " (" + _site.Name() + ")" : string.Empty);
             ServerVersion.Value = _config.Version.ToString();
+
+            lblServerName.DataBindings.Add("Text", ServerName, "Value");
+            lblVersion.DataBindings.Add("Text", ServerVersion, "Value");
 
             var validationResult = ValidateCorrectness();
             if (!validationResult.IsCorrect || invalid)
