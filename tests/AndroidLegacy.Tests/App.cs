@@ -12,11 +12,12 @@ public sealed class ServerFixture : IAsyncLifetime
 {
     private WebApplication server;
     public string Address { get; private set; }
+    public IServiceProvider Services => server.Services;
     public string Workflows { get; } = Directory.CreateTempSubdirectory().FullName;
 
     public async Task InitializeAsync()
     {
-        server = FlowServerStandIn.Create(["--urls", "http://127.0.0.1:0", "--Users:0:Login=anna", "--Users:0:Password=secret", "--LegacyWorkflows=" + Workflows]);
+        server = FlowServerStandIn.Create(["--urls", "http://127.0.0.1:0", "--Users:0:Login=anna", "--Users:0:Password=secret", "--LegacyWorkflows=" + Workflows, "--LegacyOffline=Order"]);
         await server.StartAsync();
         Address = server.Urls.First();
     }

@@ -136,6 +136,18 @@ namespace Android.Widget
         public void AddHeaderView(View v) { headers.Add(v); AddView(v, headers.Count - 1); }
         public int HeaderViewsCount => headers.Count;
     }
+    /// <summary>A list's header views followed by its adapter's items.</summary>
+    public class HeaderViewListAdapter : BaseAdapter
+    {
+        private readonly List<View> headers;
+        public HeaderViewListAdapter(IList<View> headers, IListAdapter adapter) { this.headers = headers.ToList(); WrappedAdapter = adapter; }
+        public IListAdapter WrappedAdapter { get; }
+        public override int Count => headers.Count + WrappedAdapter.Count;
+        public override Java.Lang.Object GetItem(int position) => position < headers.Count ? null : WrappedAdapter.GetItem(position - headers.Count);
+        public override long GetItemId(int position) => position < headers.Count ? -1 : WrappedAdapter.GetItemId(position - headers.Count);
+        public override View GetView(int position, View convertView, ViewGroup parent) =>
+            position < headers.Count ? headers[position] : WrappedAdapter.GetView(position - headers.Count, convertView, parent);
+    }
 
     public class CheckedTextView : TextView
     {

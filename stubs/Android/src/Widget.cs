@@ -413,7 +413,9 @@ namespace Android.Widget
     public partial class ListView : AdapterView
     {
         public ListView(Context context) : base(context) { } public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public IListAdapter Adapter { get; set; }
+        private IListAdapter adapter;
+        /// <summary>As on a device: once header views are added, the adapter set is handed back wrapped with them.</summary>
+        public IListAdapter Adapter { get => adapter; set => adapter = value != null && headers.Count > 0 ? new HeaderViewListAdapter(headers, value) : value; }
         public ChoiceMode ChoiceMode { get; set; }
         public void SetItemChecked(int position, bool value) { }
         public Drawable Divider { get; set; } public int DividerHeight { get; set; }

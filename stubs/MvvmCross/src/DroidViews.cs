@@ -28,8 +28,8 @@ namespace Cirrious.MvvmCross.Binding.ExtensionMethods
 {
     public static class MvxEnumerableExtensions
     {
-        public static int Count(this IEnumerable items) => items?.Cast<object>().Count() ?? 0;
-        public static object ElementAt(this IEnumerable items, int position) => items.Cast<object>().ElementAt(position);
+        public static int Count(this IEnumerable items) => items == null ? 0 : Enumerable.Count(items.Cast<object>());
+        public static object ElementAt(this IEnumerable items, int position) => Enumerable.ElementAt(items.Cast<object>(), position);
         public static int GetPosition(this IEnumerable items, object item) => items.Cast<object>().ToList().IndexOf(item);
     }
 }
