@@ -25,10 +25,9 @@ namespace ElbeRix.Flow.Installer
             public bool IsRegistered<T>() => Factories.ContainsKey(typeof(T));
         }
 
-        /// <summary> Registers the installer's services and builds the main form with its presenter. </summary>
-        public static Form CreateMainForm()
+        /// <summary> Registers the installer's services, logging to logger, and builds the main form with its presenter. </summary>
+        public static Form CreateMainForm(INcLogger logger)
         {
-            INcLogger logger = new Log4NetLogger();
             IPackageService packageService = new PackageService();
             var services = new Services();
             services.Factories[typeof(INcLogger)] = () => logger;
@@ -44,6 +43,6 @@ namespace ElbeRix.Flow.Installer
         }
 
         [STAThread]
-        public static void Main() => Application.Run(CreateMainForm());
+        public static void Main() => Application.Run(CreateMainForm(new Log4NetLogger()));
     }
 }

@@ -10,7 +10,7 @@ using ElbeRix.Flow.Installer.Controls;
 using ElbeRix.Flow.Installer.Engine;
 using ElbeRix.Flow.Installer.Engine.Containers;
 using ElbeRix.Flow.Installer.Engine.Wrappers;
-using ElbeRix.Framework.DotNet.Log;
+using ElbeRix.Framework.Diagnostic.Log;
 using Microsoft.Web.Administration;
 using Microsoft.Win32;
 using ServiceControlManager;
@@ -23,7 +23,7 @@ public class InstallerTests : IDisposable
 {
     private readonly string dir = Path.Combine(Path.GetTempPath(), "installer-" + Guid.NewGuid().ToString("N"));
     private readonly string env = "Test " + Guid.NewGuid().ToString("N").Substring(0, 8);
-    private readonly Log4NetLogger logger = new Log4NetLogger();
+    private readonly NcLoggerEmpty logger = new NcLoggerEmpty();
 
     public InstallerTests()
     {
@@ -167,16 +167,17 @@ public class InstallerTests : IDisposable
         await Install(Server("6.12.1", "v1"));
         ElbeRix.Flow.Installer.Properties.Settings.Default["NugetServer"] = Path.Combine(dir, "packages");
 
-        using var form = Program.CreateMainForm();
+        using var form = Program.CreateMainForm(logger);
         form.Show();
         var servers = form.Controls.Find("pnlServers", true).Single();
-        for (var i = 0; i < 200 && !servers.Controls.OfType<ServerControl>().Any(); i++)
+        ServerControl Listed() => servers.Controls.OfType<ServerControl>().SingleOrDefault(c => c.ServerName.Value?.StartsWith(env) == true);
+        for (var i = 0; i < 200 && Listed() == null; i++)
         {
             System.Windows.Forms.Application.DoEvents();
             Thread.Sleep(50);
         }
 
-        var server = servers.Controls.OfType<ServerControl>().Single(c => c.ServerName.Value?.StartsWith(env) == true);
+        var server = Listed();
         var labels = server.Controls.Find("installedComponentPanel", true).Single().Controls.OfType<Label>().Select(l => l.Text).ToList();
         Assert.Contains("Server", labels);
     }

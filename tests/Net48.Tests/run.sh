@@ -12,6 +12,5 @@ dotnet build ../../013_ElbeRixFlowServerExporterTool -v q -nologo -clp:ErrorsOnl
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
 # the Windows Forms tests need a display: Xvfb; one test class at a time, as libgdiplus (its text drawing through
 # pango) is not safe across threads and crashed the runner natively when forms tests ran side by side
-# MONO_IOMAP=all: the installer (060) writes Windows paths (backslashes) to its files; -noshadow: Mono finds the
-# native SQLite (libe_sqlite3.so) the installer seeds its server database with next to the assemblies, not in a shadow copy
-MONO_IOMAP=all xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll -parallel none -noshadow
+# MONO_IOMAP=all: the installer (060) writes Windows paths (backslashes) to its files
+MONO_IOMAP=all xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll -parallel none
