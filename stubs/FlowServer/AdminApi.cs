@@ -263,6 +263,26 @@ public partial class FlowServerState
         return saved.Concat(seen).ToList();
     }
 
+    /// <summary>
+    /// With --DeviceManagement true a device logs in once the admin client approved it: an unknown
+    /// device is kept as new and refused, as are a new and a blocked one.
+    /// </summary>
+    private object DeviceRefusal(FlowUser user, string deviceId)
+    {
+        if (!configuration.GetValue<bool>("DeviceManagement") || string.IsNullOrEmpty(deviceId)) return null;
+        var device = Store("Devices").FirstOrDefault(d => (string)d["DeviceId"] == deviceId);
+        if (device == null)
+        {
+            Put("Devices", JObject.FromObject(new SharedDevice { DeviceId = deviceId, Name = deviceId, LastUser = user.Login, LastLogin = DateTime.Now, Status = SharedDeviceStatus.New }), "DeviceId");
+        }
+        return (SharedDeviceStatus?)(int?)device?["Status"] switch
+        {
+            SharedDeviceStatus.Approved => null,
+            SharedDeviceStatus.Blocked => Refuse(FlowServerFailureReason.DeviceBlocked, $"The device '{deviceId}' is blocked."),
+            _ => Refuse(FlowServerFailureReason.DeviceNotYetApproved, $"The device '{deviceId}' is not approved yet.")
+        };
+    }
+
     /// <summary>A new help request gets an id and the time it came.</summary>
     private object SaveHelpRequest(JObject request)
     {
@@ -283,6 +303,17 @@ public partial class FlowServerState
         }
         change(stored);
         return Ok<bool?>(true);
+    }
+
+    /// <summary>The status and answer of the help request of each handed-over execution named (comma separated); others are left out.</summary>
+    private Dictionary<Guid, SharedHelpRequestUpdatedProperties> HelpRequestUpdates(string identities)
+    {
+        var asked = (identities ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(ParseGuid).ToHashSet();
+        return Store("HelpRequests").Where(r => asked.Contains(ParseGuid((string)r["HandoverId"]))).GroupBy(r => ParseGuid((string)r["HandoverId"]))
+            .ToDictionary(g => g.Key, g => new SharedHelpRequestUpdatedProperties
+            {
+                Status = (SharedHelpRequestStatus)((int?)g.Last()["Status"] ?? 0), ResponseComment = (string)g.Last()["ResponseComment"]
+            });
     }
 
     /// <summary>A new provider (Id 0) gets the next free id.</summary>

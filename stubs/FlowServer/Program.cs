@@ -182,8 +182,8 @@ public partial class FlowServerState
                     ? Ok(valid.Login) : Fail(FlowServerFailureReason.AuthorizationFailed, "The sitting is not valid."),
                 "TakeSession" => WithSitting(call, sitting => { sitting.SessionKey = ParseGuid(call["SESSION_KEY"]); return Ok(true); }),
                 "LogOut" => WithSitting(call, sitting => Ok(sittings.TryRemove(sitting.SittingKey, out _) ? sitting.Login : "")),
-                // The stand-in keeps no help requests, so no execution has updated help-request properties.
-                "GetExecutionHelpRequestUpdatedProperties" when HasFeature(ElbeRix.Coding.FeatureFlags.FlowFeature.ErrorHandlingOfflineTransactions) => WithSitting(call, sitting => Ok(new Dictionary<Guid, ElbeRix.Flow.Communication.DC.Administration.SharedHelpRequestUpdatedProperties>())),
+                // The status and answer of the help requests (kept through the admin client) of the executions asked for.
+                "GetExecutionHelpRequestUpdatedProperties" when HasFeature(ElbeRix.Coding.FeatureFlags.FlowFeature.ErrorHandlingOfflineTransactions) => WithSitting(call, sitting => Ok(HelpRequestUpdates(call["IDENTITIES"]))),
                 "GetExternalCredentialsInfo" => Ok(new { FlowPasswordRequired = FindUser(call["USER_NAME"]) != null, ExternalCredentials = Array.Empty<object>() }),
                 "GetServerInfo" => Ok(ServerInfo(call)),
                 "Configuration/GetServerConfiguration" => Ok(new { ForceLogin = configuration.GetValue<bool>("ForceLogin"), EnableSSO = configuration.GetValue<bool>("EnableSso") }),
@@ -311,6 +311,10 @@ public partial class FlowServerState
         if (user == null)
         {
             return Fail(FlowServerFailureReason.InvalidUserNameOrPassword, "Unknown user.");
+        }
+        if (DeviceRefusal(user, deviceId) is { } refused)
+        {
+            return refused;
         }
         var sitting = new Sitting(Guid.NewGuid(), user.Login, deviceId);
         sittings[sitting.SittingKey] = sitting;
