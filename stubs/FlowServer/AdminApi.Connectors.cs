@@ -4,6 +4,7 @@
 // configuration change on the service's configuration channel (ConnectorPartnerApi.cs), and the service's
 // validation errors are the answer. Monitoring: the handed-over executions not finished are the tasks,
 // grouped by workflow as the monitored applications.
+using ElbeRix.Cryptography;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Communication.DC.Administration;
 using ElbeRix.Flow.Communication.DC.ExtendedQuery;
@@ -49,6 +50,12 @@ public partial class FlowServerState
         "WorkflowAdminMigrateConnectorServiceTask" => WithAdmin(call, sitting => AskConnectorService(sitting, ParseGuid(call["CONNECTOR_ID"]), MiscOperation.TaskMigration,
             new TaskMigrationRequest { ToConnectorId = ParseGuid(call["CONNECTOR_ID"]), TaskConfig = call.Body, FromVersion = call["CONNECTOR_TASK_MIGRATE_FROM_VERSION"] },
             (TaskMigrationResponse r) => new SharedConnectorTaskMigrationResults { MigratedTaskConfig = r.MigratedTaskConfig?.TaskConfig, MigrationFailed = r.MigrationFailed, ErrorMessage = r.ErrorMessage }),
+            PortalAccessLevel.AdministerWorkflows),
+        // The admin client's relay text is a RelayMessage as base64 (its reply too); a metadata request is that text
+        // AES-encrypted with the NCADM shared secret, as is the reply.
+        "BasicAdminSendConnectorServiceRelayMessage" => WithAdmin(call, _ => Relay(ParseGuid(call["CONNECTOR_SERVICE_ID"]), call.Body.Trim(), reply => reply)),
+        "BasicAdminGetConnectorServiceOperationMetadata" => WithAdmin(call, _ => Relay(ParseGuid(call["CONNECTOR_SERVICE_ID"]),
+            Crypto.DecryptStringAES(call.Body.Trim(), Crypto.GetSharedSecret(Crypto.SharedSecret.NCADM)), reply => Crypto.EncryptStringAES(reply, Crypto.GetSharedSecret(Crypto.SharedSecret.NCADM))),
             PortalAccessLevel.AdministerWorkflows),
         "BasicAdminGetConnectorSpecies" => WithAdmin(call, _ => Ok(ConnectorSpecies())),
         "WorkflowAdminGetConnectorSpecies" => WithAdmin(call, _ => Ok(ConnectorSpecies()), PortalAccessLevel.AdministerWorkflows),
@@ -175,6 +182,27 @@ public partial class FlowServerState
         catch (TimeoutException)
         {
             return Refuse(FlowServerFailureReason.ConnectorError, $"The connector service '{service}' did not answer.");
+        }
+    }
+
+    private static readonly HttpClient relayClient = new();
+
+    /// <summary>Hands the relay message to the service's relay address; the answer's relay message is the reply.</summary>
+    private object Relay(Guid service, string base64, Func<string, string> reply)
+    {
+        if (!connectorServices.TryGetValue(service, out var registration) || string.IsNullOrEmpty(registration.Request.DesignEndpoint))
+        {
+            return Refuse(FlowServerFailureReason.ConnectorError, $"The connector service '{service}' is not registered with a relay address.");
+        }
+        var relay = RelayMessage.FromBase64String(base64);
+        relay.ConnectorId = relay.ConnectorId == Guid.Empty ? service : relay.ConnectorId;
+        try
+        {
+            return Ok(reply(PostRelayAsync(service, relay, relayClient).GetAwaiter().GetResult().Message.ToBase64String()));
+        }
+        catch (HttpRequestException e)
+        {
+            return Refuse(FlowServerFailureReason.ConnectorError, $"The connector service '{service}' did not answer: {e.Message}");
         }
     }
 

@@ -172,17 +172,22 @@ public partial class FlowServerState
     /// </summary>
     public async Task<MessageBase> RelayToConnectorAsync(Guid serviceId, MessageBase inner, HttpClient client)
     {
-        var service = connectorServices[serviceId].Request;
         var relay = new RelayMessage { CorrelationId = inner.CorrelationId, CreationTime = DateTime.UtcNow, ConnectorId = serviceId, Origin = "Flow server stand-in" };
         typeof(RelayMessage).GetMethods().Single(m => m.Name == nameof(RelayMessage.AddMessage) && m.IsGenericMethod)
             .MakeGenericMethod(inner.GetType()).Invoke(relay, new object[] { inner, null });
+        return (await PostRelayAsync(serviceId, relay, client)).Message.GetMessage();
+    }
+
+    /// <summary>Posts the relay message to the service's relay address and returns its answer.</summary>
+    public async Task<RelayMessageResponse> PostRelayAsync(Guid serviceId, RelayMessage relay, HttpClient client)
+    {
+        var service = connectorServices[serviceId].Request;
         using var post = new HttpRequestMessage(HttpMethod.Post, service.DesignEndpoint) { Content = new ConnectorServiceMessageContent(relay, false, service.PublicKey) };
         if (!string.IsNullOrEmpty(service.ApiKeyHeader))
             post.Headers.Add(service.ApiKeyHeader, service.ApiKey);
         using var reply = await client.SendAsync(post);
         reply.EnsureSuccessStatusCode();
-        var answer = ConnectorServiceMessage.DeserializePayloadFromStream<RelayMessageResponse>(await reply.Content.ReadAsStreamAsync(), ServerPrivateKey);
-        return answer.Message.GetMessage();
+        return ConnectorServiceMessage.DeserializePayloadFromStream<RelayMessageResponse>(await reply.Content.ReadAsStreamAsync(), ServerPrivateKey);
     }
 
     private static async Task<byte[]> ReadBody(HttpContext context)
