@@ -223,6 +223,8 @@ namespace Android.App
         public void SetContentView(View view) { ContentView = view; }
         public void SetContentView(View view, ViewGroup.LayoutParams parameters) { view.LayoutParameters = parameters; ContentView = view; }
         public void SetContentView(int layout) { ContentView = new LayoutInflater(Context).Inflate(layout, null); }
+        public void AddContentView(View view, ViewGroup.LayoutParams parameters) { view.LayoutParameters = parameters; if (ContentView is ViewGroup g) g.AddView(view); else ContentView ??= view; }
+        public bool RequestWindowFeature(int featureId) => true;
         public void SetTitle(string title) { }
         public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => CancelEvent += (_, _) => listener?.OnCancel(this);
         public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => DismissEvent += (_, _) => listener?.OnDismiss(this);

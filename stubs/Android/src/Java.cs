@@ -55,8 +55,8 @@ namespace Java.Lang
     public sealed class Long : Object { public Long(long v) { Value = v; } public long Value { get; } public long LongValue() => Value; public override string ToString() => Value.ToString(); }
     public sealed class Double : Object { public Double(double v) { Value = v; } public double Value { get; } public double DoubleValue() => Value; public override string ToString() => Value.ToString(System.Globalization.CultureInfo.InvariantCulture); }
     public sealed class Boolean : Object { public Boolean(bool v) { Value = v; } public bool Value { get; } public bool BooleanValue() => Value; public static Boolean ValueOf(bool v) => new(v); }
-    public class Throwable : System.Exception { public Throwable() { } public Throwable(string message) : base(message) { } public static Throwable FromException(System.Exception e) => new Throwable(e.Message); }
-    public class Exception : Throwable { public Exception() { } public Exception(string message) : base(message) { } }
+    public class Throwable : System.Exception { public Throwable() { } public Throwable(string message) : base(message) { } public Throwable(string message, Throwable cause) : base(message, cause) { } public static Throwable FromException(System.Exception e) => new Throwable(e.Message); }
+    public class Exception : Throwable { public Exception() { } public Exception(string message) : base(message) { } public Exception(string message, Throwable cause) : base(message, cause) { } }
     public class RuntimeException : Exception { public RuntimeException() { } public RuntimeException(string message) : base(message) { } }
     public class IllegalStateException : RuntimeException { public IllegalStateException() { } public IllegalStateException(string message) : base(message) { } }
     public class IllegalArgumentException : RuntimeException { public IllegalArgumentException() { } public IllegalArgumentException(string message) : base(message) { } }
@@ -160,6 +160,22 @@ namespace Java.Net
     }
     public class SocketTimeoutException : Java.IO.IOException { }
     public class UnknownHostException : Java.IO.IOException { }
+    /// <summary>A host's address through this machine's resolver; reachable when it answers a ping in time.</summary>
+    public class InetAddress : Java.Lang.Object
+    {
+        private readonly System.Net.IPAddress address;
+        private InetAddress(System.Net.IPAddress address) { this.address = address; }
+        public static InetAddress GetByName(string host)
+        {
+            try { return new InetAddress(System.Net.Dns.GetHostAddresses(host)[0]); }
+            catch (System.Net.Sockets.SocketException) { throw new UnknownHostException(); }
+        }
+        public bool IsReachable(int timeout)
+        {
+            try { using var ping = new System.Net.NetworkInformation.Ping(); return ping.Send(address, timeout).Status == System.Net.NetworkInformation.IPStatus.Success; }
+            catch (System.Net.NetworkInformation.PingException) { return false; }
+        }
+    }
     public class ConnectException : Java.IO.IOException { }
 }
 

@@ -15,6 +15,15 @@ namespace Android.Views
 {
     public partial class View
     {
+        /// <summary>Starts a contextual action mode: the callback fills its menu and prepares it; null when it declines.</summary>
+        public ActionMode StartActionMode(ActionMode.ICallback callback)
+        {
+            var mode = new ActionMode(Context);
+            var menu = new Menu(Context);
+            if (!callback.OnCreateActionMode(mode, menu)) return null;
+            callback.OnPrepareActionMode(mode, menu);
+            return mode;
+        }
         internal void FinishInflate() => OnFinishInflate();
         protected virtual void OnFinishInflate() { }
         protected virtual void OnConfigurationChanged(Content.Res.Configuration newConfig) { }
@@ -45,6 +54,9 @@ namespace Android.Views
     }
     public partial class ActionMode
     {
+        private readonly Context context;
+        public ActionMode(Context context) { this.context = context; }
+        public MenuInflater MenuInflater => new(context);
         public interface ICallback
         {
             bool OnCreateActionMode(ActionMode mode, IMenu menu);

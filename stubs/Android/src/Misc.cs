@@ -339,6 +339,10 @@ namespace Android.Net
 
 namespace Android.Media
 {
+    public static class ThumbnailUtils
+    {
+        public static Graphics.Bitmap ExtractThumbnail(Graphics.Bitmap source, int width, int height) => Graphics.Bitmap.CreateScaledBitmap(source, width, height, true);
+    }
     public class AudioManager : Java.Lang.Object { public RingerMode RingerMode { get; set; } = RingerMode.Normal; public int GetStreamVolume(Stream s) => 5; public int GetStreamMaxVolume(Stream s) => 10; }
     public enum RingerMode { Silent = 0, Vibrate = 1, Normal = 2 }
     public enum Stream { VoiceCall = 0, System = 1, Ring = 2, Music = 3, Alarm = 4, Notification = 5 }

@@ -17,6 +17,7 @@ namespace Android.Content.Res
         private readonly Dictionary<(string, string), string> values = new();
         private readonly Dictionary<string, string[]> arrays = new();
         private readonly string folder;
+        public AssetManager Assets => new();
 
         public Resources(Assembly app, string folder)
         {

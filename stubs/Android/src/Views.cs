@@ -24,6 +24,7 @@ namespace Android.Views
     public enum FocusSearchDirection { Backward = 1, Forward = 2, Left = 17, Up = 33, Right = 66, Down = 130 }
     [Flags] public enum SoftInput { AdjustResize = 16, AdjustPan = 32, AdjustNothing = 48, AdjustUnspecified = 0, StateHidden = 2, StateAlwaysHidden = 3, StateVisible = 4, StateAlwaysVisible = 5, StateUnspecified = 0 }
     [Flags] public enum WindowManagerFlags { KeepScreenOn = 128, Fullscreen = 1024, Secure = 8192, DrawsSystemBarBackgrounds = unchecked((int)0x80000000), TranslucentStatus = 0x4000000, ForceNotFullscreen = 2048 }
+    public enum WindowFeatures { NoTitle = 1, ActionBar = 8 }
     [Flags] public enum SystemUiFlags { Visible = 0, LowProfile = 1, HideNavigation = 2, Fullscreen = 4, LayoutStable = 256, LayoutHideNavigation = 512, LayoutFullscreen = 1024, Immersive = 2048, ImmersiveSticky = 4096, LightStatusBar = 8192 }
     public enum ViewTreeObserverGlobalLayoutListener { }
     public enum LayoutDirection { Ltr = 0, Rtl = 1 }

@@ -94,6 +94,8 @@ namespace Android.Widget
         public Text.Method.IMovementMethod MovementMethod { get; set; }
         public Text.Method.ITransformationMethod TransformationMethod { get; set; }
         public bool SelectAllOnFocus { get; set; }
+        public void SetSelectAllOnFocus(bool selectAllOnFocus) => SelectAllOnFocus = selectAllOnFocus;
+        public Text.Util.MatchOptions AutoLinkMask { get; set; }
         public bool ShowSoftInputOnFocus { get; set; } = true;
         public void SetShowSoftInputOnFocus(bool show) => ShowSoftInputOnFocus = show;
         public void SetHorizontallyScrolling(bool whether) { }
@@ -363,10 +365,19 @@ namespace Android.Widget
         public virtual bool IsEnabled(int position) => true;
     }
     public abstract class BaseAdapter<T> : BaseAdapter { public abstract T this[int position] { get; } public override Java.Lang.Object GetItem(int position) => null; }
-    public abstract class ArrayAdapter : BaseAdapter
+    /// <summary>The untyped adapter: each item shown as its text.</summary>
+    public class ArrayAdapter : BaseAdapter
     {
-        protected abstract Java.Lang.Object GetItemObject(int position);
+        private readonly global::System.Collections.IList objects;
+        private readonly Context context;
+        protected ArrayAdapter() { }
+        public ArrayAdapter(Context context, int resource, global::System.Collections.IList objects) { this.context = context; this.objects = objects; }
+        protected virtual Java.Lang.Object GetItemObject(int position) => objects[position]?.ToString();
         public override Java.Lang.Object GetItem(int position) => GetItemObject(position);
+        public override int Count => objects.Count;
+        public override long GetItemId(int position) => position;
+        public override View GetView(int position, View convertView, ViewGroup parent) => new TextView(context) { Text = objects[position]?.ToString() };
+        public void SetDropDownViewResource(int resource) { }
     }
     public class ArrayAdapter<T> : ArrayAdapter, IFilterable
     {

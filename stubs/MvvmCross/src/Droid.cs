@@ -189,7 +189,7 @@ namespace Cirrious.MvvmCross.Binding.Droid.BindingContext
 
         private Binding(View view, string targetName, string path, IMvxValueConverter converter, object parameter)
         {
-            this.view = view; this.targetName = targetName; this.path = path.Length == 0 ? new string[0] : path.Split('.');
+            this.view = view; this.targetName = targetName; this.path = path is "" or "." ? new string[0] : path.Split('.'); // ".": the data context itself
             this.converter = converter; converterParameter = parameter;
             custom = Registry.Create(view, targetName);
             if (custom != null) { custom.SubscribeToEvents(); custom.ValueChanged += (s, e) => Write(e.Value); }

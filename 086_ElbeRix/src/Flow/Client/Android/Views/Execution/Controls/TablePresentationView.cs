@@ -232,7 +232,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
                     sortingIndicator.SetPadding(3, 0, 0, 0);
                     sortingIndicator.TextSize = 16;
                     // The arrow shows the sort direction of the sorted column only.
-                    sortingIndicator.Text = ViewModel.SortDirection == ListSortDirection.Descending ? "▲" : "▼";
+                    sortingIndicator.Text = ViewModel.SortDirection == (int)ListSortDirection.Descending ? "▲" : "▼";
 
                     linearLayout.AddView(sortingIndicator);
                     sortingIndicator.LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.MatchParent);
