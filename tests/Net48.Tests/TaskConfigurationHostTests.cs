@@ -1,9 +1,6 @@
 using System.IO.Pipes;
 using System.Windows.Forms;
-using Elberix.Connector.Shared.DesignTime.Attributes;
-using Elberix.Connector.Shared.DesignTime.Model;
 using Elberix.Connector.Shared.DesignTime.Requests;
-using Elberix.Connector.Shared.Misc.Model;
 using Elberix.Connector.UI.TaskConfiguration;
 
 namespace Net48.Tests;
@@ -26,35 +23,17 @@ public class TaskConfigurationHostTests
         return host;
     }
 
-    private static InitializeRequest Request(string assembly, string editorName, string version, Panel panel) => new InitializeRequest
+    private static InitializeRequest Request(string editorName, string version, Panel panel) => new InitializeRequest
     {
-        EditorAssemblyName = assembly,
+        EditorAssemblyName = "Elberix.Connector.UI.Database",
         EditorName = editorName,
         EditorVersion = Version.Parse(version),
         TaskConfig = string.Empty,
-        AvailableVariables = new WorkflowVariable[0],
+        AvailableVariables = new Elberix.Connector.Shared.DesignTime.Model.WorkflowVariable[0],
         EditorSettings = new Dictionary<string, string>(),
         UIHostServiceAddress = "net.pipe://localhost/designer/caasuihostservice",
         HostUIHandle = panel.Handle.ToInt64()
     };
-
-    // an editor as the host loads one (the editors 077 and 079 are built apart)
-    [TaskEditor("TestEditor", "1.0.0.0")]
-    public class TestEditor : UserControl, ITaskEditor<Control>
-    {
-        public Control GetUIImplementation() => this;
-        public void Initialize(InitializeSettings settings) { }
-        public string Export() => string.Empty;
-        public UIKind UIKind => UIKind.WinForms;
-        public bool IsReversible => false;
-        public bool IsTrigger => false;
-        public bool IsAcceptable => true;
-        public VariableType OutputType => VariableType.None;
-        public WorkflowVariable GetOutputVariable() => null;
-        public string[] GetVariableMappings() => new string[0];
-        public string[] GetSearchBasis() => new string[0];
-        public ValidationIssue[] GetValidationIssues() => new ValidationIssue[0];
-    }
 
     [Fact]
     public void HostShowsTheEditorNamedByTheDesigner()
@@ -65,11 +44,11 @@ public class TaskConfigurationHostTests
         designer.Controls.Add(panel);
         designer.Show();
 
-        var response = host.Service.Initialize(Request("Net48.Tests", "TestEditor", "1.0.0.0", panel));
+        var response = host.Service.Initialize(Request("DatabaseConnectorUI", "1.0.0.0", panel));
         host.Service.HostingEnvironmentChange(new HostingEnvironmentChangeRequest { HostSizeChanged = true, HostWidth = 640, HostHeight = 480 });
 
         Assert.False(response.HasFailed, response.ErrorMessage);
-        var editor = Assert.IsType<TestEditor>(Assert.Single(panel.Controls.Cast<Control>()));
+        var editor = Assert.IsType<ElbeRix.Flow.Connector.UI.DatabaseCommandEditor>(Assert.Single(panel.Controls.Cast<Control>()));
         Assert.True(editor.Visible);
         Assert.Equal(640, editor.Width);
         Assert.True(host.Service.Ping(new PingRequest()).IsAlive);
@@ -83,7 +62,7 @@ public class TaskConfigurationHostTests
         using var host = StartHost();
         using var panel = new Panel();
 
-        var response = host.Service.Initialize(Request("Elberix.Connector.UI.TaskConfiguration", "DatabaseConnectorUI", "2.0.0.0", panel));
+        var response = host.Service.Initialize(Request("DatabaseConnectorUI", "2.0.0.0", panel));
 
         Assert.True(response.HasFailed);
         Assert.Contains("Could not find editor 'DatabaseConnectorUI' with version '2.0.0.0'", response.ErrorMessage);
