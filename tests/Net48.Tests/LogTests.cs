@@ -1,7 +1,6 @@
 using ElbeRix.Framework.DotNet.Log;
 using log4net;
 using log4net.Appender;
-using log4net.Config;
 
 namespace Net48.Tests;
 
@@ -26,8 +25,6 @@ public class LogTests
         File.WriteAllText(Path.Combine(folder, "flow.log20200101"), "old");
         var yesterday = DateTime.Today.AddDays(-1).ToString("yyyyMMdd");
         Clock.Current = DateTime.Today.AddDays(-1).AddHours(9);
-        // another test class may have started the logger already: its appender starts again on this day
-        XmlConfigurator.Configure(LogManager.GetRepository(typeof(Log4NetLogger).Assembly));
 
         var logger = new Log4NetLogger();
         logger.LogInfo("before midnight");

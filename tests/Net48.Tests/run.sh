@@ -14,4 +14,9 @@ runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.
 # the Windows Forms tests need a display: Xvfb; one test class at a time, as libgdiplus (its text drawing through
 # pango) is not safe across threads and crashed the runner natively when forms tests ran side by side
 # MONO_IOMAP=all: the installer (060) writes Windows paths (backslashes) to its files
-MONO_IOMAP=all xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll -parallel none
+# Three processes: the log test reads log4net's section from the tests' configuration, and the portal database's tests
+# read theirs from it too, but System.Web's configuration (the portal's web tests) takes it over for the rest of a process
+portal="-class Net48.Tests.PortalTests -class Net48.Tests.PluginTests -class Net48.Tests.PortalWebTests"
+for set in "-class Net48.Tests.LogTests" "$portal" "${portal//-class/-noclass} -noclass Net48.Tests.LogTests"; do
+  MONO_IOMAP=all xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll $set -parallel none
+done
