@@ -4,7 +4,8 @@ using System.Resources;
 namespace ElbeRix.Flow.Installer.Properties
 {
     /// <summary>
-    /// The installer's images (Resources.resx; the art is missing: yes and no are a green and a red square, the others blank).
+    /// The installer's images (Resources.resx; the art is missing: yes and no are a green and a red square, the menu button
+    /// three bars, the others blank).
     /// </summary>
     internal static class Resources
     {
