@@ -56,6 +56,7 @@ namespace Android.Graphics
         public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) => new(dstWidth, dstHeight);
         public Bitmap Copy(Config config, bool isMutable) => new(Width, Height);
         /// <summary>Writes the bitmap as a small PNG-like header with its size (nothing is encoded).</summary>
+        public System.Threading.Tasks.Task<bool> CompressAsync(CompressFormat format, int quality, System.IO.Stream stream) => System.Threading.Tasks.Task.FromResult(Compress(format, quality, stream));
         public bool Compress(CompressFormat format, int quality, System.IO.Stream stream)
         {
             var w = new System.IO.BinaryWriter(stream);
@@ -80,6 +81,7 @@ namespace Android.Graphics
         public static Bitmap DecodeStream(System.IO.Stream s, Rect outPadding, Options o) => Decode(s, o);
         public static Bitmap DecodeByteArray(byte[] data, int offset, int length) => Decode(new System.IO.MemoryStream(data, offset, length), null);
         public static Bitmap DecodeByteArray(byte[] data, int offset, int length, Options o) => Decode(new System.IO.MemoryStream(data, offset, length), o);
+        public static System.Threading.Tasks.Task<Bitmap> DecodeByteArrayAsync(byte[] data, int offset, int length, Options o) => System.Threading.Tasks.Task.FromResult(DecodeByteArray(data, offset, length, o));
         public static Bitmap DecodeFile(string path) => Decode(System.IO.File.OpenRead(path), null);
         public static Bitmap DecodeFile(string path, Options o) => Decode(System.IO.File.OpenRead(path), o);
         public static Bitmap DecodeResource(Content.Res.Resources res, int id) => Bitmap.CreateBitmap(1, 1, Bitmap.Config.Argb8888);
@@ -203,7 +205,7 @@ namespace Android.Graphics
         public void ComputeBounds(RectF bounds, bool exact) { }
         public sealed class Direction : Java.Lang.Object { public static readonly Direction Cw = new(), Ccw = new(); }
     }
-    public class Matrix : Java.Lang.Object { public bool PostRotate(float degrees) => true; public bool PostScale(float sx, float sy) => true; public bool PreScale(float sx, float sy) => true; public bool PostTranslate(float dx, float dy) => true; public void Reset() { } public bool SetRotate(float degrees) => true; }
+    public class Matrix : Java.Lang.Object { public bool PostRotate(float degrees) => true; public bool PreRotate(float degrees) => true; public bool PostScale(float sx, float sy) => true; public bool PreScale(float sx, float sy) => true; public bool PostTranslate(float dx, float dy) => true; public void Reset() { } public bool SetRotate(float degrees) => true; }
     public class Outline : Java.Lang.Object { public void SetRoundRect(int l, int t, int r, int b, float radius) { } public void SetOval(int l, int t, int r, int b) { } public float Alpha { get; set; } }
 }
 

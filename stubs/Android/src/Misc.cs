@@ -290,6 +290,7 @@ namespace Android.Net
         public ICollection<string> QueryParameterNames => System.Web.HttpUtility.ParseQueryString(Parsed?.Query ?? "").AllKeys;
         public string EncodedQuery => Query;
         public string Authority => Parsed?.Authority;
+        public string EncodedAuthority => Authority;
         public Builder BuildUpon() => new(text);
         public override string ToString() => text;
         public static string Encode(string s) => System.Uri.EscapeDataString(s ?? "");
@@ -339,6 +340,12 @@ namespace Android.Net
 
 namespace Android.Media
 {
+    /// <summary>The platform's Exif reader: the same as the support library's.</summary>
+    public class ExifInterface : AndroidX.ExifInterface.Media.ExifInterface
+    {
+        public ExifInterface(string path) : base(path) { }
+        public ExifInterface(System.IO.Stream stream) : base(stream) { }
+    }
     public static class ThumbnailUtils
     {
         public static Graphics.Bitmap ExtractThumbnail(Graphics.Bitmap source, int width, int height) => Graphics.Bitmap.CreateScaledBitmap(source, width, height, true);

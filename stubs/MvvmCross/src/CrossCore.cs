@@ -52,6 +52,7 @@ namespace Cirrious.CrossCore
 
 namespace Cirrious.CrossCore.Core
 {
+    public interface IMvxDataConsumer { object DataContext { get; set; } }
     public abstract class MvxSingleton : IDisposable
     {
         public void Dispose() { Dispose(true); }

@@ -108,8 +108,7 @@ namespace Cirrious.MvvmCross.Binding.Droid.Target
 
 namespace Cirrious.MvvmCross.Binding.BindingContext
 {
-    public interface IMvxDataConsumer { object DataContext { get; set; } }
-    public interface IMvxBindingContext : IMvxDataConsumer { void ClearAllBindings(); void RegisterBinding(object target, IDisposable binding); }
+    public interface IMvxBindingContext : Cirrious.CrossCore.Core.IMvxDataConsumer { void ClearAllBindings(); void RegisterBinding(object target, IDisposable binding); }
     public interface IMvxBindingContextOwner { IMvxBindingContext BindingContext { get; set; } }
 }
 

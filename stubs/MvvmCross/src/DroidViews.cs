@@ -161,7 +161,7 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
     }
 
     /// <summary>An item's view: its template layout inflated and bound with the item as data context.</summary>
-    public class MvxListItemView : MvxBaseListItemView, IMvxDataConsumer, IMvxBindingContextOwner
+    public class MvxListItemView : MvxBaseListItemView, Cirrious.CrossCore.Core.IMvxDataConsumer, IMvxBindingContextOwner
     {
         public MvxListItemView(Context context, LayoutInflater layoutInflater, object dataContext, int templateId) : base(context)
         {
