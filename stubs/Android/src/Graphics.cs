@@ -32,7 +32,7 @@ namespace Android.Graphics
         public static Color HSVToColor(float[] hsv) => Black;
         public static Color White => new(0xffffffffu); public static Color Black => new(0xff000000u); public static Color Transparent => new(0u);
         public static Color Gray => new(0xff888888u); public static Color DimGray => new(0xff696969u); public static Color LightGray => new(0xffccccccu);
-        public static Color DarkGray => new(0xff444444u); public static Color Red => new(0xffff0000u); public static Color Green => new(0xff00ff00u);
+        public static Color DarkGray => new(0xff444444u); public static Color Red => new(0xffff0000u); public static Color Green => new(0xff00ff00u); public static Color LightGreen => new(0xff90ee90u);
         public static Color Blue => new(0xff0000ffu); public static Color LightBlue => new(0xffadd8e6u); public static Color Yellow => new(0xffffff00u);
         public static Color Orange => new(0xffffa500u);
     }

@@ -138,6 +138,7 @@ namespace Java.IO
         public bool Mkdirs() { System.IO.Directory.CreateDirectory(Path); return true; }
         public bool CreateNewFile() { if (System.IO.File.Exists(Path)) return false; System.IO.File.Create(Path).Dispose(); return true; }
         public bool Delete() { if (System.IO.File.Exists(Path)) System.IO.File.Delete(Path); return true; }
+        public void DeleteOnExit() { var path = Path; System.AppDomain.CurrentDomain.ProcessExit += (_, _) => System.IO.File.Delete(path); }
         public long Length() => System.IO.File.Exists(Path) ? new System.IO.FileInfo(Path).Length : 0;
         public static File CreateTempFile(string prefix, string suffix, File directory)
         {

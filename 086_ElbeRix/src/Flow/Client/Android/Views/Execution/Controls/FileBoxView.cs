@@ -298,7 +298,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
         {
             // Path.GetFileName strips any directory part from the stored name, so the copy always
             // lands directly in Downloads.
-            var tempName = $"{global::Android.OS.Environment.GetExternalStoragePublicDirectory(global::Android.OS.Environment.DirectoryDownloads)}/{Path.GetFileName(buttonAndIntent.FileReference.Name)}";
+            var tempName = $"{(global::Android.OS.Environment.GetExternalStoragePublicDirectory(global::Android.OS.Environment.DirectoryDownloads))}/{System.IO.Path.GetFileName(buttonAndIntent.FileReference.Name)}";
             using (var fileStream = new FileStream(tempName, FileMode.Create))
             {
                 using (var sourceStream = buttonAndIntent.FileReference.StreamFunc.Invoke())
