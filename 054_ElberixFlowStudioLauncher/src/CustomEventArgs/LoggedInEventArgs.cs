@@ -1,6 +1,6 @@
 namespace Elberix.Flow.Studio.Launcher.CustomEventArgs
 {
-    using Elberix.Flow.Client.Admin;
+    using ElbeRix.Flow.Client.Admin;
     using System;
 
     /// <summary>
