@@ -427,12 +427,18 @@ namespace Elberix.Flow.Studio.Launcher.Forms
                     MessageBoxIcon.Question) == DialogResult.Yes)
             {
                 this.Enabled = false;
-                await progressService.ExecuteWithProgress(Task.Run(async () =>
+                try
                 {
-                    await versionManager.Install(VersionConverter.ToNc(contact.NcAssemblyVersion).ToVersion());
-                }));
-                await LaunchStudio(contact, server, login, errorPrefixMessage);
-                this.Enabled = true;
+                    await progressService.ExecuteWithProgress(Task.Run(async () =>
+                    {
+                        await versionManager.Install(VersionConverter.ToNc(contact.NcAssemblyVersion).ToVersion());
+                    }));
+                    await LaunchStudio(contact, server, login, errorPrefixMessage);
+                }
+                finally
+                {
+                    this.Enabled = true;
+                }
             }
         }
 
