@@ -11,4 +11,9 @@ dotnet build ../../123_ElbeRixPortalWeb -v q -nologo -clp:ErrorsOnly
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
 # the Windows Forms tests need a display: Xvfb; one test class at a time, as libgdiplus (its text drawing through
 # pango) is not safe across threads and crashed the runner natively when forms tests ran side by side
-xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll -parallel none
+xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll -parallel none -noclass Net48.Tests.LauncherTests
+# the studio launcher (054) keeps its studios under backslash paths (ElbeRix\Studio), which Mono takes as such with
+# MONO_IOMAP=all; one runner each, as after a refused log-in Mono's ConfigurationManager lost the test's appSettings
+for test in StartsAndShowsItsLoginForm AnEmptyUserNameIsCaughtByTheForm AWrongPasswordIsRefused LogsInThenInstallsTheNewestStudioAndStartsIt; do
+  MONO_IOMAP=all xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll -method "Net48.Tests.LauncherTests.$test"
+done
