@@ -27,9 +27,7 @@ public sealed class AdminServer : IDisposable
 
     public AdminServer()
     {
-        var root = AppDomain.CurrentDomain.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "Elberix.slnx")))
-            root = Path.GetDirectoryName(root.TrimEnd('/'));
+        var root = Portal.Root;
         var flowHome = Start($"\"{root}/stubs/FlowHome/bin/Debug/net10.0/FlowHome.dll\" --urls http://127.0.0.1:0");
         var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "admin-" + Guid.NewGuid())).FullName;
         var address = Start($"\"{root}/stubs/FlowServer/bin/Debug/net10.0/FlowServer.dll\" --urls http://127.0.0.1:0 --FlowHomeAddress {flowHome} --WorkflowFolder {folder}");
@@ -43,8 +41,17 @@ public sealed class AdminServer : IDisposable
 
     private string Start(string arguments)
     {
-        var server = Process.Start(new ProcessStartInfo("dotnet", arguments) { UseShellExecute = false, RedirectStandardOutput = true });
+        var address = Start(arguments, out var server);
         servers.Add(server);
+        return address;
+    }
+
+    /// <summary>
+    /// Starts a stand-in (`dotnet` and its arguments) and answers the address it listens on.
+    /// </summary>
+    internal static string Start(string arguments, out Process server)
+    {
+        server = Process.Start(new ProcessStartInfo("dotnet", arguments) { UseShellExecute = false, RedirectStandardOutput = true });
         string line;
         while (!(line = server.StandardOutput.ReadLine()).Contains("Now listening on: "))
         {

@@ -23,16 +23,7 @@ public class LauncherTests : IDisposable
     public LauncherTests()
     {
         Assert.True(feedWritten);
-        var root = AppDomain.CurrentDomain.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "Elberix.slnx")))
-            root = Path.GetDirectoryName(root.TrimEnd('/'));
-        server = Process.Start(new ProcessStartInfo("dotnet", $"\"{root}/stubs/FlowServer/bin/Debug/net10.0/FlowServer.dll\" --urls http://127.0.0.1:0 --Users:0:Login=anna --Users:0:Password=secret")
-            { UseShellExecute = false, RedirectStandardOutput = true });
-        string line;
-        while (!(line = server.StandardOutput.ReadLine()).Contains("Now listening on: "))
-        {
-        }
-        address = line.Substring(line.IndexOf("http", StringComparison.Ordinal)).Trim();
+        address = AdminServer.Start($"\"{Portal.Root}/stubs/FlowServer/bin/Debug/net10.0/FlowServer.dll\" --urls http://127.0.0.1:0 --Users:0:Login=anna --Users:0:Password=secret", out server);
 
         // the launcher's folders (server list, installed studios) are under the application data
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);

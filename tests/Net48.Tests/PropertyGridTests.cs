@@ -27,7 +27,7 @@ public class PropertyGridTests
     private static Control Editor(AmazingPropertyGrid grid, string label) =>
         grid.Controls.OfType<PropertyGridRowControl>().Single(r => r.LabelText == label).EditorControl;
 
-    private static IEnumerable<Control> Descendants(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Descendants(x)));
+    internal static IEnumerable<Control> Descendants(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Descendants(x)));
 
     [Fact]
     public void PropertyGridEditsAnObjectsValues()

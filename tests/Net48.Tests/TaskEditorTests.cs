@@ -57,8 +57,6 @@ public class TaskEditorTests
         }
     }
 
-    private static IEnumerable<Control> Descendants(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Descendants(x)));
-
     private static InitializeSettings Settings(DesignerHost host, string task, params (string, string)[] editorSettings) => new InitializeSettings
     {
         ConnectorId = Guid.NewGuid(),
@@ -79,16 +77,16 @@ public class TaskEditorTests
         form.Controls.Add(editor);
         form.Show();
 
-        var tree = Descendants(editor).OfType<TreeView>().First(t => t.Name == "treeViewOperations");
+        var tree = PropertyGridTests.Descendants(editor).OfType<TreeView>().First(t => t.Name == "treeViewOperations");
         tree.Nodes[0].Expand();
         tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "GetOrder");
-        var tabs = Descendants(editor).OfType<TabControl>().First();
+        var tabs = PropertyGridTests.Descendants(editor).OfType<TabControl>().First();
         tabs.SelectedIndex = 1;
 
-        var parameter = Descendants(editor).OfType<Elberix.Connector.UI.ApiConnector.Controls.ApiConnectorTypeOrScriptControl>().Single();
-        Descendants(parameter).OfType<wyDay.Controls.SplitButton>().Single().SplitMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Constant").PerformClick();
-        Click(Descendants(parameter).OfType<Label>().Single(l => l.Name == "labelCurrentValue"));
-        Descendants(parameter).OfType<TextBox>().First(t => t.Visible).Text = "4711";
+        var parameter = PropertyGridTests.Descendants(editor).OfType<Elberix.Connector.UI.ApiConnector.Controls.ApiConnectorTypeOrScriptControl>().Single();
+        PropertyGridTests.Descendants(parameter).OfType<wyDay.Controls.SplitButton>().Single().SplitMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Constant").PerformClick();
+        Click(PropertyGridTests.Descendants(parameter).OfType<Label>().Single(l => l.Name == "labelCurrentValue"));
+        PropertyGridTests.Descendants(parameter).OfType<TextBox>().First(t => t.Visible).Text = "4711";
 
         Assert.Equal(new[] { "Orders" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
         Assert.Equal(new[] { MetadataType.RootNodes, MetadataType.Operations, MetadataType.ChildNodes }, host.Relayed.ToArray());
@@ -110,12 +108,12 @@ public class TaskEditorTests
         form.Show();
         Assert.Equal(new[] { "userId", "customerId", "status" }, editor.GetVariableMappings());
 
-        var code = Descendants(editor).OfType<ScintillaNET.Scintilla>().Single();
+        var code = PropertyGridTests.Descendants(editor).OfType<ScintillaNET.Scintilla>().Single();
         code.Text = "SELECT id AS OrderId, FROM Orders WHERE customer = @customerId";
-        Descendants(editor).OfType<Button>().Single(b => b.Name == "validateSqlButton").PerformClick();
+        PropertyGridTests.Descendants(editor).OfType<Button>().Single(b => b.Name == "validateSqlButton").PerformClick();
         code.GoTo.Position(code.Text.IndexOf("FROM"));
 
-        var warning = Descendants(editor).OfType<Label>().Single(l => l.Name == "sqlWarningLabel");
+        var warning = PropertyGridTests.Descendants(editor).OfType<Label>().Single(l => l.Name == "sqlWarningLabel");
         Assert.True(warning.Parent.Visible);
         Assert.Contains("Incorrect syntax near 'FROM'", warning.Text);
         Assert.Equal(new[] { "userId", "customerId" }, editor.GetVariableMappings());
@@ -137,7 +135,7 @@ public class TaskEditorTests
             EditorSettings = new Dictionary<string, string> { ["DatabaseType"] = "MSSQLServer", ["ParameterPrefix"] = "@" },
             UIHostServiceAddress = "net.pipe://localhost/designer/caasuihostservice", HostUIHandle = editorPlace.Handle.ToInt64()
         });
-        var code = Descendants(editorPlace).OfType<ScintillaNET.Scintilla>().Single();
+        var code = PropertyGridTests.Descendants(editorPlace).OfType<ScintillaNET.Scintilla>().Single();
         code.Text = "UPDATE Orders SET status = @status WHERE id = @id";
 
         var export = service.Export(new ExportRequest());
