@@ -54,7 +54,6 @@ public class TaskConfigurationHostTests
         Assert.True(host.Service.Ping(new PingRequest()).IsAlive);
         host.Service.Export(new ExportRequest());
         Assert.Empty(panel.Controls);
-        host.Close();
     }
 
     [Fact]
@@ -67,6 +66,5 @@ public class TaskConfigurationHostTests
 
         Assert.True(response.HasFailed);
         Assert.Contains("Could not find editor 'DatabaseConnectorUI' with version '2.0.0.0'", response.ErrorMessage);
-        host.Close();
     }
 }

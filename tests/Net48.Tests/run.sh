@@ -17,9 +17,12 @@ runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.
 # Three processes: the log test reads log4net's section from the tests' configuration, and the portal database's tests
 # read theirs from it too, but System.Web's configuration (the portal's web tests) takes it over for the rest of a process
 portal="-class Net48.Tests.PortalTests -class Net48.Tests.PluginTests -class Net48.Tests.PortalWebTests"
-for set in "-class Net48.Tests.LogTests" "$portal" "${portal//-class/-noclass} -noclass Net48.Tests.LogTests -noclass Net48.Tests.LauncherTests"; do
+for set in "-class Net48.Tests.LogTests" "$portal" "${portal//-class/-noclass} -noclass Net48.Tests.LogTests -noclass Net48.Tests.LauncherTests -noclass Net48.Tests.TaskConfigurationHostTests"; do
   MONO_IOMAP=all xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll $set -parallel none
 done
+# the task configuration host (080) leaves Mono's named-pipe listener waiting: unloading the test domain aborts it (and
+# closing it earlier throws on its listener thread), so its tests run in the runner's own domain
+MONO_IOMAP=all xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll -class Net48.Tests.TaskConfigurationHostTests -noappdomain
 # the studio launcher (054) keeps its studios under backslash paths (ElbeRix\Studio), which Mono takes as such with
 # MONO_IOMAP=all; one runner each, as after a refused log-in Mono's ConfigurationManager lost the test's appSettings
 for test in StartsAndShowsItsLoginForm AnEmptyUserNameIsCaughtByTheForm AWrongPasswordIsRefused LogsInThenInstallsTheNewestStudioAndStartsIt; do
