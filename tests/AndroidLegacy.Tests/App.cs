@@ -1,7 +1,10 @@
+using System.Collections.Concurrent;
 using Android.App;
 using Android.OS;
 using Microsoft.AspNetCore.Builder;
 using ElbeRix.Flow.Client.Android;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -14,10 +17,19 @@ public sealed class ServerFixture : IAsyncLifetime
     public string Address { get; private set; }
     public IServiceProvider Services => server.Services;
     public string Workflows { get; } = Directory.CreateTempSubdirectory().FullName;
+    /// <summary>The executions the client ended on the server (RemoveExecution), with the workflow tasks the server held for each.</summary>
+    public ConcurrentDictionary<Guid, List<JObject>> Ended { get; } = new();
 
     public async Task InitializeAsync()
     {
-        server = FlowServerStandIn.Create(["--urls", "http://127.0.0.1:0", "--Users:0:Login=anna", "--Users:0:Password=secret", "--LegacyWorkflows=" + Workflows, "--LegacyOffline=Order"]);
+        server = FlowServerStandIn.Create(["--urls", "http://127.0.0.1:0", "--Users:0:Login=anna", "--Users:0:Password=secret", "--LegacyWorkflows=" + Workflows, "--LegacyOffline=Order", "--Environments=Production,Test"]);
+        var tasks = server.Services.GetRequiredService<FlowServerState>().LegacyTasks;
+        server.Use(async (context, next) =>
+        {
+            if (context.Request.Path == "/api/WorkflowTask/RemoveExecution" && Guid.TryParse(context.Request.Query["executionGuid"], out var execution))
+                Ended[execution] = tasks.Values.Where(t => (Guid)t["ExecutionGuid"] == execution).ToList();
+            await next();
+        });
         await server.StartAsync();
         Address = server.Urls.First();
     }

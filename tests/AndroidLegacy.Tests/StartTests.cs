@@ -2,6 +2,7 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using Cirrious.MvvmCross.Binding.Droid.Views;
 using ElbeRix.Flow.Client.Android;
 using ElbeRix.Flow.Client.Android.Views;
 using ElbeRix.Flow.Client.Core.ViewModels;
@@ -31,7 +32,11 @@ public class StartTests(ServerFixture server) : IClassFixture<ServerFixture>
         Answer(server.Address);
         App.Until(() => ((EnterView)Platform.Top).ViewModel.SelectedEnvironment != null);
         var screen = (EnterView)Platform.Top;
-        Assert.Equal(server.Address, screen.ViewModel.ServerAddress);
-        App.Until(() => screen.FindViewById<TextView>(Resource.Id.environment).Text == "Production");
+        var environment = screen.FindViewById<MvxSpinner>(Resource.Id.environment);
+        App.Until(() => screen.FindViewById<TextView>(Resource.Id.serverAddress).Text == server.Address && environment.SelectedItemPosition == 0);
+        Assert.Equal("Production", Looper.Run(() => ((TextView)environment.Adapter.GetView(0, null, environment)).Text));
+
+        Looper.Run(() => environment.SetSelection(1)); // the user picks the other environment
+        Assert.Equal("Test", screen.ViewModel.SelectedEnvironment.Name);
     }
 }

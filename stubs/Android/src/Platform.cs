@@ -182,11 +182,13 @@ namespace Android.App
             activity.OnRequestPermissionsResult(requestCode, permissions, results);
         });
 
-        /// <summary>The view class a layout element names: the app's own or the stand-in's, by its (last) name.</summary>
+        /// <summary>The view class a layout element names: the app's own or the stand-in's, by its (last) name, or a library's by its full name.</summary>
         internal static Type ViewType(string fullName, string name)
         {
             var all = AppAssembly.GetTypes().Concat(typeof(Platform).Assembly.GetTypes()).Where(t => typeof(Views.View).IsAssignableFrom(t) && !t.IsAbstract);
-            return all.FirstOrDefault(t => string.Equals(t.FullName, fullName, StringComparison.OrdinalIgnoreCase)) ?? all.FirstOrDefault(t => t.Name == name)
+            return all.FirstOrDefault(t => string.Equals(t.FullName, fullName, StringComparison.OrdinalIgnoreCase))
+                ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(fullName, false, true)).FirstOrDefault(t => t != null && typeof(Views.View).IsAssignableFrom(t))
+                ?? all.FirstOrDefault(t => t.Name == name)
                 ?? throw new InvalidOperationException("No view class " + fullName);
         }
 

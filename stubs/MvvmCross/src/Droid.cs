@@ -3,7 +3,8 @@
 // that make their view model from the request they were started with, the view presenter, the current
 // top activity, and bindings: layouts inflated through the binding context bind each view's MvxBind
 // text ("Target Path[, Converter=Name]; ...") to the data context, a view property (two-way for text
-// and checked state), a click to a command, or a custom binding registered by name. Called members only.
+// and checked state), a click to a command, or a custom binding registered by name (a spinner's "SelectedItem" is
+// registered by the setup, as MvvmCross does). Called members only.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -462,7 +463,9 @@ namespace Cirrious.MvvmCross.Droid.Platform
         protected abstract IMvxApplication CreateApp();
         protected virtual IMvxTrace CreateDebugTrace() => null;
         protected virtual IMvxAndroidViewPresenter CreateViewPresenter() => new MvxAndroidViewPresenter();
-        protected virtual void FillTargetFactories(IMvxTargetBindingFactoryRegistry registry) { }
+        /// <summary>The bindings MvvmCross registers itself: a spinner's selected item.</summary>
+        protected virtual void FillTargetFactories(IMvxTargetBindingFactoryRegistry registry) =>
+            registry.RegisterFactory(new MvxCustomBindingFactory<Binding.Droid.Views.MvxSpinner>("SelectedItem", spinner => new Binding.Droid.Target.MvxSpinnerSelectedItemBinding(spinner)));
 
         public bool RequestMainThreadAction(Action action)
         {

@@ -1,7 +1,9 @@
 // A plain stand-in for MvvmCross 3's bindable Android views (Cirrious.MvvmCross.Binding.Droid.Views): adapters
-// over an ItemsSource that make each item's view from its template layout (bound to the item), a linear layout
-// that shows its adapter's items as children, list views and list item views, the current binding context
-// during inflation, and the binding helpers the legacy app (086) calls. Called members only.
+// over an ItemsSource that make each item's view from its template layout (bound to the item; with no template,
+// a text view with the item's ToString), a linear layout that shows its adapter's items as children, list views,
+// spinners (their selected item bound two-way), image views showing the local image file their ImageUrl names,
+// list item views, the current binding context during inflation, and the binding helpers the legacy app (086)
+// calls. Called members only.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -72,11 +74,12 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
         }
     }
 
-    public interface IMvxAdapter : IListAdapter
+    public interface IMvxAdapter : IListAdapter, ISpinnerAdapter
     {
         IEnumerable ItemsSource { get; set; }
         int ItemTemplateId { get; set; }
         object GetRawItem(int position);
+        int GetPosition(object value);
         new View GetView(int position, View convertView, ViewGroup parent);
     }
     public interface IMvxAdapterWithChangedEvent : IMvxAdapter
@@ -131,6 +134,7 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
         public virtual bool AreAllItemsEnabled() => true;
         public virtual bool IsEmpty => Count == 0;
         public virtual object GetRawItem(int position) => itemsSource.Cast<object>().ElementAt(position);
+        public virtual int GetPosition(object value) => itemsSource == null ? -1 : itemsSource.Cast<object>().ToList().IndexOf(value);
         public override Java.Lang.Object GetItem(int position) => null;
         public override long GetItemId(int position) => position;
         public override View GetView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent, ItemTemplateId);
@@ -138,9 +142,11 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
             GetBindableView(convertView, GetRawItem(position), templateId);
         protected virtual View GetBindableView(View convertView, object source, int templateId)
         {
+            if (templateId == 0) return SetText(convertView as TextView ?? new TextView(Context), source);
             if (convertView is MvxListItemView item && item.TemplateId == templateId) { item.DataContext = source; return item; }
             return new MvxListItemView(Context, BindingContext.LayoutInflater, source, templateId);
         }
+        private static TextView SetText(TextView view, object source) { view.Text = source?.ToString(); return view; }
         protected override void Dispose(bool disposing) { if (disposing) ItemsSource = null; base.Dispose(disposing); }
     }
 
@@ -215,5 +221,63 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
         public IEnumerable ItemsSource { get => Adapter.ItemsSource; set => Adapter.ItemsSource = value; }
         public int ItemTemplateId { get => Adapter.ItemTemplateId; set => Adapter.ItemTemplateId = value; }
         public System.Windows.Input.ICommand ItemClickCommand { get; set; }
+    }
+
+    /// <summary>A spinner over an adapter: its items from ItemsSource, the selected one bound through "SelectedItem".</summary>
+    public class MvxSpinner : Spinner
+    {
+        public MvxSpinner(Context context, IAttributeSet attrs) : this(context, attrs, new MvxAdapter(context)) { }
+        public MvxSpinner(Context context, IAttributeSet attrs, IMvxAdapter adapter) : base(context, attrs)
+        {
+            adapter.ItemTemplateId = MvxAttributeHelpers.ReadListItemTemplateId(context, attrs);
+            Adapter = adapter;
+        }
+        public new IMvxAdapter Adapter { get => base.Adapter as IMvxAdapter; set => base.Adapter = value; }
+        [Attributes.MvxSetToNullAfterBinding]
+        public IEnumerable ItemsSource { get => Adapter.ItemsSource; set => Adapter.ItemsSource = value; }
+        public int ItemTemplateId { get => Adapter.ItemTemplateId; set => Adapter.ItemTemplateId = value; }
+    }
+
+    /// <summary>An image view showing the image file ImageUrl names (a path on the device); none while there is no such file.</summary>
+    public class MvxImageView : ImageView
+    {
+        private string imageUrl;
+        public MvxImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public string ImageUrl
+        {
+            get => imageUrl;
+            set { imageUrl = value; SetImageBitmap(!string.IsNullOrEmpty(value) && System.IO.File.Exists(value) ? Android.Graphics.BitmapFactory.DecodeFile(value) : null); }
+        }
+    }
+}
+
+namespace Cirrious.MvvmCross.Binding.Droid.Target
+{
+    using Cirrious.MvvmCross.Binding.Droid.Views;
+
+    /// <summary>A spinner's selected item, two-way: a value selects the item equal to it, a pick tells the picked item.</summary>
+    public class MvxSpinnerSelectedItemBinding : MvxAndroidTargetBinding
+    {
+        private readonly MvxSpinner spinner;
+        private object currentValue;
+        public MvxSpinnerSelectedItemBinding(MvxSpinner spinner) : base(spinner) { this.spinner = spinner; }
+        public override Type TargetType => typeof(object);
+        public override MvxBindingMode DefaultMode => MvxBindingMode.TwoWay;
+        protected override void SetValueImpl(object target, object value)
+        {
+            var position = spinner.Adapter.GetPosition(value);
+            if (position < 0) return; // not among the items (yet)
+            currentValue = value;
+            spinner.SetSelection(position);
+        }
+        public override void SubscribeToEvents() => spinner.ItemSelected += ItemSelected;
+        private void ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
+        {
+            var value = spinner.Adapter.GetRawItem(e.Position);
+            if (Equals(value, currentValue)) return;
+            currentValue = value;
+            FireValueChanged(value);
+        }
+        protected override void Dispose(bool isDisposing) { if (isDisposing) spinner.ItemSelected -= ItemSelected; base.Dispose(isDisposing); }
     }
 }

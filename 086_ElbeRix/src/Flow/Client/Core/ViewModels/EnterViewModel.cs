@@ -74,6 +74,8 @@ namespace ElbeRix.Flow.Client.Core.ViewModels
                 this.Environments        = null;
 
                 this.flowClientService.ServerAddress = value;
+
+                this.RaisePropertyChanged (() => this.ServerAddress);
             }
         }
 
