@@ -97,10 +97,11 @@ public partial class FlowServerState
         }
     }
 
+    /// <summary>The species of the configurations; none is licensed (the stand-in holds no licence).</summary>
     private List<SharedConnectorSpecies> ConnectorSpecies() => AdminConnectorConfigurations().Where(c => c.Species != null)
         .GroupBy(c => (c.Species, c.ConnectorService)).Select(g => new SharedConnectorSpecies
         {
-            Species = g.Key.Species, ConnectorService = g.Key.ConnectorService, DisplayName = g.Key.Species, IsLicensed = true, ConfigurationKeys = new()
+            Species = g.Key.Species, ConnectorService = g.Key.ConnectorService, DisplayName = g.Key.Species, IsLicensed = false, ConfigurationKeys = new()
         }).ToList();
 
     private object SaveConnectorConfiguration(Sitting sitting, SharedConnectorConfiguration c)

@@ -259,7 +259,7 @@ public partial class FlowServerState
     {
         var saved = Store("Devices");
         var seen = sittings.Values.Where(s => !string.IsNullOrEmpty(s.DeviceId) && !saved.Any(d => (string)d["DeviceId"] == s.DeviceId))
-            .GroupBy(s => s.DeviceId).Select(g => JObject.FromObject(new SharedDevice { DeviceId = g.Key, Name = g.Key, LastUser = g.Last().Login, Status = SharedDeviceStatus.New }));
+            .GroupBy(s => s.DeviceId).Select(g => JObject.FromObject(new SharedDevice { DeviceId = g.Key, Name = g.Key, LastUser = g.MaxBy(s => s.Opened).Login, Status = SharedDeviceStatus.New }));
         return saved.Concat(seen).ToList();
     }
 

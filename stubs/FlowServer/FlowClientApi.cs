@@ -218,7 +218,9 @@ public partial class FlowServerState
 
     private object FinishHandover(Sitting sitting, SharedHandoverFinished finished)
     {
-        if (finished == null || !executions.TryGetValue(finished.HandoverIdentity, out var execution) || execution.Login != sitting.Login)
+        // A taken execution belongs to its taker, whose end finishes it.
+        if (finished == null || !executions.TryGetValue(finished.HandoverIdentity, out var execution)
+            || (takenExecutions.TryGetValue(finished.HandoverIdentity, out var taker) ? taker : execution.Login) != sitting.Login)
         {
             return Refuse(FlowServerFailureReason.AccessDenied, $"No handover '{finished?.HandoverIdentity}' for {sitting.Login}.", sitting.Login);
         }
@@ -227,12 +229,12 @@ public partial class FlowServerState
     }
 
     /// <summary>
-    /// The handed-over executions not finished yet (lanes' roles are not modelled: every user sees them).
+    /// The handed-over executions neither taken nor finished (lanes' roles are not modelled: every user sees them).
     /// </summary>
     private SharedArchivableQueryResult<SharedExecutionInfo> AvailableExecutions(Sitting sitting)
     {
         var workflows = Workflows();
-        return executions.Values.Where(e => e.Finished == null).OrderBy(e => e.Received).Select(e =>
+        return executions.Values.Where(e => e.Finished == null && !takenExecutions.ContainsKey(e.HandoverIdentity)).OrderBy(e => e.Received).Select(e =>
         {
             var workflow = processes.TryGetValue(e.ProcessIdentity, out var process)
                 ? workflows.FirstOrDefault(w => w.Workflow.Version == process.WorkflowVersion).Workflow : null;

@@ -1,3 +1,4 @@
+// Stand-in for the Flow server (part of stubs/FlowServer): the calls of the Portal v1 web app (123, through 121's services).
 using ElbeRix.Flow.Communication.DC.Extensions;
 using Elberix.Flow.Client.Portal2.Server.Communication.Portal;
 using SharedPortalUserLogin = ElbeRix.Flow.Communication.DC.Portal.SharedPortalUserLogin;

@@ -20,6 +20,17 @@ public partial class FlowServerState
     private object Suitcases(FlowCall call) => WithSitting(call, _ => Ok(new List<SharedSuitcase>()));
 
     /// <summary>
+    /// /ClientPreferences/Preferences.xml, the preferences file the clients' PreferencesUpdater (041) reads:
+    /// the file --ClientPreferences names, by default ClientPreferences/Preferences.xml beside the stand-in
+    /// (without the file, 404: the clients keep their own preferences).
+    /// </summary>
+    public IResult ClientPreferences()
+    {
+        var path = Path.GetFullPath(configuration["ClientPreferences"] ?? Path.Combine(AppContext.BaseDirectory, "ClientPreferences", "Preferences.xml"));
+        return File.Exists(path) ? Results.File(path, "application/xml") : Results.NotFound();
+    }
+
+    /// <summary>
     /// The handed-over executions as AvailableExecutions lists them, each with the identity of
     /// the execution handed over (read from the packed execution, as the server does), by which
     /// the client keeps the job it takes, and its title as task name.

@@ -15,7 +15,7 @@
 // gives a key column), GetSerializedWorkflow, GetLatestVersion and
 // /Download/Workflow/{version} (the file led by '@', for a "sid" cookie holding an open sitting's
 // session or sitting key), StartProcess, HandoverExecution (executions kept as sent, listed by GetAvailableExecutions until
-// FinishHandoverExecution), start/end events and log points kept as posted, and treasures stored as
+// taken or finished: FinishHandoverExecution by the taker, else by the user who handed over), start/end events and log points kept as posted, and treasures stored as
 // files in --TreasureFolder (default a fresh temporary folder).
 // Calls that need a sitting check SITTING_KEY (full or short Guid); Portal* calls also check
 // SECRET_TOKEN against --CommonSecret. A data-source workflow here passes its input table through to
@@ -61,6 +61,7 @@ public static class FlowServerStandIn
         app.MapConnectorDesigner();
         app.MapLegacyClient();
         app.MapGet("/Download/Workflow/{version}", (HttpContext context, string version) => server.DownloadWorkflow(context.Request.Cookies["sid"], version));
+        app.MapGet("/ClientPreferences/Preferences.xml", server.ClientPreferences);
         app.Map("/{**apiMethod}", async (HttpContext context, string apiMethod) =>
         {
             var body = new MemoryStream();
@@ -121,6 +122,8 @@ public class FlowConnector
 
 public record Sitting(Guid SittingKey, string Login, string DeviceId)
 {
+    public DateTime Opened { get; } = DateTime.UtcNow;
+
     public Guid SessionKey { get; set; } = Guid.NewGuid();
 }
 
