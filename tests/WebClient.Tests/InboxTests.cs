@@ -49,8 +49,11 @@ public class InboxTests(Server server) : WebClientContext(server), IClassFixture
             new StartedExecutionState(), new HomeTransitionState(), Injector.CreateWebLinkHandlingService());
         var inboxId = Guid.Empty;
         home.TransitionedToInboxView += (_, e) => inboxId = e.InboxId;
+        var preferences = "";
+        home.PreferencesUpdated += (_, e) => preferences = e.Message;
         home.ReloadCommand.Execute(null);
-        await Until(() => home.Menus.SelectMany(m => m.Items).Any(i => i.IsInbox));
+        await Until(() => home.Menus.SelectMany(m => m.Items).Any(i => i.IsInbox) && preferences != "");
+        Assert.Equal(Injector.CreateHomeViewStrings().PreferencesUpdated, preferences);
         home.Menus.SelectMany(m => m.Items).Single(i => i.IsInbox).Click();
         await Until(() => inboxId != Guid.Empty);
         Injector.SetInboxInfo(inboxId);
@@ -61,6 +64,14 @@ public class InboxTests(Server server) : WebClientContext(server), IClassFixture
         list.WaitForAssertion(() => Assert.Contains("Relay", list.Markup), TimeSpan.FromSeconds(20));
         list.Find("#inbox-item-1").Click();
         await Until(() => taken != Guid.Empty);
+        // Taken, it leaves the server's list: the inbox holds it once, as the job taken.
+        var menuUpdated = false;
+        home.MenuUpdated += (_, _) => menuUpdated = true;
+        home.ReloadCommand.Execute(null);
+        await Until(() => menuUpdated);
+        var again = new InboxViewModel(Injector.CreateInboxViewPresenter(), new HomeTransitionState());
+        await Until(() => again.Items.Count > 0);
+        Assert.Single(again.Items);
 
         Injector.SetExecutionJobInfo(taken);
         var page = Render<ExecutionPage>(p => p.Add(e => e.ExecutionId, taken));
