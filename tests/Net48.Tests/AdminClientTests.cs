@@ -1,4 +1,6 @@
 using System.Diagnostics;
+using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Text;
 using ElbeRix.Flow.Client;
 using ElbeRix.Flow.Client.Admin;
@@ -13,6 +15,9 @@ using ElbeRix.Framework.Diagnostic;
 using ElbeRix.Framework.Json;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Storage;
+using Elberix.Connector.Shared;
+using Elberix.Connector.Shared.Configuration;
+using Elberix.Connector.Shared.ServiceRegistration;
 using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
 
 namespace Net48.Tests;
@@ -24,13 +29,14 @@ public sealed class AdminServer : IDisposable
     public IAdminSession Admin { get; }
     public List<string> Prompts { get; } = new();
     public Func<IFlowSession> LogIn { get; }
+    public string Address { get; }
 
     public AdminServer()
     {
         var root = Portal.Root;
         var flowHome = Start($"\"{root}/stubs/FlowHome/bin/Debug/net10.0/FlowHome.dll\" --urls http://127.0.0.1:0");
         var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "admin-" + Guid.NewGuid())).FullName;
-        var address = Start($"\"{root}/stubs/FlowServer/bin/Debug/net10.0/FlowServer.dll\" --urls http://127.0.0.1:0 --FlowHomeAddress {flowHome} --WorkflowFolder {folder}");
+        var address = Address = Start($"\"{root}/stubs/FlowServer/bin/Debug/net10.0/FlowServer.dll\" --urls http://127.0.0.1:0 --FlowHomeAddress {flowHome} --WorkflowFolder {folder}");
         LogIn = () => new FlowClient(address, new FlowClientContext(new WebChannelProvider(), new InMemoryStorage(), new InMemoryStorage(), new NullIconStorage(),
                 null, null, null, "en", LoginCommon.GetDeviceId(), LoginCommon.GetDeviceName(), SharedClientType.Designer, SharedClientSize.Large, false, null,
                 EncryptExternalCredential.NotEnforced)).MakeContact(true).Result.Result.StartSession("admin", "admin", []).Result;
@@ -132,5 +138,27 @@ public class AdminClientTests(AdminServer server) : IClassFixture<AdminServer>
         Assert.Null(await admin.EnvironmentConfigurationSession.GetLicenceInfo());
         Assert.Contains("The server license is not valid.", server.Prompts);
         Assert.Contains(await admin.EnvironmentConfigurationSession.CheckLicense(), v => v.Message.Contains("Licence refused by the FlowHome stand-in"));
+    }
+
+    [Fact]
+    public async Task LeavesOutTheConnectorsOfAnUnlicensedSpecies()
+    {
+        // a connector service registers and reports a configuration, as 074 does over HttpPoll
+        var service = Guid.NewGuid();
+        using var http = new HttpClient { BaseAddress = new Uri(server.Address) };
+        http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("admin:admin")));
+        (await http.PostAsync($"/ConnectorServiceRegistration/{service}", new ConnectorServiceMessageContent(
+            new ServiceRegistrationRequestMessage { CorrelationId = Guid.NewGuid(), Id = service, DisplayName = "Orders service" }, true, null))).EnsureSuccessStatusCode();
+        (await http.PostAsync($"/ConnectorService/{service}/configurationchanged", new ConnectorServiceMessageContent(new ConfigurationSynchronizationRequestMessage
+        {
+            CorrelationId = Guid.NewGuid(), Change = ConfigurationChange.Create,
+            RawConfiguration = new RawConfiguration { Id = Guid.NewGuid(), Name = "Orders", Species = "Database", ConnectorServiceId = service, Configuration = new() }
+        }, true, null))).EnsureSuccessStatusCode();
+
+        var workflows = admin.WorkflowAdminSession;
+        await workflows.ReloadServerObjects(false);
+        Assert.Empty(workflows.ConnectorProvider.Configurations);
+        await workflows.ConnectorProvider.ReloadConnectors(false, false);
+        Assert.Contains(workflows.ConnectorProvider.Configurations, c => c.Name == "Orders");
     }
 }
