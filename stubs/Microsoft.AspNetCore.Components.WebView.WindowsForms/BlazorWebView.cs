@@ -1,6 +1,6 @@
 // Stand-in for Microsoft.AspNetCore.Components.WebView.WindowsForms (not served here): the
 // BlazorWebView control 020 puts in its window, holding its host page, services and root
-// components over a WebView2 control (itself a stand-in: there is no browser engine to draw in).
+// components over a WebView2 control (Microsoft.Web.WebView2's; it shows nothing here: no browser engine).
 using System.Windows.Forms;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Web.WebView2.WinForms;

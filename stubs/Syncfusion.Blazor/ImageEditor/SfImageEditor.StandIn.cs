@@ -4,6 +4,7 @@
 // opened image (the script's toolbarClicked), and the toolbar's items passed to the copy's ToolbarClicked,
 // which reports them through ImageEditorEvents.ToolbarItemClicked. GetImageDataAsync gives the drawing as
 // PNG. The other built-in tools (zoom, crop, filters, frames, resize) are not drawn.
+// It completes the copy's partial class SfImageEditor, so 007's project compiles it (this project leaves it out).
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Syncfusion.Blazor.Inputs;
