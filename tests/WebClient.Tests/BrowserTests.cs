@@ -65,6 +65,28 @@ public sealed class Browser : IDisposable
 
     public static Func<IWebDriver, IWebElement> Text(string text) => d => d.FindElements(By.XPath($"//*[text()='{text}']")).FirstOrDefault(e => e.Displayed);
 
+    /// <summary>Connects (Connect stays disabled without an address), signs in with a wrong, then the right password and finds the workflow's card on the home menu.</summary>
+    public void SignIn(string server, string workflow)
+    {
+        Driver.Navigate().GoToUrl(Address);
+        var address = Until(d => d.FindElements(By.CssSelector("input")).FirstOrDefault());
+        Assert.False(Driver.FindElements(By.CssSelector("button")).First(b => b.Text.Contains("Connect", StringComparison.OrdinalIgnoreCase)).Enabled);
+        address.SendKeys(server);
+        ClickButton("Connect");
+        Until(d => d.Url.EndsWith("/login") ? d.FindElements(By.CssSelector("input")).FirstOrDefault() : null).SendKeys("anna");
+        ClickButton("Sign in");
+        var password = Until(d => d.FindElements(By.CssSelector("input[type=password]")).FirstOrDefault());
+        password.SendKeys("wrong");
+        ClickButton("Sign in");
+        Until(d => d.FindElements(By.XPath("//*[contains(text(), 'Invalid user name or password')]")).FirstOrDefault(e => e.Displayed));
+        Shoot("login");
+        ClickButton("OK");
+        password.Clear();
+        password.SendKeys("secret");
+        ClickButton("Sign in");
+        Until(Text(workflow));
+    }
+
     /// <summary>Saves a screenshot of the page to the temp folder.</summary>
     public void Shoot(string name) => Driver.GetScreenshot().SaveAsFile(Path.Combine(Path.GetTempPath(), $"webclient-{name}.png"));
 
@@ -72,84 +94,5 @@ public sealed class Browser : IDisposable
     {
         Driver.Quit();
         _host.Kill(true);
-    }
-}
-
-public class BrowserTests(Server server, Browser browser) : IClassFixture<Server>, IClassFixture<Browser>
-{
-    /// <summary>Connects (Connect stays disabled without an address), signs in with a wrong, then the right password and finds the workflow's card on the home menu.</summary>
-    private void SignIn(string workflow)
-    {
-        browser.Driver.Navigate().GoToUrl(browser.Address);
-        var address = browser.Until(d => d.FindElements(By.CssSelector("input")).FirstOrDefault());
-        Assert.False(browser.Driver.FindElements(By.CssSelector("button")).First(b => b.Text.Contains("Connect", StringComparison.OrdinalIgnoreCase)).Enabled);
-        address.SendKeys(server.Address);
-        browser.ClickButton("Connect");
-        browser.Until(d => d.Url.EndsWith("/login") ? d.FindElements(By.CssSelector("input")).FirstOrDefault() : null).SendKeys("anna");
-        browser.ClickButton("Sign in");
-        var password = browser.Until(d => d.FindElements(By.CssSelector("input[type=password]")).FirstOrDefault());
-        password.SendKeys("wrong");
-        browser.ClickButton("Sign in");
-        browser.Until(d => d.FindElements(By.XPath("//*[contains(text(), 'Invalid user name or password')]")).FirstOrDefault(e => e.Displayed));
-        browser.Shoot("login");
-        browser.ClickButton("OK");
-        password.Clear();
-        password.SendKeys("secret");
-        browser.ClickButton("Sign in");
-        browser.Until(Browser.Text(workflow));
-    }
-
-    [Fact]
-    public async Task StartsAWorkflowFromTheMenuAndFillsItsStepToTheEnd()
-    {
-        await server.Publish(ExecutionTests.Form());
-        var driver = browser.Driver;
-        SignIn("Form");
-        browser.Click(Browser.Text("Form"));
-        var inputs = browser.Until(d => d.FindElements(By.CssSelector("input")) is { Count: 8 } found ? found : null);
-        inputs[0].SendKeys("Ada");
-        inputs[1].SendKeys("42");
-        // The date picker's own text box takes a date on change (typing into it reformats it key by key).
-        driver.ExecuteScript("arguments[0].value = '12/24/2026'; arguments[0].dispatchEvent(new Event('change', { bubbles: true }))", inputs[2]);
-        inputs[5].Clear();
-        inputs[5].SendKeys("pink" + Keys.Tab);
-        browser.Click(d => d.FindElements(By.CssSelector(".listSelectionContainer button")).FirstOrDefault(b => b.Text.Contains("green")));
-        browser.Shoot("step");
-        browser.ClickButton("Send");
-        browser.Until(_ => server.State.Events.Any(e => e.Kind == "RegisterEndWorkflowEvent" && e.Body.Contains("Ada") && e.Body.Contains("42")
-            && e.Body.Contains("2026-12-24") && e.Body.Contains("green") && e.Body.Contains("pink")));
-        browser.Shoot("end");
-    }
-
-    [Fact]
-    public async Task QueuesAStartOfflineAndSendsItOnline()
-    {
-        await server.Publish(OfflineTests.OfflineForm());
-        SignIn("Offline form");
-        var sent = server.State.Executions.Count();
-        // The browser goes offline (navigator.onLine): the start is queued and the page goes back home.
-        browser.Driver.NetworkConditions = new ChromiumNetworkConditions { IsOffline = true };
-        browser.Click(Browser.Text("Offline form"));
-        browser.Until(d => d.Url.TrimEnd('/') == browser.Address.TrimEnd('/') && d.FindElements(By.XPath("//*[text()='Offline form']")).Any(e => e.Displayed));
-        Assert.Equal(sent, server.State.Executions.Count());
-        browser.Driver.NetworkConditions = new ChromiumNetworkConditions { IsOffline = false };
-        browser.Until(_ => server.State.Executions.Count() > sent);
-        browser.Shoot("offline");
-    }
-
-    [Fact]
-    public async Task ListsAHandedOverExecutionInTheInboxAndTakesItToTheEnd()
-    {
-        await server.Publish(InboxTests.Relay());
-        SignIn("Relay");
-        browser.Click(Browser.Text("Relay"));
-        // Handed over to the next lane, the execution shows in the home's inbox card (its title opens it).
-        browser.Click(Browser.Text("Inbox"));
-        browser.Until(d => d.FindElements(By.CssSelector("[id^=inbox-item-]")).FirstOrDefault(e => e.Displayed && e.Text.Contains("Relay", StringComparison.OrdinalIgnoreCase)));
-        browser.Shoot("inbox");
-        browser.Click(d => d.FindElements(By.CssSelector("[id^=inbox-item-]")).FirstOrDefault(e => e.Text.Contains("Relay", StringComparison.OrdinalIgnoreCase)));
-        browser.Until(d => d.FindElements(By.CssSelector("input")).FirstOrDefault(e => e.Displayed)).SendKeys("Grace");
-        browser.ClickButton("Send");
-        browser.Until(_ => server.State.Events.Any(e => e.Kind == "RegisterEndWorkflowEvent" && e.Body.Contains("Grace")));
     }
 }

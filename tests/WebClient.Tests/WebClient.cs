@@ -54,13 +54,15 @@ public sealed class Server : IAsyncLifetime
 
     public string WorkflowFolder { get; } = Directory.CreateTempSubdirectory("flow-workflows").FullName;
 
+    public string TreasureFolder { get; } = Directory.CreateTempSubdirectory("flow-treasures").FullName;
+
     public FlowServerState State => _app.Services.GetRequiredService<FlowServerState>();
 
     public async Task InitializeAsync()
     {
         _app = FlowServerStandIn.Create(["--urls", "https://127.0.0.1:0", "--Kestrel:Certificates:Default:Path", Client.Tests.TestCertificate.PfxPath,
             "--Kestrel:Certificates:Default:Password", Client.Tests.TestCertificate.Password, "--Users:0:Login=anna", "--Users:0:Password=secret",
-            "--WorkflowFolder", WorkflowFolder]);
+            "--WorkflowFolder", WorkflowFolder, "--TreasureFolder", TreasureFolder]);
         await _app.StartAsync();
     }
 
