@@ -39,9 +39,9 @@ namespace ElbeRix.Flow.Installer.Forms.ComponentForms
             this.panel2 = new System.Windows.Forms.Panel();
             this.portal2InstallControl = new Portal2InstallControl(logger);
             this.panel3 = new System.Windows.Forms.Panel();
-            this.rightNavButton = new ElbeRix.Flow.Installer.Controls.TextOnlyButton();
-            this.installButton = new ElbeRix.Flow.Installer.Controls.TextOnlyButton();
-            this.leftNavButton = new ElbeRix.Flow.Installer.Controls.TextOnlyButton();
+            this.rightNavButton = new ElbeRix.Controls.Localization.TextOnlyButton();
+            this.installButton = new ElbeRix.Controls.Localization.TextOnlyButton();
+            this.leftNavButton = new ElbeRix.Controls.Localization.TextOnlyButton();
             this.tableLayoutPanel1.SuspendLayout();
             this.panel1.SuspendLayout();
             this.panel2.SuspendLayout();
@@ -220,8 +220,8 @@ namespace ElbeRix.Flow.Installer.Forms.ComponentForms
         private Portal2InstallControl portal2InstallControl;
         private System.Windows.Forms.Panel panel2;
         private System.Windows.Forms.Panel panel3;
-        private Controls.TextOnlyButton rightNavButton;
-        private Controls.TextOnlyButton installButton;
-        private Controls.TextOnlyButton leftNavButton;
+        private ElbeRix.Controls.Localization.TextOnlyButton rightNavButton;
+        private ElbeRix.Controls.Localization.TextOnlyButton installButton;
+        private ElbeRix.Controls.Localization.TextOnlyButton leftNavButton;
     }
 }

@@ -31,8 +31,8 @@ namespace ElbeRix.Flow.Installer.Forms.EditInstallationSettingsForm
             this.tbBlockFlowStudioRequestsExcept = new System.Windows.Forms.TextBox();
             this.cbBlockFlowStudioRequests = new System.Windows.Forms.CheckBox();
             this.lbBlockFlowStudioRequests = new System.Windows.Forms.Label();
-            this.btCancelButton = new ElbeRix.Flow.Installer.Controls.TextOnlyButton();
-            this.btSaveButton = new ElbeRix.Flow.Installer.Controls.TextOnlyButton();
+            this.btCancelButton = new ElbeRix.Controls.Localization.TextOnlyButton();
+            this.btSaveButton = new ElbeRix.Controls.Localization.TextOnlyButton();
             this.cbForceLogin = new System.Windows.Forms.CheckBox();
             this.SuspendLayout();
             // 
@@ -133,8 +133,8 @@ namespace ElbeRix.Flow.Installer.Forms.EditInstallationSettingsForm
         private System.Windows.Forms.TextBox tbBlockFlowStudioRequestsExcept;
         private System.Windows.Forms.CheckBox cbBlockFlowStudioRequests;
         private System.Windows.Forms.Label lbBlockFlowStudioRequests;
-        private ElbeRix.Flow.Installer.Controls.TextOnlyButton btCancelButton;
-        private ElbeRix.Flow.Installer.Controls.TextOnlyButton btSaveButton;
+        private ElbeRix.Controls.Localization.TextOnlyButton btCancelButton;
+        private ElbeRix.Controls.Localization.TextOnlyButton btSaveButton;
         private System.Windows.Forms.CheckBox cbForceLogin;
     }
     #endregion
