@@ -61,8 +61,10 @@ public class InstallerTests : IDisposable
         return path;
     }
 
-    private IPackageWrapper Server(string version, string marker) => new PackageService().GetLocalPackage(PackageType.Server,
-        Package("ElbeRix.Flow.Server", version, "web.config", $"<configuration><appSettings><add key=\"storagePath\" value=\"\"/><add key=\"ssoCommonSecret\" value=\"\"/><add key=\"marker\" value=\"{marker}\"/></appSettings></configuration>"));
+    private string ServerPackage(string version, string marker) => Package("ElbeRix.Flow.Server", version, "web.config",
+        $"<configuration><appSettings><add key=\"storagePath\" value=\"\"/><add key=\"ssoCommonSecret\" value=\"\"/><add key=\"marker\" value=\"{marker}\"/></appSettings></configuration>");
+
+    private IPackageWrapper Server(string version, string marker) => new PackageService().GetLocalPackage(PackageType.Server, ServerPackage(version, marker));
 
     private async Task<InstallResult> Install(params IPackageWrapper[] packages)
     {
@@ -84,7 +86,22 @@ public class InstallerTests : IDisposable
         var service = new PackageService().GetLocalPackage(PackageType.Service, Package("ElbeRix.Flow.Server.WinService", "6.12.1",
             "ElbeRix.Flow.Server.WinService.exe.Config", "<configuration><appSettings><add key=\"ServerAddress\" value=\"\"/></appSettings></configuration>"));
 
-        var result = await Install(Server("6.12.1", "v1"), service);
+        // the server from the package source the installer has by default: the folder "packages" in the working folder
+        ServerPackage("6.12.1", "v1");
+        ElbeRix.Flow.Installer.Properties.Settings.Default["NugetServer"] = "packages";
+        var cwd = Environment.CurrentDirectory;
+        Environment.CurrentDirectory = dir;
+        InstallResult result;
+        try
+        {
+            var feed = new PackageService();
+            await feed.TryLoadRepository();
+            result = await Install(feed.GetLatestPackage(PackageType.Server), service);
+        }
+        finally
+        {
+            Environment.CurrentDirectory = cwd;
+        }
 
         var serverFolder = Path.Combine(dir, "app", env, "Server");
         Assert.True(File.Exists(Path.Combine(serverFolder, "bin", "ElbeRix.Flow.Server.dll")));

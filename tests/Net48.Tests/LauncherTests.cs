@@ -51,7 +51,9 @@ public class LauncherTests : IDisposable
 
     private static bool WriteFeed()
     {
-        var feed = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "launcher-feed-" + Guid.NewGuid().ToString("N"))).FullName;
+        // the launcher's default form: the folder "studio-feed" in the working folder
+        Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "launcher-feed-" + Guid.NewGuid().ToString("N"))).FullName;
+        var feed = Directory.CreateDirectory("studio-feed").FullName;
         foreach (var version in new[] { "6.5.0", "6.5.1" })
         {
             using var package = ZipFile.Open(Path.Combine(feed, $"ElbeRix.Flow.Designer.{version}.nupkg"), ZipArchiveMode.Create);
@@ -60,7 +62,7 @@ public class LauncherTests : IDisposable
             package.CreateEntryFromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "studio.exe"), "studio.exe");
         }
         // App.config's appSettings read this file: the launcher's feed
-        File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "launcher.config"), $"<appSettings><add key=\"NugetAddress\" value=\"{feed}\" /></appSettings>");
+        File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "launcher.config"), $"<appSettings><add key=\"NugetAddress\" value=\"studio-feed\" /></appSettings>");
         return true;
     }
 

@@ -40,7 +40,7 @@ namespace Elberix.Flow.Studio.Launcher.Controls
             versionManager.ReadInstalled();
             try
             {
-                var repository = new SourceRepository(new PackageSource(ConfigurationManager.AppSettings["NugetAddress"]), Repository.Provider.GetCoreV3());
+                var repository = new SourceRepository(Utilities.NugetSource.FromAddress(ConfigurationManager.AppSettings["NugetAddress"]), Repository.Provider.GetCoreV3());
                 using var cache = new SourceCacheContext { NoCache = true };
                 var resource = repository.GetResourceAsync<FindPackageByIdResource>().Result;
                 var versions = resource.GetAllVersionsAsync(StudioPackageId, cache, NullLogger.Instance, CancellationToken.None).Result;

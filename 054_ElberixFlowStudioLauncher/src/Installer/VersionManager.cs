@@ -155,7 +155,7 @@ namespace Elberix.Flow.Studio.Launcher.Installer
             // Item1 is null.
             var packageVersionInfo = Versions[version.Minor].Item1;
             using var cache = new SourceCacheContext { NoCache = true };
-            var packageSource = new PackageSource(ConfigurationManager.AppSettings["NugetAddress"]);
+            var packageSource = NugetSource.FromAddress(ConfigurationManager.AppSettings["NugetAddress"]);
             var sourceRepository = new SourceRepository(packageSource, Repository.Provider.GetCoreV3());
             var downloadResource = await sourceRepository.GetResourceAsync<FindPackageByIdResource>(CancellationToken.None);
             using var packageStream = new MemoryStream();

@@ -42,7 +42,9 @@ namespace ElbeRix.Flow.Installer.Engine
                 }
                 else
                 {
-                    var source = new SourceRepository(new PackageSource(Properties.Settings.Default.NugetServer), Repository.Provider.GetCoreV3());
+                    // a relative folder is one in the working folder (NuGet finds no package by id in a relative source)
+                    var server = Properties.Settings.Default.NugetServer;
+                    var source = new SourceRepository(new PackageSource(Uri.TryCreate(server, UriKind.Absolute, out _) ? server : Path.GetFullPath(server)), Repository.Provider.GetCoreV3());
                     var findPackageById = await source.GetResourceAsync<FindPackageByIdResource>();
                     using (var cache = new SourceCacheContext { NoCache = true })
                     {
