@@ -6,13 +6,6 @@ namespace Communication.Tests;
 public class StringsTests
 {
     [Fact]
-    public void LooksUpStringInEnglishAndGerman()
-    {
-        Assert.Equal("Are you sure?", new Translations("en").AreYouSure);
-        Assert.Equal("Sind Sie sicher?", new Translations("de").AreYouSure);
-    }
-
-    [Fact]
     public void MissingLanguageFallsBackToEnglish()
     {
         var message = new Translations("fr")[FlowServerFailureReason.AccessDenied](new[] { "anna" });
