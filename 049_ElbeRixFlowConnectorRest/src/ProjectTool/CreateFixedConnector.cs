@@ -117,9 +117,9 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
 					{
 						Config.Encoding = Encoding.GetEncoding(val.ToString());
 					});
-					// callValueChanged runs the callback, so Config.Encoding is set to UTF-8 even
+					// Not silent: the callback runs, so Config.Encoding is set to UTF-8 even
 					// if the user never touches the list.
-					enumControl.SetValue("utf-8", callValueChanged: true);
+					enumControl.SetValue("utf-8", silent: false);
 					enumControl.Dock = DockStyle.Fill;
 					rowPanel2.Controls.Add(enumControl);
 					args.Control = rowPanel2;
