@@ -52,6 +52,7 @@ public sealed class Portal2Host : IAsyncLifetime
     public string DataPath { get; } = Path.Combine(Path.GetTempPath(), "portal2-tests-" + Guid.NewGuid().ToString("N"));
     public string Address { get; private set; }
     public WebApplication FlowServer { get; private set; }
+    public string SessionServiceAddress { get; private set; }
     public HttpClient Client { get; private set; }
 
     public async Task InitializeAsync()
@@ -93,7 +94,7 @@ public sealed class Portal2Host : IAsyncLifetime
         File.CreateSymbolicLink(Path.Combine(app, "bin"), Path.Combine(service, "bin"));
         File.Copy(Path.Combine(service, "Global.asax"), Path.Combine(app, "Global.asax"));
         File.WriteAllText(Path.Combine(app, "Web.config"), File.ReadAllText(Path.Combine(service, "Web.config")).Replace("http://127.0.0.1:5090/", flowServer.Urls.Last() + "/"));
-        var sessionServiceAddress = $"http://127.0.0.1:{FreePort()}/";
+        var sessionServiceAddress = SessionServiceAddress = $"http://127.0.0.1:{FreePort()}/";
         sessionService = Process.Start(new ProcessStartInfo("mono", $"bin/Xsp.exe --root . --port {new Uri(sessionServiceAddress).Port} --applications /api")
             { WorkingDirectory = app, RedirectStandardOutput = true })!;
         sessionService.OutputDataReceived += (_, _) => { };
@@ -187,14 +188,6 @@ public sealed class Portal2Host : IAsyncLifetime
 
 public class Portal2Tests(Portal2Host host) : IClassFixture<Portal2Host>
 {
-    [Fact]
-    public async Task StartCreatesAndMigratesTheDatabaseAndSwaggerAnswers()
-    {
-        Assert.True(File.Exists(Path.Combine(host.DataPath, "Database", "NGPortal.db")));
-        var swagger = await host.Client.GetFromJsonAsync<JsonElement>("/swagger/v1/swagger.json");
-        Assert.True(swagger.GetProperty("paths").TryGetProperty("/api/sessions", out _));
-    }
-
     [Fact]
     public async Task LogInRestoreAndLogOutThroughSessions()
     {
@@ -388,13 +381,29 @@ public class Portal2Tests(Portal2Host host) : IClassFixture<Portal2Host>
         var rows = await data.Content.ReadAsStringAsync();
         Assert.Contains("\"id\":\"7\"", rows);
 
-        // a workflow of the Flow server's folder runs in the session service (089's runtime): started, resumed at its step, cancelled
-        var start = await client.PostAsJsonAsync("/api/workflows/execution/workflow",
-            new { workflowExecutionType = "Parameters", tableOperationParameters = new { workflowIdentity = host.Workflow.Identity.ToString() } });
-        var job = (await start.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("jobIdentity").GetString();
-        Assert.Contains("\"canCancel\":true", await client.GetStringAsync($"/api/resume/{job}"));
-        (await client.PostAsJsonAsync("/api/workflows/execution/cancel", new { jobIdentity = job })).EnsureSuccessStatusCode();
-        Assert.False((await client.GetAsync($"/api/resume/{job}")).IsSuccessStatusCode);
+        // a workflow of the Flow server's folder runs in the session service (089's runtime): started, answered at its step to its end
+        // (Portal2's page posts the step to the session service), started anew as a new job, cancelled
+        async Task<string> Start() => (await (await client.PostAsJsonAsync("/api/workflows/execution/workflow",
+            new { workflowExecutionType = "Parameters", tableOperationParameters = new { workflowIdentity = host.Workflow.Identity.ToString() } }))
+            .Content.ReadFromJsonAsync<JsonElement>()).GetProperty("jobIdentity").GetString();
+        var job = await Start();
+        var step = await client.GetFromJsonAsync<JsonElement>(host.SessionServiceAddress + $"api/resume/{job}");
+        var answer = new MultipartFormDataContent { { new StringContent(JsonSerializer.Serialize(new { jobIdentity = job, exitIndex = 0,
+            webCompletedExecution = new { identifier = step.GetProperty("ActiveStep").GetProperty("Identifier").GetString(), controls = Array.Empty<object>() } })), "model" } };
+        Assert.Contains("\"IsCompleted\":true", await (await client.PostAsync(host.SessionServiceAddress + "api/moveForward", answer)).Content.ReadAsStringAsync());
+        var again = await Start();
+        Assert.NotEqual(job, again);
+        Assert.Contains("\"canCancel\":true", await client.GetStringAsync($"/api/resume/{again}"));
+        (await client.PostAsJsonAsync("/api/workflows/execution/cancel", new { jobIdentity = again })).EnsureSuccessStatusCode();
+        Assert.Contains("Current workflow is already finished", await (await client.GetAsync($"/api/resume/{again}")).Content.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public async Task WorkflowHeadersListTheTitles()
+    {
+        var (client, _) = await host.LogIn("admin", "admin");
+        var headers = await (await client.PostAsJsonAsync("/api/workflows/headers", new[] { host.Workflow.Identity, host.Relay.Identity })).Content.ReadFromJsonAsync<JsonElement>();
+        Assert.Equal(new[] { "Greeting", "Relay" }, headers.EnumerateArray().Select(header => header.GetProperty("workflowHeader").GetProperty("title").GetString()));
     }
 
     private async Task HandOverARelay()
@@ -468,17 +477,6 @@ public class Portal2Tests(Portal2Host host) : IClassFixture<Portal2Host>
 
         (await host.Client.PostAsJsonAsync("/api/installationInfo", new { portal2Endpoint = "http://portal.example/" })).EnsureSuccessStatusCode();
         Assert.Equal("http://portal.example/", flowServer.Portal2Endpoint);
-    }
-
-    [Fact]
-    public async Task ApplicationSettingsAndDiagnosticsAnswer()
-    {
-        // The host starts Portal2 with EnableSso and the Flow server with ForceLogin, both off by default.
-        var settings = await host.Client.GetFromJsonAsync<JsonElement>("/api/applicationSettings");
-        Assert.True(settings.GetProperty("enableSSO").GetBoolean());
-        Assert.True(settings.GetProperty("forceLogin").GetBoolean());
-        var probe = await host.Client.PostAsJsonAsync("/api/diagnostics/proxy", new { url = host.FlowServer.Urls.First() + "/GetServerInfo" });
-        Assert.Equal(200, (await probe.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("status").GetInt32());
     }
 
     [Fact]

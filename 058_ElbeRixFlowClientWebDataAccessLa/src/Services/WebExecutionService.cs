@@ -69,9 +69,10 @@ public class WebExecutionService : IWebExecutionService
                 startOrResumeWorkflowRequest.WorkflowIdentity);
             MoveForwardListener moveForwardListener = new();
 
-            // Clearing only applies when a running job exists, so the following start always
-            // creates a fresh job instead of resuming the old one.
-            if (startOrResumeWorkflowRequest.ClearExistingJob && session.HasRunningLocallyStartedJob(identity))
+            // Clearing only applies when a running job exists (asked for, or the job has reached its end), so the
+            // following start always creates a fresh job instead of resuming the old one.
+            if (session.HasRunningLocallyStartedJob(identity) && (startOrResumeWorkflowRequest.ClearExistingJob
+                || (await session.GetRunningJob(session.GetRunningJobIdByWorkflowId(identity)!.Value)).IsAtEOW))
             {
                 session.ClearLocallyStartedJob(identity);
             }
@@ -298,6 +299,11 @@ public class WebExecutionService : IWebExecutionService
     {
         return webSession.Work(jobIdentity, job =>
         {
+            if (job == null)
+            {
+                throw new ServiceResponseException("WorkflowStepInvalid", "Current workflow is already finished");
+            }
+
             // A job at its end whose end step names a next workflow returns its user step view
             // together with the linked workflow identity, so the client can continue there.
             if (job.IsAtEOW

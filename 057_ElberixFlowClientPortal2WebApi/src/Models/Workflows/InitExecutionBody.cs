@@ -1,15 +1,15 @@
 namespace Elberix.Flow.Client.Portal2.Web.Api.Models.Workflows
 {
     /// <summary>
-    /// Body the session service takes to start executions, e.g. the workflows whose headers are asked for.
+    /// Body the session service takes for the headers of the listed workflows (058's GetWorkflowHeaders binds WorkflowIds).
     /// </summary>
     public class InitExecutionBody<T>
     {
         public InitExecutionBody(T data)
         {
-            Data = data;
+            WorkflowIds = data;
         }
 
-        public T Data { get; }
+        public T WorkflowIds { get; }
     }
 }
