@@ -18,6 +18,9 @@ public partial class FlowServerState
         "PortalWorkflowGetMachineWorkflowItems" => WithPortalSitting(call, _ => Ok(WorkflowItems(new SharedPortalWorkflowRequest { MachineWorkflow = true }))),
         "PortalDataSourceGetDataSourceWorkflowList" => WithPortalSitting(call, _ => Ok(WorkflowItems(new SharedPortalWorkflowRequest
             { DataSourceWorkflows = true, DataSourceWithPagingAndFilteringWorkflow = true }))),
+        // the portal's workflows; the data-source ones only with INCLUDE_DATA_SOURCE_ITEMS true
+        "PortalDataSourceGetDataSourceWorkflowItems" => WithPortalSitting(call, _ => Ok(WorkflowItems(new SharedPortalWorkflowRequest { UserWorkflow = true, MachineWorkflow = true,
+            DataSourceWorkflows = bool.TryParse(call["INCLUDE_DATA_SOURCE_ITEMS"], out var include) && include, DataSourceWithPagingAndFilteringWorkflow = include }))),
         "PortalFlowEnvironmentGetPortalMenus" => WithPortalSitting(call, _ => Ok(Menus().Select(m => new PortalMenu
             { Id = m.Identifier.ToString(), Title = m.Title.LanguageOrFirstOrEmptyValue(call["LANGUAGE_CODE"]) }))),
         // A run is recorded as a job of the user (the stand-in runs no portal workflow).

@@ -18,6 +18,11 @@ namespace NServiceKit.Common.Web
             StatusCode = statusCode;
         }
 
+        public HttpResult(HttpStatusCode statusCode, string statusDescription) : this(statusCode)
+        {
+            StatusDescription = statusDescription;
+        }
+
         public HttpResult(object response) : this(response, null)
         {
         }

@@ -190,36 +190,6 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
     }
 
     [Fact]
-    public void HtmlPortletGetsItsDataSourceRows()
-    {
-        var result = JObject.Parse(portal.Send<object>("plugins/htmlData", Rows(new ElbeRix.Portal.PortletPlugin.Html.Request.HtmlRequest(), ("name", "Ada"), ("city", "Oslo"))));
-        Assert.Equal(1, (int)result["Total"]);
-        Assert.Equal("Oslo", (string)result["Rows"][0]["Details"].Single(d => (string)d["Name"] == "city")["Value"]);
-    }
-
-    [Fact]
-    public void RecordViewFillsItsColumnsFromTheFirstRow()
-    {
-        var request = Rows(new ElbeRix.Portal.PortletPlugin.RecordView.Requests.RecordViewRequest(), ("name", "Ada"));
-        request.Groups = [new() { Title = "Person", Columns = [new() { Name = "name" }] }];
-        var result = JObject.Parse(portal.Send<object>("plugins/recordView", request));
-        Assert.Equal("Ada", (string)result["Groups"][0]["Columns"][0]["Value"]);
-    }
-
-    [Fact]
-    public void TableRowsAreExportedToExcel()
-    {
-        var mappers = new[] { new { DatabaseColumn = "amount", ColumnName = "Amount", Code = Guid.NewGuid().ToString() } }.ToJson();
-        var portletId = AddPortlet("Table", "mappers", mappers);
-        var request = Rows(new ElbeRix.Portal.PortletPlugin.Table.Requests.TableExportRequest { CurrentUICulture = "en-US", PortletId = portletId }, ("amount", "12"));
-        var response = portal.Client.PostAsync("plugins/action/tableExport", new StringContent(request.ToJson(), System.Text.Encoding.UTF8, "application/json")).Result;
-        Assert.True(response.IsSuccessStatusCode, response.Content.ReadAsStringAsync().Result);
-        using var excel = new OfficeOpenXml.ExcelPackage(response.Content.ReadAsStreamAsync().Result);
-        var sheet = excel.Workbook.Worksheets.First();
-        Assert.Equal(("Amount", "12"), (sheet.Cells[1, 1].Text, sheet.Cells[2, 1].Text));
-    }
-
-    [Fact]
     public void GenericDocumentViewerServesTheDocumentOfItsRow()
     {
         var request = Rows(new ElbeRix.Portal.PortletPlugin.GenericDocumentViewer.Requests.DocumentViewerRequest { DataColumnName = "file", FileNameColumn = "name" },

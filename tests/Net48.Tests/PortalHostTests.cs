@@ -2,8 +2,13 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Flow.Engine.TypeConverters;
+using ElbeRix.Framework.Json;
+using ElbeRix.Framework.Serialization;
 using Newtonsoft.Json.Linq;
 using OfficeOpenXml;
+using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
 
 namespace Net48.Tests;
 
@@ -81,7 +86,14 @@ public sealed class PortalFixture : IDisposable
 
     public PortalFixture()
     {
-        flow = Process.Start(new ProcessStartInfo("dotnet", $"\"{Portal.Root}/stubs/FlowServer/bin/Debug/net10.0/FlowServer.dll\" --urls http://127.0.0.1:0")
+        // the stand-in's menu (Stock) holds a workflow of its folder and that workflow's handover inbox
+        var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "portal-flow-" + Guid.NewGuid())).FullName;
+        var relay = new FlowWorkflow("Relay", false, false, [], Guid.NewGuid(), Guid.NewGuid(), [new Lane(LaneMode.OnlineOnly)]);
+        var packing = new PackingContext(new JsonDotNetWriter(), FlowEngineTypeConverters.DefaultResolver, FlowEngineCompactTypeFields.TypeFields);
+        File.WriteAllText(Path.Combine(folder, relay.Identity + ".json"), packing.Writer.WriteManual(relay, packing).GetAwaiter().GetResult());
+        Inbox = relay.Identity.ToString();
+        flow = Process.Start(new ProcessStartInfo("dotnet", $"\"{Portal.Root}/stubs/FlowServer/bin/Debug/net10.0/FlowServer.dll\" --urls http://127.0.0.1:0 " +
+            $"--WorkflowFolder {folder} --MenuTitle Stock --HandoverInboxes:{Inbox}=Relays")
             { UseShellExecute = false, RedirectStandardOutput = true });
         string line;
         while (!(line = flow.StandardOutput.ReadLine()).Contains("Now listening on: "))
@@ -92,6 +104,9 @@ public sealed class PortalFixture : IDisposable
     }
 
     public string FlowAddress { get; }
+
+    /// <summary>The identifier of the stand-in's handover inbox.</summary>
+    public string Inbox { get; }
 
     public Portal Portal { get; }
 
@@ -218,12 +233,15 @@ public class PortalHostTests(PortalFixture fixture) : IClassFixture<PortalFixtur
         var source = (await (await portal.Client.PostAsync("workflows/create", create)).Content.ReadAsStringAsync()).Trim('"');
         Assert.Contains(workflow, (await portal.Json(HttpMethod.Get, "machineWorkflows")).Select(w => (string)w["Id"]));
         Assert.Contains(source, (await portal.Json(HttpMethod.Get, "dataSourceWorkflows")).Select(w => (string)w["Id"]));
-        Assert.NotEmpty(await portal.Json(HttpMethod.Get, "plugins/portalMenus"));
+        Assert.Contains(source, (await portal.Json(HttpMethod.Get, "dataSourceWorkflows/true")).Select(w => (string)w["Id"]));
+        Assert.DoesNotContain(source, (await portal.Json(HttpMethod.Get, "dataSourceWorkflows/false")).Select(w => (string)w["Id"]));
+        Assert.Equal("Stock", (string)(await portal.Json(HttpMethod.Get, "plugins/portalMenus")).Single()["Title"]);
 
         await portal.Json(HttpMethod.Post, "workflows/tableExecution", new { WorkflowIdentity = workflow, OperationInputData = new { item = "bolts" } });
-        Assert.NotNull(await portal.Json(HttpMethod.Get, "plugins/inboxes"));
-        var result = await portal.Json(HttpMethod.Post, "plugins/queryExecution", new { DataSourceType = "Workflow", WorkflowId = source, OutputVariable = "rows", PageSize = 10, PageNumber = 1 });
-        Assert.Equal(0, (int)result["Total"]);
+        var inbox = (await portal.Json(HttpMethod.Get, "plugins/inboxes")).Single();
+        Assert.Equal((fixture.Inbox, "Relays"), ((string)inbox["Id"], (string)inbox["Title"]));
+        var result = await portal.Json(HttpMethod.Post, "plugins/queryExecution", await Query());
+        Assert.Equal("bolts", (string)result["Rows"].Single()["item"]);
     }
 
     /// <summary>A query on a data-source workflow of the Flow server stand-in, which gives back the row filter as its one row.</summary>
@@ -258,5 +276,8 @@ public class PortalHostTests(PortalFixture fixture) : IClassFixture<PortalFixtur
     {
         var document = await portal.Send(HttpMethod.Post, "plugins/genericDocumentViewerUrl", new { Url = fixture.FlowAddress + "/GetServerInfo" });
         Assert.Contains("Flow server stand-in", await document.Content.ReadAsStringAsync());
+        // an address that can't be reached: no content
+        var unreachable = await portal.Send(HttpMethod.Post, "plugins/genericDocumentViewerUrl", new { Url = "http://127.0.0.1:1/" });
+        Assert.Equal(HttpStatusCode.NoContent, unreachable.StatusCode);
     }
 }
