@@ -51,6 +51,8 @@ namespace Elberix.Connector.Service.Core
         {
             services.AddQueueService<IConfigurationQueueService, ConfigurationQueueService, ConfigurationQueueServiceMonitoringDecorator, ConfigurationQueueServiceHealthCheck>();
             services.AddSingleton<IConfigurationPushService, ConfigurationPushService<T>>();
+            // The push service is also a hosted service: the host starts it as it starts the others, on the same instance.
+            services.AddSingleton<IHostedService>(provider => (ConfigurationPushService<T>)provider.GetRequiredService<IConfigurationPushService>());
             services.AddSingleton<IBasicConfigurationSupportService, BasicConfigurationSupportService<T>>();
 
             services.AddWorkerManager<IConfigurationExecutionService, ConfigurationExecutionService<T>, ConfigurationExecutionServiceCheck>(startupOptions);

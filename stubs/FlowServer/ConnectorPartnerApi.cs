@@ -159,7 +159,13 @@ public partial class FlowServerState
     {
         if (!connectorServices.ContainsKey(serviceId))
             return Results.NotFound();
-        configurationChanges.Enqueue(ReadConnectorMessage(await ReadBody(context)).GetPayload<ConfigurationSynchronizationRequestMessage>(ServerPrivateKey));
+        if (BasicUser(context) == null)
+            return Results.Unauthorized();
+        // The connector service's credential check (its Flow-server edit page) sends a throwaway
+        // configuration by "Test Credentials": it is answered, not kept.
+        var change = ReadConnectorMessage(await ReadBody(context)).GetPayload<ConfigurationSynchronizationRequestMessage>(ServerPrivateKey);
+        if (change.ChangedBy != "Test Credentials")
+            configurationChanges.Enqueue(change);
         return Results.Ok();
     }
 

@@ -41,7 +41,14 @@ public class DatabaseTests
     public async Task MigratesSqliteToPostgres()
     {
         var server = PostgresFactAttribute.Server;
-        using var service = new ConnectorService();
+        // A Flow server partner: its settings are JSON, whose braces the copied rows carry.
+        await using var flowServer = FlowServerStandIn.Create(["--urls", "http://127.0.0.1:0"]);
+        await flowServer.StartAsync();
+        var state = flowServer.Services.GetRequiredService<FlowServerState>();
+        using var service = new ConnectorService("--DefaultServers:DefaultServer:0:Url", flowServer.Urls.First(),
+            "--DefaultServers:DefaultServer:0:User", "admin", "--DefaultServers:DefaultServer:0:Password", "admin");
+        await ConnectorService.Eventually(() => Task.FromResult(state.RegistrationsOf(PartnerTests.ServiceId)), n => n >= 2);
+        await Task.Delay(2000); // the second registration's partner update
         var target = $"{server};Database=migrated_{Guid.NewGuid():N}";
         var migration = Management(service, out var host).GetMigrationService(new MigrationOptions { TargetDatabaseType = DatabaseType.Postgres, ConnectionString = target });
         using (host)
@@ -53,6 +60,10 @@ public class DatabaseTests
             await connection.OpenAsync();
             Assert.Equal("admin", await new NpgsqlCommand("SELECT \"UserName\" FROM \"AspNetUsers\"", connection).ExecuteScalarAsync());
             Assert.Equal(1L, await new NpgsqlCommand("SELECT count(*) FROM \"AspNetUserClaims\"", connection).ExecuteScalarAsync());
+            using var source = new SqliteConnection($"Data Source={Path.Combine(service.Folder, "connector.db")}");
+            source.Open();
+            Assert.Equal(new SqliteCommand("SELECT SerializedConfiguration FROM Partners", source).ExecuteScalar(),
+                await new NpgsqlCommand("SELECT \"SerializedConfiguration\" FROM \"Partners\"", connection).ExecuteScalarAsync());
         }
     }
 }

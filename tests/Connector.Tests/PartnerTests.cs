@@ -13,7 +13,7 @@ using Microsoft.Extensions.DependencyInjection;
 /// </summary>
 public class PartnerTests
 {
-    private static readonly Guid ServiceId = Guid.Parse("6f1c2f0e-3c59-4d4a-9a38-3f4f5d0c8e21");
+    internal static readonly Guid ServiceId = Guid.Parse("6f1c2f0e-3c59-4d4a-9a38-3f4f5d0c8e21");
 
     private static async Task<(WebApplication, FlowServerState, ConnectorService)> Start(params string[] flowServerSettings)
     {

@@ -59,5 +59,19 @@ namespace Elberix.Connector.Service.Core.DbContext
             builder.Entity<FeatureFlag>().HasKey(f => new { f.Id, f.TST });
             builder.Entity<FeatureFlagPartnerSettings>().HasKey(f => new { f.Id, f.TST });
         }
+
+        /// <summary>
+        /// Properties marked [Encrypted] are stored protected, with the purposes the partners' passwords
+        /// are protected with.
+        /// </summary>
+        protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
+        {
+            base.ConfigureConventions(configurationBuilder);
+            if (DataProtectionProvider != null)
+            {
+                var protector = DataProtectionProvider.CreateProtector("Connector", ConnectorServiceInformation.Species, ConnectorServiceInformation.Id.ToString("N"), "Password");
+                configurationBuilder.Conventions.Add(_ => new EncryptedConvention(protector));
+            }
+        }
     }
 }

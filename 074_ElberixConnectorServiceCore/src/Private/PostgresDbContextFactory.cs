@@ -41,14 +41,3 @@ internal class MigrationDbFactoryProvider : IMigrationDbFactoryProvider
 
     public bool Supports(DatabaseType databaseType) => Enum.IsDefined(databaseType);
 }
-
-/// <summary>
-/// The core service keeps no tables of its own for statistics, and none may be left out of a
-/// migration.
-/// </summary>
-internal class DatabaseManagementConfiguration : Areas.Management.Database.Services.IDatabaseManagementConfiguration
-{
-    public IEnumerable<string> TableNamesForStatistics() => [];
-
-    public IEnumerable<string> OptionalTablesWhenMigrating() => [];
-}

@@ -44,7 +44,6 @@ public class Startup : Elberix.Connector.Service.Core.Startup.StartupBase<Connec
         services.AddSingleton<IMigrationService<ConnectorConfigurationCore>, MigrationService<ConnectorConfigurationCore>>();
         services.AddSingleton<IKnownTypeRepository, KnownTypeRepository>();
         services.AddSingleton<Areas.Management.Database.DbContext.IMigrationDbFactoryProvider, MigrationDbFactoryProvider>();
-        services.AddSingleton<Areas.Management.Database.Services.IDatabaseManagementConfiguration, DatabaseManagementConfiguration>();
     }
     
     private void UseSqliteDatabase(IServiceCollection services)

@@ -5,7 +5,7 @@ namespace Elberix.Connector.Service.Core.Shared;
 
 /// <summary>
 /// The page frame: the navigation menu at the side, the signed-in user on top, the page, the
-/// footer, and the hosts of Radzen's dialogs and notifications.
+/// footer, the hosts of Radzen's dialogs and notifications, and the host of Syncfusion's dialogs.
 /// </summary>
 public class MainLayout : LayoutComponentBase
 {
@@ -34,5 +34,7 @@ public class MainLayout : LayoutComponentBase
         builder.OpenComponent<Footer>(13);
         builder.CloseComponent();
         builder.CloseElement();
+        builder.OpenComponent<Syncfusion.Blazor.Popups.SfDialogProvider>(14);
+        builder.CloseComponent();
     }
 }

@@ -208,6 +208,7 @@ namespace Elberix.Connector.Service.Core.Startup
                 return (IDatabaseStatisticsService)ActivatorUtilities.CreateInstance(sp, serviceType);
             }
 );
+            services.AddSingleton<IDatabaseManagementConfiguration, DatabaseManagementConfiguration<TDb>>();
             services.AddScoped<IAppSettingsUtilityService, AppSettingsUtilityService>();
             // Only a connector that names its contexts for each engine (a migration factory provider) has database management.
             services.AddScoped<IDatabaseManagementService>(sp => sp.GetService<Areas.Management.Database.DbContext.IMigrationDbFactoryProvider>() == null

@@ -18,7 +18,8 @@ public class AppSettingsUtilityService : IAppSettingsUtilityService
     private const string BackupBaseName = "appsettings.xml-backup";
     private string GetCurrentSettingsFilePath()
     {
-        string baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
+        // The working directory (the host's content root), where the program read appsettings.xml.
+        string baseDirectory = Directory.GetCurrentDirectory();
         return Path.Combine(baseDirectory, "appsettings.xml");
     }
     public async Task BackupAppSettingsAsync(string backupName)
@@ -142,8 +143,7 @@ public class AppSettingsUtilityService : IAppSettingsUtilityService
     }
 
     /// <summary>
-    /// Backups are stored in the application base directory, the same directory as the live
-    /// settings file.
+    /// Backups are stored in the same directory as the live settings file.
     /// </summary>
     /// <summary>
     /// Puts the named backup back in place of the current settings file and returns the path it
@@ -158,6 +158,6 @@ public class AppSettingsUtilityService : IAppSettingsUtilityService
 
     public string GetBackupPath()
     {
-        return AppDomain.CurrentDomain.BaseDirectory;
+        return Path.GetDirectoryName(GetCurrentSettingsFilePath());
     }
 }

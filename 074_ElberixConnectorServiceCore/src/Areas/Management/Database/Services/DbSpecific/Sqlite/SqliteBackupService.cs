@@ -241,15 +241,12 @@ public class SqliteBackupService : IDatabaseBackupService
         currentDbFilePath = currentDbFilePath.Replace('/', Path.DirectorySeparatorChar);
         currentDbFilePath = currentDbFilePath.Replace('\\', Path.DirectorySeparatorChar);
 
-        // Relative paths are resolved against the application directory, not the process working
-        // directory.
+        // Relative paths are resolved against the process working directory, as SQLite opened
+        // the service's database.
         if (!Path.IsPathRooted(currentDbFilePath))
         {
             // If the path is relative, convert it to an absolute path
-            currentDbFilePath = Path.Combine(
-                AppDomain.CurrentDomain.BaseDirectory,
-                currentDbFilePath
-            );
+            currentDbFilePath = Path.GetFullPath(currentDbFilePath);
         }
 
         return currentDbFilePath;
