@@ -1,11 +1,13 @@
 using Bunit;
 using Elberix.Connector.Service.Core;
 using Elberix.Connector.ApiConnector.Shared.DesignTime;
+using Elberix.Connector.Service.Core.Areas.Configuration.Repositories;
 using Elberix.Connector.Service.Core.Areas.Execution.Services;
 using Elberix.Connector.Service.Core.Areas.Runtime;
 using Elberix.Connector.Service.Core.Areas.Workflows;
 using Elberix.Connector.Shared.Execution;
 using Elberix.Connector.Service.Core.Areas.Workflows.UI.Pages;
+using Elberix.Connector.Service.Core.Private;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Text;
 using ElbeRix.Flow.Engine.TypeConverters;
@@ -32,7 +34,7 @@ public class WorkflowTests
         }
     }
 
-    private static async Task<(IHost, IAsyncDisposable, Workflow, string)> Start()
+    private static async Task<(IHost, IAsyncDisposable, Workflow, string, FlowServerState)> Start()
     {
         var folder = Directory.CreateTempSubdirectory("connector-workflows").FullName;
         var workflow = new Workflow("Total", false, false, [], Guid.NewGuid(), Guid.NewGuid(), [new Lane(LaneMode.Machine)]);
@@ -55,23 +57,35 @@ public class WorkflowTests
         using (var scope = host.Services.CreateScope())
             ((DbContext)scope.ServiceProvider.GetRequiredService(typeof(Infrastructure).Assembly.GetType("Elberix.Connector.Service.Core.Private.CoreConnectorSqliteDbContext")!)).Database.EnsureCreated();
         await host.StartAsync();
-        return (host, new Running(host, flowServer), workflow, text);
+        return (host, new Running(host, flowServer), workflow, text, flowServer.Services.GetRequiredService<FlowServerState>());
     }
 
     [Fact]
     public async Task ImportsAWorkflowFromTheFlowServer()
     {
-        var (host, running, workflow, _) = await Start();
+        var (host, running, workflow, _, state) = await Start();
         await using var _ = running;
         await using var context = new BunitContext();
         context.JSInterop.Mode = JSRuntimeMode.Loose;
         using var scope = host.Services.CreateScope();
         context.Services.AddFallbackServiceProvider(scope.ServiceProvider);
-        context.Services.AddScoped<Radzen.DialogService>();
+        context.Services.AddScoped<Radzen.DialogService>().AddScoped<Radzen.NotificationService>();
+        context.AddAuthorization().SetAuthorized("admin");
 
         // The page lists the Flow servers once, when it opens: wait for the start-up registration.
         var partners = host.Services.GetRequiredService<Elberix.Connector.Service.Core.Areas.Partner.Services.IPartnerManagementQueueService>();
-        await ConnectorService.Eventually(() => partners.ListPartners(CancellationToken.None), p => p.Any(x => x.Tags?.Any(t => t.Tag == "FlowServer") == true));
+        var listed = await ConnectorService.Eventually(() => partners.ListPartners(CancellationToken.None), p => p.Any(x => x.Tags?.Any(t => t.Tag == "FlowServer") == true));
+
+        // The Flow server saved on its edit page (whose credential check the Flow server answers and does not
+        // list) is sent the configurations the service keeps.
+        await host.Services.GetRequiredService<IConfigurationRepository<ConnectorConfigurationCore>>().AddConfigurationAsync(new ConnectorConfigurationCore { Id = Guid.NewGuid(), Name = "files" },
+            "admin", [], host.Services.GetRequiredService<IRequestContextFactory>().CreateContext(Guid.NewGuid(), Elberix.Connector.Service.Core.Areas.Partner.Model.Partner.InternalPartner), CancellationToken.None);
+        var edit = context.Render<Elberix.Connector.Service.Core.Areas.FlowServer.Pages.Edit>(p => p.Add(x => x.ServerId, listed.Single().Id));
+        edit.WaitForAssertion(() => edit.Find("input[name=FlowServerPassword]").Change("admin"));
+        edit.Find("form").Submit();
+        var pushed = await ConnectorService.Eventually(() => Task.FromResult(state.ConfigurationChanges.ToList()), c => c.Any(x => x.RawConfiguration.Name == "files"));
+        Assert.Contains(pushed, c => c.RawConfiguration.Name == "files");
+        Assert.All(pushed, c => Assert.Equal("filesystem", c.RawConfiguration.Species));
         var page = context.Render<ImportFromFlowServer>();
         // A render between finding the row and clicking it drops the handler the click names: find it again.
         void Row(Action<AngleSharp.Dom.IElement> click) => page.WaitForAssertion(() => click(page.Find("tr.rz-data-row td")));
@@ -94,7 +108,7 @@ public class WorkflowTests
     [Fact]
     public async Task ListsTheFlowServerTheQueuesAndTheWorkers()
     {
-        var (host, running, _, _) = await Start();
+        var (host, running, _, _, _) = await Start();
         await using var _ = running;
         await using var context = new BunitContext();
         context.JSInterop.Mode = JSRuntimeMode.Loose;
@@ -118,7 +132,7 @@ public class WorkflowTests
     [Fact]
     public async Task RunsAStoredWorkflowWithTheEngine()
     {
-        var (host, running, workflow, text) = await Start();
+        var (host, running, workflow, text, _) = await Start();
         await using var _ = running;
         var repository = host.Services.GetRequiredService<IWorkflowRepository>();
         var packing = new PackingContext(new JsonDotNetWriter(), FlowEngineTypeConverters.DefaultResolver, FlowEngineCompactTypeFields.TypeFields);
