@@ -3,6 +3,9 @@ using Elberix.Connector.Database.WELTADOR10.Areas.Configuration.Model;
 using Elberix.Connector.Database.WELTADOR10.Areas.Configuration.Pages;
 using Elberix.Connector.Database.WELTADOR10.DbContext;
 using Elberix.Connector.Service.Core.Areas.Configuration.Repositories;
+using Elberix.Connector.Service.Core.Areas.Management.Database.Services;
+using Microsoft.Data.Sqlite;
+using Microsoft.Extensions.DependencyInjection;
 
 public class Weltador10Tests
 {
@@ -18,6 +21,18 @@ public class Weltador10Tests
         await ConnectorHost.Until(async () => (await repository.GetAllConfigurationsAsync(default)).Count > 0);
         var configuration = (await repository.GetAllConfigurationsAsync(default)).Single();
         Assert.Equal("http://127.0.0.1:1/", configuration.Instance);
+
+        // The password is stored protected ([Encrypted]) and read back plain.
+        Assert.Equal("secret", configuration.Password);
+        using (var connection = new SqliteConnection($"Data Source={Path.Combine(service.Folder, "connector.db")}"))
+        {
+            connection.Open();
+            Assert.DoesNotContain("secret", (string)new SqliteCommand("SELECT Password FROM Configurations", connection).ExecuteScalar());
+        }
+        // The database page's record counts.
+        using (var scope = service.Host.Services.CreateScope())
+            Assert.Contains(await scope.ServiceProvider.GetRequiredService<IDatabaseStatisticsService>().GetDatabaseStatisticsAsync(default),
+                statistic => statistic.TableName == "\"Configurations\"" && statistic.RecordCount == 1);
 
         configuration.UseOpenIdLogin = "Yes";
         await service.ValidatorPingsTheInstance(configuration, instance => configuration.Instance = instance);
