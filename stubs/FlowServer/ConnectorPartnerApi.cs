@@ -1,7 +1,8 @@
 // Stand-in for the Flow server (part of stubs/FlowServer): its side of the connector services' HttpPoll integration (074): registration
 // (POST /ConnectorServiceRegistration/{serviceId}), one request endpoint per channel that a service
 // polls (GET, 204 when there is no work within --ConnectorPollWait seconds, default 5), one
-// response endpoint per channel it posts its answers to, the configuration changes it pushes and its
+// response endpoint per channel it posts its answers to, the configuration changes it pushes (a credential
+// check's throwaway configuration is answered, not kept) and its
 // unregistration. Channels: execution, configuration,
 // metadata, misc; with --ConnectorDesignChannel true the registration hands out the design (relay)
 // channel instead of configuration, metadata and misc, as a Flow server with a design channel does.
