@@ -67,11 +67,8 @@ namespace Elberix.Connector.Service.Core.DbContext
         protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
         {
             base.ConfigureConventions(configurationBuilder);
-            if (DataProtectionProvider != null)
-            {
-                var protector = DataProtectionProvider.CreateProtector("Connector", ConnectorServiceInformation.Species, ConnectorServiceInformation.Id.ToString("N"), "Password");
-                configurationBuilder.Conventions.Add(_ => new EncryptedConvention(protector));
-            }
+            var protector = DataProtectionProvider.CreateProtector("Connector", ConnectorServiceInformation.Species, ConnectorServiceInformation.Id.ToString("N"), "Password");
+            configurationBuilder.Conventions.Add(_ => new EncryptedConvention(protector));
         }
     }
 }
