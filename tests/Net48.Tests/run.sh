@@ -21,8 +21,11 @@ for set in "-class Net48.Tests.LogTests" "$portal" "${portal//-class/-noclass} -
   MONO_IOMAP=all xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll $set -parallel none
 done
 # the task configuration host (080) leaves Mono's named-pipe listener waiting: unloading the test domain aborts it (and
-# closing it earlier throws on its listener thread), so its tests run in the runner's own domain
-MONO_IOMAP=all xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll -class Net48.Tests.TaskConfigurationHostTests -noappdomain
+# closing it earlier throws on its listener thread), so its tests run in the runner's own domain; at the runner's exit
+# Mono at times aborts on that listener after the results are written, so there the results decide
+results=$(mktemp)
+MONO_IOMAP=all xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll -class Net48.Tests.TaskConfigurationHostTests -noappdomain -xml "$results" \
+  || grep -q ' failed="0" skipped="0" time="[^"]*" errors="0"' "$results"
 # the studio launcher (054) keeps its studios under backslash paths (ElbeRix\Studio), which Mono takes as such with
 # MONO_IOMAP=all; one runner each, as after a refused log-in Mono's ConfigurationManager lost the test's appSettings
 for test in StartsAndShowsItsLoginForm AnEmptyUserNameIsCaughtByTheForm AWrongPasswordIsRefused LogsInThenInstallsTheNewestStudioAndStartsIt; do
