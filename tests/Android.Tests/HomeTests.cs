@@ -2,6 +2,7 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using ElbeRix.Flow.Client.Android.NG;
 using ElbeRix.Flow.Client.Android.NG.Execution.Controls.Signature.Fullscreen;
 using ElbeRix.Flow.Client.Android.NG.Execution;
 using ElbeRix.Flow.Client.Android.NG.Home;
@@ -44,21 +45,20 @@ public class HomeTests(ServerFixture server) : IClassFixture<ServerFixture>
         return workflow;
     }
 
-    /// <summary>Clicks the workflow's row on the home screen; its execution screen opens.</summary>
+    /// <summary>
+    /// Clicks the workflow's row on the home screen once, when home's load mask is gone (on a device the mask
+    /// takes the taps while home loads); its execution screen opens (and closes at once if the execution is queued).
+    /// </summary>
     public static Activity Open(Activity home, string title)
     {
-        App.Until(() => App.Text(home, title) != null);
-        // A click while home still loads its menu starts nothing (seen now and then): it is clicked again.
-        for (var i = 0; i < 4 && Platform.Top is not ExecutionActivity; i++)
+        App.Until(() => App.Text(home, title) != null && !((BaseActivity)home).ProgressOverlay.IsShowing);
+        Looper.Run(() =>
         {
-            Looper.Run(() =>
-            {
-                View row = App.Text(home, title);
-                while (row != null && !row.HasOnClickListeners) row = row.Parent as View;
-                row.PerformClick();
-            });
-            try { App.Until(() => Platform.Top is ExecutionActivity, 5); } catch (TimeoutException) { }
-        }
+            View row = App.Text(home, title);
+            while (row != null && !row.HasOnClickListeners) row = row.Parent as View;
+            row.PerformClick();
+        });
+        App.Until(() => Platform.Top is ExecutionActivity || Platform.Finished.Any(a => a is ExecutionActivity));
         return Platform.Top;
     }
 

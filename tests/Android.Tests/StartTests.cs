@@ -25,6 +25,8 @@ public class StartTests
         App.Until(() => Platform.Dialogs.Count > 0 || Platform.Top is not UnconnectedViewActivity);
 
         Assert.IsType<UnconnectedViewActivity>(Platform.Top);
-        Assert.NotEmpty(Platform.Dialogs);
+        // An empty address counts as a cloud PIN (all of its characters are digits), which the PIN lookup refuses.
+        var dialog = Assert.IsType<AlertDialog>(Assert.Single(Looper.Run(() => Platform.Dialogs.ToList())));
+        Assert.Equal("No valid address found for PIN.", dialog.Message);
     }
 }

@@ -76,6 +76,8 @@ namespace AndroidX.Fragment.App
         public FragmentManager SupportFragmentManager => fragments ??= new FragmentManager(this, null);
         private FragmentManager fragments;
         protected internal override void OnStateReached(ActivityState state) => fragments?.MoveTo(state);
+        internal override bool CreatePanelMenu(IMenu menu) { var show = base.CreatePanelMenu(menu); fragments?.DispatchCreateOptionsMenu(menu, MenuInflater); return show; }
+        internal override bool PreparePanel(IMenu menu) { var show = base.PreparePanel(menu); fragments?.DispatchPrepareOptionsMenu(menu); return show; }
     }
 
     public class Fragment : Java.Lang.Object, Lifecycle.ILifecycleOwner
@@ -97,7 +99,9 @@ namespace AndroidX.Fragment.App
         public bool IsRemoving => removed;
         public bool IsHidden { get; internal set; }
         public bool RetainInstance { get; set; }
-        public bool HasOptionsMenu { get; set; }
+        /// <summary>As setHasOptionsMenu: the activity's options menu is built again when the fragment is added.</summary>
+        public bool HasOptionsMenu { get => hasOptionsMenu; set { if (hasOptionsMenu == value) return; hasOptionsMenu = value; if (IsAdded && !IsHidden) Activity.InvalidateOptionsMenu(); } }
+        private bool hasOptionsMenu;
         public bool UserVisibleHint { get; set; } = true;
         public Fragment ParentFragment { get; internal set; }
         public Android.Content.Res.Resources Resources => Platform.Resources;
@@ -158,7 +162,7 @@ namespace AndroidX.Fragment.App
                 OnActivityCreated(null);
                 OnViewStateRestored(null);
                 state = ActivityState.Created;
-                if (HasOptionsMenu && Activity.OptionsMenu != null) OnCreateOptionsMenu(Activity.OptionsMenu, Activity.MenuInflater);
+                if (HasOptionsMenu) Activity.InvalidateOptionsMenu();
             }
             if (target is ActivityState.Started or ActivityState.Resumed && state is ActivityState.Created or ActivityState.Stopped) { OnStart(); state = ActivityState.Started; }
             if (target == ActivityState.Resumed && state is ActivityState.Started or ActivityState.Paused) { OnResume(); state = ActivityState.Resumed; }
@@ -174,9 +178,11 @@ namespace AndroidX.Fragment.App
                 OnDetach();
                 state = ActivityState.Destroyed;
                 removed = true;
+                if (HasOptionsMenu) Activity?.InvalidateOptionsMenu();
             }
         }
         internal ActivityState State => state;
+        internal FragmentManager Children => children;
         public class SavedState : Java.Lang.Object { }
     }
 
@@ -255,6 +261,23 @@ namespace AndroidX.Fragment.App
             foreach (var f in fragments.Where(f => f.Container == container).ToList()) Remove(f.Fragment);
             Add(fragment, container, tag);
         }
+        /// <summary>The options menu's callbacks of the fragments shown that have a menu, and of their children, as the activity calls them.</summary>
+        internal void DispatchCreateOptionsMenu(IMenu menu, MenuInflater inflater)
+        {
+            foreach (var f in Fragments.Where(f => !f.IsHidden && f.State != ActivityState.Destroyed))
+            {
+                if (f.HasOptionsMenu) f.OnCreateOptionsMenu(menu, inflater);
+                f.Children?.DispatchCreateOptionsMenu(menu, inflater);
+            }
+        }
+        internal void DispatchPrepareOptionsMenu(IMenu menu)
+        {
+            foreach (var f in Fragments.Where(f => !f.IsHidden && f.State != ActivityState.Destroyed))
+            {
+                if (f.HasOptionsMenu) f.OnPrepareOptionsMenu(menu);
+                f.Children?.DispatchPrepareOptionsMenu(menu);
+            }
+        }
         internal void MoveTo(ActivityState target)
         {
             state = target;
@@ -273,8 +296,8 @@ namespace AndroidX.Fragment.App
         public FragmentTransaction Replace(int container, Fragment fragment) { steps.Add(() => manager.Replace(fragment, container, null)); return this; }
         public FragmentTransaction Replace(int container, Fragment fragment, string tag) { steps.Add(() => manager.Replace(fragment, container, tag)); return this; }
         public FragmentTransaction Remove(Fragment fragment) { steps.Add(() => manager.Remove(fragment)); return this; }
-        public FragmentTransaction Hide(Fragment fragment) { steps.Add(() => { fragment.IsHidden = true; if (fragment.View != null) fragment.View.Visibility = ViewStates.Gone; fragment.OnHiddenChanged(true); }); return this; }
-        public FragmentTransaction Show(Fragment fragment) { steps.Add(() => { fragment.IsHidden = false; if (fragment.View != null) fragment.View.Visibility = ViewStates.Visible; fragment.OnHiddenChanged(false); }); return this; }
+        public FragmentTransaction Hide(Fragment fragment) { steps.Add(() => { fragment.IsHidden = true; if (fragment.View != null) fragment.View.Visibility = ViewStates.Gone; fragment.OnHiddenChanged(true); if (fragment.HasOptionsMenu) fragment.Activity?.InvalidateOptionsMenu(); }); return this; }
+        public FragmentTransaction Show(Fragment fragment) { steps.Add(() => { fragment.IsHidden = false; if (fragment.View != null) fragment.View.Visibility = ViewStates.Visible; fragment.OnHiddenChanged(false); if (fragment.HasOptionsMenu) fragment.Activity?.InvalidateOptionsMenu(); }); return this; }
         public FragmentTransaction Detach(Fragment fragment) => Remove(fragment);
         public FragmentTransaction Attach(Fragment fragment) { steps.Add(() => manager.Add(fragment, fragment.Id, fragment.Tag)); return this; }
         public FragmentTransaction AddToBackStack(string name) { steps.Add(manager.AddToBackStack); return this; }
@@ -303,7 +326,7 @@ namespace AndroidX.AppCompat.App
         public void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar) { SupportActionBar = new ActionBar(toolbar); }
         public virtual bool OnSupportNavigateUp() => false;
         public AppCompatDelegate Delegate { get; } = new();
-        public void SupportInvalidateOptionsMenu() { }
+        public void SupportInvalidateOptionsMenu() => InvalidateOptionsMenu();
         public void SupportFinishAfterTransition() => Finish();
     }
     public class AppCompatDelegate : Java.Lang.Object
@@ -392,7 +415,16 @@ namespace AndroidX.AppCompat.Widget
     }
     public class SearchView : LinearLayout
     {
-        public SearchView(Context context) : base(context) { } public SearchView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public SearchView(Context context) : base(context) { AddParts(context); } public SearchView(Context context, IAttributeSet attrs) : base(context, attrs) { AddParts(context); }
+        /// <summary>The views of AppCompat's search view layout that apps look up by AppCompat's ids (the app's Resource class holds them).</summary>
+        private void AddParts(Context context)
+        {
+            foreach (var (name, view) in new (string, View)[] { ("search_button", new ImageView(context)), ("search_src_text", new AutoCompleteTextView(context)), ("search_close_btn", new ImageView(context)) })
+            {
+                view.Id = Platform.Resources.GetIdentifier(name, "id", null);
+                AddView(view);
+            }
+        }
         public string Query { get; private set; } = "";
         public string QueryHint { get; set; }
         public bool Iconified { get; set; } = true;
@@ -605,9 +637,18 @@ namespace AndroidX.DrawerLayout.Widget
     {
         public DrawerLayout(Context context) : base(context) { } public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public bool Open { get; private set; }
-        public void OpenDrawer(int gravity) { Open = true; DrawerOpened?.Invoke(this, new DrawerOpenedEventArgs()); }
+        public void OpenDrawer(int gravity) => Move(true);
         public void OpenDrawer(View v) => OpenDrawer(0);
-        public void CloseDrawer(int gravity) { Open = false; DrawerClosed?.Invoke(this, new DrawerClosedEventArgs()); }
+        public void CloseDrawer(int gravity) => Move(false);
+        /// <summary>As on a device, a drawer that moves tells its state: settling (2), then at rest (0) once opened or closed.</summary>
+        private void Move(bool open)
+        {
+            if (Open == open) return;
+            DrawerStateChanged?.Invoke(this, new DrawerStateChangedEventArgs { NewState = 2 });
+            Open = open;
+            if (open) DrawerOpened?.Invoke(this, new DrawerOpenedEventArgs()); else DrawerClosed?.Invoke(this, new DrawerClosedEventArgs());
+            DrawerStateChanged?.Invoke(this, new DrawerStateChangedEventArgs { NewState = 0 });
+        }
         public void CloseDrawer(View v) => CloseDrawer(0);
         public void CloseDrawers() => CloseDrawer(0);
         public bool IsDrawerOpen(int gravity) => Open; public bool IsDrawerOpen(View v) => Open;

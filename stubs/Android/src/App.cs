@@ -139,7 +139,14 @@ namespace Android.App
         public void StartActivityForResult(Type type, int requestCode) => StartActivityForResult(new Intent(this, type), requestCode);
         public void RequestPermissions(string[] permissions, int requestCode) => Platform.RequestPermissions(this, permissions, requestCode);
         public bool ShouldShowRequestPermissionRationale(string permission) => false;
-        public void InvalidateOptionsMenu() { }
+        /// <summary>The options menu is built again on the looper's next turn (once, however often it is asked for).</summary>
+        public void InvalidateOptionsMenu()
+        {
+            if (optionsMenuInvalid) return;
+            optionsMenuInvalid = true;
+            Platform.Post(() => { optionsMenuInvalid = false; if (!IsDestroyed) CreateOptionsMenu(); });
+        }
+        private bool optionsMenuInvalid;
         public void OverridePendingTransition(int enterAnim, int exitAnim) { }
         public bool MoveTaskToBack(bool nonRoot) => true;
         public void Recreate() { }
@@ -160,9 +167,19 @@ namespace Android.App
             foreach (var c in Platform.LifecycleCallbacks.ToList()) c.OnActivityCreated(this, state);
             if (state != null) OnRestoreInstanceState(state);
             OnPostCreate(state);
-            var menu = new Menu(this);
-            if (OnCreateOptionsMenu(menu)) OptionsMenu = menu;
+            // As on a device, the options menu is built once the window is set up, on the looper's next turn.
+            InvalidateOptionsMenu();
         }
+        /// <summary>Clears the options menu and builds it again: created, then prepared.</summary>
+        private void CreateOptionsMenu()
+        {
+            var menu = OptionsMenu ?? new Menu(this);
+            menu.Clear();
+            OptionsMenu = CreatePanelMenu(menu) && PreparePanel(menu) ? menu : null;
+        }
+        /// <summary>The options menu's callbacks, which a fragment activity also hands on to its fragments.</summary>
+        internal virtual bool CreatePanelMenu(IMenu menu) => OnCreateOptionsMenu(menu);
+        internal virtual bool PreparePanel(IMenu menu) => OnPrepareOptionsMenu(menu);
         internal void PerformStart() { State = ActivityState.Started; OnStart(); OnStateReached(State); foreach (var c in Platform.LifecycleCallbacks.ToList()) c.OnActivityStarted(this); }
         internal void PerformResume() { State = ActivityState.Resumed; OnResume(); OnPostResume(); OnStateReached(State); if (!attached) { attached = true; OnAttachedToWindow(); } foreach (var c in Platform.LifecycleCallbacks.ToList()) c.OnActivityResumed(this); }
         internal void PerformPause() { State = ActivityState.Paused; OnStateReached(State); OnPause(); foreach (var c in Platform.LifecycleCallbacks.ToList()) c.OnActivityPaused(this); }

@@ -134,6 +134,8 @@ namespace Android.Views
                 item.SetVisible(Attr(e, "visible") != "false");
                 var actionLayout = Attr(e, "actionLayout");
                 if (actionLayout != null) item.SetActionView(new LayoutInflater(context).Inflate(res.IdOf(actionLayout), null));
+                var actionViewClass = Attr(e, "actionViewClass");
+                if (actionViewClass != null) item.SetActionView((View)Activator.CreateInstance(App.Platform.ViewType(actionViewClass, actionViewClass.Split('.').Last()), context));
                 var sub = e.Element("menu");
                 if (sub != null) { item.Sub = new Menu(context); Fill(sub, item.Sub); }
             }

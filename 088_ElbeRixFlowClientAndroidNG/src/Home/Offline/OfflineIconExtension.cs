@@ -9,7 +9,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Home.Offline
     public static class OfflineIconExtension
     {
         /// <summary>
-        /// No discard arm: a status outside these four (sent, completed) throws SwitchExpressionException.
+        /// One arm for each TransactionStatus; sent and completed items show as done.
         /// </summary>
         public static int ProgressIcon(this TransactionStatus status) =>
             status switch
@@ -17,6 +17,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Home.Offline
                 TransactionStatus.Pending => Resource.Drawable.icon_schedule,
                 TransactionStatus.Running => Resource.Drawable.progress_activity,
                 TransactionStatus.Sending => Resource.Drawable.progress_activity,
+                TransactionStatus.Sent => Resource.Drawable.icon_done,
+                TransactionStatus.Completed => Resource.Drawable.icon_done,
                 TransactionStatus.Error => Resource.Drawable.icon_warning
             };
 
