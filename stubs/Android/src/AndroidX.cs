@@ -390,9 +390,18 @@ namespace AndroidX.AppCompat.Widget
         public void InflateMenu(int resId) => new MenuInflater(Context).Inflate(resId, Menu);
         public void SetTitleTextColor(Color color) { } public void SetTitleTextColor(int color) { } public void SetSubtitleTextColor(Color color) { }
         public Android.Graphics.Drawables.Drawable NavigationIcon { get; set; } public Android.Graphics.Drawables.Drawable OverflowIcon { get; set; } public Android.Graphics.Drawables.Drawable Logo { get; set; }
-        public void SetNavigationIcon(int resId) { }
+        public void SetNavigationIcon(int resId) => NavigationButton();
         public void SetLogo(int resId) { }
-        public void SetNavigationOnClickListener(IOnClickListener listener) => NavigationClickListener = listener;
+        public void SetNavigationOnClickListener(IOnClickListener listener) { NavigationClickListener = listener; NavigationButton(); }
+        /// <summary>As on a device, the navigation button is made when first needed, as the toolbar's first child; a click on it is the navigation click.</summary>
+        private void NavigationButton()
+        {
+            if (navigationButton != null) return;
+            navigationButton = new AppCompatImageButton(Context);
+            navigationButton.Click += (_, _) => ClickNavigation();
+            AddView(navigationButton, 0);
+        }
+        private AppCompatImageButton navigationButton;
         public IOnClickListener NavigationClickListener { get; private set; }
         public event EventHandler<NavigationClickEventArgs> NavigationClick;
         public event EventHandler<MenuItemClickEventArgs> MenuItemClick;

@@ -139,13 +139,17 @@ namespace Android.App
         public void StartActivityForResult(Type type, int requestCode) => StartActivityForResult(new Intent(this, type), requestCode);
         public void RequestPermissions(string[] permissions, int requestCode) => Platform.RequestPermissions(this, permissions, requestCode);
         public bool ShouldShowRequestPermissionRationale(string permission) => false;
-        /// <summary>The options menu is built again on the looper's next turn (once, however often it is asked for).</summary>
+        /// <summary>
+        /// As on a device, the window builds the options menu (once, however often it is asked for) when it is next
+        /// drawn: after the activity has resumed, once the looper has run what was posted until then.
+        /// </summary>
         public void InvalidateOptionsMenu()
         {
             if (optionsMenuInvalid) return;
             optionsMenuInvalid = true;
-            Platform.Post(() => { optionsMenuInvalid = false; if (!IsDestroyed) CreateOptionsMenu(); });
+            if (attached) DrawOptionsMenu();
         }
+        private void DrawOptionsMenu() => Platform.Post(() => Platform.Post(() => { optionsMenuInvalid = false; if (!IsDestroyed) CreateOptionsMenu(); }));
         private bool optionsMenuInvalid;
         public void OverridePendingTransition(int enterAnim, int exitAnim) { }
         public bool MoveTaskToBack(bool nonRoot) => true;
@@ -167,7 +171,7 @@ namespace Android.App
             foreach (var c in Platform.LifecycleCallbacks.ToList()) c.OnActivityCreated(this, state);
             if (state != null) OnRestoreInstanceState(state);
             OnPostCreate(state);
-            // As on a device, the options menu is built once the window is set up, on the looper's next turn.
+            // As on a device, the window builds the options menu when it is first drawn (see PerformResume).
             InvalidateOptionsMenu();
         }
         /// <summary>Clears the options menu and builds it again: created, then prepared.</summary>
@@ -181,7 +185,7 @@ namespace Android.App
         internal virtual bool CreatePanelMenu(IMenu menu) => OnCreateOptionsMenu(menu);
         internal virtual bool PreparePanel(IMenu menu) => OnPrepareOptionsMenu(menu);
         internal void PerformStart() { State = ActivityState.Started; OnStart(); OnStateReached(State); foreach (var c in Platform.LifecycleCallbacks.ToList()) c.OnActivityStarted(this); }
-        internal void PerformResume() { State = ActivityState.Resumed; OnResume(); OnPostResume(); OnStateReached(State); if (!attached) { attached = true; OnAttachedToWindow(); } foreach (var c in Platform.LifecycleCallbacks.ToList()) c.OnActivityResumed(this); }
+        internal void PerformResume() { State = ActivityState.Resumed; OnResume(); OnPostResume(); OnStateReached(State); if (!attached) { attached = true; OnAttachedToWindow(); if (optionsMenuInvalid) DrawOptionsMenu(); } foreach (var c in Platform.LifecycleCallbacks.ToList()) c.OnActivityResumed(this); }
         internal void PerformPause() { State = ActivityState.Paused; OnStateReached(State); OnPause(); foreach (var c in Platform.LifecycleCallbacks.ToList()) c.OnActivityPaused(this); }
         internal void PerformStop() { State = ActivityState.Stopped; OnStateReached(State); OnStop(); foreach (var c in Platform.LifecycleCallbacks.ToList()) c.OnActivityStopped(this); }
         internal void PerformDestroy() { OnStateReached(ActivityState.Destroyed); OnDestroy(); State = ActivityState.Destroyed; foreach (var c in Platform.LifecycleCallbacks.ToList()) c.OnActivityDestroyed(this); }
