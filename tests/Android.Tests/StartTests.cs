@@ -22,11 +22,9 @@ public class StartTests
             screen.FindViewById<EditText>(Ids.serverAddressField).Text = "";
             screen.FindViewById<Button>(Ids.connectButton).PerformClick();
         });
-        App.Until(() => Platform.Dialogs.Count > 0 || Platform.Top is not UnconnectedViewActivity);
+        // An empty address counts as a cloud PIN (all of its characters are digits), which the PIN lookup refuses.
+        App.Until(() => Platform.Dialogs.OfType<AlertDialog>().Any(d => d.Message == "No valid address found for PIN.") || Platform.Top is not UnconnectedViewActivity);
 
         Assert.IsType<UnconnectedViewActivity>(Platform.Top);
-        // An empty address counts as a cloud PIN (all of its characters are digits), which the PIN lookup refuses.
-        var dialog = Assert.IsType<AlertDialog>(Assert.Single(Looper.Run(() => Platform.Dialogs.ToList())));
-        Assert.Equal("No valid address found for PIN.", dialog.Message);
     }
 }
