@@ -22,7 +22,8 @@ public class WorkflowTests(ServerFixture server) : IClassFixture<ServerFixture>
             """);
         LoginTests.Enter(server.Address);
         LoginTests.LogIn("secret");
-        App.Until(() => Platform.Top is HomeView home && home.ViewModel.Workflows?.Count == 1);
+        App.Until(() => Platform.Top is HomeView home && home.ViewModel.Workflows?.Count == 1
+            && home.FindViewById<ListView>(Resource.Id.listView).Adapter?.Count > 1); // the row is bound after the header
         var home = (HomeView)Platform.Top;
         Looper.Run(() =>
         {
