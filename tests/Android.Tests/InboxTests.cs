@@ -1,6 +1,7 @@
 using Android.App;
 using Android.OS;
 using AndroidX.SwipeRefreshLayout.Widget;
+using ElbeRix.Flow.Client.Android.NG;
 using ElbeRix.Flow.Client.Android.NG.Home;
 using ElbeRix.Flow.Client.Android.NG.Home.Inboxes;
 using ElbeRix.Flow.Engine.Model;
@@ -25,7 +26,8 @@ public class InboxTests(ServerFixture server) : IClassFixture<ServerFixture>
         HomeTests.Open(home, "Relay");
         App.Until(() => Platform.Top is HomeNavControllerActivity && server.State.Executions.Any());
         Looper.Run(() => App.Tree(home.ContentView).OfType<SwipeRefreshLayout>().Single().PullToRefresh());
-        App.Until(() => App.Text(home, "Inbox") != null);
+        // Home's load mask takes the taps while the refresh reloads (its menus have no inbox until the executions are in).
+        App.Until(() => App.Text(home, "Inbox") != null && !((BaseActivity)home).ProgressOverlay.IsShowing);
         Looper.Run(() => { var row = (Views.View)App.Text(home, "Inbox"); while (!row.HasOnClickListeners) row = (Views.View)row.Parent; row.PerformClick(); });
         App.Until(() => Platform.Top is InboxActivity inbox && App.Text(inbox, "Relay") != null);
         Assert.Empty(App.Crashes);

@@ -5,8 +5,8 @@ using System.Text;
 namespace ElbeRix.Flow.Client.Presenter.Shared.Logging
 {
     /// <summary>
-    /// Keeps the newest entries first and at most 1000 rows. The list has no locking, so calls from
-    /// several threads can clash.
+    /// Keeps the newest entries first and at most 1000 rows. The list is locked while it is
+    /// changed or copied, as calls come from several threads.
     /// </summary>
     public class DefaultCommandLogger : ICommandLogger
     {
@@ -29,7 +29,7 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.Logging
             return stringBuilder.ToString();
         }
 
-        public IReadOnlyList<CommandLogData> LogData() => _logData.ToList();
+        public IReadOnlyList<CommandLogData> LogData() { lock (_logData) return _logData.ToList(); }
 
         /// <summary>
         /// Any failure while logging is swallowed so logging never breaks the caller.
@@ -38,12 +38,15 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.Logging
         {
             try
             {
-                _logData.AddFirst(data);
-
-                // Only one row is added per call, so removing one row keeps the count at 1000.
-                if (_logData.Count > MaximumRows)
+                lock (_logData)
                 {
-                    _logData.RemoveLast();
+                    _logData.AddFirst(data);
+
+                    // Only one row is added per call, so removing one row keeps the count at 1000.
+                    if (_logData.Count > MaximumRows)
+                    {
+                        _logData.RemoveLast();
+                    }
                 }
             }
             catch { }
