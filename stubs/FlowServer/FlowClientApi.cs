@@ -43,6 +43,8 @@ public record WorkflowEvent(string Kind, string Login, Guid WorkflowIdentity, st
 public partial class FlowServerState
 {
     private readonly ConcurrentDictionary<Guid, FlowProcess> processes = new();
+    // The workflow of each version a process was started with, kept when a newer version's file replaces it (as a server keeps its versions).
+    private readonly ConcurrentDictionary<Guid, Workflow> startedWorkflows = new();
     private readonly ConcurrentDictionary<Guid, QueuedExecution> executions = new();
     private readonly ConcurrentQueue<WorkflowEvent> events = new();
     private readonly Guid menuIdentity = Guid.NewGuid();
@@ -184,10 +186,11 @@ public partial class FlowServerState
 
     private object StartProcess(Sitting sitting, Guid workflowVersion, Guid processIdentity)
     {
-        if (!Workflows().Any(w => w.Workflow.Version == workflowVersion))
+        if (Workflows().FirstOrDefault(w => w.Workflow.Version == workflowVersion).Workflow is not { } workflow)
         {
             return Refuse(FlowServerFailureReason.WorkflowDoesntExist, $"No workflow version '{workflowVersion}'.");
         }
+        startedWorkflows.TryAdd(workflowVersion, workflow);
         processes[processIdentity] = new FlowProcess(processIdentity, workflowVersion, sitting.Login, DateTime.UtcNow);
         return Ok(string.Empty);
     }
@@ -237,7 +240,7 @@ public partial class FlowServerState
         return executions.Values.Where(e => e.Finished == null && !takenExecutions.ContainsKey(e.HandoverIdentity)).OrderBy(e => e.Received).Select(e =>
         {
             var workflow = processes.TryGetValue(e.ProcessIdentity, out var process)
-                ? workflows.FirstOrDefault(w => w.Workflow.Version == process.WorkflowVersion).Workflow : null;
+                ? workflows.FirstOrDefault(w => w.Workflow.Version == process.WorkflowVersion).Workflow ?? startedWorkflows.GetValueOrDefault(process.WorkflowVersion) : null;
             return new SharedExecutionInfo
             {
                 HandoverIdentity = e.HandoverIdentity,
