@@ -102,6 +102,13 @@ public abstract class MigrationToolkitBase : IMigrationToolkit, IDisposable
 	/// Keeps the nesting of the input: one output list per input chain, with items in their
 	/// original order.
 	/// </summary>
+	/// <summary>
+	/// Runs a data copy's statements as one batch. Their values are written into the text, so their braces
+	/// are doubled: EF Core reads a raw SQL text as a format string.
+	/// </summary>
+	protected Task ExecuteStatementsAsync(string statements) =>
+		DbContext.Database.ExecuteSqlRawAsync(statements.Replace("{", "{{").Replace("}", "}}"));
+
 	protected List<List<SqlRawDataItem>> ConvertToSqlDataTypes(List<List<SqlRawDataItem>> rawDataList)
 	{
 		var convertedDbDataList = new List<List<SqlRawDataItem>>();

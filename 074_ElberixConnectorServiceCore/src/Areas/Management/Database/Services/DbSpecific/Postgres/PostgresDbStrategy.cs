@@ -135,7 +135,7 @@ public class PostgresDbStrategy : MigrationToolkitBase
             await DbContext.Database.ExecuteSqlRawAsync("SET session_replication_role = replica;");
         }
 
-        await DbContext.Database.ExecuteSqlRawAsync(queries.ToString().Replace("{", "{{").Replace("}", "}}"));
+        await ExecuteStatementsAsync(queries.ToString());
 
         if (useReplicationRole)
         {

@@ -177,7 +177,7 @@ public class SqlServerDbStrategy : MigrationToolkitBase
         }
 
         // Execute all statements as a batch
-        await DbContext.Database.ExecuteSqlRawAsync(insertStatements.ToString().Replace("{", "{{").Replace("}", "}}"));
+        await ExecuteStatementsAsync(insertStatements.ToString());
     }
 
     /// <summary>

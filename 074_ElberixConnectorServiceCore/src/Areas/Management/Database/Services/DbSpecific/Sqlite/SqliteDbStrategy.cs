@@ -160,7 +160,7 @@ public class SqliteDbStrategy : MigrationToolkitBase
         }
 
         // All statements are sent as one batch; an empty list sends an empty command.
-        await DbContext.Database.ExecuteSqlRawAsync(sqlCommandBuilder.ToString().Replace("{", "{{").Replace("}", "}}"));
+        await ExecuteStatementsAsync(sqlCommandBuilder.ToString());
     }
 
 }
