@@ -41,6 +41,8 @@ public static class App
 {
     private static readonly List<Exception> crashes = new();
     private static readonly StringWriter console = new();
+    /// <summary>What was thrown on the main looper since the launch.</summary>
+    public static List<Exception> Crashes { get { lock (crashes) return crashes.ToList(); } }
     static App() { Looper.UnhandledException += e => { lock (crashes) crashes.Add(e); }; Console.SetOut(TextWriter.Synchronized(console)); }
 
     public static void Launch()

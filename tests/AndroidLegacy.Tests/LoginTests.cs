@@ -44,5 +44,6 @@ public class LoginTests(ServerFixture server) : IClassFixture<ServerFixture>
         Assert.Single(Platform.Activities);
         var menu = Looper.Run(() => { var m = new Android.Views.Menu(Platform.Top); Platform.Top.OnCreateOptionsMenu(m); Platform.Top.OnPrepareOptionsMenu(m); return m; });
         Assert.Equal("Go Offline", menu.FindItem(Resource.Id.toggleOffline).TitleFormatted);
+        Assert.Empty(App.Crashes);
     }
 }

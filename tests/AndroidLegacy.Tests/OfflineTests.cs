@@ -57,5 +57,6 @@ public class OfflineTests(ServerFixture server) : IClassFixture<ServerFixture>
         App.Until(() => !home.ViewModel.IsOffline);
         Assert.Contains("Paper", Assert.Single(tasks).Value["Arguments"].ToString());
         App.Until(() => home.ViewModel.Executions.Count == 0 && home.ViewModel.History.Count == 1); // sent: done
+        Assert.Empty(App.Crashes);
     }
 }

@@ -38,5 +38,6 @@ public class StartTests(ServerFixture server) : IClassFixture<ServerFixture>
 
         Looper.Run(() => environment.SetSelection(1)); // the user picks the other environment
         Assert.Equal("Test", screen.ViewModel.SelectedEnvironment.Name);
+        Assert.Empty(App.Crashes);
     }
 }

@@ -44,5 +44,6 @@ public class WorkflowTests(ServerFixture server) : IClassFixture<ServerFixture>
         App.Until(() => Platform.Top == home && home.ViewModel.History.Count == 1);
         Assert.Empty(home.ViewModel.Executions);
         Assert.Contains("Anna", Assert.Single(server.Ended[home.ViewModel.History[0].Guid])["Arguments"].ToString());
+        Assert.Empty(App.Crashes);
     }
 }
