@@ -10,6 +10,7 @@ using ElbeRix.Flow.Installer.Controls;
 using ElbeRix.Flow.Installer.Engine;
 using ElbeRix.Flow.Installer.Engine.Containers;
 using ElbeRix.Flow.Installer.Engine.Wrappers;
+using ElbeRix.Flow.Installer.Forms.EditInstallationSettingsForm;
 using ElbeRix.Framework.Diagnostic.Log;
 using Microsoft.Web.Administration;
 using Microsoft.Win32;
@@ -197,5 +198,25 @@ public class InstallerTests : IDisposable
         var server = Listed();
         var labels = server.Controls.Find("installedComponentPanel", true).Single().Controls.OfType<Label>().Select(l => l.Text).ToList();
         Assert.Contains("Server", labels);
+    }
+
+    [Fact]
+    public async Task EditInstallationSettingsShowsAndSavesForceLoginInTheServersWebConfig()
+    {
+        await Install(Server("6.12.1", "v1"));
+        var webConfig = Path.Combine(dir, "app", env, "Server", "web.config");
+        File.WriteAllText(webConfig, File.ReadAllText(webConfig).Replace("forceLogin\" value=\"false", "forceLogin\" value=\"true"));
+        var presenter = new EditInstallationSettingsFormPresenter();
+        presenter.SetModel(new EditInstallationSettingsFormModel { Config = RegistryService.GetServers().Single(s => s.InstanceName == env) });
+
+        using var form = presenter.Form;
+        form.Show();
+        var forceLogin = (CheckBox)form.Controls.Find("cbForceLogin", true).Single();
+        Assert.True(forceLogin.Checked);
+        forceLogin.Checked = false;
+        typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .Invoke(form.Controls.Find("btSaveButton", true).Single(), new object[] { EventArgs.Empty });
+
+        Assert.Contains("forceLogin\" value=\"false\"", File.ReadAllText(webConfig));
     }
 }

@@ -1,4 +1,5 @@
 using ElbeRix.Flow.Installer.Engine.Containers;
+using ElbeRix.Flow.Installer.Engine.Wrappers;
 using ElbeRix.Flow.Installer.Helpers;
 using ElbeRix.Flow.Installer.Services.VersionService;
 using ElbeRix.Framework.WinForms.MVP;
@@ -6,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
-using System.Web.Configuration;
 using System.Windows.Forms;
 
 namespace ElbeRix.Flow.Installer.Forms.EditInstallationSettingsForm
@@ -46,7 +46,9 @@ namespace ElbeRix.Flow.Installer.Forms.EditInstallationSettingsForm
                 return null;
             }
 
-            var config = WebConfigurationManager.OpenWebConfiguration(path, site);
+            System.Configuration.Configuration config;
+            using (var iis = new DotNetServerManager())
+                config = iis.Site(site).OpenWebConfiguration(path);
 
             // A configuration without a physical file holds only inherited settings, so it is
             // rejected rather than edited.
