@@ -28,11 +28,18 @@ static class Program
         Console.WriteLine($"logged in as {args[1]} from device {LoginCommon.GetDeviceId()}");
 
         var devices = await admin.BasicAdminSession.GetDevices();
+        if (devices == null)
+            return 1; // refused: the error is printed above
         devices.ForEach(d => Console.WriteLine($"device {d.DeviceId} ({d.Name}, last user {d.LastUser}): {d.Status}"));
-        var device = devices.First(d => args.Length > 3 ? d.DeviceId == args[3] : d.Status != SharedDeviceStatus.Approved);
-        device.Status = SharedDeviceStatus.Approved;
-        Console.WriteLine($"approved {device.DeviceId}: {await admin.BasicAdminSession.SaveDevice(device)}, now "
-            + (await admin.BasicAdminSession.GetDevices()).Single(d => d.DeviceId == device.DeviceId).Status);
+        var device = devices.FirstOrDefault(d => args.Length > 3 ? d.DeviceId == args[3] : d.Status != SharedDeviceStatus.Approved);
+        if (device == null)
+            Console.WriteLine(args.Length > 3 ? $"no device {args[3]}" : "no device waits for approval");
+        else
+        {
+            device.Status = SharedDeviceStatus.Approved;
+            Console.WriteLine($"approved {device.DeviceId}: {await admin.BasicAdminSession.SaveDevice(device)}, now "
+                + (await admin.BasicAdminSession.GetDevices()).Single(d => d.DeviceId == device.DeviceId).Status);
+        }
 
         await admin.WorkflowAdminSession.ReloadServerObjects(false);
         foreach (var workflow in admin.WorkflowAdminSession.ServerObjects)
