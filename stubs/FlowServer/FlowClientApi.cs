@@ -196,9 +196,9 @@ public partial class FlowServerState
     }
 
     /// <summary>
-    /// Keeps the handed-over execution under its handover id (the one sent, else a new one) and
-    /// answers that id. A process id the server did not start is refused with ProcessNotFound, on
-    /// which the client starts the process again.
+    /// Keeps the handed-over execution under its handover id (the one sent, else the one in the
+    /// packed execution, as the server keys it) and answers that id. A process id the server did
+    /// not start is refused with ProcessNotFound, on which the client starts the process again.
     /// </summary>
     private object Handover(Sitting sitting, FlowCall call)
     {
@@ -207,13 +207,14 @@ public partial class FlowServerState
         {
             return Refuse(FlowServerFailureReason.ProcessNotFound, $"No process '{processIdentity}'.");
         }
-        var handoverIdentity = call["HANDOVER_ID"] != null ? ParseGuid(call["HANDOVER_ID"]) : Guid.NewGuid();
+        var handover = call.Read<SharedHandover>();
+        var handoverIdentity = call["HANDOVER_ID"] != null ? ParseGuid(call["HANDOVER_ID"]) : PackedIdentity(handover, "hi") ?? Guid.NewGuid();
         executions[handoverIdentity] = new QueuedExecution
         {
             HandoverIdentity = handoverIdentity,
             ProcessIdentity = processIdentity,
             Login = sitting.Login,
-            Handover = call.Read<SharedHandover>(),
+            Handover = handover,
             Received = DateTime.UtcNow
         };
         return Ok(handoverIdentity.ToString());

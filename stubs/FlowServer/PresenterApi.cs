@@ -40,13 +40,17 @@ public partial class FlowServerState
         var result = AvailableExecutions(sitting);
         foreach (var info in result.QueryResult)
         {
-            var packed = executions.TryGetValue(info.HandoverIdentity, out var e) ? e.Handover?.DeliverableExecution?.Data : null;
-            var identity = packed == null ? null : (string)JObject.Parse(packed.TrimStart('@'))["ei"];
-            info.ExecutionIdentity = Guid.TryParse(identity, out var parsed) ? parsed : info.HandoverIdentity;
+            info.ExecutionIdentity = PackedIdentity(executions.GetValueOrDefault(info.HandoverIdentity)?.Handover, "ei") ?? info.HandoverIdentity;
             info.TaskName ??= info.Title;
         }
         return result;
     }
+
+    /// <summary>
+    /// An identity (ei: the execution's, hi: the handover's) read from the packed execution handed over, as the server reads it.
+    /// </summary>
+    private static Guid? PackedIdentity(SharedHandover handover, string name) =>
+        handover?.DeliverableExecution?.Data is { } packed && Guid.TryParse((string)JObject.Parse(packed.TrimStart('@'))[name], out var identity) ? identity : null;
 
     /// <summary>
     /// PickUpExecution as the runtime client (089) sends it, with the handover id as EXECUTION_ID:

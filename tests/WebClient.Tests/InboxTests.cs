@@ -80,6 +80,8 @@ public class InboxTests(Server server) : WebClientContext(server), IClassFixture
         page.WaitForAssertion(() => page.Find("input").Input("Grace"), TimeSpan.FromSeconds(20));
         page.FindAll("button").First(b => b.TextContent.Contains("Send")).Click();
         await Until(() => server.State.Events.Any(e => e.Kind == "RegisterEndWorkflowEvent" && e.Body.Contains("Grace")));
+        // The taker's end finishes the handover on the server.
+        await Until(() => server.State.Executions.Single().Finished != null);
         await DisposeAsync();
     }
 }
