@@ -132,4 +132,46 @@ public class ExecutionTests(ServerFixture server) : IClassFixture<ServerFixture>
         Assert.Contains("green", ended.Body);
         Assert.Contains("red", ended.Body);
     }
+
+    [Fact]
+    public async Task ResumesAPausedUserStepToTheEnd()
+    {
+        var workflow = new FlowWorkflow("Paused", false, false, [], Guid.NewGuid(), Guid.NewGuid(), [new Lane(LaneMode.OnlineOnly)]);
+        var ask = new UserStep(workflow, [], false, false, 0, TemplateString.Empty, false, null,
+            new TextInputItemTemplate("name", false, false, false, false, true, false, Text("Name"), null, InputKeyboardType.Text, ReloadMergeStrategy.KeepMyChanges));
+        workflow.AddEntryPoint(new UserEntryPoint(workflow)).Connection = new Connection(ask);
+        ask.Connections.Add(new UserStepConnection(Text("Send"), TemplateString.Empty, new EndStep(workflow, [], Guid.Empty, Guid.Empty, null), true, false));
+        workflow.PublicProperties = [new PublicPropertyTemplate("name", new VariableUsage(WorkflowVariable.VariableType.Simple, ["name"]))];
+        await server.Publish(workflow);
+        var client = await new Client().Start();
+        Assert.True(await LoginTests.LogIn(client, server.Address, "secret"));
+        var home = await HomeTests.Home(client, HomeTests.Bridge(client));
+        var jobId = Guid.Empty;
+        home.TransitionedToExecutionView += (_, e) => jobId = e.ExecutionId;
+        var left = 0;
+        // Opens the workflow's card (a paused job is resumed from it) at its user step.
+        async Task<(ExecutionViewModel, TextInputViewModel)> Open()
+        {
+            jobId = Guid.Empty;
+            home.Menus.Single().Items.Single(i => i.Title == "Paused").Click();
+            await Device.Until(() => jobId != Guid.Empty || client.Device.Messages.Count > 0);
+            Assert.Empty(client.Device.Messages);
+            var screen = await Screen(client, jobId);
+            screen.TransitionedToHomeView += (_, _) => left++;
+            screen.TransitionedToPreviousView += (_, _) => left++;
+            await Device.Until(() => screen.UserStepViewModel.IsSome());
+            return (screen, screen.UserStepViewModel.Otherwise(() => null).Rows.SelectMany(r => r.Controls).OfType<TextInputViewModel>().Single());
+        }
+
+        var (first, name) = await Open();
+        name.Value = "Ada";
+        first.PauseCommand.Execute(null);
+        await Device.Until(() => left == 1);
+        var (second, kept) = await Open();
+        Assert.Equal("Ada", kept.Value);
+        second.UserStepViewModel.Otherwise(() => null).ClickDefaultUserStepButton();
+        await Device.Until(() => left == 2);
+
+        Assert.Contains(server.State.Events, e => e.Kind == "RegisterEndWorkflowEvent" && e.WorkflowIdentity == workflow.Identity && e.Body.Contains("Ada"));
+    }
 }

@@ -102,8 +102,8 @@ namespace ElbeRix.Framework.Serialization
             if (thing == null)
                 throw new ArgumentNullException("thing");
 
-            // Keyed by the static type argument, not the runtime type, so Peek must use the same
-            // type that was pushed.
+            // Keyed by the static type argument, not the runtime type; Peek of another type finds
+            // a context of that type (a scope kept under its class is asked for by its interface).
             if (!this.contexts.ContainsKey(typeof(TContext)))
                 this.contexts[typeof(TContext)] = new System.Collections.Generic.Stack<object>();
 
@@ -114,10 +114,11 @@ namespace ElbeRix.Framework.Serialization
 
         public TContext Peek<TContext>()
         {
-            if (!this.contexts.ContainsKey(typeof(TContext)))
-                throw new ProgrammerSanityException(string.Format("There is no context of type {0} in the packing context", typeof(TContext).Name));
+            if (!this.contexts.TryGetValue(typeof(TContext), out var stack))
+                stack = this.contexts.Values.FirstOrDefault(s => s.Count > 0 && s.Peek() is TContext)
+                    ?? throw new ProgrammerSanityException(string.Format("There is no context of type {0} in the packing context", typeof(TContext).Name));
 
-            return (TContext)this.contexts[typeof(TContext)].Peek();
+            return (TContext)stack.Peek();
         }
 
         /// <summary>
