@@ -24,6 +24,7 @@ using ElbeRix.Flow.Client.Android.NG.Shared.Thief;
 using ElbeRix.Flow.Client.Android.NG.Execution.Controls.Signature.Fullscreen.Pad;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Camera;
+using ElbeRix.Flow.Client.Presenter.Execution.Annotation;
 using ElbeRix.Flow.Client.Presenter.DeepLink;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ExternalApp;
@@ -230,6 +231,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			_signatureFullscreenPresenter = new ReuseProxy<SignatureInstanceId, IMaybe<ISignatureFullscreenPresenter>>();
 			_gridPresenter = new ReuseProxy<GridInstanceId, IMaybe<GridContainer>>();
 			_gridDetailPresenter = new ReuseProxy<GridRowId, IMaybe<IGridDetailPresenter>>();
+			_cameraAnnotationPresenter = new ReuseProxy<CameraInstanceId, IMaybe<IAnnotationPresenter>>();
+			_galleryFileAnnotationPresenter = new ReuseProxy<Guid, IMaybe<IAnnotationPresenter>>();
 			_bleDevicePickerPresenter = new ReuseProxy<(ServiceId, CharacteristicId), IBleDevicePickerPresenter>();
 
 			IsInjectorInstantiated = true;
@@ -253,13 +256,14 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 
 		public void Inject(CameraInstanceId cameraInstanceId, AnnotationActivity activity)
 		{
-			// No annotation presenter is kept for a photo in this client: the editor closes.
-			activity.Eject();
+			_cameraAnnotationPresenter.Get(cameraInstanceId, _ => Actually.No<IAnnotationPresenter>())
+				.Switch(activity.Inject, activity.Eject);
 		}
 
 		public void Inject(Guid galleryInstanceId, AnnotationActivity activity)
 		{
-			activity.Eject();
+			_galleryFileAnnotationPresenter.Get(galleryInstanceId, _ => Actually.No<IAnnotationPresenter>())
+				.Switch(activity.Inject, activity.Eject);
 		}
 	}
 }

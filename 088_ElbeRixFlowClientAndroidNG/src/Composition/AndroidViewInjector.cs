@@ -138,6 +138,8 @@ using DateTimeStrings = ElbeRix.Flow.Client.Presenter.Impl.DateTimeStrings;
 using ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Logic;
 using ElbeRix.Flow.Client.Presenter.Impl.Authentication;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.File;
+using ElbeRix.Flow.Client.Presenter.Execution.Annotation;
+using ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls;
 using PreferencesStrings = ElbeRix.Flow.Client.Presenter.Impl.Preferences.PreferencesStrings;
 using ElbeRix.Flow.Client.Presenter.Impl.Notification;
 using ElbeRix.Flow.Engine.Runtime.State;
@@ -240,6 +242,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 		private readonly ReuseProxy<SignatureInstanceId, IMaybe<ISignatureFullscreenPresenter>> _signatureFullscreenPresenter;
 		private readonly ReuseProxy<GridInstanceId, IMaybe<GridContainer>> _gridPresenter;
 		private readonly ReuseProxy<GridRowId, IMaybe<IGridDetailPresenter>> _gridDetailPresenter;
+		private readonly ReuseProxy<CameraInstanceId, IMaybe<IAnnotationPresenter>> _cameraAnnotationPresenter;
+		private readonly ReuseProxy<Guid, IMaybe<IAnnotationPresenter>> _galleryFileAnnotationPresenter;
 
 		private readonly ReuseProxy<(ServiceId, CharacteristicId), IBleDevicePickerPresenter> _bleDevicePickerPresenter;
 
@@ -659,14 +663,14 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			view.Inject(viewHandler, _authenticationState);
 		}
 
-		private IControlPresenterFactory CreateControlPresenterFactory(IErrorDispatcher errorDispatcher, Translations translations, Action<GridInstanceId, IGridTablePresenter, IGridTableQuerist> gridsShowAllAction, Action<GridInstanceId, GridRowId, IGridDetailPresenter> gridOpenRowAction, Action<ListSelectionInstanceId, IListSelectionListPresenter> listShowAction, Action<SignatureInstanceId, ISignatureFullscreenPresenter> signatureShowAction, Action<Guid> openSubworkflowAction, Action<Guid, ISubTaskErrandListPresenter> showErrandListAction)
+		private IControlPresenterFactory CreateControlPresenterFactory(IErrorDispatcher errorDispatcher, Translations translations, Action<GridInstanceId, IGridTablePresenter, IGridTableQuerist> gridsShowAllAction, Action<GridInstanceId, GridRowId, IGridDetailPresenter> gridOpenRowAction, Action<ListSelectionInstanceId, IListSelectionListPresenter> listShowAction, Action<SignatureInstanceId, ISignatureFullscreenPresenter> signatureShowAction, Action<CameraInstanceId, ICameraQuerist, ICameraMutator, IPublisher> cameraAnnotationShowAction, Action<Guid, IFileGalleryFileQuerist, IFileGalleryFileMutator, FileExtensionType> galleryAnnotationShowAction, Action<Guid> openSubworkflowAction, Action<Guid, ISubTaskErrandListPresenter> showErrandListAction)
 		{
 			// Every control strings object except GPS and external app gets the translations fixed
 			// at creation; those two take GetCurrentTranslations and so read the session's
 			// translations each time.
 			return new ControlPresenterFactory(
 				ControlMode,
-				default,
+				AnnotationSupport.Supported,
 				new ControlPresenterStrings(
 					new FileGalleryStrings(translations),
 					new CameraStrings(translations),
@@ -696,10 +700,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 				gridOpenRowAction,
 				listShowAction,
 				signatureShowAction,
-				// Annotating a photo or a gallery file is not offered on this client (its annotation
-				// screen ejects), so these open nothing.
-				(_, _, _, _) => { },
-				(_, _, _, _) => { },
+				cameraAnnotationShowAction,
+				galleryAnnotationShowAction,
 				openSubworkflowAction,
 				showErrandListAction,
 				new NullNfcReaderService(),
@@ -732,6 +734,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			var gridOpenRowReceiver = new Receiver<GridInstanceId, GridRowId>();
 			var listSelectionOpenReceiver = new Receiver<ListSelectionInstanceId>();
 			var openSignatureReceiver = new Receiver<SignatureInstanceId>();
+			var cameraAnnotationReceiver = new Receiver<CameraInstanceId>();
+			var galleryAnnotationReceiver = new Receiver<Guid, FileExtensionType>();
 			var openErrandListReceiver = new Receiver<Guid>();
 			var executionId = new Receiver<Guid>();
 
@@ -774,6 +778,20 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 				openSignatureReceiver.Publish(signatureInstanceId);
 			};
 
+			Action<CameraInstanceId, ICameraQuerist, ICameraMutator, IPublisher> cameraAnnotationShowAction = (cameraInstanceId, querist, mutator, publisher) =>
+			{
+				var bridge = new AnnotationCameraBridge(querist, mutator);
+				_cameraAnnotationPresenter.Put(cameraInstanceId, new AnnotationPresenter(bridge, bridge, publisher).ToSome());
+				cameraAnnotationReceiver.Publish(cameraInstanceId);
+			};
+
+			Action<Guid, IFileGalleryFileQuerist, IFileGalleryFileMutator, FileExtensionType> galleryAnnotationShowAction = (fileId, querist, mutator, type) =>
+			{
+				var bridge = new AnnotationFileGalleryFileBridge(querist, mutator);
+				_galleryFileAnnotationPresenter.Put(fileId, new AnnotationPresenter(bridge, bridge, new Receiver()).ToSome());
+				galleryAnnotationReceiver.Publish(fileId, type);
+			};
+
 			Action<Guid, ISubTaskErrandListPresenter> showErrandListAction = (errandListId, errandListPresenter) =>
 			{
 				// A repeated id replaces the earlier presenter instead of throwing, since
@@ -805,7 +823,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 				new LoggedOutConsequenceHandler(_dialogBroadcastSender, _logOutInvoker.OnLogOut),
 				new LogOutAuthChallengeHandler(_dialogBroadcastSender, _logOutInvoker.OnLogOut, AuthChallengeError));
 			var controls = CreateControlPresenterFactory(errors, translations, gridsShowAllAction, gridOpenRowAction,
-				listShowAction, signatureShowAction, openSubworkflowAction, showErrandListAction);
+				listShowAction, signatureShowAction, cameraAnnotationShowAction, galleryAnnotationShowAction, openSubworkflowAction, showErrandListAction);
 			var bridge = new ExecutionBridge(
 				session,
 				executionSaver,
@@ -834,8 +852,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 				gridOpenRowReceiver,
 				listSelectionOpenReceiver,
 				openSignatureReceiver,
-				new Receiver<CameraInstanceId>(),
-				new Receiver<Guid, FileExtensionType>(),
+				cameraAnnotationReceiver,
+				galleryAnnotationReceiver,
 				executionId,
 				openErrandListReceiver,
 				executionSaver,
@@ -921,13 +939,15 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 						new LogOutAuthChallengeHandler(_dialogBroadcastSender, _logOutInvoker.OnLogOut, AuthChallengeError));
 
 					// Grid detail controls are built with no-op navigation callbacks, so grids,
-					// lists, signatures, subworkflows and errand lists nested in a detail row
+					// lists, signatures, annotations, subworkflows and errand lists nested in a detail row
 					// cannot open another fullscreen screen from here.
 					fragment.Inject(CreateControlPresenterFactory(errorDispatcher, session.FlowSession.Translations, 
 						(d, e, f) => { }, 
 						(d, e, f) => { },
 						(d, e) => { }, 
 						(d, e) => { }, 
+						(d, e, f, g) => { },
+						(d, e, f, g) => { },
 						(d) => { }, 
 						(d, e) => { }), 
 						p, 
