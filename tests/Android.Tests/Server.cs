@@ -24,11 +24,14 @@ public sealed class ServerFixture : IAsyncLifetime
 
     public string WorkflowFolder { get; } = Directory.CreateTempSubdirectory("flow-workflows").FullName;
 
+    /// <summary>Where the stand-in keeps the files it was sent, each under its treasure's id.</summary>
+    public string TreasureFolder { get; } = Directory.CreateTempSubdirectory("flow-treasures").FullName;
+
     public async Task InitializeAsync()
     {
         server = FlowServerStandIn.Create(["--urls", "https://127.0.0.1:0", "--Kestrel:Certificates:Default:Path", TestCertificate.PfxPath,
             "--Kestrel:Certificates:Default:Password", TestCertificate.Password, "--Users:0:Login=anna", "--Users:0:Password=secret",
-            "--WorkflowFolder", WorkflowFolder]);
+            "--WorkflowFolder", WorkflowFolder, "--TreasureFolder", TreasureFolder]);
         await server.StartAsync();
         Address = server.Urls.First();
     }

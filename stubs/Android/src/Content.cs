@@ -280,15 +280,33 @@ namespace Android.Content
     {
         public System.IO.Stream OpenInputStream(Net.Uri uri) => System.IO.File.OpenRead(uri.Path);
         public System.IO.Stream OpenOutputStream(Net.Uri uri) => System.IO.File.Create(uri.Path);
-        public Net.Uri Insert(Net.Uri uri, ContentValues values) => Net.Uri.Parse("file://" + System.IO.Path.Combine(App.Platform.Folder("media").Path, Guid.NewGuid().ToString("N")));
+        /// <summary>A new file in the media store, under the display name given.</summary>
+        public Net.Uri Insert(Net.Uri uri, ContentValues values) => Net.Uri.Parse("file://" + System.IO.Path.Combine(App.Platform.Folder("media/" + Guid.NewGuid().ToString("N")).Path,
+            values.Get(Provider.MediaStore.MediaColumns.DisplayName) as string ?? "file"));
         public int Delete(Net.Uri uri, string where, string[] args) { if (System.IO.File.Exists(uri.Path)) System.IO.File.Delete(uri.Path); return 1; }
         public OS.ParcelFileDescriptor OpenFileDescriptor(Net.Uri uri, string mode) => new(uri.Path);
         public OS.ParcelFileDescriptor OpenFile(Net.Uri uri, string mode, OS.CancellationSignal signal) => new(uri.Path);
         public string GetType(Net.Uri uri) => null;
-        public Database.ICursor Query(Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) => null;
+        /// <summary>The row of a file in the media store (its name and size); none for any other.</summary>
+        public Database.ICursor Query(Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) =>
+            uri.Path.StartsWith(App.Platform.Folder("media").Path) && System.IO.File.Exists(uri.Path) ? new Row(new System.IO.FileInfo(uri.Path), projection) : null;
+        private sealed class Row(System.IO.FileInfo file, string[] projection) : Database.ICursor
+        {
+            private readonly string[] columns = projection ?? [Provider.OpenableColumns.DisplayName, Provider.OpenableColumns.Size];
+            public bool MoveToFirst() => true; public bool MoveToNext() => false; public int Count => 1; public void Close() { } public void Dispose() { }
+            public int GetColumnIndex(string name) => Array.IndexOf(columns, name);
+            public string GetString(int index) => columns[index] == Provider.OpenableColumns.DisplayName ? file.Name : columns[index] == Provider.OpenableColumns.Size ? file.Length.ToString() : null;
+            public long GetLong(int index) => long.TryParse(GetString(index), out var value) ? value : 0;
+            public int GetInt(int index) => (int)GetLong(index);
+        }
         public void TakePersistableUriPermission(Net.Uri uri, ActivityFlags flags) { }
     }
-    public class ContentValues : Java.Lang.Object { public void Put(string key, string value) { } public void Put(string key, int value) { } public void Put(string key, long value) { } }
+    public class ContentValues : Java.Lang.Object
+    {
+        private readonly Dictionary<string, object> values = new();
+        public void Put(string key, string value) => values[key] = value; public void Put(string key, int value) => values[key] = value; public void Put(string key, long value) => values[key] = value;
+        public object Get(string key) => values.GetValueOrDefault(key);
+    }
     public class ClipboardManager : Android.Text.ClipboardManager { public ClipData PrimaryClip { get; set; } }
 }
 

@@ -55,19 +55,26 @@ namespace Android.Graphics
         public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter) => new(width, height);
         public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) => new(dstWidth, dstHeight);
         public Bitmap Copy(Config config, bool isMutable) => new(Width, Height);
-        /// <summary>Writes the bitmap as a small PNG-like header with its size (nothing is encoded).</summary>
+        /// <summary>Writes the bitmap as a small PNG-like header with its size, then its pixels (nothing is compressed).</summary>
         public System.Threading.Tasks.Task<bool> CompressAsync(CompressFormat format, int quality, System.IO.Stream stream) => System.Threading.Tasks.Task.FromResult(Compress(format, quality, stream));
         public bool Compress(CompressFormat format, int quality, System.IO.Stream stream)
         {
             var w = new System.IO.BinaryWriter(stream);
-            w.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }); w.Write(Width); w.Write(Height); w.Flush();
+            w.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }); w.Write(Width); w.Write(Height);
+            foreach (var p in pixels) w.Write(p);
+            w.Flush();
             return true;
         }
         internal static Bitmap Read(System.IO.Stream stream)
         {
             var r = new System.IO.BinaryReader(stream);
             var head = r.ReadBytes(4);
-            if (head.Length == 4 && head[1] == 'P' && stream.Length >= 12) return new Bitmap(r.ReadInt32(), r.ReadInt32());
+            if (head.Length == 4 && head[1] == 'P' && stream.Length >= 12)
+            {
+                var bitmap = new Bitmap(r.ReadInt32(), r.ReadInt32());
+                if (stream.Length >= 12 + bitmap.ByteCount) for (var i = 0; i < bitmap.pixels.Length; i++) bitmap.pixels[i] = r.ReadInt32();
+                return bitmap;
+            }
             return new Bitmap(1, 1);
         }
         public sealed class Config : Java.Lang.Object { public static readonly Config Argb8888 = new(), Rgb565 = new(), Alpha8 = new(); }

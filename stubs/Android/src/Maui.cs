@@ -1,7 +1,7 @@
 // Stand-in for the parts of .NET MAUI embedding and Syncfusion's MAUI image editor that the apps call
 // (neither is served here, and there is no MAUI host): an app builder with its services, a context, an
-// image source read from a stream and an image editor that hands back the picture it was given (it
-// draws nothing and offers no editing of its own).
+// image source read from a stream and an image editor that hands back the picture it was given, with the
+// strokes a finger drew on its view (its pen; it offers no other editing).
 using System;
 using System.IO;
 using System.Threading;
@@ -49,7 +49,10 @@ namespace Microsoft.Maui.Embedding
 namespace Microsoft.Maui.Controls
 {
     public class Application { }
-    public abstract class View { }
+    public abstract class View
+    {
+        internal virtual Android.Views.View CreatePlatformView(MauiContext context) => new Android.Widget.FrameLayout(context.Context);
+    }
     public abstract class ImageSource
     {
         public static ImageSource FromStream(Func<CancellationToken, Task<Stream>> stream) => new StreamImageSource { Stream = stream };
@@ -61,8 +64,8 @@ namespace Microsoft.Maui.Platform
 {
     public static class ElementExtensions
     {
-        /// <summary>The Android view that shows the element (a plain frame on the stand-in).</summary>
-        public static Android.Views.View ToPlatform(this Controls.View element, MauiContext context) => new Android.Widget.FrameLayout(context.Context);
+        /// <summary>The Android view that shows the element (a plain frame on the stand-in, which an image editor takes touches on).</summary>
+        public static Android.Views.View ToPlatform(this Controls.View element, MauiContext context) => element.CreatePlatformView(context);
     }
 }
 
@@ -84,13 +87,49 @@ namespace Syncfusion.Maui.ImageEditor
     public class SfImageEditor : Microsoft.Maui.Controls.View
     {
         private readonly System.Collections.Generic.HashSet<string> hidden = new();
+        private readonly System.Collections.Generic.List<System.Collections.Generic.List<(int X, int Y)>> strokes = new();
         public bool ShowToolbar { get; set; }
         public Microsoft.Maui.Controls.ImageSource Source { get; set; }
-        /// <summary>Whether the picture was changed in the editor (never, on the stand-in).</summary>
-        public bool IsImageEdited { get; private set; }
+        /// <summary>Whether the picture was changed in the editor (a stroke was drawn on it).</summary>
+        public bool IsImageEdited => strokes.Count > 0;
         public void SetToolbarItemVisibility(string item, bool visible) { if (visible) hidden.Remove(item); else hidden.Add(item); }
         public bool IsToolbarItemVisible(string item) => !hidden.Contains(item);
-        public async Task<Stream> GetImageStream() =>
-            Source is Microsoft.Maui.Controls.StreamImageSource s ? await s.Stream(CancellationToken.None) : Stream.Null;
+
+        /// <summary>The picture with the strokes drawn on it in the pen's colour (red), one pixel wide.</summary>
+        public async Task<Stream> GetImageStream()
+        {
+            var source = Source is Microsoft.Maui.Controls.StreamImageSource s ? await s.Stream(CancellationToken.None) : Stream.Null;
+            if (!IsImageEdited) return source;
+            Android.Graphics.Bitmap picture;
+            using (source) picture = Android.Graphics.BitmapFactory.DecodeStream(source);
+            foreach (var stroke in strokes)
+                for (var i = 0; i < stroke.Count; i++)
+                {
+                    var (from, to) = (stroke[Math.Max(0, i - 1)], stroke[i]);
+                    var steps = Math.Max(Math.Abs(to.X - from.X), Math.Abs(to.Y - from.Y));
+                    for (var step = 0; step <= steps; step++)
+                    {
+                        var (x, y) = steps == 0 ? to : (from.X + (to.X - from.X) * step / steps, from.Y + (to.Y - from.Y) * step / steps);
+                        if (x >= 0 && y >= 0 && x < picture.Width && y < picture.Height) picture.SetPixel(x, y, Android.Graphics.Color.Red);
+                    }
+                }
+            var edited = new MemoryStream();
+            picture.Compress(Android.Graphics.Bitmap.CompressFormat.Png, 100, edited);
+            edited.Position = 0;
+            return edited;
+        }
+
+        internal override Android.Views.View CreatePlatformView(Microsoft.Maui.MauiContext context) => new Surface(this, context.Context);
+
+        /// <summary>The editor's view: a finger pressed, moved and lifted on it draws a stroke on the picture (shown at its own size at the view's corner).</summary>
+        private sealed class Surface(SfImageEditor editor, Android.Content.Context context) : Android.Widget.FrameLayout(context)
+        {
+            public override bool OnTouchEvent(Android.Views.MotionEvent e)
+            {
+                if (e.Action == Android.Views.MotionEventActions.Down) editor.strokes.Add(new());
+                if (editor.strokes.Count > 0) editor.strokes[^1].Add(((int)e.GetX(), (int)e.GetY()));
+                return true;
+            }
+        }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the smaller Android namespaces the apps call: text and spans, input methods, animations,
-// network state, audio, locations, Bluetooth, settings, media store, web views and the manifest's
+// network state, audio, locations, Bluetooth, settings, media store, the camera app, web views and the manifest's
 // permission names. They keep what they are given; the network is always there.
 using System;
 using System.Collections.Generic;
@@ -437,6 +437,28 @@ namespace Android.Provider
         public static class MediaColumns { public const string Id = "_id", DisplayName = "_display_name", MimeType = "mime_type", RelativePath = "relative_path", Size = "_size", Data = "_data"; }
         public static class Images { public static class Media { public static Net.Uri ExternalContentUri => Net.Uri.Parse("content://media/external/images/media"); } }
         public static class Video { public static class Media { public static Net.Uri ExternalContentUri => Net.Uri.Parse("content://media/external/video/media"); } }
+    }
+    /// <summary>
+    /// The device's camera app: a capture writes the next picture a caller queued (the scene in front of the camera)
+    /// as a JPEG to the output the intent names, and answers OK; with none queued it is cancelled.
+    /// </summary>
+    [App.IntentFilter([MediaStore.ActionImageCapture])]
+    public class CameraActivity : App.Activity
+    {
+        public static readonly Queue<Graphics.Bitmap> Queued = new();
+        protected override void OnCreate(OS.Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            Graphics.Bitmap picture = null;
+            lock (Queued) if (Queued.Count > 0) picture = Queued.Dequeue();
+            if (picture != null)
+            {
+                using (var output = ContentResolver.OpenOutputStream((Net.Uri)Intent.GetParcelableExtra(MediaStore.ExtraOutput)))
+                    picture.Compress(Graphics.Bitmap.CompressFormat.Jpeg, 90, output);
+                SetResult(App.Result.Ok);
+            }
+            Finish();
+        }
     }
     public static class OpenableColumns { public const string DisplayName = "_display_name", Size = "_size"; }
     public static class IOpenableColumns { public const string DisplayName = "_display_name", Size = "_size"; }

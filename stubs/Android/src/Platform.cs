@@ -77,7 +77,8 @@ namespace Android.App
         {
             if (intent.Component?.Type != null) return intent.Component.Type;
             if (intent.Component != null) return AppAssembly.GetType(intent.Component.ClassName);
-            return AppAssembly.GetTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) &&
+            // The app's own activities first, then the device's apps (the stand-in's).
+            return AppAssembly.GetTypes().Concat(typeof(Platform).Assembly.GetTypes()).FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) &&
                 t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(intent.Action) &&
                     (intent.Data == null || f.DataScheme == null || f.DataScheme == intent.Data.Scheme || (f.DataSchemes?.Contains(intent.Data.Scheme) ?? false))));
         }
