@@ -99,16 +99,16 @@ public abstract class MigrationToolkitBase : IMigrationToolkit, IDisposable
 	}
 
 	/// <summary>
-	/// Keeps the nesting of the input: one output list per input chain, with items in their
-	/// original order.
-	/// </summary>
-	/// <summary>
 	/// Runs a data copy's statements as one batch. Their values are written into the text, so their braces
 	/// are doubled: EF Core reads a raw SQL text as a format string.
 	/// </summary>
 	protected Task ExecuteStatementsAsync(string statements) =>
 		DbContext.Database.ExecuteSqlRawAsync(statements.Replace("{", "{{").Replace("}", "}}"));
 
+	/// <summary>
+	/// Keeps the nesting of the input: one output list per input chain, with items in their
+	/// original order.
+	/// </summary>
 	protected List<List<SqlRawDataItem>> ConvertToSqlDataTypes(List<List<SqlRawDataItem>> rawDataList)
 	{
 		var convertedDbDataList = new List<List<SqlRawDataItem>>();
