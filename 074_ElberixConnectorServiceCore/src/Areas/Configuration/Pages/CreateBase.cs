@@ -136,6 +136,10 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Pages;
                        }
                    }, cts.Token);
 
+                if (response.Message.HasFailed)
+                {
+                    throw new GenericConfigurationException(response.Message.ErrorMessage);
+                }
 
                 // OnConfigurationStored runs before the response's validation errors are checked,
                 // so derived work happens even when the queue reports errors, and those errors

@@ -169,7 +169,7 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Pages;
                    }, cts.Token);
 
                 // An update fails first on the response's HasFailed flag, before the stored hook
-                // and validation errors; create does not check this flag.
+                // and validation errors.
                 if (response.Message.HasFailed)
                 {
                     throw new GenericConfigurationException(response.Message.ErrorMessage);
