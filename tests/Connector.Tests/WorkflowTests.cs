@@ -1,7 +1,9 @@
 using Bunit;
 using Elberix.Connector.Service.Core;
 using Elberix.Connector.ApiConnector.Shared.DesignTime;
-using Elberix.Connector.Service.Core.Areas.Configuration.Repositories;
+using Elberix.Connector.Service.Core.Areas.Configuration;
+using Elberix.Connector.Service.Core.Areas.Configuration.Services;
+using Elberix.Connector.Shared.Configuration;
 using Elberix.Connector.Service.Core.Areas.Execution.Services;
 using Elberix.Connector.Service.Core.Areas.Runtime;
 using Elberix.Connector.Service.Core.Areas.Workflows;
@@ -76,15 +78,21 @@ public class WorkflowTests
         var partners = host.Services.GetRequiredService<Elberix.Connector.Service.Core.Areas.Partner.Services.IPartnerManagementQueueService>();
         var listed = await ConnectorService.Eventually(() => partners.ListPartners(CancellationToken.None), p => p.Any(x => x.Tags?.Any(t => t.Tag == "FlowServer") == true));
 
-        // The Flow server saved on its edit page (whose credential check the Flow server answers and does not
-        // list) is sent the configurations the service keeps.
-        await host.Services.GetRequiredService<IConfigurationRepository<ConnectorConfigurationCore>>().AddConfigurationAsync(new ConnectorConfigurationCore { Id = Guid.NewGuid(), Name = "files" },
-            "admin", [], host.Services.GetRequiredService<IRequestContextFactory>().CreateContext(Guid.NewGuid(), Elberix.Connector.Service.Core.Areas.Partner.Model.Partner.InternalPartner), CancellationToken.None);
+        // A configuration made as its page makes it reaches the Flow server before the page is answered; the
+        // Flow server saved on its edit page (whose credential check the Flow server answers and does not list)
+        // is sent it again.
+        var made = await host.Services.GetRequiredService<IConfigurationQueueService>().AddSynchronousRequestAndWaitForResponse(new InternalConfigurationSynchronizationRequestMessage<ConnectorConfigurationCore>
+        {
+            Change = ConfigurationChange.Create, ChangedBy = "admin", CorrelationId = Guid.NewGuid(), CreationTime = DateTime.UtcNow, FlowUser = "N/A",
+            Configuration = new ConnectorConfigurationCore { Id = Guid.NewGuid(), Name = "files" }
+        }, host.Services.GetRequiredService<IRequestContextFactory>().CreateContext(Guid.NewGuid(), Elberix.Connector.Service.Core.Areas.Partner.Model.Partner.InternalPartner), CancellationToken.None);
+        Assert.False(made.HasFailed, made.ErrorMessage);
+        Assert.Contains(state.ConfigurationChanges, c => c.RawConfiguration.Name == "files");
         var edit = context.Render<Elberix.Connector.Service.Core.Areas.FlowServer.Pages.Edit>(p => p.Add(x => x.ServerId, listed.Single().Id));
         edit.WaitForAssertion(() => edit.Find("input[name=FlowServerPassword]").Change("admin"));
         edit.Find("form").Submit();
-        var pushed = await ConnectorService.Eventually(() => Task.FromResult(state.ConfigurationChanges.ToList()), c => c.Any(x => x.RawConfiguration.Name == "files"));
-        Assert.Contains(pushed, c => c.RawConfiguration.Name == "files");
+        var pushed = await ConnectorService.Eventually(() => Task.FromResult(state.ConfigurationChanges.ToList()), c => c.Count(x => x.RawConfiguration.Name == "files") > 1);
+        Assert.True(pushed.Count(c => c.RawConfiguration.Name == "files") > 1);
         Assert.All(pushed, c => Assert.Equal("filesystem", c.RawConfiguration.Species));
         var page = context.Render<ImportFromFlowServer>();
         // A render between finding the row and clicking it drops the handler the click names: find it again.

@@ -57,6 +57,7 @@ public class ConfigurationExecutionService<TConfig>(
     IConfigurationQueueService queueService,
     IConfigurationRepository<TConfig> configurationRepository,
     IConfigurationValidationService<TConfig> validationService,
+    IConfigurationPushService pushService,
     IEnvironmentService environmentService,
     IEventAggregator eventAggregator,
     ILogger<ConfigurationExecutionService<TConfig>> logger,
@@ -71,12 +72,13 @@ public class ConfigurationExecutionService<TConfig>(
     public override string LoggingCategory => LoggingCategoryKey;
 
     protected override IWorker CreateNewWorker()
-        => new ConfigurationExecutionWorker(queueService, configurationRepository, validationService, this, EnvironmentService, Logger, apx, CancellationToken);
+        => new ConfigurationExecutionWorker(queueService, configurationRepository, validationService, pushService, this, EnvironmentService, Logger, apx, CancellationToken);
 
     private sealed class ConfigurationExecutionWorker(
         IConfigurationQueueService queueService,
         IConfigurationRepository<TConfig> configurationRepository,
         IConfigurationValidationService<TConfig> validationService,
+        IConfigurationPushService pushService,
         IWorkerManager manager,
         IEnvironmentService environmentService,
         ILogger logger,
@@ -112,6 +114,12 @@ public class ConfigurationExecutionService<TConfig>(
                     ? await configurationRepository.UpdateConfigurationAsync(configuration, request.ChangedBy, new(), requestContext, cancellationToken)
                     : await configurationRepository.AddConfigurationAsync(configuration, request.ChangedBy, new(), requestContext, cancellationToken);
             }
+
+            // Each stored change goes to the partners; one a partner asked for goes back to that partner only.
+            if (result > 0)
+                await (request.Change is ConfigurationChange.Delete or ConfigurationChange.Deleted ? pushService.PushConfigurationDeletedAsync(configuration, cancellationToken, requestContext.Partner)
+                    : exists ? pushService.PushConfigurationUpdatedAsync(configuration, cancellationToken, requestContext.Partner)
+                    : pushService.PushConfigurationAddedAsync(configuration, cancellationToken, requestContext.Partner));
 
             response.HasFailed = result < 0;
             response.ErrorMessage = result < 0 ? $"Configuration '{configuration.Name}' could not be saved" : null;
