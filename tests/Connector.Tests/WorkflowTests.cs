@@ -76,7 +76,8 @@ public class WorkflowTests
 
         // The page lists the Flow servers once, when it opens: wait for the start-up registration.
         var partners = host.Services.GetRequiredService<Elberix.Connector.Service.Core.Areas.Partner.Services.IPartnerManagementQueueService>();
-        var listed = await ConnectorService.Eventually(() => partners.ListPartners(CancellationToken.None), p => p.Any(x => x.Tags?.Any(t => t.Tag == "FlowServer") == true));
+        var listed = await ConnectorService.Eventually(() => partners.ListPartners(CancellationToken.None),
+            p => p.Any(x => x.HttpPoll?.Endpoints.Any(e => e.EndpointKind == Elberix.Connector.Service.Core.Areas.Partner.Model.EndpointKind.ConfigurationChanged) == true));
 
         // A configuration made as its page makes it reaches the Flow server before the page is answered; the
         // Flow server saved on its edit page (whose credential check the Flow server answers and does not list)
