@@ -2,15 +2,15 @@ using System;
 using System.Threading.Tasks;
 using ElbeRix.Flow.Client.Presenter.Notification;
 using ElbeRix.Flow.Client.Presenter.Shared.ErrorHandling;
+using ElbeRix.Flow.Client.Runtime;
 using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Client.Presenter.Impl.Notification
 {
     /// <summary>
     /// What a push notification's screen asks of the application state: whether a server is
-    /// connected and a user logged in. Handover workflows are not started from a notification
-    /// here, so no job is found for one and continuing it fails; reloading the executions
-    /// succeeds without work (the home screen reloads its own).
+    /// connected and a user logged in; it reloads the session's executions and continues a
+    /// handed-over execution by its handover id, as taking it from the inbox does.
     /// </summary>
     public class NotificationBridge : Bridge, INotificationViewQuerist, INotificationViewMutator<Response>
     {
@@ -25,11 +25,14 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Notification
 
         public bool IsLoggedIn() => _state.ReadRuntimeSession().IsSome();
 
-        public IMaybe<Guid> JobIdOfStartedHandoverWorkflow(Guid id) => Actually.No<Guid>();
+        public IMaybe<Guid> JobIdOfStartedHandoverWorkflow(Guid id) =>
+            _state.ReadRuntimeSession().Bind(s => Actually.FromNullable(s.GetRunningJobIdByHandoverId(id)));
 
-        public Task<Response> ReloadExecutions() => AsyncAction(() => { });
+        public Task<Response> ReloadExecutions() => AsyncTask(async () => await Session().ReloadExecutions(false));
 
-        public Task<Response> ContinueHandoverWorkflow(Guid id) =>
-            AsyncAction(() => throw new InvalidOperationException("No handover workflow " + id + " was started from a notification."));
+        public Task<Response> ContinueHandoverWorkflow(Guid id) => AsyncTask(async () => await Session().PickUpOrResumeHandedOverJob(id));
+
+        private RuntimeSession Session() =>
+            _state.ReadRuntimeSession().Otherwise(() => throw new InvalidOperationException("No user is logged in."));
     }
 }
