@@ -2,6 +2,7 @@ using Android.App;
 using Android.Content;
 using Android.Net;
 using Android.OS;
+using Android.Graphics.Drawables;
 using Android.Widget;
 using AndroidX.DrawerLayout.Widget;
 using ElbeRix.Flow.Client.Android.NG.Home;
@@ -11,6 +12,7 @@ using ElbeRix.Flow.Engine.Text;
 using ElbeRix.Flow.Engine.Model.Variables;
 using Google.Android.Material.Navigation;
 using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
+using Drawable = ElbeRix.Flow.Client.Android.NG.Resource.Drawable;
 using Ids = ElbeRix.Flow.Client.Android.NG.Resource.Id;
 
 namespace Android.Tests;
@@ -34,6 +36,9 @@ public class OfflineTests(ServerFixture server) : IClassFixture<ServerFixture>
         var home = LoginTests.LogIn(server.Address);
         App.Until(() => App.Text(home, "Offline form") != null);
         var network = (ConnectivityManager)Platform.GetSystemService(Context.ConnectivityService);
+        var menu = Looper.Run(() => { home.FindViewById<DrawerLayout>(Ids.drawer_layout).OpenDrawer(0); return home.FindViewById<NavigationView>(Ids.nav_view).Menu; });
+        void Visit(int item, Func<bool> shown) { Looper.Run(() => home.OnNavigationItemSelected(menu.FindItem(item))); App.Until(shown); }
+        ImageView Status() => App.Tree(home.ContentView).OfType<ImageView>().FirstOrDefault(v => v.Id == Ids.query_group_status);
         try
         {
             Looper.Run(() => network.SetConnected(false));
@@ -46,19 +51,18 @@ public class OfflineTests(ServerFixture server) : IClassFixture<ServerFixture>
             });
             App.Until(() => Platform.Top is HomeNavControllerActivity);
             Assert.Empty(server.State.Executions);
+            // The drawer offers the offline area, which lists the queued execution as waiting; its home item goes back home.
+            Assert.True(Looper.Run(() => menu.FindItem(Ids.nav_offline).IsVisible));
+            Visit(Ids.nav_offline, () => App.Text(home, "0/2") != null && Status() != null);
+            Assert.Equal(Drawable.icon_schedule, Looper.Run(() => ((ResourceDrawable)Status().Drawable).Id));
+            Visit(Ids.nav_home, () => App.Tree(home.ContentView).Any(v => v.Id == Ids.menu_recyclerView) && App.Text(home, "Offline form") != null);
             Looper.Run(() => network.SetConnected(true));
             App.Until(() => server.State.Executions.Any(), 60);
         }
         finally { ConnectivityManager.Connected = true; }
         Assert.Contains("Checked offline", server.State.Executions.Single().Handover.DeliverableExecution.Data);
-
-        // The drawer offers the offline area, which lists the sent execution; its home item goes back home.
-        var menu = Looper.Run(() => { home.FindViewById<DrawerLayout>(Ids.drawer_layout).OpenDrawer(0); return home.FindViewById<NavigationView>(Ids.nav_view).Menu; });
-        Assert.True(Looper.Run(() => menu.FindItem(Ids.nav_offline).IsVisible));
-        Looper.Run(() => home.OnNavigationItemSelected(menu.FindItem(Ids.nav_offline)));
-        App.Until(() => App.Text(home, "Offline form") != null && App.Tree(home.ContentView).Any(v => v.Id == Ids.query_group_status));
-        Looper.Run(() => home.OnNavigationItemSelected(menu.FindItem(Ids.nav_home)));
-        App.Until(() => App.Tree(home.ContentView).Any(v => v.Id == Ids.menu_recyclerView) && App.Text(home, "Offline form") != null);
+        // Both of its items sent, the offline area counts them.
+        Visit(Ids.nav_offline, () => App.Text(home, "2/2") != null);
         Platform.Idle();
         Assert.Empty(App.Crashes);
     }

@@ -10,6 +10,6 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
         Failed,
         Completed,
         Running = Working,
-        Stopped = 4
+        Stopped = Waiting
     }
 }

@@ -21,7 +21,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Home.Offline
                 case QueueItemStatus.Running:
                     return TransactionStatus.Running;
                 case QueueItemStatus.Completed:
-                    return TransactionStatus.Completed;
+                    return TransactionStatus.Sent;
             }
 
             // Reached for values outside the four cases, including any added later to
