@@ -43,5 +43,9 @@ public sealed class ServerFixture : IAsyncLifetime
         File.WriteAllText(Path.Combine(WorkflowFolder, workflow.Identity + ".json"), await packing.Writer.WriteManual(workflow, packing));
     }
 
-    public async Task DisposeAsync() => await server.DisposeAsync();
+    /// <summary>
+    /// The server stays up until the run ends: an earlier test's app may still call it (a reload's
+    /// preferences download), and a refused call would count as the next test's crash.
+    /// </summary>
+    public Task DisposeAsync() => Task.CompletedTask;
 }
