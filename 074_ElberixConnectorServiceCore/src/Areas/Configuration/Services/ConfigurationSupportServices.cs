@@ -99,8 +99,9 @@ public class ConfigurationExecutionService<TConfig>(
             };
 
             var exists = await configurationRepository.GetConfigurationByIdAsync(configuration.Id, requestContext, cancellationToken) != null;
+            var delete = request.Change is ConfigurationChange.Delete or ConfigurationChange.Deleted;
             int result;
-            if (request.Change is ConfigurationChange.Delete or ConfigurationChange.Deleted)
+            if (delete)
             {
                 result = exists ? await configurationRepository.DeleteByIdAsync(configuration.Id, request.ChangedBy, requestContext, cancellationToken) : 0;
             }
@@ -117,7 +118,7 @@ public class ConfigurationExecutionService<TConfig>(
 
             // Each stored change goes to the partners; one a partner asked for goes back to that partner only.
             if (result > 0)
-                await (request.Change is ConfigurationChange.Delete or ConfigurationChange.Deleted ? pushService.PushConfigurationDeletedAsync(configuration, cancellationToken, requestContext.Partner)
+                await (delete ? pushService.PushConfigurationDeletedAsync(configuration, cancellationToken, requestContext.Partner)
                     : exists ? pushService.PushConfigurationUpdatedAsync(configuration, cancellationToken, requestContext.Partner)
                     : pushService.PushConfigurationAddedAsync(configuration, cancellationToken, requestContext.Partner));
 
