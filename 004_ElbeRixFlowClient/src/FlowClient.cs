@@ -78,7 +78,7 @@ namespace ElbeRix.Flow.Client
 			    throw new SessionException(SessionExceptionLevel.InvalidSitting);
 		    }
 
-		    throw new FlowClientUserMessageException($"De server gaf een fout ({(int)response.StatusCode} {response.ReasonPhrase}).")
+		    throw new FlowClientUserMessageException($"{new Translations(this.ClientContext.LanguageCode).ErrorReasonServerError} ({(int)response.StatusCode} {response.ReasonPhrase})")
 		    {
 			    IsServerFailureError = true,
 			    TechnicalInfo = await response.Content.ReadAsStringAsync()

@@ -75,11 +75,11 @@ public class RuntimeTests(WorkflowServerFixture server) : IClassFixture<Workflow
         File.WriteAllText(Path.Combine(server.WorkflowFolder, workflow.Identity + ".json"), text);
     }
 
-    private async Task<RuntimeSession> LogIn(bool offlineCapable = false, string address = null)
+    private async Task<RuntimeSession> LogIn(bool offlineCapable = false, string address = null, SharedClientType clientType = SharedClientType.Web)
     {
         var context = new FlowClientContext(new WebChannelProvider(), workflowStorage, new InMemoryStorage(), new NullIconStorage(),
             new ReflectionFormatter([typeof(FlowWorkflow).Assembly]), new JsonDotNetWriter(), new ReflectionTypeResolver(), "en", "device-1", "tests",
-            SharedClientType.Web, SharedClientSize.Large, offlineCapable, FlowEngineTypeConverters.DefaultResolver, connectivity, null, EncryptExternalCredential.NotEnforced);
+            clientType, SharedClientSize.Large, offlineCapable, FlowEngineTypeConverters.DefaultResolver, connectivity, null, EncryptExternalCredential.NotEnforced);
         var contact = (await new FlowClient(address ?? server.Address, context).MakeContact(true)).Result;
         return new RuntimeSession(await contact.StartSession("anna", "secret", []));
     }
@@ -102,6 +102,20 @@ public class RuntimeTests(WorkflowServerFixture server) : IClassFixture<Workflow
 
         Assert.True(job.IsAtEOW);
         Assert.Contains(server.State.Events, e => e.Kind == "RegisterEndWorkflowEvent" && e.WorkflowIdentity == workflow.Identity);
+    }
+
+    [Fact]
+    public async Task TellsInEnglishThatTheServerHasNoLongerTheWorkflowToStart()
+    {
+        var workflow = FlowWorkflow.Create(Guid.NewGuid(), Guid.NewGuid(), [new Lane(LaneMode.OnlineOnly)]);
+        workflow.AddEntryPoint(new UserEntryPoint(workflow)).Connection = new Connection(new EndStep(workflow, [], Guid.Empty, Guid.Empty, null));
+        await Publish(workflow);
+        var runtime = await LogIn(clientType: SharedClientType.Android);
+        await runtime.ReloadMenusAndExecutions(new TimeMeasurement());
+        File.Delete(Path.Combine(server.WorkflowFolder, workflow.Identity + ".json"));
+
+        var error = await Assert.ThrowsAsync<FlowClientUserMessageException>(() => runtime.StartLocalJob(workflow.Identity));
+        Assert.Equal("The server reported an error. (404 Not Found)", error.Message);
     }
 
     [Fact]
