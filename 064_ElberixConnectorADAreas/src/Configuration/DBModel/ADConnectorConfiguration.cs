@@ -33,6 +33,7 @@ namespace Elberix.Connector.AD.Areas.Configuration.DBModel
                 Id = Id,
                 Description = Description,
                 ParentId = ParentId,
+                Tags = Tags,
                 LDAPPath = LDAPPath,
                 DomainName = DomainName,
                 LDAPUser = LDAPUser,
@@ -46,6 +47,7 @@ namespace Elberix.Connector.AD.Areas.Configuration.DBModel
             Id = domainObject.Id;
             Description = domainObject.Description;
             ParentId = domainObject.ParentId;
+            Tags = domainObject.Tags;
             LDAPPath = domainObject.LDAPPath;
             DomainName = domainObject.DomainName;
             LDAPUser = domainObject.LDAPUser;
