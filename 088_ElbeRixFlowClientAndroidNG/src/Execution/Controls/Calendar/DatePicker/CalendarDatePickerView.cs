@@ -47,7 +47,7 @@ public class CalendarDatePickerView : ControlBase, ICalendarDatePickerView
     public void Started(MonthOverview month, IReadOnlyList<MonthOverview> cachedMonths, int selectedDayOfMonth)
     {
         _updating = true;
-        Picker.UpdateDate(Picker.Year, Picker.Month, selectedDayOfMonth);
+        Picker.UpdateDate(month.Year, month.Month - 1, selectedDayOfMonth);
         _updating = false;
     }
 
