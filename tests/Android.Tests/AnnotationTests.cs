@@ -5,6 +5,7 @@ using Android.Graphics;
 using Android.OS;
 using Android.Provider;
 using Android.Views;
+using Android.Widget;
 using ElbeRix.Flow.Client.Android.NG.Execution;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Model.UI;
@@ -20,37 +21,88 @@ public class AnnotationTests(ServerFixture server) : IClassFixture<ServerFixture
     [Fact]
     public async Task APhotoInTheGalleryIsAnnotatedAndSentChanged()
     {
-        var workflow = new FlowWorkflow("Photos", false, false, [], Guid.NewGuid(), Guid.NewGuid(), [new Lane(LaneMode.OnlineOnly), new Lane(LaneMode.OnlineOnly)]);
-        var start = workflow.AddEntryPoint(new UserEntryPoint(workflow));
-        var ask = new UserStep(workflow, [], false, false, 0, TemplateString.Empty, false, null,
+        // The next lane shows the photos.
+        var workflow = HandedOn("Photos",
             new FileGalleryItemTemplate("photos", null, false, TemplateString.Empty, LocalizedTemplateString.FromString("en", "Photos"),
-                FileGalleryUploadMode.MultipleUploads, [], ImageSizeMode.Original, ReloadMergeStrategy.KeepMyChanges));
-        var handover = new HandoverStep(workflow, [], false, null, null, null, null) { Lane = workflow.Lanes.Last() };
-        start.Connection = new Connection(ask);
-        ask.Connections.Add(new UserStepConnection(LocalizedTemplateString.FromString("en", "Send"), TemplateString.Empty, handover, true, false));
-        // The next lane shows the photos, so the hand-over sends them.
-        var show = new UserStep(workflow, [], false, false, 0, TemplateString.Empty, false, null,
-            new FileGalleryItemTemplate("shown", new VariableUsage(WorkflowVariable.VariableType.Table, ["photos"]), false, TemplateString.Empty,
-                LocalizedTemplateString.FromString("en", "Photos"), FileGalleryUploadMode.NoUpload, [], ImageSizeMode.Original, ReloadMergeStrategy.KeepMyChanges)) { Lane = workflow.Lanes.Last() };
-        handover.Connection = new Connection(new PickupStep(workflow) { Lane = workflow.Lanes.Last(), Connection = new Connection(show) });
+                FileGalleryUploadMode.MultipleUploads, [], ImageSizeMode.Original, ReloadMergeStrategy.KeepMyChanges),
+            w => new UserStep(w, [], false, false, 0, TemplateString.Empty, false, null,
+                new FileGalleryItemTemplate("shown", new VariableUsage(WorkflowVariable.VariableType.Table, ["photos"]), false, TemplateString.Empty,
+                    LocalizedTemplateString.FromString("en", "Photos"), FileGalleryUploadMode.NoUpload, [], ImageSizeMode.Original, ReloadMergeStrategy.KeepMyChanges)));
         await server.Publish(workflow);
         var home = LoginTests.LogIn(server.Address);
         Platform.Features.Add(PackageManager.FeatureCameraAny);
         var execution = HomeTests.Open(home, "Photos");
-        View Find(Activity activity, int id) => App.Tree(activity.ContentView).FirstOrDefault(v => v.Id == id);
 
-        // The gallery's add button takes a photo of a white scene with the camera.
-        var white = Bitmap.CreateBitmap(8, 8, Bitmap.Config.Argb8888);
-        white.EraseColor(Color.White);
-        lock (CameraActivity.Queued) CameraActivity.Queued.Enqueue(white);
+        // The gallery's add button takes a photo with the camera.
+        QueueWhitePhoto();
         App.Until(() => Find(execution, Ids.NewFileButton) != null);
         Looper.Run(() => Find(execution, Ids.NewFileButton).PerformClick());
         App.Until(() => Platform.Dialogs.OfType<AlertDialog>().Any());
         Looper.Run(() => Platform.Dialogs.OfType<AlertDialog>().Last().Click(DialogButtonType.Positive));
 
-        // A long press on its tile opens the annotation screen, where a finger draws a line across; the menu's item saves it.
+        // A long press on its tile opens the annotation screen.
         App.Until(() => Find(execution, Ids.FileView) != null);
-        Looper.Run(() => Find(execution, Ids.FileView).PerformLongClick());
+        AnnotateAndSend(execution, () => Find(execution, Ids.FileView).PerformLongClick());
+    }
+
+    [Fact]
+    public async Task APhotoOfACameraControlIsAnnotatedFromItsPreviewAndSentChanged()
+    {
+        // The next lane ends returning the photo.
+        var workflow = HandedOn("Camera",
+            new CameraInputItemTemplate("photo", LocalizedTemplateString.FromString("en", "Photo"), ReloadMergeStrategy.KeepMyChanges),
+            w => new EndStep(w, ["photo"], Guid.Empty, Guid.Empty, null));
+        await server.Publish(workflow);
+        var home = LoginTests.LogIn(server.Address);
+        Platform.Features.Add(PackageManager.FeatureCameraAny);
+        var execution = HomeTests.Open(home, "Camera");
+
+        // The control's take button takes a photo, shown in its preview; a tap on the preview opens the annotation screen.
+        QueueWhitePhoto();
+        App.Until(() => Find(execution, Ids.cameraTakeButton) != null);
+        Looper.Run(() => Find(execution, Ids.cameraTakeButton).PerformClick());
+        App.Until(() => ((ImageView)Find(execution, Ids.cameraImage)).Drawable != null);
+        AnnotateAndSend(execution, () => Find(execution, Ids.cameraImage).PerformClick());
+    }
+
+    /// <summary>
+    /// Two lanes: the user's step asks with the control, Send hands it over, and the next lane's step uses
+    /// the photo (so the hand-over sends it).
+    /// </summary>
+    private static FlowWorkflow HandedOn(string title, InteractionItemTemplate ask, Func<FlowWorkflow, WorkflowStep> next)
+    {
+        var workflow = new FlowWorkflow(title, false, false, [], Guid.NewGuid(), Guid.NewGuid(), [new Lane(LaneMode.OnlineOnly), new Lane(LaneMode.OnlineOnly)]);
+        var start = workflow.AddEntryPoint(new UserEntryPoint(workflow));
+        var step = new UserStep(workflow, [], false, false, 0, TemplateString.Empty, false, null, ask);
+        var handover = new HandoverStep(workflow, [], false, null, null, null, null) { Lane = workflow.Lanes.Last() };
+        start.Connection = new Connection(step);
+        step.Connections.Add(new UserStepConnection(LocalizedTemplateString.FromString("en", "Send"), TemplateString.Empty, handover, true, false));
+        var used = next(workflow);
+        used.Lane = workflow.Lanes.Last();
+        handover.Connection = new Connection(new PickupStep(workflow) { Lane = workflow.Lanes.Last(), Connection = new Connection(used) });
+        return workflow;
+    }
+
+    private static View Find(Activity activity, int id) => App.Tree(activity.ContentView).FirstOrDefault(v => v.Id == id);
+
+    /// <summary>The camera takes its next photo of a white scene.</summary>
+    private static void QueueWhitePhoto()
+    {
+        var white = Bitmap.CreateBitmap(8, 8, Bitmap.Config.Argb8888);
+        white.EraseColor(Color.White);
+        lock (CameraActivity.Queued) CameraActivity.Queued.Enqueue(white);
+    }
+
+    /// <summary>
+    /// The open action shows the annotation screen, where a finger draws a line across and the menu's item
+    /// saves it; back on the execution, Send hands it over. The server keeps the annotated photo: the line
+    /// is red across the white.
+    /// </summary>
+    private void AnnotateAndSend(Activity execution, Action open)
+    {
+        var before = Directory.GetFiles(server.TreasureFolder);
+        var sent = server.State.Executions.Count();
+        Looper.Run(open);
         App.Until(() => Platform.Top is AnnotationActivity a && a.OptionsMenu != null && ((ViewGroup)Find(a, Ids.fragment_container)).ChildCount > 0);
         var annotation = Platform.Top;
         Looper.Run(() =>
@@ -63,9 +115,8 @@ public class AnnotationTests(ServerFixture server) : IClassFixture<ServerFixture
         App.Until(() => Platform.Top == execution);
         Looper.Run(() => App.Text(execution, "Send").PerformClick());
 
-        // The server keeps the annotated photo: the line is red across the white.
-        App.Until(() => server.State.Executions.Any());
-        var stored = BitmapFactory.DecodeFile(Directory.GetFiles(server.TreasureFolder).Single());
+        App.Until(() => server.State.Executions.Count() > sent);
+        var stored = BitmapFactory.DecodeFile(Directory.GetFiles(server.TreasureFolder).Except(before).Single());
         Assert.Equal([Color.Red, Color.Red, Color.White], new[] { stored.GetPixel(0, 3), stored.GetPixel(7, 3), stored.GetPixel(7, 4) }.Select(p => new Color(p)));
         Assert.Empty(App.Crashes);
     }

@@ -39,6 +39,7 @@ public class CameraView : ControlBase, ICameraView
         camera.Visibility = canUseCamera ? ViewStates.Visible : ViewStates.Gone;
         camera.SetOnClickListener(new ActionClickListener(() => _presenter.OnRequestCamera.Run()));
         this.MaterialButton(Resource.Id.cameraFileButton).SetOnClickListener(new ActionClickListener(() => _presenter.OnRequestFileSelector.Run()));
+        this.ImageView(Resource.Id.cameraImage).SetOnClickListener(new ActionClickListener(() => _presenter.OnEdit.Start()));
         UpdateProcess(processing);
         _presenter.OnStarted.Run();
     }
