@@ -9,6 +9,8 @@ namespace ElbeRix.Framework.Json.BackwordCompatibility {
 
         private Type blockedType;
 
+        private readonly object blockedTypeLock = new object();
+
         public override bool CanWrite => false;
 
         public override bool CanConvert(Type objectType)
@@ -18,12 +20,15 @@ namespace ElbeRix.Framework.Json.BackwordCompatibility {
             {
                 return false;
             }
-            if (objectType != this.blockedType)
+            lock (this.blockedTypeLock)
             {
-                return true;
+                if (objectType != this.blockedType)
+                {
+                    return true;
+                }
+                this.blockedType = null;
+                return false;
             }
-            this.blockedType = null;
-            return false;
         }
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
@@ -58,8 +63,11 @@ namespace ElbeRix.Framework.Json.BackwordCompatibility {
             {
                 return obj.GetFromPreviousVersion(new BcJObject(jObject));
             }
-            this.blockedType = typefullName;
-            return serializer.Deserialize(jObject.CreateReader(), typefullName);
+            lock (this.blockedTypeLock)
+            {
+                this.blockedType = typefullName;
+                return serializer.Deserialize(jObject.CreateReader(), typefullName);
+            }
         }
 
         private static Type GetAbstractOrInterfaceType(JObject jObject)
