@@ -45,7 +45,7 @@ namespace ElbeRix.Framework.Json
 
 
             JObject.Add(new JProperty(key, new JObject(new JProperty("$type", new JValue("defaultSerializedObject")),
-                new JProperty("$data", (JObject)writer.Token))));
+                new JProperty("$data", writer.Token))));
 
             writer.Close();
         }
@@ -120,7 +120,7 @@ namespace ElbeRix.Framework.Json
 
         public object ReadDefaultSerializedObject(string key)
         {
-            string json = JObject[key].Value<JObject>()["$data"].Value<JObject>().ToString();
+            string json = JObject[key].Value<JObject>()["$data"].ToString(Formatting.None);
             return serializer.Deserialize<object>(new JsonTextReader(new StringReader(json)));
         }
 
@@ -136,7 +136,7 @@ namespace ElbeRix.Framework.Json
 
         private void Clear(string key)
         {
-            JToken value = JObject[key];
+            JProperty value = JObject.Property(key);
             value?.Remove();
         }
 
