@@ -56,7 +56,10 @@ namespace ElbeRix.Framework.Json.JsonWrappers
                     return i;
                 }
 
-                // Null, Undefined and any other token throw instead of returning null.
+                // Null and Undefined return null; any other token throws.
+                case JsonToken.Null:
+                case JsonToken.Undefined:
+                    return null;
                 default:
                     throw new NotSupportedException("Unknown token type.");
             }
