@@ -33,8 +33,7 @@ namespace ElbeRix.Flow.Client
             result.Add("encodings", () => new RecordTrinketBuilder().With("UTF8", "utf-8").With("UTF16", "utf-16").With("ASCII", "us-ascii").With("Windows1252", "Windows-1252").ToTrinket());
             result.Add("roles", () => CreateRoleTrees(supplier));
             result.Add("users", () => CreateUsers(supplier));
-            // Seven column names but only six values: ClientTypeToTrinketRow yields nothing for
-            // "CE", so columns and values are not in step from "CE" onward.
+            // Seven column names, each with one value from ClientTypeToTrinketRow, in the same order.
             result.Add("clientTypes", () => new RecordTrinket(new[] { "Android", "iOS", "Web", "CE", "Portal", "Machine", "Designer" }, ClientTypeToTrinketRow()));
             result.Add("clientSizes", () => new RecordTrinket(new[] { "Small", "Large", "None" }, ClientSizeToTrinketRow()));
             // The space is built per workflow, so created once here each workflow reads the
@@ -137,6 +136,7 @@ namespace ElbeRix.Flow.Client
             yield return StringTrinket.Create(SharedClientType.Android.ToString());
             yield return StringTrinket.Create(SharedClientType.Ios.ToString());
             yield return StringTrinket.Create(SharedClientType.Web.ToString());
+            yield return StringTrinket.Create(SharedClientType.CE.ToString());
             yield return StringTrinket.Create(SharedClientType.Portal.ToString());
             yield return StringTrinket.Create(SharedClientType.Machine.ToString());
             yield return StringTrinket.Create(SharedClientType.Designer.ToString());
