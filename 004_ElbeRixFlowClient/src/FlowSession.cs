@@ -312,6 +312,8 @@ namespace ElbeRix.Flow.Client
             SharedSession.Login = string.Empty;
             SharedSession.SittingKey = Guid.Empty;
             SharedSession.SessionKey = Guid.Empty;
+            SharedSession.BasicUser = string.Empty;
+            SharedSession.BasicPass = string.Empty;
             externalCredentials = Array.Empty<SharedExternalCredential>();
 
             return new PackedFlowSession()
