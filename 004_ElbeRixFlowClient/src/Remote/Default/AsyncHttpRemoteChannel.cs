@@ -35,10 +35,12 @@ namespace ElbeRix.Flow.Client.Remote.Default
             // The method must be set to POST before the request stream is requested.
             request.Method = "POST";
 
-            var requestStream = await GetAsyncHttpRequestStream(request);
-            // The caller writes the body synchronously, and the stream is not closed here before
-            // the response is awaited.
-            writeRequestData(requestStream);
+            using (var requestStream = await GetAsyncHttpRequestStream(request))
+            {
+                // The caller writes the body synchronously, and the stream is closed here before
+                // the response is awaited.
+                writeRequestData(requestStream);
+            }
 
             using (var response = await GetAsyncHttpWebResponse(request))
             {
