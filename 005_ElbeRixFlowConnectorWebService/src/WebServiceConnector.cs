@@ -189,7 +189,7 @@ namespace ElbeRix.Flow.Connector.WebService
             wrapped.Windows.Password = string.Empty;
             configuration["ClientCredentials"] = wrapped.ToXml();
 
-            configuration.Remove("CONFIG_HTTPCREDENTIALS_TAG");
+            configuration.Remove(WebServiceConnectorConfiguration.CONFIG_HTTPCREDENTIALS_TAG);
 
             return configuration;
         }
@@ -205,6 +205,7 @@ namespace ElbeRix.Flow.Connector.WebService
 
         private readonly WebServiceConnector connector;
         private Action _cleanup;
+        private ResolveEventHandler _resolveHandler;
 
 
         public WebServiceConnectorApiSource(WebServiceConnector connector, WebServiceConnectorConfiguration configuration,
@@ -217,8 +218,8 @@ namespace ElbeRix.Flow.Connector.WebService
         }
 
         /// <summary>
-        /// The assembly source is built lazily on the first call, so the username and password of
-        /// that first call decide the authorization header for every later call on this instance.
+        /// The assembly source is built lazily on the first call; the authorization header is
+        /// built from the username and password of each call.
         /// </summary>
         public Trinket Execute(OperationDescription operation, string username, string password, IEnumerable<ITaskAuthorization> taskAuthorization, ITrinketSpace trinkets, ITreasurer treasurer, IPackingKit packingKit, ITableTrinketFactory tableTrinketFactory)
         {
@@ -226,6 +227,13 @@ namespace ElbeRix.Flow.Connector.WebService
             {
                 this.InitializeAssemblyApiSource(username, password);
             }
+            else
+            {
+                this.SetChannelFactory(username, password);
+            }
+
+            AppDomain.CurrentDomain.AssemblyResolve -= this._resolveHandler;
+            AppDomain.CurrentDomain.AssemblyResolve += this._resolveHandler;
 
             try
             {
@@ -234,7 +242,7 @@ namespace ElbeRix.Flow.Connector.WebService
             finally
             {
                 // The cleanup runs after every call, so the AssemblyResolve handler is removed
-                // after the first execution.
+                // after each execution and added again before the next one.
                 _cleanup?.Invoke();
 
 
@@ -302,6 +310,7 @@ namespace ElbeRix.Flow.Connector.WebService
                 return (args.Name != assembly.FullName) ? null : assembly;
             };
             AppDomain.CurrentDomain.AssemblyResolve += resolveHandler;
+            this._resolveHandler = resolveHandler;
 
             // Dynamically generated assemblies don't unload when Domain is cleaned so have to do it manually
             _cleanup = () =>
@@ -335,7 +344,21 @@ namespace ElbeRix.Flow.Connector.WebService
             // initialization would treat that path as config content.
             this.configuration.Config = configFilePath;
 
-            // Because Config was just set to a path, this condition is false only when the storage
+            this.SetChannelFactory(username, password);
+
+            // Removes random-name config files older than 10 days, but never the one in use by
+            // this instance.
+            foreach (var file in this.storage.Files.Where(f => f.Name.StartsWith("1c_") && f.Extension == ".config"
+                && f.Name != configFileName && (DateTime.Now - f.LastWriteTime).TotalDays > 10))
+            {
+                this.storage.TryDelete(file.Name);
+            }
+
+        }
+
+        private void SetChannelFactory(string username, string password)
+        {
+            // Because Config holds a path here, this condition is false only when the storage
             // path itself is blank.
             var config = string.IsNullOrWhiteSpace(this.configuration.Config) ? null : new WcfConfiguration(this.configuration.Config);
 
@@ -370,15 +393,6 @@ namespace ElbeRix.Flow.Connector.WebService
 
             var factory = new ChannelFactoryBuilder(config, endpointBehaviors.ToArray(), null);
             this.assemblyApiSource.CtorArguments = new object[] { this.configuration, factory };
-
-            // Removes random-name config files older than 10 days, but never the one in use by
-            // this instance.
-            foreach (var file in this.storage.Files.Where(f => f.Name.StartsWith("1c_") && f.Extension == ".config"
-                && f.Name != configFileName && (DateTime.Now - f.LastWriteTime).TotalDays > 10))
-            {
-                this.storage.TryDelete(file.Name);
-            }
-
         }
 
         private string GetBasicAuthHeader(BasicSettings authSettings, string overrideUsername, string overridePassword)
