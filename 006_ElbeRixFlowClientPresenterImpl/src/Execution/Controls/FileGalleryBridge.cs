@@ -84,7 +84,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls
                 .Select(f => new FileGalleryFileCategory
                 {
                     Name = f.GroupText,
-                    DefaultCollapsed = _item.AutoShow,
+                    DefaultCollapsed = !_item.AutoShow,
                     Files = f.FileReferences.Select(r => new FileGalleryFile
                     {
                         Name = Path.GetFileNameWithoutExtension(r.Name),
