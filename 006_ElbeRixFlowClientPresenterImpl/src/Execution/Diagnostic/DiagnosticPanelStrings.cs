@@ -12,7 +12,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Diagnostic
     {
         public DiagnosticPanelStrings(Translations translations)
         {
-            _translations = new Translations("en");
+            _translations = translations;
         }
 
         /// <summary>
