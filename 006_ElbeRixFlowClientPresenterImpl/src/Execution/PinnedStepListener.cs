@@ -46,11 +46,19 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution
         }
 
         /// <summary>
-        /// Reports every id added so far; the list is not cleared, so later backtracks report the
-        /// same ids again.
+        /// Reports the added ids of the given steps and drops them from the list, so later
+        /// backtracks do not report them again.
         /// </summary>
         public void OnBacktrack(IEnumerable<WorkflowStepInstance> stepInstances)
-            => _onPinnedStepRemoved(_addedPinnedSteps);
+        {
+            var removed = stepInstances
+                .Select(si => (PinnedStepId)si.Step.Identity)
+                .Where(id => _addedPinnedSteps.Contains(id))
+                .Distinct()
+                .ToList();
+            _addedPinnedSteps.RemoveAll(id => removed.Contains(id));
+            _onPinnedStepRemoved(removed);
+        }
 
         public void OnEnteredStep(WorkflowStepInstance stepInstance)
         {
