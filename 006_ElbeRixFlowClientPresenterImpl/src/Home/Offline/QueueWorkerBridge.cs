@@ -49,11 +49,15 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Home.Offline
             _isRunning = true;
 
             var worker = new QueueWorker();
-            await worker.Run(queue, new QueueWorkerDelegateAdapter(workerDelegate));
-
-            // Not reset in a finally, so if the worker throws the flag stays set and later runs
-            // return at once.
-            _isRunning = false;
+            try
+            {
+                await worker.Run(queue, new QueueWorkerDelegateAdapter(workerDelegate));
+            }
+            finally
+            {
+                // Reset in a finally, so a worker that throws does not keep later runs from starting.
+                _isRunning = false;
+            }
         }
     }
 
