@@ -92,11 +92,14 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Home.Offline
         }
 
         /// <summary>
-        /// async void: callers cannot await it, and every exception is swallowed, so callbacks are
-        /// the only signal.
+        /// async void: callers cannot await it, and an exception no callback has reported yet goes
+        /// to onError, so callbacks are the only signal.
         /// </summary>
         public async void Run(Action onCompleted, Action<string> onError, Action onThief)
         {
+            // Set once a callback has ended the run (the download reports its failures through the
+            // delegate and then rethrows them), so no exception is reported a second time.
+            var ended = false;
             try
             {
                 // Downloading is refused while offline data is in use, before any authentication
@@ -116,11 +119,22 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Home.Offline
 
                 // The delegate's completion is a no-op so onCompleted fires once, after the new
                 // contents are stored.
-                var newContents = await _operation.Download(new DownloadDelegate(Fun.Nop, onError, onThief), new TimeMeasurement(null), _previousDownloadDate);
+                var newContents = await _operation.Download(new DownloadDelegate(Fun.Nop, m => { ended = true; onError(m); }, () => { ended = true; onThief(); }), new TimeMeasurement(null), _previousDownloadDate);
 
                 await _handleNewContents(newContents);
 
+                ended = true;
                 onCompleted();
+            }
+            catch (Exception ex) when (!ended)
+            {
+                try
+                {
+                    onError(ex.Message);
+                }
+                catch
+                {
+                }
             }
             catch
             {
