@@ -99,11 +99,17 @@ public class SyncWorkContentViewBridge : ISyncWorkContentViewQuerist, ISyncWorkC
     }
 
     /// <summary>
-    /// Forwards every queued execution the service reports, converted with this bridge's execution
-    /// id.
+    /// Forwards queued executions that belong to this bridge's group, converted with this bridge's
+    /// execution id.
     /// </summary>
-    private void ConvertAndForwardEvent(object? sender, QueuedExecution queuedExecution)
+    private async void ConvertAndForwardEvent(object? sender, QueuedExecution queuedExecution)
     {
+        if (!(await _queuedExecutionService.GetQueuedExecutionGroup(_executionId)).TryGetValue(out var group)
+            || !group.QueuedExecutions.Any(x => x.Id.Equals(queuedExecution.Id)))
+        {
+            return;
+        }
+
         _onWorkItemChanged?.Invoke(this, Convert(queuedExecution));
     }
 
