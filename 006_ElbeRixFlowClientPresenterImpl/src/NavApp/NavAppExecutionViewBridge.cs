@@ -34,6 +34,7 @@ public class NavAppExecutionViewBridge : INavAppExecutionViewQuerist, INavAppExe
     private IElementInstance? _currentRoot;
     private Dictionary<NavAppElementId, ScrollContainerHandle> _handlesById = new();
     private readonly HashSet<NavAppElementId> _inFlightExtensions = [];
+    private int _layoutGeneration;
 
     public NavAppExecutionViewBridge(
         NavAppExecutionStartParameters startParameters,
@@ -69,6 +70,7 @@ public class NavAppExecutionViewBridge : INavAppExecutionViewQuerist, INavAppExe
                 _currentRoot = evaluationResult.Root;
                 _handlesById = evaluationResult.ScrollContainers.ToDictionary(handle => handle.Id);
                 _inFlightExtensions.Clear();
+                _layoutGeneration++;
             }
             
             return Result<IElementInstance, NavAppError>.Success(evaluationResult.Root);
@@ -88,6 +90,7 @@ public class NavAppExecutionViewBridge : INavAppExecutionViewQuerist, INavAppExe
         RequestScrollableExtension(NavAppElementId scrollContainerId)
     {
         ScrollContainerHandle handle;
+        int generation;
         using (_stateLock.EnterScope())
         {
             // Unknown ids, such as ones from an earlier layout, are treated as a no-op instead of
@@ -102,6 +105,7 @@ public class NavAppExecutionViewBridge : INavAppExecutionViewQuerist, INavAppExe
                 return new ScrollableExtensionOutcome.CoalescedNoop();
             
             handle = h;
+            generation = _layoutGeneration;
         }
 
         try
@@ -111,6 +115,9 @@ public class NavAppExecutionViewBridge : INavAppExecutionViewQuerist, INavAppExe
             
             using (_stateLock.EnterScope())
             {
+                // A full layout finished meanwhile, so this extension belongs to a discarded tree.
+                if (generation != _layoutGeneration)
+                    return new ScrollableExtensionOutcome.CoalescedNoop();
                 // Stays null if no full layout has run yet.
                 _currentRoot = _currentRoot?.Replace(extension.NewInstance);
                 foreach (var newHandle in extension.NewScrollContainers)
@@ -135,7 +142,8 @@ public class NavAppExecutionViewBridge : INavAppExecutionViewQuerist, INavAppExe
         {
             // Runs on success and failure alike, so a failed extension can be retried.
             using (_stateLock.EnterScope())
-                _inFlightExtensions.Remove(scrollContainerId);
+                if (generation == _layoutGeneration)
+                    _inFlightExtensions.Remove(scrollContainerId);
         }
     }
 
