@@ -116,11 +116,16 @@ public sealed class PreloadExpirationCheckScheduler : IPreloadExpirationCheckSch
         
         try
         {
-            // With no listeners, or nothing expired, it returns without rescheduling, and the
-            // timer stays idle until something calls ScheduleNextCheck.
-            if (_listeners.Count < 1 || !await _preloadService.HasAnyPreloadResourceExpired()) return;
+            // With no listeners, it clears the flag so the next AddListener schedules again.
+            // Otherwise it reports any expiry and always schedules the next check.
+            if (_listeners.Count < 1)
+            {
+                _isNextCheckScheduled = false;
+                return;
+            }
 
-            await NotifyListenersThatResourceHasExpired();
+            if (await _preloadService.HasAnyPreloadResourceExpired())
+                await NotifyListenersThatResourceHasExpired();
             await ScheduleNextCheck();
         }
         finally
