@@ -70,7 +70,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Script
 
         public bool IsValid(string script)
         {
-            return Check(script).Any(x => x.Severity == Severity.Error);
+            return !Check(script).Any(x => x.Severity == Severity.Error);
         }
 
         public IReadOnlyCollection<ScriptErrorMessage> Check(string script)
