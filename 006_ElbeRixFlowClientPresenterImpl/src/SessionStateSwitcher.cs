@@ -78,7 +78,7 @@ public class SessionStateSwitcher : ISessionStateSwitcher, IApplicationStartedLi
         _telemetry.OnSessionStarted(sessionState);
 
         // Queued runs are released only after the new session is stored, so they run under it.
-        ScheduleAllRemainingQueuedExecutions();
+        await ScheduleAllRemainingQueuedExecutions();
 
         // The diagnostic setting follows the session: it is turned on for dev sessions and turned
         // off for all others on every switch.
