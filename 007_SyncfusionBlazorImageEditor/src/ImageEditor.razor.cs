@@ -506,7 +506,7 @@ namespace Syncfusion.Blazor.ImageEditor
                     // running position among unnamed items, e.g. the second unnamed item for
                     // "rect" becomes "e-ie-ct-rect2". An existing CssClass is joined with no
                     // space, so "my" becomes "mye-ie-ct-rect2" and acts as one class.
-                    x.CssClass = string.IsNullOrEmpty(x.CssClass) ? "e-ie-ct-" + shape + count.ToString() : x.CssClass + "e-ie-ct-" + shape + count.ToString();
+                    x.CssClass = string.IsNullOrEmpty(x.CssClass) ? "e-ie-ct-" + shape + count.ToString() : (x.CssClass.EndsWith("e-ie-ct-" + shape + count.ToString(), StringComparison.Ordinal) ? x.CssClass : x.CssClass + "e-ie-ct-" + shape + count.ToString());
                     customToolbarItem.Add("." + x.CssClass);
                     bool isCssClassAlreayAdded = false;
                     // The main Toolbar is scanned for the generated class so that calling this
