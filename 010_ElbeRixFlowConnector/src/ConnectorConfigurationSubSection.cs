@@ -161,6 +161,7 @@ namespace ElbeRix.Flow.Connector
             try
             {
                 NetDataContractSerializer oSerializer = new NetDataContractSerializer();
+                oSerializer.Binder = new ConfigurationBinder();
 
                 oSerializer.AssemblyFormat = System.Runtime.Serialization.Formatters.FormatterAssemblyStyle.Simple;
 
@@ -211,6 +212,7 @@ namespace ElbeRix.Flow.Connector
             try
             {
                 NetDataContractSerializer oSerializer = new NetDataContractSerializer();
+                oSerializer.Binder = new ConfigurationBinder();
 
                 oSerializer.AssemblyFormat = System.Runtime.Serialization.Formatters.FormatterAssemblyStyle.Simple;
 
@@ -260,6 +262,41 @@ namespace ElbeRix.Flow.Connector
                 // return the xml string representation of the object
                 return System.Text.Encoding.UTF8.GetString(memoryStream.ToArray());
             }
+        }
+
+        private sealed class ConfigurationBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Assembly.Load(assemblyName).GetType(typeName, false);
+                if (type == null || !IsAllowedType(type))
+                {
+                    throw new SerializationException("Type is not permitted in configuration: " + typeName);
+                }
+                return type;
+            }
+        }
+
+        private static bool IsAllowedType(Type type)
+        {
+            if (type.IsArray)
+            {
+                return IsAllowedType(type.GetElementType());
+            }
+            if (type.IsGenericType && !type.IsGenericTypeDefinition)
+            {
+                return IsAllowedType(type.GetGenericTypeDefinition()) && type.GetGenericArguments().All(IsAllowedType);
+            }
+            if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime)
+                || type == typeof(DateTimeOffset) || type == typeof(TimeSpan) || type == typeof(Guid))
+            {
+                return true;
+            }
+            if (type.Namespace != null && type.Namespace.StartsWith("ElbeRix", StringComparison.Ordinal) && !typeof(Delegate).IsAssignableFrom(type))
+            {
+                return true;
+            }
+            return type == typeof(List<>) || type == typeof(Dictionary<,>) || type == typeof(KeyValuePair<,>) || type == typeof(Nullable<>);
         }
 
         /// <summary>
