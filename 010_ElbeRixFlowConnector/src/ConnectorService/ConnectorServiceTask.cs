@@ -311,6 +311,7 @@ namespace ElbeRix.Flow.Connector.ConnectorService
                     if (v is null)
                     {
                         yield return new TaskConfigurationError($"Required variable '{mapping}' could not be found.", true);
+                        continue;
                     }
 
                     if (!v.IsComplex())
@@ -321,6 +322,12 @@ namespace ElbeRix.Flow.Connector.ConnectorService
                     {
                         for (int i = 1; i < parts.Length; i++)
                         {
+                            if (!v.IsComplex())
+                            {
+                                yield return new TaskConfigurationError($"Required variable '{mapping}' is of wrong type.", true);
+                                break;
+                            }
+
                             if (!v.AsComplex().Members.ContainsKey(parts[i]))
                             {
                                 yield return new TaskConfigurationError($"Required variable '{mapping}' could not be found.", true);
