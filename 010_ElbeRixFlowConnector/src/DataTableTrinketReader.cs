@@ -28,7 +28,7 @@ namespace ElbeRix.Flow.Connector
             return new ValueTask<bool>(reader.Read());
         }
 
-        public Trinket this[string fieldName] => this[GetOrdinal(fieldName)];
+        public Trinket this[string fieldName] => SimpleTrinket.ConvertToTrinket(reader[fieldName]);
         /// <summary>
         /// The index is a position in fieldOrder, not the reader's column ordinal.
         /// </summary>
