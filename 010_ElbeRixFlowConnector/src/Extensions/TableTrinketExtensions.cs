@@ -38,6 +38,15 @@ namespace ElbeRix.Flow.Connector.Extensions
                 }
             }
 
+            // With no rows, keep the schema by adding the field names as string columns.
+            if (dataTable.Columns.Count == 0)
+            {
+                foreach (var fieldName in fieldNames)
+                {
+                    dataTable.Columns.Add(fieldName, typeof(string));
+                }
+            }
+
             return dataTable;
         }
         
