@@ -78,8 +78,14 @@ namespace ElbeRix.Flow.Connector
         public void WhileInPath(string path, System.Action a)
         {
             SetSubPath(path);
-            a();
-            ResetPath();
+            try
+            {
+                a();
+            }
+            finally
+            {
+                ResetPath();
+            }
         }
 
         public Stream OpenRead(string fileName)
