@@ -29,9 +29,11 @@ namespace Elberix.Flow.Client.Portal2.MigrationEngine.Migrations
 
             foreach (var kpi in kpis)
             {
-                // A Kpi portlet with null or unparsable configuration makes this step throw,
-                // because the result is used without a null check.
+                // A Kpi portlet with null configuration is skipped; an unparsable configuration
+                // makes this step throw.
+                if (kpi.Configuration == null) continue;
                 var configuration = JsonConvert.DeserializeObject<KpiConfiguration>(kpi.Configuration);
+                if (configuration == null) continue;
                 configuration.InitializeLoad = true;
                 // The configuration is written back on the tracked entity; the unit of work
                 // decides when it is persisted.
