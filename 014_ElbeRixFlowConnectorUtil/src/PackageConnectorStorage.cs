@@ -100,7 +100,7 @@ namespace ElbeRix.Flow.Connector.Util
 
         private Package OpenPackage()
         {
-            return Package.Open(packageFilePath);
+            return Package.Open(packageFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
         }
     }
 }
