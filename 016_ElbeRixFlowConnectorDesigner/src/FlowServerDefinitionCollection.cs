@@ -179,7 +179,12 @@ namespace ElbeRix.Flow.Connector.Designer
                                         previousPackageFileInfo.Delete();
                                 }
                             }
-                            catch { }
+                            catch
+                            {
+                                if( flowServer.PackageFileName != packageFileName )
+                                    packageFileInfo.Delete();
+                                throw;
+                            }
                         }
                     }
                     else
