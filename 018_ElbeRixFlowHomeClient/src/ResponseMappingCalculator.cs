@@ -59,7 +59,12 @@ namespace ElbeRix.Flow.Home.Client
 
       // A later write for the same type name overwrites the earlier one; every instance of a type
       // reports the same version.
+      var alreadyWalked = responseMapping.ContainsKey(responseObjectSerializable.TypeFullName);
       responseMapping[responseObjectSerializable.TypeFullName] = responseObjectSerializable.Version;
+
+      // A type whose properties were already walked, or are being walked, is not walked again.
+      if (alreadyWalked)
+        return;
 
       foreach (var propertyInfo in responseObjectSerializable.GetType().GetRuntimeProperties())
       {
