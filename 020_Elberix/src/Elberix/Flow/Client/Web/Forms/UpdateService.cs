@@ -59,6 +59,7 @@ namespace Elberix.Flow.Client.Web.Forms
 			catch (Exception)
 			{
 				// ignored
+				return;
 			}
 
 			SetUpdateIsAvailable(true);
