@@ -10,8 +10,12 @@ namespace ElbeRix.Framework
         public static string GetFriendlyName(this Enum value)
         {
             // Only a single named member has a field; flag combinations or undefined numbers get
-            // null here and fail on the next line.
+            // null here and fall back to the plain string form.
             FieldInfo fieldInfo = value.GetType().GetField(value.ToString());
+            if (fieldInfo == null)
+            {
+                return value.ToString();
+            }
             object[] attributes = fieldInfo.GetCustomAttributes(typeof (FriendlyNameAttribute), false);
             if (attributes.Length > 0)
             {
