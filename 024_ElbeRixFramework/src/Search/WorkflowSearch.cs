@@ -61,7 +61,7 @@ namespace ElbeRix.Framework.Search
                 // A suffix appearing after the term with no prefix before it also counts as usage.
                 bool searchTermHasUsageAfter = index > -1 && substring.IndexOf(varUsagePrefix, StringComparison.CurrentCulture) == -1 ||
                                                index < substring.IndexOf(varUsagePrefix, StringComparison.CurrentCulture);
-                bool containsUsage = allUsage || searchCond.SearchTerm.Contains(varUsagePrefix) || searchCond.SearchTerm.Contains(varUsageSuffix) ||
+                bool containsUsage = allUsage || searchCond.SearchTerm.Contains(varUsagePrefix) || (!string.IsNullOrEmpty(varUsageSuffix) && searchCond.SearchTerm.Contains(varUsageSuffix)) ||
                                      searchTermIsUsage || searchTermHasUsageAfter;
                 // Any one selected category is enough; "Other" applies only when the text is
                 // neither an assignment nor a usage.
