@@ -90,12 +90,13 @@ namespace ElbeRix.Framework.Storage
 
         public ValueTask RenameEntry(string id, string newId)
         {
-            // Throws when the id is absent; if newId is already taken, TryAdd fails and the entry
-            // is dropped.
+            // Throws when the id is absent or newId is already taken (as File.Move does), keeping
+            // both entries.
             var entry = entries[id];
+            if (!entries.TryAdd(newId, entry))
+                throw new ArgumentException($"An entry {newId} already exists.", nameof(newId));
             entry.Id = newId;
             entries.TryRemove(id, out var _);
-            entries.TryAdd(newId, entry);
             return new ValueTask();
         }
 
