@@ -37,7 +37,9 @@ namespace ElbeRix.Framework.Util
                         {
                             yield return transformation(item);
                             // Stops reading the source once the last index is served.
-                            if (!indexEnumerator.MoveNext())
+                            bool more;
+                            while ((more = indexEnumerator.MoveNext()) && indexEnumerator.Current <= i) { }
+                            if (!more)
                                 break;
                         }
                     }
@@ -68,7 +70,9 @@ namespace ElbeRix.Framework.Util
                         if (++i == indexEnumerator.Current)
                         {
                             yield return transformation(item);
-                            if (!await indexEnumerator.MoveNextAsync())
+                            bool more;
+                            while ((more = await indexEnumerator.MoveNextAsync()) && indexEnumerator.Current <= i) { }
+                            if (!more)
                                 break;
                         }
                     }
