@@ -11,7 +11,7 @@ namespace ElbeRix.Framework.Svg.Extensions
         /// Square overload: the same size is used for width and height.
         /// </summary>
         public static Bitmap SvgBytesAsBitmap(this byte[] data, int size)
-            => data.SvgBytesAsBitmap(size, size);
+            => SvgBytesAsBitmap(data, size, size);
 
         public static Bitmap SvgBytesAsBitmap(this byte[] data, int width, int height)
             => SvgDocumentExtensions.ToBitmap(data.SvgBytesAsSvgDocument(), width, height);
