@@ -14,7 +14,7 @@ namespace ElbeRix.Framework.Svg.Extensions
 
         public static Bitmap SvgBytesAsBitmap(this byte[] data, int width, int height)
         {
-            return data.SvgBytesAsSvgDocument().ToBitmap(width, height);
+            return SvgBytesAsSvgDocument(data).ToBitmap(width, height);
         }
 
         /// <summary>
