@@ -81,7 +81,7 @@ namespace ElbeRix.Flow.Server.Vault.Azure
             // prefix.
             if (!this.isSub)
             {
-                this.DeleteAllBlobs(this.InitContainer().ListBlobs());
+                this.DeleteAllBlobs(this.InitContainer().ListBlobs(null, true));
             }
             else
             {
@@ -91,9 +91,8 @@ namespace ElbeRix.Flow.Server.Vault.Azure
 
         public void DeleteSubPath(string id)
         {
-            // Deletes only the blobs listed at the first level under the prefix; deeper folders
-            // come back as directory items and are skipped.
-            this.DeleteAllBlobs(this.InitDirectory(id).ListBlobs());
+            // A flat listing gives the blobs of deeper folders too, so they are deleted as well.
+            this.DeleteAllBlobs(this.InitDirectory(id).ListBlobs(true));
         }
 
         public bool FileExists(string filename, string subPath = "")
