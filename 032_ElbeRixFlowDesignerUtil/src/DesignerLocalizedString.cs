@@ -130,9 +130,8 @@ namespace ElbeRix.Flow.Designer.Util
 
 		public string GetDefaultText(string languageCode)
 		{
-			var str = GetLanguageStringOrNull(languageCode);
-			// Always true, because the lookup never returns null, so the first-string fallback
-			// below is never reached.
+			var str = Strings.FirstOrDefault(s => s.LanguageCode == languageCode);
+			// Null when no entry has this code, so the first-string fallback below is used.
 			if (str != null)
 			{
 				return str.Text;
