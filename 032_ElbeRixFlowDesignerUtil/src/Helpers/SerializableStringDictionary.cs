@@ -21,6 +21,11 @@ namespace ElbeRix.Flow.Designer.Util.Helpers
 		{
 			// Reads until the closing element named after this type, so its name must match the
 			// element name.
+			if (reader.IsEmptyElement)
+			{
+				reader.Read();
+				return;
+			}
 			while (reader.Read() && (reader.NodeType != XmlNodeType.EndElement ||
 									 reader.LocalName != GetType().Name))
 			{
