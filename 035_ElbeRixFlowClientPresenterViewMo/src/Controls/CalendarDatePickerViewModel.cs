@@ -12,8 +12,8 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls
     public class CalendarDatePickerViewModel : ControlViewModel, ICalendarDatePickerView
     {
         /// <summary>
-        /// A month-view date picker. Only Month and CachedMonths raise change notifications, so
-        /// MinDay, MaxDay and SelectedDayOfMonth must be read after Started.
+        /// A month-view date picker. Only Month, CachedMonths and SelectedDayOfMonth raise change
+        /// notifications, so MinDay and MaxDay must be read after Started.
         /// </summary>
         private readonly ICalendarDatePickerPresenter _presenter;
         private readonly Cmd<Day> _onChangeDateCmd;
@@ -56,15 +56,17 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls
             // The incoming list is copied so the view model owns its own list of months.
             CachedMonths = cachedMonths.ToList();
             SelectedDayOfMonth = selectedDayOfMonth;
-            // Only Month is announced here. The new CachedMonths and SelectedDayOfMonth are picked
-            // up when bindings re-read after this notification.
+            // Month, CachedMonths and SelectedDayOfMonth are all announced here.
             RaisePropertyChanged(nameof(Month));
+            RaisePropertyChanged(nameof(CachedMonths));
+            RaisePropertyChanged(nameof(SelectedDayOfMonth));
         }
 
         public void Update(MonthOverview month, IReadOnlyList<MonthOverview> cachedMonths)
         {
             Month = month;
             CachedMonths = cachedMonths.ToList();
+            RaisePropertyChanged(nameof(Month));
             RaisePropertyChanged(nameof(CachedMonths));
         }
 
@@ -77,8 +79,9 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls
             {
                 // Replaces one entry at the found index with the restyled month, leaving the other
                 // months in place.
-                CachedMonths.ReplacingRange(monthIndex, 1, Monads.Yield(month));
+                CachedMonths = CachedMonths.ReplacingRange(monthIndex, 1, Monads.Yield(month)).ToList();
             }
+            RaisePropertyChanged(nameof(Month));
             RaisePropertyChanged(nameof(CachedMonths));
         }
     }
