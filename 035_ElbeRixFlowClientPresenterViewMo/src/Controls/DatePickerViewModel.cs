@@ -57,11 +57,12 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls
 
         /// <summary>
         /// Clearing writes the field and not the property. The binding refreshes through the change
-        /// notice, but OnSetValue is not started.
+        /// notice, and OnSetValue is started with an empty maybe.
         /// </summary>
         private void Clear()
         {
             _value = null;
+            _presenter.OnSetValue.Start(_value.FromNullable());
             RaisePropertyChanged(nameof(Value));
         }
 
