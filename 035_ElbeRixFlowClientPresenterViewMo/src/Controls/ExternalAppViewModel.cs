@@ -52,9 +52,9 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls
         {
             SmallText = small;
             LargeText = large;
-            // The notice names the class, not a property, so it does not match any single bound
-            // property.
-            RaisePropertyChanged(nameof(ExternalAppViewModel));
+            // The notices name only the texts, since CanRun does not change here.
+            RaisePropertyChanged(nameof(SmallText));
+            RaisePropertyChanged(nameof(LargeText));
         }
 
         public void UpdateControl(string largeText, string smallText, bool canRun)
@@ -62,7 +62,9 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls
             LargeText = largeText;
             SmallText = smallText;
             CanRun = canRun;
-            RaisePropertyChanged(nameof(ExternalAppViewModel));
+            RaisePropertyChanged(nameof(LargeText));
+            RaisePropertyChanged(nameof(SmallText));
+            RaisePropertyChanged(nameof(CanRun));
         }
     }
 }
