@@ -19,10 +19,10 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls
             IFileGalleryFilePresenter presenter,
             Action<IControlPresenter> presenterGotFocus) : base(presenter, presenterGotFocus)
         {
-            // All three commands start disabled. Initialize then enables delete and preview,
+            // All three commands start disabled. Initialize then enables delete, edit and preview,
             // depending on the values it receives.
             _deleteCmd = new Cmd(() => presenter.OnRequestRemoveFile.Run(), false);
-            // The edit command is never enabled in this class, even when IsAnnotationEditable is
+            // The edit command is enabled by Initialize when IsAnnotationEditable is
             // true.
             _editCmd = new Cmd(() => presenter.OnRequestEdit.Run(), false);
             _previewCmd = new Cmd(() => presenter.OnRequestFileViewer.Run(), false);
@@ -62,6 +62,7 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls
             // A file that cannot be deleted keeps the delete command disabled for the life of this
             // view model, because nothing later changes it.
             _deleteCmd.Enabled = deletable;
+            _editCmd.Enabled = isAnnotationEditable;
             _previewCmd.Enabled = !isDownloading;
         }
 
