@@ -198,11 +198,12 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls.Grid
         }
 
         /// <summary>
-        /// showMore and showMoreText are accepted but not stored, so ShowMore keeps its value from
-        /// Initialize.
+        /// showMoreText is accepted but not stored; ShowMore is refreshed from showMore.
         /// </summary>
         public void UpdateRows(IReadOnlyList<GridTableRow> rows, IMaybe<GridSorting> sorting, bool showMore, string showMoreText)
         {
+            ShowMore = showMore;
+            RaisePropertyChanged(nameof(ShowMore));
             CreateHeaderAndRows(rows, sorting);
             RaisePropertyChanged(nameof(UpdateRows));
         }
