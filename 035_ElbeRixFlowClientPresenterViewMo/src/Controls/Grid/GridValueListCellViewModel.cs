@@ -52,8 +52,11 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls.Grid
             set
             {
                 _selectedItem = value;
-                // A null assignment throws here, because Index is read from the value.
-                _presenter.OnSelectedIndex.Start(value.Index);
+                // A null assignment leaves no selection and the presenter is not notified.
+                if (value != null)
+                {
+                    _presenter.OnSelectedIndex.Start(value.Index);
+                }
             }
         }
 
