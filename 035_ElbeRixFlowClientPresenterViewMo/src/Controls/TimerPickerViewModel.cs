@@ -45,12 +45,12 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls
         public bool RequiresValue => !AllowEmpty;
 
         /// <summary>
-        /// Clear writes the field directly rather than the Value setter, so the presenter is not
-        /// told about the cleared value. Only the UI is notified.
+        /// Clear goes through the Value setter, so the presenter is told about the cleared value,
+        /// and then the UI is notified.
         /// </summary>
         private void Clear()
         {
-            _value = null;
+            Value = null;
             RaisePropertyChanged(nameof(Value));
         }
 
