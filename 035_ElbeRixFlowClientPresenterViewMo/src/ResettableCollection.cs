@@ -81,14 +81,15 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels
         public void InsertRange(IEnumerable<T> range, int startPosition)
         {
             var position = startPosition;
+            var list = range.ToList();
 
-            foreach (var item in range)
+            foreach (var item in list)
             {
                 Items.Insert(position, item);
                 position += 1;
             }
-            // The event reuses the original range, which is enumerated again by listeners.
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, range, startPosition));
+            // The event carries the materialized list of the inserted items.
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, list, startPosition));
         }
 
         public void ReplaceRange(int start, int count, IEnumerable<T> newItems)
@@ -119,6 +120,7 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels
             // The reported position is the index of the first item before removal; an empty range
             // looks up the default value.
             var pos = Items.IndexOf(items.FirstOrDefault());
+            var contiguous = items.Select((item, i) => Items.IndexOf(item) == pos + i).All(x => x);
 
             foreach (var item in items)
             {
@@ -126,7 +128,7 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels
             }
 
             NotifyCollectionChangedEventArgs e =
-                doReset
+                doReset || !contiguous
                     ? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset)
                     : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, items, pos);
 
