@@ -66,6 +66,13 @@ namespace Elberix.Flow.Client.Portal2.Misc.NcRestClient.Implementations
                     throw new FlowServerCallException(HttpStatusCode.InternalServerError, "Error: Machine workflow failed", innerFlowFailureMessage, resource);
                 }
 
+                if (!result.IsSuccessStatusCode)
+                {
+                    var errorBody = await result.Content.ReadAsStringAsync();
+
+                    throw new FlowServerCallException(result.StatusCode, result.ReasonPhrase, errorBody, resource);
+                }
+
                 // The stream is read after the HttpClient is disposed when the using block ends,
                 // so callers receive it once this method returns.
                 return await result.Content.ReadAsStreamAsync();
