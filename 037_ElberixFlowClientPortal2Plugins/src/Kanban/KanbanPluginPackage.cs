@@ -214,9 +214,9 @@ namespace Elberix.Flow.Client.Portal2.Plugins.Kanban
                 }
                 else
                 {
-                    // Single throws unless exactly one update has this previous key, whether none
-                    // exists or two texts share it.
-                    column.TranslationKey = updates.Single(x => x.PreviousTranslationKey == column.TranslationKey).CurrentTranslationKey;
+                    // First throws when no update has this previous key; texts sharing a key get
+                    // the same current key, so the first match is taken.
+                    column.TranslationKey = updates.First(x => x.PreviousTranslationKey == column.TranslationKey).CurrentTranslationKey;
                 }
             }
 
@@ -230,7 +230,7 @@ namespace Elberix.Flow.Client.Portal2.Plugins.Kanban
                 {
                     // Same lookup rule as for columns; label and text keys are matched
                     // independently.
-                    cardDataRow.TranslationLabelKey = updates.Single(x => x.PreviousTranslationKey == cardDataRow.TranslationLabelKey).CurrentTranslationKey;
+                    cardDataRow.TranslationLabelKey = updates.First(x => x.PreviousTranslationKey == cardDataRow.TranslationLabelKey).CurrentTranslationKey;
                 }
                 if (string.IsNullOrEmpty(cardDataRow.TranslationTextKey))
                 {
@@ -238,7 +238,7 @@ namespace Elberix.Flow.Client.Portal2.Plugins.Kanban
                 }
                 else
                 {
-                    cardDataRow.TranslationTextKey = updates.Single(x => x.PreviousTranslationKey == cardDataRow.TranslationTextKey).CurrentTranslationKey;
+                    cardDataRow.TranslationTextKey = updates.First(x => x.PreviousTranslationKey == cardDataRow.TranslationTextKey).CurrentTranslationKey;
                 }
             }
 
