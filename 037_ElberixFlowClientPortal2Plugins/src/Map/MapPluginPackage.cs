@@ -53,14 +53,18 @@ public class MapPluginPackage : PluginPackageBase<MapConfiguration>
     /// <inherited/>
     public override IEnumerable<string> GetAssociatedConnectors(IPluginConfiguration configuration)
     {
-        // Gives each connector of the real-time and static queries; the main Query connector is
-        // not listed.
+        // Gives each connector of the main, real-time and static queries.
         if (!(configuration is MapConfiguration typedConfiguration))
         {
             yield break;
         }
 
-        // Empty names are skipped; if both queries use the same connector it is yielded twice.
+        // Empty names are skipped; a connector used by several queries is yielded more than once.
+        if (!string.IsNullOrEmpty(typedConfiguration.Query.ConnectorName))
+        {
+            yield return typedConfiguration.Query.ConnectorName;
+        }
+
         if (!string.IsNullOrEmpty(typedConfiguration.RealTimeQuery.ConnectorName))
         {
             yield return typedConfiguration.RealTimeQuery.ConnectorName;
@@ -96,6 +100,11 @@ public class MapPluginPackage : PluginPackageBase<MapConfiguration>
 
         // Names missing from the dictionary are left unchanged, so a partial mapping does not
         // fail.
+        if (!string.IsNullOrEmpty(typedConfiguration.Query.ConnectorName) && connectorMappers.ContainsKey(typedConfiguration.Query.ConnectorName))
+        {
+            typedConfiguration.Query.ConnectorName = connectorMappers[typedConfiguration.Query.ConnectorName];
+        }
+
         if (!string.IsNullOrEmpty(typedConfiguration.RealTimeQuery.ConnectorName) && connectorMappers.ContainsKey(typedConfiguration.RealTimeQuery.ConnectorName))
         {
             typedConfiguration.RealTimeQuery.ConnectorName = connectorMappers[typedConfiguration.RealTimeQuery.ConnectorName];
