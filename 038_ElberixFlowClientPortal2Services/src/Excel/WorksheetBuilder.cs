@@ -75,6 +75,10 @@ namespace Elberix.Flow.Client.Portal2.Services.Excel
                 foreach (var hiddenColumn in hiddenColumns)
                 {
                     var columnId = dataSourceExecutionResult.Headers.FindIndex(x => x.ColumnCode == hiddenColumn) + 1;
+                    if (columnId == 0)
+                    {
+                        continue;
+                    }
                     ws.Column(columnId).Hidden = true;
                 }
             }
@@ -85,12 +89,12 @@ namespace Elberix.Flow.Client.Portal2.Services.Excel
 
                 foreach (var excludedColumn in excludedColumns)
                 {
-                    // Each index is put at the front, so the deletions run in the reverse of the
-                    // listed order.
+                    // Each index is put at the front; deletions then run from the rightmost
+                    // column down.
                     indexesToRemove.Insert(0, dataSourceExecutionResult.Headers.FindIndex(x => x.ColumnCode == excludedColumn) + 1);
                 }
 
-                foreach (var index in indexesToRemove)
+                foreach (var index in indexesToRemove.Where(i => i > 0).OrderByDescending(i => i))
                 {
                     ws.DeleteColumn(index);
                 }
@@ -179,10 +183,10 @@ namespace Elberix.Flow.Client.Portal2.Services.Excel
                                     precision = columnsPrecision[cell.Key];
                                 }
 
-                                // This uses the current UI culture, not the currentUiCulture
-                                // argument. Example: precision 3 with a "." separator gives
+                                // Excel format codes always use "." as the decimal separator.
+                                // Example: precision 3 gives
                                 // "0.000".
-                                var numberfmt = "0" + System.Globalization.CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator;
+                                var numberfmt = "0.";
 
                                 if (precision > 0)
                                 {
