@@ -88,9 +88,12 @@ public class GenericTreeService : IGenericTreeService
         // DateTime.
         if (titleForNativeType != null && ((titleDataType != null && titleDataType.Contains("date")) || row[title] is DateTime))
         {
-            // DateTime.Parse uses the current culture and throws if the text is not a readable
-            // date.
-            titleForNativeType = DateTime.Parse(titleForNativeType).ToString(DateTypeFormats.UNIVERSAL_ZULU);
+            // DateTime.TryParse uses the current culture; text that is not a readable date is
+            // kept as it is.
+            if (DateTime.TryParse(titleForNativeType, out var titleDateTime))
+            {
+                titleForNativeType = titleDateTime.ToString(DateTypeFormats.UNIVERSAL_ZULU);
+            }
         }
 
         return titleForNativeType;
