@@ -28,7 +28,7 @@ public class NavigationItemImportExecutor : IImportExecutor<NavigationItemExport
 
         var startOrderId = 0;
         if (!navigationItemCountByParent)
-            startOrderId = portalUnitOfWork.NavigationItemRepository.Get().Where(x => x.ParentId == parentId).Max(x => x.OrderId) + 1;
+            startOrderId = (portalUnitOfWork.NavigationItemRepository.Get().Where(x => x.ParentId == parentId).Max(x => (int?)x.OrderId) ?? -1) + 1;
 
         foreach (var navigationItemToImport in items)
         {
