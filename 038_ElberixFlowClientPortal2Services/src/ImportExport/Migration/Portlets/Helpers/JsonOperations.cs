@@ -182,11 +182,10 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.H
 
                 if (value is Array c) return c.OfType<Dictionary<string, object>>().ToArray();
 
-                // Each array element must be a JSON object; each of its properties becomes a key,
-                // with the value taken from the first token under that property.
+                // Only array elements that are JSON objects are kept; each of their properties
+                // becomes a key, with its whole value.
                 if (value is JArray j)
-                    return j.Select(token => token.ToDictionary(k => ((JProperty) k).Name,
-                            v => ((JToken) (v.Values().First())).Value<object>()))
+                    return j.OfType<JObject>().Select(token => token.ToObject<Dictionary<string, object>>())
                         .ToArray();
 
                 if (value is string)
@@ -213,8 +212,13 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.H
 
             var value = properties?.FirstOrDefault(x => x.PropertyKey == propertyName)?.PropertyValue ?? "";
 
-            // Empty text or JSON null deserializes to null, which is replaced here by an empty
-            // dictionary.
+            // Only text holding a JSON object is deserialized; empty text, JSON null, arrays and
+            // scalars give an empty dictionary.
+            var preValidationResult = converter.DeserializeObject<object>(value);
+
+            if (!(preValidationResult is JObject))
+                return new Dictionary<string, object>();
+
             var result = converter.DeserializeObject<Dictionary<string, object>>(value);
             return result ?? new Dictionary<string, object>();
         }
