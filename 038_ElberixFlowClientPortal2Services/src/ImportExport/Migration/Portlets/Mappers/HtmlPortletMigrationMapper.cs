@@ -16,8 +16,8 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.M
     public class HtmlPortletMigrationMapper : PortletMigrationMapperBase<HtmlPortletConfiguration>
     {
         /// <summary>
-        /// Holds state across calls on the same instance; it starts empty and is only overwritten
-        /// when a script or style block is found.
+        /// Holds the head value of the current call; it is cleared at the start of each split and is
+        /// only overwritten when a script or style block is found.
         /// </summary>
         private string finalContent = "";
         public HtmlPortletMigrationMapper(IListOfValueMigrationMapper listOfValueMigrationMapper, IMigrationLogger migrationLogger, IJsonOperations jsonOperations, INcJsonConverter converter) : base(listOfValueMigrationMapper, migrationLogger, jsonOperations, converter)
@@ -76,6 +76,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.M
         private string TrimingStylesAndScriptPrepareFinalContent(string content)
         {
             string result = "";
+            finalContent = "";
             if (content.Contains("<script>") && content.Contains("</script>"))
             {
                 // Only the first opening tag and the first closing tag are used; later blocks stay
@@ -86,7 +87,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.M
                 var scriptContent = content.Substring(scriptfirstoccurance, scriptlastoccurance - scriptfirstoccurance);
                 // Removes every occurrence of the script text, not only the one inside the tags,
                 // then drops the emptied tag pair.
-                finalContent = content.Replace(scriptContent, "").Replace("<script></script>", "");
+                finalContent = (scriptContent == "" ? content : content.Replace(scriptContent, "")).Replace("<script></script>", "");
             }
             if (content.Contains("<style>") && content.Contains("</style>"))
             {
@@ -95,9 +96,9 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.M
                 var stylecontent = "<style>" + content.Substring(stylefirstoccurance, stylelastoccurance - stylefirstoccurance) + "</style>";
                 result += "\n" + stylecontent;
                 var styleContent = content.Substring(stylefirstoccurance, stylelastoccurance - stylefirstoccurance);
-                // Starts again from the original content, so the script removal done above is not
-                // kept when a style block is also present.
-                finalContent = content.Replace(styleContent, "").Replace("<style></style>", "");
+                // Continues from the content left after the script removal above, if any.
+                var baseContent = finalContent == "" ? content : finalContent;
+                finalContent = (styleContent == "" ? baseContent : baseContent.Replace(styleContent, "")).Replace("<style></style>", "");
             }
             return result;
         }
