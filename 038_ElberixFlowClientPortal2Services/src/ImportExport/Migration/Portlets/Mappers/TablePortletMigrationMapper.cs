@@ -171,7 +171,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.M
             var crud = GetDictionary(properties, propertyName);
             // With no crud entries, an unconfigured crud object is returned and no warnings are
             // logged.
-            if (crud.Any())
+            if (crud != null && crud.Any())
             {
                 crudConfig.Id = GetStringValue(crud, "Id", "");
                 crudConfig.UpdateAction = GetBoolValue(crud, "CanUpdate", false);
