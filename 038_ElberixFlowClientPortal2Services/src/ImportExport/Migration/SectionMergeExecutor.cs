@@ -26,9 +26,9 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration
             {
                 foreach (PortletContainerExportDto portletContainer in portletContainerCollection)
                 {
-                    // Every container in a section gets the same row, so the section's containers
-                    // form one row.
-                    portletContainer.Row = rowOffset;
+                    // Every container in a section is shifted down by the same offset, so the section's
+                    // containers keep their layout.
+                    portletContainer.Row += rowOffset;
                     portletContainers.Add(portletContainer);
                 }
 
