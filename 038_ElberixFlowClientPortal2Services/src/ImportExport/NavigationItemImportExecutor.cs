@@ -40,7 +40,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport
             foreach (var navItem in items)
             {
                 // Each item gets consecutive order values, keeping the imported order.
-                navigationItemImportService.Add(navItem,orderId:orderId);
+                navigationItemImportService.Add(navItem, parentId, orderId:orderId);
                 orderId++;
             }
         }
