@@ -44,10 +44,9 @@ namespace Elberix.Flow.Client.Portal2.Services
             item.OrderId = 0;
             // Eight-character id for lookup by Get(string); uniqueness is not checked here.
             item.UniqueIdentifier = ShortId.Generate(new GenerationOptions(false, false, 8));
-            // Max throws on an empty sequence, so the table must hold at least one row before
-            // taking it. If rows exist but none share this parent, Max still throws, since OrderId
-            // is not nullable.
-            if (portalUnitOfWork.NavigationItemRepository.Get().Any())
+            // Max throws on an empty sequence, so at least one sibling under this parent must
+            // exist before taking it, since OrderId is not nullable.
+            if (portalUnitOfWork.NavigationItemRepository.Get().Any(x => x.ParentId == item.ParentId))
             {
                 // New entries go last among their siblings: with sibling OrderIds 0, 1 and 4, the
                 // new entry gets 5.
