@@ -47,6 +47,7 @@ namespace Elberix.Flow.Client.Portal2.Services
             var entity = new PortletContainer
             {
                 OrderId = 0,
+                Title = dto.Title,
                 Row = dto.Row,
                 Col = dto.Col,
                 SizeX = dto.SizeX,
