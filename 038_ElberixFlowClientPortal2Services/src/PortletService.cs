@@ -61,7 +61,7 @@ public class PortletService : IHierarchicalEntityService<PortletDto>, IPortletSe
             Title = dto.Title,
             UniqueIdentifier = uniqueIdentifierProvider.CreateUniqueIdentifier(dto.Title, dto.UniqueIdentifier),
             PortletType = dto.PortletType,
-            PortletContainerId = dto.PortletContainerId,
+            PortletContainerId = parentId.Value,
             Configuration = pluginPackageService.GetPluginPackageByCode(dto.PortletType).GetEmptyConfigurationObject(),
             PortletState = PortletState.Draft,
         };
