@@ -89,6 +89,11 @@ namespace Elberix.Flow.Client.Portal2.Services.Themes
 				throw new ArgumentException("Theme not found in database");
 			}
 
+			if (found.IsBase)
+			{
+				return basePortalTheme;
+			}
+
 			colorService.SetColors(basePortalTheme, found);
 
 			portalUnitOfWork.ThemeRepository.Update(found);
@@ -179,6 +184,7 @@ namespace Elberix.Flow.Client.Portal2.Services.Themes
 			{
 				Id = theme.Id,
 				Name = theme.Name,
+				IsBase = theme.IsBase,
 				PrimaryColor = converter.DeserializeObject<ExtendedColor>(theme.PrimaryColor),
 				SecondaryColor = converter.DeserializeObject<ExtendedColor>(theme.SecondaryColor),
 				Text = converter.DeserializeObject<FontColor>(theme.Text),
