@@ -43,9 +43,9 @@ namespace Elberix.Flow.Client.Portal2.Services.Translations
                 queryList.Add(query.Where(x => x.NavigationItemTitle.StartsWith(filterText)));
             }
 
-            // "PortletContainer" also contains "Portlet", so selecting the container column always
-            // selects PortletTitle as well.
-            if (columnsFilter.Contains("Portlet"))
+            // "PortletContainer" also contains "Portlet", so the container name is removed first
+            // and selecting only the container column does not select PortletTitle.
+            if (columnsFilter.Replace("PortletContainer", string.Empty).Contains("Portlet"))
             {
                 queryList.Add(query.Where(x => x.PortletTitle.StartsWith(filterText)));
             }
@@ -89,8 +89,8 @@ namespace Elberix.Flow.Client.Portal2.Services.Translations
                 queryList.Add(query.Where(x => x.NavigationItemTitle.Equals(filterText)));
             }
 
-            // As above, "PortletContainer" in the filter pulls in PortletTitle too.
-            if (columnsFilter.Contains("Portlet"))
+            // As above, "PortletContainer" alone does not select PortletTitle.
+            if (columnsFilter.Replace("PortletContainer", string.Empty).Contains("Portlet"))
             {
                 queryList.Add(query.Where(x => x.PortletTitle.Equals(filterText)));
             }
@@ -131,8 +131,8 @@ namespace Elberix.Flow.Client.Portal2.Services.Translations
                 queryList.Add(query.Where(x => !x.NavigationItemTitle.Equals(filterText)));
             }
 
-            // As above, "PortletContainer" in the filter pulls in PortletTitle too.
-            if (columnsFilter.Contains("Portlet"))
+            // As above, "PortletContainer" alone does not select PortletTitle.
+            if (columnsFilter.Replace("PortletContainer", string.Empty).Contains("Portlet"))
             {
                 queryList.Add(query.Where(x => !x.PortletTitle.Equals(filterText)));
             }
@@ -172,8 +172,8 @@ namespace Elberix.Flow.Client.Portal2.Services.Translations
                 queryList.Add(query.Where(x => x.NavigationItemTitle.EndsWith(filterText)));
             }
 
-            // As above, "PortletContainer" in the filter pulls in PortletTitle too.
-            if (columnsFilter.Contains("Portlet"))
+            // As above, "PortletContainer" alone does not select PortletTitle.
+            if (columnsFilter.Replace("PortletContainer", string.Empty).Contains("Portlet"))
             {
                 queryList.Add(query.Where(x => x.PortletTitle.EndsWith(filterText)));
             }
@@ -213,8 +213,8 @@ namespace Elberix.Flow.Client.Portal2.Services.Translations
                 queryList.Add(query.Where(x => x.NavigationItemTitle.Contains(filterText)));
             }
 
-            // As above, "PortletContainer" in the filter pulls in PortletTitle too.
-            if (columnsFilter.Contains("Portlet"))
+            // As above, "PortletContainer" alone does not select PortletTitle.
+            if (columnsFilter.Replace("PortletContainer", string.Empty).Contains("Portlet"))
             {
                 queryList.Add(query.Where(x => x.PortletTitle.Contains(filterText)));
             }
