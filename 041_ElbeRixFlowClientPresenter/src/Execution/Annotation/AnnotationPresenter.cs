@@ -60,21 +60,27 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Annotation
         private async Task Save(IEither<Func<Task<Stream>>, Func<Stream, ValueTask>> either)
         {
             UpdateBusyStatus(true);
-            // The stream branch awaits the producer and saves the whole stream. The writer branch
-            // lets the mutator hand the callback a stream to write into.
-            await either.Match(
-                async streamFunc =>
-                {
-                    var stream = await streamFunc();
-                    await _mutator.Save(stream);
-                    // The stream is closed only after a successful save. If the save throws, this
-                    // line and everything below it are skipped.
-                    stream.Close();
-                },
-                async writerFunc => await _mutator.SaveWriter(writerFunc));
-            // Busy is cleared before publishing, so subscribers never see the view still marked
-            // busy.
-            UpdateBusyStatus(false);
+            try
+            {
+                // The stream branch awaits the producer and saves the whole stream. The writer branch
+                // lets the mutator hand the callback a stream to write into.
+                await either.Match(
+                    async streamFunc =>
+                    {
+                        var stream = await streamFunc();
+                        await _mutator.Save(stream);
+                        // The stream is closed only after a successful save. If the save throws, this
+                        // line and everything below it are skipped.
+                        stream.Close();
+                    },
+                    async writerFunc => await _mutator.SaveWriter(writerFunc));
+            }
+            finally
+            {
+                // Busy is cleared before publishing, so subscribers never see the view still marked
+                // busy.
+                UpdateBusyStatus(false);
+            }
             _publisher.Publish();
             View.Post(v => v.Close());
         }
