@@ -110,8 +110,14 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Camera
         private async Task Save(FileInputData file)
         {
             UpdateBusyStatus(true);
-            await ChangeValue(file);
-            UpdateBusyStatus(false);
+            try
+            {
+                await ChangeValue(file);
+            }
+            finally
+            {
+                UpdateBusyStatus(false);
+            }
         }
 
         /// <summary>
@@ -134,11 +140,15 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Camera
             // Busy covers the camera wait as well as the save. Picking from the file selector does
             // not set busy.
             UpdateBusyStatus(true);
-
-            if ((await _cameraService.TakePicture()).TryGetValue(out var file))
-                await ChangeValue(file);
-
-            UpdateBusyStatus(false);
+            try
+            {
+                if ((await _cameraService.TakePicture()).TryGetValue(out var file))
+                    await ChangeValue(file);
+            }
+            finally
+            {
+                UpdateBusyStatus(false);
+            }
         }
 
         private async Task SelectImage()
