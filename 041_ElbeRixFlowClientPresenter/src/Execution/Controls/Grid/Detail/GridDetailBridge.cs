@@ -24,6 +24,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail
         private IMaybe<GridRowId> _rowId = Actually.No<GridRowId>();
         private readonly List<IGridCellSelector> _selectors = new List<IGridCellSelector>();
         private readonly List<Receiver> _refreshReceivers = new List<Receiver>();
+        private int _selectionVersion;
 
         /// <summary>
         /// Construction is async because building the selectors for the first row awaits the
@@ -44,18 +45,19 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail
             _valueChangedAction = valueChangedAction;
         }
         /// <summary>
-        /// Both lists are cleared before they are rebuilt, so indexes always match the columns of
-        /// the newly selected row.
+        /// Both lists are built aside and swapped in only when complete and still the latest
+        /// selection, so indexes always match the columns of the newly selected row.
         /// </summary>
         private async Task SelectRow(GridRowId rowId)
         {
+            var version = ++_selectionVersion;
             _rowId = rowId.ToSome();
-            _refreshReceivers.Clear();
-            _selectors.Clear();
+            var refreshReceivers = new List<Receiver>();
+            var selectors = new List<IGridCellSelector>();
             foreach (var columnIndex in Enumerable.Range(0, _querist.NumberOfColumns()))
             {
                 var refresh = new Receiver();
-                _refreshReceivers.Add(refresh);
+                refreshReceivers.Add(refresh);
                 var selector = await _querist.SelectorForCell(rowId, columnIndex, async () =>
                 {
                     // The callback captures this row's id. Once another row is selected, the id
@@ -65,8 +67,16 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail
                     await _mutator.UpdateRowStyle(rowId);
                     _valueChangedAction();
                 }, refresh, _loadMask);
-                _selectors.Add(selector);
+                if (version != _selectionVersion)
+                    return;
+                selectors.Add(selector);
             }
+            if (version != _selectionVersion)
+                return;
+            _refreshReceivers.Clear();
+            _refreshReceivers.AddRange(refreshReceivers);
+            _selectors.Clear();
+            _selectors.AddRange(selectors);
         }
         private void RefreshDependentColumns(GridRowId rowId, int updatedColumnIndex)
         {
@@ -86,6 +96,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail
         /// </summary>
         private void SelectNoRow()
         {
+            _selectionVersion++;
             _rowId = Actually.No<GridRowId>();
             _refreshReceivers.Clear();
             _selectors.Clear();
