@@ -133,14 +133,14 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid {
         /// </summary>
         private static int GetFilterChangeOldCount(IGridQuerist querist, IGridViewModeProvider viewModeProvider, int previous) {
             if (viewModeProvider.Get(querist.Identifier().ToString()) != GridViewMode.Table) {
-                return previous;
+                return previous != 0 ? previous : 1;
             }
             return 1;
         }
 
         private static int GetFilterChangeNewCount(IGridQuerist querist, IGridViewModeProvider viewModeProvider) {
             if (viewModeProvider.Get(querist.Identifier().ToString()) != GridViewMode.Table) {
-                return querist.NumberOfRows();
+                return querist.NumberOfRows() != 0 ? querist.NumberOfRows() : 1;
             }
             return 1;
         }
