@@ -416,8 +416,8 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table
         private void SendUpdateRows(IGridTableView view)
         {
             var rows = CreateRows().ToList();
-            // The show-more flag here depends only on row count, not on full-screen mode.
-            view.UpdateRows(rows, _querist.Sorting(), rows.Count > ShowMoreRowsCount, _strings.GetShowMoreText(rows.Count - ShowMoreRowsCount));
+            // The show-more flag here follows the same rule as in Initialize.
+            view.UpdateRows(rows, _querist.Sorting(), ShowMoreButton(rows), _strings.GetShowMoreText(rows.Count - ShowMoreRowsCount));
         }
 
         private void RefreshRows()
