@@ -142,9 +142,10 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls
             // empty range.
             var node = _nodes.First(n => n.Id == id);
             // Children of a hidden head stay hidden, so toggling them changes no visible rows; the
-            // flag is left unchanged here.
+            // flag is still recorded for when the head is shown.
             if (!node.HeadVisible)
             {
+                node.ChildrenVisible = visible;
                 return UpdateRange.Empty;
             }
             if (node.ChildrenVisible == visible)
