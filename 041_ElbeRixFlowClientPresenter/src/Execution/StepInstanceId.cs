@@ -24,9 +24,8 @@ namespace ElbeRix.Flow.Client.Presenter.Execution
         public override string ToString() => _id;
         public override bool Equals(object obj) => obj is StepInstanceId && ((StepInstanceId)obj)._id == _id;
         /// <summary>
-        /// A default instance holds a null string, so calling this on it throws
-        /// NullReferenceException.
+        /// A default instance holds a null string, which hashes to zero.
         /// </summary>
-        public override int GetHashCode() => _id.GetHashCode();
+        public override int GetHashCode() => _id?.GetHashCode() ?? 0;
     }
 }
