@@ -27,12 +27,12 @@ namespace ElbeRix.Flow.Client.Presenter.Execution
 
         private void Initialize()
         {
-            // Initialize takes the first message as the current one, while UpdateView takes the
-            // last. In both, Skip(1) removes the first message from the leftover messages.
-            var currentMessage = Actually.If(_hasMessageCurrently).Then(() => _messages.FirstOrNone()).Flatten();
+            // Initialize and UpdateView both take the last message as the current one and remove
+            // it from the leftover messages.
+            var currentMessage = Actually.If(_hasMessageCurrently).Then(() => _messages.LastOrNone()).Flatten();
             var leftoverMessages = _hasMessageCurrently
-                ? _messages.Skip(1).ToList()
-                : _messages;
+                ? _messages.Take(_messages.Count - 1).ToList()
+                : _messages.ToList();
             // Posts to the view on the UI thread, because the methods that change state may be
             // called from other threads.
             _uiThreadRunner.Run(() =>
@@ -81,8 +81,8 @@ namespace ElbeRix.Flow.Client.Presenter.Execution
         {
             var currentMessage = Actually.If(_hasMessageCurrently).Then(() => _messages.LastOrNone()).Flatten();
             var leftoverMessages = _hasMessageCurrently
-                ? _messages.Skip(1).ToList()
-                : _messages;
+                ? _messages.Take(_messages.Count - 1).ToList()
+                : _messages.ToList();
             _uiThreadRunner.Run(() =>
             {
                 View.Post(view => view.Update(currentMessage, leftoverMessages));
