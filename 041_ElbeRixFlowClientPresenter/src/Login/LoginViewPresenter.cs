@@ -35,10 +35,14 @@ namespace ElbeRix.Flow.Client.Presenter.Login
         private readonly ILoggingOutState _loggingOutState;
         private readonly IAppConfigurationService _appConfigurationService;
         /// <summary>
-        /// Stays empty unless the server supports OpenID Connect or Azure sign-in, so the matching
-        /// commands do nothing.
+        /// Stays empty unless the server supports OpenID Connect sign-in, so the matching
+        /// command does nothing.
         /// </summary>
         private IMaybe<IOidcHandler> OpenIdHandler { get; set; } = Actually.No<IOidcHandler>();
+        /// <summary>
+        /// Stays empty unless the server supports Azure sign-in, so the matching command does nothing.
+        /// </summary>
+        private IMaybe<IOidcHandler> AzureLoginHandler { get; set; } = Actually.No<IOidcHandler>();
         private bool _busy;
         private LoginType _lastLoginType;
 
@@ -98,9 +102,8 @@ namespace ElbeRix.Flow.Client.Presenter.Login
 
             if (_querist.SupportsAzureLogin())
             {
-                // Runs after the OpenID branch, so when both are supported the Azure handler
-                // replaces the OpenID one.
-                OpenIdHandler = Actually.Yes<IOidcHandler>(new AzureHandler(_querist.GetOidcConfig()));
+                // Kept apart from the OpenID handler, so both can be supported at once.
+                AzureLoginHandler = Actually.Yes<IOidcHandler>(new AzureHandler(_querist.GetOidcConfig()));
             }
 
             // Reset here so that arriving back at the sign-in screen ends any logout in progress.
@@ -217,7 +220,7 @@ namespace ElbeRix.Flow.Client.Presenter.Login
 
         private void LoginByAzure()
         {
-            OpenIdHandler.IfSome(LoginWithAzureHandler);
+            AzureLoginHandler.IfSome(LoginWithAzureHandler);
         }
         
         private async void LoginWithOpenIdHandler(IOidcHandler handler)
