@@ -82,19 +82,28 @@ public class LocalDataViewPresenter : PagePresenter<ILocalDataView>, ILocalDataV
                         _isFlushingPendingUpdates = true;
                 }
 
-                await FlushPendingUpdates();
+                try
+                {
+                        await FlushPendingUpdates();
+                }
+                catch (Exception)
+                {
+                        // Taken references are back in the pending set and are retried on the next change.
+                }
         }
 
         private async Task FlushPendingUpdates()
         {
+                PreloadReference[] references = [];
                 try
                 {
-                        while (TryTakePendingReferences(out var references)) await UpdateItems(references);
+                        while (TryTakePendingReferences(out references)) await UpdateItems(references);
                 }
                 catch
                 {
                         lock (_pendingUpdatesLock)
                         {
+                                _pendingReferences.UnionWith(references);
                                 _isFlushingPendingUpdates = false;
                         }
 
