@@ -20,6 +20,7 @@ namespace ElbeRix.Flow.Client.Presenter.Preferences
             {
                 var document = XDocument.Parse(data);
                 var preferences = new XmlFilePreferences(document);
+                Array.ForEach(typeof(XmlFilePreferences).GetProperties(), p => p.GetValue(preferences));
                 var scanners = ParseScannerSettings(document);
                 return (new PreferencesDownloadResult(preferences, scanners, lastModified)).ToSome();
             }
