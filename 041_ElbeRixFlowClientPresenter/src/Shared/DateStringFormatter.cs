@@ -59,7 +59,7 @@ public class DateStringFormatter
     {
         // Time of day is dropped so partial days never round; the result is whole calendar days.
         var fromDate1 = fromDate.Date;
-        var toDate1 = toDate.Date;
+        var toDate1 = toDate.ToOffset(fromDate.Offset).Date;
 
         var difference = toDate1 - fromDate1;
         return difference.Days;
