@@ -18,12 +18,20 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.SessionService
 
         /// <summary>
         /// Only the first Start creates a timer; later calls are ignored, even with a different
-        /// func. The token source is only passed as timer state and is never checked.
+        /// func. Cancelling the token source stops the timer.
         /// </summary>
         public void Start(Func<Task> func, CancellationTokenSource tokenSource)
         {
             if (_runningTimer == null)
-                _runningTimer = new Timer(_ => func(), tokenSource, _dueOperationInterval, _postOperationInterval);
+            {
+                var timer = new Timer(_ => func(), tokenSource, _dueOperationInterval, _postOperationInterval);
+                _runningTimer = timer;
+                tokenSource?.Token.Register(() =>
+                {
+                    timer.Dispose();
+                    Interlocked.CompareExchange(ref _runningTimer, null, timer);
+                });
+            }
         }
     }
 }
