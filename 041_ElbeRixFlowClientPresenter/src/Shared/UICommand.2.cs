@@ -15,20 +15,30 @@ namespace ElbeRix.Flow.Client.Presenter.Shared
         }
 
         /// <summary>
-        /// An exception from Run leaves the mask shown because Hide is not reached.
+        /// The mask is hidden even if Run throws.
         /// </summary>
         private async Task Run(TArg arg, ILoadMask loadMask)
         {
             loadMask.Show();
-            await Run(arg);
-            loadMask.Hide();
+            try
+            {
+                await Run(arg);
+            }
+            finally
+            {
+                loadMask.Hide();
+            }
         }
 
         public IUICommand<TArg> Append(Action<TArg> action)
         {
-            // ContinueWith runs the action even if Run faulted or was cancelled, and the fault is
-            // not propagated.
-            return new UICommand<TArg>(x => Run(x).ContinueWith(_ => action(x)));
+            // The action runs after the command completes; if the command faults or is cancelled,
+            // the action does not run and the exception propagates.
+            return new UICommand<TArg>(async x =>
+            {
+                await Run(x);
+                action(x);
+            });
         }
 
         public IUICommand<TArg> Prepend(Action<TArg> action)
