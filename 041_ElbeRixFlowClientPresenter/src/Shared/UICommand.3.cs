@@ -15,19 +15,29 @@ namespace ElbeRix.Flow.Client.Presenter.Shared
         }
 
         /// <summary>
-        /// The mask is hidden only when Run completes without throwing.
+        /// The mask is hidden when Run completes, whether or not it throws.
         /// </summary>
         private async Task Run(TArg arg, TArg2 arg2, ILoadMask loadMask)
         {
             loadMask.Show();
-            await Run(arg, arg2);
-            loadMask.Hide();
+            try
+            {
+                await Run(arg, arg2);
+            }
+            finally
+            {
+                loadMask.Hide();
+            }
         }
 
         public IUICommand<TArg, TArg2> Append(Action<TArg, TArg2> action)
         {
-            // The appended action runs whatever the outcome, and the original fault is swallowed.
-            return new UICommand<TArg, TArg2>((arg, arg2) => Run(arg, arg2).ContinueWith(_ => action(arg, arg2)));
+            // The appended action runs only after the command succeeds; a fault is passed on to the caller.
+            return new UICommand<TArg, TArg2>(async (arg, arg2) =>
+            {
+                await Run(arg, arg2);
+                action(arg, arg2);
+            });
         }
 
         public IUICommand<TArg, TArg2> Prepend(Action<TArg, TArg2> action)
