@@ -15,13 +15,19 @@ namespace ElbeRix.Flow.Client.Presenter.Shared
         }
 
         /// <summary>
-        /// If Run throws, Hide is skipped and the mask stays shown.
+        /// If Run throws, Hide is still called and the mask is removed.
         /// </summary>
         private async Task Run(ILoadMask loadMask)
         {
             loadMask.Show();
-            await Run();
-            loadMask.Hide();
+            try
+            {
+                await Run();
+            }
+            finally
+            {
+                loadMask.Hide();
+            }
         }
     }
 }
