@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Threading;
 
 namespace ElbeRix.Flow.Client.Presenter.Shared;
 
@@ -32,12 +33,19 @@ public class WeakReceiver: IPublisher, ISubscribable {
     }
     
     /// <summary>
-    /// Keyed by hash code, so a second action with an equal hash is ignored by TryAdd and never
-    /// receives events.
+    /// Each subscription gets its own key, so distinct actions never replace each other; an action
+    /// that is already subscribed and still alive is not added again.
     /// </summary>
     public void Subscribe(Action action) {
-        _actions.TryAdd(action.GetHashCode(), new WeakReference<Action>(action));
+        foreach (var reference in _actions.Values) {
+            if (reference.TryGetTarget(out var existing) && existing == action) {
+                return;
+            }
+        }
+        _actions.TryAdd(Interlocked.Increment(ref _nextKey), new WeakReference<Action>(action));
     }
+
+    private int _nextKey;
 
     private readonly ConcurrentDictionary<int, WeakReference<Action>> _actions = [];
 }
