@@ -94,7 +94,7 @@ namespace ElbeRix.Flow.Client.Presenter.Values
 
     public override int GetHashCode()
     {
-      return this.Address.GetHashCode();
+      return StringComparer.OrdinalIgnoreCase.GetHashCode(this.Address);
     }
 
     public static implicit operator string(FlowServerAddress address)
