@@ -392,9 +392,9 @@ namespace Weltador.Fnd.Data.ADONetProvider
 
 				FndAttribute attribute = this.GetFndAttributeForParameter(parameter);
 
-				// Every colon is stripped from the name, but ReadBindVariables looks the parameter
-				// up again as ":" + name. Out and in-out parameters therefore need exactly one
-				// leading colon, e.g. ":id" binds as "id".
+				// Every colon is stripped from the name, and ReadBindVariables looks the parameter
+				// up again as ":" + name, then as the bare name. Out and in-out parameters therefore
+				// need one leading colon or none, e.g. ":id" and "id" both bind as "id".
 				FndBindVariable bindVariable = new FndBindVariable(direction, parameter.ParameterName.Replace(":", ""), attribute, parameter.DebugBindVarName);
 				command.BindVariables.Add(bindVariable);
 			}
@@ -419,7 +419,10 @@ namespace Weltador.Fnd.Data.ADONetProvider
 				{
 					// A name that is not found gives index -1, and the indexer then throws
 					// ArgumentOutOfRangeException.
-					parameters[":" + bindVariable.Name].Value = ConversionUtilities.GetValueFromAttribute(bindVariable.Value);
+					int index = parameters.IndexOf(":" + bindVariable.Name);
+					if (index < 0)
+						index = parameters.IndexOf(bindVariable.Name);
+					parameters[index].Value = ConversionUtilities.GetValueFromAttribute(bindVariable.Value);
 				}
 			}
 		}
