@@ -182,9 +182,8 @@ namespace Weltador.Fnd.Data.ADONetProvider
 
       public override Type GetFieldType(int i)
       {
-         // The type comes from the current row's value, so a row must be current, and a null value
-         // gives no type.
-         return (this[i].GetType());
+         // The type comes from the column schema, so no row needs to be current.
+         return (ConversionUtilities.GetTypeFromFndAttributeType(reader.Schema[i].Type));
       }
 
       public override decimal GetDecimal(int i)
