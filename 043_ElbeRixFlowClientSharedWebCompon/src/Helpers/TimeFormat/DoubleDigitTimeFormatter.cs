@@ -92,6 +92,8 @@ public class DoubleDigitTimeFormatter
             // "07".
             return "0" + candidate[0];
         }
+        if (char.IsDigit(candidate[0]) && !char.IsDigit(candidate[1]))
+            candidate = "0" + candidate[0];
         if (!int.TryParse(candidate, out var number))
             return Array.Empty<char>();
         if (number >= min && number <= max)
