@@ -87,7 +87,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Misc.Link
             // may change.
             var inputs = queryParameter
                 .AllKeys
-                .Where(x => queryParameter[x] != null)
+                .Where(x => x != null && queryParameter[x] != null)
                 .Select(x => new KeyValuePair<string, string>(x, HttpUtility.UrlDecode(queryParameter[x])))
                 .ToDictionary(x => x.Key, x => x.Value);
 
