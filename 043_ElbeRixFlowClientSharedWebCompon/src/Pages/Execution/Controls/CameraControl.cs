@@ -40,6 +40,7 @@ public class CameraControl : BaseControl<CameraViewModel>
     /// </summary>
     private readonly string _elementId = "cameraFileSelection-" + Guid.NewGuid().ToShortGuid();
     private readonly string _cameraPreviewElementId = "cameraPreview-" + Guid.NewGuid().ToShortGuid();
+    private readonly string _captureInputElementId = "CaptureImageInput-" + Guid.NewGuid().ToShortGuid();
     /// <summary>
     /// Redraws are gated, so the preview image set through JS is not overwritten by Blazor; each
     /// path that changes what is shown sets this before it calls StateHasChanged.
@@ -171,15 +172,15 @@ public class CameraControl : BaseControl<CameraViewModel>
                 __builder.AddComponentParameter(45, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><circle cx=\"12\" cy=\"12\" r=\"3.2\"/><path d=\"M9 2L7.17 4H4c-1.1 0-2 .9-2 2v12c0 1.1.9 2 2 2h16c1.1 0 2-.9 2-2V6c0-1.1-.9-2-2-2h-3.17L15 2H9zm3 15c-2.76 0-5-2.24-5-5s2.24-5 5-5 5 2.24 5 5-2.24 5-5 5z\"/>");
                 __builder.AddComponentParameter(46, "Color", Color.Primary);
                 __builder.AddComponentParameter(47, "aria-label", "camera");
-                // This id is fixed rather than random, so two camera controls on one mobile page
-                // share it and the label targets the first one.
-                __builder.AddComponentParameter(48, "for", "CaptureImageInput");
+                // This id has a random suffix, so each camera control on one mobile page has a
+                // label that targets its own input.
+                __builder.AddComponentParameter(48, "for", _captureInputElementId);
                 __builder.AddAttribute(49, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment) ((__builder2) =>
                 {
                     #region InputFile
                     
                     __builder2.OpenComponent<InputFile>(50);
-                    __builder2.AddComponentParameter(51, "id", "CaptureImageInput");
+                    __builder2.AddComponentParameter(51, "id", _captureInputElementId);
                     __builder2.AddComponentParameter(52, "OnChange", EventCallback.Factory.Create(this, new Action<InputFileChangeEventArgs>(OnFileSelected)));
                     __builder2.AddComponentParameter(53, "type", "file");
                     __builder2.AddComponentParameter(54, "accept", "image/*");
