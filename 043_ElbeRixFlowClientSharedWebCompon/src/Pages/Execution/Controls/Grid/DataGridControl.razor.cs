@@ -771,6 +771,11 @@ public class DataGridControl : BaseControl<GridTableViewModel>
         // or focus the neighbouring column.
         var columnIndex = model.Header.HasSelection ? args.ColumnIndex - 1 : args.ColumnIndex;
 
+        if (columnIndex < 0)
+        {
+            return;
+        }
+
         // Without a detail view model for the row, the click does nothing. Static cells are never
         // focused. Checkbox cells toggle directly, so a single click changes the value.
         if (model.GetDetailViewModel(args.Item.RowId).TryGetValue(out var detailViewModel))
