@@ -144,8 +144,12 @@ public class ImageViewer : BaseControl<ImageViewerViewModel>
     {
         if (eventArgs.Key == "Escape")
         {
-            // Escape flips the state without notifying ScrollbarVisibility, unlike ToggleOverlay.
-            TryGetViewModel().IfSome(model => { model.IsFullScreen = !model.IsFullScreen; });
+            // Escape flips the state and notifies ScrollbarVisibility, like ToggleOverlay.
+            TryGetViewModel().IfSome(model =>
+            {
+                model.IsFullScreen = !model.IsFullScreen;
+                _ = ScrollbarVisibility.InvokeAsync(!model.IsFullScreen);
+            });
 
             _shouldRender = true;
         }
