@@ -248,9 +248,9 @@ public class SignatureControl : BaseControl<SignatureViewModel>
             using var paint = new SKPaint { FilterQuality = SKFilterQuality.High, IsAntialias = true };
             // Letterbox fit: a 400x100 image on a 200x100 surface gives scale min(0.5, 1) = 0.5,
             // drawn 200x50 at y = 25.
-            var scale = Math.Min((float)e.RawInfo.Width / image.Width, (float)e.RawInfo.Height / image.Height);
-            var x = (e.RawInfo.Width - (scale * image.Width)) / 2;
-            var y = (e.RawInfo.Height - (scale * image.Height)) / 2;
+            var scale = Math.Min((float)e.Info.Width / image.Width, (float)e.Info.Height / image.Height);
+            var x = (e.Info.Width - (scale * image.Width)) / 2;
+            var y = (e.Info.Height - (scale * image.Height)) / 2;
             var targetRect = new SKRect(x, y, x + (scale * image.Width), y + (scale * image.Height));
 
             e.Surface.Canvas.DrawImage(image, targetRect, paint);
