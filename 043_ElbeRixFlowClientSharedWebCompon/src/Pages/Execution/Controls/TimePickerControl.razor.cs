@@ -100,7 +100,7 @@ public class TimePickerControl : BaseControl<TimerPickerViewModel>
         {
             // When empty is not allowed, a missing value falls back to the current local time, so
             // the picker never starts blank.
-            _time = new TimeSpan((model.Value ?? DateTime.Now).Ticks);
+            _time = model.Value.HasValue ? new TimeSpan(model.Value.Value.Ticks) : DateTime.Now.TimeOfDay;
         }
     }
 
