@@ -63,6 +63,7 @@ public partial class Execution : ComponentBase, IAsyncDisposable, IKeyListener
     private IMaybe<IJSObjectReference> _module = Actually.No<IJSObjectReference>();
     private IMaybe<IJSObjectReference> _keyBoardListenerModule = Actually.No<IJSObjectReference>();
     private IJSObjectReference? _keyBoardListenerInstance;
+    private bool? _keyBoardListenerKeyboardMode;
     private ExecutionViewModel? _viewModel;
     private PinnedSteps? _pinnedSteps;
     private bool _shouldExpand = false;
@@ -174,14 +175,23 @@ public partial class Execution : ComponentBase, IAsyncDisposable, IKeyListener
 
             _keyBoardListenerModule = await Js.ImportModule("./_content/ElbeRix.Flow.Client.SharedWebComponents/KeyboardListener.js");
             _currentComponentReference = DotNetObjectReference.Create(this);
-            if (_keyBoardListenerModule.TryGetValue(out var module))
-            {
-                // The listener is told whether the scanner wedge works in keyboard mode. If the
-                // view model is not yet loaded at first render, the flag is false.
-                _keyBoardListenerInstance = await module.InvokeAsync<IJSObjectReference>("initialize", new object?[] { _currentComponentReference, _viewModel?.WedgeListenerMode == ScannerWedgeListenerMode.Keyboard });
-            }
             // The returned id is kept so DisposeAsync can disconnect this listener.
             _connectionId = KeyEventService.Connect(this, 1);
+        }
+        // The listener is told whether the scanner wedge works in keyboard mode. It is set up
+        // again whenever that flag changes, for example once the view model has loaded.
+        var keyboardMode = _viewModel?.WedgeListenerMode == ScannerWedgeListenerMode.Keyboard;
+        if (_keyBoardListenerModule.TryGetValue(out var module) && _keyBoardListenerKeyboardMode != keyboardMode)
+        {
+            // Taken over before the awaits, so a render that overlaps them does not set it up twice.
+            _keyBoardListenerKeyboardMode = keyboardMode;
+            if (_keyBoardListenerInstance is { } previousInstance)
+            {
+                _keyBoardListenerInstance = null;
+                await previousInstance.InvokeVoidAsync("dispose");
+                await previousInstance.DisposeAsync();
+            }
+            _keyBoardListenerInstance = await module.InvokeAsync<IJSObjectReference>("initialize", new object?[] { _currentComponentReference, keyboardMode });
         }
         // read this here for the first time because the property
         // might not be set yet when the component is initialized.
