@@ -442,7 +442,7 @@ public class UserStepControls : ComponentBase, IDisposable
             // The loop ends when the target row is inside the loaded range, when every row is
             // loaded, or when the provider does not exist yet. For example, with 10 rows loaded
             // and the control in row 25, _nextLoad becomes 26 and one fetch loads rows 0 to 25.
-            while (index > _loaded && _loaded != Rows.Count && _scrollProvider is not null)
+            while (index >= _loaded && _loaded != Rows.Count && _scrollProvider is not null)
             {
                 // The limit is a count, so it is index + 1 to include the row at that index.
                 _nextLoad = index + 1;
