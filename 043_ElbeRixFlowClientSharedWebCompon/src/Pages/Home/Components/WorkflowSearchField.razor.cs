@@ -208,8 +208,8 @@ public class WorkflowSearchField : ComponentBase, IDisposable
         SearchFieldAnimation = SearchFieldOpen ? "searchTextFieldMobile" : "searchTextFieldHide";
         // Focus is requested only when opening; closing clears any pending request.
         _shouldFocusSearchField = SearchFieldOpen;
-        // The callback receives the default false, not the new open state.
-        OnSearchFieldOpen.InvokeAsync();
+        // The callback receives the new open state.
+        OnSearchFieldOpen.InvokeAsync(SearchFieldOpen);
     }
 
     public void Dispose()
