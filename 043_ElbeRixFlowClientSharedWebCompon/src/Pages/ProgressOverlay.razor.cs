@@ -76,6 +76,10 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Pages
                 {
                     _displayed = DateTime.Now;
                 }
+                else if (ShouldDisplay == false)
+                {
+                    _timer.Start();
+                }
             }
         }
 
