@@ -96,9 +96,9 @@ public class UserStepExpandedProvider : IUserStepExpandedProvider
             stored.Add(id.ToShortGuid(), expandedState);
         }
 
-        // SerializeAsync is not awaited inside the callback, so the write may still be running
-        // when WritePreference returns.
-        _preferencesStorage.WritePreference(UserStepsExpandedKey, s => { JsonSerializer.SerializeAsync(s, stored); });
+        // Serializes synchronously inside the callback, so the write is complete when
+        // WritePreference returns.
+        _preferencesStorage.WritePreference(UserStepsExpandedKey, s => { JsonSerializer.Serialize(s, stored); });
     }
 
     /// <summary>
@@ -112,7 +112,7 @@ public class UserStepExpandedProvider : IUserStepExpandedProvider
             storedResult.Clear();
         }
         _preferencesStorage.WritePreference(UserStepsExpandedKey, s => {
-            JsonSerializer.SerializeAsync(s, new Dictionary<string, bool>());
+            JsonSerializer.Serialize(s, new Dictionary<string, bool>());
         });
     }
 }
