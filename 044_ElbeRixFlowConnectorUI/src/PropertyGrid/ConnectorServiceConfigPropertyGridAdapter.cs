@@ -115,7 +115,7 @@ namespace ElbeRix.Flow.Connector.UI.PropertyGrid
                     // Passes the same table rather than a copy, so edits made in the sub-grid land
                     // in the one table the caller holds.
                     ConnectorServiceConfigPropertyGridAdapter subAdapter =
-                        new ConnectorServiceConfigPropertyGridAdapter(parent.configurationKeys.Where(p => p.ParentId == key.Id).ToList(), parent.dictionary, key.Id);
+                        new ConnectorServiceConfigPropertyGridAdapter(parent.configurationKeys, parent.dictionary, key.Id);
                     
                     subAdapter.ValueChanged += (sender, args) =>
                     {
