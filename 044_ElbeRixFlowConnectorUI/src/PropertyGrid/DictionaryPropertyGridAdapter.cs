@@ -605,7 +605,7 @@ namespace ElbeRix.Flow.Connector.UI.PropertyGrid
                                     //the parent poperty grid.
                                     //Otherwise the propertygrid will revert to its initial value.
                                     connectorConfigXmlValue = parent.dictionary[key];
-                                    subSection = ConnectorConfigurationSubSection.FromXml(key, connectorConfigXmlValue);
+                                    propertyInfo.SetValue(subSection, propertyInfo.GetValue(ConnectorConfigurationSubSection.FromXml(key, connectorConfigXmlValue)));
 
                                     currentValue = propertyInfo.GetValue(subSection);
                                     valueProp.SetValue(editor, currentValue);
@@ -1003,8 +1003,8 @@ namespace ElbeRix.Flow.Connector.UI.PropertyGrid
 
             private void SubSectionUpdated(object subsection)
             {
-                // This serializes the subSection field, which the dialog button may have replaced
-                // with a newly parsed instance; the argument is ignored.
+                // This serializes the subSection field, the same instance the grid edits; the
+                // argument is ignored.
                 var xmlvalue = subSection.ToXml();
                 parent.dictionary[key] = xmlvalue;
                 parent.OnValueChanged(key, xmlvalue);
