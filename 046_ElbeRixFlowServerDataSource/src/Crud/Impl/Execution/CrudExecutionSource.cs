@@ -100,14 +100,14 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Execution
                                                                      return ToSharedMonitoringTask(e, tasksRequest.LanguageCode);
                                                                  });
 
-                // PageCount uses integer division, so a partial last page is not counted: 25
-                // matches with PageSize 10 give 2, not 3. A PageSize of zero throws
+                // PageCount rounds up, so a partial last page is counted: 25
+                // matches with PageSize 10 give 3. A PageSize of zero throws
                 // DivideByZeroException.
                 return new SharedExtendedQueryResponse<SharedMonitoringTask>
                 {
                     TotalCount = count,
                     MainCount = count,
-                    PageCount = count / tasksRequest.PageSize,
+                    PageCount = (count + tasksRequest.PageSize - 1) / tasksRequest.PageSize,
                     PageNumber = tasksRequest.PageNumber,
 
                     QueryResult = OrderWithinPage(sharedMonitoringTasks, tasksRequest).ToList()
