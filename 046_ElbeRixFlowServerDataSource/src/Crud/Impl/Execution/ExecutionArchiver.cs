@@ -118,30 +118,35 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Execution
                 MoveToArchive(borderDate, archivableHandoverIdentities);
 
                 // Alle Ausführungen löschen, die im Archiv vorkommen
-                DeleteArchived();
+                DeleteArchived(borderDate, archivableHandoverIdentities);
             }
         }
 
         /// <summary>
-        /// Deletes every flagged row, including rows flagged by earlier runs or by SetArchiveFlag,
-        /// not just those copied in this call.
+        /// Deletes only the rows selected for copying in this call.
         /// </summary>
-        private void DeleteArchived()
+        private void DeleteArchived(DateTime borderDate,
+            IReadOnlyCollection<Guid> archivableHandoverIdentities)
         {
             OnFrom.OnExecutionInfo(
-                exe => exe.When(e => e.IsArchive)
-                .IsEqualTo(true)
+                exe => exe.When(e => e.CreationDate)
+                .IsLessThan(borderDate)
                 .Delete());
 
-            OnFrom.OnHandoverRole(
-                exe => exe.When(e => e.IsArchive)
-                .IsEqualTo(true)
-                .Delete());
+            for (int i = 0; i < archivableHandoverIdentities.Count; i += 100)
+            {
+                var buffer = archivableHandoverIdentities.Skip(i).Take(100).ToList();
 
-            OnFrom.OnReceivedExecution(
-                exe => exe.When(e => e.IsArchive)
-                .IsEqualTo(true)
-                .Delete());
+                OnFrom.OnHandoverRole(
+                    exe => exe.When(e => e.HandoverIdentity)
+                    .IsEqualToAny(buffer)
+                    .Delete());
+
+                OnFrom.OnReceivedExecution(
+                    exe => exe.When(e => e.HandoverIdentity)
+                    .IsEqualToAny(buffer)
+                    .Delete());
+            }
         }
 
         /// <summary>
@@ -201,25 +206,30 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Execution
                     .ToList()));
             });
 
-            ArchiveOnFrom.OnHandoverRole(outer =>
+            for (int i = 0; i < archivableHandoverIdentities.Count; i += 100)
             {
-                // All identities go into one IN query here, unlike the 100-item batches used when
-                // marking.
-                outer.InsertMany(OnFrom.FromHandoverRole(
-                    inner => inner.When(h => h.HandoverIdentity)
-                    .IsEqualToAny(archivableHandoverIdentities)
-                    .QueryAll()
-                    .ToList()));
-            });
+                var buffer = archivableHandoverIdentities.Skip(i).Take(100).ToList();
 
-            ArchiveOnFrom.OnReceivedExecution(outer =>
-            {
-                outer.InsertMany(OnFrom.FromReceivedExecution(
-                    inner => inner.When(r => r.HandoverIdentity)
-                    .IsEqualToAny(archivableHandoverIdentities)
-                    .QueryAll()
-                    .ToList()));
-            });
+                ArchiveOnFrom.OnHandoverRole(outer =>
+                {
+                    // Identities go into IN queries in the same 100-item batches used when
+                    // marking.
+                    outer.InsertMany(OnFrom.FromHandoverRole(
+                        inner => inner.When(h => h.HandoverIdentity)
+                        .IsEqualToAny(buffer)
+                        .QueryAll()
+                        .ToList()));
+                });
+
+                ArchiveOnFrom.OnReceivedExecution(outer =>
+                {
+                    outer.InsertMany(OnFrom.FromReceivedExecution(
+                        inner => inner.When(r => r.HandoverIdentity)
+                        .IsEqualToAny(buffer)
+                        .QueryAll()
+                        .ToList()));
+                });
+            }
         }
     }
 }
