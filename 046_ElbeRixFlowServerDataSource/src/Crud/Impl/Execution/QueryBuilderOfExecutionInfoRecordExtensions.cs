@@ -49,8 +49,8 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Execution
 
         /// <summary>
         /// A strict filter compares task name and title exactly in the request language and falls
-        /// back to a contains match on the assignee; a loose filter uses contains in any language
-        /// and an exact assignee match.
+        /// back to an exact match on the assignee; a loose filter uses contains in any language
+        /// and a contains assignee match.
         /// </summary>
         public static QueryBuilder<ExecutionInfoRecord> AddStringFieldsFilter(this QueryBuilder<ExecutionInfoRecord> query, CrudTable<ExecutionInfoRecord> table, SharedMonitoringTasksRequest request)
         {
@@ -68,7 +68,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Execution
                                 .And(n => n.LanguageCode).IsEqualTo(languageCode)
                                 .Column(n => n.HandoverIdentity)))
                         .Or
-                        (table.BeginQuery().AddAssigneeFilter(table, filter, false))
+                        (table.BeginQuery().AddAssigneeFilter(table, filter, true))
 
                     : query.And(table.When(e => e.HandoverIdentity).In<TaskNameRecord>(names =>
                             names.When(n => n.Value).Contains(filter)
@@ -77,7 +77,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Execution
                             titles.When(n => n.Value).Contains(filter)
                                 .Column(n => n.HandoverIdentity)))
                         .Or
-                        (table.BeginQuery().AddAssigneeFilter(table, filter, true));
+                        (table.BeginQuery().AddAssigneeFilter(table, filter, false));
                 return predicate;
             }
             return query;
