@@ -192,13 +192,14 @@ public class CrudFlowServerObjectSource : IFlowServerObjectSource, ITableDeclara
     public async ValueTask WriteFlowServerObjectData(Guid versionIdentifier, Func<Stream, ValueTask> writer)
     {
         Maybe<string> currentDataIdentifier = this.GetDataIdentifier(versionIdentifier);
-        // Each write gets a fresh data identifier, and the row is pointed at it before any data is
-        // written. Readers after this line go to the new identifier.
-        string newDataIdentifier = this.UpdateFlowServerObjectWithNewDataVersion(versionIdentifier);
+        // Each write gets a fresh data identifier, and the row is pointed at it only after the data
+        // is written. Readers keep the old identifier until then.
+        string newDataIdentifier = Guid.NewGuid().ToShortGuid();
 
         // Data goes to the new identifier, so the old content stays intact until the write
         // finishes.
         await this.Vault.WriteObject(newDataIdentifier, writer);
+        this.UpdateFlowServerObjectWithNewDataVersion(versionIdentifier, newDataIdentifier);
         try
         {
             // The old data is removed only after the new write completes. A failed delete is
@@ -208,18 +209,13 @@ public class CrudFlowServerObjectSource : IFlowServerObjectSource, ITableDeclara
         catch { }
     }
 
-    private string UpdateFlowServerObjectWithNewDataVersion(Guid versionIdentifier)
+    private void UpdateFlowServerObjectWithNewDataVersion(Guid versionIdentifier, string newDataIdentifier)
     {
-        // A new identifier is used rather than overwriting in place, so the old and new data never
-        // share a vault key.
-        string newDataIdentifier = Guid.NewGuid().ToShortGuid();
         this.OnFlowServerObjectVersions(versions =>
             versions
                 .When(v => v.VersionIdentifier).IsEqualTo(versionIdentifier)
                 .Set(v => v.DataIdentifier).To(newDataIdentifier)
                 .Execute());
-
-        return newDataIdentifier;
     }
 
 
