@@ -245,9 +245,9 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.MonitoredApplication
 
 		public Dictionary<string, string> Deserialize(string val)
 		{
-			// An empty or null string is treated as zero fields, so it only deserializes when
-			// there are no columns; with one column, "" throws rather than giving one empty value.
-			var sp = string.IsNullOrEmpty(val) ? new string[] { } : val.Split(new char[] { dictSplitterChar });
+			// An empty or null string is treated as zero fields when there are no columns; with
+			// one column, "" gives one empty value.
+			var sp = string.IsNullOrEmpty(val) && this.SortedPropertyColumns.Count == 0 ? new string[] { } : (val ?? String.Empty).Split(new char[] { dictSplitterChar });
 			if (sp.Count() != this.SortedPropertyColumns.Count)
 				throw new Exception("Number of columns is incorrect");
 			Dictionary<string, string> dict = new Dictionary<string, string>();
