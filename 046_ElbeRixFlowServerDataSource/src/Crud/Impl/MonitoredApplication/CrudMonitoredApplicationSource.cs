@@ -55,18 +55,20 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.MonitoredApplication
           SharedMonitoredApplicationInstancesRequest request, 
           IEnumerable<SharedPublicPropertyDescription> properties)
       {
-         // The count below is taken over the whole record table without filtering on the
-         // application. It can therefore include instances of other applications, while the page
-         // queries are limited to one application.
+         // The count below is limited to the requested application, like the page queries.
          var analysis = new RequestAnalysis(request, properties);
+         string appId = CreateShortName(request.ApplicationIdentity);
 
          // number of results:         
          analysis.Count = analysis.IsFiltered ?
                     From((CrudTable<MonitoredApplicationRecord> record) => record
-                    .When(l => l.Content)
+                    .When(l => l.ApplicationIdentifier).IsEqualTo(appId)
+                    .And(l => l.Content)
                     .Contains(request.StringFieldsFilter)
                     .Count()) :
-                    From((CrudTable<MonitoredApplicationRecord> record) => record.Count());
+                    From((CrudTable<MonitoredApplicationRecord> record) => record
+                    .When(l => l.ApplicationIdentifier).IsEqualTo(appId)
+                    .Count());
 
          // Page count rounds up, so a partial last page still counts as a page. For example, 25
          // results with a page size of 10 give 2 full pages plus 1, so 3. A page size of zero
