@@ -49,7 +49,8 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Session
                 DeviceId = sitting.DeviceId,
                 SittingKey = sitting.SittingKey,
                 OperatingSystem = sitting.OperatingSystem.ToString(),
-                TimestampUtc = sitting.TimestampUtc
+                TimestampUtc = sitting.TimestampUtc,
+                DeviceToken = sitting.DeviceToken
             };
         }
     }
