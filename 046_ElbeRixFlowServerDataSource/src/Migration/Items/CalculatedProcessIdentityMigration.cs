@@ -27,8 +27,7 @@ namespace ElbeRix.Flow.Server.DataSource.Migration.Items
                 {
                     var shortNameId = CalculateShortNameIdOrNull(process, dataSource) ?? process.ProcessIdentity.ToShortGuid();
                     process.CalculatedProcessIdentity = shortNameId;
-                    // Each process is saved as soon as it is computed, while counters are saved
-                    // only after the loop.
+                    // Each process is saved as soon as it is computed, after its counter was saved.
                     dataSource.ProcessSource.InsertOrReplace(process);
                 }
             }
@@ -83,6 +82,7 @@ namespace ElbeRix.Flow.Server.DataSource.Migration.Items
 
             var nextNumber = shortNameCounters[shortName] + 1;
             shortNameCounters[shortName] = nextNumber;
+            dataSource.FlowServerObjectSource.SaveServerAppShortNameCounter(new ServerAppShortNameCounter(shortName, nextNumber));
 
             var shortNameId = $"{shortName}-{nextNumber}";
 
