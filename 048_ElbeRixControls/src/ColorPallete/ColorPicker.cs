@@ -85,7 +85,7 @@ namespace ElbeRix.Controls.ColorPallete
             textBoxRed.Text = SelectedColor.R.ToString();
             textBoxGreen.Text = SelectedColor.G.ToString();
             textBoxBlue.Text = SelectedColor.B.ToString();
-            hexcodeTextBox.Text = SelectedColor.Name.Substring(2);
+            hexcodeTextBox.Text = SelectedColor.ToArgb().ToString("x8").Substring(2);
 
             gradientPicture.Refresh();
             rainbowImage.Refresh();
@@ -290,7 +290,10 @@ namespace ElbeRix.Controls.ColorPallete
         {
             using (var brush = GradientBrush(new Point(0, 0), new Point(gradientPicture.Bounds.Width, gradientPicture.Bounds.Height)))
             {
-                Graphics.FromImage(bmpGradient).FillRectangle(brush, new RectangleF(0, 0, bmpGradient.Width, bmpGradient.Height));
+                using (var bmpGraphics = Graphics.FromImage(bmpGradient))
+                {
+                    bmpGraphics.FillRectangle(brush, new RectangleF(0, 0, bmpGradient.Width, bmpGradient.Height));
+                }
                 e.Graphics.FillRectangle(brush, gradientPicture.ClientRectangle);
             }
 
