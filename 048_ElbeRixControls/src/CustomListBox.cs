@@ -214,7 +214,13 @@ namespace ElbeRix.Controls
         protected override void OnDragOver(DragEventArgs e)
         {
             // Copy is preferred when the source offers both; an internal reorder offers only Move.
-            if ((e.AllowedEffect & DragDropEffects.Copy) == DragDropEffects.Copy)
+            // A foreign drag without list-box data, or one the delegate refuses, is not accepted.
+            if (!IsMyDrag(e) && !(e.Data.GetDataPresent(typeof(CustomListBoxDragData)) &&
+                  Delegate.CanDrop(this, e.Data.GetData(typeof(CustomListBoxDragData)).Cast<CustomListBoxDragData>().Data)))
+            {
+                e.Effect = DragDropEffects.None;
+            }
+            else if ((e.AllowedEffect & DragDropEffects.Copy) == DragDropEffects.Copy)
             {
                 e.Effect = DragDropEffects.Copy;
             }
@@ -271,8 +277,8 @@ namespace ElbeRix.Controls
             {
                 // A foreign drop passes its payload to the delegate, which may turn it into a new
                 // item or return null to reject it.
-                var dropData = e.Data.GetData(typeof(CustomListBoxDragData)).Cast<CustomListBoxDragData>().Data;
-                var newItem = Delegate.ItemForDrop(this, dropData);
+                var dragData = e.Data.GetData(typeof(CustomListBoxDragData));
+                var newItem = dragData == null ? null : Delegate.ItemForDrop(this, dragData.Cast<CustomListBoxDragData>().Data);
                 if (newItem != null)
                 {
                     _items.Insert(_dragInsertionIndex, newItem);
@@ -420,8 +426,8 @@ namespace ElbeRix.Controls
 
         protected override void OnMouseWheel(MouseEventArgs e)
         {
-            // The wheel delta is used directly as pixels, clamped to 0 and Maximum.
-            var scrollValue = Math.Min(Math.Max(0, _scrollbar.Value - e.Delta), _scrollbar.Maximum);
+            // The wheel delta is used directly as pixels, clamped to 0 and the highest reachable value.
+            var scrollValue = Math.Min(Math.Max(0, _scrollbar.Value - e.Delta), _scrollbar.Maximum - _scrollbar.LargeChange + 1);
             _scrollbar.Value = scrollValue;
         }
 
@@ -446,11 +452,13 @@ namespace ElbeRix.Controls
             _scrollbar.Enabled = totalHeight > ClientRectangle.Height;
             if (totalHeight > ClientRectangle.Height)
             {
-                // Maximum is the hidden overflow. For example, rows totalling 500 px in a 300 px
-                // client area give a range of 0 to 200.
-                _scrollbar.Maximum = totalHeight - ClientRectangle.Height;
+                // The reachable range is the hidden overflow; Maximum adds LargeChange - 1 because the
+                // thumb stops at Maximum - LargeChange + 1. For example, rows totalling 500 px in a
+                // 300 px client area give a range of 0 to 200.
+                var largeChange = ClientRectangle.Height / 2;
+                _scrollbar.Maximum = totalHeight - ClientRectangle.Height + largeChange - 1;
                 _scrollbar.SmallChange = 8;
-                _scrollbar.LargeChange = ClientRectangle.Height / 2;
+                _scrollbar.LargeChange = largeChange;
             }
         }
 
