@@ -58,8 +58,13 @@ namespace ElbeRix.Controls.KeyValue
         {
             get
             {
-                // Two rows with the same key make ToDictionary throw an ArgumentException.
-                return this.listEditor.RowContentControls.Cast<KeyValueEditorRowControl>().Select(r => r.KeyValuePair).ToDictionary(p => p.Key, p => p.Value);
+                // When two rows share a key, the value of the later row is kept.
+                Dictionary<string, TemplateString> dictionary = new Dictionary<string, TemplateString>();
+                foreach (var p in this.listEditor.RowContentControls.Cast<KeyValueEditorRowControl>().Select(r => r.KeyValuePair))
+                {
+                    dictionary[p.Key] = p.Value;
+                }
+                return dictionary;
             }
             set
             {
