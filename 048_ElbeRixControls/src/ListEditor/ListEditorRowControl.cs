@@ -86,8 +86,11 @@ namespace ElbeRix.Controls.ListEditor
             set
             {
                 base.BackColor = value;
-                // ContentControl must already be set; otherwise this line throws.
-                contentControl.BackColor = value;
+                // The ContentControl, if already set, takes the same backcolor.
+                if (contentControl != null)
+                {
+                    contentControl.BackColor = value;
+                }
             }
         }
 
