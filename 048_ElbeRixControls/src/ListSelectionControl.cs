@@ -305,6 +305,7 @@ namespace ElbeRix.Controls
             {
                 g.Clear(this.BackColor);
                 var controls = GetSelectedControls().ToList();
+                checkStates.Clear();
                 controls.All(c =>
                              {
                                  checkStates[c.Index] = c.CheckState;
@@ -417,6 +418,7 @@ namespace ElbeRix.Controls
             // Only the bounds and state are taken from info; the drawing itself goes to the paint
             // event's Graphics.
             this.drawAction(new DrawItemEventArgs(e.Graphics, this.Font, info.Bounds, this.Index, info.State));
+            info.Graphics.Dispose();
         }
 
         protected override void OnMouseEnter(EventArgs e)
