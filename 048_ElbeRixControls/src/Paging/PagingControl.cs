@@ -67,7 +67,9 @@ namespace ElbeRix.Controls.Paging {
                 nextLabel.Visible = PageNum < PageCount;
 
                 //Numbers panel
+                List<Control> oldLabels = labelsPanel.Controls.Cast<Control>().ToList();
                 labelsPanel.Controls.Clear();
+                oldLabels.ForEach(c => c.Dispose());
 
                 CalculatePagingLabels()
                     .ForEach(l => labelsPanel.Controls.Add(l));
