@@ -144,6 +144,9 @@ namespace ElbeRix.Controls.SplitButtonControls
 
             emptyControl.Bind(TypeOrScriptInfo.ControlType, TypeOrScriptInfo.EnumValues, UpdateValue);
 
+            typeButton.SplitMenuStrip.Items[1].Visible = !isBytes;
+            typeButton.SplitMenuStrip.Items[2].Visible = !isBytes;
+
             // The order decides precedence. Empty-or-default wins first. A plain, non-null,
             // non-script value goes to the typed control. Null, script and byte[] values go to the
             // script editor.
