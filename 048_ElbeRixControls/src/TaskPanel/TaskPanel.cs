@@ -17,6 +17,7 @@ namespace ElbeRix.Controls.TaskPanel
 
         private string idleText;
         private State state;
+        private int loadVersion;
 
         /// <summary>
         /// The label starts out with IdleText. The loading label and progress bar are shown only by
@@ -25,6 +26,7 @@ namespace ElbeRix.Controls.TaskPanel
         public TaskPanel()
         {
             InitializeComponent();
+            this.LoadingText = "Loading...";
             loadingLabel.Text = this.IdleText;
         }
 
@@ -102,6 +104,7 @@ namespace ElbeRix.Controls.TaskPanel
             // The state is set before StartedLoading is raised, so handlers already see IsLoading
             // as true.
             this.state = State.Loading;
+            int version = ++this.loadVersion;
             this.loadingLabel.Text = this.LoadingText;
             this.loadingLabel.Visible = true;
             this.progressBar.Visible = true;
@@ -114,6 +117,8 @@ namespace ElbeRix.Controls.TaskPanel
                 // The await resumes on the captured context, so when called from the UI thread the
                 // controls below are touched on that thread.
                 T content = await task();
+                if (version != this.loadVersion)
+                    return;
                 // A null result throws ArgumentNullException here, which the catch shows as an
                 // error.
                 this.SetContentControlImmediately(content);
@@ -122,6 +127,8 @@ namespace ElbeRix.Controls.TaskPanel
             {
                 // In the error state the label stays visible and shows the exception message in
                 // place of the loading text.
+                if (version != this.loadVersion)
+                    return;
                 this.state = State.Error;
                 this.progressBar.Visible = false;
                 this.loadingLabel.Text = ex.Message;
