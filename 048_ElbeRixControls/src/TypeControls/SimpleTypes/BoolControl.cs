@@ -27,7 +27,21 @@ namespace ElbeRix.Controls.TypeControls.SimpleTypes
             value = currentValue;
             // The value is parsed from its ToString, so a bool or a case-insensitive
             // "true"/"false" works. Any other text throws FormatException.
-            CheckState = value == null ? CheckState.Indeterminate : bool.Parse(value.ToString()) ? CheckState.Checked : CheckState.Unchecked;
+            if (silent)
+            {
+                CheckStateChanged -= BoolControl_CheckStateChanged;
+            }
+            try
+            {
+                CheckState = value == null ? CheckState.Indeterminate : bool.Parse(value.ToString()) ? CheckState.Checked : CheckState.Unchecked;
+            }
+            finally
+            {
+                if (silent)
+                {
+                    CheckStateChanged += BoolControl_CheckStateChanged;
+                }
+            }
             UpdateText();
         }
 
