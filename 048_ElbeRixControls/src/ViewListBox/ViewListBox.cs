@@ -80,6 +80,10 @@ namespace ElbeRix.Controls.ViewListBox
 				rows[index - 1] = item;
 				rows[index] = prevItem;
                 this.Controls.SetChildIndex(c, index - 1);
+                if (selectedIndex == index)
+                    selectedIndex = index - 1;
+                else if (selectedIndex == index - 1)
+                    selectedIndex = index;
             }
             supressCollectionChanged = false;
         }
@@ -97,6 +101,10 @@ namespace ElbeRix.Controls.ViewListBox
 				rows[index + 1] = item;
 				rows[index] = nextItem;
                 this.Controls.SetChildIndex(c, index + 1);
+                if (selectedIndex == index)
+                    selectedIndex = index + 1;
+                else if (selectedIndex == index + 1)
+                    selectedIndex = index;
             }
             supressCollectionChanged = false;
         }
