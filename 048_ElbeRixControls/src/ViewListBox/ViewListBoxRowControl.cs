@@ -97,7 +97,7 @@ namespace ElbeRix.Controls.ViewListBox
             set
             {
                 this.isLocked = value;
-                this.BackColor = System.Drawing.Color.LightGray;
+                this.IsSelected = this.selected;
             }
         }
 
