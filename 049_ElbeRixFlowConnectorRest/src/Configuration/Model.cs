@@ -160,7 +160,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
                 newParam.Description = propertyInfo.GetCustomAttribute<DescriptionAttribute>()?.Description ?? string.Empty;
                 newParam.XmlName = propertyInfo.GetCustomAttribute<DataMemberAttribute>()?.Name ?? propertyInfo.Name;
                 newParam.JsonName = propertyInfo.GetCustomAttribute<Newtonsoft.Json.JsonPropertyAttribute>()?.PropertyName ?? propertyInfo.Name;
-                newParam.DefaultValue = propertyInfo.GetCustomAttribute<DefaultValueAttribute>()?.Value.ToString() ?? string.Empty;
+                newParam.DefaultValue = propertyInfo.GetCustomAttribute<DefaultValueAttribute>()?.Value?.ToString() ?? string.Empty;
                 // -1 marks a length without an attribute.
                 newParam.MinLength = propertyInfo.GetCustomAttribute<MinLengthAttribute>()?.Length ?? -1;
                 newParam.MaxLength = propertyInfo.GetCustomAttribute<MaxLengthAttribute>()?.Length ?? -1;
@@ -664,7 +664,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
                             }
 
                             // Check for circular references in the two models.
-                            if (alreadyExaminedModels.Any(m => ReferenceEquals(m, mThis.Model))) return true;
+                            if (alreadyExaminedModels.Any(m => ReferenceEquals(m, mThis.Model))) continue;
                             // We are about to start compare the parameters of two different models. Ensure that we don't end up in an endless recursive loop
                             // If we happen to examine the same model combination twice in the check, the assertion above this statement will be executed and terminate the loop
                             alreadyExaminedModels.Add(mThis.Model);
@@ -737,7 +737,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
                                 }
 
                                 // Check for circular references in the two models.
-                                if (alreadyExaminedModels.Any(m => ReferenceEquals(m, mThis.Model))) return true;
+                                if (alreadyExaminedModels.Any(m => ReferenceEquals(m, mThis.Model))) continue;
                                 // We are about to start compare the parameters of two different models. Ensure that we don't end up in an endless recursive loop
                                 // If we happen to examine the same model combination twice in the check, the assertion above this statement will be executed and terminate the loop
                                 alreadyExaminedModels.Add(mThis.Model);
@@ -884,12 +884,18 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
         public List<Model> GetAllRelatedModels()
         {
             var list = new List<Model>();
+            CollectRelatedModels(list);
+            return list.Distinct().ToList();
+        }
+
+        private void CollectRelatedModels(List<Model> list)
+        {
             foreach (var member in Members.Where(m => m.ModelParameterType == ModelParameterType.Object || (m.IsArray && m.Model != null)))
             {
+                if (list.Any(m => ReferenceEquals(m, member.Model))) continue;
                 list.Add(member.Model);
-                list.AddRange(member.Model.GetAllRelatedModels());
+                member.Model.CollectRelatedModels(list);
             }
-            return list.Distinct().ToList();
         }
 
         /// <summary>
