@@ -445,15 +445,15 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration {
     /// </summary>
     public string GetFormattedDefaultValue() {
       // Boolean and number defaults are returned as they are, and a null default stays null. All
-      // other types are wrapped in double quotes without escaping, so a null default gives an
-      // empty string literal.
+      // other types are wrapped in double quotes with backslashes and quotes escaped, so a null
+      // default gives an empty string literal.
       switch (ModelParameterType) {
         case ModelParameterType.Boolean:
         case ModelParameterType.Integer:
         case ModelParameterType.Number:
           return DefaultValue;
         default:
-          return "\"" + DefaultValue + "\"";
+          return "\"" + DefaultValue?.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
       }
     }
 
@@ -1106,7 +1106,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration {
                 return false;
 
               if (alreadyExaminedModels.Any(m => ReferenceEquals(m, mThis.Model)))
-                return true;
+                continue;
 
               alreadyExaminedModels.Add(mThis.Model);
               if (!ExamineMembers(alreadyExaminedModels, mThis.Model.Members, mOther.Model.Members))
