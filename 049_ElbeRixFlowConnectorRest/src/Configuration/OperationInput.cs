@@ -417,7 +417,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
 					{
 						// Separates this operation's arguments from those of each required
 						// operation.
-						if (sb.Length > 0)
+						if (sb.Length > 0 && sb.ToString().EndsWith(", ") == false)
 						{
 							sb.Append(", ");
 						}
