@@ -1282,8 +1282,8 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
                     if (parameter.ParameterKind == ParameterKind.FormData)
                     {
                         res.Add("There can not be a parameter of kind 'Form' when there is a 'Body' parameter. " +
-                                                         "'" + allParameters.First(p => p.ParameterKind == ParameterKind.Body)
-                                                                 .Name + "' is of kind " +
+                                                         "'" + allParameters.FirstOrDefault(p => p.ParameterKind == ParameterKind.Body)
+                                                                 ?.Name + "' is of kind " +
                                                          "'Body'. ");
                     }
                 }
