@@ -349,10 +349,10 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
                 EnumMembers = parameter.Enumeration.Select(s => s.ToString()).ToArray()
             };
 
-            if (parameter.IsArray)
+            if (parameter.ActualSchema.IsArray)
             {
                 // Recurses into the element schema. Nested arrays give a chain of Items.
-                item.Item = ParameterItem.FromJsonSchema(parameter.Item, definedModels, project);
+                item.Item = ParameterItem.FromJsonSchema(parameter.ActualSchema.Item, definedModels, project);
             }
 
             if (parameter.Reference != null)
