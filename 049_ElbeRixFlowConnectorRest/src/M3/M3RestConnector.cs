@@ -169,8 +169,8 @@ namespace ElbeRix.Flow.Connector.Rest.M3
         }
 
         /// <summary>
-        /// Shared by every connector instance in the process and not synchronized, so concurrent
-        /// renewals touch the same dictionary.
+        /// Shared by every connector instance in the process; renewals write to it under a lock
+        /// on the dictionary.
         /// </summary>
         private static readonly Dictionary<string, TokenInfo> RuntimeTokens = new Dictionary<string, TokenInfo>();
         internal static async Task ApplyRuntimeAuth(RestRequest restRequest, M3RestConnectorConfiguration m3RestConfig, IRestApi api, string connectorName, ITrinketSpace trinketSpace, string overrideUsername, string overridePassword, bool forceNewToken = false)
@@ -199,27 +199,32 @@ namespace ElbeRix.Flow.Connector.Rest.M3
                         restRequest.Headers.Add(new Tuple<string, string>("Authorization", $"Bearer {tokenJson["access_token"].Value<string>()}"));
                         // Removing before Add keeps Dictionary.Add from throwing on a key that
                         // already holds an older token.
-                        if (RuntimeTokens.ContainsKey(tokenIdentifier))
+                        lock (RuntimeTokens)
                         {
-                            RuntimeTokens.Remove(tokenIdentifier);
+                            if (RuntimeTokens.ContainsKey(tokenIdentifier))
+                            {
+                                RuntimeTokens.Remove(tokenIdentifier);
+                            }
+                            // Expiration is local time now plus expires_in seconds, for example 3600
+                            // gives one hour from now; a response without access_token or expires_in
+                            // throws here after the header has already been set.
+                            RuntimeTokens.Add(tokenIdentifier, new TokenInfo() { Token = tokenJson["access_token"].Value<string>(), Expiration = DateTime.Now.AddSeconds(tokenJson["expires_in"].Value<int>()) });
                         }
-                        // Expiration is local time now plus expires_in seconds, for example 3600
-                        // gives one hour from now; a response without access_token or expires_in
-                        // throws here after the header has already been set.
-                        RuntimeTokens.Add(tokenIdentifier, new TokenInfo() { Token = tokenJson["access_token"].Value<string>(), Expiration = DateTime.Now.AddSeconds(tokenJson["expires_in"].Value<int>()) });
                     }
                     else
                     {
                         // A missing or expired entry triggers a recursive call with forceNewToken
-                        // set, which fetches the token and stores it under the same key before the
-                        // header below reads it back.
+                        // set, which fetches the token, stores it under the same key and sets the
+                        // header itself; otherwise the header is read from the cache.
                         if (!RuntimeTokens.ContainsKey(tokenIdentifier) ||
                             RuntimeTokens[tokenIdentifier].Expiration < DateTime.Now)
                         {
                             await ApplyRuntimeAuth(restRequest, m3RestConfig, api, connectorName, trinketSpace, overrideUsername, overridePassword, true);
                         }
-
-                        restRequest.Headers.Add(new Tuple<string, string>("Authorization", $"Bearer {RuntimeTokens[tokenIdentifier].Token}"));
+                        else
+                        {
+                            restRequest.Headers.Add(new Tuple<string, string>("Authorization", $"Bearer {RuntimeTokens[tokenIdentifier].Token}"));
+                        }
                     }
                 }
                 else if (m3RestConfig.Auth.AuthSettings.OAuthSettings.RunTimeOAuthSettings.GrantType == "integrated")
@@ -290,14 +295,16 @@ namespace ElbeRix.Flow.Connector.Rest.M3
                     else
                     {
                         // As at run time, a missing or expired entry forces a fetch through the
-                        // recursive call before the cached token is read.
+                        // recursive call, which sets the header; otherwise the cached token is read.
                         if (!DesignTimeTokens.ContainsKey(connectorName) ||
                             DesignTimeTokens[connectorName].Expiration < DateTime.Now)
                         {
                             ApplyDesignTimeAuth(restRequest, m3RestConfig, api, connectorName, true);
                         }
-
-                        restRequest.Headers.Add(new Tuple<string, string>("Authorization", $"Bearer {DesignTimeTokens[connectorName].Token}"));
+                        else
+                        {
+                            restRequest.Headers.Add(new Tuple<string, string>("Authorization", $"Bearer {DesignTimeTokens[connectorName].Token}"));
+                        }
                     }
                 }
                 else
