@@ -98,7 +98,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                                     Resource = c.Select(d => d[pathColumn]).First(),
                                     Input = new OperationInput
                                     {
-                                        AllParameters = c.Where(d => IsInputExpression(d[parameterDirectionColumn])).Select(d => d[parameterNameColumn]).GroupBy(d => d).
+                                        AllParameters = c.Where(d => IsInputExpression(d[parameterDirectionColumn])).GroupBy(d => d[parameterNameColumn]).
                                         Select(
                                             e =>
                                             {
