@@ -252,11 +252,9 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
             lines.Add("\treturn returnValue;");
             lines.Add("}");
 
-            // From here Code holds the full framed text, not just the body. SetCode strips it back
-            // to the body.
-            this.parameter.ComputedParameterCode.Code = string.Join("\r\n", lines);
-
-            this.scintilla.Text = this.parameter.ComputedParameterCode.Code;
+            // Only the editor holds the full framed text, and Code keeps just the body. SetCode
+            // strips the editor text back to the body.
+            this.scintilla.Text = string.Join("\r\n", lines);
         }
 
         /// <summary>
@@ -311,7 +309,11 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
             if (!this.allowedKeys.Contains(e.KeyCode))
             {
                 if (this.scintilla.Caret.LineNumber < 4
-                    || this.scintilla.Caret.LineNumber > this.scintilla.Lines.Count - 4)
+                    || this.scintilla.Caret.LineNumber > this.scintilla.Lines.Count - 4
+                    || (e.KeyCode == Keys.Back && this.scintilla.Caret.LineNumber == 4
+                        && this.scintilla.GetColumn(this.scintilla.Caret.Position) == 0)
+                    || (e.KeyCode == Keys.Delete && this.scintilla.Caret.LineNumber == this.scintilla.Lines.Count - 4
+                        && this.scintilla.GetColumn(this.scintilla.Caret.Position) >= this.scintilla.Lines[this.scintilla.Caret.LineNumber].TrimEnd('\r', '\n').Length))
                 {
                     e.SuppressKeyPress = true;
                     e.Handled = true;
