@@ -94,7 +94,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
       ParameterTreeNodeRoot ptrn = opTreeNode.Nodes.OfType<ParameterTreeNodeRoot>().First();
       // Stale path parameter nodes are removed before new ones are added. Nodes of other parameter
       // kinds are never touched. Matching is by reference against the operation's PathParameters.
-      foreach (ParameterTreeNode toRemove in ptrn.Nodes.OfType<ParameterTreeNode>().Where(pn => pn.Parameter.ParameterKind == ParameterKind.Path && !opTreeNode.Operation.Input.PathParameters.Contains(pn.Parameter)))
+      foreach (ParameterTreeNode toRemove in ptrn.Nodes.OfType<ParameterTreeNode>().Where(pn => pn.Parameter.ParameterKind == ParameterKind.Path && !opTreeNode.Operation.Input.PathParameters.Contains(pn.Parameter)).ToList())
       {
         ptrn.Nodes.Remove(toRemove);
       }
