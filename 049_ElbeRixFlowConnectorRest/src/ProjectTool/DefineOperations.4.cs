@@ -26,6 +26,8 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
 {
     public partial class DefineOperations : Form
     {
+        private Action projectErrorRebuildAction;
+
         private void importToolStripMenuItem_Click(object sender, EventArgs e)
         {
             var dialog = new OpenFileDialog();
@@ -126,6 +128,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
             var errors = ValidateProject(ConnectorProject.CurrentProject);
             if (errors.Any())
             {
+                projectErrorRebuildAction = Build;
                 ShowProjectErrorDialog(errors);
                 return;
             }
@@ -170,8 +173,6 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
 
                     response = service.Call(x => x.GenerateAndInstallRestConnector(request));
 
-                    // This reads response.CompiledAssembly before the null check below.
-                    TargetVersion = response.CompiledAssembly.AssemblyVersion;
 
                     if (response == null || response.Errors != null && response.Errors.Any() || response.CompiledAssembly.CompilationResults.Errors.Any())
                     {
@@ -186,9 +187,12 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                                 }
                             }
 
-                            foreach (CompilerError error in response.CompiledAssembly.CompilationResults.Errors)
+                            if (response.CompiledAssembly != null)
                             {
-                                operationProgressInfo.AddLog(OperationProgressSourceLevels.Error, error.ErrorText);
+                                foreach (CompilerError error in response.CompiledAssembly.CompilationResults.Errors)
+                                {
+                                    operationProgressInfo.AddLog(OperationProgressSourceLevels.Error, error.ErrorText);
+                                }
                             }
                         }
                     }
@@ -205,6 +209,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                     {
                         if (!response.CompiledAssembly.CompilationResults.Errors.Any())
                         {
+                            TargetVersion = response.CompiledAssembly.AssemblyVersion;
                             lastBuiltProject = GetCurrentProject().ToBase64String();
                             ConnectorGeneratedOK = true;
                             MessageBox.Show("Connector successfully created");
@@ -266,6 +271,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
             var errors = ValidateProject(ConnectorProject.CurrentProject);
             if (errors.Any())
             {
+                projectErrorRebuildAction = () => BuildFixedConnector(config);
                 ShowProjectErrorDialog(errors);
                 return;
             }
@@ -312,6 +318,14 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                             foreach (var error in response.Errors)
                             {
                                 operationProgressInfo.AddLog(OperationProgressSourceLevels.Critical, error.ErrorText);
+                            }
+                        }
+
+                        if (response?.CompiledAssembly != null)
+                        {
+                            foreach (CompilerError error in response.CompiledAssembly.CompilationResults.Errors)
+                            {
+                                operationProgressInfo.AddLog(OperationProgressSourceLevels.Error, error.ErrorText);
                             }
                         }
                     }
@@ -399,12 +413,12 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                             originalAction();
 
                             // An empty panel means every listed problem was resolved, so the
-                            // dialog closes and Build runs again, which validates anew and may
-                            // reopen this dialog with any remaining errors.
+                            // dialog closes and the build that opened it runs again, which validates
+                            // anew and may reopen this dialog with any remaining errors.
                             if (flp.Controls.Count == 0)
                             {
                                 errorForm.Close();
-                                Build();
+                                (projectErrorRebuildAction ?? Build)();
                             }
                         };
                     }
