@@ -154,7 +154,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                 }
 
                 var bodyParamsCount = operation.Input.AllParameters.Count(p => p.ParameterKind == ParameterKind.Body);
-                if (bodyParamsCount > 2)
+                if (bodyParamsCount > 1)
                 {
                     var message = $"Operation '{operation.FullName}' contains multiple parameters of kind 'Body'. Only one is allowed";
                     retList.Add(new Tuple<string, List<ResolvingOption>>(message, new List<ResolvingOption>
