@@ -333,6 +333,18 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                         switch (treeViewConnectorOverview.SelectedNode)
                         {
                             case ContainerTreeNode containerNode:
+                                // A container cannot be moved into itself or into one of its own
+                                // nested containers.
+                                var ancestor = containerNode.Container;
+                                while (ancestor != null && !ReferenceEquals(ancestor, cutContainerNode.Container))
+                                {
+                                    ancestor = ancestor.Container;
+                                }
+                                if (ancestor != null)
+                                {
+                                    MessageBox.Show("Cannot paste container '" + cutContainerNode.Container.Name + "' into one of its own containers.", "Cannot paste", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                    return;
+                                }
                                 // A container is detached from its parent container or, when it is
                                 // at the top, from the project's list, before it is attached to
                                 // the target.
