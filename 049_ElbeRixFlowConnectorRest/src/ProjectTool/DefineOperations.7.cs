@@ -478,11 +478,17 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                             GetCurrentProject().Models.Remove(modelToRemove);
                         },
                         BreakingChange = false,
+                        IsApplicable = () => mp.Model == null,
                     });
                 }
 
                 refactorings.ForEach(a =>
                 {
+                    if (a.IsApplicable != null && !a.IsApplicable())
+                    {
+                        return;
+                    }
+
                     string messageText = a.Description;
 
                     if (a.BreakingChange)
