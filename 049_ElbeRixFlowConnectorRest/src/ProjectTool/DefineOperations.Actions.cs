@@ -118,12 +118,16 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
             }
             // Only reached for containers and connectors, whose data lists were sorted just above.
             // The tree nodes are then reordered by hand: containers first, then operations. Both
-            // groups are ascending even when descending was asked for, so for now only the data
-            // order honours the direction.
+            // groups follow the requested direction, like the data order.
             System.Windows.Forms.TreeNode[] containerNodes = System.Linq.Enumerable.ToArray<System.Windows.Forms.TreeNode>(System.Linq.Enumerable.OrderBy<ElbeRix.Flow.Connector.Rest.ProjectTool.TreeNodes.ContainerTreeNode, string>(System.Linq.Enumerable.OfType<ElbeRix.Flow.Connector.Rest.ProjectTool.TreeNodes.ContainerTreeNode>(node.Nodes), (System.Func<ElbeRix.Flow.Connector.Rest.ProjectTool.TreeNodes.ContainerTreeNode, string>)((ElbeRix.Flow.Connector.Rest.ProjectTool.TreeNodes.ContainerTreeNode n) => { return n.Container.Name; })));
             // An operation without a display name sorts by its Id. Nodes of any other type under
             // this node are dropped by the Clear below and not added back.
             System.Windows.Forms.TreeNode[] operationNodes = System.Linq.Enumerable.ToArray<System.Windows.Forms.TreeNode>(System.Linq.Enumerable.OrderBy<ElbeRix.Flow.Connector.Rest.ProjectTool.TreeNodes.OperationTreeNode, string>(System.Linq.Enumerable.OfType<ElbeRix.Flow.Connector.Rest.ProjectTool.TreeNodes.OperationTreeNode>(node.Nodes), (System.Func<ElbeRix.Flow.Connector.Rest.ProjectTool.TreeNodes.OperationTreeNode, string>)((ElbeRix.Flow.Connector.Rest.ProjectTool.TreeNodes.OperationTreeNode n) => { return n.Operation.DisplayName ?? n.Operation.Id; })));
+            if (descending)
+            {
+                System.Array.Reverse(containerNodes);
+                System.Array.Reverse(operationNodes);
+            }
             // Clear and re-add instead of rebuilding, so the existing node objects and their
             // expanded state are kept.
             node.Nodes.Clear();
@@ -234,6 +238,8 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                     copyToolStripMenuItem.Enabled = true;
                     moveUpToolStripMenuItem.Visible = true;
                     moveDownToolStripMenuItem.Visible = true;
+                    moveUpToolStripMenuItem.Enabled = true;
+                    moveDownToolStripMenuItem.Enabled = true;
                     // A member that refers to a model can be embedded only if it points to a real
                     // model, not null, None or Undefined. Sorting stays off because its members
                     // come from the referenced model.
@@ -251,8 +257,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
 
                     // Any inherited ancestor member locks sorting and moving for everything
                     // beneath it. The &= keeps a value already false once it is false. The moveUp
-                    // and moveDown Enabled flags are never reset to true above, so a false from
-                    // one selection can carry into later ones.
+                    // and moveDown Enabled flags are reset to true above for each selection.
                     parentNode = modelParameterTreeNode.Parent;
                     while (parentNode is ElbeRix.Flow.Connector.Rest.ProjectTool.TreeNodes.ModelParameterTreeNode modelParameterNode)
                     {
@@ -434,10 +439,9 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                     if (parameterRootTreeNode.Operation.Input.AllParameters.All(p => p.Name != queryParameter.Name))
                     {
                         parameterRootTreeNode.Operation.Input.AllParameters.Add(queryParameter);
+                        // A tree node is added only for a parameter that was added to the data.
+                        parameterRootTreeNode.Nodes.Add(new ElbeRix.Flow.Connector.Rest.ProjectTool.TreeNodes.ParameterTreeNode(queryParameter));
                     }
-                    // A tree node is added even when a parameter with that name was skipped above.
-                    // So the tree can show an entry that is not in the operation's parameter list.
-                    parameterRootTreeNode.Nodes.Add(new ElbeRix.Flow.Connector.Rest.ProjectTool.TreeNodes.ParameterTreeNode(queryParameter));
                 }
                 // Calls the selection handler again by hand, so the detail view picks up the new
                 // parameters without the user reselecting the node.
