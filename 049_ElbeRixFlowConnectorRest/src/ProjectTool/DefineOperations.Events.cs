@@ -134,7 +134,10 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                 .OfType<ModelParameterTreeNode>().FirstOrDefault(m => m.ModelParameter == mp);
             if (p == null)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached)
+                {
+                    Debugger.Break();
+                }
                 return;
             }
             p.UpdateImage();
