@@ -152,6 +152,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
 									}
 
 									var result = client.PutAsJsonAsync($"{settingsPath}/{setting.Name}", setting).Result;
+									result.EnsureSuccessStatusCode();
 								}
 
 								foreach (var op in this.RootTreeNode.ConnectorProject.Operations)
@@ -176,9 +177,10 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
 									}
 								}
 
-								// .Result blocks the UI thread until the backend answers; response
-								// status codes are not checked.
+								// .Result blocks the UI thread until the backend answers; a
+								// non-success status code raises an error.
 								var result2 = client.PostAsJsonAsync<ConnectorProject>(connectorPath, this.RootTreeNode.ConnectorProject).Result;
+								result2.EnsureSuccessStatusCode();
 							}
 						}
 						catch (Exception exp)
@@ -216,7 +218,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
 					}
 
 					progressForm.LinkClicked += (sender, args) =>
-						Process.Start(args.LinkText);
+						Process.Start(new ProcessStartInfo(args.LinkText) { UseShellExecute = true });
 
 					progressForm.ExitForm += (o, eventArgs) =>
 					{
