@@ -38,6 +38,11 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                     else
                     {
                         // move ModelTreeNode to another category node
+                        if (!(targetNode is TreeNodes.CategoryTreeNode) && !(targetNode.Parent is TreeNodes.CategoryTreeNode))
+                        {
+                            return;
+                        }
+
                         var parentCategoryNode = draggedModelTreeNode.Parent as TreeNodes.CategoryTreeNode;
                         if (parentCategoryNode != null && !copyItemInsteadOfMove)
                         {
@@ -95,6 +100,11 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                     }
                     else
                     {
+                        if (sourceNodeTransformTreeNode.Equals(targetNode) || (!(targetNode is TreeNodes.CategoryTreeNode) && !(targetNode.Parent is TreeNodes.CategoryTreeNode)))
+                        {
+                            return;
+                        }
+
                         // remove transformation from current category tree
                         var parentCategoryNode = sourceNodeTransformTreeNode.Parent as TreeNodes.CategoryTreeNode;
                         if (parentCategoryNode != null && !copyItemInsteadOfMove)
