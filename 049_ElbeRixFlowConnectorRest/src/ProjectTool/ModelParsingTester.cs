@@ -209,7 +209,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
 
                 ms.Position = 0;
 
-                using (var sr = new StreamReader(ms, Encoding.UTF8))
+                using (var sr = new StreamReader(ms, encoding))
                 {
                     return sr.ReadToEnd();
                 }
@@ -577,6 +577,11 @@ namespace ElbeRix.Connector.Generated.Rest
                     var model = tn.Model;
                     // Needs the compiled assembly, so this only works after CompileProjectModels
                     // has succeeded.
+                    if (projectModels == null)
+                    {
+                        MessageBox.Show("The models are not compiled yet", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
+                    }
                     var type = projectModels.GetType("ElbeRix.Connector.Generated.Rest.Model." + model.TypeName);
 
                     // create some proper data
