@@ -79,10 +79,11 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
             }
             else
             {
-                buttonLoadStream.Visible = false;
                 // Switching away from octet-stream clears the body text, so the stream placeholder
                 // is not sent as content.
-                scintilla.Text = "";
+                if (buttonLoadStream.Visible)
+                    scintilla.Text = "";
+                buttonLoadStream.Visible = false;
             }
         }
 
@@ -289,8 +290,9 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
 
             if (System.Windows.Forms.DialogResult.OK == dialog.ShowDialog(this))
             {
-                // A file that is not valid Base64, gzip or TestSession XML throws here, because
-                // nothing in this handler catches it.
+                // A file that is not valid Base64, gzip or TestSession XML is reported as an error.
+                try
+                {
                 using (var stream = new MemoryStream(Convert.FromBase64String(File.ReadAllText(dialog.FileName))))
                 {
                     using (var gZipStream = new GZipStream(stream, CompressionMode.Decompress))
@@ -344,6 +346,12 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                             MessageBox.Show(this, "Stored session is invalid.", "Invalid session", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         }
                     }
+                }
+                }
+                catch (Exception exception)
+                {
+                    MessageBox.Show(
+                        owner: this, text: exception.Message, caption: "Error", buttons: MessageBoxButtons.OK, icon: MessageBoxIcon.Error);
                 }
             }
         }
