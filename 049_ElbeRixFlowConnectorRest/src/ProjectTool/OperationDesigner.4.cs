@@ -86,9 +86,8 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                     string url = selectedItem["request"]["url"]["raw"].Value<string>();
                     this.textBoxUrl.Text = url;
                     // The raw address is parsed before the parameter refresh; an address that is
-                    // not absolute makes the Uri constructor throw, and the import ends in the
-                    // catch below.
-                    Uri selectedUri = new Uri(this.textBoxUrl.Text);
+                    // not absolute leaves selectedUri null, and the base URL and path are not set.
+                    Uri.TryCreate(this.textBoxUrl.Text, UriKind.Absolute, out Uri selectedUri);
 
                     RefreshUrlParameters();
                     RefreshQueryParameters();
@@ -180,15 +179,17 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                             }
 
                             // The new scheme is added to the project only when no existing scheme
-                            // equals it; the operation is still given the new instance either way.
-                            if (this.project.AuthorizationSchemes.FirstOrDefault(s => s.Equals(apiKeyAuthDef)) == null)
+                            // equals it; otherwise the operation is given the existing instance.
+                            IAuthorizationDefinition apiKeyScheme = this.project.AuthorizationSchemes.FirstOrDefault(s => s.Equals(apiKeyAuthDef));
+                            if (apiKeyScheme == null)
                             {
+                                apiKeyScheme = apiKeyAuthDef;
                                 this.project.AuthorizationSchemes.Add(apiKeyAuthDef);
                             }
                             
                             this.operation.AuthorizationConfigurations.Add(new OperationSecurityConfiguration()
                             {
-                                OperationSecurityDefinition = apiKeyAuthDef
+                                OperationSecurityDefinition = apiKeyScheme
                             });
 
                             this.dataGridViewApiKeys.Rows.Add(apiKeyAuthDef.ApiKeyName, keyValue, apiKeyAuthDef.Location);
@@ -215,25 +216,25 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
 
                             // A language not listed here leaves the content type as it was after
                             // the reset.
-                            if (body["options"]["raw"]["language"].Value<string>() == "xml")
+                            if (body["options"]?["raw"]?["language"]?.Value<string>() == "xml")
                             {                               
                                 this.comboBoxContentType.SelectedIndex = this.comboBoxContentType.Items.IndexOf("application/xml");
                                 ElbeRix.Flow.Connector.Rest.ProjectTool.UISupport.SetupScintillaForXml(scintilla);
                             }                          
-                            else if (body["options"]["raw"]["language"].Value<string>() == "json")
+                            else if (body["options"]?["raw"]?["language"]?.Value<string>() == "json")
                             {
                                 this.comboBoxContentType.SelectedIndex = this.comboBoxContentType.Items.IndexOf("application/json");
                                 ElbeRix.Flow.Connector.Rest.ProjectTool.UISupport.SetupScintillaForJson(scintilla);
                             }
-                            else if (body["options"]["raw"]["language"].Value<string>() == "text")
+                            else if (body["options"]?["raw"]?["language"]?.Value<string>() == "text")
                             {
                                 this.comboBoxContentType.SelectedIndex = this.comboBoxContentType.Items.IndexOf("text/plain");
                             }
-                            else if (body["options"]["raw"]["language"].Value<string>() == "html")
+                            else if (body["options"]?["raw"]?["language"]?.Value<string>() == "html")
                             {
                                 this.comboBoxContentType.SelectedIndex = this.comboBoxContentType.Items.IndexOf("text/html");
                             }
-                            else if (body["options"]["raw"]["language"].Value<string>() == "javascript")
+                            else if (body["options"]?["raw"]?["language"]?.Value<string>() == "javascript")
                             {
                                 this.comboBoxContentType.SelectedIndex = this.comboBoxContentType.Items.IndexOf("application/javascript");
                             }
@@ -288,10 +289,13 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                     SetupAuthorizationSection();
                     RefreshActualUrl();
 
-                    this.textBoxBaseUrl.Text = selectedUri.Scheme + "://" + selectedUri.Host + (selectedUri.IsDefaultPort ? "" : ":" + selectedUri.Port);
-                    // LocalPath excludes the query string; query values come from
-                    // RefreshQueryParameters.
-                    this.textBoxOperationPath.Text = selectedUri.LocalPath;
+                    if (selectedUri != null)
+                    {
+                        this.textBoxBaseUrl.Text = selectedUri.Scheme + "://" + selectedUri.Host + (selectedUri.IsDefaultPort ? "" : ":" + selectedUri.Port);
+                        // LocalPath excludes the query string; query values come from
+                        // RefreshQueryParameters.
+                        this.textBoxOperationPath.Text = selectedUri.LocalPath;
+                    }
                 }
                 catch(Exception ex)
                 {
