@@ -129,7 +129,8 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
 			}
 			else
 			{
-				parameterToDelete = allParameters.FirstOrDefault(p => p.HttpStatusCode.ToString() == nameOfParameterToDelete);
+				string prio = dataGridView1.SelectedRows[0].Cells[3].Value.ToString();
+				parameterToDelete = allParameters.FirstOrDefault(p => p.HttpStatusCode.ToString() == nameOfParameterToDelete && p.Priority.ToString() == prio);
 				if (MessageBox.Show("Are you sure you want to delete output handling status code '" + nameOfParameterToDelete + "'?", "Confirm", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) == DialogResult.No)
 					return;
 			}
