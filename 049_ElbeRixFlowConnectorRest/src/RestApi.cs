@@ -279,6 +279,7 @@ namespace ElbeRix.Flow.Connector.Rest
                             using (var sw = new StreamWriter(stream, request.ContentEncoding, 1024, true))
                             {
                                 sw.Write(t.ToString());
+                                sw.Flush();
                                 stream.Position = 0;
                                 content = new StreamContent(stream);
                             }
