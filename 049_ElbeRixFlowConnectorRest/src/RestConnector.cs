@@ -177,7 +177,7 @@ namespace ElbeRix.Flow.Connector.Rest
         }
 
         /// <inheritdoc/>
-        public override bool CacheMetadata => connectorConfiguration.CacheMetadata;
+        public override bool CacheMetadata => connectorConfiguration?.CacheMetadata ?? false;
 
         /// <inheritdoc/>
         public override bool SupportsIterators => true;
