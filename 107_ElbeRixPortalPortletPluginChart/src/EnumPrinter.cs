@@ -12,8 +12,10 @@ namespace ElbeRix.Portal.PortletPlugin.Chart
         /// </summary>
         public static string GetDescription(this Enum value)
         {
-            // A value with no named member, such as a cast integer, yields no field here.
+            // A value with no named member, such as a cast integer, yields no field here and
+            // takes the fallback text below.
             FieldInfo fi = value.GetType().GetField(value.ToString());
+            if (fi == null) return "Not Yet Undefined" + value;
             DescriptionAttribute[] attributes =
                 (DescriptionAttribute[]) fi.GetCustomAttributes(typeof(DescriptionAttribute), true);
             if (attributes.Length > 0) return attributes.First().Description;
