@@ -61,7 +61,7 @@ namespace ElbeRix.Framework.Json
 			tokenWriter.Flush();
 
 			jobject.Add(key, new JObject(new JProperty("$type", new JValue("defaultSerializedObject")),
-						new JProperty("$data", (JObject)tokenWriter.Token)));
+						new JProperty("$data", tokenWriter.Token)));
 
 			tokenWriter.Close();
 		}
@@ -148,7 +148,7 @@ namespace ElbeRix.Framework.Json
 
 		public object ReadDefaultSerializedObject(string key)
 		{
-			var data = jobject[key].Value<JObject>()["$data"].Value<JObject>().ToString();
+			var data = jobject[key].Value<JObject>()["$data"].ToString(Formatting.None);
 
 			return serializer.Deserialize<object>(new JsonTextReader(new StringReader(data)));
 		}
@@ -166,7 +166,7 @@ namespace ElbeRix.Framework.Json
 
 		void Clear(string key)
 		{
-			var existingProp = jobject[key];
+			var existingProp = jobject.Property(key);
 
 			if (existingProp != null)
 				existingProp.Remove();
