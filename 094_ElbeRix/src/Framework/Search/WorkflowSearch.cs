@@ -109,7 +109,7 @@ namespace ElbeRix.Framework.Search
                 bool isInVariableUsagePostIndex = (postVarIndex > -1 && textPost.IndexOf(varUsagePrefix, StringComparison.CurrentCulture) == -1) || postVarIndex < textPost.IndexOf(varUsagePrefix, StringComparison.CurrentCulture);
                 // allUsage, or a term that itself holds a prefix or suffix, forces the hit to
                 // count as a usage; otherwise the text after the hit decides.
-                bool isInVariableUsage = !allUsage && !searchCond.SearchTerm.Contains(varUsagePrefix) && !searchCond.SearchTerm.Contains(varUsageSuffix) && !isInVariableUsagePreIndex ? isInVariableUsagePostIndex : true;
+                bool isInVariableUsage = !allUsage && !searchCond.SearchTerm.Contains(varUsagePrefix) && (string.IsNullOrEmpty(varUsageSuffix) || !searchCond.SearchTerm.Contains(varUsageSuffix)) && !isInVariableUsagePreIndex ? isInVariableUsagePostIndex : true;
 
                 //for searching assignments and usage at same search
                 if(((assignment && searchCond.Assignments) || (isInVariableUsage && searchCond.Usage)) || ((!assignment && !isInVariableUsage) && searchCond.Other))
