@@ -55,6 +55,22 @@ public class PackingTests
         public PackingContainer Pack(PackingContext packingContext) => new PackedStep { Label = Label };
     }
 
+    public class PackedFlag : PackingContainer
+    {
+        public PackedObject<bool> On { get; set; }
+    }
+
+    public class Flag : ICanBePacked
+    {
+        public bool On;
+
+        public Flag(bool on) => On = on;
+
+        public Flag(PackedFlag packed, PackingContext context) => On = packed.On;
+
+        public PackingContainer Pack(PackingContext packingContext) => new PackedFlag { On = On };
+    }
+
     private static PackingKit Kit() => new PackingKit(
         new ReflectionFormatter(typeof(PackingTests).Assembly), new JsonDotNetWriter(),
         new ReflectionTypeResolver(), new JsonTypeConverterResolver());
@@ -70,6 +86,14 @@ public class PackingTests
         Assert.Equal("main", read.Name);
         Assert.Equal(new[] { "a", "b" }, read.Steps.Select(s => s.Label));
         Assert.All(read.Steps, s => Assert.Same(read, s.Lane));
+    }
+
+    [Fact]
+    public void WritesAndReadsADefaultSerializedValue()
+    {
+        var read = Kit().ReadAndUnpack<Flag>(Kit().PackAndWrite(new Flag(true)));
+
+        Assert.True(read.On);
     }
 
     [Fact]
