@@ -53,4 +53,21 @@ public class WeltadorAdoTests
         var fresh = Assert.Throws<Weltador.Fnd.Data.ADONetProvider.FndApException>(() => Command(other, "SELECT count(*) FROM session_mark").ExecuteScalar());
         Assert.Contains("no such table", fresh.InnerException!.Message);
     }
+
+    // ADO.NET callers often name a parameter without the leading colon; its value is read back after the statement.
+    [Fact]
+    public void AnInOutParameterNamedWithoutAColonIsReadBack()
+    {
+        var instance = Path.Combine(Directory.CreateTempSubdirectory("fnd").FullName, "erp.db");
+        using var connection = WELTADOR10ADO.GetFndAPConnection("erp", "inout", "secret", instance, null, null, null, 30);
+        connection.Open();
+        Command(connection, "CREATE TABLE customer (id INTEGER)").ExecuteNonQuery();
+        var insert = Command(connection, "INSERT INTO customer VALUES (:id)", ("id", DbType.Int64, 7));
+        var id = (IDataParameter)insert.Parameters[0];
+        id.Direction = ParameterDirection.InputOutput;
+
+        insert.ExecuteNonQuery();
+
+        Assert.Equal("7", Convert.ToString(id.Value));
+    }
 }
