@@ -88,14 +88,19 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.Button
 
 
         /// <summary>
-        /// Busy is set before the work and cleared after it. If func throws, the clear step is
-        /// skipped and the busy state stays set.
+        /// Busy is set before the work and cleared after it, also when func throws.
         /// </summary>
         private async Task PerformAsync(Func<Task> func)
         {
             UpdateBusyStatus(true);
-            await func();
-            UpdateBusyStatus(false);
+            try
+            {
+                await func();
+            }
+            finally
+            {
+                UpdateBusyStatus(false);
+            }
         }
 
         private async Task AddFiles(IEnumerable<FileInputData> files)
