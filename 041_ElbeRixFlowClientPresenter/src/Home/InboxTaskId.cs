@@ -1,7 +1,7 @@
 namespace ElbeRix.Flow.Client.Presenter.Home
 {
 	/// <summary>
-	/// Wraps a string id; a default instance holds null, and GetHashCode then throws.
+	/// Wraps a string id; a default instance holds null, which hashes to zero.
 	/// </summary>
 	public readonly struct InboxTaskId
 	{
@@ -16,7 +16,7 @@ namespace ElbeRix.Flow.Client.Presenter.Home
 			return obj is InboxTaskId task && task._id == _id;
 		}
 
-		public override int GetHashCode() => _id.GetHashCode();
+		public override int GetHashCode() => _id?.GetHashCode() ?? 0;
 
 		public override string ToString() => _id;
 	}
