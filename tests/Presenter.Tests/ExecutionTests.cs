@@ -174,4 +174,44 @@ public class ExecutionTests(ServerFixture server) : IClassFixture<ServerFixture>
 
         Assert.Contains(server.State.Events, e => e.Kind == "RegisterEndWorkflowEvent" && e.WorkflowIdentity == workflow.Identity && e.Body.Contains("Ada"));
     }
+
+    [Fact]
+    public async Task ClearedDateAndTimeAreSentEmpty()
+    {
+        var workflow = new FlowWorkflow("Cleared", false, false, [], Guid.NewGuid(), Guid.NewGuid(), [new Lane(LaneMode.OnlineOnly)]);
+        var ask = new UserStep(workflow, [], false, false, 0, TemplateString.Empty, false, null,
+            new DatePickerItemTemplate("day", Text("Day"), null, true, ReloadMergeStrategy.KeepMyChanges),
+            new TimePickerItemTemplate("time", Text("Time"), null, true, ReloadMergeStrategy.KeepMyChanges));
+        workflow.AddEntryPoint(new UserEntryPoint(workflow)).Connection = new Connection(ask);
+        ask.Connections.Add(new UserStepConnection(Text("Send"), TemplateString.Empty, new EndStep(workflow, [], Guid.Empty, Guid.Empty, null), true, false));
+        workflow.PublicProperties = new[] { "day", "time" }
+            .Select(v => new PublicPropertyTemplate(v, new VariableUsage(WorkflowVariable.VariableType.Simple, [v]))).ToList();
+        await server.Publish(workflow);
+        var client = await new Client().Start();
+        Assert.True(await LoginTests.LogIn(client, server.Address, "secret"));
+        var home = await HomeTests.Home(client, HomeTests.Bridge(client));
+        var jobId = Guid.Empty;
+        home.TransitionedToExecutionView += (_, e) => jobId = e.ExecutionId;
+        home.Menus.Single().Items.Single(i => i.Title == "Cleared").Click();
+        await Device.Until(() => jobId != Guid.Empty);
+
+        var screen = await Screen(client, jobId);
+        var done = false;
+        screen.TransitionedToPreviousView += (_, _) => done = true;
+        await Device.Until(() => screen.UserStepViewModel.IsSome());
+        var step = screen.UserStepViewModel.Otherwise(() => null);
+        var fields = step.Rows.SelectMany(r => r.Controls).ToList();
+        var day = fields.OfType<DatePickerViewModel>().Single();
+        var time = fields.OfType<TimerPickerViewModel>().Single();
+        day.Value = new DateTime(2031, 12, 24);
+        time.Value = new DateTime(2031, 12, 24, 13, 45, 0);
+        day.ClearCommand.Execute(null);
+        time.ClearCommand.Execute(null);
+        step.ClickDefaultUserStepButton();
+        await Device.Until(() => done);
+
+        var ended = Assert.Single(server.State.Events, e => e.Kind == "RegisterEndWorkflowEvent" && e.WorkflowIdentity == workflow.Identity);
+        Assert.DoesNotContain("2031", ended.Body);
+        Assert.DoesNotContain("13:45", ended.Body);
+    }
 }
