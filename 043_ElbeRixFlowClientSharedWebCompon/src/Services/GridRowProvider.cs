@@ -99,7 +99,7 @@ using ElbeRix.Framework.Util;
         }
 
         // The whole map is rewritten on every put, so one key holds all grids.
-        _preferencesStorage.WritePreference(GridRowsPerPageKey, s => JsonSerializer.SerializeAsync(s, stored));
+        _preferencesStorage.WritePreference(GridRowsPerPageKey, s => JsonSerializer.Serialize(s, stored));
      }
 
      public void ClearRowsPerPage()
@@ -111,6 +111,6 @@ using ElbeRix.Framework.Util;
 
         // Storage is overwritten with an empty map even when nothing was loaded yet, so later
         // reads find no overrides.
-        _preferencesStorage.WritePreference(GridRowsPerPageKey, s => JsonSerializer.SerializeAsync(s, new Dictionary<string, int>()));
+        _preferencesStorage.WritePreference(GridRowsPerPageKey, s => JsonSerializer.Serialize(s, new Dictionary<string, int>()));
      }
  }
