@@ -19,7 +19,8 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Misc
             {
                 var value = nameValueCollection[key];
 
-                if (value is { })
+                // A parameter without '=' comes with a null key; it names no input and is skipped.
+                if (key is { } && value is { })
                 {
                     recordSet.Add(key, value);
                 }
