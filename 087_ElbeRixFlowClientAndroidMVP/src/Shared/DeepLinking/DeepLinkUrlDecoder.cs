@@ -21,6 +21,9 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared.DeepLinking
             foreach( var key in colNameValue.Keys )
             {
                 var keystr = (string) key;
+                // A parameter without '=' comes with a null key; it names no input and is skipped.
+                if( keystr == null )
+                    continue;
                 // Add throws on duplicate keys; ParseQueryString merges repeated names into one
                 // entry, so each key appears once.
                 dict.Add( keystr, colNameValue[ keystr ] ?? string.Empty );
