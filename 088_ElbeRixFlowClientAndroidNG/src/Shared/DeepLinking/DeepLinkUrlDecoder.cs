@@ -25,6 +25,11 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared.DeepLinking
 
             foreach (var key in query.Keys)
             {
+                // A parameter without '=' comes with a null key; it names no input and is skipped.
+                if (key == null)
+                {
+                    continue;
+                }
                 // A key with no value is stored as an empty string.
                 parameters.Add((string)key, query[(string)key] ?? string.Empty);
             }
