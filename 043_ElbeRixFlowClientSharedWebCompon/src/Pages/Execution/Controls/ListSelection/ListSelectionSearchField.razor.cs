@@ -238,7 +238,7 @@ public class ListSelectionSearchField : ComponentBase, IDisposable
         // The immediate focus call runs before re-render, so for a freshly opened field it may hit
         // the old element; the deferred focus in OnAfterRenderAsync covers that case.
         _searchTextFieldMobile?.FocusAsync();
-        OnSearchFieldOpen.InvokeAsync();
+        OnSearchFieldOpen.InvokeAsync(_searchFieldOpen);
     }
 
 
