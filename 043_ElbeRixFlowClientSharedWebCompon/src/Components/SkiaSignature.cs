@@ -195,13 +195,13 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Components
 
                     // Calculate the scale to fit within the canvas dimensions
                     float scaleToFit = Math.Min(
-                        (float)e.RawInfo.Width / signatureImage.Width,
-                        (float)e.RawInfo.Height / signatureImage.Height
+                        (float)e.Info.Width / signatureImage.Width,
+                        (float)e.Info.Height / signatureImage.Height
                     );
 
                     // Calculate the translation to center the image within the canvas
-                    float translateX = (e.RawInfo.Width - scaleToFit * signatureImage.Width) / 2f;
-                    float translateY = (e.RawInfo.Height - scaleToFit * signatureImage.Height) / 2f;
+                    float translateX = (e.Info.Width - scaleToFit * signatureImage.Width) / 2f;
+                    float translateY = (e.Info.Height - scaleToFit * signatureImage.Height) / 2f;
 
                     // Define the destination rectangle for drawing the image
                     SKRect destinationRect = new SKRect(
