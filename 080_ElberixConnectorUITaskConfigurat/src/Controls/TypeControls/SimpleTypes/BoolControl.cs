@@ -27,7 +27,21 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTyp
             // Null maps to Indeterminate. Anything else goes through bool.Parse on its text, so
             // only "true" or "false" (in any case) is accepted, and other text throws
             // FormatException.
-            CheckState = value == null ? CheckState.Indeterminate : bool.Parse(value.ToString()) ? CheckState.Checked : CheckState.Unchecked;
+            if (silent)
+            {
+                CheckStateChanged -= BoolControl_CheckStateChanged;
+            }
+            try
+            {
+                CheckState = value == null ? CheckState.Indeterminate : bool.Parse(value.ToString()) ? CheckState.Checked : CheckState.Unchecked;
+            }
+            finally
+            {
+                if (silent)
+                {
+                    CheckStateChanged += BoolControl_CheckStateChanged;
+                }
+            }
             UpdateText();
         }
 
