@@ -33,7 +33,7 @@ public class NavigationItemImportExecutor : IImportExecutor<NavigationItemExport
         foreach (var navigationItemToImport in items)
         {
             // Example: siblings with OrderId 0..4 give the imported items order 5, 6, 7 and so on.
-            navigationItemImportService.Add(navigationItemToImport, orderId: startOrderId);
+            navigationItemImportService.Add(navigationItemToImport, parentId, orderId: startOrderId);
             startOrderId++;
         }
     }
