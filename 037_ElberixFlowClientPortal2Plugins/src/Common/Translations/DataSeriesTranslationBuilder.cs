@@ -47,7 +47,7 @@ namespace Elberix.Flow.Client.Portal2.Plugins.Common.Translations
 
         /// <summary>
         /// Missing keys are generated from the name. Stored keys are replaced by their match in
-        /// changes, and Single throws on zero or several matches.
+        /// changes; First throws when none matches, and series sharing a key take the first match.
         /// </summary>
         public void Set(int id, IEnumerable<T> collection, IEnumerable<ConfigurationTranslationDto> changes)
         {
@@ -61,7 +61,7 @@ namespace Elberix.Flow.Client.Portal2.Plugins.Common.Translations
                 }
                 else
                 {
-                    dataserie.TranslationKey = changesList.Single(x => x.PreviousTranslationKey == dataserie.TranslationKey).CurrentTranslationKey;
+                    dataserie.TranslationKey = changesList.First(x => x.PreviousTranslationKey == dataserie.TranslationKey).CurrentTranslationKey;
                 }
             }
         }
