@@ -50,8 +50,8 @@ namespace Elberix.Flow.Client.Portal2.Plugins.Common.Translations
         }
 
         /// <summary>
-        /// Each stored filter key must match exactly one PreviousTranslationKey in changes. Two
-        /// filters with the same stored key make Single throw.
+        /// Each stored filter key must match a PreviousTranslationKey in changes. Filters with the
+        /// same stored key take the first match.
         /// </summary>
         public void Set(int id, IEnumerable<T> collection, IEnumerable<ConfigurationTranslationDto> changes)
         {
@@ -69,7 +69,7 @@ namespace Elberix.Flow.Client.Portal2.Plugins.Common.Translations
                     {
                         // This replaces the stored key with its renamed form, e.g. an old key
                         // becomes the current key derived from the filter name.
-                        filter.TranslationKey = changesList.Single(x => x.PreviousTranslationKey == filter.TranslationKey).CurrentTranslationKey;
+                        filter.TranslationKey = changesList.First(x => x.PreviousTranslationKey == filter.TranslationKey).CurrentTranslationKey;
                     }
                 }
             }
