@@ -41,8 +41,8 @@ namespace Elberix.Flow.Client.Portal2.Plugins.Common.Translations
         }
 
         /// <summary>
-        /// Every stored key must match exactly one entry in changes, or Single throws. Passing the
-        /// output of Get for the same collection satisfies this, unless two buttons share a key.
+        /// Every stored key must match an entry in changes, or First throws. Passing the output of
+        /// Get for the same collection satisfies this; buttons sharing a key take the first match.
         /// </summary>
         public void Set(int id, IEnumerable<T> collection, IEnumerable<ConfigurationTranslationDto> changes)
         {
@@ -55,7 +55,7 @@ namespace Elberix.Flow.Client.Portal2.Plugins.Common.Translations
                 }
                 else
                 {
-                    customButtonsConfiguration.TranslationKey = changesList.Single(x => x.PreviousTranslationKey == customButtonsConfiguration.TranslationKey).CurrentTranslationKey;
+                    customButtonsConfiguration.TranslationKey = changesList.First(x => x.PreviousTranslationKey == customButtonsConfiguration.TranslationKey).CurrentTranslationKey;
                 }
             }
         }
