@@ -67,9 +67,9 @@ namespace Elberix.Flow.Client.Portal2.Plugins.Common.Translations
                 }
                 else
                 {
-                    // Throws unless exactly one change has this stored group key as its previous
-                    // key.
-                    group.TranslationKey = changesList.Single(x => x.PreviousTranslationKey == group.TranslationKey).CurrentTranslationKey;
+                    // Throws unless a change has this stored group key as its previous key;
+                    // groups sharing a key take the first match.
+                    group.TranslationKey = changesList.First(x => x.PreviousTranslationKey == group.TranslationKey).CurrentTranslationKey;
                 }
 
                 foreach (var recordView in group.RecordViews)
