@@ -41,6 +41,7 @@ public class ThemesController : BaseController
         {
             Id = theme.Id,
             Name = theme.Name,
+            IsBase = theme.IsBase,
             PrimaryColor = converter.DeserializeObject<ExtendedColor>(theme.PrimaryColor),
             SecondaryColor = converter.DeserializeObject<ExtendedColor>(theme.SecondaryColor),
             Text = converter.DeserializeObject<FontColor>(theme.Text),
