@@ -353,6 +353,28 @@ public class Portal2Tests(Portal2Host host) : IClassFixture<Portal2Host>
     }
 
     [Fact]
+    public async Task NewBoxKeepsItsTitle()
+    {
+        var (client, _) = await host.LogIn("admin", "admin");
+        var page = await (await client.PostAsJsonAsync("/api/navigationItems", new { title = "Titled" })).Content.ReadFromJsonAsync<int>();
+        var memo = await (await client.PostAsJsonAsync("/api/portlets", new { title = "Memo", portletType = "Text", portletContainer = new { navigationItemId = page, title = "Notes" } })).Content.ReadFromJsonAsync<JsonElement>();
+        Assert.Equal("Notes", (await client.GetFromJsonAsync<JsonElement>($"/api/portletContainers/{memo.GetProperty("portletContainerId")}")).GetProperty("title").GetString());
+    }
+
+    [Fact]
+    public async Task BaseThemeIsFlaggedAndNotOverwritten()
+    {
+        var (client, _) = await host.LogIn("admin", "admin");
+        var stored = (await client.GetFromJsonAsync<JsonElement>("/api/themes"))[0];
+        Assert.True(stored.GetProperty("isBase").GetBoolean());
+        var changed = JsonSerializer.Deserialize<Dictionary<string, object>>(stored.GetRawText())!;
+        changed["isBase"] = false;
+        changed["primaryColor"] = null;
+        (await client.PutAsJsonAsync("/api/themes", changed)).EnsureSuccessStatusCode();
+        Assert.Equal(stored.GetRawText(), (await client.GetFromJsonAsync<JsonElement>("/api/themes"))[0].GetRawText());
+    }
+
+    [Fact]
     public async Task TranslationsGoToExcelAndBack()
     {
         var (client, _) = await host.LogIn("admin", "admin");
