@@ -4,6 +4,7 @@ using System.Net.Http.Json;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.SignalR.Client;
 using ElbeRix.Flow.Engine.Model;
@@ -372,6 +373,24 @@ public class Portal2Tests(Portal2Host host) : IClassFixture<Portal2Host>
         changed["primaryColor"] = null;
         (await client.PutAsJsonAsync("/api/themes", changed)).EnsureSuccessStatusCode();
         Assert.Equal(stored.GetRawText(), (await client.GetFromJsonAsync<JsonElement>("/api/themes"))[0].GetRawText());
+    }
+
+    [Fact]
+    public async Task KanbanWithTwoEqualColumnsIsSavedAgain()
+    {
+        var (client, _) = await host.LogIn("admin", "admin");
+        var page = await (await client.PostAsJsonAsync("/api/navigationItems", new { title = "Planning" })).Content.ReadFromJsonAsync<int>();
+        var board = await (await client.PostAsJsonAsync("/api/portlets", new { title = "Board", portletType = "Kanban", portletContainer = new { navigationItemId = page } })).Content.ReadFromJsonAsync<JsonObject>();
+        var configuration = JsonNode.Parse(board!["configuration"]!.GetValue<string>())!;
+        configuration["kanbanColumnsConfiguration"] = new JsonArray(new JsonObject { ["text"] = "Open" }, new JsonObject { ["text"] = "Open" });
+        board["configuration"] = configuration.ToJsonString();
+        // the first save stores the columns' shared key, the second looks it up
+        for (var save = 0; save < 2; save++)
+        {
+            board["portletState"] = "Published";
+            (await client.PutAsJsonAsync($"/api/portlets/{board["id"]}", board)).EnsureSuccessStatusCode();
+            board = await client.GetFromJsonAsync<JsonObject>($"/api/portlets/{board["id"]}");
+        }
     }
 
     [Fact]
