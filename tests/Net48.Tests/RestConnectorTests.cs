@@ -3,6 +3,7 @@ using System.Net.Sockets;
 using ElbeRix.Flow.ApiConnector;
 using ElbeRix.Flow.Connector.Rest;
 using ElbeRix.Flow.Connector.Rest.Configuration;
+using ElbeRix.Flow.Connector.Rest.Request;
 using ElbeRix.Flow.Connector.Util;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using NSwag;
@@ -35,6 +36,12 @@ public class RestConnectorTests : IDisposable
             while (service.IsListening)
             {
                 var context = await service.GetContextAsync();
+                if (context.Request.HttpMethod == "POST")
+                {
+                    context.Request.InputStream.CopyTo(context.Response.OutputStream);
+                    context.Response.Close();
+                    continue;
+                }
                 var found = context.Request.Url.AbsolutePath == "/items/7";
                 context.Response.StatusCode = found ? 200 : 404;
                 context.Response.ContentType = "application/json";
@@ -83,6 +90,14 @@ public class RestConnectorTests : IDisposable
         var output = (RecordTrinket)await GetItem(7);
         var item = output.Values.OfType<RecordTrinket>().Single();
         Assert.Equal((200m, "item 7"), (((NumericTrinket)output["HttpStatusCode"]).DecimalValue, item["name"].ToNativeType()));
+    }
+
+    [Fact]
+    public void AnOctetStreamPostSendsATextPayload()
+    {
+        var api = new RestApi(new RestConnectorConfiguration { BaseUrl = address, AuthenticationConfiguration = new RestConnectorAuthenticationConfiguration() }, null);
+        var response = api.Post(new RestRequest { Url = "upload", ContentType = "application/octet-stream" }, "some text");
+        Assert.Equal("some text", response.Content.ReadAsStringAsync().Result);
     }
 
     [Fact]
