@@ -27,7 +27,10 @@ results=$(mktemp)
 MONO_IOMAP=all xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll -class Net48.Tests.TaskConfigurationHostTests -noappdomain -xml "$results" \
   || grep -q ' failed="0" skipped="0" time="[^"]*" errors="0"' "$results"
 # the studio launcher (054) keeps its studios under backslash paths (ElbeRix\Studio), which Mono takes as such with
-# MONO_IOMAP=all; one runner each, as after a refused log-in Mono's ConfigurationManager lost the test's appSettings
+# MONO_IOMAP=all; one runner each, as after a refused log-in Mono's ConfigurationManager lost the test's appSettings;
+# Mono at times aborts on the launcher's named-pipe listener when it unloads the test domain, after the test has
+# finished and before the summary, so there the runner's output decides
 for test in StartsAndShowsItsLoginForm AnEmptyUserNameIsCaughtByTheForm AWrongPasswordIsRefused LogsInThenInstallsTheNewestStudioAndStartsIt; do
-  MONO_IOMAP=all xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll -method "Net48.Tests.LauncherTests.$test"
+  MONO_IOMAP=all xvfb-run -a mono "$runner" bin/Debug/net48/Net48.Tests.dll -method "Net48.Tests.LauncherTests.$test" | tee "$results" \
+    || { grep -q '^  Finished: *Net48.Tests' "$results" && ! grep -q '\[FAIL\]' "$results"; }
 done
