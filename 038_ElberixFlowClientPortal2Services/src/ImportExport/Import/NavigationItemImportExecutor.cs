@@ -28,12 +28,12 @@ public class NavigationItemImportExecutor : IImportExecutor<NavigationItemExport
 
         var startOrderId = 0;
         if (!navigationItemCountByParent)
-            startOrderId = portalUnitOfWork.NavigationItemRepository.Get().Where(x => x.ParentId == parentId).Max(x => x.OrderId) + 1;
+            startOrderId = (portalUnitOfWork.NavigationItemRepository.Get().Where(x => x.ParentId == parentId).Max(x => (int?)x.OrderId) ?? -1) + 1;
 
         foreach (var navigationItemToImport in items)
         {
             // Example: siblings with OrderId 0..4 give the imported items order 5, 6, 7 and so on.
-            navigationItemImportService.Add(navigationItemToImport, orderId: startOrderId);
+            navigationItemImportService.Add(navigationItemToImport, parentId, orderId: startOrderId);
             startOrderId++;
         }
     }
