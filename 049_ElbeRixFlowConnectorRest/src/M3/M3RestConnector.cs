@@ -169,7 +169,7 @@ namespace ElbeRix.Flow.Connector.Rest.M3
         }
 
         /// <summary>
-        /// Shared by every connector instance in the process; renewals write to it under a lock
+        /// Shared by every connector instance in the process; it is read and written under a lock
         /// on the dictionary.
         /// </summary>
         private static readonly Dictionary<string, TokenInfo> RuntimeTokens = new Dictionary<string, TokenInfo>();
@@ -216,14 +216,19 @@ namespace ElbeRix.Flow.Connector.Rest.M3
                         // A missing or expired entry triggers a recursive call with forceNewToken
                         // set, which fetches the token, stores it under the same key and sets the
                         // header itself; otherwise the header is read from the cache.
-                        if (!RuntimeTokens.ContainsKey(tokenIdentifier) ||
-                            RuntimeTokens[tokenIdentifier].Expiration < DateTime.Now)
+                        TokenInfo cachedToken;
+                        lock (RuntimeTokens)
+                        {
+                            RuntimeTokens.TryGetValue(tokenIdentifier, out cachedToken);
+                        }
+                        if (cachedToken == null ||
+                            cachedToken.Expiration < DateTime.Now)
                         {
                             await ApplyRuntimeAuth(restRequest, m3RestConfig, api, connectorName, trinketSpace, overrideUsername, overridePassword, true);
                         }
                         else
                         {
-                            restRequest.Headers.Add(new Tuple<string, string>("Authorization", $"Bearer {RuntimeTokens[tokenIdentifier].Token}"));
+                            restRequest.Headers.Add(new Tuple<string, string>("Authorization", $"Bearer {cachedToken.Token}"));
                         }
                     }
                 }
