@@ -125,7 +125,7 @@ public class PreferenceStore : IPreferencesStore
 
         // The cache is updated before the write is started, so reads see the new value at once.
         _boolDic[key] = value;
-        _storage.WritePreference(key, async s => await JsonSerializer.SerializeAsync(s, value));
+        _storage.WritePreference(key, s => JsonSerializer.Serialize(s, value));
     }
 
     /// <inheritdoc />
@@ -140,7 +140,7 @@ public class PreferenceStore : IPreferencesStore
         }
         
         _intDic[key] = value;
-        _storage.WritePreference(key, async s => await JsonSerializer.SerializeAsync(s, value));
+        _storage.WritePreference(key, s => JsonSerializer.Serialize(s, value));
     }
 
     /// <inheritdoc />
@@ -155,7 +155,7 @@ public class PreferenceStore : IPreferencesStore
         }
         
         _stringDic[key] = value;
-        _storage.WritePreference(key, async s => await JsonSerializer.SerializeAsync(s, value));
+        _storage.WritePreference(key, s => JsonSerializer.Serialize(s, value));
     }
 
     public void PutStrings(
@@ -172,6 +172,6 @@ public class PreferenceStore : IPreferencesStore
         // The caller's enumerable is cached as given, so later changes to it show through
         // GetStrings.
         _stringsDic[key] = value;
-        _storage.WritePreference(key, async s => await JsonSerializer.SerializeAsync(s, value));
+        _storage.WritePreference(key, s => JsonSerializer.Serialize(s, value));
     }
 }
