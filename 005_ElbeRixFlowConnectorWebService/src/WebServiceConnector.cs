@@ -204,7 +204,6 @@ namespace ElbeRix.Flow.Connector.WebService
         private AssemblyApiSource assemblyApiSource;
 
         private readonly WebServiceConnector connector;
-        private Action _cleanup;
         private ResolveEventHandler _resolveHandler;
 
 
@@ -241,9 +240,9 @@ namespace ElbeRix.Flow.Connector.WebService
             }
             finally
             {
-                // The cleanup runs after every call, so the AssemblyResolve handler is removed
-                // after each execution and added again before the next one.
-                _cleanup?.Invoke();
+                // Dynamically generated assemblies don't unload when Domain is cleaned so have to do it manually:
+                // the AssemblyResolve handler is removed after each execution and added again before the next one.
+                AppDomain.CurrentDomain.AssemblyResolve -= this._resolveHandler;
 
 
             }
@@ -311,12 +310,6 @@ namespace ElbeRix.Flow.Connector.WebService
             };
             AppDomain.CurrentDomain.AssemblyResolve += resolveHandler;
             this._resolveHandler = resolveHandler;
-
-            // Dynamically generated assemblies don't unload when Domain is cleaned so have to do it manually
-            _cleanup = () =>
-            {
-                AppDomain.CurrentDomain.AssemblyResolve -= resolveHandler;
-            };
 
             this.assemblyApiSource = new AssemblyApiSource(assembly) { MethodSelectionPredicate = AssemblyApiSource.MethodSelectionPredicates.ApiMethodSelectionPredicate };
 

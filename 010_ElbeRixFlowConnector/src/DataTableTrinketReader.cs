@@ -52,10 +52,5 @@ namespace ElbeRix.Flow.Connector
             reader?.Dispose();
             reader = null;
         }
-
-        private int GetOrdinal(string fieldName)
-        {
-            return reader.GetOrdinal(fieldName);
-        }
     }
 }

@@ -1,15 +1,14 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace ElbeRix.Framework.Json.BackwordCompatibility {
     public class BcJsonConverter : JsonConverter {
 
-        private Type blockedType;
-
-        private readonly object blockedTypeLock = new object();
+        private readonly ThreadLocal<Type> blockedType = new ThreadLocal<Type>();
 
         public override bool CanWrite => false;
 
@@ -20,15 +19,12 @@ namespace ElbeRix.Framework.Json.BackwordCompatibility {
             {
                 return false;
             }
-            lock (this.blockedTypeLock)
+            if (objectType != this.blockedType.Value)
             {
-                if (objectType != this.blockedType)
-                {
-                    return true;
-                }
-                this.blockedType = null;
-                return false;
+                return true;
             }
+            this.blockedType.Value = null;
+            return false;
         }
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
@@ -63,11 +59,8 @@ namespace ElbeRix.Framework.Json.BackwordCompatibility {
             {
                 return obj.GetFromPreviousVersion(new BcJObject(jObject));
             }
-            lock (this.blockedTypeLock)
-            {
-                this.blockedType = typefullName;
-                return serializer.Deserialize(jObject.CreateReader(), typefullName);
-            }
+            this.blockedType.Value = typefullName;
+            return serializer.Deserialize(jObject.CreateReader(), typefullName);
         }
 
         private static Type GetAbstractOrInterfaceType(JObject jObject)

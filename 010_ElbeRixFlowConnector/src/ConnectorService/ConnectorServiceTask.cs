@@ -314,28 +314,21 @@ namespace ElbeRix.Flow.Connector.ConnectorService
                         continue;
                     }
 
-                    if (!v.IsComplex())
+                    for (int i = 1; i < parts.Length; i++)
                     {
-                        yield return new TaskConfigurationError($"Required variable '{mapping}' is of wrong type.", true);
-                    }
-                    else
-                    {
-                        for (int i = 1; i < parts.Length; i++)
+                        if (!v.IsComplex())
                         {
-                            if (!v.IsComplex())
-                            {
-                                yield return new TaskConfigurationError($"Required variable '{mapping}' is of wrong type.", true);
-                                break;
-                            }
+                            yield return new TaskConfigurationError($"Required variable '{mapping}' is of wrong type.", true);
+                            break;
+                        }
 
-                            if (!v.AsComplex().Members.ContainsKey(parts[i]))
-                            {
-                                yield return new TaskConfigurationError($"Required variable '{mapping}' could not be found.", true);
-                            }
-                            else
-                            {
-                                v = v.AsComplex().Members.FirstOrDefault(k => k.Key == parts[i]).Value;
-                            }
+                        if (!v.AsComplex().Members.ContainsKey(parts[i]))
+                        {
+                            yield return new TaskConfigurationError($"Required variable '{mapping}' could not be found.", true);
+                        }
+                        else
+                        {
+                            v = v.AsComplex().Members.FirstOrDefault(k => k.Key == parts[i]).Value;
                         }
                     }
                 }

@@ -17,7 +17,7 @@ namespace ElbeRix.Framework.Util
         public static async IAsyncEnumerable<TOut> ElementsAtAsync<T, TOut>(this IAsyncEnumerable<T> seq, IEnumerable<int> indices,
             Func<T, TOut> transformation)
         {
-            var orderedIndices = indices.OrderBy(x => x);
+            var orderedIndices = indices.Distinct().OrderBy(x => x);
             // With no indices the source is never enumerated. The indices are enumerated twice,
             // here and below.
             if (!orderedIndices.Any())
@@ -37,9 +37,7 @@ namespace ElbeRix.Framework.Util
                         {
                             yield return transformation(item);
                             // Stops reading the source once the last index is served.
-                            bool more;
-                            while ((more = indexEnumerator.MoveNext()) && indexEnumerator.Current <= i) { }
-                            if (!more)
+                            if (!indexEnumerator.MoveNext())
                                 break;
                         }
                     }
@@ -54,7 +52,7 @@ namespace ElbeRix.Framework.Util
             Func<T, TOut> transformation)
         {
             // OrderBy reads every index before the first item is yielded.
-            var orderedIndices = indices.OrderBy(x => x);
+            var orderedIndices = indices.Distinct().OrderBy(x => x);
             if (!await orderedIndices.AnyAsync())
                 yield break;
 
@@ -70,9 +68,7 @@ namespace ElbeRix.Framework.Util
                         if (++i == indexEnumerator.Current)
                         {
                             yield return transformation(item);
-                            bool more;
-                            while ((more = await indexEnumerator.MoveNextAsync()) && indexEnumerator.Current <= i) { }
-                            if (!more)
+                            if (!await indexEnumerator.MoveNextAsync())
                                 break;
                         }
                     }

@@ -31,12 +31,6 @@ namespace ElbeRix.Flow.Server.DataSource.Migration.Items
                     dataSource.ProcessSource.InsertOrReplace(process);
                 }
             }
-
-            // Stores the last number used per short name so later numbering continues after it.
-            foreach (var shortNameCounter in shortNameCounters)
-            {
-                dataSource.FlowServerObjectSource.SaveServerAppShortNameCounter(new ServerAppShortNameCounter(shortNameCounter.Key, shortNameCounter.Value));
-            }
         }
 
         /// <summary>
