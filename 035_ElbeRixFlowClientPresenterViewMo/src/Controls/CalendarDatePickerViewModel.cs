@@ -79,7 +79,7 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls
             {
                 // Replaces one entry at the found index with the restyled month, leaving the other
                 // months in place.
-                CachedMonths = CachedMonths.ReplacingRange(monthIndex, 1, Monads.Yield(month)).ToList();
+                CachedMonths = CachedMonths.ReplacingRange(monthIndex, 1, Monads.Yield(month));
             }
             RaisePropertyChanged(nameof(Month));
             RaisePropertyChanged(nameof(CachedMonths));

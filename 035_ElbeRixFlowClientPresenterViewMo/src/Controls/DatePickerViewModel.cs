@@ -56,13 +56,12 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls
         public ICommand ClearCommand => _clearCommand;
 
         /// <summary>
-        /// Clearing writes the field and not the property. The binding refreshes through the change
-        /// notice, and OnSetValue is started with an empty maybe.
+        /// Clear goes through the Value setter, so OnSetValue is started with an empty maybe, and
+        /// then the binding refreshes through the change notice.
         /// </summary>
         private void Clear()
         {
-            _value = null;
-            _presenter.OnSetValue.Start(_value.FromNullable());
+            Value = null;
             RaisePropertyChanged(nameof(Value));
         }
 

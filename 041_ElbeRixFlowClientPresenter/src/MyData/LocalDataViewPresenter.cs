@@ -82,14 +82,7 @@ public class LocalDataViewPresenter : PagePresenter<ILocalDataView>, ILocalDataV
                         _isFlushingPendingUpdates = true;
                 }
 
-                try
-                {
-                        await FlushPendingUpdates();
-                }
-                catch (Exception)
-                {
-                        // Taken references are back in the pending set and are retried on the next change.
-                }
+                await FlushPendingUpdates();
         }
 
         private async Task FlushPendingUpdates()
@@ -106,8 +99,7 @@ public class LocalDataViewPresenter : PagePresenter<ILocalDataView>, ILocalDataV
                                 _pendingReferences.UnionWith(references);
                                 _isFlushingPendingUpdates = false;
                         }
-
-                        throw;
+                        // Taken references are back in the pending set and are retried on the next change.
                 }
         }
 

@@ -69,8 +69,8 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Annotation
                     {
                         var stream = await streamFunc();
                         await _mutator.Save(stream);
-                        // The stream is closed only after a successful save. If the save throws, this
-                        // line and everything below it are skipped.
+                        // The stream is closed only after a successful save. If the save throws, the
+                        // stream stays open and Publish and Close below are skipped.
                         stream.Close();
                     },
                     async writerFunc => await _mutator.SaveWriter(writerFunc));

@@ -87,7 +87,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid {
                 updateReceiver.Update(controlGroupId,
                                       gridIndex,
                                       GetFilterChangeOldCount(querist, viewModeProvider, previousAmountOfRows),
-                                      GetFilterChangeNewCount(querist, viewModeProvider)));
+                                      NewCount(querist, viewModeProvider.Get(querist.Identifier().ToString()))));
             // The update here uses the counts for a switch of view mode: the old count covers the
             // mode being left, the new count the mode being entered.
             GridHeaderBridge headerBridge = new GridHeaderBridge(querist.Prompt(), viewModeProvider, searchProvider, gridIdentifier,
@@ -134,13 +134,6 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid {
         private static int GetFilterChangeOldCount(IGridQuerist querist, IGridViewModeProvider viewModeProvider, int previous) {
             if (viewModeProvider.Get(querist.Identifier().ToString()) != GridViewMode.Table) {
                 return previous != 0 ? previous : 1;
-            }
-            return 1;
-        }
-
-        private static int GetFilterChangeNewCount(IGridQuerist querist, IGridViewModeProvider viewModeProvider) {
-            if (viewModeProvider.Get(querist.Identifier().ToString()) != GridViewMode.Table) {
-                return querist.NumberOfRows() != 0 ? querist.NumberOfRows() : 1;
             }
             return 1;
         }

@@ -71,8 +71,6 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail
                     return;
                 selectors.Add(selector);
             }
-            if (version != _selectionVersion)
-                return;
             _refreshReceivers.Clear();
             _refreshReceivers.AddRange(refreshReceivers);
             _selectors.Clear();
