@@ -60,9 +60,10 @@ public class MapPluginPackage : PluginPackageBase<MapConfiguration>
         }
 
         // Empty names are skipped; a connector used by several queries is yielded more than once.
-        if (!string.IsNullOrEmpty(typedConfiguration.Query.ConnectorName))
+        // The base class gives the main Query's connector.
+        foreach (var connectorName in base.GetAssociatedConnectors(typedConfiguration))
         {
-            yield return typedConfiguration.Query.ConnectorName;
+            yield return connectorName;
         }
 
         if (!string.IsNullOrEmpty(typedConfiguration.RealTimeQuery.ConnectorName))
@@ -99,11 +100,8 @@ public class MapPluginPackage : PluginPackageBase<MapConfiguration>
         }
 
         // Names missing from the dictionary are left unchanged, so a partial mapping does not
-        // fail.
-        if (!string.IsNullOrEmpty(typedConfiguration.Query.ConnectorName) && connectorMappers.ContainsKey(typedConfiguration.Query.ConnectorName))
-        {
-            typedConfiguration.Query.ConnectorName = connectorMappers[typedConfiguration.Query.ConnectorName];
-        }
+        // fail. The base class maps the main Query's connector.
+        base.SetAssociatedConnectors(typedConfiguration, connectorMappers);
 
         if (!string.IsNullOrEmpty(typedConfiguration.RealTimeQuery.ConnectorName) && connectorMappers.ContainsKey(typedConfiguration.RealTimeQuery.ConnectorName))
         {

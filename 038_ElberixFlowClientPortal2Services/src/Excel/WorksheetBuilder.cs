@@ -85,16 +85,13 @@ namespace Elberix.Flow.Client.Portal2.Services.Excel
 
             if (excludedColumns != null)
             {
-                var indexesToRemove = new List<int>();
+                // Deletions run from the rightmost column down; a column not found is skipped.
+                var indexesToRemove = excludedColumns
+                    .Select(excludedColumn => dataSourceExecutionResult.Headers.FindIndex(x => x.ColumnCode == excludedColumn) + 1)
+                    .Where(i => i > 0)
+                    .OrderByDescending(i => i);
 
-                foreach (var excludedColumn in excludedColumns)
-                {
-                    // Each index is put at the front; deletions then run from the rightmost
-                    // column down.
-                    indexesToRemove.Insert(0, dataSourceExecutionResult.Headers.FindIndex(x => x.ColumnCode == excludedColumn) + 1);
-                }
-
-                foreach (var index in indexesToRemove.Where(i => i > 0).OrderByDescending(i => i))
+                foreach (var index in indexesToRemove)
                 {
                     ws.DeleteColumn(index);
                 }

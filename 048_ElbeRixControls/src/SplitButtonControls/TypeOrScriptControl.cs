@@ -144,6 +144,8 @@ namespace ElbeRix.Controls.SplitButtonControls
 
             emptyControl.Bind(TypeOrScriptInfo.ControlType, TypeOrScriptInfo.EnumValues, UpdateValue);
 
+            // Indexes 1 and 2 are "Variable" and "Empty or default", in the order they were added in
+            // the constructor. Reordering the menu breaks this.
             typeButton.SplitMenuStrip.Items[1].Visible = !isBytes;
             typeButton.SplitMenuStrip.Items[2].Visible = !isBytes;
 
@@ -160,14 +162,6 @@ namespace ElbeRix.Controls.SplitButtonControls
             }
             else
             {
-                if (isBytes)
-                {
-                    // Indexes 1 and 2 are "Variable" and "Empty or default", in the order they
-                    // were added in the constructor. Reordering the menu breaks this.
-                    typeButton.SplitMenuStrip.Items[1].Visible = false;
-                    typeButton.SplitMenuStrip.Items[2].Visible = false;
-                }
-
                 scriptControl.SetValue(TypeOrScriptInfo.CurrentValue.GetScriptValue(), false);
                 this.ShowControl(scriptControl);
             }

@@ -26,8 +26,6 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
 {
     public partial class DefineOperations : Form
     {
-        private Action projectErrorRebuildAction;
-
         private void importToolStripMenuItem_Click(object sender, EventArgs e)
         {
             var dialog = new OpenFileDialog();
@@ -128,8 +126,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
             var errors = ValidateProject(ConnectorProject.CurrentProject);
             if (errors.Any())
             {
-                projectErrorRebuildAction = Build;
-                ShowProjectErrorDialog(errors);
+                ShowProjectErrorDialog(errors, Build);
                 return;
             }
 
@@ -271,8 +268,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
             var errors = ValidateProject(ConnectorProject.CurrentProject);
             if (errors.Any())
             {
-                projectErrorRebuildAction = () => BuildFixedConnector(config);
-                ShowProjectErrorDialog(errors);
+                ShowProjectErrorDialog(errors, () => BuildFixedConnector(config));
                 return;
             }
 
@@ -352,7 +348,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
             }
         }
 
-        private void ShowProjectErrorDialog(List<Tuple<string, List<ResolvingOption>>> errors)
+        private void ShowProjectErrorDialog(List<Tuple<string, List<ResolvingOption>>> errors, Action rebuild)
         {
             var errorForm = new Form()
             {
@@ -418,7 +414,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                             if (flp.Controls.Count == 0)
                             {
                                 errorForm.Close();
-                                (projectErrorRebuildAction ?? Build)();
+                                rebuild();
                             }
                         };
                     }

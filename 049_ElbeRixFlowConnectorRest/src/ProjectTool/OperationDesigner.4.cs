@@ -214,27 +214,28 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                         {
                             this.scintilla.Text = body["raw"].Value<string>();
 
+                            var language = body["options"]?["raw"]?["language"]?.Value<string>();
                             // A language not listed here leaves the content type as it was after
                             // the reset.
-                            if (body["options"]?["raw"]?["language"]?.Value<string>() == "xml")
+                            if (language == "xml")
                             {                               
                                 this.comboBoxContentType.SelectedIndex = this.comboBoxContentType.Items.IndexOf("application/xml");
                                 ElbeRix.Flow.Connector.Rest.ProjectTool.UISupport.SetupScintillaForXml(scintilla);
                             }                          
-                            else if (body["options"]?["raw"]?["language"]?.Value<string>() == "json")
+                            else if (language == "json")
                             {
                                 this.comboBoxContentType.SelectedIndex = this.comboBoxContentType.Items.IndexOf("application/json");
                                 ElbeRix.Flow.Connector.Rest.ProjectTool.UISupport.SetupScintillaForJson(scintilla);
                             }
-                            else if (body["options"]?["raw"]?["language"]?.Value<string>() == "text")
+                            else if (language == "text")
                             {
                                 this.comboBoxContentType.SelectedIndex = this.comboBoxContentType.Items.IndexOf("text/plain");
                             }
-                            else if (body["options"]?["raw"]?["language"]?.Value<string>() == "html")
+                            else if (language == "html")
                             {
                                 this.comboBoxContentType.SelectedIndex = this.comboBoxContentType.Items.IndexOf("text/html");
                             }
-                            else if (body["options"]?["raw"]?["language"]?.Value<string>() == "javascript")
+                            else if (language == "javascript")
                             {
                                 this.comboBoxContentType.SelectedIndex = this.comboBoxContentType.Items.IndexOf("application/javascript");
                             }

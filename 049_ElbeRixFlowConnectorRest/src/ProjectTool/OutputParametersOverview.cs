@@ -116,8 +116,9 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
 			if (dataGridView1.SelectedRows.Count < 1)
 				return;
 
-			// Column 0 holds either "Default" or the status code as text. It is the only key used
-			// to find the parameter, so its format must match HttpStatusCode.ToString().
+			// Column 0 holds either "Default" or the status code as text, in the format of
+			// HttpStatusCode.ToString(); a status code is matched together with the priority in
+			// column 3, as in the double-click handler.
 			string nameOfParameterToDelete = dataGridView1.SelectedRows[0].Cells[0].Value.ToString();
 
 			OutputParameter parameterToDelete;
