@@ -103,6 +103,7 @@ namespace ElbeRix.Flow.Connector.Rest
             {
                 InitializeAssemblyApiSource();
             }
+            _attach?.Invoke();
             try
             {
                 return assemblyApiSource.Execute(
@@ -112,8 +113,8 @@ namespace ElbeRix.Flow.Connector.Rest
             }
             finally
             {
-                // Detaches the assembly-resolve handler after each call; a later call does not
-                // re-attach it, because initialisation runs only once.
+                // Detaches the assembly-resolve handler after each call; the next call
+                // re-attaches it before executing.
                 _cleanup?.Invoke();
             }
         }
@@ -191,6 +192,11 @@ namespace ElbeRix.Flow.Connector.Rest
 
             AppDomain.CurrentDomain.AssemblyResolve += AssemblyResolveDelegate;
             _cleanup = () => AppDomain.CurrentDomain.AssemblyResolve -= AssemblyResolveDelegate;
+            _attach = () =>
+            {
+                AppDomain.CurrentDomain.AssemblyResolve -= AssemblyResolveDelegate;
+                AppDomain.CurrentDomain.AssemblyResolve += AssemblyResolveDelegate;
+            };
 
             //then generate an api source based upon that assembly
             var newApiSource = new AssemblyApiSource(assembly)
@@ -245,5 +251,6 @@ namespace ElbeRix.Flow.Connector.Rest
         #region Non-Public methods
         #endregion
         Action _cleanup;
+        Action _attach;
     }
 }
