@@ -11,13 +11,14 @@ using ElbeRix.Flow.Server.DataSource.Crud;
 namespace ElbeRix.Flow.Server.DataSource.SQLServerBased.Crud.Dapper
 {
 	/// <summary>
-	/// Every operation opens and closes its own SqlConnection through WithConnection. No database
-	/// connection is held between calls, so Dispose has nothing to release.
+	/// Outside a transaction, every operation opens and closes its own SqlConnection through
+	/// WithConnection. No database connection is held between calls, so Dispose has nothing to release.
 	/// </summary>
 	class Connection : ICrudConnection
 	{
 		private string ConnectionString { get; }
 		private TableMapDictionary Maps { get; }
+		private SqlTransaction _transaction;
 
 		public Connection(string connectionString, TableMapDictionary maps)
 		{
@@ -73,12 +74,12 @@ namespace ElbeRix.Flow.Server.DataSource.SQLServerBased.Crud.Dapper
 
 		public int Execute(string query, object parameters)
 		{
-			return WithConnection(c => c.Execute(query, parameters));
+			return WithConnection(c => c.Execute(query, parameters, _transaction));
 		}
 
 		public T ExecuteScalar<T>(string query, object parameters)
 		{
-			return WithConnection(c => c.ExecuteScalar<T>(query, parameters));
+			return WithConnection(c => c.ExecuteScalar<T>(query, parameters, _transaction));
 		}
 
 		public void InTransaction(Action action)
@@ -163,13 +164,13 @@ namespace ElbeRix.Flow.Server.DataSource.SQLServerBased.Crud.Dapper
 		
 		public IEnumerable<T> Query<T>(string query, object parameters)
 		{
-			return WithConnection(c => c.Query<T>(query, parameters));
+			return WithConnection(c => c.Query<T>(query, parameters, _transaction));
 		}
 
 		private int QueryForAutoPK(string query, object parameters)
 		{
 			// Single throws unless the insert query returns exactly one row holding the new id.
-			return WithConnection(c => c.Query<int>(query, parameters).Single());
+			return WithConnection(c => c.Query<int>(query, parameters, _transaction).Single());
 		}
 
 		public IEnumerable<JointRow<TOuter, TInner>> QueryWithInnerJoin<TOuter, TInner>(SearchPredicate outerFilter, SearchPredicate innerFilter, JoinCondition joinCondition)
@@ -201,10 +202,16 @@ namespace ElbeRix.Flow.Server.DataSource.SQLServerBased.Crud.Dapper
 
 		private void RunInTransaction(Action action)
 		{
+			if (_transaction != null)
+			{
+				action();
+				return;
+			}
 			using (var conn = new SqlConnection(ConnectionString))
 			{
 				conn.Open();
 				var transaction = conn.BeginTransaction("TransactionFromTransylvania");
+				_transaction = transaction;
 				try
 				{
 					action();
@@ -213,12 +220,21 @@ namespace ElbeRix.Flow.Server.DataSource.SQLServerBased.Crud.Dapper
 				catch (Exception)
 				{
 					transaction.Rollback();
+					throw;
+				}
+				finally
+				{
+					_transaction = null;
 				}
 			}
 		}
 
 		private T WithConnection<T>(Func<IDbConnection, T> getData)
 		{
+			if (_transaction != null)
+			{
+				return getData(_transaction.Connection);
+			}
 			using (var conn = new SqlConnection(ConnectionString))
 			{
 				conn.Open();
