@@ -89,7 +89,9 @@ namespace ElbeRix.Flow.Server.DataSource.SQLServerBased.Mapper.Compose
 
       var builder = new StringBuilder();
 
-      if (queryType == QueryType.SelectTop)
+      if (queryType == QueryType.SelectTop && distinct)
+        builder.Append($"SELECT DISTINCT TOP {limit.Value} [{fieldToSelect}] Value__ FROM [{tableName}]");
+      else if (queryType == QueryType.SelectTop)
         AddSelectTop(builder, limit.Value, tableName, fieldToSelect);
       else
         AddSelect(builder, tableName, fieldToSelect, distinct);
