@@ -118,8 +118,8 @@ namespace ElbeRix.Flow.Server.Export
 		private void ParseArgument( string arg )
 		{
 			// A plain argument before any flag, or after -dbonly, has no entry for the current
-			// operation and throws KeyNotFoundException.
-			new System.Collections.Generic.Dictionary<string, Action>()
+			// operation and marks the arguments as invalid.
+			if( new System.Collections.Generic.Dictionary<string, Action>()
 			{
 				{
 					"e", () =>
@@ -165,7 +165,8 @@ namespace ElbeRix.Flow.Server.Export
 						else if( string.IsNullOrWhiteSpace(FolderName) ) FolderName = arg;
 					}
 				}
-			}[currentOperation].Invoke();
+			}.TryGetValue( currentOperation, out Action parse ) ) parse.Invoke();
+			else Error = ExitCodeEnum.InvalidArguments;
 		}
 
 		private bool InvalidArgs()
