@@ -69,7 +69,7 @@ namespace Elberix.Flow.Studio.Launcher.Installer
                 Versions.Add(version.Key, (null, v, null));
             }
 
-            configs = vals!;
+            configs = vals ?? new Dictionary<int, InstalledVersion>();
             // The file is rewritten only when an entry was dropped, so a plain read never touches
             // disk.
             if (!wcValid)
