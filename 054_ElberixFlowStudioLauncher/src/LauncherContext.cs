@@ -134,12 +134,12 @@ public class LauncherContext : ApplicationContext
             {
                 sessionLock.ExitUpgradeableReadLock();
                 crashMutex.ReleaseMutex();
-                // Runs after the locks are released: invoking it while still holding the
-                // upgradeable lock would have LaunchStudio ask for the write lock inside a lock it
-                // does not allow to be re-entered.
-                finallyAction?.Invoke();
             }
         });
+        // Runs after the locks are released, back on the UI thread: invoking it while still
+        // holding the upgradeable lock would have LaunchStudio ask for the write lock inside a
+        // lock it does not allow to be re-entered.
+        finallyAction?.Invoke();
         keepAliveTimer.Start();
     }
 
@@ -279,6 +279,7 @@ public class LauncherContext : ApplicationContext
         }
         form.BeginInvoke(() =>
         {
+            studioStartupTimeout.Stop();
             var result = MessageBox.Show(
                 message + "\r\nDo you want to try again?",
                 "Studio startup failed",
@@ -287,24 +288,31 @@ public class LauncherContext : ApplicationContext
             );
             // Read under the upgradeable lock; LaunchStudio then enters the write lock, which this
             // lock mode allows.
-            sessionLock.EnterUpgradeableReadLock();
-            if (result == DialogResult.Yes)
+            try
             {
-                var session = pendingSession;
-                pendingSession = null;
-                // SittingKey is set whenever a launch is pending, so this relaunch reuses the same
-                // key the designer was expected to register with.
-                LaunchStudio(session.ServerUrl!, session.Login, session.SittingKey.Value, session.ServerVersion);
-            }
-            else
-            {
-                pendingSession = null;
-                if (!sessions.Any())
+                sessionLock.EnterUpgradeableReadLock();
+                if (result == DialogResult.Yes && pendingSession != null)
                 {
-                    CloseApplication();
+                    var session = pendingSession;
+                    pendingSession = null;
+                    // SittingKey is set whenever a launch is pending, so this relaunch reuses the same
+                    // key the designer was expected to register with.
+                    LaunchStudio(session.ServerUrl!, session.Login, session.SittingKey.Value, session.ServerVersion);
+                }
+                else
+                {
+                    pendingSession = null;
+                    if (!sessions.Any())
+                    {
+                        CloseApplication();
+                    }
                 }
             }
-            sessionLock.ExitUpgradeableReadLock();
+            finally
+            {
+                // Released also when the relaunch fails to start the designer.
+                sessionLock.ExitUpgradeableReadLock();
+            }
         });
     }
     internal void StudioCrashed(Guid id, string message)
@@ -340,10 +348,10 @@ public class LauncherContext : ApplicationContext
             bool exitIfNoSessions = false;
             try
             {
-                sessionLock.EnterUpgradeableReadLock();
-                // The upgradeable lock is taken before the mutex here, while the heartbeat pass
-                // takes the mutex first, so the two paths take them in opposite orders.
                 crashMutex.WaitOne();
+                // The mutex is taken before the upgradeable lock here, in the same order as the
+                // heartbeat pass.
+                sessionLock.EnterUpgradeableReadLock();
                 if (!sessions.ContainsKey(id))
                 {
                     return;
@@ -524,6 +532,7 @@ public class LauncherContext : ApplicationContext
         else
         {
             logger.LogDebug("[LaunchStudio_Context] FAILURE - pendind session has no workflow ID!");
+            sessionLock.ExitWriteLock();
             throw new ProgrammerSanityException("Cannot have pending session without workflow ID at this stage");
         }
 
@@ -544,8 +553,11 @@ public class LauncherContext : ApplicationContext
         catch (Win32Exception w32ex)
         {
             logger.LogDebug($"[LaunchStudio_Context] FAILURE - WIN32 Exception {w32ex.NativeErrorCode.ToString()} {w32ex.Message}");
-            // pendingSession stays set when start fails, so later launch requests are ignored
-            // until it is cleared.
+            // pendingSession is cleared when start fails, so later launch requests are handled
+            // again.
+            sessionLock.EnterWriteLock();
+            pendingSession = null;
+            sessionLock.ExitWriteLock();
             throw new FlowClientUserMessageException($"There was en error opening studio in version {serverVersion.Major}.{serverVersion.Minor}. Try reinstalling it");
         }
         logger.LogDebug($"[LaunchStudio_Context] Starting keep alive timer...");
