@@ -45,6 +45,7 @@ public class ODataActionGenerator : IIncrementalGenerator
 
         // Distinct compares syntax nodes by reference, so it only drops the same node repeated.
         IEnumerable<MethodDeclarationSyntax> distinctClasses = classes.Distinct();
+        var usedHintNames = new HashSet<string>();
 
         foreach (var methodDeclarationSyntax in distinctClasses)
         {
@@ -53,9 +54,13 @@ public class ODataActionGenerator : IIncrementalGenerator
 
             string generateActionCode = GetSourceCodeFor(semanticModel, methodDeclarationSyntax, symbol);
 
-            // The hint name is the type name plus the method name, so two overloads, or two
-            // same-named types in different namespaces, produce the same hint name.
-            context.AddSource($"{symbol.ContainingType.Name}.{symbol.Name}.g.cs", SourceText.From(generateActionCode, Encoding.UTF8));
+            // The hint name is the type name plus the method name; when two overloads, or two
+            // same-named types in different namespaces, share it, a numeric suffix is appended.
+            var hintName = $"{symbol.ContainingType.Name}.{symbol.Name}";
+            var hintSuffix = 1;
+            while (!usedHintNames.Add(hintName))
+                hintName = $"{symbol.ContainingType.Name}.{symbol.Name}.{hintSuffix++}";
+            context.AddSource($"{hintName}.g.cs", SourceText.From(generateActionCode, Encoding.UTF8));
         }
     }
     static string GetConnectorConfigClassName(MethodDeclarationSyntax methodSyntax, SemanticModel model) 
@@ -127,7 +132,7 @@ public class ODataActionGenerator : IIncrementalGenerator
     static string GetSourceCodeFor(SemanticModel semanticModel, MethodDeclarationSyntax methodSyntax, IMethodSymbol symbol)
     {
         // First step: Get attribute data
-        var methodIdentifierAttribute = methodSyntax.AttributeLists.SelectMany(sm => sm.Attributes).OfType<Microsoft.CodeAnalysis.CSharp.Syntax.AttributeSyntax>().First(a => (a.Name.ToString()).EndsWith("Operation"));
+        var methodIdentifierAttribute = methodSyntax.AttributeLists.SelectMany(sm => sm.Attributes).OfType<Microsoft.CodeAnalysis.CSharp.Syntax.AttributeSyntax>().FirstOrDefault(a => (a.Name.ToString()).EndsWith("Operation"));
         // The first attribute argument's last token is used, so a string literal gives its
         // unquoted text; without arguments the identifier is "noIdentifier".
         var operationIdentifier = methodIdentifierAttribute?.ArgumentList?.Arguments.FirstOrDefault()?.GetLastToken().ValueText ?? "noIdentifier";
@@ -135,11 +140,11 @@ public class ODataActionGenerator : IIncrementalGenerator
         // Second step: Get operation parameter data
         var operationParameters = methodSyntax.ParameterList.Parameters.Select(p =>
         {
-            var type = semanticModel.GetSymbolInfo((p.Type as TypeSyntax)).Symbol as INamedTypeSymbol;
+            var type = semanticModel.GetTypeInfo((p.Type as TypeSyntax)).Type;
 
             // System types keep their source spelling, for example "int" or "string"; every other
             // type uses the symbol's full display name.
-            if (type.ContainingNamespace.Name == "System")
+            if (type == null || type.ContainingNamespace?.Name == "System")
             {
                 return new OperationParameter
                 {
@@ -180,6 +185,7 @@ public class ODataActionGenerator : IIncrementalGenerator
             if(parrent is not null)
             {
                 var returnTypeArgSyntaxList = parrent.TypeArgumentList.Arguments;
+                var resolvedTypeArguments = new List<string>();
 
                 foreach (var arg in returnTypeArgSyntaxList)
                 {
@@ -190,11 +196,13 @@ public class ODataActionGenerator : IIncrementalGenerator
                     if (isArrayOfPrimitiveType)
                         returnTypeGenericArgument = returnTypeGenericArgument.TrimEnd('[', ']');
 
-                    // The outer name is rebuilt around the resolved argument, for example
-                    // "List<Foo>" becomes "List<My.Ns.Foo>" and "List<int[]>" becomes "List<int>".
-                    // Only the text before the first '<' and after the first '>' is kept.
-                    returnType = $"{returnType.Split('<')[0]}<{returnTypeGenericArgument}>{returnType.Split('>')[1]}";
+                    resolvedTypeArguments.Add(returnTypeGenericArgument);
                 }
+
+                // The outer name is rebuilt around the resolved arguments, for example
+                // "List<Foo>" becomes "List<My.Ns.Foo>" and "List<int[]>" becomes "List<int>".
+                // Only the text before the first '<' and after the first '>' is kept.
+                returnType = $"{returnType.Split('<')[0]}<{string.Join(", ", resolvedTypeArguments)}>{returnType.Split('>')[1]}";
             }
         }
 
