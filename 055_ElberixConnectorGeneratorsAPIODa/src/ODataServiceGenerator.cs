@@ -96,20 +96,18 @@ namespace Elberix.Connector.Generators.API.OData
                 var semanticModel = compilation.GetSemanticModel(classDeclarationSyntax.SyntaxTree, ignoreAccessibility: false);
                 var symbol = semanticModel.GetDeclaredSymbol(classDeclarationSyntax);
                 
-                // The name comes from the first attribute argument's last token, else the class
-                // name. Single throws if no attribute, or more than one, matches by syntax name;
-                // both "ODataContainer" and "ODataContainerAttribute" match after suffixing.
+                // The name comes from the first attribute argument's constant string value, else the
+                // class name. Single throws if no attribute, or more than one, resolves to the
+                // ODataContainer attribute type.
                 var containerName =
                     classDeclarationSyntax
                         .AttributeLists
                         .SelectMany(sm => sm.Attributes)
-                        .Single(x => x.Name
-                            .ToString()
-                            .EnsureEndsWith("Attribute")
-                            .Equals(typeof(ODataContainerAttribute).Name))
+                        .Single(x => semanticModel.GetSymbolInfo(x).Symbol is IMethodSymbol attributeSymbol
+                            && attributeSymbol.ContainingType.ToDisplayString() == ODataContainerAttributeFullName)
                         .ArgumentList?.Arguments
-                        .FirstOrDefault()
-                        ?.GetLastToken().ValueText ?? symbol.Name;
+                        .Select(argument => semanticModel.GetConstantValue(argument.Expression).Value as string)
+                        .FirstOrDefault() ?? symbol.Name;
                 
                 var sourceCode = 
                     GetSourceCodeFor(
