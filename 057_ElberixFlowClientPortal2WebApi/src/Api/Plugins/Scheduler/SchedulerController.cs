@@ -95,11 +95,12 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Plugins.Scheduler
 
             // Ensure valid search predicates before searching
             predicateMappingService.EnsureValidTypeAndFormat(schedulerTasksCommand.Search);
+            var tasksSearch = schedulerTasksCommand.Search ?? new List<SearchPredicateDto>();
             if (searchPredicate != null)
             {
-                // The date-range predicate goes first in the list; with a null Search list it is
-                // silently dropped, so the tasks query then runs without the range filter.
-                schedulerTasksCommand.Search?.Insert(0, searchPredicate);
+                // The date-range predicate goes first in the list; with a null Search list a new
+                // list is used, so the tasks query always runs with the range filter.
+                tasksSearch.Insert(0, searchPredicate);
             }
 
             var tasksDataSourceExecution = DataSourceExecution.CreateInstance(
@@ -114,7 +115,7 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Plugins.Scheduler
                     false,
                     schedulerTasksCommand.UseGlobalVariables,
                     new GroupPredicateDto(),
-                    schedulerTasksCommand.Search,
+                    tasksSearch,
                     new List<SortPredicateDto>(),
                     schedulerTasksCommand.RowFilter,
                     schedulerTasksCommand.GlobalVariables);
