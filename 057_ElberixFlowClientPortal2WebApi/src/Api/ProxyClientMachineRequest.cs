@@ -96,6 +96,11 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api
 
             foreach (var header in responseMessage.Headers)
             {
+                if (string.Equals(header.Key, "Transfer-Encoding", StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
+
                 this.Response.Headers[header.Key] = string.Join(",", header.Value);
             }
 
