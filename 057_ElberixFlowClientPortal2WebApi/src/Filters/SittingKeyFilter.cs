@@ -33,7 +33,7 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Filters
             "map",
             "translations",
             "tableWithOperationExecution",
-            "machine",
+            "proxymachine",
             "binary",
             "sso",
             "installationInfo",
@@ -49,7 +49,8 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Filters
 
         public async Task OnActionExecutionAsync(ActionExecutingContext context, ActionExecutionDelegate next)
         {
-            if (requestsToSkip.Any(requestToSkip => context.HttpContext.Request.Path.Value.Contains(requestToSkip)))
+            var pathSegments = context.HttpContext.Request.Path.Value.Split('/');
+            if (requestsToSkip.Any(requestToSkip => pathSegments.Contains(requestToSkip)))
             {
                 await next();
                 return;
