@@ -23,7 +23,14 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Filters
 
             try
             {
-                portalSession.Session.Transaction.Commit();
+                if (context.Exception != null)
+                {
+                    portalSession.Session.Transaction.Rollback();
+                }
+                else
+                {
+                    portalSession.Session.Transaction.Commit();
+                }
             }
             catch
             {
