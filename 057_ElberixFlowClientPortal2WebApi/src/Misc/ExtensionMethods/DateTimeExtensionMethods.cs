@@ -7,7 +7,8 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Misc.ExtensionMethods
     {
         public static string GetZuluTimeWithoutCulture(this DateTime originalDate)
         {
-            return DateTime.SpecifyKind(originalDate, DateTimeKind.Utc).ToString("o", CultureInfo.InvariantCulture);
+            var utcDate = originalDate.Kind == DateTimeKind.Local ? originalDate.ToUniversalTime() : DateTime.SpecifyKind(originalDate, DateTimeKind.Utc);
+            return utcDate.ToString("o", CultureInfo.InvariantCulture);
         }
     }
 }
