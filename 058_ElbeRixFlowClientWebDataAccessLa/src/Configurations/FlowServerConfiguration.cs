@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Threading;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.Extensions;
 
 namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Configurations
@@ -7,10 +8,10 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Configurations
     public class FlowServerConfiguration
     {
         /// <summary>
-        /// The thread-safe Lazy means the server is queried once per process and the result, or its
-        /// exception, is reused afterwards.
+        /// The thread-safe Lazy means the server is queried until one query succeeds, and that result
+        /// is reused afterwards.
         /// </summary>
-        private static readonly Lazy<bool> forceLogin = new Lazy<bool>(GetForceLoginValue, true);
+        private static readonly Lazy<bool> forceLogin = new Lazy<bool>(GetForceLoginValue, LazyThreadSafetyMode.PublicationOnly);
         /// <summary>
         /// Exposed as lowercase "true" or "false" so it can be emitted as a script literal.
         /// </summary>
