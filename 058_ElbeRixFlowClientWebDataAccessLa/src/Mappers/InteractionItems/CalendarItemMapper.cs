@@ -101,8 +101,8 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Mappers.InteractionItems
 
         public bool ShouldMapTo(WebBaseControl to)
         {
-            // Always false, so dispatch through ShouldMapTo never reaches MapTo.
-            return false;
+            // An exact type match, mirroring ShouldMapFrom.
+            return to.GetType() == typeof(CalendarControl);
         }
     }
 }
