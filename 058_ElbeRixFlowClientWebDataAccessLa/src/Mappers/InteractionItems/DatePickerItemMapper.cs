@@ -29,7 +29,9 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Mappers.InteractionItems
             {
                 Prompt = inputItem.Prompt,
                 Type = type,
-                Value = inputItem.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture),
+                Value = inputItem.AllowEmpty && inputItem.Value == default(DateTime)
+                    ? string.Empty
+                    : inputItem.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture),
                 AllowEmpty = inputItem.AllowEmpty
             };
         }
