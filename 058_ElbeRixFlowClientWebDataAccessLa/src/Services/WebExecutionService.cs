@@ -125,10 +125,10 @@ public class WebExecutionService : IWebExecutionService
                     {
                         job1.Cancel();
                         identity = Guid.Parse(moveForwardListener.LinkedWorkflowIdentity);
-                        // The header is still fetched for the requested workflow identity, not the
-                        // linked one, so the caller keeps the header of the workflow it asked for.
+                        // The header is fetched for the linked workflow identity, so it describes
+                        // the workflow of the returned job.
                         header = await webWorkflowService.GetHeader(webSession,
-                            startOrResumeWorkflowRequest.WorkflowIdentity);
+                            moveForwardListener.LinkedWorkflowIdentity);
                         hasRunningJob = session.HasRunningLocallyStartedJob(identity);
                         job1 = await session.StartOrResumeLocalJob(identity);
 
