@@ -73,6 +73,10 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Services
                 {
                     // Guid.Parse throws on an errand identity that is not a valid Guid.
                     var oldItem = subTask.Errands.OfType<CreatedSubTaskErrand>().FirstOrDefault(e => e.ExecutionIdentity == Guid.Parse(errandTaskIdentity));
+                    if (oldItem == null)
+                    {
+                        return childExecutionIdentity;
+                    }
 
                     // The old errand is removed from the subtask before it is reverted into a new
                     // execution, and the revert honours the parent's go-back and pause settings.
