@@ -87,9 +87,9 @@ namespace ElbeRix.Flow.Installer.Controls.InstallPanels
 
 		public void SetVisibility(Version version)
 		{
-			// A null version enables device management. Major and minor are tested separately, so
-			// 7.0 stays disabled while 6.3 enables it.
-			cbUseDeviceManagement.Enabled = (version == null || (version.Major >= 6 && version.Minor >= 3));
+			// A null version enables device management, as does any version from 6.3 upwards,
+			// including 7.0.
+			cbUseDeviceManagement.Enabled = (version == null || version.Major > 6 || (version.Major == 6 && version.Minor >= 3));
             cbBlockFlowStudioRequests.Enabled = VersionService.GetInstance().Available(version, VersionService.Feature.ApiHardening);
 			cbForceLogin.Enabled = VersionService.GetInstance().Available(version, VersionService.Feature.ForceLogin);
 		}
