@@ -159,7 +159,7 @@ namespace ElbeRix.Flow.Installer.Controls
 
         private IPackageWrapper GetLocalPackage(PackageType package)
         {
-            using (var fd = new OpenFileDialog() { Filter = "Nuget Package (*.nupkg)|" })
+            using (var fd = new OpenFileDialog() { Filter = "Nuget Package (*.nupkg)|*.nupkg" })
             {
                 if (fd.ShowDialog() != DialogResult.OK)
                     return null;
