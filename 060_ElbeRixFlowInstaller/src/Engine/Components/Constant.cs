@@ -91,15 +91,15 @@ namespace ElbeRix.Flow.Installer.Engine.Components
 						result.Add(AAD_TENANT);
 					}
 
-					// Minor is tested apart from major, so 7.0 gets none of these additions while
-					// 6.8 does.
-					if(major >= 6 && minor >= 8)
+					// Minor is tested only within major 6, so 7.0 gets these additions as 6.8
+					// does.
+					if(major > 6 || (major == 6 && minor >= 8))
 					{
 						result.Add(FlowPortalAddress);
 					}
 
 					// These key names appear only here and are not declared as constants above.
-					if (major >= 6 && minor >= 12)
+					if (major > 6 || (major == 6 && minor >= 12))
 					{
 						result.AddRange(new[] { "MaxFailedLoginAttempts", "LockOutTimeAfterFailedLogins",
                             "firebaseApiKey",
