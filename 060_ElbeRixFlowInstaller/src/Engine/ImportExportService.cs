@@ -82,16 +82,19 @@ namespace ElbeRix.Flow.Installer.Engine
             }
         }
 
-        public static void ExportWithForm(INcLogger logger, String serverPath, String storagePath, String backupPath)
+        public static int ExportWithForm(INcLogger logger, String serverPath, String storagePath, String backupPath)
         {
             var loadingForm = new LoadingForm("Exporting...");
+            // Stays nonzero when the export tool cannot be run at all.
+            var result = -1;
             loadingForm.SetLoadingTask(Task.Run(async () =>
             {
                 loadingForm.UpdateStatus("Exporting database...");
-                await Export(logger, serverPath, storagePath, backupPath);
+                result = await Export(logger, serverPath, storagePath, backupPath);
                 loadingForm.DialogResult = DialogResult.OK;
             }));
             loadingForm.ShowDialog();
+            return result;
         }
 
         public static async Task<int> Export(INcLogger logger, String serverPath, String storagePath, String backupPath)
@@ -178,8 +181,14 @@ namespace ElbeRix.Flow.Installer.Engine
             if (saveFileDialog.ShowDialog() != DialogResult.OK)
                 return;
 
-            ExportWithForm(logger, serverPath, storagePath, saveFileDialog.FileName);
+            var exitCode = ExportWithForm(logger, serverPath, storagePath, saveFileDialog.FileName);
             saveFileDialog.Dispose();
+
+            if (exitCode != 0)
+            {
+                MessageBox.Show($"Export Failed (exit code {exitCode})", "Export", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
 
             MessageBox.Show("Export Successful", "Export", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
