@@ -300,13 +300,13 @@ namespace ElbeRix.Flow.Installer.Engine
 
       // The physical path is expected to end in <environment>\<component>. For example,
       // C:\Apps\My.Env\Server splits into ["C:","Apps","My.Env","Server"] (at either kind of
-      // separator). That gives ApplicationPath "C:\Apps\" and EnvironmentName "My Env".
+      // separator). That gives ApplicationPath "C:\Apps\" and EnvironmentName "My.Env".
       var physicalPath = site.PhysicalPath(applicationPath).TrimEnd('\\', '/');
       var pathList = physicalPath.Trim('\\', '/').Split('\\', '/');
       config.ApplicationPath = Path.GetDirectoryName(Path.GetDirectoryName(physicalPath)) + Path.DirectorySeparatorChar;
-      // Dots in the environment folder name are turned back into spaces. This path needs at least
+      // The environment folder name is taken as it is. This path needs at least
       // two segments, or the index goes negative and throws.
-      config.EnvironmentName = pathList[pathList.Length - 2].Replace('.', ' ');
+      config.EnvironmentName = pathList[pathList.Length - 2];
       config.ServerBaseUrl = instanceConfig.ServerBaseUrl;
       
       // Reads the installed web.config of this application from the site's folder for it. The
@@ -795,6 +795,11 @@ namespace ElbeRix.Flow.Installer.Engine
         {
           if (Directory.Exists(CustomConnectorsTempDirectory))
           {
+            if (!isServicePack)
+            {
+              installTools.CopyDirectory(CustomConnectorsTempDirectory,
+                $@"{config.AppPath}\" + componentHandlers[0].FolderName + @"\bin\CustomConnectors", true);
+            }
             installTools.DeleteDirectory(CustomConnectorsTempDirectory);
           }
 
