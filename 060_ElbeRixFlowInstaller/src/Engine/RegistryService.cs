@@ -20,7 +20,7 @@ namespace ElbeRix.Flow.Installer.Engine
         private static void AddEntry(InstanceConfig config, RegistryKey flowServer)
         {
             // Check for existing value
-            if (flowServer.GetSubKeyNames().Contains(config.InstanceName))
+            if (flowServer.GetSubKeyNames().Any(name => GetStoredInstanceName(flowServer, name) == config.InstanceName))
                 throw new ArgumentException($"{config.InstanceName} already exists");
 
             var subKey = flowServer.CreateSubKey(config.Id.ToString(), RegistryKeyPermissionCheck.ReadWriteSubTree);
@@ -36,6 +36,12 @@ namespace ElbeRix.Flow.Installer.Engine
                 subKey.SetValue(RegistryValues.SERVER_BASE_URL, config.ServerBaseUrl, RegistryValueKind.String);
 
             subKey.Close();
+        }
+
+        private static string GetStoredInstanceName(RegistryKey flowServer, string name)
+        {
+            using var subKey = flowServer.OpenSubKey(name);
+            return subKey?.GetValue(RegistryValues.INSTANCE_NAME)?.ToString() ?? name;
         }
 
         public static void UpdateServer(InstanceConfig config) => Execute(key => UpdateEntry(config, key, RegistryValues.VERSION));
@@ -167,6 +173,7 @@ namespace ElbeRix.Flow.Installer.Engine
                 // this is an older format, transfer to the new format and save again
                 flowServer.DeleteSubKey(instance);
                 AddEntry(config, flowServer);
+                UpdateEntry(config, flowServer, RegistryValues.PORTAL2_VERSION);
                 return config;
             }).ToArray();
         }
@@ -222,10 +229,10 @@ namespace ElbeRix.Flow.Installer.Engine
                                 && Directory.EnumerateFiles(a.VirtualDirectories[0].PhysicalPath, "ElbeRix.Flow.Server*.nupkg").Any())
                     .Select(a =>
                     {
-                        // The file taken here is the first .nupkg of any name, which can differ
-                        // from the server package matched by the filter above. Its full path is
-                        // passed on and the file is deleted after its version is read.
-                        var file = Directory.EnumerateFiles(a.VirtualDirectories[0].PhysicalPath, "*.nupkg", SearchOption.TopDirectoryOnly).FirstOrDefault();
+                        // The file taken here is the server package matched by the filter above.
+                        // Its full path is passed on and the file is deleted after its version is
+                        // read.
+                        var file = Directory.EnumerateFiles(a.VirtualDirectories[0].PhysicalPath, "ElbeRix.Flow.Server*.nupkg", SearchOption.TopDirectoryOnly).FirstOrDefault();
                         if (string.IsNullOrEmpty(file)) { return default; }
 
                         NuGetVersion version = PackageService.GetPackageInfo(Path.Combine(a.VirtualDirectories[0].PhysicalPath, file)).Item2;
