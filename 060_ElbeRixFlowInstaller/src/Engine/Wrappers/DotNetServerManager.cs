@@ -91,6 +91,7 @@ namespace ElbeRix.Flow.Installer.Engine.Wrappers
                 // After a failed commit a new ServerManager replaces the old one, so pending
                 // changes are dropped and the old instance is not disposed.
                 serverManager = new ServerManager();
+                ReloadSites();
             }
             return isCommited;
         }
