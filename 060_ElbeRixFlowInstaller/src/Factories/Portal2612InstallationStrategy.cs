@@ -84,16 +84,11 @@ namespace ElbeRix.Flow.Installer.Factories
                 {
                     XmlDocument web_config = new XmlDocument();
                     web_config.Load(reader);
-                    // Reads by position: the eighth child of the third child of the root, then its
-                    // second attribute. Any change in element order in web.config changes which
-                    // value is read.
-                    var appSettings = web_config.DocumentElement?.ChildNodes.Item(2)?.ChildNodes.Item(7);
-                    if (appSettings?.Attributes != null)
-                    {
-                        // Boolean.Parse throws unless the value is "True" or "False"
-                        // (case-insensitive), so any other text fails the whole read.
-                        enableSso = Boolean.Parse(appSettings.Attributes.Item(1).Value);
-                    }
+                    // Reads the value of the appSettings entry keyed enableSSO, wherever it stands.
+                    // A missing entry or any value other than "True" or "False" (case-insensitive)
+                    // leaves SSO disabled.
+                    var appSettings = web_config.SelectSingleNode("/configuration/appSettings/add[@key='enableSSO']");
+                    Boolean.TryParse(appSettings?.Attributes?["value"]?.Value, out enableSso);
                 }
 
                 // Unlike the newer layout, the SSO flag comes from web.config rather than an API
