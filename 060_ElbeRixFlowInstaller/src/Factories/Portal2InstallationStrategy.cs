@@ -321,7 +321,7 @@ namespace ElbeRix.Flow.Installer.Factories
                 // the user is told to remove what remains by hand.
                 Directory.Delete(configuration.InstallDirectory, true);
             }
-            catch (UnauthorizedAccessException)
+            catch (Exception ex) when (ex is UnauthorizedAccessException || ex is IOException)
             {
                 logger.LogInfo("Portal 2 uninstallation completed with errors. Some files were locked during the process. ");
                 MessageBox.Show(@"Some of the files are locked and needs to be removed manually. ", "Locked files",
