@@ -115,6 +115,12 @@ namespace ElbeRix.Flow.Installer.Forms.EditInstallationSettingsForm
 
         private void btSaveButton_Click(object sender, EventArgs e)
         {
+            if (_apiHardeningEnabled && cbBlockFlowStudioRequests.Checked && !IsApiHardeningInputDataValid())
+            {
+                MessageBox.Show(
+                        this, "Invalid Exception List, please check your input data.", "Invalid Exception List", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
             // Only settings the installed version supports are written. The Modified save mode
             // writes only the settings that changed.
             if (_forceLoginEnabled)
