@@ -9,7 +9,7 @@ namespace ElbeRix.BcJsonSerialization
 	{
 		public override bool CanConvert(Type objectType)
 		{
-			return objectType.IsAssignableFrom(typeof(T));
+			return typeof(T).IsAssignableFrom(objectType);
 		}
 
 		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
@@ -43,15 +43,14 @@ namespace ElbeRix.BcJsonSerialization
 				throw new InvalidOperationException($"Json: expected {objectType}, got {originalType}");
 			}
 
-			var resolver = serializer.ContractResolver as BcContractResolver;
-			if (resolver != null)
-			{
-				resolver.BlockConverterForType(originalType);
-			}
-
 			var originalInstance = (T)Activator.CreateInstance(originalType);
 			if (jobject.BcVersion() == originalInstance.Version)
 			{
+				var resolver = serializer.ContractResolver as BcContractResolver;
+				if (resolver != null)
+				{
+					resolver.BlockConverterForType(originalType);
+				}
 				return serializer.Deserialize(jobject.CreateReader(), originalType);
 			}
 
