@@ -82,10 +82,13 @@ namespace Elberix.Connector.AD.Areas.Configuration.Services
 
             if (connectorConfiguration.LDAPPassword == "FD7BA789-4D47-434B-8BF1-7100F3164298")
             {
-                // The placeholder is swapped for the stored password, just as on save, but the
-                // lookup here runs under the caller's request context.
+                // The placeholder stands for the stored password, which is used only against the
+                // stored server and user; the lookup here runs under the caller's request context.
                 var persisted = await configurationRepository.GetConfigurationByIdAsync(connectorConfiguration.Id, requestContext, cancellationToken);
-                connectorConfiguration.LDAPPassword = persisted.LDAPPassword;
+                if (persisted.DomainName == connectorConfiguration.DomainName && persisted.LDAPUser == connectorConfiguration.LDAPUser)
+                {
+                    connectorConfiguration.LDAPPassword = persisted.LDAPPassword;
+                }
             }
 
             // The test binds with the configuration as given, so unsaved edits are tested before
