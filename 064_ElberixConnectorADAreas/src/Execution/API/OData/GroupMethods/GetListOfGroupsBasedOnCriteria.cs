@@ -119,7 +119,10 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.GroupMethods {
 					config = await configurationRepository.GetConfigurationByIdAsync(confId, context, cancellationToken);
 				} else {
 					var configurations = await configurationRepository.GetAllConfigurationsAsync(cancellationToken);
-					config = configurations.FirstOrDefault(c => c.Name == connectorConfiguration);
+					var match = configurations.FirstOrDefault(c => c.Name == connectorConfiguration);
+					if (match != null) {
+						config = await configurationRepository.GetConfigurationByIdAsync(match.Id, context, cancellationToken);
+					}
 				}
 				if (config == null) {
 					throw new Exception($"Connector configuration with name '{connectorConfiguration}' does not exist");
