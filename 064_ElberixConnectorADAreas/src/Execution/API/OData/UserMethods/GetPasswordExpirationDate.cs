@@ -103,9 +103,17 @@ public class GetPasswordExpirationDate : ODataController
             else
             {
                 // Name lookup loads every configuration and takes the first exact, case-sensitive
-                // match. With duplicate names, the repository's order decides which one is used.
+                // match that resolves by id in the partner's request context. With duplicate
+                // names, the repository's order decides which one is used.
                 IList<ADConnectorConfiguration> allConnectors = await _configurationRepository.GetAllConfigurationsAsync(cancellationToken);
-                cfg = allConnectors.FirstOrDefault(c => c.Name == connectorConfiguration);
+                foreach (ADConnectorConfiguration candidate in allConnectors.Where(c => c.Name == connectorConfiguration))
+                {
+                    cfg = await _configurationRepository.GetConfigurationByIdAsync(candidate.Id, requestContext, cancellationToken);
+                    if (cfg != null)
+                    {
+                        break;
+                    }
+                }
             }
 
             if (cfg == null)
