@@ -137,6 +137,10 @@ public class ResetUserPassword : ODataController
                 // Names are compared case-sensitively. If several configurations share a name, the
                 // first one in repository order wins.
                 configuration = allConfigurations.FirstOrDefault(c => c.Name == connectorConfiguration);
+                if (configuration is not null)
+                {
+                    configuration = await configurationRepository.GetConfigurationByIdAsync(configuration.Id, context, cancellationToken);
+                }
             }
 
             // The message mentions a name even when an id was given. It is thrown rather than
