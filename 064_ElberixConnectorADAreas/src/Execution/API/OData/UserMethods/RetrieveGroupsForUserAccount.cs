@@ -21,8 +21,8 @@ using Elberix.Connector.AD.Areas.Operations.Model;
 namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods;
 
 /// <summary>
-/// Both authentication schemes must succeed. The Partner claim read later is expected to come from
-/// this authentication.
+/// Both attributes' schemes are merged into one policy, so a request authenticated by either
+/// handler is accepted. The Partner claim read later is expected to come from this authentication.
 /// </summary>
 [Authorize(AuthenticationSchemes = "PartnerApiKeyAuthenticationHandler")]
 [Authorize(AuthenticationSchemes = "BasicAuthenticationHandler")]
