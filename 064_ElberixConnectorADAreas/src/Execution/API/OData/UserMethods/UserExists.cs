@@ -108,7 +108,14 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods
                 {
                     var configurations1 = await _configurationRepository.GetAllConfigurationsAsync(cancellationToken);
                     var configurations = configurations1;
-                    config = configurations.FirstOrDefault(c => c.Name == connectorConfiguration);
+                    foreach (var candidate in configurations.Where(c => c.Name == connectorConfiguration))
+                    {
+                        config = await _configurationRepository.GetConfigurationByIdAsync(candidate.Id, context, cancellationToken);
+                        if (config != null)
+                        {
+                            break;
+                        }
+                    }
                 }
 
                 if (config == null)
