@@ -41,7 +41,8 @@ using ODataError = Microsoft.OData.ODataError;
 namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserToGroupMethods
 {
 	/// <summary>
-	/// As with AddUserAccountToGroup, a request must pass both authentication schemes.
+	/// Both attributes' schemes are merged into one policy, so a request authenticated by either
+	/// handler is accepted.
 	/// </summary>
 	[Authorize(AuthenticationSchemes = "PartnerApiKeyAuthenticationHandler")]
 	[Authorize(AuthenticationSchemes = "BasicAuthenticationHandler")]
