@@ -75,7 +75,7 @@ public partial class ActiveDirectoryOperations
                 // accounts are excluded, since they also carry objectClass=user.
                 ds.Filter = "(&(objectCategory=person)(objectClass=user))";
                     
-                var results = ds.FindAll();
+                using var results = ds.FindAll();
 
                 if (results is not null)
                 {
