@@ -157,10 +157,10 @@ namespace Elberix.Connector.AD.Areas.Operations
                         foreach (var group in (IEnumerable)groups)
                         {
                             var getDe = new DirectoryEntry(group);
-                            // This is an exact, case-sensitive string comparison against the
+                            // This is a case-insensitive string comparison against the
                             // group's sAMAccountName. Only the first matching group is changed
                             // before the method returns.
-                            if (input.GroupName == ADProperties.GetProperty(getDe, "sAMAccountName"))
+                            if (string.Equals(input.GroupName, ADProperties.GetProperty(getDe, "sAMAccountName"), StringComparison.OrdinalIgnoreCase))
                             {
                                 getDe.Invoke("Remove", searchResult.Path);
 
