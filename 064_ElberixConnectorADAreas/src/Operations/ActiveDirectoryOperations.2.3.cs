@@ -84,7 +84,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                         }
                     }
 
-                    var results = ouSearcher.FindAll();
+                    using var results = ouSearcher.FindAll();
 
                     if (results != null)
                     {
