@@ -79,7 +79,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                 {
                     try
                     {
-                        using PrincipalContext principalContext = new PrincipalContext(
+                        PrincipalContext principalContext = new PrincipalContext(
                             ContextType.Domain,
                             this.Credentials.DomainName,
                             this.Credentials.LDAPUser,
@@ -92,7 +92,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                         // This fallback runs after any exception from the first attempt, not only
                         // a bad domain name.
                         string adDomain = this.Credentials.DomainName.Replace(".local", "");
-                        using PrincipalContext principalContext = new PrincipalContext(
+                        PrincipalContext principalContext = new PrincipalContext(
                             ContextType.Domain,
                             adDomain,
                             this.Credentials.LDAPUser,
@@ -207,7 +207,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                 // list.
                 search.Filter = $"(&(objectClass=group))";
 
-                SearchResultCollection results = search.FindAll();
+                using SearchResultCollection results = search.FindAll();
                 if (results != null)
                 {
                     foreach (SearchResult r in results)
@@ -251,7 +251,8 @@ namespace Elberix.Connector.AD.Areas.Operations
                 // false keeps only them, and null applies no filter.
                 search.Filter = $"{(onlyEnabled.HasValue ? onlyEnabled.Value ? "(&(objectClass=group)(!(userAccountControl:1.2.840.113556.1.4.803:=2)))" : "(&(objectClass=group)(userAccountControl:1.2.840.113556.1.4.803:=2))" : "(&(objectClass=group))")}";
 
-                foreach (SearchResult r in search.FindAll())
+                using SearchResultCollection results = search.FindAll();
+                foreach (SearchResult r in results)
                 {
                     var childDir = new DirectoryEntry(
                         r.Path,
@@ -306,7 +307,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                     search.Filter = $"(&(objectClass=group)(sAMAccountName=*{EscapeLdapFilterValue(criteria)}*))";
                 }
 
-                SearchResultCollection results = search.FindAll();
+                using SearchResultCollection results = search.FindAll();
                 if (results != null)
                 {
                     foreach (SearchResult r in results)
