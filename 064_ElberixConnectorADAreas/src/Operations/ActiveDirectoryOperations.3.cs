@@ -287,14 +287,14 @@ public partial class ActiveDirectoryOperations
                             search.PropertiesToLoad.AddRange(resultsOutputParameter.ComplexContent.Where(c => !c.Omitted).Select(c => c.Name).ToArray());
                     }
                     search.Filter = "(&(objectClass=group))";
-                    SearchResultCollection? results = search.FindAll();
+                    using SearchResultCollection? results = search.FindAll();
                     if (results != null)
                     {
                         foreach (SearchResult result in results)
                         {
                             // Each result is read through its own DirectoryEntry opened with the
                             // configured credentials.
-                            DirectoryEntry entry = new(result.Path, Credentials.LDAPUser, Credentials.LDAPPassword);
+                            using DirectoryEntry entry = new(result.Path, Credentials.LDAPUser, Credentials.LDAPPassword);
                             ADGroupDetail groupDetail = ADGroupDetail.Get(entry);
                             groups.Add(groupDetail);
                         }
