@@ -46,8 +46,8 @@ namespace Elberix.Connector.AD.Areas.Operations
                     aDGroupDetail.ManagedByName = input.ManageByName;
                     aDGroupDetail.GroupType = input.GroupType;
                     aDGroupDetail.SecurityGroup = input.SecurityGroup;
-                    // Description is taken from input.LoginName.
-                    aDGroupDetail.Description = input.LoginName;
+                    // Description is taken from input.Description.
+                    aDGroupDetail.Description = input.Description;
                     aDGroupDetail.Notes = input.Notes;
                 }
                 catch (Exception ex)
