@@ -81,7 +81,7 @@ namespace Elberix.Connector.AD.Areas.Operations
 
                     // The size limit applies before the criteria filter, so with a limit of 10
                     // fewer than 10 matches can come back even when more exist.
-                    var results = ouSearcher.FindAll();
+                    using var results = ouSearcher.FindAll();
 
                     foreach (SearchResult aDResult in results)
                     {
