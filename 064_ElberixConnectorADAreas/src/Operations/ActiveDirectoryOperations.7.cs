@@ -390,7 +390,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                         }
                         // FindAll returns every match the searcher allows in one pass. The list is
                         // built in the order the directory returns results.
-                        var users = searcher.FindAll();
+                        using (var users = searcher.FindAll())
                         foreach (SearchResult sResultSet in users)
                         {
                             // Each hit is opened again by its path using the configured LDAP
