@@ -81,7 +81,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                         directorySearcher.Filter = input.OnlyEnabled.Value ? "(&" + directorySearcher.Filter + "(!(userAccountControl:1.2.840.113556.1.4.803:=2)))" : "(&" + directorySearcher.Filter + "(userAccountControl:1.2.840.113556.1.4.803:=2))";
                     }
 
-                    var result = directorySearcher.FindAll();
+                    using var result = directorySearcher.FindAll();
                     foreach (SearchResult item in result)
                     {
                         // Each hit is opened again with the configured LDAP credentials, so
