@@ -313,7 +313,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                     else
                     {
                         // For a new account, an unknown or empty container means nothing is
-                        // created, and an empty string (success) is still returned.
+                        // created, and an error message is returned.
                         using (var dnewdir = GetDirectoryEntryByName(props.Container))
                         {
                             if (dnewdir != null)
@@ -330,6 +330,10 @@ namespace Elberix.Connector.AD.Areas.Operations
                                     dnewdir.CommitChanges();
                                     ADUserDetail.Save(de, props);
                                 }
+                            }
+                            else
+                            {
+                                errResult = "Container (" + props.Container + ") not found";
                             }
                         }
                     }
