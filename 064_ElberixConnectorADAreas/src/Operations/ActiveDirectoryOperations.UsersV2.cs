@@ -395,7 +395,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                     user.EnableRemoteControl = input.EnableRemoteControl;
                     user.AllowLogon = input.AllowLogon;
                     user.BrokenConnectionAction = input.BrokenConnectionAction;
-                    user.ConnectClientDrivesAtLogon = input.ConnectClientPrintersAtLogon;
+                    user.ConnectClientDrivesAtLogon = input.ConnectClientDrivesAtLogon;
                     user.ConnectClientPrintersAtLogon = input.ConnectClientPrintersAtLogon;
                     user.DefaultToMainPrinter = input.DefaultToMainPrinter;
                     user.MaxConnectionTime = input.MaxConnectionTime;
