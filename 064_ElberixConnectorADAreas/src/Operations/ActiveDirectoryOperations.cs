@@ -176,9 +176,9 @@ namespace Elberix.Connector.AD.Areas.Operations
 
             // The search has no size or page limit set, so the server's default limit caps how
             // many units come back.
-            DirectorySearcher search = new DirectorySearcher(SearchRoot, "(&(objectClass=organizationalUnit))");
+            using DirectorySearcher search = new DirectorySearcher(SearchRoot, "(&(objectClass=organizationalUnit))");
 
-            var results = search.FindAll();
+            using var results = search.FindAll();
             if (results != null)
             {
                 foreach (SearchResult r in results)
@@ -248,9 +248,9 @@ namespace Elberix.Connector.AD.Areas.Operations
         {
             var ouList = new List<BasicListItem>();
 
-            DirectorySearcher search = new DirectorySearcher(SearchRoot, "(&(|(objectClass=organizationalUnit)(objectClass=container)))");
+            using DirectorySearcher search = new DirectorySearcher(SearchRoot, "(&(|(objectClass=organizationalUnit)(objectClass=container)))");
 
-            var results = search.FindAll();
+            using var results = search.FindAll();
             if (results != null)
             {
                 foreach (SearchResult r in results)
