@@ -47,6 +47,8 @@ namespace Elberix.Connector.AD.Areas.Operations.Model
             }
         }
         private string _accountExpiry;
+        private string _loadedAccountExpiry;
+        private string _loadedAccountExpiryTicks;
         public bool AllowLogon { get; set; }
         public bool BrokenConnectionAction { get; set; }
         public string City { get; set; }
@@ -142,7 +144,7 @@ namespace Elberix.Connector.AD.Areas.Operations.Model
                 // constructed detail object has null here and is also skipped.
                 if (!string.IsNullOrEmpty(details.AccountExpiry))
                 {
-                    ADProperties.SetProperty(directoryUser, "accountExpires", details.AccountExpiry);
+                    ADProperties.SetProperty(directoryUser, "accountExpires", details.AccountExpiry == details._loadedAccountExpiry ? details._loadedAccountExpiryTicks : details.AccountExpiry);
                 }
                 // An empty string is sent explicitly so that an unset manager clears the attribute
                 // rather than being passed as null.
@@ -366,6 +368,8 @@ namespace Elberix.Connector.AD.Areas.Operations.Model
                 if (!accountExpiry.Equals(ACCOUNT_NEVER_EXPIRES))
                 {
                     _accountExpiry = DateTime.FromFileTime(accountExpiry).ToShortDateString();
+                    _loadedAccountExpiry = _accountExpiry;
+                    _loadedAccountExpiryTicks = accountExpiry.ToString();
                 }
             }
             catch { }
