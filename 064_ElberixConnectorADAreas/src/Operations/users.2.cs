@@ -309,7 +309,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                     // Requiring objectCategory=person as well as objectClass=user keeps computer
                     // accounts out, because the computer class derives from user.
                     searcher.Filter = "(&(objectCategory=person)(objectClass=user))";
-                    SearchResultCollection results = searcher.FindAll();
+                    using (SearchResultCollection results = searcher.FindAll())
                     if (results != null)
                     {
                         foreach (SearchResult result in results)
@@ -393,7 +393,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                     // example, daysToExpire 14 asks for passwords expiring within the next two
                     // weeks. A negative value gives an end before the start.
                     searcher.Filter = GetExpirationFilter(DateTime.Today, DateTime.Today.AddDays(daysToExpire), maxPwdAge);
-                    SearchResultCollection results = searcher.FindAll();
+                    using (SearchResultCollection results = searcher.FindAll())
                     if (results != null)
                     {
                         foreach (SearchResult result in results)
