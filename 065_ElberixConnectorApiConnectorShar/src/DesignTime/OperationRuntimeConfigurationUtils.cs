@@ -84,11 +84,11 @@ namespace Elberix.Connector.ApiConnector.Shared.DesignTime
             }
             else
             {
-                // Several outputs become children of one unnamed record; omitted outputs add null
-                // children here, since this list is not filtered.
+                // Several outputs become children of one unnamed record; omitted or hidden outputs
+                // are left out of this list.
                 var rootVariable = new RecordWorkflowVariable
                 {
-                    Children = configuration.OutputRuntimeValues.Select(orv => GetOutputVariable(orv, new List<ProcessedVariable>(), DoAddOutput)).ToList()
+                    Children = configuration.OutputRuntimeValues.Select(orv => GetOutputVariable(orv, new List<ProcessedVariable>(), DoAddOutput)).Where(v => v != null).ToList()
                 };
 
                 if (!string.IsNullOrWhiteSpace(configuration.Iterator))
