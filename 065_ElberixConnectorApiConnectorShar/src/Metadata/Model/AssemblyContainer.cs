@@ -34,13 +34,13 @@ public class AssemblyContainer : OperationContainer
     public bool HasOperations()
     {
         // Operations and ChildNodes are not initialized by the base constructor or after
-        // deserialization, so both must be non-null here or Any() throws.
-        if (Operations.Any()) return true;
+        // deserialization, so a null collection is treated as empty.
+        if (Operations != null && Operations.Any()) return true;
 
         // The recursion walks only AssemblyContainer children; other container types in ChildNodes
         // count as having no operations. The depth of recursion equals the depth of the container
         // tree.
-        return ChildNodes.Any() && ChildNodes.OfType<AssemblyContainer>().Any(c => c.HasOperations());
+        return ChildNodes != null && ChildNodes.Any() && ChildNodes.OfType<AssemblyContainer>().Any(c => c.HasOperations());
     }
 
     /// <summary>
