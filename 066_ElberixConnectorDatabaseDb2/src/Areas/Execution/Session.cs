@@ -116,22 +116,30 @@ public class Session : IDisposable
         }
 
         var connection = CreateConnection(configuration, runtimeConfig);
-        connection.Open();
-
-        if (!string.IsNullOrEmpty(initCommand))
+        try
         {
-            using var command = connection.CreateCommand();
-            command.CommandTimeout = configuration.CommandTimeout;
-            // The bind-variable token for userId is replaced by a quoted literal, so the value
-            // becomes part of the SQL text rather than a parameter; the character check above is
-            // what keeps quotes out.
-            command.CommandText = initCommand.Replace(DatabaseLanguage.BindVariablePrefixChar + "userId", "'" + runtimeConfig.FlowUserId + "'");
-            command.ExecuteNonQuery();
-        }
+            connection.Open();
 
-        // The transaction starts after the initialization command, so that command is not part of
-        // it.
-        return new Session(connection, executeInTransaction ? connection.BeginTransaction() : null, configuration.CleanupCommand, configuration);
+            if (!string.IsNullOrEmpty(initCommand))
+            {
+                using var command = connection.CreateCommand();
+                command.CommandTimeout = configuration.CommandTimeout;
+                // The bind-variable token for userId is replaced by a quoted literal, so the value
+                // becomes part of the SQL text rather than a parameter; the character check above is
+                // what keeps quotes out.
+                command.CommandText = initCommand.Replace(DatabaseLanguage.BindVariablePrefixChar + "userId", "'" + runtimeConfig.FlowUserId + "'");
+                command.ExecuteNonQuery();
+            }
+
+            // The transaction starts after the initialization command, so that command is not part of
+            // it.
+            return new Session(connection, executeInTransaction ? connection.BeginTransaction() : null, configuration.CleanupCommand, configuration);
+        }
+        catch
+        {
+            connection.Dispose();
+            throw;
+        }
     }
 
     /// <summary>
