@@ -36,28 +36,17 @@ namespace Elberix.Connector.Database.Db2.Areas.Operations
         /// </summary>
         private static string WashCommandText(string commandText)
         {
-            var washed = ClearStringLiterals(commandText);
-
-            // Block comments are replaced character for character rather than removed, keeping
-            // every later offset valid.
-            washed = Regex.Replace(
-                                   washed,
-                                   @"/\*(?>(?:(?>[^*]+)|\*(?!/))*)\*/",
+            // Literals, block comments and line comments are found in one left-to-right pass, so
+            // a quote inside a comment or a comment marker inside a literal is not misread. Each
+            // is replaced character for character rather than removed, keeping every later offset
+            // valid; a line comment stops at its line end.
+            var washed = Regex.Replace(
+                                   commandText,
+                                   @"'[^']*(?:'|\z)|/\*(?>(?:(?>[^*]+)|\*(?!/))*)\*/|--.*",
                                    (match) =>
                                    {
                                        return new string(' ', match.Value.Length);
                                    }
-                                  );
-
-            // Multiline makes "$" stop at each line end, so only the rest of that line is blanked.
-            washed = Regex.Replace(
-                                   washed,
-                                   @"--.*$",
-                                   (match) =>
-                                   {
-                                       return new string(' ', match.Value.Length);
-                                   },
-                                   RegexOptions.Multiline
                                   );
 
             return washed;
