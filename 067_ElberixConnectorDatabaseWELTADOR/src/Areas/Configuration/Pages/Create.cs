@@ -111,28 +111,7 @@ namespace Elberix.Connector.Database.WELTADOR10.Areas.Configuration.Pages
             }));
             __builder.CloseComponent();
 
-            // Runs on every render, so the guard lets the outcome of one submit act only once.
-            // Without it, each later re-render after a failed save would show the error toast
-            // again.
-            if (CreateDone && !isToastShown)
-            {
-                isToastShown = true;
-                if (HasFailed)
-                {
-                    // The toast reference exists by now because the toast is rendered on every
-                    // pass and captured after the first one, before any submit can happen.
-                    // BuildRenderTree is synchronous, so the show task is started and not awaited.
-                    _ = toastForError!.ShowAsync();
-                }
-                else
-                {
-                    // On success the page leaves without showing a toast.
-                    navigationManager.NavigateTo("areas/configuration/index/");
-                }
-            }
-
-            // Sequence numbers 29 to 31 continue after the card's 0 to 28. The conditional block
-            // above emits no frames, so it needs no numbers.
+            // Sequence numbers 29 to 31 continue after the card's 0 to 28.
             __builder.AddMarkupContent(29, "<div><a href=\"areas/configuration/index\">Back to List</a></div>\r\n\r\n");
 
             // ErrorMessage is read on each render, so the toast shows the message current at the
@@ -302,6 +281,35 @@ namespace Elberix.Connector.Database.WELTADOR10.Areas.Configuration.Pages
             // acted on by the next render, even when an earlier submit already set it.
             isToastShown = false;
             return base.HandleValidSubmit();
+        }
+
+        /// <summary>
+        /// Acts on the outcome of a submit once the page has rendered it
+        /// </summary>
+        /// <returns>Task</returns>
+        protected override async Task OnAfterRenderAsync(bool firstRender)
+        {
+            await base.OnAfterRenderAsync(firstRender);
+
+            // Runs after every render, so the guard lets the outcome of one submit act only once.
+            // Without it, each later re-render after a failed save would show the error toast
+            // again.
+            if (CreateDone && !isToastShown)
+            {
+                isToastShown = true;
+                if (HasFailed)
+                {
+                    // The toast reference exists by now because the toast is rendered on every
+                    // pass and captured after the first one, before any submit can happen.
+                    // The render has already applied the current error message to the toast.
+                    await toastForError!.ShowAsync();
+                }
+                else
+                {
+                    // On success the page leaves without showing a toast.
+                    navigationManager.NavigateTo("areas/configuration/index/");
+                }
+            }
         }
         #endregion
 
