@@ -65,9 +65,9 @@ public class ConfigurationValidationService
             // PING TEST
             if (context.Partner.Id == Partner.InternalPartner.Id)
             {
-                // Throws if UseOpenIdLogin is null, which the catch below turns into a failed
-                // test; the validator guards null but this check does not.
-                if (connectorConfiguration.UseOpenIdLogin.Equals("Yes",StringComparison.InvariantCultureIgnoreCase))
+                // A null UseOpenIdLogin counts as not set, in line with the validator, which
+                // guards null as well.
+                if (string.Equals(connectorConfiguration.UseOpenIdLogin, "Yes", StringComparison.InvariantCultureIgnoreCase))
                 {
                     // Ping to connect
                     using (var client = httpClientFactory.CreateClient())
