@@ -34,7 +34,7 @@ public class Index : IndexBase<WELTADOR9DatabaseConnectorConfiguration>
     [Inject]
     private NavigationManager NavigationManager { get; set; }
     /// <summary>
-    /// Set once a test has finished and cleared when a row is picked through the second RowSelect
+    /// Set once a test has finished and cleared when a row is picked through either RowSelect
     /// overload.
     /// </summary>
     private bool ConnectionTested = false;
@@ -47,6 +47,7 @@ public class Index : IndexBase<WELTADOR9DatabaseConnectorConfiguration>
     private async Task RowSelect(RowSelectEventArgs<WELTADOR9DatabaseConnectorConfiguration> obj)
     {
         selectedConfiguration = obj.Data;
+        ConnectionTested = false;
         // InvokeAsync runs the re-render on the renderer's synchronization context, whichever
         // thread raised the selection.
         await InvokeAsync(StateHasChanged);
@@ -367,6 +368,7 @@ private async Task TestConnection()
     catch
     {
         SuccessfullyConnected = false;
+        ConnectionTested = true;
     }
     finally
     {
