@@ -191,10 +191,11 @@ namespace ElbeRix.Connector.Application
             // The two are equal because ConnectorConfiguration.Parse keys commands by Name.
             if (existing.Any(c => c.Value.Name.StartsWith(commandString)))
             {
-                // Every matching key must end in an integer after the prefix, or int.Parse throws.
+                // Matching keys that do not end in an integer after the prefix are skipped.
                 // For example, with "cmd1" and "cmd3" present, GetNextCommandName("cmd") returns
                 // "cmd4".
-                i = existing.Where(c => c.Key.StartsWith(commandString)).Max(c => int.Parse(c.Key.Substring(commandString.Length))) + 1;
+                int parsed;
+                i = existing.Where(c => c.Key.StartsWith(commandString) && int.TryParse(c.Key.Substring(commandString.Length), out parsed)).Select(c => int.Parse(c.Key.Substring(commandString.Length))).DefaultIfEmpty(0).Max() + 1;
             }
 
             return commandString + i;
