@@ -178,7 +178,8 @@ namespace ElbeRix.Connector.Application
 
                 if (transactionConnector != null)
                 {
-                    var session = this._sessionByConnectorName[connectorConfiguration.Name];
+                    IDisposable session;
+                    this._sessionByConnectorName.TryGetValue(connectorConfiguration.Name, out session);
                     this._commandMetadataCache.Add(commandName, transactionConnector.GetCommandMetadata(commandConfiguration.ConnectorConfigurationEl, session, messageHeaders));
                     return this._commandMetadataCache[commandName];
                 }
