@@ -108,7 +108,11 @@ namespace ElbeRix.Connector.Application
                 {
                     // NamespaceAliases must be at least as long as Namespaces. A null alias
                     // becomes "ns" plus the index, for example "ns2".
-                    connectorEl.Add(new XAttribute(XNamespace.Xmlns + (this.NamespaceAliases[i] ?? "ns" + i), this.Namespaces[i].NamespaceName));
+                    var aliasName = XNamespace.Xmlns + (this.NamespaceAliases[i] ?? "ns" + i);
+                    if (connectorEl.Attribute(aliasName) == null)
+                    {
+                        connectorEl.Add(new XAttribute(aliasName, this.Namespaces[i].NamespaceName));
+                    }
 
                     // At this point we would like to remove all namespace occurences which are the same namespace name as the removed alias.
                     foreach (var attr in connectorEl.Descendants().SelectMany(d => d.Attributes().Where(a => a.IsNamespaceDeclaration && (XNamespace)a.Value == this.Namespaces[i])))
