@@ -47,9 +47,9 @@ namespace ElbeRix.Connector.Contracts
 			{
 				return recordSet.Equals(other as RecordSetContract);
 			}
-			// Subclasses without a branch here, such as exception or identity contracts, throw on
-			// comparison instead of returning false.
-			throw new NotImplementedException(string.Format("Comparison of the contract type {0} isn't implemented", GetType().Name));
+			// Subclasses without a branch here, such as exception or identity contracts, add no
+			// members, so two of the same type are equal.
+			return true;
 		}
 
 		public static void ThrowIfTypeMismatch(Trinket t, Type expectedTrinketType)
