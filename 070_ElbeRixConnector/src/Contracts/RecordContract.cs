@@ -48,8 +48,8 @@ namespace ElbeRix.Connector.Contracts
             if (ReferenceEquals(null, other)) return false;
             if (ReferenceEquals(this, other)) return true;
             if (!other.Multiple.Equals(Multiple)) return false;
-            // With equal field counts, the contracts count as equal without checking field names
-            // or types.
+            // With equal field counts, the contracts are equal when every field name and field
+            // contract matches.
             if (Fields.Count != other.Fields.Count)
                 if (Fields.Count != 0 && other.Fields.Count != 0)
                 {
@@ -58,7 +58,7 @@ namespace ElbeRix.Connector.Contracts
                     return Fields.Keys.OrderBy(k => k).Equals(other.Fields.Keys.OrderBy(k => k));
                 }
                 else return false;
-            return true;
+            return Fields.All(f => other.Fields.ContainsKey(f.Key) && object.Equals(f.Value, other.Fields[f.Key]));
         }
 
         public override bool Equals(object obj)
@@ -129,9 +129,8 @@ namespace ElbeRix.Connector.Contracts
                 if (f.Value is RecordContract
                     && other.Fields[f.Key] is RecordContract)
                 {
-                    // Compares this contract's Multiple with the nested field's, not the two
-                    // nested fields' flags with each other.
-                    if (Multiple != ((RecordContract)other.Fields[f.Key]).Multiple) 
+                    // Compares the two nested fields' Multiple flags with each other.
+                    if (((RecordContract)f.Value).Multiple != ((RecordContract)other.Fields[f.Key]).Multiple) 
                         throw new Exception("Unable to union recordcontracts since one is multiple records but not the other");
                     newFields.Add(f.Key, ((RecordContract)f.Value).Union((RecordContract)other.Fields[f.Key]));
                 }
