@@ -35,8 +35,12 @@ namespace ElbeRix.Connector.Contracts
 			{
 				return true;
 			}
-			// Only the field name sequences count; EntityName is ignored, and a null name array on
-			// either side throws.
+			// Only the field name sequences count; EntityName is ignored, and a null name array
+			// equals only another null name array.
+			if (fieldNames == null || other.fieldNames == null)
+			{
+				return fieldNames == other.fieldNames;
+			}
 			return
 				(fieldNames.Count() == other.fieldNames.Count() || fieldNames.Count() == 0 && other.fieldNames.Count() == 0) &&
 				fieldNames.SequenceEqual(other.fieldNames);
