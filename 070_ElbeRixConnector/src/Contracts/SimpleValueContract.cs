@@ -11,8 +11,8 @@ namespace ElbeRix.Connector.Contracts
 
 		public static bool operator ==(SimpleValueContract c1, SimpleValueContract c2)
 		{
-			// A null left operand is never equal, even to another null.
-			return !ReferenceEquals(null, c1) && c1.Equals(c2);
+			// A null left operand is equal only to another null.
+			return ReferenceEquals(null, c1) ? ReferenceEquals(null, c2) : c1.Equals(c2);
 		}
 
 		public static bool operator !=(SimpleValueContract c1, SimpleValueContract c2)
@@ -71,7 +71,7 @@ namespace ElbeRix.Connector.Contracts
 
 		public static bool operator ==(TypedSimpleValueContract c1, TypedSimpleValueContract c2)
 		{
-			return !ReferenceEquals(null, c1) && c1.Equals(c2);
+			return ReferenceEquals(null, c1) ? ReferenceEquals(null, c2) : c1.Equals(c2);
 		}
 
 		public static bool operator !=(TypedSimpleValueContract c1, TypedSimpleValueContract c2)
@@ -107,9 +107,8 @@ namespace ElbeRix.Connector.Contracts
 		{
 			unchecked
 			{
-				// Mixes in Multiple through the base hash although Equals ignores it, so equal
-				// contracts may hash differently.
-				return base.GetHashCode() * 397 ^ (Type != null ? Type.GetHashCode() : 0);
+				// Hashes only Type, matching what Equals compares.
+				return Type != null ? Type.GetHashCode() : 0;
 			}
 		}
 	}
