@@ -8,13 +8,13 @@ namespace ElbeRix.Connector.Contracts
     public class UnspecifiedContract : Contract, IEquatable<UnspecifiedContract>
     {
         /// <summary>
-        /// null == null gives false here, since a null left side always fails.
+        /// null == null gives true here; a null side equals only another null.
         /// </summary>
         public static bool operator ==(UnspecifiedContract c1, UnspecifiedContract c2)
         {
             // Ensure we don't recurse infinitely and find that both objects are not nulls first
             // before comparing.
-            return !ReferenceEquals(c1, null) && c1.Equals(c2);
+            return ReferenceEquals(c1, null) ? ReferenceEquals(c2, null) : c1.Equals(c2);
         }
 
         public static bool operator !=(UnspecifiedContract c1, UnspecifiedContract c2)
@@ -24,9 +24,8 @@ namespace ElbeRix.Connector.Contracts
 
         public bool Equals(UnspecifiedContract other)
         {
-            // All unspecified contracts are equal to each other, even a null argument reached
-            // directly.
-            return true;
+            // All unspecified contracts are equal to each other, but not to a null argument.
+            return !ReferenceEquals(other, null);
         }
 
         public override bool Equals(object obj)
