@@ -75,7 +75,7 @@ namespace ElbeRix.Connector.Data
 				return base.GetHashCode();
 			}
 			//Take the first 32 (or less) bytes and fold them into a hash.
-			return Data.Take( Math.Min( Data.Count(), 32 ) ).Aggregate( ( x, y ) => ( byte )( x ^ y ) );
+			return Data.Take( Math.Min( Data.Count(), 32 ) ).Aggregate( ( byte )0, ( x, y ) => ( byte )( x ^ y ) );
 		}
 
 		public override int CompareTo( object obj )
