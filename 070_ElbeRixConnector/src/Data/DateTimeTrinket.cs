@@ -44,9 +44,8 @@ namespace ElbeRix.Connector.Data
 
         public override int GetHashCode()
         {
-            // The hash uses the full ticks, so two values that Equals treats as equal can hash
-            // differently.
-            return Value.GetHashCode();
+            // The hash uses ticks truncated to milliseconds and ignores Kind, matching Equals.
+            return (Value.Ticks / TimeSpan.TicksPerMillisecond).GetHashCode();
         }
 
         public override object ToNativeType()
