@@ -294,7 +294,7 @@ namespace ElbeRix.Connector.Data
         internal void OnSerializing(StreamingContext context)
         {
             if (!typeof(SerializableRecordSetTrinketProvider).IsAssignableFrom(Provider.GetType()))
-                provider = new SerializableRecordSetTrinketProvider(Provider, Contract.FieldNames);
+                provider = new SerializableRecordSetTrinketProvider(Contract.FieldNames, __Data);
         }
 
         public override void TurnOffBinaryToStringConvertion()
