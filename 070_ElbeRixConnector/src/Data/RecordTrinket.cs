@@ -147,7 +147,7 @@ namespace ElbeRix.Connector.Data
 		{
             // Rejects a value that is, or contains through nested records, this record, since a
             // cycle would make Flatten, hashing and serialization recurse without end.
-            if (Flatten(value).Any(x => object.Equals(x, this)))
+            if (Flatten(value).Any(x => object.ReferenceEquals(x, this)))
 			{
 				throw new ArgumentException("Cannot add trinket to itself.");
 			}
@@ -217,7 +217,7 @@ namespace ElbeRix.Connector.Data
 			set
 			{
 				// Flatten(null) yields nothing, so a null value passes this check and is stored.
-				if (Flatten(value).Contains(this))
+				if (Flatten(value).Any(x => object.ReferenceEquals(x, this)))
 				{
 				    throw new ArgumentException("Cannot add trinket to itself.");
 				}
@@ -313,12 +313,18 @@ namespace ElbeRix.Connector.Data
 			}
 
 
-			// Records order first by field count; with equal counts a key missing from the other
-			// record makes this one sort first.
+			// Records order first by field count; with equal counts and differing keys, the record
+			// holding the ordinally smallest key that the other lacks sorts first.
 			var comparisonValue = this.dictionary.Count.CompareTo(other.dictionary.Count);
 			if (comparisonValue != 0)
 			{
 				return comparisonValue;
+			}
+
+			var thisOnlyKey = this.dictionary.Keys.Except(other.dictionary.Keys).OrderBy(k => k, StringComparer.Ordinal).FirstOrDefault();
+			if (thisOnlyKey != null)
+			{
+				return string.CompareOrdinal(thisOnlyKey, other.dictionary.Keys.Except(this.dictionary.Keys).OrderBy(k => k, StringComparer.Ordinal).First());
 			}
 
 			Trinket otherTrinket;
