@@ -48,6 +48,8 @@ namespace Elberix.Connector.Net4.Database.DB2iSeries.Runtime.Areas.Execution
             // Convert boolean strings to "1"/"0"
             foreach (var key in keys)
             {
+                if (queryParameters[key] == null)
+                    continue;
                 if (bool.TryParse(queryParameters[key].ToString(), out var booleanValue))
                 {
                     queryParameters[key] = booleanValue ? "1" : "0";
@@ -109,7 +111,7 @@ namespace Elberix.Connector.Net4.Database.DB2iSeries.Runtime.Areas.Execution
             if (commandText.Contains("{"))
             {
                 commandText = Regex.Replace(commandText, @"(?<!\\)\{(?<tag>.+?)\}",
-                    match => input[match.Groups["tag"].Value].ToString());
+                    match => input[match.Groups["tag"].Value]?.ToString());
                 commandText = commandText.Replace("\\{", "{").Replace("\\}", "}");
             }
 
@@ -158,7 +160,7 @@ namespace Elberix.Connector.Net4.Database.DB2iSeries.Runtime.Areas.Execution
                     var tmpInput = input.Where(p => !rowTrinkets.ContainsKey(p.Key));
                     results.Add(rowTrinkets.Concat(tmpInput).ToDictionary(p => p.Key, p =>
                     {
-                        if (p.Value.ToString().StartsWith("$binary:"))
+                        if (p.Value != null && p.Value.ToString().StartsWith("$binary:"))
                         {
                             var binaryGuid = p.Value.ToString().Substring("$binary:".Length);
                             return request.BinaryData[Guid.Parse(binaryGuid)];
