@@ -29,8 +29,8 @@ public class ClientAuthenticationTokenService : IClientAuthenticationTokenServic
     private readonly SemaphoreSlim tokenSemaphoreSlim = new(1);
 
     /// <summary>
-    /// Keys are "{ParentId}_{Id}" followed by any override username and password, so each override
-    /// pair gets its own cached token.
+    /// Keys are "{ParentId}_{Id}" followed by the override lengths, username and password, so each
+    /// override pair gets its own cached token.
     /// </summary>
     private readonly ConcurrentDictionary<string, Token> internalStore = new();
 
@@ -76,9 +76,9 @@ public class ClientAuthenticationTokenService : IClientAuthenticationTokenServic
 
     public async Task<Token> GetAccessToken(IClientAuthentication authentication, bool forceNewToken, string? overrideUsername, string? overridePassword, CancellationToken cancellationToken)
     {
-        // Example: ParentId "a1", Id "b2", override user "u", password "p" gives "a1_b2up"; with
-        // no overrides the key is "a1_b2".
-        var tokenIdentifier = authentication.ParentId.ToString() + "_" + authentication.Id + overrideUsername + overridePassword;
+        // Example: ParentId "a1", Id "b2", override user "u", password "p" gives "a1_b2_1:1:up"; with
+        // no overrides the key is "a1_b2_::".
+        var tokenIdentifier = authentication.ParentId.ToString() + "_" + authentication.Id + "_" + overrideUsername?.Length + ":" + overridePassword?.Length + ":" + overrideUsername + overridePassword;
 
         if (forceNewToken || !internalStore.ContainsKey(tokenIdentifier))
         {
@@ -87,9 +87,9 @@ public class ClientAuthenticationTokenService : IClientAuthenticationTokenServic
             {
                 // Checked again after the wait, because another caller may have stored this token
                 // while this one was blocked.
-                if (!forceNewToken && internalStore.ContainsKey(tokenIdentifier))
+                if (!forceNewToken && internalStore.TryGetValue(tokenIdentifier, out var storedToken))
                 {
-                    return internalStore[tokenIdentifier];
+                    return storedToken;
                 }
 
                 var client = clientFactory.CreateClient("token");
@@ -139,18 +139,18 @@ public class ClientAuthenticationTokenService : IClientAuthenticationTokenServic
             }
         }
 
-        if (internalStore.ContainsKey(tokenIdentifier))
+        if (internalStore.TryGetValue(tokenIdentifier, out var cachedToken))
         {
             // A token expiring within the next minute counts as stale and is fetched again, so it
             // cannot expire during the call that uses it.
-            if (internalStore[tokenIdentifier].Expiration < environmentService.DateTimeService.UtcNow.Add(TimeSpan.FromMinutes(1)))
+            if (cachedToken.Expiration < environmentService.DateTimeService.UtcNow.Add(TimeSpan.FromMinutes(1)))
             {
                 // The recursive call is forced, so it always fetches through the locked path and
                 // returns after one level.
                 return await GetAccessToken(authentication, true, overrideUsername, overridePassword, cancellationToken);
             }
 
-            return internalStore[tokenIdentifier];
+            return cachedToken;
         }
 
         return await GetAccessToken(authentication, true, overrideUsername, overridePassword, cancellationToken);
