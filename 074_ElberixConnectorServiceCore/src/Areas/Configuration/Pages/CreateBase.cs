@@ -172,7 +172,7 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Pages;
                     // Partners are listed again instead of reusing the earlier list, so partners
                     // added since submit are also checked. Only partners that hold an
                     // authorization for this Id are updated.
-                    IPartner[] partners = await PartnerManagementQueueService.ListPartners(cts.Token);
+                    IPartner[] partners = await PartnerManagementQueueService.ListPartners(CancellationToken.None);
                     
                     foreach (var partner in partners)
                     {
@@ -180,7 +180,7 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Pages;
                         if (configurationAuthorization != null)
                         {
                             partner.ConfigurationAuthorizations.Remove(configurationAuthorization);
-                            await PartnerManagementQueueService.UpdatePartner(partner, cts.Token);
+                            await PartnerManagementQueueService.UpdatePartner(partner, CancellationToken.None);
                         }
                     }
                 }
