@@ -47,35 +47,37 @@ public class DetailsBase<T> : ComponentBase, IDisposable where T : CoreConnector
         
         ConnectorConfiguration = await ConfigurationRepository.GetConfigurationByIdAsync(Id, RequestContextFactory.CreateInternalAdHocContext(), cts.Token);
 
-        // Subscriptions are taken again on every parameter set, and each new token overwrites the
-        // previous one, so only the latest pair is disposed in Dispose.
+        // Subscriptions are taken again on every parameter set, so the previous pair is disposed
+        // before the new one replaces it.
+        deletedEventToken?.Dispose();
+        updatedEventToken?.Dispose();
         deletedEventToken = EventAggregator.GetEvent<ConfigurationDeletedEvent>().Subscribe(ConfigurationDeleted, ThreadOption.UIThread);
         updatedEventToken = EventAggregator.GetEvent<ConfigurationUpdatedEvent>().Subscribe(ConfigurationUpdated, ThreadOption.UIThread);
     }
     
-    private void ConfigurationUpdated(ConnectorConfigurationSlim connectorConfigurationSlim)
+    private async void ConfigurationUpdated(ConnectorConfigurationSlim connectorConfigurationSlim)
     {
         // Events for every configuration arrive here, so only those matching this page's Id are
         // handled.
         if (connectorConfigurationSlim.Id == Id)
         {
             ConnectorConfiguration =
-                ConfigurationRepository
+                await ConfigurationRepository
                     .GetConfigurationByIdAsync(connectorConfigurationSlim.Id, RequestContextFactory.CreateInternalAdHocContext(),
-                        cts.Token).Result;
+                        cts.Token);
             // InvokeAsync schedules the re-render on the component's dispatcher.
-            InvokeAsync(StateHasChanged);
+            await InvokeAsync(StateHasChanged);
         }
     }
 
-    private void ConfigurationDeleted(ConnectorConfigurationSlim connectorConfigurationSlim)
+    private async void ConfigurationDeleted(ConnectorConfigurationSlim connectorConfigurationSlim)
     {
         if (connectorConfigurationSlim.Id == Id)
         {
             
-            // The dialog is waited on synchronously, so navigation only happens once the dialog
+            // The dialog is awaited, so navigation only happens once the dialog
             // closes.
-            var dialogReference = DialogService.OpenAsync<GenericDialog>("Configuration deleted",
+            var dialogReference = await DialogService.OpenAsync<GenericDialog>("Configuration deleted",
                 new Dictionary<string, object>
                 {
                     { 
@@ -90,7 +92,7 @@ public class DetailsBase<T> : ComponentBase, IDisposable where T : CoreConnector
                 {
                     Width = "450px",
                     Height = "230px"
-                }).Result;
+                });
             NavigationManager.NavigateTo("areas/configuration/index");
         }
     }
