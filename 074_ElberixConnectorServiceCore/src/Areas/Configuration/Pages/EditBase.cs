@@ -64,8 +64,10 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Pages;
             cts = new CancellationTokenSource();
             ConnectorConfiguration = await ConfigurationRepository.GetConfigurationByIdAsync(Id, RequestContextFactory.CreateInternalAdHocContext(), cts.Token);
 
-            // Subscriptions are repeated on every parameter set, and the stored tokens keep only
-            // the latest pair for disposal.
+            // Subscriptions are repeated on every parameter set; the previous pair is disposed
+            // first, and the stored tokens keep the latest pair for disposal.
+            deletedEventToken?.Dispose();
+            updatedEventToken?.Dispose();
             deletedEventToken = EventAggregator.GetEvent<ConfigurationDeletedEvent>().Subscribe(ConfigurationDeleted, ThreadOption.UIThread);
             updatedEventToken = EventAggregator.GetEvent<ConfigurationUpdatedEvent>().Subscribe(ConfigurationUpdated, ThreadOption.UIThread);
         }
@@ -84,14 +86,14 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Pages;
             }
         }
 
-        private void ConfigurationDeleted(ConnectorConfigurationSlim connectorConfigurationSlim)
+        private async void ConfigurationDeleted(ConnectorConfigurationSlim connectorConfigurationSlim)
         {
             if (connectorConfigurationSlim.Id == Id)
             {
                 
-                // Blocks until the user closes the notice, then leaves the edit page for the
+                // Waits until the user closes the notice, then leaves the edit page for the
                 // index.
-                var dialogReference = DialogService.OpenAsync<GenericDialog>("Configuration deleted",
+                var dialogReference = await DialogService.OpenAsync<GenericDialog>("Configuration deleted",
                     new Dictionary<string, object>
                     {
                         { 
@@ -106,7 +108,7 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Pages;
                     {
                         Width = "450px",
                         Height = "230px"
-                    }).Result;
+                    });
                 NavigationManager.NavigateTo("areas/configuration/index");
             }
         }
