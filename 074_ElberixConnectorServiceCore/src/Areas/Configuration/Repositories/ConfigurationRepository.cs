@@ -197,8 +197,10 @@ public class ConfigurationRepository<TConfiguration, TConfigurationDb, TConnecto
 		cache.Remove(data.Id.ToString() + Partner.Model.Partner.InternalPartner.Id);
 		cache.Remove(data.Id.ToString() + Partner.Model.Partner.ConnectorServicePartner.Id);
 
-		// No tracked field on dbObject is changed here, so this save normally writes nothing and
-		// returns 0; the cache clearing and event are the effects.
+		// The passed values are copied onto the active row in place; the row keeps its own id.
+		var dbId = dbObject.Id;
+		dbObject.PopulateFromDomainObject(data, protector);
+		dbObject.Id = dbId;
 		int retVal = await dbContext.SaveChangesAsync(token);
 
 		eventAggregator.GetEvent<ConfigurationUpdatedEvent>().Publish(new ConnectorConfigurationSlim
