@@ -32,14 +32,14 @@ public class ConfigurationRepositoryTracingDecorator<T> : IConfigurationReposito
         this.logger = logger;
     }
 
-    public Task<int> AddConfigurationAsync(T data, string changedBy, List<PartnerSpecificSetting> partnerSpecificSettings, IRequestContext requestContext,
+    public async Task<int> AddConfigurationAsync(T data, string changedBy, List<PartnerSpecificSetting> partnerSpecificSettings, IRequestContext requestContext,
         CancellationToken token, bool suppressEvent = false)
     {
         try
         {
-            // The returned task is handed back as is, so callers await the wrapped repository's
-            // own task.
-            return actualRepository.AddConfigurationAsync(data, changedBy, partnerSpecificSettings, requestContext, token);
+            // The wrapped repository's task is awaited here, so its failures reach the catch
+            // below.
+            return await actualRepository.AddConfigurationAsync(data, changedBy, partnerSpecificSettings, requestContext, token, suppressEvent);
         }
         catch (Exception e)
         {
@@ -52,12 +52,12 @@ public class ConfigurationRepositoryTracingDecorator<T> : IConfigurationReposito
         }
     }
 
-    public Task<int> UpdateConfigurationAsync(T data, string changedBy, List<PartnerSpecificSetting> partnerSpecificSettings, IRequestContext requestContext,
+    public async Task<int> UpdateConfigurationAsync(T data, string changedBy, List<PartnerSpecificSetting> partnerSpecificSettings, IRequestContext requestContext,
         CancellationToken token)
     {
         try
         {
-            return actualRepository.UpdateConfigurationAsync(data, changedBy, partnerSpecificSettings, requestContext, token);
+            return await actualRepository.UpdateConfigurationAsync(data, changedBy, partnerSpecificSettings, requestContext, token);
         }
         catch (Exception e)
         {
@@ -66,11 +66,11 @@ public class ConfigurationRepositoryTracingDecorator<T> : IConfigurationReposito
         }
     }
 
-    public Task<int> UpdateConfigurationInternalAsync(T data, IRequestContext requestContext, CancellationToken token)
+    public async Task<int> UpdateConfigurationInternalAsync(T data, IRequestContext requestContext, CancellationToken token)
     {
         try
         {
-            return actualRepository.UpdateConfigurationInternalAsync(data, requestContext, token);
+            return await actualRepository.UpdateConfigurationInternalAsync(data, requestContext, token);
         }
         catch (Exception e)
         {
@@ -79,11 +79,11 @@ public class ConfigurationRepositoryTracingDecorator<T> : IConfigurationReposito
         }
     }
         
-    public Task<T> GetConfigurationByIdAsync(Guid id, IRequestContext requestContext, CancellationToken token)
+    public async Task<T> GetConfigurationByIdAsync(Guid id, IRequestContext requestContext, CancellationToken token)
     {
         try
         {
-            return actualRepository.GetConfigurationByIdAsync(id, requestContext, token);
+            return await actualRepository.GetConfigurationByIdAsync(id, requestContext, token);
         }
         catch (Exception e)
         {
@@ -92,11 +92,11 @@ public class ConfigurationRepositoryTracingDecorator<T> : IConfigurationReposito
         }
     }
         
-    public Task<IList<T>> GetConfigurationsAsync(IRequestContext requestContext, CancellationToken token)
+    public async Task<IList<T>> GetConfigurationsAsync(IRequestContext requestContext, CancellationToken token)
     {
         try
         {
-            return actualRepository.GetConfigurationsAsync(requestContext, token);
+            return await actualRepository.GetConfigurationsAsync(requestContext, token);
         }
         catch (Exception e)
         {
@@ -105,11 +105,11 @@ public class ConfigurationRepositoryTracingDecorator<T> : IConfigurationReposito
         }
     }
     
-    public Task<IList<T>> GetAllConfigurationsAsync(CancellationToken token)
+    public async Task<IList<T>> GetAllConfigurationsAsync(CancellationToken token)
     {
         try
         {
-            return actualRepository.GetAllConfigurationsAsync(token);
+            return await actualRepository.GetAllConfigurationsAsync(token);
         }
         catch (Exception e)
         {
@@ -118,11 +118,11 @@ public class ConfigurationRepositoryTracingDecorator<T> : IConfigurationReposito
         }
     }
         
-    public Task<int> DeleteAsync(T configuration, string changedBy, IRequestContext requestContext, CancellationToken token)
+    public async Task<int> DeleteAsync(T configuration, string changedBy, IRequestContext requestContext, CancellationToken token)
     {
         try
         {
-            return actualRepository.DeleteAsync(configuration, changedBy, requestContext, token);
+            return await actualRepository.DeleteAsync(configuration, changedBy, requestContext, token);
         }
         catch (Exception e)
         {
@@ -131,11 +131,11 @@ public class ConfigurationRepositoryTracingDecorator<T> : IConfigurationReposito
         }
     }
         
-    public Task<int> DeleteByIdAsync(Guid id, string changedBy, IRequestContext requestContext, CancellationToken token)
+    public async Task<int> DeleteByIdAsync(Guid id, string changedBy, IRequestContext requestContext, CancellationToken token)
     {
         try
         {
-            return actualRepository.DeleteByIdAsync(id, changedBy, requestContext, token);
+            return await actualRepository.DeleteByIdAsync(id, changedBy, requestContext, token);
         }
         catch (Exception e)
         {
