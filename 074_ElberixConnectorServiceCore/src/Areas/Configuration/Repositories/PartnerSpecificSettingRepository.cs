@@ -165,7 +165,7 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Repositories
 
             var setting = await context
                 .PartnerSpecificSettings
-                .FirstOrDefaultAsync(p => p.ConfigurationElement == partnerSpecificSetting.ConfigurationElement && p.PartnerId == partnerSpecificSetting.Partner.Id,  cancellationToken);
+                .FirstOrDefaultAsync(p => p.ConfigurationId == partnerSpecificSetting.ConnectorConfigurationId && p.ConfigurationElement == partnerSpecificSetting.ConfigurationElement && p.PartnerId == partnerSpecificSetting.Partner.Id,  cancellationToken);
 
             if (setting == null)
             {
