@@ -49,7 +49,7 @@ public class NullConfigurationRequestService : IConfigurationRequestService
 
     public List<WorkerError> GetWorkerErrors() => new();
 
-    public System.Collections.Generic.IList<IWorker> Workers { get; }
+    public System.Collections.Generic.IList<IWorker> Workers { get; } = new List<IWorker>();
 
     public bool WorkerLoggingEnabled { get; set; }
 
