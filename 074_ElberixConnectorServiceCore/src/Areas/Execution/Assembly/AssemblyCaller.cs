@@ -165,11 +165,11 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Assembly
                     }
                 }
                 // This check runs before the mode checks. A Table input in any mode except
-                // IteratorEntireData, including IteratorCurrentRow, is read as an array from the
-                // trigger data.
+                // IteratorEntireData is read as an array, from the iterator row in
+                // IteratorCurrentRow mode and from the trigger data otherwise.
                 if (operationInput.VariableType == VariableType.Table && runtimeConfiguration.Mode != RuntimeMode.IteratorEntireData)
                 {
-                    var trinketsTable = ReadFromExpression(trinkets, runtimeConfiguration.MappingExpression);
+                    var trinketsTable = ReadFromExpression(runtimeConfiguration.Mode == RuntimeMode.IteratorCurrentRow ? iteratorRow : trinkets, runtimeConfiguration.MappingExpression);
                     return ConvertTableTrinketToExternalObject(trinketsTable as JArray, operationInput, binaryData, iteratorRow, createdStreams);
                 }
                 if (runtimeConfiguration.Mode == RuntimeMode.IteratorCurrentRow)
@@ -223,6 +223,10 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Assembly
                     if (type == typeof(DateTimeOffset))
                     {
                         return ParseDateTimeOffset(runtimeConfiguration.Value.ToString());
+                    }
+                    if (type == typeof(Guid))
+                    {
+                        return Guid.Parse(runtimeConfiguration.Value.ToString());
                     }
                     // Try using the current culture first
                     try
