@@ -103,7 +103,7 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Assembly {
             if (type.GetInterface(typeof(IEnumerable<>).Name) != null && type != typeof(string)) {
                 var innerType = type.GetInterface(typeof(IEnumerable<>).Name)!.GetGenericArguments()[0];
 
-                // Nullable element types of any kind are treated as simple values here, unlike the
+                // Nullable element types of any kind are treated as simple values here, as in the
                 // IEnumerable<T> branch below.
                 if (simpleTypes.Contains(innerType) || innerType.IsPrimitive || innerType.IsEnum || (innerType.IsGenericType && innerType.GetGenericTypeDefinition() == typeof(Nullable<>))) {
                     return TableTrinketOfSimpleType(value, outputDescription, innerType);
@@ -121,7 +121,7 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Assembly {
             else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>)) {
                 // generic type IEnumerable<T> where T is the innerType
                 var innerType = type.GetGenericArguments()[0];
-                if (simpleTypes.Contains(innerType) || innerType.IsPrimitive) {
+                if (simpleTypes.Contains(innerType) || innerType.IsPrimitive || innerType.IsEnum || (innerType.IsGenericType && innerType.GetGenericTypeDefinition() == typeof(Nullable<>))) {
                     return TableTrinketOfSimpleType(value, outputDescription, innerType);
                 }
                 else if (innerType.GetInterface(typeof(IEnumerable<>).Name) != null) {
@@ -184,7 +184,7 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Assembly {
             // ToString()}.
             if (!members.Any()) {
                 // no members so treat it as a simple type rows
-                var simpleValues = (value as IEnumerable ?? throw new InvalidOperationException()).Cast<object>().Select(a => a.ToString());
+                var simpleValues = (value as IEnumerable ?? throw new InvalidOperationException()).Cast<object>().Select(a => a?.ToString());
 
                 if (outputDescription.RowLimit > 0) {
                     simpleValues = simpleValues.Take(outputDescription.RowLimit);
