@@ -44,6 +44,6 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Assembly.Model
         /// <summary>
         /// Tries the bare type name first, then qualifies it with the given assembly's full name.
         /// </summary>
-        private static Type ResolveInThisAssembly(System.Reflection.Assembly assemblyName, string typeName, bool caseSensitive) => Type.GetType(typeName, false) ?? Type.GetType($"{typeName}, {assemblyName.FullName}", false);
+        private static Type ResolveInThisAssembly(System.Reflection.Assembly assemblyName, string typeName, bool caseSensitive) => Type.GetType(typeName, false) ?? (assemblyName == null ? null : Type.GetType($"{typeName}, {assemblyName.FullName}", false));
     }
 }
