@@ -107,12 +107,13 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Services
 			(ExecutionRequestQueueItem request,
 				CancellationToken cancellationToken)
 		{
+			CancellationTokenSource linkedTokenSource = null;
 			try
 			{
 				var validationResult = request.Validate();
 				// Cancels when either the request's own context token or the worker token is
 				// cancelled.
-				var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(
+				linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(
 					request.RequestContext.CancellationToken,
 					cancellationToken);
 
@@ -204,6 +205,10 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Services
 				{
 					unhandledErrors.Clear();
 				}
+			}
+			finally
+			{
+				linkedTokenSource?.Dispose();
 			}
 		}
 
