@@ -147,6 +147,8 @@ namespace Elberix.Connector.Service.Core.Areas.FeatureControl.Services
             // becomes the current one.
             featureFlag.TET = this.environmentService.DateTimeService.UtcNow;
 
+            await using var transaction = await db.Database.BeginTransactionAsync(cancellationToken);
+
             var saveChanges = await db.SaveChangesAsync(cancellationToken);
 
             // A new row is added only when exactly one row was closed. Any other count returns -1
@@ -156,9 +158,16 @@ namespace Elberix.Connector.Service.Core.Areas.FeatureControl.Services
                 return -1;
             }
 
-            // The new row is written in its own context with a fresh Id and TST. The closed row
-            // stays as history. The caller gets AddAsync's saved-row count, not the close count.
-            return await this.AddAsync(obj, cancellationToken);
+            // The new row is written in the same transaction with a fresh Id and TST. The closed row
+            // stays as history. The caller gets the insert's saved-row count, not the close count.
+            var newFeatureFlag = this.FromDto(obj);
+            newFeatureFlag.TST = this.environmentService.DateTimeService.UtcNow;
+            await db.FeatureFlags.AddAsync(newFeatureFlag, cancellationToken);
+            var added = await db.SaveChangesAsync(cancellationToken);
+
+            await transaction.CommitAsync(cancellationToken);
+
+            return added;
         }
 
         public async Task RemoveConfigurationAsync(Guid configurationId, CancellationToken cancellationToken)
@@ -166,6 +175,7 @@ namespace Elberix.Connector.Service.Core.Areas.FeatureControl.Services
             await using var db = await this.dbContextFactory.CreateDbContextAsync(cancellationToken);
 
             var featureFlags = await db.FeatureFlags
+                .Include(ff => ff.PartnerSettings)
                 .Where(ff => ff.TET == null)
                 .ToListAsync(cancellationToken);
 
