@@ -82,13 +82,14 @@ namespace Elberix.Connector.Service.Core.Areas.FeatureControl.UI.Pages
             selectedFeatureFlag = featureFlag;
             // Cleared before loading so checks from the previously selected flag never carry over.
             checkedValues = new();
+            var newCheckedValues = new List<object>();
 
             List<IPartner> partnerList = (await PartnerManagementQueueService.ListPartners(cts.Token)).ToList();
             // The internal partner is not returned by the partner listing, so it is appended to be
             // selectable like any other partner.
             partnerList.Add(Areas.Partner.Model.Partner.InternalPartner);
 
-            categories = new();
+            var newCategories = new List<PartnersAndConfigurations>();
             foreach (var partner in partnerList)
             {
                 // Configurations are listed per partner, so each call gets its own context with
@@ -103,7 +104,7 @@ namespace Elberix.Connector.Service.Core.Areas.FeatureControl.UI.Pages
                     Partner = partner,
                     Configurations = configurations
                 };
-                categories.Add(mappedToDataView);
+                newCategories.Add(mappedToDataView);
 
                 // Initialize the UI.
                 var enabledPartner = featureFlag.EnabledPartners.FirstOrDefault(p => p.Partner.Id == partner.Id);
@@ -112,7 +113,7 @@ namespace Elberix.Connector.Service.Core.Areas.FeatureControl.UI.Pages
                 if (enabledPartner != null)
                 {
                     // Make the UI select this.
-                    checkedValues.Add(mappedToDataView);
+                    newCheckedValues.Add(mappedToDataView);
 
                     foreach (var enabledConfiguration in enabledPartner.EnabledConfigurations)
                     {
@@ -127,11 +128,19 @@ namespace Elberix.Connector.Service.Core.Areas.FeatureControl.UI.Pages
                         {
                             // The exact instance from configurations must be added, since the tree
                             // compares checked values against its own node objects.
-                            checkedValues.Add(matchingConfiguration);
+                            newCheckedValues.Add(matchingConfiguration);
                         }
                     }
                 }
             }
+
+            if (selectedFeatureFlag != featureFlag)
+            {
+                return;
+            }
+
+            categories = newCategories;
+            checkedValues = newCheckedValues;
 
             // RowSelect awaits several service calls, so a re-render is requested explicitly once
             // the tree data is complete.
