@@ -257,6 +257,12 @@ namespace Elberix.Connector.Service.Core.Areas.FlowServer.Pages
                 // This triggers the render that sees UpdateDone and navigates away.
                 StateHasChanged();
             }
+            catch (Exception ex) when (ex is HttpRequestException || (ex is TaskCanceledException && !cts.IsCancellationRequested))
+            {
+                ErrorMessage = "Flow server could not be reached.";
+                HasFailed = true;
+                NotificationService!.Notify(NotificationSeverity.Error, ErrorMessage, duration: 3000);
+            }
             finally
             {
                 DialogService!.Close();
@@ -269,8 +275,6 @@ namespace Elberix.Connector.Service.Core.Areas.FlowServer.Pages
             // disposed.
             cts.Cancel();
             cts.Dispose();
-
-            DialogService?.Dispose();
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
