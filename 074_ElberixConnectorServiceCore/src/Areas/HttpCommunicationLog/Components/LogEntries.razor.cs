@@ -83,7 +83,7 @@ public partial class LogEntries<TConfig> : ComponentBase, IDisposable where TCon
         {
             // Only a single configuration is preselected; with several, the grid stays hidden
             // until the user picks one from the dropdown.
-            if (_configurations!.Count() == 1)
+            if (_configurations?.Count() == 1)
             {
                 _selectedConfig = _configurations!.First();
                 _selectedConfigString = _selectedConfig.Name;
@@ -97,14 +97,14 @@ public partial class LogEntries<TConfig> : ComponentBase, IDisposable where TCon
         }
     }
 
-    private void LogEntryRepositoryOnOnLogEntryAdded(LogEntryBase logEntry)
+    private async void LogEntryRepositoryOnOnLogEntryAdded(LogEntryBase logEntry)
     {
         if (_selectedConfig is not null)
         {
-            // Blocks on the repository call because the aggregator handler is synchronous; it runs
+            // Awaits the repository call because the aggregator handler returns void; it runs
             // on the UI thread as requested at subscription.
-            _entries = LogEntryRepository.ListAsync(_selectedConfig.Id, _cts.Token).Result.OrderByDescending(entry => entry.StartTime);
-            InvokeAsync(StateHasChanged);
+            _entries = (await LogEntryRepository.ListAsync(_selectedConfig.Id, _cts.Token)).OrderByDescending(entry => entry.StartTime);
+            await InvokeAsync(StateHasChanged);
         }
     }
 
