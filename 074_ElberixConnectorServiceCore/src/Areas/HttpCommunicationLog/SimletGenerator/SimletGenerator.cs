@@ -140,12 +140,13 @@ public class SimletGenerator
             .Select(segment => string.Concat(segment.Split(Path.GetInvalidFileNameChars())))
             .ToArray();
 
-        // Only the first parenthesised group in the path is hashed, and it is replaced only when
-        // it sits in the last segment. Key values like "(abc)" become "(<md5 hex>)".
+        // Only the first parenthesised group in the last segment is hashed, and it is replaced
+        // in that segment. Key values like "(abc)" become "(<md5 hex>)".
         var guidPattern = new System.Text.RegularExpressions.Regex(@"\(([^)]*)\)");
-        if (guidPattern.IsMatch(uri.AbsolutePath))
+        var rawLastSegment = path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).LastOrDefault() ?? string.Empty;
+        if (guidPattern.IsMatch(rawLastSegment))
         {
-            var extractedGuidPart = guidPattern.Match(uri.AbsolutePath).Groups[1].Value;
+            var extractedGuidPart = guidPattern.Match(rawLastSegment).Groups[1].Value;
             using var md5Hasher = System.Security.Cryptography.MD5.Create();
             var hash = md5Hasher.ComputeHash(System.Text.Encoding.UTF8.GetBytes(extractedGuidPart));
             var compositeHash = BitConverter.ToString(hash).Replace("-", "").ToLowerInvariant();
@@ -171,7 +172,11 @@ public class SimletGenerator
             var hashBytes = md5.ComputeHash(inputBytes);
             hashContent = BitConverter.ToString(hashBytes).Replace("-", "").ToLowerInvariant();
         }
-        // A root path "/" has no segments, so Last() throws here.
+        // A root path "/" has no segments, so it gets one empty segment here.
+        if (sanitizedSegments.Length == 0)
+        {
+            sanitizedSegments = new[] { string.Empty };
+        }
         var lastSegment = sanitizedSegments.Last();
         // Example: /api/orders with hash 9e10… becomes folder "orders_9e10…" under basePath/api.
         sanitizedSegments[sanitizedSegments.Length - 1] = $"{lastSegment}_{hashContent}";
