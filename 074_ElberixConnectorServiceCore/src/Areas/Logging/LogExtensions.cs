@@ -216,8 +216,8 @@ public static class LogExtensions
     public static void LogError(this ILogger logger, Exception eventId, Guid correlationId, IPartner partner, string message,
         params object[] args)
     {
-        // The exception argument is not passed on; only the message is logged.
-        Log(logger, LogLevel.Error, correlationId, partner.Name, message, args);
+        // The exception argument is passed on together with the message.
+        Log(logger, LogLevel.Error, eventId, correlationId, partner.Name, message, args);
     }
     
     /// <summary>
@@ -226,8 +226,8 @@ public static class LogExtensions
     public static void LogError(this ILogger logger, Exception eventId, IRequestContext requestContext, string message,
         params object[] args)
     {
-        // The exception argument is not passed on; only the message is logged.
-        Log(logger, LogLevel.Error, requestContext.CorrelationId, requestContext.Partner.Name, message, args);
+        // The exception argument is passed on together with the message.
+        Log(logger, LogLevel.Error, eventId, requestContext.CorrelationId, requestContext.Partner.Name, message, args);
     }
 
     /// <summary>
