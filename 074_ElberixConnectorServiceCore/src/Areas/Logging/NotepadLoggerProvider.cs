@@ -135,6 +135,10 @@ public sealed class NotepadLoggerProvider : ILoggerProvider
         [DllImport("User32.dll", EntryPoint = "GetWindowText")]
         private static extern int GetWindowText(IntPtr hWndParent, StringBuilder sb, int maxCount);
 
+        [DllImport("User32.dll", EntryPoint = "IsWindow")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool IsWindow(IntPtr hWnd);
+
         public NotepadLogger(IServiceProvider serviceProvider, ObjectPool<StringBuilder> stringBuilderPool, string categoryName, NotepadLogLevelTarget notepadLogLevelTarget, bool ignoreCategory, bool isEnabled)
         {
             this.serviceProvider = serviceProvider;
@@ -270,10 +274,10 @@ public sealed class NotepadLoggerProvider : ILoggerProvider
                 return edit;
             });
 
-            // If SendMessage does not return 1, the cached handle is treated as stale, for example
+            // If the cached handle no longer names a window, it is treated as stale, for example
             // because the window was closed.
-            var success = SendMessage(edit, EM_REPLACESEL, (IntPtr)1, message);
-            if ((int)success != 1)
+            SendMessage(edit, EM_REPLACESEL, (IntPtr)1, message);
+            if (!IsWindow(edit))
             {
                 // Only the thread that removes the stale entry looks the window up again and
                 // retries once; if the window is still missing, the line is dropped.
