@@ -1,4 +1,6 @@
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Storage;
 using Elberix.Connector.Service.Core.Areas.Management.Database.Model;
 using Elberix.Connector.Service.Core.DbContext;
 
@@ -49,7 +51,8 @@ public class DatabaseStatisticsService<TDbContext>(
 			#region " Entity Count "
 			// Names that do not resolve to an entity type in the model are skipped, so they add
 			// nothing to either total.
-			var entityType = db.Model.FindEntityType(tableName);
+			var sqlGenerationHelper = db.GetService<ISqlGenerationHelper>();
+			var entityType = db.Model.GetEntityTypes().FirstOrDefault(e => e.GetTableName() != null && sqlGenerationHelper.DelimitIdentifier(e.GetTableName(), e.GetSchema()) == tableName);
 			if (entityType is null)
 			{
 				continue;
@@ -86,8 +89,18 @@ public class DatabaseStatisticsService<TDbContext>(
 
 			#region " Size of Table "
 			// The table name is passed as a parameter rather than spliced into the SQL text.
-			var tableSql = "SELECT SUM(DATA_LENGTH + INDEX_LENGTH) FROM information_schema.TABLES WHERE TABLE_NAME = {0};";
-			var tableSizeInBytes = await db.Database.ExecuteSqlRawAsync(tableSql, tableName);
+			var tableSql = "SELECT SUM(DATA_LENGTH + INDEX_LENGTH) FROM information_schema.TABLES WHERE TABLE_NAME = @tableName;";
+			var sizeConnection = db.Database.GetDbConnection();
+			await sizeConnection.OpenAsync();
+			using var sizeCommand = sizeConnection.CreateCommand();
+			sizeCommand.CommandText = tableSql;
+			var tableNameParameter = sizeCommand.CreateParameter();
+			tableNameParameter.ParameterName = "@tableName";
+			tableNameParameter.Value = entityType.GetTableName();
+			sizeCommand.Parameters.Add(tableNameParameter);
+			var tableSizeResult = await sizeCommand.ExecuteScalarAsync();
+			await sizeConnection.CloseAsync();
+			long tableSizeInBytes = tableSizeResult is null or DBNull ? 0 : Convert.ToInt64(tableSizeResult);
 			totalSizeInBytes += tableSizeInBytes;
 			#endregion " Size of Table "
         }
