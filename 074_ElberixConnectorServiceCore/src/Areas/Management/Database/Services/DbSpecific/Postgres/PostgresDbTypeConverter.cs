@@ -113,7 +113,7 @@ public class PostgresDbTypeConverter : IDatabaseTypeConverter
             
             case "timestamptz":
             case "timestampwithtimezone":
-                if (DateTime.TryParse(value.ToString(), out DateTime timestamptzVal))
+                if (value is DateTime timestamptzVal || DateTime.TryParse(value.ToString(), out timestamptzVal))
                 {
                     if (timestamptzVal.Kind == DateTimeKind.Unspecified || timestamptzVal.Kind == DateTimeKind.Local)
                     {
@@ -135,7 +135,7 @@ public class PostgresDbTypeConverter : IDatabaseTypeConverter
             case "doubleprecision":
                 if (double.TryParse(value.ToString(), out double doubleVal))
                 {
-                    return doubleVal;
+                    return doubleVal.ToString(CultureInfo.InvariantCulture);
                 }
                 throw new InvalidCastException($"Cannot convert '{value}' to double precision.");
 
@@ -153,14 +153,14 @@ public class PostgresDbTypeConverter : IDatabaseTypeConverter
             case "decimal":
                 if (decimal.TryParse(value.ToString(), out decimal decimalVal))
                 {
-                    return decimalVal;
+                    return decimalVal.ToString(CultureInfo.InvariantCulture);
                 }
                 throw new InvalidCastException($"Cannot convert '{value}' to numeric/decimal.");
 
             case "bytea":
                 if (value is byte[] bytes)
                 {
-                    return bytes;
+                    return "'\\x" + BitConverter.ToString(bytes).Replace("-", "") + "'";
                 }
                 throw new InvalidCastException($"Cannot convert '{value}' to bytea.");
 
@@ -265,7 +265,7 @@ public class PostgresDbTypeConverter : IDatabaseTypeConverter
             }
 
             // Fall back to a standard conversion for other cases.
-            return Convert.ChangeType(sourceValue, targetType);
+            return Convert.ChangeType(sourceValue, Nullable.GetUnderlyingType(targetType) ?? targetType);
         }
         catch (Exception ex)
         {
