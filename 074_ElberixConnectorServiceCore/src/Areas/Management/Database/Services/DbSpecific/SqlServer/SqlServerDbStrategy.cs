@@ -104,7 +104,7 @@ public class SqlServerDbStrategy : MigrationToolkitBase
         bool identityColumnsPreventInsert = false;
 
          // Start a transaction
-         using var transaction = await DbContext.Database.BeginTransactionAsync();
+         using (var transaction = await DbContext.Database.BeginTransactionAsync())
          {
              try
              {
@@ -114,7 +114,7 @@ public class SqlServerDbStrategy : MigrationToolkitBase
                  // Commit the transaction
                  await transaction.CommitAsync();
              }
-             catch (SqlException ex) when (ex.Number == 8102 || ex.Message.Contains("cannot insert an explicit value"))
+             catch (SqlException ex) when (ex.Number == 544 || ex.Number == 8102 || ex.Message.Contains("Cannot insert explicit value", StringComparison.OrdinalIgnoreCase))
              {
                  // Identity insert issue, retry with IDENTITY_INSERT ON
                  identityColumnsPreventInsert = true;
