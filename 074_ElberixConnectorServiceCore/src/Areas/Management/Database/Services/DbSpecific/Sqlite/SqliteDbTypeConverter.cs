@@ -55,9 +55,8 @@ public class SqliteDbTypeConverter : IDatabaseTypeConverter
             case "blob":
                 if (value is byte[] byteArrayVal)
                 {
-                    // A byte array is returned as is, and string interpolation of it does not
-                    // yield a blob literal.
-                    return byteArrayVal;
+                    // A byte array is returned as a hexadecimal blob literal, X'...'.
+                    return "X'" + Convert.ToHexString(byteArrayVal) + "'";
                 }
 
                 throw new InvalidCastException($"Cannot convert '{value}' to blob.");
@@ -185,7 +184,7 @@ public class SqliteDbTypeConverter : IDatabaseTypeConverter
             }
 
             // General fallback conversion
-            return Convert.ChangeType(sourceValue, targetType);
+            return Convert.ChangeType(sourceValue, Nullable.GetUnderlyingType(targetType) ?? targetType);
         }
         catch (Exception ex)
         {
