@@ -23,9 +23,15 @@ public class CleanUpService<TDb>(IDbContextFactory<TDb> dbContextFactory, IEnvir
 
         while (!stoppingToken.IsCancellationRequested)
         {
-            // An exception here is not caught, so it ends this loop for the rest of the process
-            // lifetime.
-            await CleanTooOldEntries(stoppingToken);
+            // An exception here is caught, so one failed run does not end this loop; the next
+            // run retries after the delay.
+            try
+            {
+                await CleanTooOldEntries(stoppingToken);
+            }
+            catch (Exception) when (!stoppingToken.IsCancellationRequested)
+            {
+            }
 
             await Task.Delay(delayTimeSpan, stoppingToken);
         }
