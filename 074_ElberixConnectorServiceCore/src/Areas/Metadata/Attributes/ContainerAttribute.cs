@@ -17,7 +17,7 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Attributes
         public ContainerAttribute(string id, int order = 0, string version = null)
         {
             Order = order;
-            Id = Guid.TryParse(id, out var guid) ? guid : Guid.NewGuid();
+            Id = Guid.Parse(id);
             Version = Version.Parse(version ?? "1.0.0.0");
         }
     }
