@@ -55,7 +55,7 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Services
             return new List<WorkerError>();
         }
 
-        public IList<IWorker> Workers { get; }
+        public IList<IWorker> Workers { get; } = new List<IWorker>();
         public bool WorkerLoggingEnabled { get; set; }
 
         public void StopObsoleteWorkers(IPartner serverEndpoint, HttpEndpoint endpoint)
