@@ -864,7 +864,7 @@ public partial class ConvertFromType
             return null;
         }
 
-        return attributes.First().Value.ToString();
+        return attributes.First().Value?.ToString();
     }
 
     [DebuggerStepThrough]
@@ -876,7 +876,7 @@ public partial class ConvertFromType
             return null;
         }
 
-        return attributes.First().Value.ToString();
+        return attributes.First().Value?.ToString();
     }
 
     [DebuggerStepThrough]
