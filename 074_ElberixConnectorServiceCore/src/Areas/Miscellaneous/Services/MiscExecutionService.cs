@@ -47,6 +47,7 @@ namespace Elberix.Connector.Service.Core.Areas.Miscellaneous.Services
         private readonly IMiscQueueService miscQueueService;
         private readonly IUIRepository uiRepository;
         private readonly IConnectorServiceInformation connectorServiceInformation;
+        private readonly IEventAggregator eventAggregator;
 
         public MiscExecutionService(
             IConfigurationValidationService<TConfig> configurationValidationService,
@@ -68,6 +69,7 @@ namespace Elberix.Connector.Service.Core.Areas.Miscellaneous.Services
             this.miscQueueService = miscQueueService;
             this.uiRepository = uiRepository;
             this.connectorServiceInformation = connectorServiceInformation;
+            this.eventAggregator = eventAggregator;
         }
 
         public override string Name => "Misc Execution";
@@ -77,7 +79,7 @@ namespace Elberix.Connector.Service.Core.Areas.Miscellaneous.Services
         /// <summary>
         /// Each worker gets this service as its manager and shares its cancellation token.
         /// </summary>
-        protected override IWorker CreateNewWorker() => new MiscExecutionWorker(miscQueueService, uiRepository, configurationRepository, migrationService, connectorServiceInformation, configurationValidationService, this, EnvironmentService, Logger, apx, CancellationToken);
+        protected override IWorker CreateNewWorker() => new MiscExecutionWorker(miscQueueService, uiRepository, configurationRepository, migrationService, connectorServiceInformation, configurationValidationService, this, EnvironmentService, Logger, eventAggregator, CancellationToken);
 
         /// <summary>
         /// Handles one request message at a time and turns it into one response message.
