@@ -57,28 +57,35 @@ public class QueueMonitorBackgroundService<TDb> : BackgroundService
                 if (queue.Count >= 10 ||
                     (environmentService.DateTimeService.UtcNow - upTime).TotalSeconds >= 5)
                 {
-                    await using var db = await this.dbContextFactory.CreateDbContextAsync(stoppingToken);
                     var events = new List<QueueLengthChangedEvent>();
-                    // Count is read once so events enqueued during draining wait for the next
-                    // cycle; with 120 queued, this pass takes 50 and leaves 70.
-                    var count = queue.Count;
-                    for (var i = 0; i < count && i < 50; i++)
+                    try
                     {
-                        // A failed dequeue just adds nothing, so the batch can be smaller than
-                        // count.
-                        if (queue.TryDequeue(out var e))
+                        await using var db = await this.dbContextFactory.CreateDbContextAsync(stoppingToken);
+                        // Count is read once so events enqueued during draining wait for the next
+                        // cycle; with 120 queued, this pass takes 50 and leaves 70.
+                        var count = queue.Count;
+                        for (var i = 0; i < count && i < 50; i++)
                         {
-                            events.Add(e);
+                            // A failed dequeue just adds nothing, so the batch can be smaller than
+                            // count.
+                            if (queue.TryDequeue(out var e))
+                            {
+                                events.Add(e);
+                            }
+                        }
+
+                        if (events.Count > 0)
+                        {
+                            await db.QueueEventLog.AddRangeAsync(events, stoppingToken);
+                            await db.SaveChangesAsync(stoppingToken);
+                            // The save time is reset only after a successful write, so a pass that
+                            // takes nothing does not delay the next time check.
+                            upTime = environmentService.DateTimeService.UtcNow;
                         }
                     }
-
-                    if (events.Count > 0)
+                    catch (Exception) when (!stoppingToken.IsCancellationRequested)
                     {
-                        await db.QueueEventLog.AddRangeAsync(events, stoppingToken);
-                        await db.SaveChangesAsync(stoppingToken);
-                        // The save time is reset only after a successful write, so a pass that
-                        // takes nothing does not delay the next time check.
-                        upTime = environmentService.DateTimeService.UtcNow;
+                        // A failed save drops this batch; the loop goes on with the next cycle.
                     }
                 }
             }
