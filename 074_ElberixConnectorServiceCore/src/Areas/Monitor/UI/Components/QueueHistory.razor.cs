@@ -18,9 +18,8 @@ namespace Elberix.Connector.Service.Core.Areas.Monitor.UI.Components
         private string[] value = new string[] { "1" };
         /// <summary>
         /// Every Start, and the End default in ListItem, is computed once when the component is
-        /// constructed. "Last hour" keeps meaning the hour before that moment until the component
-        /// is created again. Example: built at 10:00, "Last 4 hours" asks for 06:00 to 10:00 even
-        /// when picked at 11:30.
+        /// constructed. Only their difference is used, measured back from the time of the query.
+        /// Example: "Last 4 hours" picked at 11:30 asks for 07:30 to 11:30.
         /// </summary>
         private List<ListItem> timeData = new List<ListItem>()
         {
@@ -311,15 +310,24 @@ namespace Elberix.Connector.Service.Core.Areas.Monitor.UI.Components
             selectedQueue = args?.ItemData?.Name;
             if (args?.ItemData != null)
             {
+                // A preset range picked in Callback is re-applied relative to now. Otherwise
                 // startDate and endDate come from the range picker and stay null until a custom
-                // range is chosen. Preset ranges picked in Callback do not change them, so a queue
-                // change queries with whatever the picker last held.
-                queueData = await QueueEventLogRepository.GetEventsForQueue(args.ItemData.Name, startDate, endDate, cts.Token);
+                // range is chosen.
+                if (selectedRange != null)
+                {
+                    var (start, end) = CurrentRange(selectedRange);
+                    queueData = await QueueEventLogRepository.GetEventsForQueue(args.ItemData.Name, start, end, cts.Token);
+                }
+                else
+                {
+                    queueData = await QueueEventLogRepository.GetEventsForQueue(args.ItemData.Name, startDate, endDate, cts.Token);
+                }
             }
             return;
         }
 
         string selectedQueue;
+        ListItem selectedRange;
         DateTime? startDate;
         DateTime? endDate;
         /// <summary>
@@ -345,13 +353,21 @@ namespace Elberix.Connector.Service.Core.Areas.Monitor.UI.Components
                 // updated while a queue is selected. Preset items query straight away; "Custom"
                 // waits for the picker's ValueChange.
                 showCustom = timeRange?.Id == "Custom";
+                selectedRange = showCustom ? null : timeRange;
                 if (!showCustom && timeRange != null)
                 {
-                    // The range comes from the clicked list item's precomputed Start and End, not
-                    // from startDate and endDate.
-                    queueData = await QueueEventLogRepository.GetEventsForQueue(selectedQueue, timeRange.Start, timeRange.End, cts.Token);
+                    // The range comes from the clicked list item's span measured back from now,
+                    // not from startDate and endDate.
+                    var (start, end) = CurrentRange(timeRange);
+                    queueData = await QueueEventLogRepository.GetEventsForQueue(selectedQueue, start, end, cts.Token);
                 }
             }
+        }
+
+        private static (DateTime, DateTime) CurrentRange(ListItem item)
+        {
+            var end = DateTime.Now;
+            return (end - (item.End - item.Start), end);
         }
     }
 }
