@@ -7,6 +7,7 @@ using Elberix.Connector.Service.Core.Areas.Runtime.Services;
 using Elberix.Connector.Service.Core.Areas.Runtime.UI.Components;
 using Elberix.EventAggregator;
 using Syncfusion.Blazor.Layouts;
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Elberix.Connector.Service.Core.Areas.Runtime.Events;
@@ -17,7 +18,7 @@ namespace Elberix.Connector.Service.Core.Areas.Monitor.UI.Components;
 /// Renders the two queue panels side by side, then one 1x1 tile per worker below them. The tiles
 /// are rebuilt whenever the bound manager's worker set changes.
 /// </summary>
-public class QueueMonitor<TWorkerManager, TQueueService> : ComponentBase
+public class QueueMonitor<TWorkerManager, TQueueService> : ComponentBase, IDisposable
     where TWorkerManager : IWorkerManager
     where TQueueService : IQueueService
 {
@@ -38,6 +39,12 @@ public class QueueMonitor<TWorkerManager, TQueueService> : ComponentBase
     {
         await base.OnParametersSetAsync();
 
+        EventAggregator.GetEvent<RunningWorkersChangedEvent>().Unsubscribe(RunningWorkersChanged);
+        if (WorkerManager == null)
+        {
+            return;
+        }
+
         InternalListOfWorkers = WorkerManager.Workers.ToArray();
 
         // The filter passes only events raised for this component's WorkerManager, matched by
@@ -51,11 +58,19 @@ public class QueueMonitor<TWorkerManager, TQueueService> : ComponentBase
     /// Takes a fresh snapshot before the layout refresh so the rebuilt tiles reflect the new worker
     /// set.
     /// </summary>
-    private void RunningWorkersChanged(RunningWorkersChangedPayload payload)
+    private async void RunningWorkersChanged(RunningWorkersChangedPayload payload)
     {
         InternalListOfWorkers = WorkerManager.Workers.ToArray();
         
-        dashboardObject.RefreshAsync().Wait();
+        if (dashboardObject != null)
+        {
+            await dashboardObject.RefreshAsync();
+        }
+    }
+
+    public void Dispose()
+    {
+        EventAggregator.GetEvent<RunningWorkersChangedEvent>().Unsubscribe(RunningWorkersChanged);
     }
 
     private double[] Spacing = new double[] { 15, 15 };
