@@ -35,8 +35,8 @@ namespace Elberix.Connector.Service.Core.Areas.Partner.API.Controllers
         [Produces(MediaTypeNames.Application.Json)]
         public async Task<IActionResult> AddPartner([FromBody] NewPartner partnerCreationModel, CancellationToken cancellationToken)
         {
-            // An Id of Guid.Empty skips the duplicate check, but line 53 still keeps it because
-            // only a null Id gets a new Guid, so an empty Id can reach the repository as given.
+            // An Id of Guid.Empty skips the duplicate check and, like a null Id, is given a new
+            // Guid below, so an empty Id never reaches the repository.
             if (partnerCreationModel.Id is { } partnerId && partnerId != Guid.Empty)
             {
                 // The lookup ignores the request's cancellation token, so a cancelled request
@@ -52,7 +52,9 @@ namespace Elberix.Connector.Service.Core.Areas.Partner.API.Controllers
             var newPartner = new Partner.Model.Partner()
             {
                 IntegrationTypes = [],
-                Id = partnerCreationModel.Id ?? environmentService.GuidService.NewGuid(),
+                Id = partnerCreationModel.Id is { } givenId && givenId != Guid.Empty
+                    ? givenId
+                    : environmentService.GuidService.NewGuid(),
                 Name = partnerCreationModel.Name,
                 Version = partnerCreationModel.Version
             };
