@@ -42,7 +42,7 @@ namespace Elberix.Connector.Service.Core.Areas.Partner.Model
             if (string.IsNullOrWhiteSpace(queryApiKey))
                 return;
 
-            Url = originalUrl;
+            Url = originalUrl ?? Url;
 
             if (!Url.Contains("?"))
                 Url += "?";
