@@ -15,9 +15,9 @@ public class ConvertToV2
 {
     public static void ToV2(ConnectorDbContextBase dbContext)
     {
-        // The connection belongs to the context, and the using here disposes it when this method
+        // The connection belongs to the context, so it is not disposed when this method
         // returns.
-        using var dbConnection = dbContext.Database.GetDbConnection();
+        var dbConnection = dbContext.Database.GetDbConnection();
         dbConnection.Open();
 
         using var command = dbConnection.CreateCommand();
