@@ -64,7 +64,7 @@ public sealed partial class Index : ComponentBase, IDisposable
         // list.
         this.partners!.RemoveAll(p => p.Id == e.Id);
         
-        this.Grid!.Refresh().Wait();
+        _ = this.InvokeAsync(() => this.Grid!.Refresh());
         
         this.InvokeAsync(this.StateHasChanged);
     }
@@ -78,7 +78,7 @@ public sealed partial class Index : ComponentBase, IDisposable
             this.partners!.Add(p);
         }
 
-        this.Grid!.Refresh().Wait();
+        _ = this.InvokeAsync(() => this.Grid!.Refresh());
 
         this.InvokeAsync(this.StateHasChanged);
     }
