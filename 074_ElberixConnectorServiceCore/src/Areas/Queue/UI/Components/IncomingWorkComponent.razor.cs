@@ -27,7 +27,7 @@ public class IncomingWorkComponent : ComponentBase, IDisposable
 
     private readonly SemaphoreSlim semaphoreSlim = new SemaphoreSlim(1);
     private readonly CancellationTokenSource cts = new CancellationTokenSource();
-    private static System.Timers.Timer timer;
+    private System.Timers.Timer timer;
 
     private SfChart liveChart;
 
@@ -60,8 +60,7 @@ public class IncomingWorkComponent : ComponentBase, IDisposable
         DataPointsForIncomingRequests = new ObservableCollection<ChartDataPoint>();
         AddIncomingRequestsAggregatedPerSecondBetweenTimestamps(from, EnvironmentService.DateTimeService.UtcNow);
 
-        // The field is static, so every instance of the component shares it and the latest
-        // OnInitialized replaces the reference to the earlier timer.
+        // Each instance of the component owns its own timer, released in Dispose.
         timer = new System.Timers.Timer(RefreshDelay);
         timer.Elapsed += AddData;
         timer.AutoReset = true;
@@ -126,37 +125,40 @@ public class IncomingWorkComponent : ComponentBase, IDisposable
             // previous one still runs. Cancelling cts on Dispose makes a waiting tick throw, which
             // the catch below swallows.
             await semaphoreSlim.WaitAsync(cts.Token);
-            // Points are stamped one refresh interval in the past; with RefreshDelay 3000 and now
-            // 12:00:10 the new point is at 12:00:07.
-            var timerDelayAgo = EnvironmentService.DateTimeService.UtcNow.AddMilliseconds(-1 * RefreshDelay);
-
-            // Keeps a five minute window measured from timerDelayAgo. ToList copies the matches
-            // first so the collection is not modified while Where enumerates it.
-            var outOfRange = DataPointsForQueueSize.Where(dp => (timerDelayAgo - dp.Time).TotalMinutes > 5).ToList();
-            outOfRange.ForEach(to => DataPointsForQueueSize.Remove(to));
-
-            // If trimming emptied the series, a point five minutes back is added so the area still
-            // spans the full window.
-            if (DataPointsForQueueSize.Count == 0)
+            await InvokeAsync(() =>
             {
+                // Points are stamped one refresh interval in the past; with RefreshDelay 3000 and now
+                // 12:00:10 the new point is at 12:00:07.
+                var timerDelayAgo = EnvironmentService.DateTimeService.UtcNow.AddMilliseconds(-1 * RefreshDelay);
+
+                // Keeps a five minute window measured from timerDelayAgo. ToList copies the matches
+                // first so the collection is not modified while Where enumerates it.
+                var outOfRange = DataPointsForQueueSize.Where(dp => (timerDelayAgo - dp.Time).TotalMinutes > 5).ToList();
+                outOfRange.ForEach(to => DataPointsForQueueSize.Remove(to));
+
+                // If trimming emptied the series, a point five minutes back is added so the area still
+                // spans the full window.
+                if (DataPointsForQueueSize.Count == 0)
+                {
+                    DataPointsForQueueSize.Add(new ChartDataPoint
+                    {
+                        Value = 1,
+                        Time = EnvironmentService.DateTimeService.UtcNow.AddMinutes(-5),
+                    });
+                }
+
+                // Unlike the backfill, this counts every event that has not left or left after
+                // timerDelayAgo, with no check on when it entered.
+                var value = QueueService.Events.Count(re => re.Value.LeftRequestQueue == null || re.Value.LeftRequestQueue > timerDelayAgo);
+
                 DataPointsForQueueSize.Add(new ChartDataPoint
                 {
-                    Value = 1,
-                    Time = EnvironmentService.DateTimeService.UtcNow.AddMinutes(-5),
+                    Time = timerDelayAgo,
+                    Value = value
                 });
-            }
 
-            // Unlike the backfill, this counts every event that has not left or left after
-            // timerDelayAgo, with no check on when it entered.
-            var value = QueueService.Events.Count(re => re.Value.LeftRequestQueue == null || re.Value.LeftRequestQueue > timerDelayAgo);
-
-            DataPointsForQueueSize.Add(new ChartDataPoint
-            {
-                Time = timerDelayAgo,
-                Value = value
+                AddIncomingPerSecond();
             });
-
-            AddIncomingPerSecond();
         }
         catch
         {
@@ -183,8 +185,8 @@ public class IncomingWorkComponent : ComponentBase, IDisposable
         {
             var newest = EnvironmentService.DateTimeService.UtcNow;
 
-            // The latest plotted timestamp is the start for the next per-second buckets, so
-            // seconds already plotted are not counted again.
+            // The bucket after the latest plotted timestamp is the start for the next per-second
+            // buckets, so seconds already plotted are not counted again.
             if (DataPointsForIncomingRequests.Any())
             {
                 newest = DataPointsForIncomingRequests.Max(dp => dp.Time);
@@ -218,9 +220,9 @@ public class IncomingWorkComponent : ComponentBase, IDisposable
                 }
             }
 
-            // Fills one-second buckets from newest up to now; when newest is already at or after
-            // now, nothing is added.
-            AddIncomingRequestsAggregatedPerSecondBetweenTimestamps(newest, EnvironmentService.DateTimeService.UtcNow);
+            // Fills one-second buckets from one second after newest up to now; when that is already
+            // at or after now, nothing is added.
+            AddIncomingRequestsAggregatedPerSecondBetweenTimestamps(newest.AddSeconds(1), EnvironmentService.DateTimeService.UtcNow);
         }
         catch (Exception e)
         {
@@ -230,6 +232,11 @@ public class IncomingWorkComponent : ComponentBase, IDisposable
 
     public void Dispose()
     {
+        if (timer != null)
+        {
+            timer.Elapsed -= AddData;
+            timer.Dispose();
+        }
         cts.Cancel();
         // cts was already cancelled on the line above; the null-conditional has no effect on a
         // readonly field that is always set.
