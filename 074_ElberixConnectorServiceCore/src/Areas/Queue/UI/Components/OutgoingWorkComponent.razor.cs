@@ -19,7 +19,7 @@ public partial class OutgoingWorkComponent : ComponentBase, IDisposable
     public IQueueService QueueService { get; set; }
 
 
-    static System.Timers.Timer timer;
+    System.Timers.Timer timer;
     SfChart liveChart;
     public ObservableCollection<ChartDataPoint> DataPointsForQueueSize;
     public ObservableCollection<ChartDataPoint> DataPointsForIncomingResponses;
@@ -134,31 +134,34 @@ public partial class OutgoingWorkComponent : ComponentBase, IDisposable
                 // exception lands in the empty catch.
                 await semaphoreSlim.WaitAsync(cts.Token);
 
-                var timerDelayAgo = EnvironmentService.DateTimeService.UtcNow.AddMilliseconds(-1 * RefreshDelay);
-                // Keeps a five-minute window behind timerDelayAgo. At 12:05:03 with a 3000 ms
-                // delay, points before 12:00:00 are dropped.
-                var oldData = DataPointsForQueueSize.Where(dp => (timerDelayAgo - dp.Time).TotalMinutes > 5).ToList();
-                oldData.ForEach(to => DataPointsForQueueSize.Remove(to));
-
-                if (DataPointsForQueueSize.Count == 0)
+                await InvokeAsync(() =>
                 {
-                    DataPointsForQueueSize.Add(
-                    new ChartDataPoint
-                    {
-                        Value = 1,
-                        Time = EnvironmentService.DateTimeService.UtcNow.AddMinutes(-5)
-                    });
-                }
-                var currentQueueSize = QueueService.Events.Count(
-                    re =>
-                        re.Value.EnteredResponseQueue != null
-                        && (re.Value.LeftResponseQueue == null
-                        || re.Value.LeftResponseQueue > timerDelayAgo));
-                // The sample is stamped one refresh interval behind now, the same instant used for
-                // trimming.
-                DataPointsForQueueSize.Add(new ChartDataPoint { Time = timerDelayAgo, Value = currentQueueSize });
+                    var timerDelayAgo = EnvironmentService.DateTimeService.UtcNow.AddMilliseconds(-1 * RefreshDelay);
+                    // Keeps a five-minute window behind timerDelayAgo. At 12:05:03 with a 3000 ms
+                    // delay, points before 12:00:00 are dropped.
+                    var oldData = DataPointsForQueueSize.Where(dp => (timerDelayAgo - dp.Time).TotalMinutes > 5).ToList();
+                    oldData.ForEach(to => DataPointsForQueueSize.Remove(to));
 
-                AddIncomingPerSecond();
+                    if (DataPointsForQueueSize.Count == 0)
+                    {
+                        DataPointsForQueueSize.Add(
+                        new ChartDataPoint
+                        {
+                            Value = 1,
+                            Time = EnvironmentService.DateTimeService.UtcNow.AddMinutes(-5)
+                        });
+                    }
+                    var currentQueueSize = QueueService.Events.Count(
+                        re =>
+                            re.Value.EnteredResponseQueue != null
+                            && (re.Value.LeftResponseQueue == null
+                            || re.Value.LeftResponseQueue > timerDelayAgo));
+                    // The sample is stamped one refresh interval behind now, the same instant used for
+                    // trimming.
+                    DataPointsForQueueSize.Add(new ChartDataPoint { Time = timerDelayAgo, Value = currentQueueSize });
+
+                    AddIncomingPerSecond();
+                });
             }
             catch
             {
@@ -184,7 +187,7 @@ public partial class OutgoingWorkComponent : ComponentBase, IDisposable
             var newest = EnvironmentService.DateTimeService.UtcNow;
             if (DataPointsForIncomingResponses.Any())
             {
-                // Later buckets start from the latest point already plotted.
+                // Later buckets start one second after the latest point already plotted.
                 newest = DataPointsForIncomingResponses.Where(dp => dp != null).Select(dp => dp.Time).Max();
             }
             else
@@ -211,7 +214,7 @@ public partial class OutgoingWorkComponent : ComponentBase, IDisposable
                     });
                 }
             }
-            AddIncomingResponsesAggregatedPerSecondBetweenTimestamps(newest, EnvironmentService.DateTimeService.UtcNow);
+            AddIncomingResponsesAggregatedPerSecondBetweenTimestamps(newest.AddSeconds(1), EnvironmentService.DateTimeService.UtcNow);
         }
         catch (Exception ex)
         {
@@ -224,6 +227,8 @@ public partial class OutgoingWorkComponent : ComponentBase, IDisposable
     {
         // Cancel comes before disposal so that a tick blocked in WaitAsync wakes through
         // cancellation.
+        this.timer?.Stop();
+        this.timer?.Dispose();
         this.cts.Cancel();
 
         this.cts?.Dispose();
