@@ -49,6 +49,10 @@ namespace Elberix.Connector.Service.Core.Areas.Queue.UI.Pages
         /// </summary>
         private void MonitoringSettingsRepositoryQueueMonitoringUpdated(object sender, QueueMonitoringSettings updatedModel)
         {
+            if (updatedModel?.QueueName != QueueName)
+            {
+                return;
+            }
             this.Model = updatedModel;
             StateHasChanged();
         }
