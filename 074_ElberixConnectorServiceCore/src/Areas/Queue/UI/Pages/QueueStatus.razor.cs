@@ -15,7 +15,7 @@ namespace Elberix.Connector.Service.Core.Areas.Queue.UI.Pages;
 public sealed partial class QueueStatus : ComponentBase, IDisposable
 {
     /// <summary>
-    /// Created on each parameter set with a 5000 ms period and a zero due time, so the first sample
+    /// Created on the first parameter set with a 5000 ms period and a zero due time, so the first sample
     /// is taken at once.
     /// </summary>
     private Timer timer;
@@ -88,6 +88,11 @@ public sealed partial class QueueStatus : ComponentBase, IDisposable
         // completed task.
         base.OnParametersSetAsync();
 
+        if (timer is not null)
+        {
+            return Task.CompletedTask;
+        }
+
         foreach (var queueService in ServiceManager.QueueServices)
         {
             services.Add(new QueueWithVisibility { QueueService = queueService, Show = true });
@@ -113,21 +118,28 @@ public sealed partial class QueueStatus : ComponentBase, IDisposable
                     {
                         var queueItems = dataItems[queueService.QueueService.Name];
                         var requestQueueLengthNow = queueService.QueueService.GetRequestQueueLength();
-                        queueItems.RequestQueue.Add(new DataItem() { Date = now, Value = requestQueueLengthNow });
-
                         var responseQueueLengthNow = queueService.QueueService.GetResponseQueueLength();
-                        queueItems.ResponseQueue.Add(new DataItem() { Date = now, Value = responseQueueLengthNow });
-
-                        // Keeps a five-minute window: with samples every 5 s this holds about 60
-                        // points per series, plus any pushed by change events.
-                        queueItems.RequestQueue.RemoveAll(dt => dt.Date < DateTime.Now.Subtract(TimeSpan.FromMinutes(5)));
-                        queueItems.ResponseQueue.RemoveAll(dt => dt.Date < DateTime.Now.Subtract(TimeSpan.FromMinutes(5)));
 
                         // Waiting on cts.Token lets Dispose stop a pending wait; the lists
-                        // themselves are appended above without holding the semaphore.
-                        await updateSemaphoreSlim.WaitAsync(cts.Token);
+                        // themselves are changed only while holding the semaphore.
                         try
                         {
+                            await updateSemaphoreSlim.WaitAsync(cts.Token);
+                        }
+                        catch (Exception e) when (e is OperationCanceledException or ObjectDisposedException)
+                        {
+                            return;
+                        }
+                        try
+                        {
+                            queueItems.RequestQueue.Add(new DataItem() { Date = now, Value = requestQueueLengthNow });
+                            queueItems.ResponseQueue.Add(new DataItem() { Date = now, Value = responseQueueLengthNow });
+
+                            // Keeps a five-minute window: with samples every 5 s this holds about 60
+                            // points per series, plus any pushed by change events.
+                            queueItems.RequestQueue.RemoveAll(dt => dt.Date < DateTime.Now.Subtract(TimeSpan.FromMinutes(5)));
+                            queueItems.ResponseQueue.RemoveAll(dt => dt.Date < DateTime.Now.Subtract(TimeSpan.FromMinutes(5)));
+
                             dataItems[queueService.QueueService.Name].RequestQueue = queueItems.RequestQueue;
                             dataItems[queueService.QueueService.Name].ResponseQueue = queueItems.ResponseQueue;
                         }
@@ -196,6 +208,7 @@ public sealed partial class QueueStatus : ComponentBase, IDisposable
         EventAggregator.GetEvent<QueueLengthChangedEvent>().Unsubscribe(ServiceOnQueueLengthChanged);
         // Disposes the timer before the token source; a callback already running may still reach
         // WaitAsync after this.
+        cts.Cancel();
         timer.Dispose();
         cts.Dispose();
     }
