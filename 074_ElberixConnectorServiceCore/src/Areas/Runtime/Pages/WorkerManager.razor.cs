@@ -35,7 +35,8 @@ public partial class WorkerManager : ComponentBase, IDisposable
     {
         base.OnParametersSet();
         // When navigating between managers the component is reused, so this runs again and the
-        // previous manager keeps its StatusChanged handler.
+        // handler is first removed from the previous manager.
+        if (workerManager != null) workerManager.StatusChanged -= WorkerManagerOnStatusChanged;
         workerManager = ManagementService.GetServiceByName(ManagerName);
 
         // The event may be raised off the renderer's thread, so the handler marshals through
@@ -62,7 +63,7 @@ public partial class WorkerManager : ComponentBase, IDisposable
     {
         // Stopping needs explicit confirmation; a declined or dismissed dialog returns without any
         // change.
-        if(await DialogService.Confirm($"Are you sure you want to stop worker service '{workerManager.Name}'?","Confirm") == false) return;
+        if(await DialogService.Confirm($"Are you sure you want to stop worker service '{workerManager.Name}'?","Confirm") != true) return;
 
         workerManager.Stop(WorkerManagerStatus.ManuallyStopped);
         NotificationService.Notify(new NotificationMessage { Severity = NotificationSeverity.Warning, Summary = "Worker service stopped", Duration = 3000 });
