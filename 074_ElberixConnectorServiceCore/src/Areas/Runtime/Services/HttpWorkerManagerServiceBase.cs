@@ -115,7 +115,7 @@ public abstract class HttpWorkerManagerServiceBase : WorkerManagerServiceBase, I
         // StopWorkers, these workers are stopped but not disposed.
         foreach (var worker in Workers.Union(StoppedWorkers).Where(w =>
                      w.Endpoint != null && Equals(w.Endpoint.Partner, serverEndpoint) &&
-                     w.Endpoint.Url != endpoint.Url))
+                     w.Endpoint.Url != endpoint.Url).ToList())
         {
             StoppedWorkers.Remove(worker);
             Workers.Remove(worker);
