@@ -133,7 +133,7 @@ public class ConnectorServiceTask
             if (memberVariable is not null)
               members.Add(memberVariable);
           }
-          else if (complexVariable.VariableType == Elberix.Connector.Shared.DesignTime.Model.VariableType.Dynamic)
+          else if (complexVariable.VariableType is Elberix.Connector.Shared.DesignTime.Model.VariableType.Dynamic or Elberix.Connector.Shared.DesignTime.Model.VariableType.Table)
           {
             string? memberSafeTypeName = null;
 
@@ -194,6 +194,9 @@ public class ConnectorServiceTask
     if (typeName == "SystemObject")
       //using Guid instead of Random since the variable name in the Variables form should have more randomness
       typeName = "Record_" + Guid.NewGuid().ToString().Replace("-", "");
+    // A table's row type is keyed as its type name plus "_Item", matching the member lookup.
+    else if (caasVariable.VariableType is Elberix.Connector.Shared.DesignTime.Model.VariableType.Dynamic or Elberix.Connector.Shared.DesignTime.Model.VariableType.Table)
+      typeName = ToSafeTypeName(caasVariable.TypeName + "_Item");
 
     // The type is marked resolved before its members are built, so a member of the same type links
     // back to it.
@@ -212,6 +215,7 @@ public class ConnectorServiceTask
           typeCollection.Add(record);
         var result = new RecordVariable(safeName, new DerivedComplexContents(typeCollection, typeName));
         return result;
+      case Elberix.Connector.Shared.DesignTime.Model.VariableType.Table:
       case Elberix.Connector.Shared.DesignTime.Model.VariableType.Dynamic:
         var tableVariable =
           new TableVariable(safeName,
