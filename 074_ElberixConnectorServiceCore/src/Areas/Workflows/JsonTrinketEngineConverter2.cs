@@ -72,8 +72,7 @@ namespace Elberix.Connector.Service.Core.Areas.Workflows
         }
 
         /// <summary>
-        /// Errors are written to the console and swallowed, so a failing value can leave the JSON
-        /// output partly written.
+        /// Errors are written to the console and rethrown to the caller.
         /// </summary>
         public async Task WriteTrinket(JsonWriterWrapper writer, Trinket trinket)
         {
@@ -117,6 +116,7 @@ namespace Elberix.Connector.Service.Core.Areas.Workflows
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                throw;
             }
         }
         
