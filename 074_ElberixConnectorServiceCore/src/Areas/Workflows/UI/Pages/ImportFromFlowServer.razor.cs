@@ -29,6 +29,7 @@ public class ImportFromFlowServer: ComponentBase
     private IList<MachineWorkflow>             selectedMachineWorkflows;
     private IList<MachineWorkflowVersion>      selectedMachineWorkflowVersions;
     private HttpClient                         httpClient;
+    private FlowServer                         httpClientFlowServer;
     private List<MachineWorkflow>              machineWorkflows;
     private List<DBModel.Workflow>             alreadyImportedWfs;
     private int                                stepIndex;
@@ -86,6 +87,13 @@ public class ImportFromFlowServer: ComponentBase
 
         if (!response.IsSuccessStatusCode)
         {
+            httpClient = null;
+            await DialogService.Alert("Failed to log in to flow server. " + response.StatusCode + " " + response.ReasonPhrase, "Error", new AlertOptions
+            {
+                CloseDialogOnEsc = true,
+                OkButtonText     = "Abort"
+            });
+
             return;
         }
 
@@ -93,20 +101,25 @@ public class ImportFromFlowServer: ComponentBase
         var sittingKey = result["Result"]["SittingKey"].ToString();
 
         // The sitting key from the login response is sent as the SITTING_KEY header on every later
-        // request made through this client. This runs only when the client is first created. If
-        // the login response is not successful, no header is added and the method returns without
-        // error.
+        // request made through this client. This runs when a client is created for a server. If
+        // the login response is not successful, the client is discarded and an error is shown.
         httpClient.DefaultRequestHeaders.Add("SITTING_KEY", sittingKey);
+        httpClientFlowServer = flowServer;
     }
 
     private async Task ListWorkflows(FlowServer flowServer)
     {
-        // The client is created and logged in lazily on first use, then kept for the life of the
-        // page. Later calls skip the login.
-        if (httpClient == null)
+        // The client is created and logged in lazily on first use, then kept while the same server
+        // is used. Later calls for that server skip the login.
+        if (httpClient == null || httpClientFlowServer != flowServer)
         {
             httpClient = HttpClientFactory.CreateClient();
             await AuthorizeClient(flowServer);
+
+            if (httpClient == null)
+            {
+                return;
+            }
         }
 
         var response = await httpClient.GetAsync(flowServer.Url
@@ -190,10 +203,15 @@ public class ImportFromFlowServer: ComponentBase
 
     private async Task ImportWorkflowVersion(MachineWorkflowVersion machineWorkflowVersion)
     {
-        if (httpClient == null)
+        if (httpClient == null || httpClientFlowServer != selectedFlowServer)
         {
             httpClient = HttpClientFactory.CreateClient();
             await AuthorizeClient(selectedFlowServer);
+
+            if (httpClient == null)
+            {
+                return;
+            }
         }
 
         var response = await httpClient.GetAsync(selectedFlowServer.Url
