@@ -94,11 +94,14 @@ namespace Elberix.Connector.Service.Core.Areas.Workflows
 
             // Reuses the output converter, then overwrites Identifier and Type, because the
             // converter leaves Identifier unset for the top-level variable.
-            OutputParameterMetadata outputParameterMetadata = ConvertToOutputParameterMetadata(outputVariable);
-            outputParameterMetadata.Identifier = outputVariable.Name;
-            outputParameterMetadata.Order = 0;
-            outputParameterMetadata.Type = MapType(outputVariable.Type);
-            result.ComplexContents.Add(outputParameterMetadata);
+            if (outputVariable != null)
+            {
+                OutputParameterMetadata outputParameterMetadata = ConvertToOutputParameterMetadata(outputVariable);
+                outputParameterMetadata.Identifier = outputVariable.Name;
+                outputParameterMetadata.Order = 0;
+                outputParameterMetadata.Type = MapType(outputVariable.Type);
+                result.ComplexContents.Add(outputParameterMetadata);
+            }
 
             // The three status fields carry fixed Order values 3, 4 and 5 while the output
             // variable takes 0, so callers can sort them after the workflow's own result.
