@@ -1,3 +1,4 @@
+using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
@@ -138,8 +139,17 @@ namespace Elberix.Connector.Service.Core.Shared
             // completed, so wait for it in a separate task to not delay rendering.
             if (navbarLogoPath == null)
             {
-                var promise = GetNavbarLogoPathAsync();
-                navbarLogoPath = await promise;
+                try
+                {
+                    var promise = GetNavbarLogoPathAsync();
+                    navbarLogoPath = await promise;
+                    StateHasChanged();
+                }
+                catch (Exception)
+                {
+                    // The path stays unset, so the menu renders without a logo and a later
+                    // instance looks it up again.
+                }
             }
         }
 
