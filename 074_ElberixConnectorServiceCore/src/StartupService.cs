@@ -240,7 +240,14 @@ public class StartupService : BackgroundService
     {
         if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows) && e.Mode == PowerModes.Resume)
         {
-            ReRegisterHttpPollPartners(frameworkCancellationToken).Wait(frameworkCancellationToken);
+            try
+            {
+                ReRegisterHttpPollPartners(frameworkCancellationToken).Wait(frameworkCancellationToken);
+            }
+            catch (Exception)
+            {
+                // Failures and host shutdown must not escape onto the system events thread.
+            }
         }
     }
 
