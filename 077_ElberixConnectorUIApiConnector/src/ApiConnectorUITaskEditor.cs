@@ -694,7 +694,13 @@ namespace Elberix.Connector.UI.ApiConnector
                             return;
                         }
 
-                        task.Operation = operationSelectionUserControl.SelectedOperation;
+                        task = new OperationRuntimeConfiguration
+                        {
+                            Operation = operationSelectionUserControl.SelectedOperation,
+                            InputRuntimeValues = new List<InputParameterRuntimeValue>(),
+                            OutputRuntimeValues = new List<OutputParameterRuntimeValue>(),
+                            IteratorOptions = operationSelectionUserControl.SelectedOperation.DefaultIteratorOptions
+                        };
                         canContinue = true;
                     }
                 }
