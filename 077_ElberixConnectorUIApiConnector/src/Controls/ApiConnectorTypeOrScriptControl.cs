@@ -270,15 +270,15 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
                     }
                     break;
                 case RuntimeMode.Iterator:
-                    if (this.Scope != null)
+                    if (this.Scope != null && this.iteratorBrowserControl != null)
                     {
                         if (!string.IsNullOrEmpty(this.InputParameter.MappingExpression))
                         {
                             // In iterator mode the expression is loaded into the variable browser
                             // too, so switching to Variable later starts from the same path.
                             this.browserControl.SetValue(this.InputParameter.MappingExpression, true);
+                            this.iteratorBrowserControl.SetValue(this.InputParameter.MappingExpression, true);
                         }
-                        this.iteratorBrowserControl.SetValue(this.InputParameter.MappingExpression, true);
                         this.ShowControl(this.iteratorBrowserControl);
                     }
                     else
@@ -340,7 +340,7 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
             }
             else
             {
-                var type = myType;
+                var type = myType ?? typeof(string);
                 // The constant editor receives the underlying type of a Nullable. The not-set
                 // control below receives the declared type unchanged.
                 if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Nullable<>))
@@ -350,7 +350,7 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
                 typeControl.Bind(type, suggestedValues.ToDictionary(kv => (object)kv, kv => kv), this.UpdateValue);
             }
 
-            // Only the not-set control gets the string fallback when the type name does not
+            // The not-set control gets the string fallback too when the type name does not
             // resolve.
             if (myType == null)
             {
