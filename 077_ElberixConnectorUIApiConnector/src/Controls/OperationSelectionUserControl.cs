@@ -127,12 +127,13 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
 					{
 						if (treeNodes[i].Text == toLookFor)
 						{
+							var wasExpanded = treeNodes[i].IsExpanded;
 							treeNodes[i].Expand();
-							// Waits for the release at the end of AfterExpand, which follows the
-							// lazy load of this folder. After 70 seconds without it the restore
-							// stops, leaving the remaining segments in the queue and nothing
-							// selected.
-							var signaled = semaphoreSlim.Wait(TimeSpan.FromSeconds(70));
+							// Unless the folder was already expanded, waits for the release at the
+							// end of AfterExpand, which follows the lazy load of this folder. After
+							// 70 seconds without it the restore stops, leaving the remaining
+							// segments in the queue and nothing selected.
+							var signaled = wasExpanded || semaphoreSlim.Wait(TimeSpan.FromSeconds(70));
 							if (!signaled)
 							{
 								return;
