@@ -53,6 +53,7 @@ namespace Elberix.Connector.UI.ApiConnector.Controls.PropertyGrid
                         complexItem.OmitStatusChanged += (sender, args) => OmitStatusChanged?.Invoke(sender, EventArgs.Empty);
                         // Nested adapters start expanded, so child fields show without a click.
                         var ga = new OutputParameterGridAdapter(runtimeValueDescription.ComplexContent) {IsExpanded = true};
+                        ga.OmitStatusChanged += (sender, args) => OmitStatusChanged?.Invoke(sender, EventArgs.Empty);
                         complexItem.SubAdapter = ga;
                         items.Add(complexItem);
                         break;
