@@ -142,7 +142,8 @@ namespace Elberix.Connector.UI.ApiConnector.Controls.PropertyGrid
                 ctrl.ValueChanged += (sender, args) => { ValueChanged?.Invoke(sender, args); };
                 ctrl.Bind(runtimeValue, inputParameter, this.variableSpace, this.scope);
                 control = ctrl;
-                // Returns early, so the ReadOnly state is not applied to this control here.
+                // Returns early, so the ReadOnly state is applied to this control here.
+                control.Enabled = !ReadOnly;
                 return control;
             }
 
