@@ -533,7 +533,10 @@ namespace Elberix.Connector.UI.ApiConnector
             }
             else
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached)
+                {
+                    System.Diagnostics.Debugger.Break();
+                }
 
 
                 task = new OperationRuntimeConfiguration
