@@ -111,7 +111,7 @@ namespace Elberix.Connector.UI.ApiConnector
 
                         // With no identifier the file name would be shared by every such request,
                         // so nothing is written.
-                        if (string.IsNullOrEmpty(cpr?.ContainerIdentifier))
+                        if (string.IsNullOrEmpty(cpr?.ContainerIdentifier) || Path.GetFileName(cpr.ContainerIdentifier) != cpr.ContainerIdentifier)
                         {
                             return;
                         }
@@ -122,7 +122,7 @@ namespace Elberix.Connector.UI.ApiConnector
 
                         var rr = request.Request as GetOperationsRequest;
 
-                        if (string.IsNullOrEmpty(rr?.ContainerIdentifier))
+                        if (string.IsNullOrEmpty(rr?.ContainerIdentifier) || Path.GetFileName(rr.ContainerIdentifier) != rr.ContainerIdentifier)
                         {
                             return;
                         }
@@ -134,7 +134,7 @@ namespace Elberix.Connector.UI.ApiConnector
 
                         var sr = request.Request as GetParametersRequest;
 
-                        if (string.IsNullOrEmpty(sr?.OperationIdentifier))
+                        if (string.IsNullOrEmpty(sr?.OperationIdentifier) || Path.GetFileName(sr.OperationIdentifier) != sr.OperationIdentifier)
                         {
                             return;
                         }
