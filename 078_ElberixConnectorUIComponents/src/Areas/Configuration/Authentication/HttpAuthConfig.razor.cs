@@ -219,8 +219,14 @@ public class HttpAuthConfig : ComponentBase
     {
         await base.OnParametersSetAsync();
 
-        // Flags are only ever set here, never cleared, so a new parameter of another kind can
-        // leave an earlier flag true; the first branch in rendering wins.
+        // Flags are cleared before a model is mapped, so only the incoming kind's flag stays true.
+        if (clientAuthentication != null)
+        {
+            oAuth2Selected = false;
+            noAuthSelected = basicAuthSelected = openIdSelected = false;
+            oAuth2AuthorizationCodeSelected = oAuth2ClientCredentialsSelected = oAuth2PasswordCredentialsSelected = false;
+        }
+
         switch (clientAuthentication)
         {
             // The flag setter assigns the default model first; the next line then replaces the
@@ -244,6 +250,12 @@ public class HttpAuthConfig : ComponentBase
                 oAuth2Selected = true;
                 OAuth2PasswordCredentialsSelected = true;
                 this.passwordCredentials = credentials;
+                break;
+
+            case ClientCredentials clientCreds:
+                oAuth2Selected = true;
+                OAuth2ClientCredentialsSelected = true;
+                clientCredentials = clientCreds;
                 break;
 
             // Keeps the fresh openIdAuthentication field, so the setter points
