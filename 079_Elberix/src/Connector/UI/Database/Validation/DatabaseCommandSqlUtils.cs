@@ -73,7 +73,7 @@ namespace Elberix.Connector.UI.Database.Validation
             // Subscribed once per instance.
             this.parser.OnParserTokenError += (sender, tokentext, tokencode, error, ref ignore) =>
             {
-                if (AcceptedTokens.Contains(tokentext))
+                if (AcceptedTokens.Contains(tokentext) || valuesToIgnoreValidationErrorsOn.Contains(tokentext))
                 {
                     ignore = 1;
                 }
@@ -472,7 +472,8 @@ namespace Elberix.Connector.UI.Database.Validation
             {
                 var sqlToValidateCaps = sqlToValidate.ToUpper();
 
-                var foundInvalidToken = sqlToValidateCaps.IndexOf(token.ToUpper(), StringComparison.InvariantCulture);
+                var wholeWordMatch = Regex.Match(sqlToValidateCaps, @"\b" + token.ToUpper() + @"\b");
+                var foundInvalidToken = wholeWordMatch.Success ? wholeWordMatch.Index : -1;
                 if (foundInvalidToken <= -1)
                 {
                     return sqlToValidate;
@@ -492,6 +493,7 @@ namespace Elberix.Connector.UI.Database.Validation
 
                 sqlToValidate = sqlToValidate.Remove(foundInvalidToken, token.Length)
                     .Insert(foundInvalidToken, replacementToken);
+                valuesToIgnoreValidationErrorsOn.Add(replacementToken);
                 AcceptedTokens.RemoveAt(0);
             }
         }
