@@ -245,7 +245,7 @@ namespace ElbeRix.Controls.PropertyGrid
 
             if (IndentationLevel > 0)
             {
-                e.Graphics.FillRectangle(Brushes.LightGray, new Rectangle(0, 0, IndentationWidth, Height));
+                e.Graphics.FillRectangle(Brushes.LightGray, new Rectangle(PaddingSize, 0, IndentationWidth, Height));
             }
 
             if (IsExpandable)
