@@ -70,7 +70,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls.PropertyGrid
         /// </summary>
         public IReflectingPropertyGridItem GetItem(PropertyInfo property)
         {
-            return CreatedItems.FirstOrDefault(i => i.PropertyInfo == property);
+            return CreatedItems?.FirstOrDefault(i => i.PropertyInfo == property);
         }
 
         public IEnumerable<IReflectingPropertyGridItem> CreatedItems => allItems;
@@ -114,7 +114,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls.PropertyGrid
             {
                 // The cache holds items in declaration order, but each read returns a new list
                 // sorted by tooltip text.
-                return allItems
+                return (allItems
                        ?? (allItems = Obj.GetType().GetProperties().Where(p => p.CanRead && p.CanWrite)
                                  .Where(p => IsBrowsable(p) && !IgnoreProperties.Contains(p))
                                  .Select(p =>
@@ -125,7 +125,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls.PropertyGrid
                                          ReadOnly || IsReadOnly(p), OnBeforeDisplayProperty(p, Obj));
                                      item.SelectedPropertyChanged += OnGridItemOnSelectedPropertyChanged;
                                      return item;
-                                 }).ToList<IReflectingPropertyGridItem>()).OrderBy(x => x.ToolTipText).ToList();
+                                 }).ToList<IReflectingPropertyGridItem>())).OrderBy(x => x.ToolTipText).ToList();
             }
         }
 
