@@ -21,6 +21,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTyp
         private object value;
         private readonly TypeControlValueChanged changeAction;
         private bool isPassword = false;
+        private bool settingSilently = false;
         #endregion
 
         #region Properties
@@ -95,13 +96,11 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTyp
             // A null value is stored, but the box keeps its earlier text.
             if (value == null)
                 return;
-            // In silent mode the handler is detached while the text is assigned, so that text is
-            // neither checked nor reported. It is attached again afterwards.
-            if (silent)
-                textBox.TextChanged -= TextBoxChangedValidator.TextChanged;
+            // In silent mode the text is assigned with the handler attached, so the validator keeps
+            // it as valid text, but it is neither checked against the pattern nor reported.
+            settingSilently = silent;
             textBox.Text = value.ToString();
-            if (silent)
-                textBox.TextChanged += TextBoxChangedValidator.TextChanged;
+            settingSilently = false;
         }
         #endregion
 
@@ -118,11 +117,13 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTyp
         {
             // Without a pattern any text passes, empty included. IsMatch accepts a match anywhere
             // unless the pattern is anchored, so "\d" accepts "a1b".
-            return StringPattern == null || StringPattern.IsMatch(textBox.Text);
+            return settingSilently || StringPattern == null || StringPattern.IsMatch(textBox.Text);
         }
 
         private void ValidatedTextChanged()
         {
+            if (settingSilently)
+                return;
             // The stored value is always the text as a string, whatever type SetValue was given.
             value = textBox.Text;
             UpdateValue();
