@@ -60,7 +60,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls
       if (controlType == typeof(DateTimeOffset)) return new DateTimeOffsetControl(changed);
       if (controlType == typeof(bool)) return new BoolControl(changed);
       if (controlType == typeof(Enum) || controlType.IsEnum) return new EnumControl(enumValues, changed);
-      if (controlType == typeof(Guid)) Debugger.Break();
+      if (controlType == typeof(Guid) && Debugger.IsAttached) Debugger.Break();
       if (controlType == typeof(double) ||
           controlType == typeof(int) ||
           controlType == typeof(short) ||
