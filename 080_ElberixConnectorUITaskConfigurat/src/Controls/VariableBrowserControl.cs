@@ -142,7 +142,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls
                     continue;
                 ComboTreeNode node = null;
                 // Example: Total inside record Order gets the path Order, Total.
-                VariableUsage variableUsage = new VariableUsage(variable.VariableType, parentList.Union(Enumerable.Repeat(variable.Name, 1)));
+                VariableUsage variableUsage = new VariableUsage(variable.VariableType, parentList.Concat(Enumerable.Repeat(variable.Name, 1)));
 
                 if (variable is SimpleWorkflowVariable && this.TargetTypes.Contains(VariableType.Simple))
                 {
