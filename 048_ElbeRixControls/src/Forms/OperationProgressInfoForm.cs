@@ -45,6 +45,10 @@ namespace ElbeRix.Controls.Forms
             }
 
             this.progressBar1.Value = 0;
+            // The cancel and failure flags of an earlier run are cleared here, as they are kept
+            // until its result has been checked.
+            this.hasOperationFailed = false;
+            this.IsOperationCanceled = false;
 
             this.checkBoxCloseWhenDone.Checked = closeWhenDone;
             this.callbackMethod = callback;
@@ -130,9 +134,10 @@ namespace ElbeRix.Controls.Forms
 
             try
             {
-                // ResetStatus disables both buttons and clears the cancel flag before the result
-                // is read.
-                ResetStatus();
+                // Both buttons are disabled before the result is read. The cancel and failure
+                // flags are kept for the checks below.
+                this.buttonOK.Enabled = false;
+                this.buttonCancel.Enabled = false;
                 // Result rethrows a faulted task's exception wrapped in an AggregateException. The
                 // loop below logs each nested message.
                 result = task.Result;
