@@ -182,7 +182,7 @@ namespace Elberix.Connector.WcfClient
 
             {
 
-                if (channelFactory.Endpoint.Behaviors[behavior.GetType()] != null)
+                if (channelFactory.Endpoint.Behaviors.Contains(behavior.GetType()))
 
                 {
 
