@@ -413,6 +413,14 @@ namespace Elberix.Connector.WcfClient
 
             }
 
+            else if (configurationElement is WS2007HttpBindingElement)
+
+            {
+
+                return new WS2007HttpBinding();
+
+            }
+
             else if (configurationElement is WSHttpBindingElement)
 
             {
