@@ -88,7 +88,7 @@ namespace ElbeRix.Flow.ApiConnector
             // The metadata service is passed as a lambda and read only when parsing needs it; it
             // yields null when the source is not an IApiSourceExtended.
             var methodCallConfiguration = MethodCallTaskConfiguration.Parse(element,
-              () => ((IApiSourceExtended)api)?.MetadataService);
+              () => (api as IApiSourceExtended)?.MetadataService);
             // Parameter types are resolved before the task is built, so the task receives
             // descriptions whose DotNetType is already set.
             ResolveParameterTypes(methodCallConfiguration.OperationDescription);
@@ -164,22 +164,29 @@ namespace ElbeRix.Flow.ApiConnector
         /// still unresolved.
         /// </summary>
         private static List<MethodParameterDescription> GetAllUnresolvedDescriptions(
-            MethodParameterDescription methodParameterDescription)
+            MethodParameterDescription methodParameterDescription, HashSet<MethodParameterDescription> visited = null)
         {
             var result = new List<MethodParameterDescription>();
+            visited = visited ?? new HashSet<MethodParameterDescription>();
 
             foreach (var complexContent in methodParameterDescription.ComplexContents)
             {
+                // A self-referencing type shares its descriptions, so each one is walked once.
+                if (!visited.Add(complexContent))
+                {
+                    continue;
+                }
+
                 if (!complexContent.DotNetTypeResolved)
                 {
                     result.Add(complexContent);
                 }
 
-                // Descends only when a direct child is unresolved, so an unresolved grandchild
-                // under a fully resolved child level is skipped.
-                if (complexContent.ComplexContents.Any(m => !m.DotNetTypeResolved))
+                // Descends whenever the child has nested contents, so unresolved descriptions
+                // at any depth are collected.
+                if (complexContent.ComplexContents.Any())
                 {
-                    result.AddRange(GetAllUnresolvedDescriptions(complexContent));
+                    result.AddRange(GetAllUnresolvedDescriptions(complexContent, visited));
                 }
             }
 
