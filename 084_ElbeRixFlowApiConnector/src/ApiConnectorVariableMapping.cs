@@ -43,8 +43,7 @@ namespace ElbeRix.Flow.ApiConnector
         result.IsUnassigned = false;
       }
 
-      // FromVariableMapping already adds children here, so the extra AddChildren call inside
-      // AddChildren adds each grandchild subtree a second time.
+      // FromVariableMapping adds children here, recursively through FromVariableMapping.
       AddChildren(result, mapping.Childs);
 
       return result;
@@ -56,7 +55,6 @@ namespace ElbeRix.Flow.ApiConnector
       {
         var apiConnectorMapping = FromVariableMapping(variableMapping);
         apiConnectorVariableMapping.Children.Add(apiConnectorMapping);
-        AddChildren(apiConnectorMapping, variableMapping.Childs);
       }
     }
 
@@ -80,9 +78,9 @@ namespace ElbeRix.Flow.ApiConnector
     {
       get
       {
-        // While the flag is set, this returns true before the expression or the children are
-        // checked.
-        if (selfUnassigned)
+        // While the flag is set, this returns true unless the expression is blank and there are
+        // children; those then decide.
+        if (selfUnassigned && (Children == null || !Children.Any() || !string.IsNullOrWhiteSpace(MappingExpression)))
         {
           return true;
         }
@@ -93,7 +91,7 @@ namespace ElbeRix.Flow.ApiConnector
           return false;
         }
 
-        // Reached only when the flag is clear, so this always returns false.
+        // With the flag set, it depends on the children; otherwise it is assigned.
         if (!selfUnassigned || Children.Any())
         {
           if (selfUnassigned)
@@ -134,9 +132,9 @@ namespace ElbeRix.Flow.ApiConnector
           }
           return TemplateString.Parse(MappingExpression).ToSingleExpression().Code;
         case WorkflowVariable.VariableType.Table:
-          if (Children != null && Children.Any() && string.IsNullOrWhiteSpace(MappingExpression))
+          if (Children != null && Children.Any() && !string.IsNullOrWhiteSpace(MappingExpression))
           {
-            // Reached only with a blank expression, which produces a map over the assigned child
+            // Reached only with a non-blank expression, which produces a map over the assigned child
             // members.
             return $"map {TemplateString.Parse(MappingExpression).ToSingleExpression().Code} as {GetChildMemberList()}";
           }
