@@ -236,16 +236,18 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                         var buffer = new byte[Environment.SystemPageSize];
                         var byteStream = new List<Byte>();
 
-                        var tempStream = Task.Run(() => binaryStreamTrinket.Read()).GetAwaiter().GetResult();
-                        if (tempStream.CanSeek && tempStream.Position != 0)
+                        using (var tempStream = Task.Run(() => binaryStreamTrinket.Read()).GetAwaiter().GetResult())
                         {
-                            tempStream.Position = 0;
-                        }
+                            if (tempStream.CanSeek && tempStream.Position != 0)
+                            {
+                                tempStream.Position = 0;
+                            }
 
-                        while (tempStream.Position < tempStream.Length)
-                        {
-                            var bytesRead = tempStream.Read(buffer, 0, buffer.Length);
-                            byteStream.AddRange(buffer.Take(bytesRead));
+                            while (tempStream.Position < tempStream.Length)
+                            {
+                                var bytesRead = tempStream.Read(buffer, 0, buffer.Length);
+                                byteStream.AddRange(buffer.Take(bytesRead));
+                            }
                         }
 
                         return byteStream.ToArray();
