@@ -125,7 +125,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
             var containers = typeContainers.OrderBy(container => container.DisplayName).ToList();
 
             foreach (AssemblyApiTreeNode container in containers)
-                container.ChildNodes = GetSubContainers(container.OriginType, container, predicate, BindingFlags.Public).ToList<ApiTreeNode>();
+                container.ChildNodes = GetSubContainers(container.OriginType, container, predicate, nestedTypeBindingFlags, assemblyMethodCreationFunc).ToList<ApiTreeNode>();
 
 
             // Filtering runs after ChildNodes is set, so only containers for which HasOperations
