@@ -1008,7 +1008,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
             {
                 var innerType = type.GetGenericArguments()[0];
 
-                if (simpleTypes.Contains(innerType) || innerType.IsPrimitive)
+                if (simpleTypes.Contains(innerType) || innerType.IsPrimitive || (innerType.IsGenericType && innerType.GetGenericTypeDefinition() == typeof(Nullable<>)))
                 {
                     return TableTrinketOfSimpleType(value, outputDescription, tableFactory);
                 }
