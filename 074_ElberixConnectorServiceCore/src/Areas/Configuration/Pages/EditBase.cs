@@ -72,17 +72,17 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Pages;
             updatedEventToken = EventAggregator.GetEvent<ConfigurationUpdatedEvent>().Subscribe(ConfigurationUpdated, ThreadOption.UIThread);
         }
         
-        private void ConfigurationUpdated(ConnectorConfigurationSlim connectorConfigurationSlim)
+        private async void ConfigurationUpdated(ConnectorConfigurationSlim connectorConfigurationSlim)
         {
             // Only events for this page's Id apply. A matching update reloads the configuration
             // and replaces the instance being edited.
             if (connectorConfigurationSlim.Id == Id)
             {
                 ConnectorConfiguration =
-                    ConfigurationRepository
+                    await ConfigurationRepository
                         .GetConfigurationByIdAsync(connectorConfigurationSlim.Id, RequestContextFactory.CreateInternalAdHocContext(),
-                            cts.Token).Result;
-                InvokeAsync(StateHasChanged);
+                            cts.Token);
+                await InvokeAsync(StateHasChanged);
             }
         }
 
