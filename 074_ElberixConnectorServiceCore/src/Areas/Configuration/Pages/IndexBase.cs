@@ -48,36 +48,39 @@ public class IndexBase<T> : ComponentBase, IDisposable
         cts = new CancellationTokenSource();
         Configurations = await ConfigurationRepository.GetAllConfigurationsAsync(cts.Token);
         // Handlers run on the UI thread option. The tokens are kept so that Dispose can
-        // unsubscribe them.
+        // unsubscribe them; the previous set is disposed before it is replaced.
+        deletedEventToken?.Dispose();
+        updatedEventToken?.Dispose();
+        addedEventToken?.Dispose();
         deletedEventToken = EventAggregator.GetEvent<ConfigurationDeletedEvent>().Subscribe(ConfigurationDeleted, ThreadOption.UIThread);
         updatedEventToken = EventAggregator.GetEvent<ConfigurationUpdatedEvent>().Subscribe(ConfigurationUpdated, ThreadOption.UIThread);
         addedEventToken = EventAggregator.GetEvent<ConfigurationAddedEvent>().Subscribe(ConfigurationAdded, ThreadOption.UIThread);
     }
 
-    private void ConfigurationUpdated(ConnectorConfigurationSlim connectorConfigurationSlim)
+    private async void ConfigurationUpdated(ConnectorConfigurationSlim connectorConfigurationSlim)
     {
-        // Blocks on the async repository call. StateHasChanged goes through InvokeAsync so the
+        // Awaits the async repository call. StateHasChanged goes through InvokeAsync so the
         // render runs on the component's dispatcher.
-        Configurations = ConfigurationRepository.GetAllConfigurationsAsync(cts.Token).Result;
+        Configurations = await ConfigurationRepository.GetAllConfigurationsAsync(cts.Token);
         _ = InvokeAsync(StateHasChanged);
     }
 
-    private void ConfigurationDeleted(ConnectorConfigurationSlim connectorConfigurationSlim)
+    private async void ConfigurationDeleted(ConnectorConfigurationSlim connectorConfigurationSlim)
     {
-        Configurations = ConfigurationRepository.GetAllConfigurationsAsync(cts.Token).Result;
+        Configurations = await ConfigurationRepository.GetAllConfigurationsAsync(cts.Token);
         _ = InvokeAsync(StateHasChanged);
     }
 
-    private void ConfigurationAdded(ConnectorConfigurationSlim connectorConfigurationSlim)
+    private async void ConfigurationAdded(ConnectorConfigurationSlim connectorConfigurationSlim)
     {
         // Uses an internal ad hoc request context, because this lookup is triggered by an event
         // and not by a user request.
-        var domainConfiguration = ConfigurationRepository.GetConfigurationByIdAsync(connectorConfigurationSlim.Id, RequestContextFactory.CreateInternalAdHocContext(), cts.Token).Result;
+        var domainConfiguration = await ConfigurationRepository.GetConfigurationByIdAsync(connectorConfigurationSlim.Id, RequestContextFactory.CreateInternalAdHocContext(), cts.Token);
         // The added item is shown at once. The full reload below then replaces the whole list, so
         // the list ends up matching the repository either way.
         Configurations.Add(domainConfiguration);
         _ = InvokeAsync(StateHasChanged);
-        Configurations = ConfigurationRepository.GetAllConfigurationsAsync(cts.Token).Result;
+        Configurations = await ConfigurationRepository.GetAllConfigurationsAsync(cts.Token);
         _ = InvokeAsync(StateHasChanged);
     }
 
@@ -167,8 +170,6 @@ public class IndexBase<T> : ComponentBase, IDisposable
 
             cts.Cancel();
             cts.Dispose();
-
-            DialogService?.Dispose();
         }
     }
 
