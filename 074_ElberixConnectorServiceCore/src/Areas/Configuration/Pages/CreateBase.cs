@@ -210,8 +210,6 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Pages;
                 // when the page goes away.
                 cts.Cancel();
                 cts.Dispose();
-                
-                DialogService?.Dispose();
             }
         }
 
