@@ -107,8 +107,6 @@ public class DetailsBase<T> : ComponentBase, IDisposable where T : CoreConnector
             // Tokens are disposed first so no handler runs with a cancelled source.
             cts.Cancel();
             cts.Dispose();
-            
-            DialogService?.Dispose();
         }
     }
 
