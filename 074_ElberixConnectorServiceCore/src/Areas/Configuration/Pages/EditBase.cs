@@ -223,7 +223,6 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Pages;
                 // when the page is disposed.
                 cts.Cancel();
                 cts.Dispose();
-                DialogService?.Dispose();
             }
         }
 
