@@ -175,8 +175,6 @@ public partial class LogEntries<TConfig> : ComponentBase, IDisposable where TCon
     /// <inheritdoc />
     public void Dispose()
     {
-        DialogService.Dispose();
-        ContextMenuService.Dispose();
         Editor?.Dispose();
         RequestEditor?.Dispose();
 
