@@ -29,7 +29,14 @@ public class CleanUpService<TDb>(
         
         while (!stoppingToken.IsCancellationRequested)
         {
-            await CleanQueueEventLog(stoppingToken);
+            // A failed run is caught, so the next run retries after the delay.
+            try
+            {
+                await CleanQueueEventLog(stoppingToken);
+            }
+            catch (Exception) when (!stoppingToken.IsCancellationRequested)
+            {
+            }
 
             await Task.Delay(delayTimeSpan, stoppingToken);
         }
