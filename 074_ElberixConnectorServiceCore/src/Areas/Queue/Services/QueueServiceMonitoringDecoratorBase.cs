@@ -68,6 +68,10 @@ public class QueueServiceMonitoringDecoratorBase<TRequest, TResponse, TMessageRe
 
     private void MonitoringSettingsRepositoryQueueMonitoringUpdated(object? sender, QueueMonitoringSettings e)
     {
+        if (e?.QueueName != Name)
+        {
+            return;
+        }
         // The whole settings object is replaced and the folders are prepared again, so enabling
         // logging at runtime creates the missing directories.
         QueueMonitoringSettings = e;
