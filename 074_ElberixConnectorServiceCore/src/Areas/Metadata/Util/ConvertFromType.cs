@@ -851,7 +851,7 @@ public partial class ConvertFromType
             return null;
         }
 
-        return attributes.First().Value.ToString();
+        return attributes.First().Value?.ToString();
     }
 
     [DebuggerStepThrough]
