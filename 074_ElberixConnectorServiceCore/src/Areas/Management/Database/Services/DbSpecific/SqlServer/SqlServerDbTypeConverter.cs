@@ -4,7 +4,7 @@ namespace Elberix.Connector.Service.Core.Areas.Management.Database.Services.DbSp
 
 /// <summary>
 /// Converts values into fragments that are pasted directly into SQL text; strings come back quoted
-/// and escaped, and numbers come back as CLR values.
+/// and escaped, integers come back as CLR values, and floating and decimal values as invariant text.
 /// </summary>
 public class SqlServerDbTypeConverter : IDatabaseTypeConverter
 {
@@ -119,9 +119,8 @@ public class SqlServerDbTypeConverter : IDatabaseTypeConverter
             {
                 if (double.TryParse(value.ToString(), out double floatValue))
                 {
-                    // The value is returned unformatted, so its text depends on how the caller
-                    // renders a double; only real is formatted with the invariant culture here.
-                    return floatValue;
+                    // Formatted with the invariant culture, so a decimal comma never appears.
+                    return floatValue.ToString(CultureInfo.InvariantCulture);
                 }
 
                 throw new InvalidCastException($"Cannot convert '{value}' to float.");
@@ -143,7 +142,7 @@ public class SqlServerDbTypeConverter : IDatabaseTypeConverter
             {
                 if (decimal.TryParse(value.ToString(), out decimal decimalValue))
                 {
-                    return decimalValue;
+                    return decimalValue.ToString(CultureInfo.InvariantCulture);
                 }
 
                 throw new InvalidCastException($"Cannot convert '{value}' to decimal.");
@@ -153,9 +152,8 @@ public class SqlServerDbTypeConverter : IDatabaseTypeConverter
             case "varbinary":
                 if (value is byte[] binaryValue)
                 {
-                    // The byte array is returned as is, not as a SQL literal; callers building SQL
-                    // text must format it themselves.
-                    return binaryValue; // SQL Server `varbinary` and `image` types can be stored as byte[].
+                    // The byte array is returned as a hexadecimal binary literal, 0x....
+                    return "0x" + Convert.ToHexString(binaryValue);
                 }
 
                 throw new InvalidCastException($"Cannot convert '{value}' to binary types.");
@@ -259,7 +257,7 @@ public class SqlServerDbTypeConverter : IDatabaseTypeConverter
                 return Enum.Parse(targetType, sourceValue.ToString());
             }
 
-            return Convert.ChangeType(sourceValue, targetType);
+            return Convert.ChangeType(sourceValue, Nullable.GetUnderlyingType(targetType) ?? targetType);
         }
         catch (Exception e)
         {
