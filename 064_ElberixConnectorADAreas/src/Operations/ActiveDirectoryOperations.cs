@@ -367,10 +367,10 @@ namespace Elberix.Connector.AD.Areas.Operations
                 {
                     foreach (string groupNameFromList in result.Properties["memberOf"])
                     {
-                        // This is a substring test on each memberOf distinguished name. A group
-                        // name that appears inside another group's DN, or inside an OU part of it,
-                        // also counts as a match.
-                        if (groupNameFromList.Contains(groupName))
+                        // This is a case-insensitive substring test on each memberOf distinguished
+                        // name. A group name that appears inside another group's DN, or inside an
+                        // OU part of it, also counts as a match.
+                        if (groupNameFromList.Contains(groupName, StringComparison.OrdinalIgnoreCase))
                         {
                             success = true;
                             break;
