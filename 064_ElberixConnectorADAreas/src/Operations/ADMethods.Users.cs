@@ -74,7 +74,7 @@ public partial class ActiveDirectoryOperations
                 else
                 {
                     // For a new account an unknown or empty container yields no parent, and the
-                    // method then creates nothing and still returns an empty string.
+                    // method then creates nothing and returns an error message.
                     using var parentEntry = GetDirectoryEntryByName(props.Container);
 
                     if (parentEntry != null)
@@ -96,13 +96,16 @@ public partial class ActiveDirectoryOperations
 
                         ADUserDetail.Save(de, props);
                     }
+                    else
+                    {
+                        return "Container (" + props.Container + ") not found";
+                    }
                 }
             }
             catch
             {
                 // The catch only rethrows, so every error reaches the caller unchanged. Callers
-                // treat a non-empty return value as a failure message; this method only ever
-                // returns an empty string.
+                // treat a non-empty return value as a failure message.
                 throw;
             }
 
@@ -514,9 +517,7 @@ public partial class ActiveDirectoryOperations
                 aDUser.EnableRemoteControl = input.EnableRemoteControl;
                 aDUser.AllowLogon = input.AllowLogon;
                 aDUser.BrokenConnectionAction = input.BrokenConnectionAction;
-                // ConnectClientDrivesAtLogon is filled from the printers flag, so it always equals
-                // ConnectClientPrintersAtLogon.
-                aDUser.ConnectClientDrivesAtLogon = input.ConnectClientPrintersAtLogon;
+                aDUser.ConnectClientDrivesAtLogon = input.ConnectClientDrivesAtLogon;
                 aDUser.ConnectClientPrintersAtLogon = input.ConnectClientPrintersAtLogon;
                 aDUser.DefaultToMainPrinter = input.DefaultToMainPrinter;
                 aDUser.MaxConnectionTime = input.MaxConnectionTime;
