@@ -213,8 +213,8 @@ namespace Elberix.Connector.AD.Areas.Operations
                     foreach (SearchResult r in results)
                     {
                         // Each result is reopened with the configured account so ADGroupDetail.Get
-                        // can read its properties. These entries are not disposed.
-                        var childDir = new DirectoryEntry(
+                        // can read its properties.
+                        using var childDir = new DirectoryEntry(
                             r.Path,
                             this.Credentials.LDAPUser,
                             this.Credentials.LDAPPassword
@@ -254,7 +254,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                 using SearchResultCollection results = search.FindAll();
                 foreach (SearchResult r in results)
                 {
-                    var childDir = new DirectoryEntry(
+                    using var childDir = new DirectoryEntry(
                         r.Path,
                         this.Credentials.LDAPUser,
                         this.Credentials.LDAPPassword
@@ -312,7 +312,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                 {
                     foreach (SearchResult r in results)
                     {
-                        var childDir = new DirectoryEntry(
+                        using var childDir = new DirectoryEntry(
                             r.Path,
                             this.Credentials.LDAPUser,
                             this.Credentials.LDAPPassword
