@@ -88,7 +88,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                         // Each hit is reopened with the configured credentials so
                         // ADGroupDetail.Get reads the full entry rather than the search result's
                         // property subset.
-                        DirectoryEntry aDEntry = new DirectoryEntry(aDResult.Path, Credentials.LDAPUser, Credentials.LDAPPassword);
+                        using DirectoryEntry aDEntry = new DirectoryEntry(aDResult.Path, Credentials.LDAPUser, Credentials.LDAPPassword);
                         var outputGroup = ADGroupDetail.Get(aDEntry);
 
                         // Null or empty criteria keep every group the LDAP filter returned.
