@@ -92,7 +92,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                         {
                             // Each group is rebound with the configured credentials before being
                             // mapped.
-                            DirectoryEntry aDEntry = new DirectoryEntry(aDResult.Path, Credentials.LDAPUser, Credentials.LDAPPassword);
+                            using DirectoryEntry aDEntry = new DirectoryEntry(aDResult.Path, Credentials.LDAPUser, Credentials.LDAPPassword);
                             groups.Add(ADGroupDetail.Get(aDEntry));
                         }
                     }
