@@ -53,7 +53,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                     {
                         Filter = GetExpirationFilter(DateTime.Today, DateTime.Today.AddDays(input.DaysToExpire), maxPasswordAge)
                     };
-                    var queryResults = directorySearcher.FindAll();
+                    using var queryResults = directorySearcher.FindAll();
 
                     if (queryResults != null)
                     {
@@ -306,7 +306,7 @@ namespace Elberix.Connector.AD.Areas.Operations
 
                             foreach (object group in (IEnumerable)groups)
                             {
-                                var groupEntry = new DirectoryEntry(group);
+                                using var groupEntry = new DirectoryEntry(group);
                                 var g = ADGroupDetail.Get(groupEntry);
                                 ret.Add(g);
                             }
