@@ -14,6 +14,8 @@ namespace Elberix.Connector.AD.Areas.Operations.ModelV2
 
 		/// <summary> Expiry date </summary>
 		private string _accountExpiry;
+		private string _loadedAccountExpiry;
+		private string _loadedAccountExpiryTicks;
 
 		// Value used when an account never expires
 		private static long ACCOUNT_NEVER_EXPIRES = 9223372036854775807;
@@ -245,7 +247,7 @@ namespace Elberix.Connector.AD.Areas.Operations.ModelV2
 
 				if (!string.IsNullOrEmpty(details.AccountExpiry))
 				{
-					ADProperties.SetProperty(directoryUser, "accountExpires", details.AccountExpiry);
+					ADProperties.SetProperty(directoryUser, "accountExpires", details.AccountExpiry == details._loadedAccountExpiry ? details._loadedAccountExpiryTicks : details.AccountExpiry);
 				}
 
 				if (string.IsNullOrEmpty(details.ManagerName))
@@ -469,6 +471,8 @@ namespace Elberix.Connector.AD.Areas.Operations.ModelV2
 				if (!exactexpire.Equals(ACCOUNT_NEVER_EXPIRES))
 				{
 					_accountExpiry = DateTime.FromFileTime(exactexpire).ToShortDateString();
+					_loadedAccountExpiry = _accountExpiry;
+					_loadedAccountExpiryTicks = exactexpire.ToString();
 				}
 			}
 			catch
