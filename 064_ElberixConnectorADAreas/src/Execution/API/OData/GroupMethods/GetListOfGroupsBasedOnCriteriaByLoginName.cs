@@ -120,6 +120,9 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.GroupMethods {
 				} else {
 					var configurations = await configurationRepository.GetAllConfigurationsAsync(cancellationToken);
 					config = configurations.FirstOrDefault(c => c.Name == connectorConfiguration);
+					if (config != null) {
+						config = await configurationRepository.GetConfigurationByIdAsync(config.Id, context, cancellationToken);
+					}
 				}
 				if (config == null) {
 					throw new Exception($"Connector configuration with name '{connectorConfiguration}' does not exist");
