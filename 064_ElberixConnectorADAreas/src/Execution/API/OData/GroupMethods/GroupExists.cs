@@ -115,6 +115,10 @@ public class GroupExists : ODataController
 			{
 				var connectorConfigurations = await _configurationRepository.GetAllConfigurationsAsync(cancellationToken);
 				connector = connectorConfigurations.FirstOrDefault(c => c.Name == connectorConfiguration);
+				if (connector is not null)
+				{
+					connector = await _configurationRepository.GetConfigurationByIdAsync(connector.Id, context, cancellationToken);
+				}
 			}
 
 			// This exception is caught below and returned as a 400, not a 404.
