@@ -112,6 +112,10 @@ public class RemoveGroup : ODataController
 			{
 				var connectorConfigurations = await _configurationRepository.GetAllConfigurationsAsync(cancellationToken);
 				connector = connectorConfigurations.FirstOrDefault(c => c.Name == connectorConfiguration);
+				if (connector is not null)
+				{
+					connector = await _configurationRepository.GetConfigurationByIdAsync(connector.Id, context, cancellationToken);
+				}
 			}
 
 			if (connector is null)
