@@ -111,6 +111,10 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.GroupMethods
                     // a name, the first one returned wins.
                     var allConfigurations = await configurationRepository.GetAllConfigurationsAsync(cancellationToken);
                     configuration = allConfigurations.FirstOrDefault(c => c.Name == connectorConfiguration);
+                    if (configuration != null)
+                    {
+                        configuration = await configurationRepository.GetConfigurationByIdAsync(configuration.Id, context, cancellationToken);
+                    }
                 }
 
                 // An unknown id or name throws, and the catch below reports it as a 400 with this
