@@ -102,6 +102,10 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods
                     // Name match is exact and case-sensitive; with duplicate names the first one
                     // returned by the repository wins.
                     configuration = configurations.FirstOrDefault(c => c.Name == connectorConfiguration);
+                    if (configuration != null)
+                    {
+                        configuration = await _configurationRepository.GetConfigurationByIdAsync(configuration.Id, context, cancellationToken);
+                    }
                 }
 
                 if (configuration == null)
