@@ -118,6 +118,10 @@ public class CheckUserCredentials : ODataController
             {
                 var configurations = await m_configurationRepository.GetAllConfigurationsAsync(cancellationToken);
                 configuration = configurations.FirstOrDefault(c => c.Name == connectorConfigurationName);
+                if (configuration != null)
+                {
+                    configuration = await m_configurationRepository.GetConfigurationByIdAsync(configuration.Id, context, cancellationToken);
+                }
             }
 
             if (configuration == null)
