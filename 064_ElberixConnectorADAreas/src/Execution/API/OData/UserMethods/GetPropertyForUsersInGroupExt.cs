@@ -97,6 +97,10 @@ public class GetPropertyForUsersInGroupExt : ODataController
             {
                 // We didn't get a Guid, maybe we got a name instead?
                 configuration = (await _configurationRepository.GetAllConfigurationsAsync(cancellationToken)).FirstOrDefault(c => c.Name == connectorConfiguration);
+                if (configuration is not null)
+                {
+                    configuration = await _configurationRepository.GetConfigurationByIdAsync(configuration.Id, context, cancellationToken);
+                }
             }
 
             if (configuration is null)
