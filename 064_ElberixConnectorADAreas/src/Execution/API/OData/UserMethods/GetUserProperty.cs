@@ -106,6 +106,10 @@ public class GetUserProperty : ODataController
                 // match. With duplicate names, the repository's order decides which one is used.
                 IList<ADConnectorConfiguration> allConnectors = await _configurationRepository.GetAllConfigurationsAsync(cancellationToken);
                 cfg = allConnectors.FirstOrDefault(c => c.Name == connectorConfiguration);
+                if (cfg != null)
+                {
+                    cfg = await _configurationRepository.GetConfigurationByIdAsync(cfg.Id, requestContext, cancellationToken);
+                }
             }
 
             if (cfg == null)
