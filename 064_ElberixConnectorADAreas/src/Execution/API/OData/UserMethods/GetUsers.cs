@@ -96,6 +96,10 @@ public class GetUsers : ODataController
             {
                 // We didn't get a Guid, maybe we got a name instead?
                 configuration = (await _configurationRepository.GetAllConfigurationsAsync(cancellationToken)).FirstOrDefault(c => c.Name == connectorConfiguration);
+                if (configuration is not null)
+                {
+                    configuration = await _configurationRepository.GetConfigurationByIdAsync(configuration.Id, context, cancellationToken);
+                }
             }
 
             if (configuration is null)
