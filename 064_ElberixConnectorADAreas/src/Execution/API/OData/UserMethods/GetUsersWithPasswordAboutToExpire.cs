@@ -79,6 +79,10 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods
                 {
                     var connectors = await _configurationRepository.GetAllConfigurationsAsync(cancellationToken);
                     configuration = connectors!.FirstOrDefault(c => c.Name == connectorConfiguration);
+                    if (configuration != null)
+                    {
+                        configuration = await _configurationRepository.GetConfigurationByIdAsync(configuration.Id, context, cancellationToken);
+                    }
                 }
                     if (configuration == null)
                     {
