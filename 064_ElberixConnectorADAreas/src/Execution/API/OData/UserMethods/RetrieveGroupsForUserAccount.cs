@@ -131,6 +131,10 @@ public class RetrieveGroupsForUserAccount : ODataController
                 // Name matching is exact and case-sensitive. When names are duplicated, the first
                 // configuration returned wins.
                 configuration = allConfigurations.FirstOrDefault(c => c.Name == connectorConfiguration);
+                if (configuration is not null)
+                {
+                    configuration = await configurationRepository.GetConfigurationByIdAsync(configuration.Id, context, cancellationToken);
+                }
             }
 
             // Thrown rather than returned, so the caller gets a 400 with code CS-Generic. The text
