@@ -129,6 +129,10 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods
                     // Name matching is exact and case-sensitive; if several configurations share a
                     // name, the first returned wins.
                     configuration = configs.FirstOrDefault(c => c.Name == connectorConfiguration);                
+                    if (configuration != null)
+                    {
+                        configuration = await configurationRepository.GetConfigurationByIdAsync(configuration.Id, context, cancellationToken);
+                    }
                 }
                 if (configuration == null)
                 {
