@@ -121,6 +121,10 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserToGroupMethods
 				else
 				{
 					config = (await _configurationRepository.GetAllConfigurationsAsync(cancellationToken)).FirstOrDefault(c => c.Name == connectorConfiguration);
+					if (config != null)
+					{
+						config = await _configurationRepository.GetConfigurationByIdAsync(config.Id, executionContext, cancellationToken);
+					}
 				}
 
 				if (config == null)
