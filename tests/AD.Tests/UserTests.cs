@@ -69,6 +69,15 @@ public class UserTests(AdDirectory directory)
     }
 
     [Fact]
+    public async Task AUserInAnUnknownContainerIsNotReportedCreated()
+    {
+        var (status, body) = await directory.Post("UserMethods", "CreateUserAccount", "\"input\":{\"LoginName\":\"nuser\",\"DisplayName\":\"Nia User\",\"LastName\":\"User\",\"Container\":\"Nowhere\",\"Enabled\":true}");
+        Assert.Equal(HttpStatusCode.BadRequest, status);
+        Assert.Contains("Container (Nowhere) not found", body!.ToJsonString());
+        Assert.False(await Check("UserExists", "\"input\":{\"Username\":\"nuser\"}"));
+    }
+
+    [Fact]
     public async Task AnEmptyUserNameIsRefused()
     {
         var (status, body) = await directory.Post("UserMethods", "RemoveUser", "\"input\":{\"Username\":\"\"}");
