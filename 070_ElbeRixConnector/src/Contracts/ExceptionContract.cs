@@ -1,8 +1,7 @@
 namespace ElbeRix.Connector.Contracts
 {
 	/// <summary>
-	/// Adds no members; comparing two instances through Contract.Equals throws
-	/// NotImplementedException.
+	/// Adds no members; two instances compare equal through Contract.Equals.
 	/// </summary>
 	public class ExceptionContract : Contract
 	{
