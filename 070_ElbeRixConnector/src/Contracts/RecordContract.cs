@@ -73,9 +73,8 @@ namespace ElbeRix.Connector.Contracts
             unchecked
             {
                 var result = base.GetHashCode();
-                // Hash uses the Fields reference, so two equal contracts holding different
-                // dictionaries usually hash differently.
-                result = (result * 397) ^ Fields.GetHashCode();
+                // Hash uses the field count, which equal contracts share.
+                result = (result * 397) ^ Fields.Count;
                 result = (result * 397) ^ Multiple.GetHashCode();
                 return result;
             }
