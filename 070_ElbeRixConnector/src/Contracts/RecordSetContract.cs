@@ -52,10 +52,9 @@ namespace ElbeRix.Connector.Contracts
 			{
 				// ReSharper disable once NonReadonlyFieldInGetHashCode
 				var hashCode = base.GetHashCode();
-				// The array enters by its reference hash, so equal contracts with separate arrays
-				// can hash differently.
-				hashCode = (hashCode * 397) ^ (fieldNames != null ? fieldNames.GetHashCode() : 0);
-				hashCode = (hashCode * 397) ^ (EntityName != null ? EntityName.GetHashCode() : 0);
+				// Only the field count enters, since Equals ignores EntityName and separate arrays
+				// may hold equal names.
+				hashCode = (hashCode * 397) ^ (fieldNames != null ? fieldNames.Length : 0);
 				return hashCode;
 			}
 		}
