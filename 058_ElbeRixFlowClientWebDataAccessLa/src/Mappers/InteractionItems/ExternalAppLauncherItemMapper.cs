@@ -40,9 +40,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Mappers.InteractionItems
 
         public bool ShouldMapTo(WebBaseControl to)
         {
-            // The control is matched by its prompt text, so any other control whose prompt equals
-            // "External App Launcher" is also claimed by this mapper.
-            return to.Prompt == prompt;
+            return to is NotSupportedControl && to.Prompt == prompt;
         }
     }
 }
