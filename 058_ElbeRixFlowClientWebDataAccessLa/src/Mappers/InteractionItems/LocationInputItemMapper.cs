@@ -40,7 +40,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Mappers.InteractionItems
         /// </summary>
         public bool ShouldMapTo(WebBaseControl to)
         {
-            return to.Prompt == prompt;
+            return to is NotSupportedControl && to.Prompt == prompt;
         }
     }
 }
