@@ -95,7 +95,7 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Plugins.GenericTree
                 }
             }
 
-            genericTreeCommand.Search?.Add(searchPredicate);
+            (genericTreeCommand.Search ??= new List<SearchPredicateDto>()).Add(searchPredicate);
         }
     }
 }
