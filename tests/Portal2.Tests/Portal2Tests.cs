@@ -494,6 +494,19 @@ public class Portal2Tests(Portal2Host host) : IClassFixture<Portal2Host>
     }
 
     [Fact]
+    public async Task FailedImportLeavesNothingBehind()
+    {
+        var (client, _) = await host.LogIn("admin", "admin");
+        var id = await (await client.PostAsJsonAsync("/api/navigationItems", new { title = "Halfway" })).Content.ReadFromJsonAsync<int>();
+        var file = await (await client.PostAsJsonAsync("/api/exports", new { exportType = "NavigationItem", exportResult = new[] { new { id } } })).Content.ReadAsStringAsync();
+        (await client.DeleteAsync($"/api/navigationItems/{id}")).EnsureSuccessStatusCode();
+
+        // the second file is no export: the import fails, and the first file's page is not kept either
+        Assert.False((await client.PostAsJsonAsync("/api/imports", new { fileInputs = new[] { file, "damaged" } })).IsSuccessStatusCode);
+        Assert.DoesNotContain("Halfway", await client.GetStringAsync("/api/navigationItems"));
+    }
+
+    [Fact]
     public async Task NotificationReachesTheHub()
     {
         var hub = new HubConnectionBuilder().WithUrl(host.Address + "/notifications").Build();
