@@ -61,7 +61,7 @@ namespace ElbeRix.Flow.Installer.Engine
 
             var openFileDialog = new OpenFileDialog
             {
-                Filter = "Flow Zip (*.fzip)|"
+                Filter = "Flow Zip (*.fzip)|*.fzip"
             };
 
             using (openFileDialog)
@@ -172,7 +172,7 @@ namespace ElbeRix.Flow.Installer.Engine
         {
             var saveFileDialog = new SaveFileDialog
             {
-                Filter = "Flow Zip (*.fzip)|",
+                Filter = "Flow Zip (*.fzip)|*.fzip",
                 OverwritePrompt = true,
                 AddExtension = true,
                 DefaultExt = ".fzip"
