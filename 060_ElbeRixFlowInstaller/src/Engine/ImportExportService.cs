@@ -25,7 +25,8 @@ namespace ElbeRix.Flow.Installer.Engine
         public static int ImportWithForm(INcLogger logger, String serverPath, String storagePath, String backupPath, IServerManager serverManager, string siteAppPoolName)
         {
             var loadingForm = new LoadingForm("Importing...");
-            var result = 0;
+            // Stays nonzero when the export tool cannot be run at all.
+            var result = -1;
 
             loadingForm.SetLoadingTask(Task.Run(async () =>
             {
@@ -71,11 +72,15 @@ namespace ElbeRix.Flow.Installer.Engine
 
                 var exitCode = (ExitCodeEnum)ImportWithForm(logger, serverPath, storagePath, openFileDialog.FileName, serverManager, appPoolName);
 
-                // Only FileLocked (the storage folder was locked) is treated as failure; every other exit code is reported as
-                // success.
+                // FileLocked (the storage folder was locked) gets its own message; any other nonzero exit code is reported as
+                // a failure with its code.
                 if (exitCode == ExitCodeEnum.FileLocked)
                 {
                     MessageBox.Show($@"Import Failed because the storage folder was locked, please close all processes accessing the storage folder: {storagePath}", "Import", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+                else if (exitCode != ExitCodeEnum.Success)
+                {
+                    MessageBox.Show($"Import Failed (exit code {(int)exitCode})", "Import", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 else
                     MessageBox.Show("Import Successful", "Import", MessageBoxButtons.OK, MessageBoxIcon.Information);
