@@ -473,7 +473,7 @@ namespace ElbeRix.Flow.Installer.Controls
                     // it is raised once below.
                     if (updateForm.OldVersion.Minor == 11 || updateForm.OldVersion.Minor == 12)
                     {
-                        if (updateForm.NewVersion.Minor >= 13 && updateForm.HasOldPortal2)
+                        if ((updateForm.NewVersion.Major > 6 || updateForm.NewVersion.Minor >= 13) && updateForm.HasOldPortal2)
                         {
                             ManagePortal2OnClick(sender, e, true);
                         }
