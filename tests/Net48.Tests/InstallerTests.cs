@@ -23,7 +23,7 @@ namespace Net48.Tests;
 public class InstallerTests : IDisposable
 {
     private readonly string dir = Path.Combine(Path.GetTempPath(), "installer-" + Guid.NewGuid().ToString("N"));
-    private readonly string env = "Test " + Guid.NewGuid().ToString("N").Substring(0, 8);
+    private string env = "Test " + Guid.NewGuid().ToString("N").Substring(0, 8);
     private readonly NcLoggerEmpty logger = new NcLoggerEmpty();
 
     public InstallerTests()
@@ -65,6 +65,9 @@ public class InstallerTests : IDisposable
     private string ServerPackage(string version, string marker) => Package("ElbeRix.Flow.Server", version, "web.config",
         $"<configuration><appSettings><add key=\"storagePath\" value=\"\"/><add key=\"ssoCommonSecret\" value=\"\"/><add key=\"marker\" value=\"{marker}\"/></appSettings></configuration>");
 
+    private IPackageWrapper Service() => new PackageService().GetLocalPackage(PackageType.Service, Package("ElbeRix.Flow.Server.WinService", "6.12.1",
+        "ElbeRix.Flow.Server.WinService.exe.Config", "<configuration><appSettings><add key=\"ServerAddress\" value=\"\"/></appSettings></configuration>"));
+
     private IPackageWrapper Server(string version, string marker) => new PackageService().GetLocalPackage(PackageType.Server, ServerPackage(version, marker));
 
     private async Task<InstallResult> Install(params IPackageWrapper[] packages)
@@ -84,8 +87,7 @@ public class InstallerTests : IDisposable
     [Fact]
     public async Task InstallPutsTheFilesInPlaceAndRegistersSiteServiceAndInstance()
     {
-        var service = new PackageService().GetLocalPackage(PackageType.Service, Package("ElbeRix.Flow.Server.WinService", "6.12.1",
-            "ElbeRix.Flow.Server.WinService.exe.Config", "<configuration><appSettings><add key=\"ServerAddress\" value=\"\"/></appSettings></configuration>"));
+        var service = Service();
 
         // the server from the package source the installer has by default: the folder "packages" in the working folder
         ServerPackage("6.12.1", "v1");
@@ -218,5 +220,32 @@ public class InstallerTests : IDisposable
             .Invoke(form.Controls.Find("btSaveButton", true).Single(), new object[] { EventArgs.Empty });
 
         Assert.Contains("forceLogin\" value=\"false\"", File.ReadAllText(webConfig));
+    }
+
+    [Fact]
+    public async Task AComponentAddedToAnEnvironmentWithDotsInItsNameGoesIntoItsFolder()
+    {
+        env = env.Replace(' ', '.');
+        await Install(Server("6.12.1", "v1"));
+        var instance = RegistryService.GetServers().Single(s => s.InstanceName == env);
+        using var iis = new DotNetServerManager();
+
+        await new InstallService(iis, logger, new InstallToolsWrappers(logger)).InstallAdditionalComponents(iis.Site("Default Web Site"), "/" + AppName,
+            new Dictionary<PackageType, IPackageWrapper> { [PackageType.Service] = Service() }, s => { }, instance);
+
+        Assert.True(File.Exists(Path.Combine(dir, "app", env, "Service", "ElbeRix.Flow.Server.WinService.exe.Config")));
+        Assert.Equal(ServiceState.Running, Scm.Get(env + " Service").State);
+    }
+
+    [Fact]
+    public async Task ASecondInstanceOfTheSameNameIsRefused()
+    {
+        await Install(Server("6.12.1", "v1"));
+        var instance = RegistryService.GetServers().Single(s => s.InstanceName == env);
+        instance.Id = Guid.NewGuid();
+
+        Assert.Throws<ArgumentException>(() => RegistryService.AddServer(instance));
+
+        Assert.Single(RegistryService.GetServers(), s => s.InstanceName == env);
     }
 }
