@@ -402,7 +402,7 @@ namespace Elberix.Connector.UI.ApiConnector
             form.SelectedFullPath = task.Operation?.Name;
             if (task.Operation?.ParentNodes != null && task.Operation.ParentNodes.Length > 0)
             {
-                form.SetSelectedIdentifiers(task.Operation.ParentNodes.Select(p => p.DisplayName).Union(new[] { task.Operation.DisplayName }).ToArray());
+                form.SetSelectedIdentifiers(task.Operation.ParentNodes.Select(p => p.DisplayName).Concat(new[] { task.Operation.DisplayName }).ToArray());
             }
 
             if (form.ShowDialog() != DialogResult.OK)
@@ -652,7 +652,7 @@ namespace Elberix.Connector.UI.ApiConnector
                 operationSelectionUserControl.BuildTree();
                 if (task.Operation?.ParentNodes != null && task.Operation.ParentNodes.Length > 0)
                 {
-                    operationSelectionUserControl.SetSelectedIdentifiers(task.Operation.ParentNodes.Select(p => p.DisplayName).Union(new[] { task.Operation.DisplayName }).ToArray());
+                    operationSelectionUserControl.SetSelectedIdentifiers(task.Operation.ParentNodes.Select(p => p.DisplayName).Concat(new[] { task.Operation.DisplayName }).ToArray());
                 }
 
                 operationSelectionUserControl.OperationSelected += OperationSelectionUserControlOnOperationSelected;
