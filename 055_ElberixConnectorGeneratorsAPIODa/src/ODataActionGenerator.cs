@@ -207,11 +207,11 @@ public class ODataActionGenerator : IIncrementalGenerator
         }
 
         // Fourth step: Containername 
-        var containerAttribute = (methodSyntax.Parent as ClassDeclarationSyntax)?.AttributeLists.SelectMany(sm => sm.Attributes).Where(x => x.Name.ToString().EnsureEndsWith("Attribute").Equals(typeof(ODataContainerAttribute).Name)).FirstOrDefault();
+        var containerAttribute = (methodSyntax.Parent as ClassDeclarationSyntax)?.AttributeLists.SelectMany(sm => sm.Attributes).Where(x => semanticModel.GetSymbolInfo(x).Symbol is IMethodSymbol attributeSymbol && attributeSymbol.ContainingType.ToDisplayString() == typeof(ODataContainerAttribute).FullName).FirstOrDefault();
         var odataContainerAttributeData = containerAttribute?.ArgumentList?.Arguments.FirstOrDefault();
-        // Without the container attribute or argument, the container name falls back to the method
-        // name.
-        var containerName = odataContainerAttributeData?.GetLastToken().ValueText ?? symbol.Name;
+        // Without the container attribute or a constant string argument, the container name falls
+        // back to the class name, as in the service generator.
+        var containerName = (odataContainerAttributeData == null ? null : semanticModel.GetConstantValue(odataContainerAttributeData.Expression).Value as string) ?? symbol.ContainingType.Name;
 
         // Fifth step: Generate action file content
         ODataActionTemplate template = new ODataActionTemplate();

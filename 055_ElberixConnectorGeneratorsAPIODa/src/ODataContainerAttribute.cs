@@ -11,7 +11,7 @@ namespace Elberix.Connector.Generators.API.OData
         readonly string containerName;
 
         /// <summary>
-        /// A null argument leaves the generator to use the method name as the container name.
+        /// A null argument leaves the generator to use the class name as the container name.
         /// </summary>
         public ODataContainerAttribute(string containerName = null)
         {
