@@ -128,13 +128,13 @@ namespace Elberix.Connector.Generators.API.OData
             ISymbol symbol, 
             string containerName)
         {
-            // Only methods declared directly in this class declaration count, matched by the exact
-            // written name "ODataAction"; "ODataActionAttribute" or a qualified name is not picked
-            // up.
+            // Only methods declared directly in this class declaration count, matched by the
+            // attribute type the name resolves to, so a qualified name or an alias is picked up.
             var actionNames =
                 classDeclarationSyntax.Members
                     .OfType<MethodDeclarationSyntax>()
-                    .Where(method => method.AttributeLists.Any(a => a.Attributes.Any(attr => attr.Name.ToString() == "ODataAction")))
+                    .Where(method => method.AttributeLists.Any(a => a.Attributes.Any(attr => semanticModel.GetSymbolInfo(attr).Symbol is IMethodSymbol attributeSymbol
+                        && attributeSymbol.ContainingType.ToDisplayString() == typeof(ODataActionAttribute).FullName)))
                     .Select(method => method.Identifier.ToString())
                     .ToList();
 
