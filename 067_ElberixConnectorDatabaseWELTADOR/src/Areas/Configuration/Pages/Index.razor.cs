@@ -82,9 +82,9 @@ namespace Elberix.Connector.Database.WELTADOR10.Areas.Configuration.Pages
             }
             catch
             {
-                // ConnectionTested is left as it was, so an exception shows the failure alert only
-                // if a result was already being shown.
+                // An exception counts as a finished test, so the failure alert is shown.
                 SuccessfullyConnected = false;
+                ConnectionTested = true;
             }
             finally
             {
