@@ -1,6 +1,7 @@
 using Bunit;
 using Elberix.Connector.Database.Db2.Areas.Configuration.Model;
 using Elberix.Connector.Database.Db2.Areas.Configuration.Pages;
+using Elberix.Connector.Database.Db2.Areas.Operations;
 using Elberix.Connector.Database.Db2.DbContext;
 using Elberix.Connector.Service.Core;
 using Elberix.Connector.Service.Core.Areas.Configuration.Repositories;
@@ -67,5 +68,13 @@ public class Db2Tests
         Assert.True(error.HasFailed);
         Assert.Contains("syntax error", error.ErrorMessage);
         await host.StopAsync();
+    }
+
+    [Fact]
+    public void AnApostropheInACommentDoesNotHideTheBindVariablesAfterIt()
+    {
+        var text = DatabaseLanguage.ConvertToPositionalParameters("INSERT INTO person /* Dee's row */ VALUES (:id, :name) -- it's new", out var order);
+        Assert.Equal("INSERT INTO person /* Dee's row */ VALUES (?, ?) -- it's new", text);
+        Assert.Equal(["id", "name"], order);
     }
 }
