@@ -37,4 +37,25 @@ public class Weltador10Tests
         configuration.UseOpenIdLogin = "Yes";
         await service.ValidatorPingsTheInstance(configuration, instance => configuration.Instance = instance);
     }
+
+    [Fact]
+    public async Task AFailedCreateShowsItsErrorAndAnUnsetOpenIdOptionIsTakenAsNo()
+    {
+        await using var service = await ConnectorHost.Start<Elberix.Connector.Database.WELTADOR10.Startup, DatabaseConnectorSqliteDbContext>();
+        var repository = service.Get<IConfigurationRepository<WELTADOR10DatabaseConnectorConfiguration>>();
+        var failed = service.Pages.Render<Create>();
+        failed.Find("input[placeholder='Name']").Change("erp");
+        failed.Find("form").Submit();
+        failed.WaitForAssertion(() => Assert.Contains("Database Server cannot be empty", failed.Find(".e-toast-content").TextContent), TimeSpan.FromSeconds(30));
+
+        var page = service.Pages.Render<Create>();
+        foreach (var (field, value) in new[] { ("Name", "erp"), ("Server", "http://127.0.0.1:1/"), ("Global User ID", "ifsapp"), ("Global Password", "secret") })
+            page.Find($"input[placeholder='{field}']").Change(value);
+        page.Find("form").Submit();
+        await ConnectorHost.Until(async () => (await repository.GetAllConfigurationsAsync(default)).Count > 0);
+        var configuration = (await repository.GetAllConfigurationsAsync(default)).Single();
+        configuration.UseOpenIdLogin = null;
+        configuration.RunAsFlowUser = "Yes";
+        await service.ValidatorPingsTheInstance(configuration, instance => configuration.Instance = instance);
+    }
 }
