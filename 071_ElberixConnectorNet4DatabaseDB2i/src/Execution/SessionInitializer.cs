@@ -49,22 +49,24 @@ namespace Elberix.Connector.Net4.Database.DB2iSeries.Runtime.Areas.Execution
                         command.ExecuteNonQuery();
                     }
                 }
+
+                // The transaction starts only after the initialization command, so that command runs
+                // outside it. The session takes the connection, the transaction and the cleanup
+                // command.
+                return new Session(connection, executeInTransaction ? connection.BeginTransaction() : null, configuration.CleanupCommand, language);
             }
             catch (IBM.Data.DB2.iSeries.iDB2Exception e)
             {
+                connection.Dispose();
                 // Folds MessageDetails into the message so the database's detail text reaches the
                 // caller.
                 throw new Exception(e.Message + ": " + e.MessageDetails, e);
             }
             catch (Exception)
             {
+                connection.Dispose();
                 throw;
             }
-
-            // The transaction starts only after the initialization command, so that command runs
-            // outside it. The session takes the connection, the transaction and the cleanup
-            // command.
-            return new Session(connection, executeInTransaction ? connection.BeginTransaction() : null, configuration.CleanupCommand, language);
         }
     }
 }
