@@ -174,7 +174,7 @@ namespace Elberix.Connector.Database.Db2.Areas.Execution
                 var commandText = commandElementCode.Value;
                 if (commandText.Contains("{"))
                 {
-                    commandText = Regex.Replace(commandText, @"(?<!\\)\{(?<tag>.+?)\}", match => input[match.Groups["tag"].Value].ToString());
+                    commandText = Regex.Replace(commandText, @"(?<!\\)\{(?<tag>.+?)\}", match => input[match.Groups["tag"].Value]?.ToString());
                     commandText = commandText.Replace("\\{", "{").Replace("\\}", "}");
                 }
 
