@@ -64,6 +64,8 @@ public class Db2Tests
         Assert.False((await Run("script", "INSERT INTO person VALUES (1, 'Anna')")).HasFailed);
         Assert.False((await Run("script iterator='people'", "INSERT INTO person VALUES (:id, :name)", "{\"people\":[{\"id\":2,\"name\":\"Bo\"},{\"id\":3,\"name\":\"Cy\"}]}")).HasFailed);
         Assert.Equal("{\"result\":[{\"name\":\"Cy\"}]}", (await Run("query", "SELECT name FROM person WHERE id = :id", "{\"id\":3}")).Response);
+        // A null parameter put into the text as {note} adds nothing.
+        Assert.Equal("{\"result\":[{\"name\":\"Cy\"}]}", (await Run("query", "SELECT name FROM person WHERE id = :id{note}", "{\"id\":3,\"note\":null}")).Response);
         var error = await Run("query", "SELEC name FROM person");
         Assert.True(error.HasFailed);
         Assert.Contains("syntax error", error.ErrorMessage);

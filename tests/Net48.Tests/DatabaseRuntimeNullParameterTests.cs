@@ -16,7 +16,7 @@ public class DatabaseRuntimeNullParameterTests
         {
             ConnectorId = Guid.NewGuid(), CorrelationId = Guid.NewGuid(), FlowUser = "anna", TargetName = "rows",
             Parameters = "{\"name\": \"Anna\", \"note\": null}",
-            OperationInformation = "<query xmlns=\"http://elberix.se/connector/database/1.0\"><code>SELECT id FROM (SELECT 'Anna' AS name, 7 AS id) WHERE name = :name</code></query>"
+            OperationInformation = "<query xmlns=\"http://elberix.se/connector/database/1.0\"><code>SELECT id FROM (SELECT 'Anna' AS name, 7 AS id) WHERE name = :name{note}</code></query>"
         }, CancellationToken.None);
         Assert.Equal("{\"rows\":[{\"id\":7}]}", response.Response);
     }
