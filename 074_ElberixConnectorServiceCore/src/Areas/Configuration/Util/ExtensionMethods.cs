@@ -74,7 +74,7 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.Util
                     PartnerValues = partners.Select(p => new PartnerSpecificSetting()
                     {
                         Partner = p,
-                        Value = partnerSpecificProperty.GetCustomAttribute<DefaultValueAttribute>()?.Value.ToString() ?? string.Empty
+                        Value = partnerSpecificProperty.GetCustomAttribute<DefaultValueAttribute>()?.Value?.ToString() ?? string.Empty
                     }).ToList()
                 });
             }
