@@ -187,13 +187,11 @@ public sealed partial class Index : ComponentBase, IDisposable
     }
 
     /// <summary>
-    /// Disposes the token source, the tab control and the injected dialog service when the page is
-    /// torn down.
+    /// Disposes the token source and the tab control when the page is torn down.
     /// </summary>
     public void Dispose()
     {
         cts?.Dispose();
         tabControl?.Dispose();
-        DialogService?.Dispose();
     }
 }
