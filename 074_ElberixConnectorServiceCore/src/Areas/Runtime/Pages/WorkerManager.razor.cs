@@ -100,6 +100,5 @@ public partial class WorkerManager : ComponentBase, IDisposable
         workerManager.StatusChanged -= WorkerManagerOnStatusChanged;
         cts.Cancel();
         cts.Dispose();
-        DialogService.Dispose();
     }
 }
