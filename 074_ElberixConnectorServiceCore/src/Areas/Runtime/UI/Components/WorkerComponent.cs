@@ -33,8 +33,8 @@ public class WorkerComponent : ComponentBase, IDisposable
     {
         await base.OnParametersSetAsync();
         // Filtered to this worker by Id through WorkerBase equality. The call runs on every
-        // parameter change and overwrites the stored token, so only the last subscription is
-        // removed on dispose.
+        // parameter change, so the previous subscription is disposed before it is replaced.
+        this.token?.Dispose();
         this.token = this.EventAggregator.GetEvent<WorkerStatusChangedEvent>()
             .Subscribe(this.OnChangedStatus, ThreadOption.UIThread, false, payload => payload.Worker.Equals(this.Worker));
         this.status = this.Worker.Status;
