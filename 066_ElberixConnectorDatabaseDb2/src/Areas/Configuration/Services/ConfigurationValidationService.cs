@@ -70,10 +70,13 @@ public class ConfigurationValidationService : ConfigurationValidationServiceBase
         if (connectorConfiguration.Password == "FD7BA789-4D47-434B-8BF1-7100F3164298")
         {
             // The placeholder password means an unchanged stored secret, so the saved record's
-            // password is swapped in before connecting. This overwrites the password on the passed
-            // object itself.
+            // password is swapped in before connecting, only against the saved host, port and user.
+            // This overwrites the password on the passed object itself.
             var storedConfig = await configurationRepository.GetConfigurationByIdAsync(connectorConfiguration.Id, requestContext, cancellationToken);
-            connectorConfiguration.Password = storedConfig.Password;
+            if (storedConfig.HostName == connectorConfiguration.HostName && storedConfig.Port == connectorConfiguration.Port && storedConfig.Username == connectorConfiguration.Username)
+            {
+                connectorConfiguration.Password = storedConfig.Password;
+            }
         }
 
         try
