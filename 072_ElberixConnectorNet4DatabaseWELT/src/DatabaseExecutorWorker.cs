@@ -172,7 +172,7 @@ namespace Elberix.Connector.Net4.Database.WELTADOR10.Runtime.Areas.Execution
                     var generalArgs = input.Where(p => !rowTrinkets.ContainsKey(p.Key));
 
                     rows.Add(rowTrinkets.Concat(generalArgs)
-                        .ToDictionary(p => p.Key, p => p.Value.ToString().StartsWith("$binary:") ? request.BinaryData[Guid.Parse(p.Value.ToString().Substring("$binary:".Length))] : p.Value));
+                        .ToDictionary(p => p.Key, p => p.Value != null && p.Value.ToString().StartsWith("$binary:") ? request.BinaryData[Guid.Parse(p.Value.ToString().Substring("$binary:".Length))] : p.Value));
                 }
 
                 var result = await script.ExecuteLooped(session.Connection, session.Transaction, rows);
