@@ -142,6 +142,11 @@ namespace ElbeRix.Flow.ApiConnector.WebServiceApi.WcfRuntime
                 return new WSDualHttpBinding();
             }
 
+            if (configurationElement is WS2007HttpBindingElement)
+            {
+                return new WS2007HttpBinding();
+            }
+
             if (configurationElement is WSHttpBindingElement)
             {
                 return new WSHttpBinding();
