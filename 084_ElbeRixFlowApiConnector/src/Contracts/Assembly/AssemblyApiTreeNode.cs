@@ -28,12 +28,12 @@ namespace ElbeRix.Flow.ApiConnector.Contracts.Assembly
         /// </summary>
         public bool HasOperations()
         {
-            if (this.Operations.Any())
+            if (this.Operations != null && this.Operations.Any())
             {
                 return true;
             }
 
-            if (this.ChildNodes.Any() == false)
+            if (this.ChildNodes == null || this.ChildNodes.Any() == false)
             {
                 return false;
             }
