@@ -39,7 +39,7 @@ namespace ElbeRix.Flow.ApiConnector.Contracts
 
             // Any other mode, such as Unassigned or CustomRecordMapping, breaks into an attached
             // debugger and then yields an empty string.
-            System.Diagnostics.Debugger.Break();
+            if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
             return string.Empty;
         }
 
