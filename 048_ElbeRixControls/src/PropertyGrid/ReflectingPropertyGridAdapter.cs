@@ -63,13 +63,12 @@ namespace ElbeRix.Controls.PropertyGrid
 
         public IReflectingPropertyGridItem GetItem(PropertyInfo property)
         {
-            return CreatedItems.FirstOrDefault(i => i.PropertyInfo == property);
+            return CreatedItems?.FirstOrDefault(i => i.PropertyInfo == property);
         }
 
 
         /// <summary>
-        /// Null until AllItems has been read at least once, so GetItem before that throws instead
-        /// of returning null.
+        /// Null until AllItems has been read at least once, so GetItem before that returns null.
         /// </summary>
         public IEnumerable<IReflectingPropertyGridItem> CreatedItems => _allItems;
 
