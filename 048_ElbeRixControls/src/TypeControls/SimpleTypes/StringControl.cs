@@ -19,6 +19,7 @@ namespace ElbeRix.Controls.TypeControls.SimpleTypes
         public readonly TextBox textBox;
 
         private bool isPassword;
+        private bool settingSilently;
 
         private TextBoxChangedValidator TextBoxChangedValidator { get; }
 
@@ -59,8 +60,9 @@ namespace ElbeRix.Controls.TypeControls.SimpleTypes
                 Font = new Font("Segoe UI", 8.25f),
             };
 
-            // The validator sits between the text box and ValidatedTextChanged. SetValue unhooks
-            // its handler to suppress notifications.
+            // The validator sits between the text box and ValidatedTextChanged. In silent mode
+            // SetValue keeps its handler attached, so the validator keeps the text as valid text,
+            // but the text is neither checked nor reported.
             TextBoxChangedValidator = new TextBoxChangedValidator(textBox, ValidateFunction, ValidatedTextChanged);
 
             Padding = new Padding(3);
@@ -103,17 +105,9 @@ namespace ElbeRix.Controls.TypeControls.SimpleTypes
                 return;
             }
 
-            if (silent)
-            {
-                textBox.TextChanged -= TextBoxChangedValidator.TextChanged;
-            }
-
+            settingSilently = silent;
             textBox.Text = value.ToString();
-
-            if (silent)
-            {
-                textBox.TextChanged += TextBoxChangedValidator.TextChanged;
-            }
+            settingSilently = false;
         }
 
         public void SetFocus()
@@ -127,11 +121,16 @@ namespace ElbeRix.Controls.TypeControls.SimpleTypes
         {
             // IsMatch succeeds on a match anywhere in the text unless the pattern is anchored. No
             // pattern accepts any text, including empty text.
-            return StringPattern == null || StringPattern.IsMatch(textBox.Text);
+            return settingSilently || StringPattern == null || StringPattern.IsMatch(textBox.Text);
         }
 
         private void ValidatedTextChanged()
         {
+            if (settingSilently)
+            {
+                return;
+            }
+
             value = textBox.Text;
             UpdateValue();
         }
