@@ -50,9 +50,9 @@ namespace ElbeRix.Connector.Contracts
         return recordSetContract.Equals(other as RecordSetContract);
       }
 
-      // Any other contract type, such as BinaryStreamContract, throws here instead of returning
-      // false.
-      throw new NotImplementedException(string.Format("Comparison of the contract type {0} isn't implemented", type.Name));
+      // Any other contract type, such as BinaryStreamContract, adds no members, so two of the same
+      // type are equal.
+      return true;
     }
 
     public static void ThrowIfTypeMismatch(Trinket t, Type expectedTrinketType)
