@@ -65,7 +65,7 @@ namespace ElbeRix.Connector.Contracts
 											? new List<string>(Fields.Keys).OrderBy(k => k).Equals(new List<string>(other.Fields.Keys).OrderBy(k => k))
 											: false;
 
-			return true; 
+			return Fields.All(f => other.Fields.ContainsKey(f.Key) && object.Equals(f.Value, other.Fields[f.Key]));
 		}
 
 		public override bool Equals(object obj)
@@ -83,7 +83,7 @@ namespace ElbeRix.Connector.Contracts
 			unchecked
 			{
 				int result = base.GetHashCode();
-				result = (result * 397) ^ Fields.GetHashCode();
+				result = (result * 397) ^ Fields.Count;
 				result = (result * 397) ^ Multiple.GetHashCode();
 				return result;
 			}
@@ -127,7 +127,7 @@ namespace ElbeRix.Connector.Contracts
 		/// <summary>
 		/// Keeps only keys present in both records. For values that are not both record contracts,
 		/// this instance's value is kept. Nested record contracts are unioned recursively, and this
-		/// throws when this record's Multiple differs from the nested record's in other.
+		/// throws when the two nested records' Multiple flags differ.
 		/// </summary>
 		public RecordContract Union(RecordContract other)
 		{
@@ -137,7 +137,7 @@ namespace ElbeRix.Connector.Contracts
 			{
 				if ((kvp.Value is RecordContract) && (other.Fields[kvp.Key] is RecordContract))
 				{
-					if (Multiple != ((RecordContract)other.Fields[kvp.Key]).Multiple)
+					if (((RecordContract)kvp.Value).Multiple != ((RecordContract)other.Fields[kvp.Key]).Multiple)
 						throw new System.Exception("Unable to union recordcontracts since one is multiple records but not the other");
 
 					union.Add(kvp.Key, (Contract)((RecordContract)kvp.Value).Union((RecordContract)other.Fields[kvp.Key]));
