@@ -33,8 +33,9 @@ namespace ElbeRix.Connector.Contracts
 		{
 			if (other == null) return false;
 			if (ReferenceEquals(this, other)) return true;
-			// Needs the same names in the same order, and both arrays non-null. EntityName is not
-			// compared.
+			// Needs the same names in the same order; a null array equals only another null array.
+			// EntityName is not compared.
+			if (fieldNames == null || other.fieldNames == null) return fieldNames == other.fieldNames;
 			return (fieldNames.Count() == other.fieldNames.Count() || (fieldNames.Count() == 0 && other.fieldNames.Count() == 0))
 			       && fieldNames.SequenceEqual(other.fieldNames);
 		}
@@ -44,8 +45,7 @@ namespace ElbeRix.Connector.Contracts
 			unchecked
 			{
 				int result = base.GetHashCode();
-				result = (result * 397) ^ (fieldNames != null ? fieldNames.GetHashCode() : 0);
-				result = (result * 397) ^ (EntityName != null ? EntityName.GetHashCode() : 0);
+				result = (result * 397) ^ (fieldNames != null ? fieldNames.Length : 0);
 				return result;
 			}
 		}
