@@ -15,11 +15,11 @@ namespace ElbeRix.Connector.Contracts
 
 		#region Equality overloads
 		/// <summary>
-		/// A null left operand gives false even when the right operand is also null.
+		/// A null left operand is equal only to another null.
 		/// </summary>
 		public static bool operator ==(SimpleValueContract c1, SimpleValueContract c2)
 		{
-			return (((object)c1) != null) && c1.Equals(c2);
+			return ((object)c1) == null ? ((object)c2) == null : c1.Equals(c2);
 		}
 
 		public static bool operator !=(SimpleValueContract c1, SimpleValueContract c2)
@@ -76,7 +76,7 @@ namespace ElbeRix.Connector.Contracts
 		#region Equality overloads
 		public static bool operator ==(TypedSimpleValueContract c1, TypedSimpleValueContract c2)
 		{
-			return (((object)c1) != null) && c1.Equals(c2);
+			return ((object)c1) == null ? ((object)c2) == null : c1.Equals(c2);
 		}
 
 		public static bool operator !=(TypedSimpleValueContract c1, TypedSimpleValueContract c2)
@@ -106,7 +106,7 @@ namespace ElbeRix.Connector.Contracts
 		{
 			unchecked
 			{
-				return (base.GetHashCode() * 397) ^ ((Type != null) ? Type.GetHashCode() : 0);
+				return (Type != null) ? Type.GetHashCode() : 0;
 			}
 		}
 		#endregion
@@ -120,11 +120,11 @@ namespace ElbeRix.Connector.Contracts
 	{
 		#region Equality overloads
 		/// <summary>
-		/// A null left operand gives false, as in SimpleValueContract.
+		/// A null left operand is equal only to another null, as in SimpleValueContract.
 		/// </summary>
 		public static bool operator ==(UnspecifiedContract c1, UnspecifiedContract c2)
 		{
-			return (((object)c1) != null) && c1.Equals(c2);
+			return ((object)c1) == null ? ((object)c2) == null : c1.Equals(c2);
 		}
 
 		public static bool operator !=(UnspecifiedContract c1, UnspecifiedContract c2)
@@ -133,11 +133,12 @@ namespace ElbeRix.Connector.Contracts
 		}
 
 		/// <summary>
-		/// Every UnspecifiedContract equals every other one, since there is no state to compare.
+		/// Every UnspecifiedContract equals every other one, since there is no state to compare,
+		/// but not null.
 		/// </summary>
 		public bool Equals(UnspecifiedContract other)
 		{
-			return true;
+			return ((object)other) != null;
 		}
 
 		public override bool Equals(object obj)
