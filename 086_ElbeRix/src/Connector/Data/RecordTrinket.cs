@@ -104,7 +104,7 @@ namespace ElbeRix.Connector.Data
         public void Add(string key, Trinket value)
         {
             // can't add a trinket to itself
-            if (Flatten(value).Any(x => Object.Equals(x, this)))
+            if (Flatten(value).Any(x => Object.ReferenceEquals(x, this)))
                 throw new ArgumentException("Cannot add trinket to itself.");
             dictionary.Add(key, value);
         }
@@ -137,9 +137,8 @@ namespace ElbeRix.Connector.Data
             get { try { return dictionary[key]; } catch (KeyNotFoundException) { throw new TrinketNotFoundException(key); } }
             set
             {
-                // Contains uses Equals, which compares content. So a value that equals this record
-                // by content is also rejected.
-                if (Flatten(value).Contains(this))
+                // Only this record itself is rejected, not a value that equals it by content.
+                if (Flatten(value).Any(x => Object.ReferenceEquals(x, this)))
                     throw new ArgumentException("Cannot add trinket to itself.");
                 dictionary[key] = value;
             }
@@ -201,7 +200,7 @@ namespace ElbeRix.Connector.Data
 
         /// <summary>
         /// Like RecordSetTrinket, null counts as an empty record and another type throws. Order is
-        /// by entry count first, then by values in this record's key order.
+        /// by entry count first, then by keys, then by values in this record's key order.
         /// </summary>
         public override int CompareTo(object obj)
         {
@@ -217,6 +216,11 @@ namespace ElbeRix.Connector.Data
             result = this.dictionary.Count.CompareTo(value.dictionary.Count);
             if (result != 0)
                 return result;
+
+            // with differing keys, the record holding the ordinally smallest key the other lacks sorts first
+            var thisOnlyKey = this.dictionary.Keys.Except(value.dictionary.Keys).OrderBy(k => k, StringComparer.Ordinal).FirstOrDefault();
+            if (thisOnlyKey != null)
+                return string.CompareOrdinal(thisOnlyKey, value.dictionary.Keys.Except(this.dictionary.Keys).OrderBy(k => k, StringComparer.Ordinal).First());
 
             // compare that all the keys exist in both, and that values are same; if not, we're done
             foreach (var kvp in this.dictionary)
