@@ -74,10 +74,10 @@ namespace ElbeRix.Connector.Data
 		public override int GetHashCode()
 		{
 			// XOR of up to the first 32 bytes into one byte, so equal data always gives equal
-			// hashes; this throws on an empty array.
+			// hashes; an empty array gives 0.
 			return Data == null
 				? base.GetHashCode()
-				: Data.Take(Math.Min(Data.Count(), 32)).Aggregate((x, y) => (byte)(x ^ y));
+				: Data.Take(Math.Min(Data.Count(), 32)).Aggregate((byte)0, (x, y) => (byte)(x ^ y));
 		}
 
 		public override int CompareTo(object obj)
