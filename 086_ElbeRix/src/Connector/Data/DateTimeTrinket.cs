@@ -24,14 +24,13 @@ namespace ElbeRix.Connector.Data
 		public override bool Equals(object obj)
 		{
 			var i = obj as DateTimeTrinket;
-			// Equal down to the millisecond, ignoring Kind and sub-millisecond ticks; GetHashCode
-			// uses all ticks, so equal values can hash differently.
+			// Equal down to the millisecond, ignoring Kind and sub-millisecond ticks, as GetHashCode.
 			return i != null && Value.Year == i.Value.Year && Value.Month == i.Value.Month && Value.Day == i.Value.Day && Value.Hour == i.Value.Hour && Value.Minute == i.Value.Minute && Value.Second == i.Value.Second && Value.Millisecond == i.Value.Millisecond;
 		}
 
 		public override int GetHashCode()
 		{
-			return Value.GetHashCode();
+			return (Value.Ticks / TimeSpan.TicksPerMillisecond).GetHashCode();
 		}
 
 		public override object ToNativeType()
