@@ -167,14 +167,14 @@ namespace ElbeRix.Connector.Data
 
         /// <summary>
         /// Before binary serialization, any other provider is replaced by an in-memory copy
-        /// projected onto the contract fields. After this the set no longer shares live data with
+        /// of its rows under the contract fields. After this the set no longer shares live data with
         /// its source.
         /// </summary>
         [OnSerializing]
         internal void OnSerializing(StreamingContext context)
         {
             if (!(provider is SerializableRecordSetTrinketProvider))
-                provider = new SerializableRecordSetTrinketProvider(provider, contract.FieldNames);
+                provider = new SerializableRecordSetTrinketProvider(contract.FieldNames, __Data);
         }
 
         public override void TurnOffBinaryToStringConvertion()
