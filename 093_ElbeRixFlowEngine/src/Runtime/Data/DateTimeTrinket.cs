@@ -25,8 +25,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 
         /// <summary>
         /// Equality compares the fields down to the millisecond, ignoring Kind and sub-millisecond
-        /// ticks, while GetHashCode uses the whole value, so two equal trinkets can hash
-        /// differently.
+        /// ticks; GetHashCode uses the ticks truncated to milliseconds, matching it.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -42,7 +41,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 
         public override int GetHashCode()
         {
-            return Value.GetHashCode();
+            return (Value.Ticks / TimeSpan.TicksPerMillisecond).GetHashCode();
         }
 
         public override void WriteValue(JsonWriterWrapper writer)

@@ -27,8 +27,8 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 		#region Base Overrides
 
 		/// <summary>
-		/// Compares down to milliseconds and ignores Kind and sub-millisecond ticks, while
-		/// GetHashCode uses the full value.
+		/// Compares down to milliseconds and ignores Kind and sub-millisecond ticks;
+		/// GetHashCode uses the ticks truncated to milliseconds, matching it.
 		/// </summary>
 		public override bool Equals( object obj )
 		{
@@ -46,7 +46,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 
 		public override int GetHashCode()
 		{
-			return Value.GetHashCode();
+			return (Value.Ticks / TimeSpan.TicksPerMillisecond).GetHashCode();
 		}
 
 		public override object ToNativeType()
