@@ -109,6 +109,10 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods
                     var configurations1 = await _configurationRepository.GetAllConfigurationsAsync(cancellationToken);
                     var configurations = configurations1;
                     config = configurations.FirstOrDefault(c => c.Name == connectorConfiguration);
+                    if (config != null)
+                    {
+                        config = await _configurationRepository.GetConfigurationByIdAsync(config.Id, context, cancellationToken);
+                    }
                 }
 
                 if (config == null)
