@@ -104,6 +104,7 @@ namespace Exporter.Tests
         [Theory]
         [InlineData("-e", "only.zip")]          // no folder to export from
         [InlineData("-n", "admin", "pw", ".")]  // a new database needs -c (SQL Server)
+        [InlineData("server", "-e", "backup.zip")] // a path before any flag
         public void Wrong_or_missing_arguments_give_invalid_operation(params string[] args)
         {
             Assert.Equal(2, Run(args));
