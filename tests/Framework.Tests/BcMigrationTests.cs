@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-namespace Framework.Tests.Bc063Migration
+namespace Framework.Tests.Bc063
 {
     using ElbeRix.BcJsonSerialization;
 
