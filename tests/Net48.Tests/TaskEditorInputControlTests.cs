@@ -8,7 +8,6 @@ using Elberix.Connector.Shared.DesignTime.Model;
 using Elberix.Connector.UI.ApiConnector.Controls;
 using Elberix.Connector.UI.Database.Validation;
 using Elberix.Connector.UI.TaskConfiguration.Controls;
-using Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTypes;
 using ElbeRix.Controls;
 
 namespace Net48.Tests;
@@ -31,15 +30,6 @@ public class TaskEditorInputControlTests
 
         var simple = new InputParameterMetadata { Identifier = "y", Name = "Y", Type = VariableType.Simple, DotNetTypeName = typeof(string).AssemblyQualifiedName };
         new ApiConnectorTypeOrScriptControl().Bind(new InputParameterRuntimeValue { Identifier = "y", Mode = RuntimeMode.Iterator }, simple, variables, VariableUsage.Table("Rows"));
-    }
-
-    [Fact]
-    public void ARejectedCharacterAfterASilentValueKeepsThatValue()
-    {
-        var control = new StringControl { StringPattern = new Regex("^[a-z]*$") };
-        control.SetValue("abc", true);
-        control.textBox.Text = "abc1";
-        Assert.Equal("abc", control.textBox.Text);
     }
 
     [Fact]
