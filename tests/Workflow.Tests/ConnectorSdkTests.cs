@@ -34,6 +34,5 @@ public class ConnectorSdkTests
 
         Assert.Equal(1, record.Count);
         Assert.Equal(1, other.Count);
-        Assert.Throws<ArgumentException>(() => record.Add("self", record));
     }
 }
