@@ -402,7 +402,7 @@ namespace Elberix.Connector.UI.ApiConnector
             form.SelectedFullPath = task.Operation?.Name;
             if (task.Operation?.ParentNodes != null && task.Operation.ParentNodes.Length > 0)
             {
-                form.SetSelectedIdentifiers(task.Operation.ParentNodes.Select(p => p.DisplayName).Union(new[] { task.Operation.DisplayName }).ToArray());
+                form.SetSelectedIdentifiers(task.Operation.ParentNodes.Select(p => p.DisplayName).Concat(new[] { task.Operation.DisplayName }).ToArray());
             }
 
             if (form.ShowDialog() != DialogResult.OK)
@@ -652,7 +652,7 @@ namespace Elberix.Connector.UI.ApiConnector
                 operationSelectionUserControl.BuildTree();
                 if (task.Operation?.ParentNodes != null && task.Operation.ParentNodes.Length > 0)
                 {
-                    operationSelectionUserControl.SetSelectedIdentifiers(task.Operation.ParentNodes.Select(p => p.DisplayName).Union(new[] { task.Operation.DisplayName }).ToArray());
+                    operationSelectionUserControl.SetSelectedIdentifiers(task.Operation.ParentNodes.Select(p => p.DisplayName).Concat(new[] { task.Operation.DisplayName }).ToArray());
                 }
 
                 operationSelectionUserControl.OperationSelected += OperationSelectionUserControlOnOperationSelected;
@@ -694,7 +694,13 @@ namespace Elberix.Connector.UI.ApiConnector
                             return;
                         }
 
-                        task.Operation = operationSelectionUserControl.SelectedOperation;
+                        task = new OperationRuntimeConfiguration
+                        {
+                            Operation = operationSelectionUserControl.SelectedOperation,
+                            InputRuntimeValues = new List<InputParameterRuntimeValue>(),
+                            OutputRuntimeValues = new List<OutputParameterRuntimeValue>(),
+                            IteratorOptions = operationSelectionUserControl.SelectedOperation.DefaultIteratorOptions
+                        };
                         canContinue = true;
                     }
                 }

@@ -25,7 +25,8 @@ namespace ElbeRix.Flow.Installer.Engine
         public static int ImportWithForm(INcLogger logger, String serverPath, String storagePath, String backupPath, IServerManager serverManager, string siteAppPoolName)
         {
             var loadingForm = new LoadingForm("Importing...");
-            var result = 0;
+            // Stays nonzero when the export tool cannot be run at all.
+            var result = -1;
 
             loadingForm.SetLoadingTask(Task.Run(async () =>
             {
@@ -61,7 +62,7 @@ namespace ElbeRix.Flow.Installer.Engine
 
             var openFileDialog = new OpenFileDialog
             {
-                Filter = "Flow Zip (*.fzip)|"
+                Filter = "Flow Zip (*.fzip)|*.fzip"
             };
 
             using (openFileDialog)
@@ -71,27 +72,34 @@ namespace ElbeRix.Flow.Installer.Engine
 
                 var exitCode = (ExitCodeEnum)ImportWithForm(logger, serverPath, storagePath, openFileDialog.FileName, serverManager, appPoolName);
 
-                // Only FileLocked (the storage folder was locked) is treated as failure; every other exit code is reported as
-                // success.
+                // FileLocked (the storage folder was locked) gets its own message; any other nonzero exit code is reported as
+                // a failure with its code.
                 if (exitCode == ExitCodeEnum.FileLocked)
                 {
                     MessageBox.Show($@"Import Failed because the storage folder was locked, please close all processes accessing the storage folder: {storagePath}", "Import", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+                else if (exitCode != ExitCodeEnum.Success)
+                {
+                    MessageBox.Show($"Import Failed (exit code {(int)exitCode})", "Import", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 else
                     MessageBox.Show("Import Successful", "Import", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
         }
 
-        public static void ExportWithForm(INcLogger logger, String serverPath, String storagePath, String backupPath)
+        public static int ExportWithForm(INcLogger logger, String serverPath, String storagePath, String backupPath)
         {
             var loadingForm = new LoadingForm("Exporting...");
+            // Stays nonzero when the export tool cannot be run at all.
+            var result = -1;
             loadingForm.SetLoadingTask(Task.Run(async () =>
             {
                 loadingForm.UpdateStatus("Exporting database...");
-                await Export(logger, serverPath, storagePath, backupPath);
+                result = await Export(logger, serverPath, storagePath, backupPath);
                 loadingForm.DialogResult = DialogResult.OK;
             }));
             loadingForm.ShowDialog();
+            return result;
         }
 
         public static async Task<int> Export(INcLogger logger, String serverPath, String storagePath, String backupPath)
@@ -169,7 +177,7 @@ namespace ElbeRix.Flow.Installer.Engine
         {
             var saveFileDialog = new SaveFileDialog
             {
-                Filter = "Flow Zip (*.fzip)|",
+                Filter = "Flow Zip (*.fzip)|*.fzip",
                 OverwritePrompt = true,
                 AddExtension = true,
                 DefaultExt = ".fzip"
@@ -178,8 +186,14 @@ namespace ElbeRix.Flow.Installer.Engine
             if (saveFileDialog.ShowDialog() != DialogResult.OK)
                 return;
 
-            ExportWithForm(logger, serverPath, storagePath, saveFileDialog.FileName);
+            var exitCode = ExportWithForm(logger, serverPath, storagePath, saveFileDialog.FileName);
             saveFileDialog.Dispose();
+
+            if (exitCode != 0)
+            {
+                MessageBox.Show($"Export Failed (exit code {exitCode})", "Export", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
 
             MessageBox.Show("Export Successful", "Export", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }

@@ -81,14 +81,14 @@ namespace Elberix.Connector.AD.Areas.Operations
 
                     // The size limit applies before the criteria filter, so with a limit of 10
                     // fewer than 10 matches can come back even when more exist.
-                    var results = ouSearcher.FindAll();
+                    using var results = ouSearcher.FindAll();
 
                     foreach (SearchResult aDResult in results)
                     {
                         // Each hit is reopened with the configured credentials so
                         // ADGroupDetail.Get reads the full entry rather than the search result's
                         // property subset.
-                        DirectoryEntry aDEntry = new DirectoryEntry(aDResult.Path, Credentials.LDAPUser, Credentials.LDAPPassword);
+                        using DirectoryEntry aDEntry = new DirectoryEntry(aDResult.Path, Credentials.LDAPUser, Credentials.LDAPPassword);
                         var outputGroup = ADGroupDetail.Get(aDEntry);
 
                         // Null or empty criteria keep every group the LDAP filter returned.

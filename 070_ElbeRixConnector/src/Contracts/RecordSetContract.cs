@@ -35,8 +35,12 @@ namespace ElbeRix.Connector.Contracts
 			{
 				return true;
 			}
-			// Only the field name sequences count; EntityName is ignored, and a null name array on
-			// either side throws.
+			// Only the field name sequences count; EntityName is ignored, and a null name array
+			// equals only another null name array.
+			if (fieldNames == null || other.fieldNames == null)
+			{
+				return fieldNames == other.fieldNames;
+			}
 			return
 				(fieldNames.Count() == other.fieldNames.Count() || fieldNames.Count() == 0 && other.fieldNames.Count() == 0) &&
 				fieldNames.SequenceEqual(other.fieldNames);
@@ -48,10 +52,9 @@ namespace ElbeRix.Connector.Contracts
 			{
 				// ReSharper disable once NonReadonlyFieldInGetHashCode
 				var hashCode = base.GetHashCode();
-				// The array enters by its reference hash, so equal contracts with separate arrays
-				// can hash differently.
-				hashCode = (hashCode * 397) ^ (fieldNames != null ? fieldNames.GetHashCode() : 0);
-				hashCode = (hashCode * 397) ^ (EntityName != null ? EntityName.GetHashCode() : 0);
+				// Only the field count enters, since Equals ignores EntityName and separate arrays
+				// may hold equal names.
+				hashCode = (hashCode * 397) ^ (fieldNames != null ? fieldNames.Length : 0);
 				return hashCode;
 			}
 		}

@@ -21,8 +21,8 @@ using Elberix.Connector.AD.Areas.Operations.Model;
 namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods;
 
 /// <summary>
-/// Both authentication schemes must succeed. The Partner claim read later is expected to come from
-/// this authentication.
+/// Both attributes' schemes are merged into one policy, so a request authenticated by either
+/// handler is accepted. The Partner claim read later is expected to come from this authentication.
 /// </summary>
 [Authorize(AuthenticationSchemes = "PartnerApiKeyAuthenticationHandler")]
 [Authorize(AuthenticationSchemes = "BasicAuthenticationHandler")]
@@ -131,6 +131,10 @@ public class RetrieveGroupsForUserAccount : ODataController
                 // Name matching is exact and case-sensitive. When names are duplicated, the first
                 // configuration returned wins.
                 configuration = allConfigurations.FirstOrDefault(c => c.Name == connectorConfiguration);
+                if (configuration is not null)
+                {
+                    configuration = await configurationRepository.GetConfigurationByIdAsync(configuration.Id, context, cancellationToken);
+                }
             }
 
             // Thrown rather than returned, so the caller gets a 400 with code CS-Generic. The text

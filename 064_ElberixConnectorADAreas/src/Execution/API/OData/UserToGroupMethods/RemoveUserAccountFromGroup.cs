@@ -41,7 +41,8 @@ using ODataError = Microsoft.OData.ODataError;
 namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserToGroupMethods
 {
 	/// <summary>
-	/// As with AddUserAccountToGroup, a request must pass both authentication schemes.
+	/// Both attributes' schemes are merged into one policy, so a request authenticated by either
+	/// handler is accepted.
 	/// </summary>
 	[Authorize(AuthenticationSchemes = "PartnerApiKeyAuthenticationHandler")]
 	[Authorize(AuthenticationSchemes = "BasicAuthenticationHandler")]
@@ -120,6 +121,10 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserToGroupMethods
 				else
 				{
 					config = (await _configurationRepository.GetAllConfigurationsAsync(cancellationToken)).FirstOrDefault(c => c.Name == connectorConfiguration);
+					if (config != null)
+					{
+						config = await _configurationRepository.GetConfigurationByIdAsync(config.Id, executionContext, cancellationToken);
+					}
 				}
 
 				if (config == null)
