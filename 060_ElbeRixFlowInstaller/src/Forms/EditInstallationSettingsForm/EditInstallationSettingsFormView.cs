@@ -115,6 +115,8 @@ namespace ElbeRix.Flow.Installer.Forms.EditInstallationSettingsForm
 
         private void btSaveButton_Click(object sender, EventArgs e)
         {
+            // The exception list is validated only while blocking is checked. When blocking is
+            // off, the text is stored as typed.
             if (_apiHardeningEnabled && cbBlockFlowStudioRequests.Checked && !IsApiHardeningInputDataValid())
             {
                 MessageBox.Show(
@@ -160,18 +162,6 @@ namespace ElbeRix.Flow.Installer.Forms.EditInstallationSettingsForm
 
         private void SaveApiHardening()
         {
-            // The exception list is validated only while blocking is checked. When blocking is
-            // off, the text is stored as typed.
-            if (cbBlockFlowStudioRequests.Checked && !IsApiHardeningInputDataValid())
-            {
-                Invoke(new Action(() =>
-                {
-                    MessageBox.Show(
-                            this, "Invalid Exception List, please check your input data.", "Invalid Exception List", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                }));
-                return;
-            }
-
             // Both keys must already exist. If either is missing, neither value is written.
             if (serverConfiguration.AppSettings.Settings.AllKeys.Contains("blockStudioIfOutsideLocalNet")
                 && serverConfiguration.AppSettings.Settings.AllKeys.Contains("blockStudioIfOutsideLocalNetExcept"))
