@@ -479,12 +479,6 @@ namespace Elberix.Connector.UI.Database.Validation
                     return sqlToValidate;
                 }
 
-
-                if (!Regex.IsMatch(sqlToValidateCaps, @"\b" + token.ToUpper() + @"\b"))
-                {
-                    return sqlToValidate;
-                }
-
                 var replacementToken = this.AcceptedTokens.FirstOrDefault();
                 if (replacementToken == null)
                 {
