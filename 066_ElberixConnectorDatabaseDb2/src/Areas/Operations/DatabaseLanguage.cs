@@ -53,17 +53,6 @@ namespace Elberix.Connector.Database.Db2.Areas.Operations
         }
 
         /// <summary>
-        /// Splitting on quotes puts literal contents at odd indexes; those become spaces and the
-        /// quotes are put back, so "a ':x' b" keeps its length and ":x" is not found.
-        /// </summary>
-        private static string ClearStringLiterals(string code)
-        {
-            return code.Split('\'')
-                       .Select((s, i) => i % 2 == 0 ? s : new string(' ', s.Length))
-                       .Aggregate((sum, next) => string.Format("{0}{1}{2}", sum, '\'', next));
-        }
-
-        /// <summary>
         /// Unlike WashCommandText this changes the text length: block comments vanish and line
         /// comments become a newline, while quoted literals are returned unchanged.
         /// </summary>
