@@ -36,7 +36,9 @@ public class InboxTests(ServerFixture server) : IClassFixture<ServerFixture>
         await server.Publish(Relay());
         var home = LoginTests.LogIn(server.Address);
         HomeTests.Open(home, "Relay");
-        App.Until(() => Platform.Top is HomeNavControllerActivity && server.State.Executions.Any());
+        // Home's own start on its return runs first: one home command runs at a time, so a pull during it is refused,
+        // and the refused pull's load mask would lift the start's while its reload still replaces the menus.
+        App.Until(() => Platform.Top is HomeNavControllerActivity && server.State.Executions.Any() && !((BaseActivity)home).ProgressOverlay.IsShowing);
         Looper.Run(() => App.Tree(home.ContentView).OfType<SwipeRefreshLayout>().Single().PullToRefresh());
         // Home's load mask takes the taps while the refresh reloads (its menus have no inbox until the executions are in).
         App.Until(() => App.Text(home, "Inbox") != null && !((BaseActivity)home).ProgressOverlay.IsShowing);
