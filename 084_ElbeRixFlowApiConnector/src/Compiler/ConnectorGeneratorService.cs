@@ -182,7 +182,9 @@ namespace ElbeRix.Flow.ApiConnector.Compiler
                     using (var gzStream = new GZipStream(stream, CompressionMode.Decompress))
                     {
                         var reader = XmlReader.Create(new StreamReader(gzStream));
-                        var serializer = new NetDataContractSerializer();
+                        // The designer sends the project as NetDataContractSerializer XML; the
+                        // binder admits only the types a project holds.
+                        var serializer = new NetDataContractSerializer { Binder = new ConnectorProjectBinder() };
 
                         var deserializedProject = serializer.ReadObject(reader) as ConnectorProject;
                         request.Project = deserializedProject;
@@ -302,6 +304,25 @@ namespace ElbeRix.Flow.ApiConnector.Compiler
             var name = new string(connectorName.Where(c => !invalidChars.Contains(c)).ToArray());
 
             return name.Replace(" ", "_") + "." + connectorExtension;
+        }
+
+        private sealed class ConnectorProjectBinder : SerializationBinder
+        {
+            private static readonly Type[] ProjectTypes =
+            {
+                typeof(ConnectorProject), typeof(SourceFile), typeof(AssemblyReference),
+                typeof(System.Collections.Generic.List<ISourceFile>), typeof(System.Collections.Generic.List<AssemblyReference>)
+            };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                // Assembly versions in generic arguments are ignored, as designer and server may differ.
+                var type = ProjectTypes.FirstOrDefault(t => WithoutVersion(t.FullName) == WithoutVersion(typeName));
+                return type ?? throw new SerializationException("Unexpected type in the connector project: " + typeName);
+            }
+
+            private static string WithoutVersion(string typeName) =>
+                System.Text.RegularExpressions.Regex.Replace(typeName, @", Version=[^\]]*", string.Empty);
         }
     }
 }
