@@ -31,11 +31,16 @@ namespace ElbeRix.Flow.ApiConnector.Compiler
         public virtual string GetAssemblyInfoSource(string name, Version version, string description)
         {
             // Placeholders follow argument order: {0} name, {1} four-part version, {2}
-            // description; values are inserted without escaping.
+            // description; name and description are escaped for use in string literals.
             return string.Format("[assembly: System.Reflection.AssemblyTitle(\"{0}\")]\r\n" +
 "[assembly: System.Reflection.AssemblyDescription(\"{2}\")]\r\n" +
 "[assembly: System.Reflection.AssemblyVersion(\"{1}\")]\r\n" +
-"[assembly: System.Reflection.AssemblyCulture(\"\")]", name, version.ToString(4), description);
+"[assembly: System.Reflection.AssemblyCulture(\"\")]", EscapeLiteral(name), version.ToString(4), EscapeLiteral(description));
+        }
+
+        private static string EscapeLiteral(string value)
+        {
+            return value?.Replace("\\", "\\\\").Replace("\"", "\\\"");
         }
     }
 }
