@@ -119,7 +119,7 @@ namespace ElbeRix.Flow.ApiConnector.Contracts
         {
             // Tries the bare type name first, then qualifies it with the assembly the resolver was
             // asked about.
-            return System.Type.GetType(typeName, false) ?? System.Type.GetType(typeName + ", " + assName.FullName, false);
+            return System.Type.GetType(typeName, false) ?? (assName == null ? null : System.Type.GetType(typeName + ", " + assName.FullName, false));
         }
         #endregion
 
