@@ -31,7 +31,7 @@ namespace ElbeRix.Flow.ApiConnector
 	    {
 	        var name = connectorName.Contains("␝") ? connectorName.Split('␝')[1] : connectorName;
 
-            return Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ElbeRix", "Connectors", connector.ToString()), "Cache", name);
+            return Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ElbeRix", "Connectors", connector.ToString()), "Cache", name);
 	    }
 
 		public void Dispose()
@@ -58,7 +58,11 @@ namespace ElbeRix.Flow.ApiConnector
 		            var request = ExtractRequest((MemberExpression) methodCallExpression.Arguments[0]);
 		            cachePath = GetCachePath(request);
 		            if (HasCache(request) && !request.NonCachedDataRequired)
-		                return LoadFromCache<CacheableResponse>(cachePath) as TResult;
+		            {
+		                var cached = LoadFromCache<CacheableResponse>(cachePath) as TResult;
+		                if (cached != null)
+		                    return cached;
+		            }
 		        }
 		    }
 		    catch
