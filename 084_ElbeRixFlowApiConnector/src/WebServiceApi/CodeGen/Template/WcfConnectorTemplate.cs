@@ -93,7 +93,7 @@ foreach (var operation in GetOperationsInServiceContract()){
     WriteLine("\t\t\tusing(var client = CreateClient())");
 					WriteLine("\t\t\t{");
 					Write("\t\t\t\t");
-    if (operation.IsVoidReturn){
+    if (operation.ReturnType == "void"){
     // The "@" prefix lets C# keywords used as operation or parameter names compile as identifiers,
     // for example a member named "class".
     WriteLine("\t\t\t\tclient.Call(proxy => proxy.@"+ operation.Name + "(@" + operation.ParameterNames + "));");
@@ -267,9 +267,9 @@ Write("\t\t\t\t");
                 var properties =
                     parameter.ParameterType.GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)
                         .Where(p => p.CanRead && p.CanWrite)
-                        .Select(p => TypeToString(p.PropertyType) + " " + p.Name).ToArray();
+                        .Select(p => TypeToString(p.PropertyType) + " @" + p.Name).ToArray();
                 var fields = parameter.ParameterType.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)
-                        .Select(f => TypeToString(f.FieldType) + " " + f.Name).ToArray();
+                        .Select(f => TypeToString(f.FieldType) + " @" + f.Name).ToArray();
 
                 // Properties come before fields. The parameter order of the generated method
                 // follows this order.
