@@ -109,14 +109,15 @@ namespace ElbeRix.Flow.ApiConnector.WebServiceApi.Compile
         }
 
         /// <summary>
-        /// Outputs stay null if an import step throws, and steps after the failing one are not run;
-        /// callers must cope with null results.
+        /// If an import step throws, steps after the failing one are not run, and the exception is
+        /// rethrown once importer errors have been logged.
         /// </summary>
         private static void ImportMetadata(WsdlImporter wsdlImporter, IOperationProgressInfo progressInfo, out ServiceEndpointCollection endpoints, out IEnumerable<Binding> bindings, out IEnumerable<ContractDescription> contracts)
         {
             endpoints = null;
             bindings = null;
             contracts = null;
+            Exception importException = null;
 
             try
             {
@@ -128,6 +129,7 @@ namespace ElbeRix.Flow.ApiConnector.WebServiceApi.Compile
             catch (Exception ex)
             {
                 progressInfo?.AddLog(OperationProgressSourceLevels.Critical, ex.Message);
+                importException = ex;
             }
             // Only non-warning importer errors are listed, but the header is logged whenever any
             // error exists, including warnings alone.
@@ -145,6 +147,10 @@ namespace ElbeRix.Flow.ApiConnector.WebServiceApi.Compile
 
                 progressInfo?.AddLog(OperationProgressSourceLevels.Error, sb.ToString());
             }
+            if (importException != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(importException).Throw();
+            }
         }
 
         private static void ImportServiceContracts(WsdlImporter wsdlImporter, ServiceContractGenerator contractGenerator, IOperationProgressInfo progressInfo)
@@ -152,8 +158,8 @@ namespace ElbeRix.Flow.ApiConnector.WebServiceApi.Compile
             ServiceEndpointCollection endpoints;
             IEnumerable<Binding> bindings;
             IEnumerable<ContractDescription> contracts;
-            // Bindings, contracts and endpoints are generated in that order; if import failed, the
-            // null collections make these loops throw.
+            // Bindings, contracts and endpoints are generated in that order; if import failed,
+            // ImportMetadata has already rethrown the exception.
             ImportMetadata(wsdlImporter, progressInfo, out endpoints, out bindings, out contracts);
             // Generate type information for each contract
 
