@@ -95,7 +95,7 @@ namespace ElbeRix.Flow.ApiConnector.WebServiceApi.Compile
             var code = GenerateCodeFromMetadataSet(_namespace, progressInfo, out portAddresses, metaDataSet, out configuration);
             // The name comes from the first section that is a WSDL service description, and
             // "WebService" is used when none has a name.
-            serviceName = metaDataSet.MetadataSections.Select(mds => mds.Metadata).Cast<System.Web.Services.Description.ServiceDescription>()
+            serviceName = metaDataSet.MetadataSections.Select(mds => mds.Metadata).OfType<System.Web.Services.Description.ServiceDescription>()
                 .FirstOrDefault()?.Name ?? "WebService";
             return code;
         }
