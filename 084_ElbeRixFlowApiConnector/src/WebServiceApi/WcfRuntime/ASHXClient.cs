@@ -136,7 +136,9 @@ namespace ElbeRix.Flow.ApiConnector.WebServiceApi.WcfRuntime
 			where TUResponse : class
 		{
 
-			NetDataContractSerializer serializer = new NetDataContractSerializer();
+			// Flow answers in NetDataContractSerializer XML; the binder refuses the types a
+			// contract response never holds.
+			NetDataContractSerializer serializer = new NetDataContractSerializer { Binder = new ContractTypesBinder() };
 
 			var parameters = new System.Collections.Generic.Dictionary<string, string>
 			{
@@ -177,6 +179,39 @@ namespace ElbeRix.Flow.ApiConnector.WebServiceApi.WcfRuntime
 			{
 				inStream?.Dispose();
 			}
+		}
+	}
+
+	/// <summary>
+	/// Admits the types of the ElbeRix assemblies, the framework's plain data types, and arrays
+	/// and collections of them; any other type a message names is refused.
+	/// </summary>
+	internal sealed class ContractTypesBinder : SerializationBinder
+	{
+		private static readonly Type[] FrameworkTypes =
+		{
+			typeof(string), typeof(decimal), typeof(DateTime), typeof(DateTimeOffset), typeof(TimeSpan), typeof(Guid),
+			typeof(Version), typeof(Uri), typeof(System.CodeDom.Compiler.CompilerError), typeof(System.Collections.Generic.List<>),
+			typeof(System.Collections.Generic.Dictionary<,>), typeof(System.Collections.Generic.KeyValuePair<,>), typeof(Nullable<>)
+		};
+
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			// "0" stands for mscorlib in this serializer's output.
+			var type = (assemblyName == "0" ? typeof(int).Assembly : Assembly.Load(assemblyName)).GetType(typeName, false);
+			if (type == null || !IsContractType(type))
+				throw new SerializationException("Unexpected type in the message: " + typeName);
+			return type;
+		}
+
+		private static bool IsContractType(Type type)
+		{
+			if (type.IsArray)
+				return IsContractType(type.GetElementType());
+			if (type.IsGenericType && !type.IsGenericTypeDefinition)
+				return IsContractType(type.GetGenericTypeDefinition()) && type.GetGenericArguments().All(IsContractType);
+			return type.IsPrimitive || type.IsEnum || FrameworkTypes.Contains(type)
+				|| type.Assembly.GetName().Name.StartsWith("ElbeRix", StringComparison.OrdinalIgnoreCase);
 		}
 	}
 }
