@@ -101,12 +101,17 @@ namespace ElbeRix.Flow.Client.Admin
                 if (DateTime.Now - _latestUpdate < TimeSpan.FromMinutes(5))
                     return CurrentTheme;
 
-                // The bus result is stored as it comes back, null included, and the timestamp
-                // below still moves. A null result is then served for the next five minutes.
-                CurrentTheme = await RootTimeMeasurement.MeasureAsync(measurement =>
+                // A null bus result, such as a handled failure, keeps the last known theme and
+                // leaves the cache stale, so the next caller retries.
+                var theme = await RootTimeMeasurement.MeasureAsync(measurement =>
                     _portableServerBus.TryCallAsync(
                         (s, measure) => s.GetActiveTheme(_flowSession.SittingKey),
                         measurement))!;
+
+                if (theme == null)
+                    return CurrentTheme;
+
+                CurrentTheme = theme;
 
                 // Set only after the call returns, so a thrown call leaves the cache stale and the
                 // next caller retries.
