@@ -145,10 +145,11 @@ namespace ElbeRix.Flow.Client.Admin
             if (categoryOfItem != null)
             {
                 var itemToMove = categoryOfItem.Items.First(x => x.ItemIdentifier == menuItemIdentifier);
-                categoryOfItem.Items.Remove(itemToMove);
 
                 var indexOfCategory = menuConfiguration.Categories.IndexOf(categoryOfItem) + 1;
-                menuConfiguration.Categories[indexOfCategory].Items.Insert(0, itemToMove);
+                var nextCategory = menuConfiguration.Categories[indexOfCategory];
+                categoryOfItem.Items.Remove(itemToMove);
+                nextCategory.Items.Insert(0, itemToMove);
             }
             else
             {
@@ -189,14 +190,17 @@ namespace ElbeRix.Flow.Client.Admin
         /// <summary>
         /// The new index is taken before removal, so offset counts positions in the list as it was;
         /// for [A,B,C] moving A by 1 gives index 1 and [B,A,C]. An index past the end after removal
-        /// makes Insert throw.
+        /// throws before the list is changed.
         /// </summary>
         private static void MoveItemInCollection<T>(System.Collections.Generic.List<T> collection, T itemToMove, int offset)
         {
             lock (collection)
             {
 
-                var newIndex = collection.IndexOf(itemToMove) + offset;
+                var oldIndex = collection.IndexOf(itemToMove);
+                var newIndex = oldIndex + offset;
+                if (newIndex < 0 || newIndex > collection.Count - (oldIndex >= 0 ? 1 : 0))
+                    throw new ArgumentOutOfRangeException(nameof(offset));
                 collection.Remove(itemToMove);
                 collection.Insert(newIndex, itemToMove);
             }
