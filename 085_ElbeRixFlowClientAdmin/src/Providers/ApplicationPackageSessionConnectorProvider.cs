@@ -174,9 +174,8 @@ namespace ElbeRix.Flow.Client.Admin.Providers
             if (connectorConfiguration == null)
                 return null;
 
-            // Looks up by Name, but GetConnectorUIByInstanceName matches on the instance name, so
-            // this only finds the entry when the two are equal.
-            return this.GetConnectorUIByInstanceName(connectorConfiguration.Name);
+            // Looks up by the package instance name of the entry found for this id.
+            return this.GetConnectorUIByInstanceNameOrNull(connectorConfiguration.ApplicationPackageConnector?.NewConnectorName);
         }
 
         public ElbeRix.Flow.Connector.UI.IFlowConnectorUI GetConnectorUIByInstanceName(string connectorInstanceName)
