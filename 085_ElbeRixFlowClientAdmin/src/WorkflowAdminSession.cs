@@ -299,15 +299,19 @@ namespace ElbeRix.Flow.Client.Admin
         /// <param name="versionData">The version data to save</param>
         /// <param name="silent">If true then do not alert the user in case of an exception on the workflow server</param>
         /// <returns>a task to wait on</returns>
-        public Task<bool?> SaveServerObjectDataToVersion(SharedFlowServerVersionData versionData, bool silent)
+        public async Task<bool?> SaveServerObjectDataToVersion(SharedFlowServerVersionData versionData, bool silent)
         {
-            // The cache is updated before the server call and kept even if the save fails, so a
-            // later committed read of this version may return data the server never stored; call
+            // The cache is updated only after the server reports a successful save; call
             // InvalidateWorkflowCache to drop it.
-            workflowDataCache[versionData.VersionIdentifier] = versionData.Data;
           
-            return RootTimeMeasurement.MeasureAsync(measurement => this.serverBus.TryCallAsync(
+            var result = await RootTimeMeasurement.MeasureAsync(measurement => this.serverBus.TryCallAsync(
                         (server, measure) => server.SaveServerObjectVersionData(this.flowSession.SittingKey, versionData), measurement, silent));
+            if (result == true)
+            {
+                workflowDataCache[versionData.VersionIdentifier] = versionData.Data;
+            }
+
+            return result;
         }
         public Task<bool?> SilentSaveServerObjectDataToVersion(SharedFlowServerVersionData versionData)
         {
