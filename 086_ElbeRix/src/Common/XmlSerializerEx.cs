@@ -69,7 +69,10 @@ namespace ElbeRix.Common
 			if (!reader.IsStartElement(startElementName))
 				return;
 
+			bool isEmpty = reader.IsEmptyElement;
 			reader.ReadStartElement(startElementName);
+			if (isEmpty)
+				return;
 			action();
 			reader.ReadEndElement();
 		}
