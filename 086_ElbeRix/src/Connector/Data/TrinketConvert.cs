@@ -118,10 +118,10 @@ namespace ElbeRix.Connector.Data
           // Only "0", "false", "no" and empty, in any case, give false; any other text, such as
           // "off", gives true.
           return new BooleanTrinket(
-            source.Value != "0"
+            !string.IsNullOrEmpty(source.Value)
+            && source.Value != "0"
             && source.Value.ToUpper() != "FALSE"
-            && source.Value.ToUpper() != "NO"
-            && !string.IsNullOrEmpty(source.Value));
+            && source.Value.ToUpper() != "NO");
         }
       }
 
@@ -137,7 +137,8 @@ namespace ElbeRix.Connector.Data
           var sourceTrinket = trinket.Convert<RecordTrinket>();
           if (sourceTrinket.ContainsKey("data"))
           {
-            return sourceTrinket["data"].Convert<BinaryStreamTrinket>();
+            var data = sourceTrinket["data"].Convert<BinaryStreamTrinket>();
+            if (type.IsInstanceOfType(data)) return data;
           }
         }
         catch
