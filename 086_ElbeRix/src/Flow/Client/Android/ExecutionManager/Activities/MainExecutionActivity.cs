@@ -452,8 +452,8 @@ namespace ElbeRix.Flow.Client.Android.ExecutionManager.Activities
                 }
                 if (toSize == PinnedSize.Minimized)
                 {
-                    fromRightWidth = 0;
-                    toRightWidth = this.fullScreen;
+                    fromRightWidth = this.minimizedPinnedWidth;
+                    toRightWidth = this.fullScreen - this.minimizedPinnedWidth;
                     this.selectedView = SelectedView.Hidden;
                 }
                 if (toSize == PinnedSize.Hidden)
@@ -639,7 +639,7 @@ namespace ElbeRix.Flow.Client.Android.ExecutionManager.Activities
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions,
                                                 [GeneratedEnum] Permission[] grantResults)
         {
-            if (requestCode == 12345)
+            if (requestCode == 12345 && grantResults.Length > 0)
             {
                 if (grantResults[0] == Permission.Granted)
                 {
