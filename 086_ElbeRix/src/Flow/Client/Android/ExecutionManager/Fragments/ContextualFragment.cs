@@ -118,6 +118,7 @@ namespace ElbeRix.Flow.Client.Android.ExecutionManager.Fragments
                     this.minimizedPinnedStepsLayout.SetLayoutManager(new PinnedUserstepTabletLayoutManager(this.Activity));
                     var minAdapter = new PinnedUserStepAdapter((IMvxAndroidBindingContext)this.BindingContext, new PinnedUserstepTemplateSelector(true), this.minimizedPinnedStepsLayout);
                     this.minimizedPinnedStepsLayout.SetAdapter(minAdapter);
+                    minAdapter.UpdateItemSource(this.ViewModel.PinnedSteps);
                 }
             }
 
