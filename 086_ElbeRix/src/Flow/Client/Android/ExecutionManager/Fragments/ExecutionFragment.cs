@@ -98,7 +98,12 @@ namespace ElbeRix.Flow.Client.Android.ExecutionManager.Fragments
 
         void FocusLastFocused()
         {
-            Activity.RunOnUiThread(delegate
+            var activity = Activity;
+            if (activity == null)
+            {
+                return;
+            }
+            activity.RunOnUiThread(delegate
             {
                 if (lastFocusedControlIndex != -1)
                 {
