@@ -7,8 +7,8 @@ using Android.Views.Animations;
 namespace ElbeRix.Flow.Client.Android.Fragmentation.Tablet.Animation
 {
 	/// <summary>
-	/// One AnimatorSet is reused for every pane animation, so the end handler is subscribed once
-	/// and removed only in Destroy.
+	/// A new AnimatorSet is created for every pane animation; the end handler is moved to it
+	/// and removed from the current set in Destroy.
 	/// </summary>
 	public class AnimationManager
 	{
@@ -57,9 +57,12 @@ namespace ElbeRix.Flow.Client.Android.Fragmentation.Tablet.Animation
 			};
 
 			// set up the animation
+			animatorSet.AnimationEnd -= animationEnded;
+			animatorSet = new AnimatorSet();
+			animatorSet.AnimationEnd += animationEnded;
 			animatorSet.SetDuration(ANIMATION_DURATION);
-			// Calling PlayTogether again on the reused set adds these animators to those from
-			// earlier calls; EndPendingAnimation should run before a new width animation starts.
+			// Each call uses a fresh set, so only these animators play; EndPendingAnimation
+			// should run before a new width animation starts.
 			this.animatorSet.PlayTogether(new List<Animator> { leftAnimator, rightAnimator });
 
 			this.animatorSet.SetInterpolator(InInterpolator);
