@@ -50,12 +50,13 @@ namespace ElbeRix.Flow.Client.Android.Helpers.OpenIdConnect
                 task.SetResult(new BrowserResult { Response = url });
             };
             global::Android.Net.Uri u = global::Android.Net.Uri.Parse(options.StartUrl);
-            // For logout no handler is registered, so the returned task never completes.
+            // For logout no handler is registered, so the returned task is completed right after launch.
             if (this.logout)
             {
                 //for logout, do not wait for resume
                 intent.Intent.SetData(u);
                 _context.StartActivity(intent.Intent);
+                task.SetResult(new BrowserResult { ResultType = BrowserResultType.Success });
             }
             else
             {
