@@ -64,8 +64,8 @@ namespace ElbeRix.Flow.Client.Android
                     value.ItemTemplateId = previous.ItemTemplateId;
                 }
 
-                // itemSource is a snapshot taken here. Later assignments to ItemsSource go to the
-                // adapter but do not refresh it, and a null adapter leaves it null.
+                // itemSource is taken here and refreshed by later assignments to ItemsSource, and a
+                // null adapter leaves it null.
                 itemSource = value?.ItemsSource;
                 base.Adapter = value;
             }
@@ -75,7 +75,7 @@ namespace ElbeRix.Flow.Client.Android
         public new IEnumerable ItemsSource
         {
             get { return Adapter.ItemsSource; }
-            set { Adapter.ItemsSource = value; }
+            set { Adapter.ItemsSource = value; itemSource = value; }
         }
 
         public new int ItemTemplateId
@@ -178,11 +178,10 @@ namespace ElbeRix.Flow.Client.Android
 
             object item;
             if (IsGroupedWorkflowList) {
-                // Position is shifted down by one when looking up the item; position 0 would give
-                // an index of -1 and throw.
-                item = FlattenedObjList().ElementAt(position - 1);
+                // Position is shifted down by the number of header views when looking up the item.
+                item = FlattenedObjList().ElementAt(position - this.HeaderViewsCount);
             } else {
-                item = itemSource.OfType<object>().ElementAt(position - 1);
+                item = itemSource.OfType<object>().ElementAt(position - this.HeaderViewsCount);
             }
             if (item == null)
                 return;
