@@ -254,6 +254,11 @@ namespace ElbeRix.Flow.Client.Android.ScannerSupport
                     statusStr = e1.Message;
                     DisplayStatus(statusStr);
                 }
+                catch(FormatException e1)
+                {
+                    statusStr = e1.Message;
+                    DisplayStatus(statusStr);
+                }
             }
             if (state == ScannerStates.Waiting)
             {
@@ -381,6 +386,9 @@ namespace ElbeRix.Flow.Client.Android.ScannerSupport
                 emdkManager.Release();
                 emdkManager = null;
             }
+            barcodeManager = null;
+            scanner = null;
+            isConfigSet = false;
         }
         #endregion
 
