@@ -38,8 +38,8 @@ namespace ElbeRix.Flow.Client.Android.Services
             {
                 Mvx.Resolve<IDialogService>().ShowOkDialog("No camera feature", "This device doesn’t have a camera", "OK");
                 tcs.TrySetResult(false);
-                // This task is never completed on this path, so a device without a camera leaves
-                // the caller waiting for good.
+                // With no camera there is nothing to take, so an empty result is returned.
+                cameraTask.TrySetResult(null);
                 return await cameraTask.Task;
             }
             new AlertDialog.Builder(Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity)
