@@ -48,11 +48,12 @@ namespace ElbeRix.Flow.Client.Android.Services
                 .SetMessage(message)
                 .SetTitle(title)
                 .SetPositiveButton(acceptText ?? "OK", (s, e) => tcs.TrySetResult(true))
-                .Show();
+                .Show()
+                .CancelEvent += (s, e) => tcs.TrySetResult(true);
 
 
-            // Completes only through the button; dismissing the dialog another way leaves this
-            // await pending and rotation locked.
+            // Completes through the button or when the dialog is cancelled, then rotation is
+            // restored.
             await tcs.Task;
             activity.RequestedOrientation = lastOrientation;
             await tcs.Task;
@@ -87,7 +88,8 @@ namespace ElbeRix.Flow.Client.Android.Services
                 .SetTitle(title)
                 .SetPositiveButton(acceptText ?? "OK", (s, e) => tcs.TrySetResult(true))
                 .SetNegativeButton(rejectText ?? "Cancel", (s, e) => tcs.TrySetResult(false))
-                .Show();
+                .Show()
+                .CancelEvent += (s, e) => tcs.TrySetResult(false);
 
             // Orientation is restored before the answer is read, so the caller sees the original
             // setting.
