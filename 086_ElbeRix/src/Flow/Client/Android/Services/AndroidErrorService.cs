@@ -34,8 +34,12 @@ namespace ElbeRix.Flow.Client.Android.Services
 
             var activity = Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity as MvxActivity;
 
-            // When activity is null this check passes, and the orientation code below then
-            // dereferences it.
+            // Without an activity on top there is nothing to show the dialog on.
+            if (activity == null)
+            {
+                return null;
+            }
+
             if(vm != null && activity != null && activity.ViewModel != vm){
                 return null;
             }
@@ -75,10 +79,11 @@ namespace ElbeRix.Flow.Client.Android.Services
                 builder.SetNegativeButton(negative, (s, e) => tcs.TrySetResult(false));
             }
 
-            builder.Show();
+            var dialog = builder.Show();
+            dialog.DismissEvent += (s, e) => tcs.TrySetResult(null);
 
-            // Orientation is restored only after a button is pressed; a dialog closed another way
-            // leaves the task pending and the lock in place.
+            // Orientation is restored once a button is pressed or the dialog is closed another
+            // way.
             await tcs.Task;
 
             activity.RequestedOrientation = lastOrientation;
