@@ -80,8 +80,8 @@ namespace ElbeRix.Flow.Client.Android.Services
                     return false;
                 }
 
-                // Status is Running only while the completion source is unfinished.
-                return tcs.Task.Status == TaskStatus.Running;
+                // The lookup is running while the completion source is unfinished.
+                return !tcs.Task.IsCompleted;
             }
         }
 
