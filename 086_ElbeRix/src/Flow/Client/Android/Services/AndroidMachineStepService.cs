@@ -152,7 +152,7 @@ namespace ElbeRix.Flow.Client.Android.Services
 
                     // Removing the listed steps and clearing animationStarted lets the next run
                     // start with an empty list and a fresh animation.
-                    machineStepContainer.RemoveAllViews();
+                    machineStepContainer?.RemoveAllViews();
 
                     animationStarted = false;
                 });
