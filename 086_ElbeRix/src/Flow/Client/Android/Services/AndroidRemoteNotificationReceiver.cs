@@ -56,7 +56,8 @@ namespace ElbeRix.Flow.Client.Android.Services
 
         private void ShowTestNotification(string title, string body)
         {
-            var builder = new NotificationCompat.Builder(this)
+            var builder = new NotificationCompat.Builder(this, NOTIFICATION_CHANNEL)
+                .SetSmallIcon(Resource.Drawable.ic_stat_ic_notification)
                 .SetContentTitle(title)
                 .SetContentText(body)
                 .SetDefaults((int)NotificationDefaults.All)
@@ -64,6 +65,18 @@ namespace ElbeRix.Flow.Client.Android.Services
                 .SetLargeIcon(BitmapFactory.DecodeResource(Resources, Resource.Mipmap.ic_launcher));
 
             var notificationManager = (NotificationManager)GetSystemService(Context.NotificationService);
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
+            {
+                var channel = new NotificationChannel(NOTIFICATION_CHANNEL,
+                    NOTIFICATION_CHANNEL, NotificationImportance.High)
+                {
+                    LockscreenVisibility = NotificationVisibility.Public
+                };
+                channel.SetShowBadge(true);
+                channel.EnableLights(true);
+                channel.EnableVibration(true);
+                notificationManager.CreateNotificationChannel(channel);
+            }
             // A fresh random id means test alerts never replace one another.
             var notificationId = Guid.NewGuid().GetHashCode();
             notificationManager.Notify(notificationId, builder.Build());
@@ -75,8 +88,8 @@ namespace ElbeRix.Flow.Client.Android.Services
             intent.PutExtra("ExecutionId", executionId);
             intent.PutExtra("ThemeColor", themeColor);
             intent.PutExtra("NotificationType", notificationType);
-            // The request code is always 0, so a later alert can reuse this PendingIntent.
-            var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot);
+            // The request code is derived from the execution id, so each execution gets its own PendingIntent.
+            var pendingIntent = PendingIntent.GetActivity(this, executionId.GetHashCode(), intent, PendingIntentFlags.OneShot);
 
             // One alert per process: a new push for the same process id replaces the earlier alert
             // instead of stacking beside it. An unparsable ProcessId throws here, before anything
