@@ -76,9 +76,8 @@ namespace ElbeRix.Flow.Client.Android.Services.BackgroundServices
                 {
                     //In case of exceptions we do not want to override an existing suitcase contents with an empty one
                     suitcase.SetContents(suitcaseContents);
-                    // A suitcase that had no contents before makes this line throw inside the
-                    // catch.
-                    downloadDelegate.DownloadFinished(suitcaseContents.FillDate);
+                    // A suitcase that had no contents before reports no fill date.
+                    downloadDelegate.DownloadFinished(suitcaseContents?.FillDate);
                 }
                 finally
                 {
