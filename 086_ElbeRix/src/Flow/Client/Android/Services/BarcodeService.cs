@@ -104,6 +104,7 @@ namespace ElbeRix.Flow.Client.Android.Services
                 InBarcode = false;
                 barcode = string.Empty;
                 OnBarcodeScanned(barcodeBuilder.ToString());
+                barcodeBuilder.Clear();
             }
             else
             {
