@@ -178,7 +178,8 @@ namespace ElbeRix.Flow.Client.Android.Services
                     options = GetOidcClientOptions(configuration, true);
                 }
             }
-            else if (!string.IsNullOrWhiteSpace(App.Instance.State.ServerContact.AzureTenant) &&
+            else if (App.Instance.State.HasServerContact &&
+                !string.IsNullOrWhiteSpace(App.Instance.State.ServerContact.AzureTenant) &&
                 !string.IsNullOrWhiteSpace(App.Instance.State.ServerContact.AzureClientId))
             {
                 bool includeDomain = App.Instance.State.ServerContact.ServerInfo.AzureIncludeDomain;
@@ -211,8 +212,11 @@ namespace ElbeRix.Flow.Client.Android.Services
                 {
                     // Swallow by design
                 }
+
+                options = null;
             }
-            else if (!string.IsNullOrWhiteSpace(App.Instance.State.ServerContact.AzureTenant) &&
+            else if (App.Instance.State.HasServerContact &&
+                !string.IsNullOrWhiteSpace(App.Instance.State.ServerContact.AzureTenant) &&
                 !string.IsNullOrWhiteSpace(App.Instance.State.ServerContact.AzureClientId))
             {
                 bool includeDomain = App.Instance.State.ServerContact.ServerInfo.AzureIncludeDomain;
