@@ -18,6 +18,11 @@ namespace ElbeRix.Flow.Client.Android.Services
             var result = new Dictionary<string, string>();
             foreach (string key in parsed.Keys)
             {
+                if (key == null)
+                {
+                    continue;
+                }
+
                 result.Add(key, parsed[key]);
             }
 
