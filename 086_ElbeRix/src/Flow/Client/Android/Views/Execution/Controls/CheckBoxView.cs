@@ -57,10 +57,11 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
 
         protected override void OnAttachedToWindow()
         {
-            // Attach re-subscribes; with the subscription in the setter, a view attached after its
-            // model was set holds the handler twice until detach.
+            // Attach re-subscribes; the handler is removed first so a view attached after its
+            // model was set still holds it only once.
             if (model != null)
             {
+                model.PropertyChanged -= ModelOnPropertyChanged;
                 model.PropertyChanged += ModelOnPropertyChanged;
             }
             base.OnAttachedToWindow();
