@@ -79,12 +79,13 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
 
         /// <summary>
         /// Subscribes again on attach because detach removes the handler. If the model setter
-        /// already subscribed, the handler is now added twice.
+        /// already subscribed, that subscription is replaced so the handler is added once.
         /// </summary>
         protected override void OnAttachedToWindow()
         {
             if (model != null)
             {
+                model.PropertyChanged -= ModelOnPropertyChanged;
                 model.PropertyChanged += ModelOnPropertyChanged;
             }
 
