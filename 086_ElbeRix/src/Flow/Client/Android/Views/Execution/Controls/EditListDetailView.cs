@@ -186,8 +186,8 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
         {
             var view = new Spinner(Context);
             
-            // Keys are captured once; if the list source changes, positions index this old list,
-            // not the keys shown by the new adapter.
+            // Keys as they were when the spinner was created; a selection reads the current list
+            // source so positions match the keys shown by the adapter.
             var keys = row.ListSources[columnIndex].Select(p => p.Key).ToList();
 
             row.ListSources[columnIndex].CollectionChanged += (s, e) => UpdateSpinner(view, row.ListSources[columnIndex], row[columnIndex]);
@@ -199,7 +199,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
 
                 // Selecting also fires on the initial SetSelection, so an unknown stored key is
                 // replaced by the first key.
-                row[columnIndex] = keys[position];
+                row[columnIndex] = row.ListSources[columnIndex].ElementAt(position).Key;
             };
 
             return view;
