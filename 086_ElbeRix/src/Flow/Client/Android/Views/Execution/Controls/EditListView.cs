@@ -241,7 +241,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
             // stays visible.
             outAnimation.AnimationEnd += (s, e) =>
             {
-                detailDialog.Hide();
+                detailDialog.Dismiss();
                 detailDialog.Dispose();
                 footer.Dispose();
                 footerConatainer.Dispose();
