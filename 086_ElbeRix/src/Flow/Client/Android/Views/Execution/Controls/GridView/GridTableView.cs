@@ -100,9 +100,10 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls.GridView
         {
 
             gridDisplayWidth = width;
-            if (verticalDecorator != null)
+            if (verticalLayoutManager != null)
             {
                 verticalLayoutManager.SetGridMeasureSpecs(width);
+                addedRowsVerticalLayoutManager?.SetGridMeasureSpecs(width);
             }
         }
 
