@@ -91,14 +91,14 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls.ImageViewer
             }
 
             imageViewWrapper.SetBackgroundResource(Resource.Drawable.DataEntryListHReadBackground);
-            SetImage(this.ViewModel.URI);
-
             if (IsValidLink)
             {
-                // Taps are only wired for http or https links, but the view stays unclickable
-                // until SaveBitmap runs.
+                // Taps are only wired for http or https links; SetImage then keeps the view
+                // unclickable until SaveBitmap runs.
                 this.imageView.Click += this.ImageViewOnClick;
             }
+
+            SetImage(this.ViewModel.URI);
 
             this.imageView.ContentDescription = ViewModel.ControlIndexPrefix + "image";
         }
