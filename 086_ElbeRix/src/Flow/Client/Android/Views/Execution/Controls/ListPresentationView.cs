@@ -38,6 +38,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
             set
             {
                 model = value;
+                RemoveViews(1, ChildCount - 1);
                 if (model != null)
                 {
 
@@ -156,7 +157,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
                         smallTextView.Click += (o, args) => itemAction(o,args);
                     }
                 }
-                // Setting a model appends rows to any that are already shown. Only the label is
+                // Setting a model replaces any rows that are already shown. Only the label is
                 // created in the constructor.
                 Visibility = model != null ? ViewStates.Visible : ViewStates.Gone;
             }
