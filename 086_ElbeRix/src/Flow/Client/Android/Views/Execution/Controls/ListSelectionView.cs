@@ -455,6 +455,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
             // The button text is refreshed on every close, whatever closed the dialog.
             dialog.DismissEvent += (sender, args) =>
                                        {
+                                           showingSelectionDialog = false;
                                            UpdateSelectedView();
                                            tcs.TrySetResult(null);
                                        };
