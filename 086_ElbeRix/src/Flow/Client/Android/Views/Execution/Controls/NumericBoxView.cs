@@ -194,7 +194,11 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
                 {
                     textBox.Text = result.Code;
                     // Sends focus to the next control.
-                    textBox.FocusSearch(FocusSearchDirection.Forward).RequestFocus();
+                    var next = textBox.FocusSearch(FocusSearchDirection.Forward);
+                    if (next != null)
+                    {
+                        next.RequestFocus();
+                    }
                 });
                 
             }
