@@ -77,11 +77,16 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
 		protected override void OnSizeChanged(int w, int h, int oldw, int oldh)
 		{
 			base.OnSizeChanged(w, h, oldw, oldh);
-			// Every size change replaces the bitmap with a blank one, so earlier strokes and
-			// loaded data are lost.
+			// Every size change creates a new white bitmap and copies earlier strokes and
+			// loaded data onto it.
+			var oldBitmap = canvasBitmap;
 			canvasBitmap = Bitmap.CreateBitmap(w, h, Bitmap.Config.Rgb565);
 			canvas = new Canvas(canvasBitmap);
 			canvas.DrawColor(Color.White);
+			if (oldBitmap != null)
+			{
+				canvas.DrawBitmap(oldBitmap, 0, 0, bitmapPaint);
+			}
 		}
 
 		protected override void OnDraw(Canvas canvas)
