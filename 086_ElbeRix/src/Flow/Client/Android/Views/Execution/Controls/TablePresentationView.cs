@@ -288,7 +288,8 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
         {
             base.OnConfigurationChanged(newConfig);
             // Builds again when the screen turns, since the landscape and portrait layouts differ.
-            // This runs even when there is no view model.
+            // This is skipped while there is no view model or the table is not found yet.
+            if (viewModel == null || table == null || builder.ViewModel == null) return;
             PopulateTable(newConfig.Orientation);
         }
 
