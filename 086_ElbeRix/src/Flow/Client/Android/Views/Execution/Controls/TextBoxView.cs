@@ -187,7 +187,8 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
             if (result.Success)
             {
                 this.Post(() => { ((TextView)textBox).Text = result.Code; 
-                                  ((TextView)textBox).FocusSearch(FocusSearchDirection.Forward).RequestFocus(); });
+                                  var next = ((TextView)textBox).FocusSearch(FocusSearchDirection.Forward);
+                                  if (next != null) next.RequestFocus(); });
             }
         }
     }
