@@ -150,8 +150,8 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
 
 			set
 			{
-                // Subscriptions are added on every assignment and only cleared on detach, so
-                // reassigning without detaching keeps the earlier subscriptions.
+                // Subscriptions are added on every assignment and only cleared on attach and detach,
+                // so reassigning without detaching keeps the earlier subscriptions.
                 viewModel = value;
 			    if (viewModel != null)
 			    {
@@ -280,6 +280,14 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
 		protected override void OnAttachedToWindow()
 		{
 			base.OnAttachedToWindow();
+			subscriptions.Clear();
+			if (viewModel != null)
+			{
+				subscriptions.Add(viewModel.WeakSubscribe(ModelOnPropertyChanged));
+				subscriptions.Add(typeof (TextInputViewModel).GetEvent("TakeFocusEvent").WeakSubscribe(viewModel, TakeFocus));
+				subscriptions.Add(typeof (TextInputViewModel).GetEvent("ScanEvent").WeakSubscribe<string>(viewModel, OnBarcodeScanned));
+				editText.Enabled = editText.Clickable = viewModel.IsEnabled;
+			}
 		}
 
 		protected override void OnDetachedFromWindow()
