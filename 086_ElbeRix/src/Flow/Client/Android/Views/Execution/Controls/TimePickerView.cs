@@ -147,13 +147,14 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
         }
 
         /// <summary>
-        /// Subscribing here and in the Model setter means that after a set followed by an attach
-        /// the handler is registered twice; it only copies IsEnabled, so repeats are harmless.
+        /// Subscribing here and in the Model setter is kept to a single registration by removing
+        /// any existing one first; the handler only copies IsEnabled.
         /// </summary>
         protected override void OnAttachedToWindow()
         {
             if (model != null)
             {
+                model.PropertyChanged -= ModelOnPropertyChanged;
                 model.PropertyChanged += ModelOnPropertyChanged;
             }
 
