@@ -85,13 +85,14 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
         }
 
         /// <summary>
-        /// Adds a subscription on attach; combined with the Model setter the handler may be
-        /// registered twice, which only repeats the enabled update.
+        /// Ensures a single subscription on attach, whether or not the Model setter already
+        /// registered the handler.
         /// </summary>
         protected override void OnAttachedToWindow()
         {
             if (model != null)
             {
+                model.PropertyChanged -= ModelOnPropertyChanged;
                 model.PropertyChanged += ModelOnPropertyChanged;
             }
 
