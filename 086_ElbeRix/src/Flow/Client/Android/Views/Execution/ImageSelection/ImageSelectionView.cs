@@ -73,8 +73,8 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.ImageSelection
             else
             {
                 // Otherwise rows fill the screen height: 640 dp tall with 150-wide images gives
-                // 640 / 262 = 2 rows. A height under the divisor gives 0.
-                columnCount = (int)displayMetricsHeightInDp / (imagePadding + 150);
+                // 640 / 262 = 2 rows. A height under the divisor still gives 1 row.
+                columnCount = Math.Max(1, (int)displayMetricsHeightInDp / (imagePadding + 150));
             }
             
             imageSelectionRecyclerView.SetLayoutManager(new GridLayoutManager(Context, columnCount, GridLayoutManager.Horizontal, false));
