@@ -113,10 +113,10 @@ namespace ElbeRix.Flow.Client.Android.Views
             {
                 SetSingeScannedKeyValue();
             }
-            else if (InBarcode)
+            else if (InBarcode && keyValue != 0)
             {
-                // GetUnicodeChar gives 0 for keys that produce no character, and that 0 is still
-                // appended while a scan is being collected.
+                // GetUnicodeChar gives 0 for keys that produce no character; those keys are
+                // skipped while a scan is being collected.
                 barcodeBuilder.Append(keyValue);
             }
 
@@ -159,6 +159,8 @@ namespace ElbeRix.Flow.Client.Android.Views
             // An empty steps layout gives index -1 here, and GetChildAt then returns null.
             var count = stepsLayout.ChildCount;
             var last = stepsLayout.GetChildAt(count - 1) as MvxBaseListItemView;
+            if (last == null)
+                return;
             var barcodeBoxes =
                 last.GetAllChildren()
                     .Where(view => view is IBarCodeHandler)
@@ -258,7 +260,10 @@ namespace ElbeRix.Flow.Client.Android.Views
                 // A result with a data URI is a picked file; without one it is a camera capture
                 // written to the temp file, used only if it exists and is not empty.
                 if (data != null && data.Data != null)
-                    FileUpploadCallback.FileChoosen(data.Data);
+                {
+                    if (FileUpploadCallback != null)
+                        FileUpploadCallback.FileChoosen(data.Data);
+                }
                 else if (FileUpploadCallback != null)
                 {
                     var tmpFile = new Java.IO.File(FileUpploadCallback.TempFileName);
