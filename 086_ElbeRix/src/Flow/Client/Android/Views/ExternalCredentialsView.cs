@@ -88,7 +88,11 @@ namespace ElbeRix.Flow.Client.Android.Views
 
         private void SetRecyclerData()
         {
-            // This needs OnFullyCreatedAsync to have run first, or recyclerView is still null.
+            // This needs OnFullyCreatedAsync to have run first; until then recyclerView is null and nothing is pushed.
+            if (recyclerView == null)
+            {
+                return;
+            }
             var adapter = recyclerView.GetAdapter() as ExternalCredenttialsRecyclerViewAdapter;
             adapter.UpdateItemSource(ViewModel.ExternalCredentialsDataSource);
         }
@@ -99,6 +103,10 @@ namespace ElbeRix.Flow.Client.Android.Views
             recyclerView.SetLayoutManager(new LinearLayoutManager(this));
             ExternalCredenttialsRecyclerViewAdapter adapter = new ExternalCredenttialsRecyclerViewAdapter((IMvxAndroidBindingContext)BindingContext, new ExternalCredentialsTemplateSelector(), recyclerView);
             recyclerView.SetAdapter(adapter);
+            if (ViewModel != null && ViewModel.ExternalCredentialsDataSource != null)
+            {
+                SetRecyclerData();
+            }
         }
     }
 }
