@@ -30,8 +30,8 @@ namespace ElbeRix.Flow.Client.Android.Views.Helpers
             {
                 string scheme = data.Scheme,
                 host = data.Host;
-                // Throws if the link URI has no path segments.
-                string code = data.PathSegments.ToList()[0];
+                // Null if the link URI has no path segments.
+                string code = data.PathSegments.ToList().FirstOrDefault();
             }
         }
         protected override void OnDestroy()
