@@ -196,6 +196,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Helpers
             }
             set
             {
+                northEdgeArrow.ArrowType = eastEdgeArrow.ArrowType = southEdgeArrow.ArrowType = westEdgeArrow.ArrowType = ArrowType.None;
                 arrowDirection = value;
                 UpdateArrow();
             }
@@ -436,7 +437,8 @@ namespace ElbeRix.Flow.Client.Android.Views.Helpers
 
         /// <summary>
         /// The right padding always reserves arrowHeight, whatever the direction. Extra top or
-        /// bottom padding is added only for outgoing north or south arrows. With no arrow: 10, 10,
+        /// bottom padding is added only for outgoing north or south arrows, and extra left padding
+        /// only for an outgoing west arrow. With no arrow: 10, 10,
         /// 22, 10.
         /// </summary>
         private void SetPadding()
@@ -448,13 +450,16 @@ namespace ElbeRix.Flow.Client.Android.Views.Helpers
 
             var topExtra = 0;
             var bottomEctra = 0;
+            var leftExtra = 0;
 
             if (northEdgeArrow.ArrowType == ArrowType.Outgoing)
                 topExtra = arrowHeight;
             if (southEdgeArrow.ArrowType == ArrowType.Outgoing)
                 bottomEctra += arrowHeight;
+            if (westEdgeArrow.ArrowType == ArrowType.Outgoing)
+                leftExtra = arrowHeight;
 
-            SetPadding(left, top + topExtra, right, bottom + bottomEctra);
+            SetPadding(left + leftExtra, top + topExtra, right, bottom + bottomEctra);
         }
 
         #endregion
@@ -471,7 +476,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Helpers
         }
 
         /// <summary>
-        /// Traces the shape clockwise from the top-left corner. Outgoing north and south arrows
+        /// Traces the shape clockwise from the top-left corner. Outgoing north, south and west arrows
         /// push the box inward by arrowHeight so the tip stays inside the view. The right side is
         /// always inset by arrowHeight, leaving room for an east arrow. Incoming arrows point into
         /// the box.
@@ -480,18 +485,21 @@ namespace ElbeRix.Flow.Client.Android.Views.Helpers
         {
             var topExtra = 0;
             var bottomEctra = 0;
+            var leftExtra = 0;
 
             if (northEdgeArrow.ArrowType == ArrowType.Outgoing)
                 topExtra = arrowHeight;
             if (southEdgeArrow.ArrowType == ArrowType.Outgoing)
                 bottomEctra += arrowHeight;
+            if (westEdgeArrow.ArrowType == ArrowType.Outgoing)
+                leftExtra = arrowHeight;
 
 
             outline = new Path();
-            outline.MoveTo(boxMargin, boxMargin + cornerSize + topExtra);
+            outline.MoveTo(boxMargin + leftExtra, boxMargin + cornerSize + topExtra);
             outline.QuadTo(
-                boxMargin, boxMargin + topExtra,
-                boxMargin + cornerSize, boxMargin + topExtra);
+                boxMargin + leftExtra, boxMargin + topExtra,
+                boxMargin + leftExtra + cornerSize, boxMargin + topExtra);
 
             //north arrow
             if (northEdgeArrow.ArrowType != ArrowType.None)
@@ -550,12 +558,25 @@ namespace ElbeRix.Flow.Client.Android.Views.Helpers
                 outline.LineTo(centerX - arrowWidth / 2, Height - (boxMargin + bottomEctra));
             }
 
-            outline.LineTo(boxMargin + cornerSize, Height - (boxMargin + bottomEctra));
+            outline.LineTo(boxMargin + leftExtra + cornerSize, Height - (boxMargin + bottomEctra));
             outline.QuadTo(
-                boxMargin, Height - (boxMargin + bottomEctra),
-                boxMargin, Height - (boxMargin + bottomEctra + cornerSize));
+                boxMargin + leftExtra, Height - (boxMargin + bottomEctra),
+                boxMargin + leftExtra, Height - (boxMargin + bottomEctra + cornerSize));
 
-            outline.LineTo(boxMargin, boxMargin + cornerSize + topExtra);
+            //west arrow
+            if (westEdgeArrow.ArrowType != ArrowType.None)
+            {
+                float centerY = westEdgeArrow.Offset > 0 ? westEdgeArrow.Offset : Height / 2;
+
+                outline.LineTo(boxMargin + leftExtra, centerY + arrowWidth / 2);
+                if (westEdgeArrow.ArrowType == ArrowType.Outgoing)
+                    outline.LineTo(boxMargin, centerY);
+                else
+                    outline.LineTo(boxMargin + arrowHeight, centerY);
+                outline.LineTo(boxMargin + leftExtra, centerY - arrowWidth / 2);
+            }
+
+            outline.LineTo(boxMargin + leftExtra, boxMargin + cornerSize + topExtra);
             outline.Close();
         }
 
