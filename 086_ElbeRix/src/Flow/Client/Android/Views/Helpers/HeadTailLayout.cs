@@ -72,6 +72,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Helpers
 		public void AdapterOnDataSetChanged(object sender, NotifyCollectionChangedEventArgs eventArgs)
 		{
 			Log.WriteLine(LogPriority.Debug, "HeadTailLayout", "AdapterOnDataSetChanged");
+			firstVisibleDescendant = null;
 			this.UpdateDataSetFromChange(sender, eventArgs);
 		}
 
