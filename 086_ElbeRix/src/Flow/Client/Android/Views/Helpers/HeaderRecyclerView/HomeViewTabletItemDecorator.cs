@@ -130,7 +130,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Helpers.HeaderRecyclerView
 
             var additionalOffset = startView.DpToPx(20);
 
-            var availableSpace = startView.Left + (endView.Right - startView.Left - additionalOffset) / 2;
+            var availableSpace = (endView.Right - startView.Left - additionalOffset) / 2;
             var textWidth = textPaint.MeasureText(title);
 
             // Removes characters until the ellipsised title fits; the loop assumes a short enough
