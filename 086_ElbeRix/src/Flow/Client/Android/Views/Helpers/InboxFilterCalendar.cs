@@ -52,10 +52,20 @@ namespace ElbeRix.Flow.Client.Android.Views.Helpers
             ChangeMonth(ViewModel.CurrentMonth);
             this.SelectDate(ViewModel.SelectedDate);
 
-            // Handlers are added on every attach and never removed here, so repeated attaching
-            // subscribes them again.
+            // Handlers are added on every attach and removed again on detach.
             this.DateSelected += InboxFilterCalendar_DateSelected;
             ViewModel.PropertyChanged += ViewModel_PropertyChanged;
+        }
+
+        protected override void OnDetachedFromWindow()
+        {
+            this.DateSelected -= InboxFilterCalendar_DateSelected;
+            if (ViewModel != null)
+            {
+                ViewModel.PropertyChanged -= ViewModel_PropertyChanged;
+            }
+
+            base.OnDetachedFromWindow();
         }
 
         private void ViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
