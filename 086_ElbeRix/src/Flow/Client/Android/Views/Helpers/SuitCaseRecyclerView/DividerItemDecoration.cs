@@ -40,6 +40,11 @@ namespace ElbeRix.Flow.Client.Android.Views.Helpers.SuitCaseRecyclerView
                 var position = parent.GetChildAdapterPosition(child);
                 // Assumes the adapter's ItemsSource is indexable by adapter position. A child that
                 // is being removed can report position -1.
+                if (position == RecyclerView.NoPosition)
+                {
+                    continue;
+                }
+
                 var item = adapter.ItemsSource[position];
 
                 // A case entry gets a line under it. A pending handover gets a line above it,
