@@ -36,10 +36,9 @@ namespace ElbeRix.Flow.Client.Android.Views.Helpers
             this.countDown = countDown;
             this.minProgressValue = minProgressValue;
             this.maxProgressValue = maxProgressValue;
-            // The tick interval in milliseconds equals the scaled start value; a max of 1 counting
-            // down gives 10 ms. A count-up from 0 gives an interval of 0, which makes the Timer
-            // setter throw.
-            timerInterval = countDown ? (int) maxProgressValue : (int) minProgressValue;
+            // The tick interval in milliseconds equals the scaled max value; a max of 1 gives
+            // 10 ms in either direction.
+            timerInterval = (int) maxProgressValue;
         }
 
         public TimerSpinningAnimation(Context context, bool countDown, global::RadialProgress.RadialProgressViewStyle radialProgressViewStyle,
@@ -52,7 +51,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Helpers
                 {
                     Value = countDown ? maxProgressValue : minProgressValue
                 };
-            timerInterval = countDown ? (int) maxProgressValue : (int) minProgressValue;
+            timerInterval = (int) maxProgressValue;
             ProgressView.Value = countDown ? maxProgressValue : minProgressValue;
             this.countDown = countDown;
             this.minProgressValue = minProgressValue;
