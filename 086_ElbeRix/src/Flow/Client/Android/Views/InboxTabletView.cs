@@ -199,6 +199,12 @@ namespace ElbeRix.Flow.Client.Android.Views
             // touches the fragment's views.
             viewModel.Items.CollectionChanged -= Items_CollectionChanged;
             this.inboxRecyclerView?.Dispose();
+            if (this.searchBar != null)
+            {
+                this.searchBar.TextChanged -= SearchTextChanged;
+                this.searchBar.Click -= SearchBar_Click;
+                this.searchBar.EditorAction -= SearchBar_EditorAction;
+            }
             this.searchBar?.Dispose();
             base.OnDestroy();
         }
