@@ -53,8 +53,8 @@ namespace ElbeRix.Flow.Client.Android.Views
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            // Runs the logo load on a thread-pool thread; exceptions from it are not observed.
-            Task.Run(async () => { await SetLogo(); });
+            // Starts the logo load on the main thread; exceptions from it are not observed.
+            _ = SetLogo();
 
             if (!String.IsNullOrEmpty(this.ViewModel?.ActiveTheme?.ColorHexCodeBanner))
             {
