@@ -217,8 +217,12 @@ namespace ElbeRix.Flow.Client.Android.Views
                 case 12345:
                     {
                         // An empty result array, which Android sends when a request is
-                        // interrupted, would throw here. PermissionsCallback must be set before
+                        // interrupted, is ignored. PermissionsCallback must be set before
                         // the request is made.
+                        if (grantResults.Length == 0)
+                        {
+                            break;
+                        }
                         if (grantResults[0] == global::Android.Content.PM.Permission.Granted)
                         {
                             // Permission was granted
