@@ -48,14 +48,14 @@ namespace ElbeRix.Flow.Client.Core.Helpers
         ++count;
       }
 
-      // An empty range raises no events at all.
-      if (count > 0)
+      // An empty range raises no events, except during Reset.
+      if (count > 0 || doReset)
       {
         OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Count"));
         OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Item[]"));
 
-        // With one item, an Add event carries that item and its index, even during Reset.
-        if (count == 1)
+        // With one item, an Add event carries that item and its index, except during Reset.
+        if (count == 1 && !doReset)
         {
           OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, this.Last(), firstIndex));
         }
@@ -74,8 +74,8 @@ namespace ElbeRix.Flow.Client.Core.Helpers
 
     public void Reset(IEnumerable<T> range)
     {
-      // Clearing Items raises no event; the Reset from AddRange covers it, except when the range
-      // is empty, which raises nothing.
+      // Clearing Items raises no event; the Reset from AddRange covers it, even when the range
+      // is empty.
       Items.Clear();
       AddRange(range, true);
     }
