@@ -57,12 +57,11 @@ namespace ElbeRix.Flow.Client.Core.Services
                         var iconUri = new Uri(new Uri(clientService.ServerAddress), "icons/geticon").AbsoluteUri;
 
                         var relativeUri = string.Format("{0}/{1}-{2}", iconUri, workFlow.IconStringName, iconSize);
-                        // The status code is not checked, so an error response body is still
-                        // written to the icon file.
+                        // Only the body of a successful response is written to the icon file.
                         var response = await httpClient.GetAsync(relativeUri);
 
                         byte[] imageData;
-                        if (null != (imageData = await response.Content.ReadAsByteArrayAsync()))
+                        if (response.IsSuccessStatusCode && null != (imageData = await response.Content.ReadAsByteArrayAsync()))
                         {
                             var nativePath = GetIconPath(workFlow.IconStringName, iconSize);
                             fileStore.WriteFile(nativePath, imageData);
