@@ -192,7 +192,8 @@ namespace ElbeRix.Flow.Client.Core.Services
             , HttpWebRequest httpRequest)
         {
             //set up the response object.
-            var respo = await httpRequest.GetResponseAsync();
+            using (var respo = await httpRequest.GetResponseAsync())
+            {
             var httpResponse = (HttpWebResponse) respo;
             var statusCode = httpResponse.StatusCode;
             var response = new MvxRestResponse()
@@ -202,6 +203,7 @@ namespace ElbeRix.Flow.Client.Core.Services
                 StatusCode = statusCode
             };
             return response;
+            }
         }
 
         protected virtual async Task<MvxStreamRestResponse> ProcessStreamRestResponse(MvxRestRequest restRequest
