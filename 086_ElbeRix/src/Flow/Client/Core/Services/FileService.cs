@@ -53,7 +53,7 @@ namespace ElbeRix.Flow.Client.Core.Services
         public bool FileExists(string name, string catalog)
         {
             // Exact, case-sensitive string match.
-            return fileStore.GetFilesIn(GetCatalogPath(catalog)).Contains(name);
+            return fileStore.GetFilesIn(GetCatalogPath(catalog)).Select(p => Path.GetFileName(p)).Contains(name);
         }
 
         public void DeleteFile(string name, string catalog)
