@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Cirrious.MvvmCross.Community.Plugins.Sqlite;
@@ -80,14 +81,16 @@ namespace ElbeRix.Flow.Client.Core.Services
 
 		/// <summary>
 		/// The Lazy in GetOrAdd makes concurrent callers for one guid share a single lookup. The
-		/// cached task, including a failure, is reused for later calls.
+		/// entry is dropped once the task finishes, so later calls look up again.
 		/// </summary>
 		public Task<Trinket> EndAsync(Guid workflowTaskGuid)
 		{
-			return trinkets.GetOrAdd(workflowTaskGuid, new Lazy<Task<Trinket>>(() =>
+			var lazy = trinkets.GetOrAdd(workflowTaskGuid, new Lazy<Task<Trinket>>(() =>
 				{
 					return DoEndAsync(workflowTaskGuid);
-				})).Value;
+				}));
+			lazy.Value.ContinueWith(t => ((ICollection<KeyValuePair<Guid, Lazy<Task<Trinket>>>>)trinkets).Remove(new KeyValuePair<Guid, Lazy<Task<Trinket>>>(workflowTaskGuid, lazy)), TaskScheduler.Default);
+			return lazy.Value;
 		}
 
 
