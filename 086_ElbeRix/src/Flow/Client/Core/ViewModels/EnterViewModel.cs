@@ -159,12 +159,12 @@ namespace ElbeRix.Flow.Client.Core.ViewModels
         /// </summary>
         public String HelpLink
         {
-            get { return this.Environments == null ? null : this.Environments.FirstOrDefault ().HelpLink; }
+            get { return this.Environments == null || !this.Environments.Any () ? null : this.Environments.FirstOrDefault ().HelpLink; }
         }
 
         public String HelpLinkDescription
         {
-            get { return Environments == null ? null : this.Environments.FirstOrDefault ().HelpLinkDescription; }
+            get { return Environments == null || !this.Environments.Any () ? null : this.Environments.FirstOrDefault ().HelpLinkDescription; }
         }
 
         public IMvxCommand ChangeServerAddressCommand
@@ -317,7 +317,7 @@ namespace ElbeRix.Flow.Client.Core.ViewModels
 					}
 				}
 
-				if (parameters.Data.ContainsKey ("FlowLanguage"))
+				if (parameters.Data.ContainsKey ("FlowLanguage") && SelectedEnvironment != null)
 				{
 					// This looks in the environment chosen just above, or in the automatically
 					// selected one if the named environment was not found.
@@ -343,7 +343,7 @@ namespace ElbeRix.Flow.Client.Core.ViewModels
 					}
 				}
 
-				if (mdmParameters.ContainsKey ("FlowLanguage"))
+				if (mdmParameters.ContainsKey ("FlowLanguage") && SelectedEnvironment != null)
 				{
 					var language = SelectedEnvironment.LanguageCodes.FirstOrDefault (lang => lang == mdmParameters ["FlowLanguage"]);
 
