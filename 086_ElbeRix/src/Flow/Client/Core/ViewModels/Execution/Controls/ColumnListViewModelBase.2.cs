@@ -199,6 +199,7 @@ namespace ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls
 				var column_index = this.model.ColumnDefinitions.IndexOf(ccd);
 				try
 				{
+					dict = this.Model.GetRowDictionary(rowId);
 					var newValue = await ccd.ValueTemplate.ResolveToString(dict);
 					await this.WriteCell(rowId, column_index, newValue);
 				}
