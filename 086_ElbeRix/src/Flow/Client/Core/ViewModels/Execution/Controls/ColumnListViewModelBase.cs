@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 using ElbeRix.Flow.Common.Step.Controls;
 using ElbeRix.Flow.Common.Step.Controls.Columns;
@@ -98,10 +99,10 @@ namespace ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls
 				{ 
 					// The setter returns before the write finishes, so a read straight after may
 					// still show the old value. The continuation runs whether the write succeeded
-					// or failed, since no continuation options are given. It runs on whatever
-					// scheduler is current when the setter is called.
+					// or failed, since no continuation options are given. It runs on the caller's
+					// synchronization context when one exists, else on the current scheduler.
 					parent.WriteCell(id, col, value)
-						.ContinueWith(t => this.OnColumnsChanged(), TaskScheduler.Current);
+						.ContinueWith(t => this.OnColumnsChanged(), SynchronizationContext.Current != null ? TaskScheduler.FromCurrentSynchronizationContext() : TaskScheduler.Current);
 				}
 			}
 
