@@ -114,22 +114,29 @@ namespace ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls
                                this.WaitFor(
                                    async () =>
                                        {
-                                           var tcs = new TaskCompletionSource<bool>();
+                                           var tcs = new TaskCompletionSource<bool?>();
                                            // The chooser is resolved lazily on first use and kept
                                            // for later presses.
                                            this.pictureChooserTask = this.pictureChooserTask ?? Mvx.Resolve<IMvxPictureChooserTask>();
                                            // The dialog needs the current top activity. The
                                            // command waits on tcs until a button is pressed, and
-                                           // dismissing the dialog without a choice leaves it
-                                           // waiting.
+                                           // dismissing the dialog without a choice ends it with
+                                           // no change.
                                            var builder = new AlertDialog.Builder(Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity);
                                            builder.SetMessage("Take picture or choose from library?")
                                                .SetTitle("Take or choose picture");
                                            builder.SetPositiveButton("Camera", (s, e) => tcs.TrySetResult(true));
                                            builder.SetNegativeButton("Library", (s, e) => tcs.TrySetResult(false));
-                                           builder.Show();
+                                           var dialog = builder.Create();
+                                           dialog.CancelEvent += (s, e) => tcs.TrySetResult(null);
+                                           dialog.Show();
                                            var result = await tcs.Task;
-                                           if (!result)
+                                           if (result == null)
+                                           {
+                                               return;
+                                           }
+
+                                           if (result == false)
                                            {
                                                var streamLib = await this.pictureChooserTask.ChoosePictureFromLibraryAsync(
                                                    800, 95);
