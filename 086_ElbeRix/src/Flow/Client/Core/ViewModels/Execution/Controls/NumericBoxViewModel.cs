@@ -61,6 +61,7 @@ namespace ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls
             {
                 // Parses the text only to check it; the text itself is what gets sent.
                 if (string.IsNullOrEmpty(Value)) return false;
+                if (Value.Contains(".") && Value.Contains(",")) return false;
                 decimal decimalValue;
                 // Thousands separators are not allowed, so "1 000" or "1,000.5" count as
                 // incomplete.
@@ -91,8 +92,8 @@ namespace ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls
             var groupSep = CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator;
             var decSep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
-            // A string that holds both separators cannot be mapped to one of them, so this throws,
-            // and IsComplete does not catch it.
+            // A string that holds both separators cannot be mapped to one of them, so this throws;
+            // IsComplete rejects such input before calling this.
             if (s.Contains(".") && s.Contains(","))
             {
                 throw new Exception($"Cannot determine the number format of {s}");
