@@ -666,10 +666,8 @@ namespace ElbeRix.Flow.Client.Core.ViewModels
                     {
 
                         await ErrorServiceEx.ReportOnError(this.errorService, this, () =>
-                        {
                             this.WaitFor(
-                                () => this.flowClient.Cancel(this.session, this.executionInfo.Guid), "Closing...").ConfigureAwait(false);
-                        }, null, null);
+                                () => this.flowClient.Cancel(this.session, this.executionInfo.Guid), "Closing..."), null, null);
 
                         if (this.CurrentUserStep != null)
                         {
