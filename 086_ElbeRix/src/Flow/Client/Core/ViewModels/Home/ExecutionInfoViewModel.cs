@@ -137,7 +137,7 @@ namespace ElbeRix.Flow.Client.Core.ViewModels.Home
       set
       {
         this.Model.TasksStatus = value;
-        this.RaisePropertyChanged(() => this.Model.TasksStatus);
+        this.RaisePropertyChanged(() => this.IsInProgress);
         this.RaisePropertyChanged(() => this.TasksStatus);
       }
     }
