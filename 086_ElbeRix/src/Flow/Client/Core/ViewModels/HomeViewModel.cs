@@ -726,9 +726,10 @@ namespace ElbeRix.Flow.Client.Core.ViewModels
         {
             await WaitFor(async () =>
             {
-                // Unlike InitFromBundle, this reads the session without TypeNameHandling even
-                // though SaveStateToBundle writes it with type names.
-                this.session = JsonConvert.DeserializeObject<Session>(state.Data["session"]);
+                // Like InitFromBundle, this reads the session with the TypeNameHandling that
+                // SaveStateToBundle uses when writing it.
+                this.session = JsonConvert.DeserializeObject<Session>(state.Data["session"],
+                    new JsonSerializerSettings() { TypeNameHandling = TypeNameHandling.All });
                 // isOffline is read unconditionally here, so the saved state must always contain
                 // it; SaveStateToBundle always writes it.
                 this.IsOffline = bool.Parse(state.Data["isOffline"]);
@@ -817,8 +818,9 @@ namespace ElbeRix.Flow.Client.Core.ViewModels
 
                     group.PropertyChanged += (s, e) =>
                     {
-                        // Any property change on a group saves the full set of collapsed
+                        // Any property change on a non-empty group saves the full set of collapsed
                         // categories again.
+                        if (group.Workflows.Count == 0) return;
                         this.flowClient.SetCollapsedCategories(this.WorkflowGroups.Where((x) => !x.IsVisible).Select((x) => x.Category).ToList());
                     };
 
@@ -971,6 +973,7 @@ namespace ElbeRix.Flow.Client.Core.ViewModels
             // not flicker the busy state; slower calls raise it until they finish or throw.
             if (await Task.WhenAny(task, Task.Delay(200)) == task)
             {
+                await task;
                 return;
             }
 
