@@ -45,6 +45,7 @@ namespace ElbeRix.Flow.Client.NetSQLite
         public void Dispose()
         {
             _transaction.Dispose();
+            _consumed = true;
         }
 
         public void Rollback()
