@@ -132,7 +132,7 @@ namespace ElbeRix.Flow.Common
 		/// </summary>
 		public static CustomPropertyType DecodeType(string type)
 		{
-			switch (type.ToUpper())
+			switch (type.ToUpperInvariant())
 			{
 				case "TABLE":
 					return CustomPropertyType.Table;
