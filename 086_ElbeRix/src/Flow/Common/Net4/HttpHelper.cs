@@ -96,18 +96,20 @@ namespace ElbeRix.Flow.Common.Net4
 
 
 		/// <summary>
-		/// Tries T first. Whatever the FlowError attempt does, the exception rethrown is the one
-		/// from deserializing as T.
+		/// Tries T first. If the text reads as a FlowError, its exception is thrown; otherwise the
+		/// exception rethrown is the one from deserializing as T.
 		/// </summary>
 		public static T DerializeResponse<T>(string str)
 		{
 			try{
 				return XmlSerializerEx.Deserialize<T>(str);
 			}catch(Exception){
+				Exception error = null;
 				try{
-					XmlSerializerEx.Deserialize<FlowError>(str).ToException();
+					error = XmlSerializerEx.Deserialize<FlowError>(str).ToException();
 				}catch{
 				}
+				if (error != null) throw error;
 				throw;
 			}
 		}
