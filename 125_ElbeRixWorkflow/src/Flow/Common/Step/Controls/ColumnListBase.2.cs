@@ -139,7 +139,7 @@ namespace ElbeRix.Flow.Common.Step.Controls
                 .Select((c, i) => new { c.Name, i })
                 .ToDictionary(c => c.Name, c =>
                     ColumnDefinitions[c.i] is CheckboxColumnDefinition
-                        ? (row.Cells[c.i] == bool.FalseString ? "0" : "1")
+                        ? (string.IsNullOrEmpty(row.Cells[c.i]) || string.Equals(row.Cells[c.i], bool.FalseString, StringComparison.OrdinalIgnoreCase) ? "0" : "1")
                         : row.Cells[c.i]);
 
             if (UseChangeTracking)
