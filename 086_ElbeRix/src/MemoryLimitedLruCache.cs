@@ -16,6 +16,7 @@ public class MemoryLimitedLruCache : LruCache
         IntPtr valueClass = JNIEnv.FindClass("android/graphics/Bitmap");
         IntPtr getByteCountMethod = JNIEnv.GetMethodID(valueClass, "getByteCount", "()I");
         int byteCount = JNIEnv.CallIntMethod(value.Handle, getByteCountMethod);
+        JNIEnv.DeleteGlobalRef(valueClass);
         // Sizes are counted in KiB, so the size passed to the constructor must be a KiB budget
         // too; a 4,000,000-byte bitmap counts as 3906.
         return byteCount / 1024;
