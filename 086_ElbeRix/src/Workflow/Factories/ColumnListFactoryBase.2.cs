@@ -62,7 +62,7 @@ namespace ElbeRix.Workflow.Factories
                     IsMandatory = textColumn.IsMandatory,
                     DefaultValue = await textColumn.DefaultValue.ResolveToStringAsync(trinkets, workflowTaskScheduler),
                     ForceUppercase = textColumn.ForceUppercase,
-                    ValueType = (TextColumnValueType)textColumn.ValueType,
+                    ValueType = (ElbeRix.Flow.Common.Step.Controls.Columns.TextColumnValueType)textColumn.ValueType,
                     FormatString = textColumn.FormatString
                 };
             }
