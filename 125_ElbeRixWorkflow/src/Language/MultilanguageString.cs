@@ -178,9 +178,8 @@ namespace ElbeRix.Workflow.Language
 
         private LanguageString GetLanguageStringOrNull(string languageCode)
         {
-            // Exact, case-sensitive match, so SetLanguages(["EN"]) replaces an existing "en" entry
-            // with an empty one.
-            return Strings.FirstOrDefault(s => s.LanguageCode == languageCode);
+            // Case-insensitive match, so SetLanguages(["EN"]) keeps an existing "en" entry.
+            return Strings.FirstOrDefault(s => string.Equals(s.LanguageCode, languageCode, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>
