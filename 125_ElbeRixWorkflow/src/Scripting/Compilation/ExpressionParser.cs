@@ -302,7 +302,24 @@ namespace ElbeRix.Workflow.Scripting.Compilation
 						// Ignorera aliasing
 						reader.Read();
 						reader.ExtractCurrent();
-						reader.Read();
+						if (!reader.Read())
+						{
+							if (until == null || allowEofBeforeUntil)
+							{
+								break;
+							}
+							throw new SyntaxException("Unexpected end of text");
+						}
+
+						if (until != null && reader.Current != null && until(reader.Current))
+						{
+							break;
+						}
+
+						if (reader.CurrentIs(TokenType.Comma))
+						{
+							return new[] { ParseTuple(reader, ConvertToPostfix(nodes), until) };
+						}
 					}
 
 					if (reader.CurrentIs(TokenType.Where))
@@ -493,7 +510,7 @@ namespace ElbeRix.Workflow.Scripting.Compilation
 
 					// Each member ends at the next comma as well as at the caller's terminator, so
 					// the caller's until still ends the whole tuple.
-					var nodes = ParseExpression(reader, t => until != null && until(t) || t.Type == TokenType.Comma);
+					var nodes = ParseExpression(reader, t => until != null && until(t) || t.Type == TokenType.Comma, allowEofBeforeUntil: until == null);
 
 					tuple.Members.Add(new ExpressionNode(nodes));
 
