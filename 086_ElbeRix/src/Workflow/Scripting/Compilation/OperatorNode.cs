@@ -175,7 +175,7 @@ namespace ElbeRix.Workflow.Scripting.Compilation
         {
             // Upper-casing makes the keywords case-insensitive: "and", "And" and "AND" all parse
             // to And.
-            input = input.ToUpper();
+            input = input.ToUpperInvariant();
 
             switch (input)
             {
