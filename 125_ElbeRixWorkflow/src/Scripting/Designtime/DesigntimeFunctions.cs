@@ -33,7 +33,7 @@ namespace ElbeRix.Workflow.Scripting.Designtime
         /// </summary>
         public IDesigntimeExpressionScope GetLambdaExpressionParameterScope(string functionName, int parameterIndex, IEnumerable<IValue> parameterList)
         {
-            var lambdaFunctions = new[] { "FILTER", "FIRST", "COUNT", "JOIN", "ANY", "ALL", "SUM", "MAP" };
+            var lambdaFunctions = new[] { "FILTER", "FIRST", "COUNT", "ANY", "ALL", "SUM", "MAP" };
             // Upper-casing makes the name match case-insensitive against the list above.
             functionName = functionName.ToUpper();
 
