@@ -20,7 +20,7 @@ namespace ElbeRix.Workflow.Scripting
             // NonDeprecatedFunctions.
             deprecatedFunctions = new[] { "Filter", "Map", "Remove", "Decide" };
             // Kept in upper case so HasFunction can compare with the upper-cased input.
-            uppercaseFunctions = functions.Select(f => f.ToUpper()).ToArray();
+            uppercaseFunctions = functions.Select(f => f.ToUpperInvariant()).ToArray();
         }
 
         private static string[] functions;
@@ -50,7 +50,7 @@ namespace ElbeRix.Workflow.Scripting
             if(string.IsNullOrEmpty(functionName))
                 throw new ArgumentException("'functionName' cannot be null or empty", "functionName");
 
-            functionName = functionName.ToUpper();
+            functionName = functionName.ToUpperInvariant();
             return uppercaseFunctions.Contains(functionName);
         }
 
@@ -61,9 +61,9 @@ namespace ElbeRix.Workflow.Scripting
             if (string.IsNullOrEmpty(functionName))
                 throw new ArgumentException("'functionName' cannot be null or empty", "functionName");
 
-            // Upper-casing uses the current culture, so under some cultures a name may not match
-            // the upper-case labels.
-            functionName = functionName.ToUpper();
+            // Upper-casing uses the invariant culture, so names match the upper-case labels under
+            // any current culture.
+            functionName = functionName.ToUpperInvariant();
             switch(functionName)
             {
                 case "UPPER":
