@@ -617,9 +617,12 @@ namespace ElbeRix.Workflow.Scripting.Runtime
 			var xp = ExpectTrinket<StringTrinket>(xpath).Value;
 
 			var document = XDocument.Parse (xml, LoadOptions.None);
-			// XPathEvaluate can return a bool, a number, a string or a node sequence. ToString on
-			// a node sequence gives the enumerable's type name, not the node text.
+			// XPathEvaluate can return a bool, a number, a string or a node sequence. A node
+			// sequence is turned into the concatenated text of its nodes.
 			var result = document.XPathEvaluate (xp);
+			var nodes = result as IEnumerable<object>;
+			if (nodes != null)
+				result = string.Concat (nodes.Select (n => n is XElement ? ((XElement)n).Value : n is XAttribute ? ((XAttribute)n).Value : n is XText ? ((XText)n).Value : n.ToString ()));
 			
 			return new TrinketValueObject(new StringTrinket (result.ToString ()));
 		}
