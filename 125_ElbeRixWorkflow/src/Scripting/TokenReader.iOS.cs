@@ -136,9 +136,9 @@ namespace ElbeRix.Workflow.Scripting
 		/// </summary>
 		public bool NextIs(Tokenizer.TokenType type)
 		{
-			// IsAtEnd is not checked here, so after the end Next returns null and this dereference
-			// throws.
-			if (IsAtLast)
+			// Next returns null on the last token or past the end, so both are checked before the
+			// dereference.
+			if (IsAtLast || IsAtEnd)
 				return false;
 
 			return Next.Type == type;
