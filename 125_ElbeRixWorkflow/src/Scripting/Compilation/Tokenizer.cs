@@ -466,13 +466,13 @@ namespace ElbeRix.Workflow.Scripting.Compilation
 		}
 
 		/// <summary>
-		/// Scans from just past "//" up to a carriage return or end of text; the returned length
-		/// does not include the '\r'.
+		/// Scans from just past "//" up to a carriage return, line feed or end of text; the returned
+		/// length does not include the '\r' or '\n'.
 		/// </summary>
 		private int ScanUntilInLineCommentEnd(TextParser parser)
 		{
 			var move = 2;
-			while (parser.Peek(move) != '\r' && !parser.IsPastEof(move))
+			while (parser.Peek(move) != '\r' && parser.Peek(move) != '\n' && !parser.IsPastEof(move))
 				move++;
 
 			return move;
