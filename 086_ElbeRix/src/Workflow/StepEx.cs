@@ -89,10 +89,11 @@ namespace ElbeRix.Workflow
                 throw new ArgumentNullException("targets");
             }
 
-            // The loop covers every target, including ones that were already there, so a step that
-            // is already linked gets this step added to its Sources again.
-            step.Targets.AddRange(targets);
-            foreach (Step target in step.Targets)
+            // The loop covers only the targets passed in, so a step that is already linked does not
+            // get this step added to its Sources again.
+            var added = targets.ToList();
+            step.Targets.AddRange(added);
+            foreach (Step target in added)
             {
                 target.Sources.Add(step);
             }
@@ -112,9 +113,10 @@ namespace ElbeRix.Workflow
                 throw new ArgumentNullException("sources");
             }
 
-            // As in ConnectTargets, existing sources get this step added to their Targets again.
-            step.Sources.AddRange(sources);
-            foreach (Step source in step.Sources)
+            // As in ConnectTargets, only the sources passed in get this step added to their Targets.
+            var added = sources.ToList();
+            step.Sources.AddRange(added);
+            foreach (Step source in added)
             {
                 source.Targets.Add(step);
             }
