@@ -46,7 +46,7 @@ namespace ElbeRix.Workflow.Trinkets
             return this.subject.When(workflowTaskScheduler);
         }
 
-        public virtual TrinketProxy Flatten(IReadOnlyDictionary<string, TrinketProxy> trinkets)
+        public override TrinketProxy Flatten(IReadOnlyDictionary<string, TrinketProxy> trinkets)
         {
             // Rebuilds the cast around the flattened subject, so the conversion to T is kept after
             // flattening.
