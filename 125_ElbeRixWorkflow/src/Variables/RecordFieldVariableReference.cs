@@ -103,9 +103,9 @@ namespace ElbeRix.Workflow.Variables
         public override bool Equals(object obj) => obj is RecordFieldVariableReference 
 		                                           && (((RecordFieldVariableReference) obj).RecordName == RecordName && ((RecordFieldVariableReference) obj).FieldName == FieldName);
         /// <summary>
-        /// Throws NullReferenceException when Record is null, because RecordName is then null too.
+        /// Hashes by name only, matching Equals; a null RecordName hashes as zero.
         /// </summary>
-        public override int GetHashCode() => (Record?.GetHashCode() ?? RecordName.GetHashCode()) ^ FieldName.GetHashCode();
+        public override int GetHashCode() => (RecordName?.GetHashCode() ?? 0) ^ FieldName.GetHashCode();
         
         public override async Task<Trinket> ResolveAsync(IReadOnlyDictionary<string, Trinkets.TrinketProxy> trinkets, IWorkflowTaskScheduler workflowTaskScheduler)
         {
