@@ -44,9 +44,25 @@ namespace ElbeRix.Workflow.Variables
 				var objU = obj as VariableUsage;
 				return objU.Path.SequenceEqual (Path) && (objU.ExpectedType == ExpectedType);
 			}
-			// For any other type this falls back to reference equality. GetHashCode is not
+			// For any other type this falls back to reference equality. GetHashCode is
 			// overridden to match.
 			return base.Equals (obj);
+		}
+
+		public override int GetHashCode ()
+		{
+			unchecked
+			{
+				int hash = ExpectedType.GetHashCode ();
+				if (Path != null)
+				{
+					foreach (var part in Path)
+					{
+						hash = hash * 31 + (part == null ? 0 : part.GetHashCode ());
+					}
+				}
+				return hash;
+			}
 		}
 
 		public override string ToString()
