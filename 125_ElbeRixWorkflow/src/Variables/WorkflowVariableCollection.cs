@@ -80,11 +80,14 @@ namespace ElbeRix.Workflow.Variables
                 return Empty;
             }
 
-            // With one collection, the result is a copy through the enumerable constructor, so its
-            // DesignerPrivateValues start empty.
+            // With one collection, the result is a copy through the enumerable constructor, and its
+            // DesignerPrivateValues are copied from the input.
             if (variableCollections.Count() == 1)
             {
-                return new WorkflowVariableCollection(variableCollections.First());
+                var only = variableCollections.First();
+                var single = new WorkflowVariableCollection(only);
+                single.DesignerPrivateValues.UnionWith(only.DesignerPrivateValues);
+                return single;
             }
 
             var variableCollections2 = variableCollections.ToList();
