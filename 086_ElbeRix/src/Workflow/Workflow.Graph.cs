@@ -320,14 +320,14 @@ namespace ElbeRix.Workflow
             var name = serializer.Deserialize<MultilanguageString>(reader);
             reader.Read();
             var autoloop = false;
-            if (reader.Path == "AutoLoop")
+            if (reader.TokenType == JsonToken.PropertyName && (string)reader.Value == "AutoLoop")
             {
                 reader.Read();
                 autoloop = Convert.ToBoolean(reader.Value);
                 reader.Read();
             }
             var defs = new PublicVariableDefinition[0];
-            if (reader.Path == "PublicVariableDefinitions")
+            if (reader.TokenType == JsonToken.PropertyName && (string)reader.Value == "PublicVariableDefinitions")
             {
                 reader.Read();
                 defs = serializer.Deserialize<PublicVariableDefinition[]>(reader);
