@@ -71,9 +71,9 @@ namespace ElbeRix.Workflow
             // names, for example "john.doe" becomes "johndoe". Repeated keys in a group get an
             // index suffix ("x", "x1", "x2"), and the result is ordered by key.
             var systemUsersFlattened = (systemUsers ?? new Dictionary<string, string>())
-                .ToDictionary(
-                    x => Regex.Replace(x.Key, @"\W", string.Empty), // Remove special characters from dictionary keys
-                    x => x.Value)
+                .Select(x => new KeyValuePair<string, string>(
+                    Regex.Replace(x.Key, @"\W", string.Empty), // Remove special characters from dictionary keys
+                    x.Value))
                 .GroupBy(c => c.Key)
                 .SelectMany(xs => xs.Select((x, idx) => new KeyValuePair<string, string>(x.Key + (idx == 0 ? string.Empty : idx.ToString(CultureInfo.InvariantCulture)), x.Value)))
                 .OrderBy(x => x.Key)
