@@ -189,7 +189,8 @@ namespace ElbeRix.Workflow
 
 		ICollection<TrinketProxy> IDictionary<string, TrinketProxy>.Values => Values.ToList();
 
-        public IEnumerable<string> Keys => Nodes.SelectMany(n => n.Trinkets.Keys).Distinct();
+        public IEnumerable<string> Keys => Nodes.SelectMany(n => n.Trinkets.Keys).Distinct()
+            .Where(k => { TrinketProxy t; return TryGetValue(k, out t); });
 
         public IEnumerable<TrinketProxy> Values => Keys.Select(k => this[k]);
 
@@ -238,7 +239,7 @@ namespace ElbeRix.Workflow
 			if (ContainsKey(key))
 				throw new ArgumentException("A trinket with the same key already exists in the current trinket space.");
 
-			CurrentNode.Trinkets.Add(key, trinket);
+			CurrentNode.Trinkets[key] = trinket;
 		}
 
 		public void Add(KeyValuePair<string, TrinketProxy> item) => Add(item.Key, item.Value);
@@ -284,7 +285,7 @@ namespace ElbeRix.Workflow
 			// Latest node wins, so later steps shadow earlier values with the same key.
 			var node = Nodes.LastOrDefault(n => n.Trinkets.ContainsKey(key));
 
-			if (node != null)
+			if (node != null && !(node.Trinkets[key] is TrinketNull))
 		    {
 				trinket = node.Trinkets[key];
 				return true;
