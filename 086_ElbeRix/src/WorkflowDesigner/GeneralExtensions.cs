@@ -21,7 +21,7 @@ namespace ElbeRix.WorkflowDesigner
             using (var ms = new MemoryStream())
             {
                 serializer.Serialize(ms, obj);
-                return ms.GetBuffer();
+                return ms.ToArray();
             }
         }
 
