@@ -169,6 +169,10 @@ namespace ElbeRix.Flow.Client.Android.MVP.Execution.Controls.Grid.Table
             var childNum = _rows.Count + 1; // Plus header
             if (linearLayout.ChildCount > childNum)
                 linearLayout.RemoveViews(childNum, linearLayout.ChildCount - childNum);
+            else if (linearLayout.ChildCount < childNum)
+                linearLayout.InflateChildren(position == 0 && HasSelectionColumn
+                    ? (_selectionMode == GridSelectionMode.Multi ? ResourceIdForCheckboxSelectionBodyCell : ResourceIdForRadioSelectionBodyCell)
+                    : GridRowSizeResourceResolver.GetResource(_rowHeight), childNum - linearLayout.ChildCount);
 
             for (var rowIdx = 0; rowIdx < childNum; rowIdx++)
             {
