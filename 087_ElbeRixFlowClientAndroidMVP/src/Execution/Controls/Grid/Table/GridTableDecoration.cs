@@ -62,7 +62,7 @@ namespace ElbeRix.Flow.Client.Android.MVP.Execution.Controls.Grid.Table
 
                 var param = (LinearLayout.LayoutParams) child.LayoutParameters;
 
-                var top = child.Bottom + param.BottomMargin;
+                var top = childLl.Top + child.Bottom + param.BottomMargin;
                 var bottom = top + _mDivider.IntrinsicHeight;
 
                 _mDivider.SetBounds(0, top, parent.Width, bottom);
