@@ -266,12 +266,14 @@ namespace ElbeRix.Flow.Client.Android.MVP.Home
             var imageView = holder.ImageView(Resource.Id.entrancePointIcon);
             var cardView = holder.MaterialCardView(Resource.Id.inboxCardUnderneath);
 
-            // Unlike workflows, the filter is set only for dark colors. On light colors a recycled
-            // view keeps whatever filter it had before.
+            // Unlike workflows, the filter is set only for dark colors. On light colors any filter
+            // left on a recycled view is cleared.
             if (_colorMixer.CreateTextColor(color).Equals(ColorCode.White))
                 imageView.SetColorFilter(
                     global::Android.Graphics.Color.White,
                     global::Android.Graphics.PorterDuff.Mode.SrcIn);
+            else
+                imageView.ClearColorFilter();
 
             imageView.SetBackgroundColor(color.ToAndroidColor());
 
