@@ -77,9 +77,8 @@ namespace ElbeRix.Flow.Client.Android.MVP.Home
         {
             var columnSpan = ColumnSpan;
             var itemSize = view.DpToPx(MinItemSizeDp);
-            // The margin read from the layout params is treated as dp and converted again, so it
-            // must be declared in dp units for the arithmetic to hold.
-            var itemMargin = view.DpToPx(((ViewGroup.MarginLayoutParams)view.LayoutParameters).LeftMargin);
+            // The margin read from the layout params is already in pixels, so it is used as is.
+            var itemMargin = ((ViewGroup.MarginLayoutParams)view.LayoutParameters).LeftMargin;
 
             // Example at density 1 with 10 margin: usable 1000 gives 1000/6=166, not above 175+60,
             // then 1000/5=200 not above 225, 1000/4=250 above 215, so four columns of 250-20=230.
