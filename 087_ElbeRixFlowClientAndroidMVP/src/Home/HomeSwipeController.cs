@@ -128,6 +128,7 @@ namespace ElbeRix.Flow.Client.Android.MVP.Home
             if (_swipedPosition < 0) return false;
             var point = new Point((int)e.RawX, (int)e.RawY);
             var swipeViewHolder = _getRecyclerView().FindViewHolderForAdapterPosition(_getAdapterActualPosition(_swipedPosition));
+            if (swipeViewHolder == null) return false;
 
             var swipedItemRect = new Rect();
             swipeViewHolder.ItemView.GetGlobalVisibleRect(swipedItemRect);
@@ -347,7 +348,6 @@ namespace ElbeRix.Flow.Client.Android.MVP.Home
         public void Dispose()
         {
             _buttonClickRegion?.Dispose();
-            _context?.Dispose();
             _paint?.Dispose();
         }
     }
