@@ -51,6 +51,7 @@ namespace ElbeRix.Flow.Client.Android.MVP.Home
 		private IMaybe<IParcelable> _scrollState = No<IParcelable>();
 		IMaybe<ItemTouchHelper> _itemTouchHelper = No<ItemTouchHelper>();
 		private HomeViewDisplayMode _displayMode = HomeViewDisplayMode.List;
+		private bool _offlineAttentionStopped;
 
 		protected HomeViewPhoneFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) {
 		}
@@ -140,8 +141,8 @@ namespace ElbeRix.Flow.Client.Android.MVP.Home
 			// Injection happens after _bag exists, since View<TView> lookups go through the bag.
 			ViewInjector.Instance.Inject(this);
 
-			// Offline-attention tracking is switched on when the view is created and off in
-			// OnStop.
+			// Offline-attention tracking is switched on when the view is created, off in
+			// OnStop, and on again in OnStart after a stop.
 			_presenter?.OnOfflineAttentionJobStatusChange.Start(true);
 
 			return view;
@@ -154,8 +155,17 @@ namespace ElbeRix.Flow.Client.Android.MVP.Home
 			_presenterUnenroller.Do(u => u.Unenrol());
 		}
 
+		public override void OnStart() {
+			base.OnStart();
+			if (_offlineAttentionStopped) {
+				_offlineAttentionStopped = false;
+				_presenter?.OnOfflineAttentionJobStatusChange.Start(true);
+			}
+		}
+
 		public override void OnStop() {
 			_presenter?.OnOfflineAttentionJobStatusChange.Start(false);
+			_offlineAttentionStopped = true;
 			base.OnStop();
 		}
 
