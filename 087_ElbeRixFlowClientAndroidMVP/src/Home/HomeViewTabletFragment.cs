@@ -57,9 +57,6 @@ namespace ElbeRix.Flow.Client.Android.MVP.Home
             var view = inflater.Inflate(Resource.Layout.Fragment_Home_Tablet, null);
             _bag = new ViewDisposalBag(view);
             ViewInjector.Instance.Inject(this);
-            // The job that watches offline attention starts once the views exist. OnStop stops it
-            // again.
-            _presenter?.OnOfflineAttentionJobStatusChange.Start(true);
             OfflineAttention.SetOnClickListener(new ActionClickListener(OnClickedBanner));
             HasOptionsMenu = true;
             return view;
@@ -161,6 +158,14 @@ namespace ElbeRix.Flow.Client.Android.MVP.Home
             // Views are released before the presenter is unenrolled, in this order.
             _bag?.Dispose();
             _presenterUnenroller.Do(u => u.Unenrol());
+        }
+
+        public override void OnStart()
+        {
+            base.OnStart();
+            // The job that watches offline attention starts on every start, after the views exist.
+            // OnStop stops it again.
+            _presenter?.OnOfflineAttentionJobStatusChange.Start(true);
         }
 
         public override void OnStop()
