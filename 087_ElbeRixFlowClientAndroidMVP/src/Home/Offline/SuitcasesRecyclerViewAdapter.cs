@@ -91,8 +91,10 @@ namespace ElbeRix.Flow.Client.Android.MVP.Home.Offline {
         }
 
         public void UpdateSuitcases(IReadOnlyList<Suitcase> newSuitcases) {
+            var oldCount = _suitcases.Count;
             _suitcases.Clear();
             _suitcases.AddRange(newSuitcases);
+            NotifyItemRangeReplaced(0, oldCount, _suitcases.Count);
         }
 
         /// <summary>
