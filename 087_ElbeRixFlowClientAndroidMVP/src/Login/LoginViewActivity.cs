@@ -103,6 +103,8 @@ namespace ElbeRix.Flow.Client.Android.MVP.Login
         {
             _deepLinkService = deepLinkService;
             _authenticationCallbackHandler = authenticationCallbackHandler;
+            if (!_subscribeToken.Equals(Guid.Empty))
+                _openBrowserSubscriber?.Unsubscribe(_subscribeToken);
             _openBrowserSubscriber = openBrowserSubscriber;
             _subscribeToken = openBrowserSubscriber.Subscribe(OpenBrowser);
             _presenterUnenroller.Put(presenter.Enrol(this));
@@ -177,7 +179,7 @@ namespace ElbeRix.Flow.Client.Android.MVP.Login
             // Undoes, in turn, the enrolment, the scanner registration and the browser
             // subscription made in Inject and Initialize.
             _presenterUnenroller.Do(u => u.Unenrol());
-            _externalScanner.UnregisterScannerReceiver(this);
+            _externalScanner?.UnregisterScannerReceiver(this);
             
             // Guid.Empty means no subscription was ever made, so there is nothing to remove.
             if (!_subscribeToken.Equals(Guid.Empty))
