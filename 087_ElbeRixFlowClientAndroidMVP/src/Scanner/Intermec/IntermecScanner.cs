@@ -28,6 +28,11 @@ namespace ElbeRix.Flow.Client.Android.MVP.Scanner.Intermec
         /// </summary>
         private bool _editing;
 
+        /// <summary>
+        /// Set while enabling is retried after a failure, so the retry happens only once.
+        /// </summary>
+        private bool _retrying;
+
         public IntermecScanner(
             IUIThreadRunner runner,
             AndroidApp::Application application,
@@ -99,10 +104,18 @@ namespace ElbeRix.Flow.Client.Android.MVP.Scanner.Intermec
             catch (Exception e)
             {
                 if (!(e is AndroidOs.RemoteException)) _exceptionCaughtLogger.Caught(e);
-                // On failure the AIDC manager is created again and enabling is retried; a failure
-                // that keeps recurring repeats this with no limit.
+                // On failure the AIDC manager is created again and enabling is retried once.
+                if (_retrying) return;
                 _scannerFactory.Create();
-                EnableScanner();
+                _retrying = true;
+                try
+                {
+                    EnableScanner();
+                }
+                finally
+                {
+                    _retrying = false;
+                }
             }
         }
 
