@@ -39,11 +39,12 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
 		/// </summary>
 		public static Bitmap ToBitMap(this Drawable drawable, IMaybe<Color> color, int size = 0)
 		{
-			color.IfSome(c => drawable.SetTint((int)c));
+			var tinted = false;
+			color.IfSome(c => { drawable.SetTint((int)c); tinted = true; });
 
-			// A bitmap drawable returns its own bitmap, so the size argument is ignored on this
-			// path.
-			if (drawable is BitmapDrawable bitmapDrawable && bitmapDrawable.Bitmap != null)
+			// An untinted bitmap drawable returns its own bitmap, so the size argument is ignored
+			// on this path.
+			if (!tinted && drawable is BitmapDrawable bitmapDrawable && bitmapDrawable.Bitmap != null)
 			{
 				return bitmapDrawable.Bitmap;
 			}
@@ -60,8 +61,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
 		static Bitmap CreateBitmap(this Drawable drawable, int width, int height)
 		{
 			// Drawables with no intrinsic size, such as plain color drawables, report -1. They get
-			// a 1x1 bitmap because CreateBitmap rejects sizes of zero or less.
-			if (drawable.IntrinsicWidth <= 0 || drawable.IntrinsicHeight <= 0)
+			// a 1x1 bitmap when no size is given because CreateBitmap rejects sizes of zero or less.
+			if (width <= 0 || height <= 0)
 			{
 				return Bitmap.CreateBitmap(1, 1, Bitmap.Config.Argb8888);
 			}
