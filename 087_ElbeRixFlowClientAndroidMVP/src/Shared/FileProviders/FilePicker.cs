@@ -205,9 +205,12 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared.FileProviders
 
         private void ChooseFileHandler(Permission permission)
         {
-            // Completes the pending task with None, but execution continues to the code below.
+            // Completes the pending task with None and does not open the chooser.
             if (permission == Permission.Denied || _topActivity.Get().IsNone())
+            {
                 FileChosenCallbackResult(Actually.No<Intent>());
+                return;
+            }
 
             var intent = new Intent(Intent.ActionGetContent);
 
