@@ -8,6 +8,9 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared.Graphics
     /// </summary>
     public class MemoryLimitedBitmapCache : LruCache
     {
+        private static readonly global::System.IntPtr bitmapClass = global::Android.Runtime.JNIEnv.FindClass("android/graphics/Bitmap");
+        private static readonly global::System.IntPtr getByteCountMethod = global::Android.Runtime.JNIEnv.GetMethodID(bitmapClass, "getByteCount", "()I");
+
         public MemoryLimitedBitmapCache(int size) : base(size)
         {
         }
@@ -16,8 +19,7 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared.Graphics
         {
             // Calls getByteCount through JNI on the raw handle, so every value must be an
             // android.graphics.Bitmap.
-            var bitmapClass = global::Android.Runtime.JNIEnv.FindClass("android/graphics/Bitmap");
-            var getByteCountMethod = global::Android.Runtime.JNIEnv.GetMethodID(bitmapClass, "getByteCount", "()I");
+
             var byteCount = global::Android.Runtime.JNIEnv.CallIntMethod(value.Handle, getByteCountMethod);
             // Size is in KiB, so the constructor size must be in KiB as well; for example, 4 MB
             // gives 4096.
