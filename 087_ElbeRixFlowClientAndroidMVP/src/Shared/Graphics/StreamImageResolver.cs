@@ -73,8 +73,8 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared.Graphics
         }
 
         /// <summary>
-        /// Doubles the sample size while half the image still meets the request in either
-        /// dimension. For example, 4000x3000 at 500x500 gives 4.
+        /// Doubles the sample size while half the image still meets the request in both
+        /// dimensions. For example, 4000x3000 at 500x500 gives 4.
         /// </summary>
         private static int CalculateScaleSampleSize(BitmapFactory.Options options, int reqWidth, int reqHeight)
         {
@@ -93,7 +93,7 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared.Graphics
                 if (reqHeight > 0 && reqWidth > 0)
                 {
                     while (((halfHeight / inSampleSize) >= reqHeight)
-                           || ((halfWidth / inSampleSize) >= reqWidth))
+                           && ((halfWidth / inSampleSize) >= reqWidth))
                     {
                         inSampleSize *= 2;
                     }
