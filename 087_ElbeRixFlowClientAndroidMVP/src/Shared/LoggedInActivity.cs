@@ -27,6 +27,7 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared {
         private IDeepLinkService _deepLinkService;
         private ISubscriber<OpenUrlInfo> _openBrowserSubscriber;
         private ILoggingOutState _loggingOutState;
+        private bool _logoutReceiverRegistered;
         /// <summary>
         /// Request code that ties the result from either sign-in activity back to OnActivityResult.
         /// </summary>
@@ -44,9 +45,10 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared {
         protected override void OnResume() {
             base.OnResume();
 
-            // Subscribes on every resume as well as in Inject. The token from this call is not
-            // kept, so OnDestroy only unsubscribes the one from Inject.
-            _openBrowserSubscriber?.Subscribe(OpenBrowser);
+            // Subscribes again on every resume, so the screen in front opens the browser. The
+            // earlier subscription is removed and the new token kept for OnDestroy.
+            if (!_subscribeToken.Equals(Guid.Empty)) _openBrowserSubscriber?.Unsubscribe(_subscribeToken);
+            _subscribeToken = _openBrowserSubscriber?.Subscribe(OpenBrowser) ?? Guid.Empty;
             // Only invitation and successful external sign-in links are asked for. Receive handles
             // the same two types.
             _deepLinkService?.Receive(this, DeepLinkType.Invitation, DeepLinkType.ExternalAuthenticationSuccessful);
@@ -91,6 +93,7 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared {
             // Registered in OnStart and matched by OnStop, so broadcasts only reach a started
             // screen.
             RegisterReceiver(_logoutBroadcastReceiver, new IntentFilter(LogoutActionConst.LogoutAction));
+            _logoutReceiverRegistered = true;
             RegisterReceiver(_thiefBroadcastReceiver, new IntentFilter(ThiefActionConst.ShowThiefAction));
         }
 
@@ -98,16 +101,16 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared {
             base.OnStop();
             // While logging out, the logout receiver stays registered past OnStop so the logout
             // broadcast can still arrive. OnDestroy unregisters it in that case.
-            if (_loggingOutState?.LoggingOut != true) UnregisterReceiver(_logoutBroadcastReceiver);
+            if (_loggingOutState?.LoggingOut != true) { UnregisterReceiver(_logoutBroadcastReceiver); _logoutReceiverRegistered = false; }
             // The theft receiver is always paired with OnStart and is never kept past stop.
             UnregisterReceiver(_thiefBroadcastReceiver);
         }
 
         protected override void OnDestroy() {
             base.OnDestroy();
-            // This covers only the logout case left registered by OnStop. If LoggingOut changed
-            // between stop and destroy, the two checks no longer pair up.
-            if (_loggingOutState?.LoggingOut ?? false) UnregisterReceiver(_logoutBroadcastReceiver);
+            // This covers only the logout case left registered by OnStop. The flag records whether
+            // the receiver is still registered, even if LoggingOut changed between stop and destroy.
+            if (_logoutReceiverRegistered) { UnregisterReceiver(_logoutBroadcastReceiver); _logoutReceiverRegistered = false; }
             // Guid.Empty means Inject never ran, so there is nothing to unsubscribe.
             if (!_subscribeToken.Equals(Guid.Empty)) _openBrowserSubscriber?.Unsubscribe(_subscribeToken);
         }
