@@ -79,8 +79,8 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared
 		public bool OnRequestResult(int requestCode, string[] permissions, [global::Android.Runtime.GeneratedEnum] Permission[] grantResults)
 		{
 			if (requestCode != PermissionHandlerRequestCode) return false;
-			// An empty grantResults counts as granted because All is true on an empty set.
-			RequestedResult(grantResults.All(x => x == Permission.Granted) ? Permission.Granted : Permission.Denied);
+			// An empty grantResults means the request was interrupted, so it counts as denied.
+			RequestedResult(grantResults.Length > 0 && grantResults.All(x => x == Permission.Granted) ? Permission.Granted : Permission.Denied);
 			return true;
 		}
 	}
