@@ -28,6 +28,8 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared {
 				// Create returns null when the resource cannot be played, hence the
 				// null-conditional Start.
 				var player = MediaPlayer.Create(_context, GetSoundResource(sound));
+				if (player != null)
+					player.Completion += (s, e) => { player.Release(); player.Dispose(); };
 				player?.Start();
 			}
 
