@@ -36,8 +36,9 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared.Thief
         protected override void OnResume()
         {
             base.OnResume();
-            // Subscribes on every resume, with the subscriber set by Inject.
-            _openBrowserSubscriber?.Subscribe(OpenBrowser);
+            // Subscribes once, on the first resume, with the subscriber set by Inject.
+            if (_openBrowserSubscribeToken.Equals(Guid.Empty) && _openBrowserSubscriber != null)
+                _openBrowserSubscribeToken = _openBrowserSubscriber.Subscribe(OpenBrowser);
         }
 
         public void Inject(ILogOutInvoker logOutInvoker, ITakeBackSessionInvoker takeBackSessionInvoker, IThiefStrings strings, IThiefState thiefState, IAuthenticationCallbackHandler authenticationCallbackListener, ISubscriber<OpenUrlInfo> openBrowserSubscriber)
@@ -84,6 +85,7 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared.Thief
         private ProgressBar TakeBackProgress => this.ProgressBar(Resource.Id.thiefPosProgress);
 
         private Guid _subscribeToken = Guid.Empty;
+        private Guid _openBrowserSubscribeToken = Guid.Empty;
 
         /// <summary>
         /// While busy, the take-back button is swapped for progress and log out is dimmed and
@@ -112,6 +114,11 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared.Thief
             // unsubscribe.
             if (!_subscribeToken.Equals(Guid.Empty))
                 _openBrowserSubscriber?.Unsubscribe(_subscribeToken);
+            if (!_openBrowserSubscribeToken.Equals(Guid.Empty))
+            {
+                _openBrowserSubscriber?.Unsubscribe(_openBrowserSubscribeToken);
+                _openBrowserSubscribeToken = Guid.Empty;
+            }
         }
 
         void ILoadMask.Show() => SetBusy(true);
