@@ -15,12 +15,12 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared.Util.Recycler
         private readonly List<(ComposableRecyclerViewAdapter, int)> _adapters;
         public CompositeRecyclerViewAdapter(params ComposableRecyclerViewAdapter[] inners)
         {
-            // Start positions are computed once here, so a later change in an inner adapter's item
-            // count doesn't move the starts of the adapters after it.
+            // Position lookups and notifications recompute the starts from the current item
+            // counts.
             _adapters = CalculateStartPositions(inners).ToList();
-            // Each inner adapter reports its changes shifted by its start, so local positions
-            // reach the outer notifyee as combined positions.
-            _adapters.ForEach(t => t.Item1.SetNotifyee(new RangeShiftedNotifyee(t.Item2, this)));
+            // Each inner adapter reports its changes shifted by its current start, so local
+            // positions reach the outer notifyee as combined positions.
+            _adapters.ForEach(t => t.Item1.SetNotifyee(new RangeShiftedNotifyee(() => CurrentStarts().First(c => c.Item1 == t.Item1).Item2, this)));
         }
 
         public override int ItemCount => _adapters.Sum(t => t.Item1.ItemCount);
@@ -42,8 +42,9 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared.Util.Recycler
         /// Last entry whose start is at or below the position, so an empty adapter sharing a start
         /// with the next one is skipped.
         /// </summary>
-        private ComposableRecyclerViewAdapter AdapterForPosition(int position) => _adapters.Last(t => position >= t.Item2).Item1;
-        private int LocalIndex(int position) => position - _adapters.Last(t => position >= t.Item2).Item2;
+        private ComposableRecyclerViewAdapter AdapterForPosition(int position) => CurrentStarts().Last(t => position >= t.Item2).Item1;
+        private int LocalIndex(int position) => position - CurrentStarts().Last(t => position >= t.Item2).Item2;
+        private IEnumerable<(ComposableRecyclerViewAdapter, int)> CurrentStarts() => CalculateStartPositions(_adapters.Select(t => t.Item1));
 
         public override void BindTyped(DisposalBagRecyclerViewHolder viewHolder, int position) => AdapterForPosition(position).BindTyped(viewHolder, LocalIndex(position));
         /// <summary>
