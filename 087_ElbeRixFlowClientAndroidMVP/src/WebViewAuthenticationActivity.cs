@@ -13,7 +13,8 @@ using ElbeRix.Flow.Client.Presenter.Values;
 
 namespace ElbeRix.Flow.Client.Android.MVP {
 	[Activity(Label = "",
-		MainLauncher = true)]
+		MainLauncher = false,
+		Exported = false)]
 	public class WebViewAuthenticationActivity : BaseActivity {
 		private const string StartedStateKey = "AuthenticationStarted";
 		private const string IntentUrlKey = "IntentUrl";
@@ -70,7 +71,7 @@ namespace ElbeRix.Flow.Client.Android.MVP {
 
 			// Script, file and content schemes are refused before loading; the caller gets
 			// Canceled with a StartFailureError extra.
-			if (_startUrl.StartsWith("javascript://") || _startUrl.StartsWith("file://") || _startUrl.StartsWith("content://")) {
+			if (_startUrl.StartsWith("javascript:", StringComparison.OrdinalIgnoreCase) || _startUrl.StartsWith("file://", StringComparison.OrdinalIgnoreCase) || _startUrl.StartsWith("content://", StringComparison.OrdinalIgnoreCase)) {
 				var result = new Intent();
 				result.PutExtra("StartFailureError", "None allowed URL used");
 				SetResult(Result.Canceled, result);
