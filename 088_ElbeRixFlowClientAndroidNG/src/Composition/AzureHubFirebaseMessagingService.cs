@@ -117,10 +117,10 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
         .Build();
       //Imported extra from the bundle in the notification view
       intent.PutExtra(NotificationViewBundleKeys.NotificationBundleKey, bundle);
-      // Request code 0 and no update flag, so the system may reuse an existing PendingIntent for
-      // this activity; OneShot lets it fire only once.
-      var pendingIntent = PendingIntent.GetActivity(this, 0, intent,
-        PendingIntentFlags.OneShot | BuildCompat.BackgroundPendingIntentFlags);
+      // Request code per process and the update flag, so each PendingIntent carries the latest
+      // extras for its process; OneShot lets it fire only once.
+      var pendingIntent = PendingIntent.GetActivity(this, Guid.Parse(parameters.ProcessId).GetHashCode(), intent,
+        PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent | BuildCompat.BackgroundPendingIntentFlags);
 
       var notificationManager = NotificationManager.FromContext(this);
       //Use processId as notification id, so that different notifications for different processes can be created for the same notification type.
