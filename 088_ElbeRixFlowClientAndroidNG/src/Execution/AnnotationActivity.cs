@@ -91,9 +91,9 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution {
         protected override void OnResume() {
             base.OnResume();
 
-			// This runs on every resume, so Inject and OnInitialize can run more than once per
-			// instance. A camera id wins over a gallery id; with neither, there is nothing to
-			// edit.
+			// This runs on every resume; Inject ignores a presenter once it has one, so
+			// OnInitialize runs once per instance. A camera id wins over a gallery id; with
+			// neither, there is nothing to edit.
 			if(this._cameraInstanceId != null) {
 				ViewInjector.Instance.Inject(this._cameraInstanceId, this);
 			} else if(_galleryInstanceId != null) {
@@ -158,6 +158,9 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution {
 		/// The enrolment is stored before initialization starts, so OnDestroy can undo it.
 		/// </summary>
 		public void Inject(IAnnotationPresenter presenter) {
+			if (this._presenter != null) {
+				return;
+			}
 			this._unenroller.Put(presenter.Enrol(this));
 			this._presenter = presenter;
 			this._presenter.OnInitialize.Start();
@@ -235,7 +238,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution {
 		}
 
 		public void Close() {
-			this._currentEditor!.Switch(
+			this._currentEditor?.Switch(
 				image => { },
 				pdf => { }
 			);
