@@ -179,6 +179,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution
         public void SetBusy(bool busy) {
 
             this._busy = busy;
+            this.Cancelable = !busy;
 
             if (busy) {
                 _progress?.Show();
@@ -198,6 +199,11 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution
             base.Dismiss();
 		}
 
+
+        public override void OnCancel(IDialogInterface dialog) {
+            _presenter?.OnClosed.Start();
+            base.OnCancel(dialog);
+        }
 
         public void Close() {
             // The flag is never reset, so every later Dismiss also goes through.
