@@ -200,11 +200,27 @@ public class GridTableAdapter : RecyclerView.Adapter
         var totalChildren = _rows.Count + 1;
 
         // A recycled strip may hold more cells than the current row count; the extra cells are
-        // removed. A strip with fewer cells is not extended here, so GetChildAt would return null
-        // for the missing rows.
+        // removed. A strip with fewer cells is extended with body cells for the missing rows.
         if (layout.ChildCount > totalChildren)
         {
             layout.RemoveViews(totalChildren, layout.ChildCount - totalChildren);
+        }
+        else if (layout.ChildCount < totalChildren)
+        {
+            var missingCells = totalChildren - layout.ChildCount;
+
+            if (position == 0 && HasSelectionColumn)
+            {
+                layout.InflateChildren(_selectionMode == GridSelectionMode.MultiSelect
+                                           ? ResourceIdForCheckboxSelectionBodyCell
+                                           : ResourceIdForRadioSelectionBodyCell,
+                                       missingCells);
+            }
+            else
+            {
+                layout.InflateChildren(GridRowSizeResourceResolver.GetResource(_rowHeight),
+                                       missingCells);
+            }
         }
 
         for (var i = 0; i < totalChildren; i++)
@@ -381,8 +397,8 @@ public class GridTableAdapter : RecyclerView.Adapter
             ViewGroup.LayoutParams.WrapContent,
             ViewGroup.LayoutParams.WrapContent);
 
-        // The cell count is fixed at the row count when the view is created; UpdateRows relies on
-        // rebinding, which can only trim cells.
+        // The cell count is set to the row count when the view is created; UpdateRows relies on
+        // rebinding, which trims or adds cells as needed.
         if (viewType == SelectionColumnType)
         {
             layout.InflateChildren(_selectionMode == GridSelectionMode.MultiSelect
