@@ -771,7 +771,17 @@ public class ExecutionActivity :
         {
             // A result can arrive before ViewInjector has called Inject. It is then stored, and
             // Inject runs it once before starting the presenter.
-            _resultAction = Actually.Yes<Action>(() => base.OnActivityResult(requestCode, resultCode, data));
+            _resultAction = Actually.Yes<Action>(() =>
+            {
+                if (_filePicker.OnActivityResultHandler(requestCode, data))
+                    return;
+
+                if (_gpsService.OnActivityResultHandler(requestCode, resultCode))
+                    return;
+
+                _externalAppHandler.OnActivityResultHandler(requestCode, resultCode, data,
+                    _currentStepPresenter.Bind(p => p.Left()));
+            });
             return;
         }
 
