@@ -41,9 +41,10 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution {
         }
 
         /// <summary>
-        /// Before the item is bound, _view is null and this call changes nothing.
+        /// Before the item is bound, _view is null and this call only stores the state.
         /// </summary>
         public void UpdateBusyness(bool isBusy) {
+            _isBusy = isBusy;
             // The progress bar and the refresh button get opposite conditions.
             _view?.ProgressBar(Resource.Id.JoinStepProgressBar)?.SetConditionalVisibility(isBusy);
             _view?.Button(Resource.Id.JoinStepRefreshButton)?.SetConditionalVisibility(!isBusy);
