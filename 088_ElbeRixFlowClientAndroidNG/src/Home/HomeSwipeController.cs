@@ -133,11 +133,11 @@ namespace ElbeRix.Flow.Client.Android.NG.Home
                 return false;
 
             var point = new System.Drawing.Point((int)e.RawX, (int)e.RawY);
-            // Assumes the open row is still bound. If it has scrolled off, the view holder is
-            // null.
+            // If the open row has scrolled off, the view holder is null and the rect stays
+            // empty, so the touch closes the row.
             var swipedViewHolder = _getRecyclerView().FindViewHolderForAdapterPosition(_getAdapterActualPosition(_swipedPosition));
             Rect rect = new Rect();
-            swipedViewHolder.ItemView.GetGlobalVisibleRect(rect);
+            swipedViewHolder?.ItemView.GetGlobalVisibleRect(rect);
 
             if (e.Action == MotionEventActions.Down || e.Action == MotionEventActions.Up || e.Action == MotionEventActions.Move)
             {
