@@ -243,6 +243,7 @@ public class HomeViewPhoneFragment : FragmentBase,
         // OnStop.
         ViewInjector.Instance.Inject((IHomeViewFragment)this);
         _presenter?.OnOfflineAttentionJobStatusChange.Start(true);
+        _offlineAttentionJobStopped = false;
 
         return view;
     }
@@ -257,9 +258,22 @@ public class HomeViewPhoneFragment : FragmentBase,
         _presenterUnenroller.Do(u => u.Unenrol());
     }
 
+    public override void OnStart()
+    {
+        base.OnStart();
+        if (_offlineAttentionJobStopped)
+        {
+            _offlineAttentionJobStopped = false;
+            _presenter?.OnOfflineAttentionJobStatusChange.Start(true);
+        }
+    }
+
+    private bool _offlineAttentionJobStopped;
+
     public override void OnStop()
     {
         _presenter?.OnOfflineAttentionJobStatusChange.Start(false);
+        _offlineAttentionJobStopped = true;
         base.OnStop();
     }
 
@@ -300,7 +314,7 @@ public class HomeViewPhoneFragment : FragmentBase,
         // grid.
         var wasSameAsCurrent = _displayMode == _homeViewDisplayModeContainer.GetDisplayMode();
         _displayMode = _homeViewDisplayModeContainer.GetDisplayMode();
-        var receiver = new Receiver();
+        var receiver = _receiver;
         _menuCollectionAdapter = new MenuCollectionAdapter(menuCollection, _menuDisclosureStateContainer,
             this, this, _iconResolver, _colorMixer, _displayMode, receiver, _homeViewStrings);
         _currentOfflineBannerAdapter = new OfflineBannerAdapter(Activity, _menuCollectionAdapter, offlineAttention);
@@ -382,6 +396,7 @@ public class HomeViewPhoneFragment : FragmentBase,
 
     private IMaybe<ItemTouchHelper> _itemTouchHelper = Actually.No<ItemTouchHelper>();
     private IMaybe<HomeSwipeController> _swipeController = Actually.No<HomeSwipeController>();
+    private readonly Receiver _receiver = new Receiver();
 
     public void TransitionToExecutionView(Guid executionId)
     {
