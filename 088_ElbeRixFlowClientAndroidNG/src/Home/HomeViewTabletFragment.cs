@@ -57,10 +57,6 @@ namespace ElbeRix.Flow.Client.Android.NG.Home
 
             ViewInjector.Instance.Inject(this);
 
-            // Starts observing offline-attention job status while the view is shown; OnStop stops
-            // it again.
-            _presenter?.OnOfflineAttentionJobStatusChange.Start(true);
-
             OfflineAttention?.SetOnClickListener(new ActionClickListener(OnClickedBanner));
 
             HasOptionsMenu = true;
@@ -158,6 +154,14 @@ namespace ElbeRix.Flow.Client.Android.NG.Home
             // Unenrols the fragment from the presenter so it stops receiving view callbacks after
             // destruction.
             _presenterUnenroller.Do(u => u.Unenrol());
+        }
+
+        public override void OnStart()
+        {
+            base.OnStart();
+            // Starts observing offline-attention job status while the view is shown; OnStop stops
+            // it again.
+            _presenter?.OnOfflineAttentionJobStatusChange.Start(true);
         }
 
         public override void OnStop()
