@@ -259,6 +259,10 @@ internal class MenuCollectionAdapter
         {
             iconView.SetColorFilter(global::Android.Graphics.Color.White, global::Android.Graphics.PorterDuff.Mode.SrcIn);
         }
+        else
+        {
+            iconView.SetColorFilter(global::Android.Graphics.Color.Black, global::Android.Graphics.PorterDuff.Mode.SrcIn);
+        }
         iconView.SetBackgroundColor(color.ToAndroidColor());
         // The badge card is 10% darker than the inbox colour, so it still shows against the icon
         // background.
