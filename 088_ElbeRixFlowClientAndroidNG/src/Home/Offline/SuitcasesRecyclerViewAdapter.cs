@@ -81,8 +81,10 @@ namespace ElbeRix.Flow.Client.Android.NG.Home.Offline
 
         public void UpdateSuitcases(IReadOnlyList<Suitcase> newSuitcases)
         {
+            var oldCount = _suitcases.Count;
             _suitcases.Clear();
             _suitcases.AddRange(newSuitcases);
+            NotifyItemRangeReplaced(0, oldCount, _suitcases.Count);
         }
 
         public void StartDownloadAll()
