@@ -107,7 +107,6 @@ namespace ElbeRix.Flow.Client.Android.NG.Home
         public void Dispose()
         {
             _buttonClickRegion?.Dispose();
-            _context?.Dispose();
             _paint?.Dispose();
         }
     }
