@@ -80,7 +80,8 @@ public class CredentialViewActivity : BaseActivity, ICredentialsView, IPasswordC
 
         // Inject is called back on this activity with the presenter, which enrols it and starts
         // initialisation.
-        ViewInjector.Instance.Inject(_serverAddress, _userId, _loginType, _token, this);
+        if (_presenter == null)
+            ViewInjector.Instance.Inject(_serverAddress, _userId, _loginType, _token, this);
 
         var displayMessage = this.TextView(Resource.Id.login_displaymessage);
         displayMessage.Text = _userId ?? string.Empty;
