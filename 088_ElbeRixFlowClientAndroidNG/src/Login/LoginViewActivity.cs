@@ -102,9 +102,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Login
         {
             base.OnResume();
 
-            // Injection runs on every resume, not once in OnCreate. Each pass subscribes to the
-            // browser topic and enrols with the presenter again, and OnDestroy undoes only the
-            // last subscription token.
+            // Injection runs on every resume, not once in OnCreate. Each pass first undoes the
+            // subscription, enrolment and scanner registration of the pass before it.
             ViewInjector.Instance.Inject(this);
 
             // Null until the first injection has run. After that, each resume collects a pending
@@ -121,6 +120,11 @@ namespace ElbeRix.Flow.Client.Android.NG.Login
         {
             _deepLinkService = deepLinkService;
             _authenticationCallbackHandler = authenticationCallbackHandler;
+            if (!_subscribeToken.Equals(Guid.Empty))
+            {
+                _openBrowserSubscriber?.Unsubscribe(_subscribeToken);
+            }
+            _presenterUnenroller.Do(u => u.Unenrol());
             _openBrowserSubscriber = openBrowserSubscriber;
             // The token is kept so OnDestroy can unsubscribe. Guid.Empty means nothing was ever
             // subscribed.
@@ -177,9 +181,9 @@ namespace ElbeRix.Flow.Client.Android.NG.Login
                 }
             }));
 
+            _externalScanner?.UnregisterScannerReceiver(this);
             _externalScanner = externalScanner;
-            // The receiver is unregistered in OnDestroy, which assumes Initialize ran and set
-            // _externalScanner.
+            // The receiver is unregistered in OnDestroy, or here when Initialize runs again.
             _externalScanner.RegisterScannerReceiver(this);
             _presenter.OnStarted.Run(InitializationMode());
         }
@@ -196,11 +200,11 @@ namespace ElbeRix.Flow.Client.Android.NG.Login
         protected override void OnDestroy()
         {
             // Teardown runs after base.OnDestroy. A null _externalScanner, when Initialize never
-            // ran, would throw here.
+            // ran, is skipped.
             base.OnDestroy();
 
             _presenterUnenroller.Do(u => u.Unenrol());
-            _externalScanner.UnregisterScannerReceiver(this);
+            _externalScanner?.UnregisterScannerReceiver(this);
 
             if (!_subscribeToken.Equals(Guid.Empty))
             {
