@@ -113,9 +113,15 @@ namespace ElbeRix.Flow.Client.Android.NG.Preferences
             _strings = strings;
             _languageCollection = languageCollection;
             _lockedPreferenceKeys = lockedPreferenceKeys;
+            if (_externalScannerService != null)
+            {
+                _externalScannerService.OnConnected -= OnConnected;
+                _externalScannerService.OnDisconnected -= OnDisconnected;
+            }
+
             _externalScannerService = externalScannerService;
             _threadRunner = threadRunner;
-            // Subscribing here means a second Inject on the same instance adds the handlers twice.
+            // Handlers from an earlier Inject are detached above, so only one pair stays attached.
             _externalScannerService.OnConnected += OnConnected;
             _externalScannerService.OnDisconnected += OnDisconnected;
 
