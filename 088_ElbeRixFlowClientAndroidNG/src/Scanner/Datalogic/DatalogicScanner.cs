@@ -52,7 +52,15 @@ internal class DatalogicScanner : AndroidAbstractExternalScanner
             if(exception is not (DecodeException or DeadObjectException))
                 _exceptionCaughtLogger.Caught(exception);
             
-            EnableScanner();
+            try
+            {
+                _decoder?.AddReadListener(_listener);
+            }
+            catch (Exception retryException)
+            {
+                if(retryException is not (DecodeException or DeadObjectException))
+                    _exceptionCaughtLogger.Caught(retryException);
+            }
         }
     }
 
