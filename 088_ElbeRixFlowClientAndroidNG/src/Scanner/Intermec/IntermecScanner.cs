@@ -19,6 +19,7 @@ internal class IntermecScanner : AndroidAbstractExternalScanner
     private readonly IntermecScannerFactory _scannerFactory;
     
     private bool _editing;
+    private bool _retrying;
 
     public IntermecScanner(IUIThreadRunner runner, Application application, IPersistentStorage persistentStorage, 
         ISerializer serializer, IExceptionCaughtLogger exceptionCaughtLogger) 
@@ -85,8 +86,19 @@ internal class IntermecScanner : AndroidAbstractExternalScanner
             if(exception is not (RemoteException or DeadObjectException))
                 _exceptionCaughtLogger.Caught(exception);
             
+            if (_retrying)
+                return;
+
             _scannerFactory.Create();
-            EnableScanner();
+            _retrying = true;
+            try
+            {
+                EnableScanner();
+            }
+            finally
+            {
+                _retrying = false;
+            }
         }
     }
 
