@@ -229,6 +229,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared.FileProviders
             if (permission == Permission.Denied || _topActivity.Get().IsNone())
             {
                 FileChosenCallbackResult(ElbeRix.Framework.Util.Actually.No<global::Android.Content.Intent>());
+                return;
             }
             
             var intent = new global::Android.Content.Intent(global::Android.Content.Intent.ActionGetContent);
@@ -239,7 +240,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared.FileProviders
                     break;
                 case FilePicker.Selection.FileSelection:
                 case FilePicker.Selection.MultiFileSelection:
-                    // When no suffixes are set, no type is put on the intent for file picks.
+                    // When no suffixes are set, any type is accepted for file picks.
+                    intent.SetType("*/*");
                     _allowedSuffixes.IfSome(suffixes =>
                     {
                         var mimeTypes = SuffixesToMimeTypes(suffixes);
@@ -249,12 +251,12 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared.FileProviders
                         {
                             intent.PutExtra(global::Android.Content.Intent.ExtraMimeTypes, mimeTypes);
                         }
-
-                        if (_fileSelection == FilePicker.Selection.MultiFileSelection)
-                        {
-                            intent.PutExtra(global::Android.Content.Intent.ExtraAllowMultiple, true);
-                        }
                     });
+
+                    if (_fileSelection == FilePicker.Selection.MultiFileSelection)
+                    {
+                        intent.PutExtra(global::Android.Content.Intent.ExtraAllowMultiple, true);
+                    }
                     break;
                 default:
                     _exceptionCaughtLogger.Caught(new ElbeRix.Framework.ProgrammerSanityException("File type selection is not implemented."));
