@@ -10,6 +10,10 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared.Graphics;
 /// </summary>
 public class MemoryLimitedBitmapCache : LruCache
 {
+    // Looked up once: each FindClass makes a JNI global reference.
+    private static readonly global::System.IntPtr BitmapClass = global::Android.Runtime.JNIEnv.FindClass("android/graphics/Bitmap");
+    private static readonly global::System.IntPtr GetByteCount = global::Android.Runtime.JNIEnv.GetMethodID(BitmapClass, "getByteCount", "()I");
+
     public MemoryLimitedBitmapCache(int size)
         : base(size)
     {
@@ -21,10 +25,6 @@ public class MemoryLimitedBitmapCache : LruCache
     /// </summary>
     protected override int SizeOf(Object key, Object value)
     {
-        const string name = "getByteCount";
-        var classref = global::Android.Runtime.JNIEnv.FindClass("android/graphics/Bitmap");
-
-        var getByteCount = global::Android.Runtime.JNIEnv.GetMethodID(classref, name, "()I");
-        return global::Android.Runtime.JNIEnv.CallIntMethod(value.Handle, getByteCount) / 1024;
+        return global::Android.Runtime.JNIEnv.CallIntMethod(value.Handle, GetByteCount) / 1024;
     }
 }
