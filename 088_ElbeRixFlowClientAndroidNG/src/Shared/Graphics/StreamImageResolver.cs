@@ -96,7 +96,7 @@ public class StreamImageResolver : ILogoResolver<Bitmap, Stream?>
             return inSampleSize;
         }
 
-        while (halfHeight / inSampleSize >= reqHeight || halfWidth / inSampleSize >= reqWidth)
+        while (halfHeight / inSampleSize >= reqHeight && halfWidth / inSampleSize >= reqWidth)
         {
             inSampleSize *= 2;
         }
