@@ -36,6 +36,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
 
         private ILoggingOutState? _loggingOutState;
 
+        private bool _logoutReceiverRegistered;
+
         /// <summary>
         /// Request code used to recognise the authentication activity's result in OnActivityResult.
         /// </summary>
@@ -119,6 +121,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
             // flag.
             ContextCompat.RegisterReceiver(this, _logoutBroadcastReceiver,
                 new global::Android.Content.IntentFilter(LogoutActionConst.LogoutAction), 4);
+            _logoutReceiverRegistered = true;
             ContextCompat.RegisterReceiver(this, _thiefBroadcastReceiver,
                 new global::Android.Content.IntentFilter(ThiefActionConst.ShowThiefAction), 4);
         }
@@ -127,7 +130,11 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
             base.OnStop();
             // While logging out, the logout receiver stays registered past OnStop so the broadcast
             // still arrives; OnDestroy unregisters it then.
-            if (_loggingOutState?.LoggingOut != true) this.UnregisterReceiver(_logoutBroadcastReceiver);
+            if (_loggingOutState?.LoggingOut != true)
+            {
+                this.UnregisterReceiver(_logoutBroadcastReceiver);
+                _logoutReceiverRegistered = false;
+            }
             this.UnregisterReceiver(_thiefBroadcastReceiver);
         }
 
@@ -135,7 +142,11 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
         {
             base.OnDestroy();
             // Mirrors OnStop: only the logout-in-progress case left the receiver registered.
-            if (_loggingOutState?.LoggingOut ?? false) this.UnregisterReceiver(_logoutBroadcastReceiver);
+            if (_logoutReceiverRegistered)
+            {
+                this.UnregisterReceiver(_logoutBroadcastReceiver);
+                _logoutReceiverRegistered = false;
+            }
             // An empty token means Inject never ran, so there is nothing to unsubscribe.
             if (!_subscribeToken.Equals(Guid.Empty))
             {
