@@ -29,6 +29,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
             if (_audioService?.RingerMode == RingerMode.Normal)
             {
                 var player = MediaPlayer.Create(_context, GetSoundResource(sound));
+                if (player != null)
+                    player.Completion += (s, e) => player.Release();
                 player?.Start();
             }
 
