@@ -43,9 +43,11 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared.Thief
 		protected override void OnResume()
 		{
 			base.OnResume();
-			// Subscribing again on every resume can add handlers more than once, and the returned
-			// token is not kept.
-			_openBrowserSubscriber?.Subscribe(OpenBrowser);
+			// Subscribes only once; the returned token is kept so the handler can be removed on destroy.
+			if (_subscribeToken == Guid.Empty)
+			{
+				_subscribeToken = _openBrowserSubscriber?.Subscribe(OpenBrowser) ?? Guid.Empty;
+			}
 		}
 		
 		public void Inject(
