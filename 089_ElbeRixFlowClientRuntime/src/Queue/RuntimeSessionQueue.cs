@@ -148,18 +148,22 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
 
         public async Task Save()
         {
-            // If Clear or the write throws, Release is never reached, and every later Save then
-            // blocks.
+            // Release runs in finally, so a failed Clear or write does not block later saves.
             semaphore.WaitOne();
 
-            var writer = Session.StorageManager.QueueWriter();
+            try
+            {
+                var writer = Session.StorageManager.QueueWriter();
 
-            // Clears before writing so a shorter payload cannot leave stale trailing data in the
-            // entry.
-            await writer.Clear();
-            await writer.WritePackedEntry(writerPackingKit.CreatePackingContext(), this);
-
-            semaphore.Release();
+                // Clears before writing so a shorter payload cannot leave stale trailing data in the
+                // entry.
+                await writer.Clear();
+                await writer.WritePackedEntry(writerPackingKit.CreatePackingContext(), this);
+            }
+            finally
+            {
+                semaphore.Release();
+            }
         }
 
         /// <summary>
@@ -267,7 +271,7 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
         {
             return new PackedRuntimeSessionQueue
             {
-                Buckets = Packer.PackMany(buckets.Cast<ICanBePacked>(), packingContext)
+                Buckets = Packer.PackMany(GetBuckets().Cast<ICanBePacked>(), packingContext)
             };
         }
 
