@@ -99,9 +99,9 @@ namespace ElbeRix.Flow.Client.Runtime.Remote
             // The path argument is empty, so the post goes to the channel's base address and the
             // server tells the call apart by the headers and the request type. A 240-second
             // timeout (four minutes) is used rather than the default because connector tasks can
-            // run long, and no cancellation token is passed on, so the cancellationToken argument
-            // has no effect on this call.
-            return PostSerialized<PackedContent>(string.Empty, headers, query, TimeSpan.FromSeconds(240));
+            // run long, and the cancellationToken argument is passed on so the caller can cancel
+            // this call.
+            return PostSerialized<PackedContent>(string.Empty, headers, query, TimeSpan.FromSeconds(240), cancellationToken);
         }
 
         /// <summary>
