@@ -56,9 +56,13 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
         protected override void OnResume()
         {
             base.OnResume();
-            // Subscribing again on every resume relies on the subscriber accepting repeat
-            // subscriptions of the same handler.
-            _openBrowserSubscriber?.Subscribe(OpenBrowser);
+            // Subscribes again on every resume, so the screen in front opens the browser. The
+            // earlier subscription is removed and the new token kept for OnDestroy.
+            if (!_subscribeToken.Equals(Guid.Empty))
+            {
+                _openBrowserSubscriber?.Unsubscribe(_subscribeToken);
+            }
+            _subscribeToken = _openBrowserSubscriber?.Subscribe(OpenBrowser) ?? Guid.Empty;
             // Deep links for login and logout callbacks are picked up each time the screen returns
             // to the foreground.
             _deepLinkService?.Receive(this, DeepLinkType.OpenIdLogin, DeepLinkType.OpenIdLogin);
