@@ -9,18 +9,17 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared.Util.Recycler
 
 		public CompositeRecyclerViewAdapter(params ComposableRecyclerViewAdapter[] inners)
 		{
-			// Each child's start position is fixed here from its item count at construction and
-			// never recomputed. For example, children with 2, 3 and 1 items start at 0, 2 and 5.
+			// Each child's start position is recomputed from the current item counts on every use.
+			// For example, children with 2, 3 and 1 items start at 0, 2 and 5.
 			_adapters = CalculateStartPositions(inners).ToList();
 
 			// Each child reports changes through a notifyee that adds the child's start, so a
 			// child change at local index 1 reaches this adapter as index start + 1.
-			_adapters.ForEach(t => t.Item1.SetNotifyee(new RangeShiftedNotifyee(t.Item2, this)));
+			_adapters.ForEach(t => t.Item1.SetNotifyee(new RangeShiftedNotifyee(() => CurrentStarts().First(c => c.Item1 == t.Item1).Item2, this)));
 		}
 
 		/// <summary>
-		/// The total is summed on every read, so it follows children whose counts change, while the
-		/// start positions do not.
+		/// The total is summed on every read, so it follows children whose counts change.
 		/// </summary>
 		public override int ItemCount => _adapters.Sum(t => t.Item1.ItemCount);
 
@@ -39,13 +38,16 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared.Util.Recycler
 			// Picks the last child whose start is at or below the position. A zero-count child
 			// shares its start with the next child and is skipped by Last. Throws when there are
 			// no children.
-			return _adapters.Last(t => position >= t.Item2).Item1;
+			return CurrentStarts().Last(t => position >= t.Item2).Item1;
 		}
 
 		private int LocalIndex(int position)
 		{
-			return position - _adapters.Last(t => position >= t.Item2).Item2;
+			return position - CurrentStarts().Last(t => position >= t.Item2).Item2;
 		}
+
+		private IEnumerable<(ComposableRecyclerViewAdapter, int)> CurrentStarts() =>
+			CalculateStartPositions(_adapters.Select(t => t.Item1));
 
 		public override void BindTyped(DisposalBagRecyclerViewHolder viewHolder, int position) =>
 			AdapterForPosition(position).BindTyped(viewHolder, LocalIndex(position));
