@@ -82,9 +82,9 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
         public bool OnRequestResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
             if (requestCode != PermissionHandlerRequestCode) return false;
-            // Granted only if every result is granted; an empty result array also counts as
-            // granted.
-            RequestedResult(grantResults.All(x => x == Permission.Granted)
+            // Granted only if every result is granted; an empty result array means the request
+            // was interrupted, so it counts as denied.
+            RequestedResult(grantResults.Length > 0 && grantResults.All(x => x == Permission.Granted)
                 ? Permission.Granted
                 : Permission.Denied);
             return true;
