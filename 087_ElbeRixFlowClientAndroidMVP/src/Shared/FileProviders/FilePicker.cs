@@ -224,7 +224,8 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared.FileProviders
                 case Selection.FileSelection:
                 case Selection.MultiFileSelection:
                 {
-                    // If no suffixes are set the intent gets no type at all.
+                    // If no suffixes are set any type is accepted.
+                    intent.SetType("*/*");
                     _allowedSuffixes.IfSome(suffixes =>
                     {
                         var mimeTypes = SuffixesToMimeTypes(suffixes);
@@ -233,8 +234,8 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared.FileProviders
                         // "application/pdf" plus both types as extras.
                         intent.SetType(mimeTypes.Any() ? mimeTypes.First() : "*/*");
                         if (mimeTypes.Any()) intent.PutExtra(Intent.ExtraMimeTypes, mimeTypes);
-                        if (_fileSelection == Selection.MultiFileSelection) intent.PutExtra(Intent.ExtraAllowMultiple, true);
                     });
+                    if (_fileSelection == Selection.MultiFileSelection) intent.PutExtra(Intent.ExtraAllowMultiple, true);
 
                     break;
                 }
