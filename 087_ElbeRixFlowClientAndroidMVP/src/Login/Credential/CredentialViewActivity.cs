@@ -63,9 +63,10 @@ public class CredentialViewActivity : BaseActivity, ICredentialsView, IPasswordC
     {
         base.OnStart();
 
-        // Presenter wiring runs on every start, after base.OnStart, using the values read in
+        // Presenter wiring runs on the first start, after base.OnStart, using the values read in
         // OnCreate.
-        ViewInjector.Instance.Inject(_serverAddress, _userId, _loginType, _token, this);
+        if (_presenter == null)
+            ViewInjector.Instance.Inject(_serverAddress, _userId, _loginType, _token, this);
 
         var loginUserView = this.TextView(Resource.Id.currentLoginUser);
         loginUserView.Text = _userId ?? string.Empty;
