@@ -78,9 +78,8 @@ class FlexMenuCollectionAdapter : RecyclerViewAdapter<DisposalBagRecyclerViewHol
     private int GetSizeOfItem(View view) {
         var currentColumSpan      = ColumnSpan;
         var thresholdLimit        = view.DpToPx(MinItemSizeDp);
-        // The left margin is read as a dp value and converted again, so the margin must be set in
-        // a unit that makes this conversion meaningful.
-        var currentItemMarginSize = view.DpToPx(((ViewGroup.MarginLayoutParams)view.LayoutParameters).LeftMargin);
+        // The left margin from the layout params is already in pixels.
+        var currentItemMarginSize = ((ViewGroup.MarginLayoutParams)view.LayoutParameters).LeftMargin;
         // The loop stops at one column, so on a very narrow screen a card may be smaller than the
         // minimum.
         while (currentColumSpan > 1 &&
