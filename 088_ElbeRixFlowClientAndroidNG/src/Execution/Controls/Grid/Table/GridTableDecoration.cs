@@ -60,9 +60,9 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.Grid.Table
                 // Each container must carry LinearLayout.LayoutParams, or this cast throws.
                 var containerParameters = (LinearLayout.LayoutParams) containerLayout.LayoutParameters;
 
-                // The divider sits just below the container's bottom margin, e.g. Bottom 200,
-                // margin 8, divider height 2 gives 208 to 210.
-                var top = containerLayout.Bottom + containerParameters.BottomMargin;
+                // The divider sits just below the container's bottom margin, in the list's
+                // coordinates, e.g. item top 0, Bottom 200, margin 8, divider height 2 gives 208 to 210.
+                var top = recyclerLayout.Top + containerLayout.Bottom + containerParameters.BottomMargin;
                 var bottom = top + _mDivider.IntrinsicHeight;
 
                 _mDivider.SetBounds(0,top,parent.Width,bottom);
