@@ -52,6 +52,7 @@ namespace ElbeRix.Flow.Client.Android.MVP.Home
 		IMaybe<ItemTouchHelper> _itemTouchHelper = No<ItemTouchHelper>();
 		private HomeViewDisplayMode _displayMode = HomeViewDisplayMode.List;
 		private bool _offlineAttentionStopped;
+		private readonly Presenter.Shared.Receiver _progressReceiver = new Presenter.Shared.Receiver();
 
 		protected HomeViewPhoneFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) {
 		}
@@ -195,7 +196,7 @@ namespace ElbeRix.Flow.Client.Android.MVP.Home
 
 			_displayMode = _homeViewDisplayModeContainer.GetDisplayMode();
 
-			var progressReceiver = new Presenter.Shared.Receiver();
+			var progressReceiver = _progressReceiver;
 			// The wrapping order is menu, then offline banner, then logo, and the logo adapter is
 			// the one set on the RecyclerView. The progress receiver is shared with the swipe
 			// controller.
