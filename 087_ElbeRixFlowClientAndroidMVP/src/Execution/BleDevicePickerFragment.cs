@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Android.Content;
 using Android.Graphics;
 using Android.OS;
 using Android.Views;
@@ -176,6 +177,7 @@ namespace ElbeRix.Flow.Client.Android.MVP.Execution
         public void SetBusy(bool busy)
         {
             _busy = busy;
+            Cancelable = !busy;
             if (busy)
                 _progress?.Show();
             else
@@ -189,6 +191,12 @@ namespace ElbeRix.Flow.Client.Android.MVP.Execution
             if (_busy && !_forceClose) return;
             _presenter?.OnClosed.Start();
             base.Dismiss();
+        }
+
+        public override void OnCancel(IDialogInterface dialog)
+        {
+            _presenter?.OnClosed.Start();
+            base.OnCancel(dialog);
         }
 
         public void Close()
