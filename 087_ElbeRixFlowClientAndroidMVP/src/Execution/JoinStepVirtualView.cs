@@ -44,9 +44,9 @@ namespace ElbeRix.Flow.Client.Android.MVP.Execution
 
         public void UpdateBusyness(bool isBusy)
         {
-            // _view is null until the row is bound, so calls before that do nothing, and BindView
-            // later applies the flag from Initialize. The spinner and the refresh button are shown
-            // one at a time.
+            // _view is null until the row is bound, so calls before that only store the flag,
+            // which BindView applies. The spinner and the refresh button are shown one at a time.
+            _isBusy = isBusy;
             _view?.ProgressBar(Resource.Id.joinStepRefreshProgressBar)?.SetConditionalVisibility(isBusy);
             _view?.Button(Resource.Id.joinStepRefreshButton)?.SetConditionalVisibility(!isBusy);
         }
