@@ -48,22 +48,39 @@ public class AnnotationTests(ServerFixture server) : IClassFixture<ServerFixture
     [Fact]
     public async Task APhotoOfACameraControlIsAnnotatedFromItsPreviewAndSentChanged()
     {
-        // The next lane ends returning the photo.
-        var workflow = HandedOn("Camera",
+        var execution = await CameraPhotoTaken("Camera");
+        AnnotateAndSend(execution, () => Find(execution, Ids.cameraImage).PerformClick());
+    }
+
+    [Fact]
+    public async Task MarkupDrawnBeforeTheUserLeavesTheAnnotationScreenAndReturnsIsSent()
+    {
+        var execution = await CameraPhotoTaken("Away");
+        AnnotateAndSend(execution, () => Find(execution, Ids.cameraImage).PerformClick(), leaveAndReturn: true);
+    }
+
+    /// <summary>
+    /// The next lane ends returning the photo. The control's take button takes a photo, shown in its preview;
+    /// a tap on the preview opens the annotation screen.
+    /// </summary>
+    private async Task<Activity> CameraPhotoTaken(string title)
+    {
+        var workflow = HandedOn(title,
             new CameraInputItemTemplate("photo", LocalizedTemplateString.FromString("en", "Photo"), ReloadMergeStrategy.KeepMyChanges),
             w => new EndStep(w, ["photo"], Guid.Empty, Guid.Empty, null));
         await server.Publish(workflow);
         var home = LoginTests.LogIn(server.Address);
         Platform.Features.Add(PackageManager.FeatureCameraAny);
-        var execution = HomeTests.Open(home, "Camera");
-
-        // The control's take button takes a photo, shown in its preview; a tap on the preview opens the annotation screen.
+        var execution = HomeTests.Open(home, title);
         QueueWhitePhoto();
         App.Until(() => Find(execution, Ids.cameraTakeButton) != null);
         Looper.Run(() => Find(execution, Ids.cameraTakeButton).PerformClick());
         App.Until(() => ((ImageView)Find(execution, Ids.cameraImage)).Drawable != null);
-        AnnotateAndSend(execution, () => Find(execution, Ids.cameraImage).PerformClick());
+        return execution;
     }
+
+    /// <summary>Another screen over the annotation screen, as when the user leaves the app briefly.</summary>
+    private class Elsewhere : Activity;
 
     /// <summary>
     /// Two lanes: the user's step asks with the control, Send hands it over, and the next lane's step uses
@@ -94,11 +111,11 @@ public class AnnotationTests(ServerFixture server) : IClassFixture<ServerFixture
     }
 
     /// <summary>
-    /// The open action shows the annotation screen, where a finger draws a line across and the menu's item
-    /// saves it; back on the execution, Send hands it over. The server keeps the annotated photo: the line
+    /// The open action shows the annotation screen, where a finger draws a line across (then, if asked, the
+    /// user leaves the screen and returns) and the menu's item saves it; back on the execution, Send hands it over. The server keeps the annotated photo: the line
     /// is red across the white.
     /// </summary>
-    private void AnnotateAndSend(Activity execution, Action open)
+    private void AnnotateAndSend(Activity execution, Action open, bool leaveAndReturn = false)
     {
         var before = Directory.GetFiles(server.TreasureFolder);
         var sent = server.State.Executions.Count();
@@ -110,8 +127,15 @@ public class AnnotationTests(ServerFixture server) : IClassFixture<ServerFixture
             var editor = ((ViewGroup)Find(annotation, Ids.fragment_container)).GetChildAt(0);
             foreach (var (action, x) in new[] { (MotionEventActions.Down, 0f), (MotionEventActions.Move, 4f), (MotionEventActions.Up, 7f) })
                 editor.OnTouchEvent(new MotionEvent(action, x, 3));
-            annotation.OnOptionsItemSelected(annotation.OptionsMenu.FindItem(Ids.clear));
         });
+        if (leaveAndReturn)
+        {
+            Looper.Run(() => annotation.StartActivity(new Intent(annotation, typeof(Elsewhere))));
+            App.Until(() => Platform.Top is Elsewhere);
+            Looper.Run(() => Platform.Top.Finish());
+            App.Until(() => Platform.Top == annotation);
+        }
+        Looper.Run(() => annotation.OnOptionsItemSelected(annotation.OptionsMenu.FindItem(Ids.clear)));
         App.Until(() => Platform.Top == execution);
         Looper.Run(() => App.Text(execution, "Send").PerformClick());
 
