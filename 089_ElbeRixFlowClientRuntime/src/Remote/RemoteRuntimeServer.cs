@@ -123,7 +123,7 @@ namespace ElbeRix.Flow.Client.Runtime.Remote
             // Connector steps can run long, so this call uses the channel's machine-step timeout
             // instead of the default.
             var timeout = RemoteChannel.MachineStepTimeout;
-            return PostSerialized<PackedContent>("ExecuteConnectorTask", parameters, request, timeout);
+            return PostSerialized<PackedContent>("ExecuteConnectorTask", parameters, request, timeout, cancellationToken);
         }
 
         public Task<FlowServerResponse<SharedArchivableQueryResult<SharedExecutionInfo>>> GetAvailableExecutions(
