@@ -18,9 +18,9 @@ namespace ElbeRix.Flow.ApiConnector.WebServiceApi.WcfRuntime
         }
 
         public override XmlObjectSerializer CreateSerializer(System.Type type, string name, string ns, IList<System.Type> knownTypes) 
-            => new NetDataContractSerializer(name, ns);
+            => new NetDataContractSerializer(name, ns) { Binder = new ContractTypesBinder() };
 
         public override XmlObjectSerializer CreateSerializer(System.Type type, XmlDictionaryString name, XmlDictionaryString ns, IList<System.Type> knownTypes) 
-            => new NetDataContractSerializer(name, ns);
+            => new NetDataContractSerializer(name, ns) { Binder = new ContractTypesBinder() };
     }
 }
