@@ -155,8 +155,9 @@ namespace ElbeRix.Flow.Client.Admin
             {
                 // Root item
                 SharedDesignerMenuItem itemToMove = menuConfiguration.RootItems.First(i => i.ItemIdentifier == menuItemIdentifier);
+                var firstCategory = menuConfiguration.Categories[0];
                 menuConfiguration.RootItems.Remove(itemToMove);
-                menuConfiguration.Categories[0].Items.Insert(0, itemToMove);
+                firstCategory.Items.Insert(0, itemToMove);
             }
 
             return this.SaveConfiguration(menuConfiguration);
