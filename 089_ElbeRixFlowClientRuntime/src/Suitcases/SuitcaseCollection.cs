@@ -28,13 +28,17 @@ namespace ElbeRix.Flow.Client.Runtime.Suitcases
 			// held while the save runs.
 			semaphore.WaitOne();
 
-			// The entry is cleared before writing, so a write that fails leaves nothing stored.
-			await writer.Clear();
-			await writer.WritePackedEntry( writerPackingKit.CreatePackingContext(), this );
-
-			// If either write throws, the semaphore is never released, and every later Save stays
-			// blocked.
-			semaphore.Release();
+			// Release runs in finally, so a failed Clear or write does not block later saves.
+			try
+			{
+				// The entry is cleared before writing, so a write that fails leaves nothing stored.
+				await writer.Clear();
+				await writer.WritePackedEntry( writerPackingKit.CreatePackingContext(), this );
+			}
+			finally
+			{
+				semaphore.Release();
+			}
 		}
 
 		public static async ValueTask<SuitcaseCollection> Read( IPersistentStorageEntryReader reader, RuntimeSession session, SuitcaseStorageCoordinator storageCoordinator, IPackingKit packingKit, IPersistentStorageEntryWriter writer )
