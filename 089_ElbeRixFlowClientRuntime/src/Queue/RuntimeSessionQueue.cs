@@ -233,9 +233,9 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
                 {
                     bucketSemaphore.WaitOne();
 
-                    // The tasks are copied into lists inside the lock, but SelectMany is lazy, so
-                    // the flattening runs after the lock has been released.
-                    return buckets.SelectMany(b => b.GetTasks().ToList());
+                    // Flattened into a list inside the lock, so no caller enumerates the bucket
+                    // list after the lock has been released.
+                    return buckets.SelectMany(b => b.GetTasks().ToList()).ToList();
                 }
                 finally
                 {
