@@ -7,6 +7,7 @@ using ElbeRix.Flow.Client.Admin;
 using ElbeRix.Flow.Client.Remote.Default;
 using ElbeRix.Flow.Communication.DC;
 using ElbeRix.Flow.Communication.DC.Administration;
+using ElbeRix.Flow.Communication.DC.MenuConfiguration;
 using ElbeRix.Flow.Communication.DC.WorkflowAdministration;
 using ElbeRix.Flow.Communication.Interfaces;
 using ElbeRix.Flow.Engine.Model;
@@ -106,6 +107,19 @@ public class AdminClientTests(AdminServer server) : IClassFixture<AdminServer>
         await workflows.ReloadServerObjects(false);
         Assert.Equal(ServerObjectVersionState.Published, workflows.GetLatestVersionOrNull(orders.Identifier).State);
         Assert.Equal(text, await workflows.GetLatestWorkflowData(orders.Identifier));
+
+        // the server refuses a save to a published version, and the version reads back as it stored it
+        Assert.Null(await workflows.SilentSaveServerObjectDataToVersion(new SharedFlowServerVersionData { VersionIdentifier = version.VersionIdentifier, Data = "unsaved" }));
+        Assert.Equal(text, await workflows.GetLatestWorkflowData(orders.Identifier));
+    }
+
+    [Fact]
+    public async Task AnItemOfTheLastCategoryStaysThereWhenItCannotMoveOn()
+    {
+        var item = new SharedDesignerMenuItem { InboxConfigurationOrNull = new SharedInboxConfiguration { Identifier = Guid.NewGuid() } };
+        var menu = new SharedFlowMenuConfiguration { Categories = [new SharedFlowMenuCategory { Items = [item] }] };
+        await Assert.ThrowsAnyAsync<ArgumentException>(() => admin.MenuConfigurationSession.MoveToTopOfNextCategory(item.ItemIdentifier, menu));
+        Assert.Same(item, menu.Categories.Single().Items.Single());
     }
 
     [Fact]
