@@ -126,7 +126,7 @@ namespace ElbeRix.Flow.Client.Core.ViewModels.Home
       set
       {
         this.Model.Status = value;
-        this.RaisePropertyChanged(() => this.Model.Status);
+        this.RaisePropertyChanged(() => this.IsInProgress);
         this.RaisePropertyChanged(() => this.Status);
       }
     }
