@@ -46,4 +46,36 @@ public class WorkflowTests(ServerFixture server) : IClassFixture<ServerFixture>
         Assert.Contains("Anna", Assert.Single(server.Ended[home.ViewModel.History[0].Guid])["Arguments"].ToString());
         Assert.Empty(App.Crashes);
     }
+    [Fact]
+    public void ANumberWithBothSeparatorsTypedIntoANumericBoxIsRefusedWithoutACrash()
+    {
+        var file = Path.Combine(server.Workflows, "Amount.json");
+        File.WriteAllText(file, """
+            {"Guid":"0c6b2f4e-7d1a-4e38-9f20-5a3c8e1b6d47","Name":{"en":"Amount"},"PublicVariableDefinitions":[],
+             "Steps":[{"$type":"ElbeRix.Workflow.Steps.UserStep","Name":"Amount","Controls":[
+               {"$type":"ElbeRix.Workflow.Factories.NumericBoxFactory","Target":"amount","Prompt":{"en":"Amount"}}]},
+              {"$type":"ElbeRix.Workflow.Steps.NullStep","Name":"End","IsEof":true}],
+             "Targets":[[1],[]],"DefaultLanguageCode":"en"}
+            """);
+        try
+        {
+            LoginTests.Enter(server.Address);
+            LoginTests.LogIn("secret");
+            App.Until(() => Platform.Top is HomeView home && home.ViewModel.Workflows?.Any(w => w.Model.Path == "Amount") == true);
+            var home = (HomeView)Platform.Top;
+            Looper.Run(() => home.ViewModel.StartExecutionCommand.Execute(home.ViewModel.Workflows.Single(w => w.Model.Path == "Amount")));
+            App.Until(() => Platform.Top is ExecutionView && NumberBox(Platform.Top.ContentView) != null);
+            Looper.Run(() => NumberBox(Platform.Top.ContentView).Text = "1,000.5");
+            Platform.Idle();
+            Assert.False(Looper.Run(() => ((ExecutionView)Platform.Top).ViewModel.MoveNextCommand.CanExecute(null)));
+            Assert.Empty(App.Crashes);
+        }
+        finally
+        {
+            File.Delete(file);
+        }
+    }
+
+    private static EditText NumberBox(Android.Views.View view) => view as ElbeRix.Flow.Client.Android.Views.Helpers.BarcodeTextBox ?? (view is Android.Views.ViewGroup group
+        ? Enumerable.Range(0, group.ChildCount).Select(i => NumberBox(group.GetChildAt(i))).FirstOrDefault(e => e != null) : null);
 }
