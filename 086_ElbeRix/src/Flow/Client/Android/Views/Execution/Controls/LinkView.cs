@@ -85,6 +85,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
         {
             if (model != null)
             {
+                model.PropertyChanged -= ModelOnPropertyChanged;
                 model.PropertyChanged += ModelOnPropertyChanged;
             }
 
