@@ -162,8 +162,8 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
         {
             if (model != null)
             {
-                // Adds to the handler added by the setter, so while attached one change can run
-                // the handler more than once; detaching takes away only one.
+                // Removed first, so a handler the setter already added is not added twice.
+                model.PropertyChanged -= ModelOnPropertyChanged;
                 model.PropertyChanged += ModelOnPropertyChanged;
             }
             base.OnAttachedToWindow();
