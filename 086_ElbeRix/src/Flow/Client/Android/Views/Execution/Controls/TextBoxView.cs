@@ -154,13 +154,14 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
         }
 
         /// <summary>
-        /// Subscribes again on attach because detaching removes the handler. If the Model setter
-        /// runs while the view is attached, the handler is added twice.
+        /// Subscribes again on attach because detaching removes the handler. A handler the Model
+        /// setter already added is removed first, so it is added once.
         /// </summary>
         protected override void OnAttachedToWindow()
         {
             if (model != null)
             {
+                model.PropertyChanged -= ModelOnPropertyChanged;
                 model.PropertyChanged += ModelOnPropertyChanged;
             }
             base.OnAttachedToWindow();
