@@ -493,6 +493,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
         {
             if (model != null)
             {
+                this.model.PropertyChanged -= ModelOnPropertyChanged;
                 this.model.PropertyChanged += ModelOnPropertyChanged;
             }
 
