@@ -150,7 +150,7 @@ namespace ElbeRix.Workflow.Scripting.Compilation
 		/// </summary>
 		private static OperatorType Parse(string input)
 		{
-			input = input.ToUpper();
+			input = input.ToUpperInvariant();
 			switch (input)
 			{
 				case "+": return OperatorType.Plus;
