@@ -340,7 +340,7 @@ namespace ElbeRix.Workflow.Scripting.Compilation
 			reader.Read();
 
 			// IN arrives as a binary operator token and is matched case-insensitively.
-			if (reader.CurrentIs(TokenType.BinaryOperator) && reader.ExtractCurrent().ToUpper() == "IN")
+			if (reader.CurrentIs(TokenType.BinaryOperator) && reader.ExtractCurrent().ToUpperInvariant() == "IN")
 			{
 				return ParseForEachStatement(reader, iteratorName);
 			}
@@ -350,7 +350,7 @@ namespace ElbeRix.Workflow.Scripting.Compilation
 
 		private ForEachStatementNode ParseForEachStatement(TokenReader reader, string iteratorName)
 		{
-			if (!reader.CurrentIs(TokenType.BinaryOperator) || reader.ExtractCurrent().ToUpper() != "IN")
+			if (!reader.CurrentIs(TokenType.BinaryOperator) || reader.ExtractCurrent().ToUpperInvariant() != "IN")
 			{
 				throw new System.InvalidOperationException("Reader must be at the IN token.");
 			}
