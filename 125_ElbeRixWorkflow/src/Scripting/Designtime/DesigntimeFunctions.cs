@@ -35,7 +35,7 @@ namespace ElbeRix.Workflow.Scripting.Designtime
         {
             var lambdaFunctions = new[] { "FILTER", "FIRST", "COUNT", "ANY", "ALL", "SUM", "MAP" };
             // Upper-casing makes the name match case-insensitive against the list above.
-            functionName = functionName.ToUpper();
+            functionName = functionName.ToUpperInvariant();
 
             if (lambdaFunctions.Contains(functionName) && parameterIndex == 1)
             {
