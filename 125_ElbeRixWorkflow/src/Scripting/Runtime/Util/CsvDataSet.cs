@@ -17,8 +17,8 @@ namespace ElbeRix.Workflow.Scripting.Runtime.Util
         public CsvDataSet(IEnumerable<string> columns)
         {
             this.columns = columns.ToList();
-            // Upper-casing uses the current culture, so matching depends on it.
-            this.upperColumns = columns.Select(c => c.ToUpper()).ToList();
+            // Upper-casing uses the invariant culture, so matching does not depend on the current one.
+            this.upperColumns = columns.Select(c => c.ToUpperInvariant()).ToList();
             this.data = new List<string[]>();
         }
 
@@ -53,7 +53,7 @@ namespace ElbeRix.Workflow.Scripting.Runtime.Util
             {
                 // An unknown column makes IndexOf return -1, and the array index then throws
                 // IndexOutOfRangeException. With duplicate names, the first one wins.
-                return this.data[row][this.upperColumns.IndexOf(columnName.ToUpper())];
+                return this.data[row][this.upperColumns.IndexOf(columnName.ToUpperInvariant())];
             }
         }
 

@@ -17,7 +17,7 @@ namespace ElbeRix.Workflow.Scripting.Runtime.Util
 			this.columns = columns.ToList();
 			// Upper-cased copies back the lookup by name; with duplicate names the first match
 			// wins.
-			this.upperColumns = columns.Select(c => c.ToUpper()).ToList();
+			this.upperColumns = columns.Select(c => c.ToUpperInvariant()).ToList();
 			data = new List<string[]>();
 		}
 
@@ -48,7 +48,7 @@ namespace ElbeRix.Workflow.Scripting.Runtime.Util
 			get
 			{
 				// An unknown column name gives index -1, which throws IndexOutOfRangeException.
-				return data[row][upperColumns.IndexOf(columnName.ToUpper())];
+				return data[row][upperColumns.IndexOf(columnName.ToUpperInvariant())];
 			}
 		}
 
