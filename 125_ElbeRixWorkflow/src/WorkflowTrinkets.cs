@@ -234,7 +234,7 @@ namespace ElbeRix.Workflow
 
         public IEnumerable<string> Keys
         {
-            get { return Nodes.SelectMany(n=> n.Trinkets.Keys).Distinct(); }
+            get { return Nodes.SelectMany(n=> n.Trinkets.Keys).Distinct().Where(k => { Trinkets.TrinketProxy t; return TryGetValue(k, out t); }); }
         }
 
         public IEnumerable<Trinkets.TrinketProxy> Values
@@ -296,14 +296,14 @@ namespace ElbeRix.Workflow
                 throw new ArgumentNullException("key");
             }
 
-            // ContainsKey looks at every node, so Add fails for any visible key, including keys
-            // marked as removed. Use the indexer to replace a value.
+            // ContainsKey looks at every node, so Add fails for any visible key; a key marked as
+            // removed is not visible. Use the indexer to replace a value.
             if (ContainsKey(key))
             {
                 throw new ArgumentException("A trinket with the same key already exists in the current trinket space.");
             }
 
-            CurrentNode.Trinkets.Add(key, trinket);
+            CurrentNode.Trinkets[key] = trinket;
         }
 
         public void Add(KeyValuePair<string, Trinkets.TrinketProxy> item)
@@ -320,8 +320,7 @@ namespace ElbeRix.Workflow
             if (!CurrentNode.Trinkets.ContainsKey(key)) return false;
 
             // The key gets a TrinketNull marker instead of being deleted, so it still hides the
-            // same key in earlier nodes. Reading it succeeds, but resolving or flattening it
-            // throws.
+            // same key in earlier nodes, and reading the key finds nothing.
             CurrentNode.Trinkets[key] = new TrinketNull();
             return true;
         }
@@ -356,7 +355,7 @@ namespace ElbeRix.Workflow
             // The search goes from the newest node back to the oldest, so a key set in a later
             // branch hides the same key in earlier ones.
             var node = Nodes.LastOrDefault(n => n.Trinkets.ContainsKey(key));
-            if (node != null)
+            if (node != null && !(node.Trinkets[key] is TrinketNull))
             {
                 trinket = node.Trinkets[key];
                 return true;
