@@ -170,7 +170,7 @@ namespace ElbeRix.Connector.Data
 					StringTrinket str = trinket as StringTrinket;
 					// "0", "false", "no" (any case) and empty give false; any other text, such as
 					// "off", gives true.
-					return new BooleanTrinket(!(str.Value == "0" || str.Value.ToUpper () == "FALSE" || str.Value.ToUpper() == "NO" || str.Value == string.Empty));
+					return new BooleanTrinket(!(string.IsNullOrEmpty(str.Value) || str.Value == "0" || str.Value.ToUpper () == "FALSE" || str.Value.ToUpper() == "NO"));
 				}
 			}
 			else if (type == typeof(BinaryStreamTrinket) || type == typeof(BufferedBinaryStreamTrinket))
@@ -201,7 +201,8 @@ namespace ElbeRix.Connector.Data
 						// Attempt to convert the data to an attachment.
 						// Note: We do not write back the modified binary stream to the Data key here, so it remains as
 						// the original type.
-						return record["data"].Convert<BinaryStreamTrinket>();
+						var data = record["data"].Convert<BinaryStreamTrinket>();
+						if (type.IsInstanceOfType(data)) return data;
 					}
 				}
 				catch {}
