@@ -1,4 +1,5 @@
 using ElbeRix.Connector.Data;
+using ElbeRix.Workflow;
 using ElbeRix.Workflow.Scripting;
 using ElbeRix.Workflow.Scripting.Compilation;
 using ElbeRix.Workflow.Trinkets;
@@ -26,5 +27,40 @@ public class FlowScriptV1Tests
     public void ExpressionEndingOnOperatorIsSyntaxError()
     {
         Assert.Throws<SyntaxException>(() => new FlowScriptExpression("1 +").Evaluate(new Dictionary<string, TrinketProxy>(), null));
+    }
+
+    [Fact]
+    public void TupleEndsAtEndOfText()
+    {
+        Assert.IsType<TupleTrinket>(new FlowScriptExpression("1, 2").Evaluate(new Dictionary<string, TrinketProxy>(), null));
+        Assert.IsType<TupleTrinket>(new FlowScriptExpression("1 AS a, 2").Evaluate(new Dictionary<string, TrinketProxy>(), null));
+    }
+
+    [Fact]
+    public void LineCommentEndsAtLineFeed()
+    {
+        var result = new FlowScriptExpression("1 + // one\n2").Evaluate(new Dictionary<string, TrinketProxy>(), null);
+
+        Assert.Equal(3m, ((NumericTrinket)result).Value);
+    }
+
+    [Fact]
+    public void XmlGetGivesTextOfSelectedElement()
+    {
+        var result = new FlowScriptExpression("XMLGet('<a><b>Anna</b></a>', '/a/b')").Evaluate(new Dictionary<string, TrinketProxy>(), null);
+
+        Assert.Equal("Anna", ((StringTrinket)result).Value);
+    }
+
+    [Fact]
+    public async Task RemovedTrinketIsNotFoundAndCanBeAddedAgain()
+    {
+        var trinkets = new WorkflowTrinkets();
+        trinkets["date_default"] = new TrinketValue(new StringTrinket("2024-01-01"));
+        trinkets.Remove("date_default");
+
+        Assert.False(trinkets.TryGetValue("date_default", out _));
+        trinkets.Add("date_default", new TrinketValue(new StringTrinket("2024-02-01")));
+        Assert.Equal("2024-02-01", (await trinkets["date_default"].ResolveAsync(trinkets, null)).ToString());
     }
 }
