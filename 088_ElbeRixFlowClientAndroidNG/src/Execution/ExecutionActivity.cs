@@ -186,10 +186,11 @@ public class ExecutionActivity :
     {
         if (e != null)
         {
-            // Keys with no character give 0, which reaches the wedge listener as '\0'. Every
-            // key-up is fed to the listener, which assembles scans from typed characters.
+            // Keys with no character give 0 and are skipped; every other key-up is fed to the
+            // listener, which assembles scans from typed characters.
             var character = (char?)e.GetUnicodeChar(e.MetaState);
-            OnKeyEvent(character);
+            if (character != '\0')
+                OnKeyEvent(character);
         }
 
         return base.OnKeyUp(keyCode, e)!;
