@@ -160,10 +160,11 @@ namespace ElbeRix.Flow.Client.Android.MVP.Execution
         {
             if (e != null)
             {
-                // Every key-up is passed on as a character, including non-printing keys. The wedge
-                // listener decides when the characters make up a scan.
+                // Every key-up that gives a character is passed on; keys with none (0) are skipped.
+                // The wedge listener decides when the characters make up a scan.
                 var c = (char) e.GetUnicodeChar(e.MetaState);
-                OnKeyEvent(c);
+                if (c != 0)
+                    OnKeyEvent(c);
             }
             return base.OnKeyUp(keyCode, e);
         }
