@@ -612,7 +612,8 @@ namespace ElbeRix.Flow.Client.Android.ExecutionManager.Activities
             {
                 if (data != null && data.Data != null)
                 {
-                    FileUpploadCallback.FileChoosen(data.Data);
+                    if (FileUpploadCallback != null)
+                        FileUpploadCallback.FileChoosen(data.Data);
                 }
                 else if (FileUpploadCallback != null)
                 {
