@@ -78,9 +78,9 @@ public class TextParser
     public void Reset(string? text)
     {
         Text = text ?? string.Empty;
-        // ToUpper uses the current culture; PeekFor indexes this copy at the same positions as
-        // Text, which assumes the uppercased text has the same length.
-        _upperText = Text.ToUpper();
+        // PeekFor indexes this copy at the same positions as Text; the invariant culture keeps
+        // keywords such as IN matching in any culture.
+        _upperText = Text.ToUpperInvariant();
         Position = 0;
     }
 
