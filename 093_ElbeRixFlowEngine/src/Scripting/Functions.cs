@@ -238,7 +238,7 @@ namespace ElbeRix.Flow.Engine.Scripting
         {
             // Keys are stored upper-cased, so upper-casing the query makes the match
             // case-insensitive. A null name throws here.
-            return UppercaseFunctionNames.Contains(name.ToUpper());
+            return UppercaseFunctionNames.Contains(name.ToUpperInvariant());
         }
 
         public static IEnumerable<string> UppercaseFunctionNames
@@ -355,7 +355,7 @@ namespace ElbeRix.Flow.Engine.Scripting
         {
             // Unlike GetFunctionValue, this indexer throws KeyNotFoundException for a name that is
             // not in the table.
-            return functionValues[name.ToUpper()];
+            return functionValues[name.ToUpperInvariant()];
         }
 
         public FunctionValue GetFunctionValue(string name)
@@ -379,7 +379,7 @@ namespace ElbeRix.Flow.Engine.Scripting
                 throw new ArgumentException("'functionName' cannot be null or empty", "functionName");
             }
 
-            functionName = functionName.ToUpper();
+            functionName = functionName.ToUpperInvariant();
 
             IValue result = null;
             // The switch keys are the upper-cased name, so every case label must be written in
