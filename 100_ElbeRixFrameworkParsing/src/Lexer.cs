@@ -542,12 +542,12 @@ namespace ElbeRix.Framework.Parsing
 
         /// <summary>
         /// Returns the length of the comment from the two slashes up to, but not including, the
-        /// carriage return or end of text; "// x" gives 4.
+        /// carriage return, line feed or end of text; "// x" gives 4.
         /// </summary>
         int ScanUntilInLineCommentEnd(TextParser parser)
         {
             var result = 2;
-            while (parser.Peek(result) != '\r' && !parser.IsPastEof(result))
+            while (parser.Peek(result) != '\r' && parser.Peek(result) != '\n' && !parser.IsPastEof(result))
             {
                 result += 1;
             }

@@ -341,11 +341,11 @@ namespace ElbeRix.Flow.Engine.Scripting
         {
             // Starts after the two slashes already matched by the caller.
             int scanner = 2;
-            while (parser.Peek(scanner) != '\r' && !parser.IsPastEof(scanner))
+            while (parser.Peek(scanner) != '\r' && parser.Peek(scanner) != '\n' && !parser.IsPastEof(scanner))
                 scanner++;
 
-            // The comment runs to the carriage return or the end of text, and the carriage return
-            // is left for the whitespace skip.
+            // The comment runs to the carriage return, line feed or end of text, which is left for
+            // the whitespace skip.
             return scanner;
         }
 

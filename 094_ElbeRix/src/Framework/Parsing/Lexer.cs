@@ -768,13 +768,13 @@ namespace ElbeRix.Framework.Parsing
 		}
 
 		/// <summary>
-		/// The length counts the two slashes and runs up to, but not including, '\r' or the end of
-		/// text. A line ended by '\n' alone keeps the comment going into the next line.
+		/// The length counts the two slashes and runs up to, but not including, '\r', '\n' or the
+		/// end of text.
 		/// </summary>
 		private int ScanUntilInLineCommentEnd(TextParser parser)
 		{
 			int num = 2;
-			while (parser.Peek(num) != '\r' && !parser.IsPastEof(num))
+			while (parser.Peek(num) != '\r' && parser.Peek(num) != '\n' && !parser.IsPastEof(num))
 			{
 				num++;
 			}
