@@ -205,7 +205,7 @@ namespace ElbeRix.Framework.Parsing
 
 		public bool NextIs(TokenType type)
 		{
-			if (IsAtLast)
+			if (IsAtLast || IsAtEnd)
 			{
 				return false;
 			}

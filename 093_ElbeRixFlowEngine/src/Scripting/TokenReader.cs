@@ -267,9 +267,8 @@ namespace ElbeRix.Flow.Engine.Scripting
 
         public bool NextIs(Tokenizer.TokenType type)
         {
-            // Only the last position is excluded; called past the end, Next is null and the Type
-            // access throws.
-            if (IsAtLast)
+            // Next is null on the last position and past the end, so both are excluded.
+            if (IsAtLast || IsAtEnd)
             {
                 return false;
             }

@@ -194,7 +194,7 @@ namespace ElbeRix.Framework.Parsing
 
         public bool NextIs(TokenType type)
         {
-            if (IsAtLast)
+            if (IsAtLast || IsAtEnd)
                 return false;
 
             return Next.Type == type;

@@ -142,8 +142,8 @@ namespace ElbeRix.Flow.Engine.Scripting
 		}
 		public bool NextIs(Tokenizer.TokenType type)
 		{
-			// Past the end IsAtLast is false and Next is null, so this dereference throws there.
-			if (IsAtLast) return false;
+			// Next is null on the last position and past the end, so both are excluded.
+			if (IsAtLast || IsAtEnd) return false;
 			return Next.Type == type;
 		}
 		public bool IsAtLast
