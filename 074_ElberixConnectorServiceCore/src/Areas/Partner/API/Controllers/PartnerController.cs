@@ -35,9 +35,10 @@ namespace Elberix.Connector.Service.Core.Areas.Partner.API.Controllers
         [Produces(MediaTypeNames.Application.Json)]
         public async Task<IActionResult> AddPartner([FromBody] NewPartner partnerCreationModel, CancellationToken cancellationToken)
         {
-            // An Id of Guid.Empty skips the duplicate check and, like a null Id, is given a new
-            // Guid below, so an empty Id never reaches the repository.
-            if (partnerCreationModel.Id is { } partnerId && partnerId != Guid.Empty)
+            // An Id of Guid.Empty counts as no Id: it skips the duplicate check and, like a null
+            // Id, is given a new Guid below, so an empty Id never reaches the repository.
+            Guid? givenId = partnerCreationModel.Id == Guid.Empty ? null : partnerCreationModel.Id;
+            if (givenId is { } partnerId)
             {
                 // The lookup ignores the request's cancellation token, so a cancelled request
                 // still finishes the duplicate check.
@@ -52,9 +53,7 @@ namespace Elberix.Connector.Service.Core.Areas.Partner.API.Controllers
             var newPartner = new Partner.Model.Partner()
             {
                 IntegrationTypes = [],
-                Id = partnerCreationModel.Id is { } givenId && givenId != Guid.Empty
-                    ? givenId
-                    : environmentService.GuidService.NewGuid(),
+                Id = givenId ?? environmentService.GuidService.NewGuid(),
                 Name = partnerCreationModel.Name,
                 Version = partnerCreationModel.Version
             };
