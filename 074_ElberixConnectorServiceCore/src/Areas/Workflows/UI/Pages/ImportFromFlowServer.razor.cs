@@ -76,8 +76,20 @@ public class ImportFromFlowServer: ComponentBase
     [Inject]
     private IConnectorServiceInformation connectorServiceInformation { get; set; }
 
-    private async Task AuthorizeClient(FlowServer flowServer)
+    /// <summary>
+    /// Returns false, with the error shown, when the login fails.
+    /// </summary>
+    private async Task<bool> AuthorizeClient(FlowServer flowServer)
     {
+        // The client is created and logged in lazily on first use, then kept while the same server
+        // is used. Later calls for that server skip the login.
+        if (httpClient != null && httpClientFlowServer == flowServer)
+        {
+            return true;
+        }
+
+        httpClient = HttpClientFactory.CreateClient();
+
         // The password goes in the JSON body and the user name in the query string; a null
         // password is sent as an empty string.
         var httpContent = new StringContent(JsonSerializer.Serialize(new { FlowPassword = flowServer.Password ?? "" }), Encoding.UTF8, "application/json");
@@ -94,7 +106,7 @@ public class ImportFromFlowServer: ComponentBase
                 OkButtonText     = "Abort"
             });
 
-            return;
+            return false;
         }
 
         var result     = (await response.Content.ReadFromJsonAsync<JsonNode>())!;
@@ -105,21 +117,14 @@ public class ImportFromFlowServer: ComponentBase
         // the login response is not successful, the client is discarded and an error is shown.
         httpClient.DefaultRequestHeaders.Add("SITTING_KEY", sittingKey);
         httpClientFlowServer = flowServer;
+        return true;
     }
 
     private async Task ListWorkflows(FlowServer flowServer)
     {
-        // The client is created and logged in lazily on first use, then kept while the same server
-        // is used. Later calls for that server skip the login.
-        if (httpClient == null || httpClientFlowServer != flowServer)
+        if (!await AuthorizeClient(flowServer))
         {
-            httpClient = HttpClientFactory.CreateClient();
-            await AuthorizeClient(flowServer);
-
-            if (httpClient == null)
-            {
-                return;
-            }
+            return;
         }
 
         var response = await httpClient.GetAsync(flowServer.Url
@@ -203,15 +208,9 @@ public class ImportFromFlowServer: ComponentBase
 
     private async Task ImportWorkflowVersion(MachineWorkflowVersion machineWorkflowVersion)
     {
-        if (httpClient == null || httpClientFlowServer != selectedFlowServer)
+        if (!await AuthorizeClient(selectedFlowServer))
         {
-            httpClient = HttpClientFactory.CreateClient();
-            await AuthorizeClient(selectedFlowServer);
-
-            if (httpClient == null)
-            {
-                return;
-            }
+            return;
         }
 
         var response = await httpClient.GetAsync(selectedFlowServer.Url
