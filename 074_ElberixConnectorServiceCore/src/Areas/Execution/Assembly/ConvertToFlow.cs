@@ -102,37 +102,12 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Assembly {
             // shape. Only the first IEnumerable<> interface found by name is used.
             if (type.GetInterface(typeof(IEnumerable<>).Name) != null && type != typeof(string)) {
                 var innerType = type.GetInterface(typeof(IEnumerable<>).Name)!.GetGenericArguments()[0];
-
-                // Nullable element types of any kind are treated as simple values here, as in the
-                // IEnumerable<T> branch below.
-                if (simpleTypes.Contains(innerType) || innerType.IsPrimitive || innerType.IsEnum || (innerType.IsGenericType && innerType.GetGenericTypeDefinition() == typeof(Nullable<>))) {
-                    return TableTrinketOfSimpleType(value, outputDescription, innerType);
-                }
-                else if (innerType.GetInterface(typeof(IEnumerable<>).Name) != null) {
-                    return TableTrinketOfImplementationOfIEnumerable(value, outputDescription, binaryData);
-                }
-                else if (innerType.IsGenericType && innerType.GetGenericTypeDefinition() == typeof(IEnumerable<>)) {
-                    return TableTrinketOfImplementationOfIEnumerable(value, outputDescription, binaryData);
-                }
-                else {
-                    return TableTrinketOfClassOrValueType(value, outputDescription, innerType, binaryData);
-                }
+                return TableTrinketOfElementType(value, outputDescription, innerType, binaryData);
             }
             else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>)) {
                 // generic type IEnumerable<T> where T is the innerType
                 var innerType = type.GetGenericArguments()[0];
-                if (simpleTypes.Contains(innerType) || innerType.IsPrimitive || innerType.IsEnum || (innerType.IsGenericType && innerType.GetGenericTypeDefinition() == typeof(Nullable<>))) {
-                    return TableTrinketOfSimpleType(value, outputDescription, innerType);
-                }
-                else if (innerType.GetInterface(typeof(IEnumerable<>).Name) != null) {
-                    return TableTrinketOfImplementationOfIEnumerable(value, outputDescription, binaryData);
-                }
-                else if (innerType.IsGenericType && innerType.GetGenericTypeDefinition() == typeof(IEnumerable<>)) {
-                    return TableTrinketOfImplementationOfIEnumerable(value, outputDescription, binaryData);
-                }
-                else {
-                    return TableTrinketOfClassOrValueType(value, outputDescription, innerType, binaryData);
-                }
+                return TableTrinketOfElementType(value, outputDescription, innerType, binaryData);
             }
             else if (type.FullName == "Microsoft.OData.Edm.Date" || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Nullable<>) && Nullable.GetUnderlyingType(type)?.FullName == "Microsoft.OData.Edm.Date")) {
                 return JToken.FromObject(value?.ToString() ?? string.Empty);
@@ -166,6 +141,26 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Assembly {
             // Reached by types that are neither class nor value type, such as interfaces other
             // than IEnumerable<T>.
             throw new NotSupportedException($"Type not convertible ({type.Name})");
+        }
+
+        /// <summary>
+        /// Picks the row shape of a table from its element type, for a type implementing
+        /// IEnumerable&lt;T&gt; and for IEnumerable&lt;T&gt; itself alike.
+        /// </summary>
+        private static JArray TableTrinketOfElementType(object value, OutputParameter outputDescription, Type innerType, Dictionary<Guid, byte[]> binaryData) {
+            // Nullable element types of any kind are treated as simple values here.
+            if (simpleTypes.Contains(innerType) || innerType.IsPrimitive || innerType.IsEnum || (innerType.IsGenericType && innerType.GetGenericTypeDefinition() == typeof(Nullable<>))) {
+                return TableTrinketOfSimpleType(value, outputDescription, innerType);
+            }
+            else if (innerType.GetInterface(typeof(IEnumerable<>).Name) != null) {
+                return TableTrinketOfImplementationOfIEnumerable(value, outputDescription, binaryData);
+            }
+            else if (innerType.IsGenericType && innerType.GetGenericTypeDefinition() == typeof(IEnumerable<>)) {
+                return TableTrinketOfImplementationOfIEnumerable(value, outputDescription, binaryData);
+            }
+            else {
+                return TableTrinketOfClassOrValueType(value, outputDescription, innerType, binaryData);
+            }
         }
 
         /// <summary>
