@@ -313,15 +313,8 @@ namespace Elberix.Connector.Service.Core.Areas.Monitor.UI.Components
                 // A preset range picked in Callback is re-applied relative to now. Otherwise
                 // startDate and endDate come from the range picker and stay null until a custom
                 // range is chosen.
-                if (selectedRange != null)
-                {
-                    var (start, end) = CurrentRange(selectedRange);
-                    queueData = await QueueEventLogRepository.GetEventsForQueue(args.ItemData.Name, start, end, cts.Token);
-                }
-                else
-                {
-                    queueData = await QueueEventLogRepository.GetEventsForQueue(args.ItemData.Name, startDate, endDate, cts.Token);
-                }
+                var (start, end) = selectedRange != null ? CurrentRange(selectedRange) : (startDate, endDate);
+                queueData = await QueueEventLogRepository.GetEventsForQueue(args.ItemData.Name, start, end, cts.Token);
             }
             return;
         }
