@@ -136,14 +136,15 @@ public class SimletGenerator
     {
         var uri = new Uri(url);
         var path = uri.AbsolutePath;
-        var sanitizedSegments = path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries)
+        var rawSegments = path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+        var sanitizedSegments = rawSegments
             .Select(segment => string.Concat(segment.Split(Path.GetInvalidFileNameChars())))
             .ToArray();
 
         // Only the first parenthesised group in the last segment is hashed, and it is replaced
         // in that segment. Key values like "(abc)" become "(<md5 hex>)".
         var guidPattern = new System.Text.RegularExpressions.Regex(@"\(([^)]*)\)");
-        var rawLastSegment = path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).LastOrDefault() ?? string.Empty;
+        var rawLastSegment = rawSegments.LastOrDefault() ?? string.Empty;
         if (guidPattern.IsMatch(rawLastSegment))
         {
             var extractedGuidPart = guidPattern.Match(rawLastSegment).Groups[1].Value;
