@@ -107,13 +107,12 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Services
 			(ExecutionRequestQueueItem request,
 				CancellationToken cancellationToken)
 		{
-			CancellationTokenSource linkedTokenSource = null;
 			try
 			{
 				var validationResult = request.Validate();
 				// Cancels when either the request's own context token or the worker token is
 				// cancelled.
-				linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(
+				using var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(
 					request.RequestContext.CancellationToken,
 					cancellationToken);
 
@@ -205,10 +204,6 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Services
 				{
 					unhandledErrors.Clear();
 				}
-			}
-			finally
-			{
-				linkedTokenSource?.Dispose();
 			}
 		}
 
