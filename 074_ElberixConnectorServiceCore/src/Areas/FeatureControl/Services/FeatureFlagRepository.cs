@@ -99,6 +99,11 @@ namespace Elberix.Connector.Service.Core.Areas.FeatureControl.Services
         public async Task<int> AddAsync(FeatureFlag obj, CancellationToken cancellationToken)
         {
             await using var db = await this.dbContextFactory.CreateDbContextAsync(cancellationToken);
+            return await this.AddToContextAsync(db, obj, cancellationToken);
+        }
+
+        private async Task<int> AddToContextAsync(TDb db, FeatureFlag obj, CancellationToken cancellationToken)
+        {
             var featureFlag = this.FromDto(obj);
             // TST marks when this version became current. TET stays null until the row is closed.
             featureFlag.TST = this.environmentService.DateTimeService.UtcNow;
@@ -160,10 +165,7 @@ namespace Elberix.Connector.Service.Core.Areas.FeatureControl.Services
 
             // The new row is written in the same transaction with a fresh Id and TST. The closed row
             // stays as history. The caller gets the insert's saved-row count, not the close count.
-            var newFeatureFlag = this.FromDto(obj);
-            newFeatureFlag.TST = this.environmentService.DateTimeService.UtcNow;
-            await db.FeatureFlags.AddAsync(newFeatureFlag, cancellationToken);
-            var added = await db.SaveChangesAsync(cancellationToken);
+            var added = await this.AddToContextAsync(db, obj, cancellationToken);
 
             await transaction.CommitAsync(cancellationToken);
 
