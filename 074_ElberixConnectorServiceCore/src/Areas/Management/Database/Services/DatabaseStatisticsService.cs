@@ -45,13 +45,13 @@ public class DatabaseStatisticsService<TDbContext>(
 	    long totalSizeInBytes = 0;
 
 		await using var db = await dbContextFactory.CreateDbContextAsync(cancellationToken);
+		var sqlGenerationHelper = db.GetService<ISqlGenerationHelper>();
 
         foreach (var tableName in tableNames)
 		{
 			#region " Entity Count "
 			// Names that do not resolve to an entity type in the model are skipped, so they add
 			// nothing to either total.
-			var sqlGenerationHelper = db.GetService<ISqlGenerationHelper>();
 			var entityType = db.Model.GetEntityTypes().FirstOrDefault(e => e.GetTableName() != null && sqlGenerationHelper.DelimitIdentifier(e.GetTableName(), e.GetSchema()) == tableName);
 			if (entityType is null)
 			{
