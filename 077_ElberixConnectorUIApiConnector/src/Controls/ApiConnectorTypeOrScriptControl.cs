@@ -332,6 +332,12 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
             {
                 myType = typeof(DateTime);
             }
+            // A type name that does not resolve falls back to string, for the constant editor and
+            // the not-set control alike.
+            if (myType == null)
+            {
+                myType = typeof(string);
+            }
             // When allowed values exist, the editor is bound as a choice list whose keys and
             // captions are both the allowed strings. The declared type is ignored.
             if (suggestedValues.Count > 0)
@@ -340,7 +346,7 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
             }
             else
             {
-                var type = myType ?? typeof(string);
+                var type = myType;
                 // The constant editor receives the underlying type of a Nullable. The not-set
                 // control below receives the declared type unchanged.
                 if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Nullable<>))
@@ -350,12 +356,6 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
                 typeControl.Bind(type, suggestedValues.ToDictionary(kv => (object)kv, kv => kv), this.UpdateValue);
             }
 
-            // The not-set control gets the string fallback too when the type name does not
-            // resolve.
-            if (myType == null)
-            {
-                myType = typeof(string);
-            }
             emptyControl.Bind(myType, suggestedValues, this.UpdateValue);
         }
 
