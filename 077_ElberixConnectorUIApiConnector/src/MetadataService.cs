@@ -110,8 +110,9 @@ namespace Elberix.Connector.UI.ApiConnector
                         var cpr = request.Request as GetChildContainersRequest;
 
                         // With no identifier the file name would be shared by every such request,
-                        // so nothing is written.
-                        if (string.IsNullOrEmpty(cpr?.ContainerIdentifier) || Path.GetFileName(cpr.ContainerIdentifier) != cpr.ContainerIdentifier)
+                        // and one holding a path would be written outside the connector folder, so
+                        // nothing is written.
+                        if (!NamesACacheFile(cpr?.ContainerIdentifier))
                         {
                             return;
                         }
@@ -122,7 +123,7 @@ namespace Elberix.Connector.UI.ApiConnector
 
                         var rr = request.Request as GetOperationsRequest;
 
-                        if (string.IsNullOrEmpty(rr?.ContainerIdentifier) || Path.GetFileName(rr.ContainerIdentifier) != rr.ContainerIdentifier)
+                        if (!NamesACacheFile(rr?.ContainerIdentifier))
                         {
                             return;
                         }
@@ -134,7 +135,7 @@ namespace Elberix.Connector.UI.ApiConnector
 
                         var sr = request.Request as GetParametersRequest;
 
-                        if (string.IsNullOrEmpty(sr?.OperationIdentifier) || Path.GetFileName(sr.OperationIdentifier) != sr.OperationIdentifier)
+                        if (!NamesACacheFile(sr?.OperationIdentifier))
                         {
                             return;
                         }
@@ -167,6 +168,15 @@ namespace Elberix.Connector.UI.ApiConnector
             {
                 // Just don't blow-up
             }
+        }
+
+        /// <summary>
+        /// True when the identifier is set and is a bare file name, so the cache file it names is
+        /// its own and stays in the connector folder.
+        /// </summary>
+        private static bool NamesACacheFile(string identifier)
+        {
+            return !string.IsNullOrEmpty(identifier) && Path.GetFileName(identifier) == identifier;
         }
 
         /// <summary>
