@@ -473,11 +473,12 @@ namespace Elberix.Connector.UI.Database.Validation
                 var sqlToValidateCaps = sqlToValidate.ToUpper();
 
                 var wholeWordMatch = Regex.Match(sqlToValidateCaps, @"\b" + token.ToUpper() + @"\b");
-                var foundInvalidToken = wholeWordMatch.Success ? wholeWordMatch.Index : -1;
-                if (foundInvalidToken <= -1)
+                if (!wholeWordMatch.Success)
                 {
                     return sqlToValidate;
                 }
+
+                var foundInvalidToken = wholeWordMatch.Index;
 
                 var replacementToken = this.AcceptedTokens.FirstOrDefault();
                 if (replacementToken == null)
