@@ -1,5 +1,4 @@
 using ElbeRix.Flow.ApiConnector;
-using ElbeRix.Flow.Connector.Util;
 using ElbeRix.Flow.Engine.Runtime.Data;
 
 namespace Net48.Tests;
@@ -29,9 +28,8 @@ public class ApiConnectorResultTests
 {
     static async Task<Trinket> Run(string operation)
     {
-        var host = ConnectorTests.HostOf(new FlowConnectorConfiguration("Calculator", "shapes", typeof(CalculatorConnector).Assembly.FullName,
-            typeof(CalculatorConnector).FullName, new Version(1, 2), new Dictionary<string, string> { ["Offset"] = "100" }));
-        return await host.Execute(ConnectorTests.TaskFor(host["shapes"], "shapes", operation, "{a}"), new Dictionary<string, Trinket> { ["a"] = NumericTrinket.Create(2) });
+        var host = ConnectorTests.HostOf(ConnectorTests.CalculatorConfiguration);
+        return await host.Execute(ConnectorTests.TaskFor(host["calc"], "calc", operation, "{a}"), new Dictionary<string, Trinket> { ["a"] = NumericTrinket.Create(2) });
     }
 
     [Fact]

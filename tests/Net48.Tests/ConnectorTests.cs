@@ -62,7 +62,7 @@ public class ConnectorTests
         return new ConnectorTask("task", new MethodCallTask(op, api).ToXml(), instance, "result");
     }
 
-    static readonly FlowConnectorConfiguration CalculatorConfiguration = new("Calculator", "calc", typeof(CalculatorConnector).Assembly.FullName,
+    internal static readonly FlowConnectorConfiguration CalculatorConfiguration = new("Calculator", "calc", typeof(CalculatorConnector).Assembly.FullName,
         typeof(CalculatorConnector).FullName, new Version(1, 2), new Dictionary<string, string> { ["Offset"] = "100" });
 
     [Fact]
