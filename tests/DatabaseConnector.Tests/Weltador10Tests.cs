@@ -9,17 +9,23 @@ using Microsoft.Extensions.DependencyInjection;
 
 public class Weltador10Tests
 {
-    [Fact]
-    public async Task AnInstanceConfiguredOnItsPageIsPingedByTheValidator()
+    /// <summary>Fills in and submits the create page, then reads back the configuration it stored.</summary>
+    private static async Task<WELTADOR10DatabaseConnectorConfiguration> CreatedOnItsPage(ConnectorHost service)
     {
-        await using var service = await ConnectorHost.Start<Elberix.Connector.Database.WELTADOR10.Startup, DatabaseConnectorSqliteDbContext>();
         var repository = service.Get<IConfigurationRepository<WELTADOR10DatabaseConnectorConfiguration>>();
         var page = service.Pages.Render<Create>();
         foreach (var (field, value) in new[] { ("Name", "erp"), ("Server", "http://127.0.0.1:1/"), ("Global User ID", "ifsapp"), ("Global Password", "secret") })
             page.Find($"input[placeholder='{field}']").Change(value);
         page.Find("form").Submit();
         await ConnectorHost.Until(async () => (await repository.GetAllConfigurationsAsync(default)).Count > 0);
-        var configuration = (await repository.GetAllConfigurationsAsync(default)).Single();
+        return (await repository.GetAllConfigurationsAsync(default)).Single();
+    }
+
+    [Fact]
+    public async Task AnInstanceConfiguredOnItsPageIsPingedByTheValidator()
+    {
+        await using var service = await ConnectorHost.Start<Elberix.Connector.Database.WELTADOR10.Startup, DatabaseConnectorSqliteDbContext>();
+        var configuration = await CreatedOnItsPage(service);
         Assert.Equal("http://127.0.0.1:1/", configuration.Instance);
 
         // The password is stored protected ([Encrypted]) and read back plain.
@@ -42,18 +48,12 @@ public class Weltador10Tests
     public async Task AFailedCreateShowsItsErrorAndAnUnsetOpenIdOptionIsTakenAsNo()
     {
         await using var service = await ConnectorHost.Start<Elberix.Connector.Database.WELTADOR10.Startup, DatabaseConnectorSqliteDbContext>();
-        var repository = service.Get<IConfigurationRepository<WELTADOR10DatabaseConnectorConfiguration>>();
         var failed = service.Pages.Render<Create>();
         failed.Find("input[placeholder='Name']").Change("erp");
         failed.Find("form").Submit();
         failed.WaitForAssertion(() => Assert.Contains("Database Server cannot be empty", failed.Find(".e-toast-content").TextContent), TimeSpan.FromSeconds(30));
 
-        var page = service.Pages.Render<Create>();
-        foreach (var (field, value) in new[] { ("Name", "erp"), ("Server", "http://127.0.0.1:1/"), ("Global User ID", "ifsapp"), ("Global Password", "secret") })
-            page.Find($"input[placeholder='{field}']").Change(value);
-        page.Find("form").Submit();
-        await ConnectorHost.Until(async () => (await repository.GetAllConfigurationsAsync(default)).Count > 0);
-        var configuration = (await repository.GetAllConfigurationsAsync(default)).Single();
+        var configuration = await CreatedOnItsPage(service);
         configuration.UseOpenIdLogin = null;
         configuration.RunAsFlowUser = "Yes";
         await service.ValidatorPingsTheInstance(configuration, instance => configuration.Instance = instance);
