@@ -3,6 +3,7 @@ using Android.OS;
 using Android.Widget;
 using ElbeRix.Flow.Client.Android;
 using ElbeRix.Flow.Client.Android.Views;
+using ElbeRix.Flow.Client.Android.Views.Helpers;
 
 namespace AndroidLegacy.Tests;
 
@@ -76,6 +77,5 @@ public class WorkflowTests(ServerFixture server) : IClassFixture<ServerFixture>
         }
     }
 
-    private static EditText NumberBox(Android.Views.View view) => view as ElbeRix.Flow.Client.Android.Views.Helpers.BarcodeTextBox ?? (view is Android.Views.ViewGroup group
-        ? Enumerable.Range(0, group.ChildCount).Select(i => NumberBox(group.GetChildAt(i))).FirstOrDefault(e => e != null) : null);
+    private static EditText NumberBox(Android.Views.View view) => view.GetAllChildren().OfType<BarcodeTextBox>().FirstOrDefault();
 }
