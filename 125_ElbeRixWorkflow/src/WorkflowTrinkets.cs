@@ -208,7 +208,7 @@ namespace ElbeRix.Workflow
         }
 
         /// <summary>
-        /// Counts distinct keys across all nodes, including keys marked as removed.
+        /// Counts distinct keys across all nodes, leaving out keys marked as removed.
         /// </summary>
         public int Count
         {
