@@ -281,12 +281,14 @@ namespace ElbeRix.Workflow
 
         public bool ContainsKey(string key)
         {
-            return Keys.Contains(key);
+            // A key is contained when it can be read, so a key marked as removed is not; null
+            // gives false.
+            return key != null && TryGetValue(key, out _);
         }
 
         public bool Contains(KeyValuePair<string, Trinkets.TrinketProxy> item)
         {
-            return Keys.Contains(item.Key);
+            return ContainsKey(item.Key);
         }
 
         public void Add(string key, Trinkets.TrinketProxy trinket)

@@ -226,9 +226,10 @@ namespace ElbeRix.Workflow
             }
 		}
 
-        public bool ContainsKey(string key) => Keys.Contains(key);
+        // A key is contained when it can be read, so a key marked as removed is not; null gives false.
+        public bool ContainsKey(string key) => key != null && TryGetValue(key, out _);
 
-	    public bool Contains(KeyValuePair<string, TrinketProxy> item) => Keys.Contains(item.Key);
+	    public bool Contains(KeyValuePair<string, TrinketProxy> item) => ContainsKey(item.Key);
 
         public void Add(string key, TrinketProxy trinket)
 		{
