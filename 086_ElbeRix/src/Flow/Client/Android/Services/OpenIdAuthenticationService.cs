@@ -178,7 +178,8 @@ namespace ElbeRix.Flow.Client.Android.Services
                     options = GetOidcClientOptions(configuration, true);
                 }
             }
-            else if (App.Instance.State.HasServerContact &&
+
+            if (options == null && App.Instance.State.HasServerContact &&
                 !string.IsNullOrWhiteSpace(App.Instance.State.ServerContact.AzureTenant) &&
                 !string.IsNullOrWhiteSpace(App.Instance.State.ServerContact.AzureClientId))
             {
@@ -203,42 +204,6 @@ namespace ElbeRix.Flow.Client.Android.Services
                 };
 
                 // Logout failures are ignored so local sign-out can carry on.
-                try
-                {
-                    var oidcClient = new OidcClient(options);
-                    await oidcClient.LogoutAsync(request);
-                }
-                catch (Exception)
-                {
-                    // Swallow by design
-                }
-
-                options = null;
-            }
-            else if (App.Instance.State.HasServerContact &&
-                !string.IsNullOrWhiteSpace(App.Instance.State.ServerContact.AzureTenant) &&
-                !string.IsNullOrWhiteSpace(App.Instance.State.ServerContact.AzureClientId))
-            {
-                bool includeDomain = App.Instance.State.ServerContact.ServerInfo.AzureIncludeDomain;
-                SharedUltimateOpenIdConfiguration conf =
-                    new SharedUltimateOpenIdConfiguration($"https://login.microsoftonline.com/{App.Instance.State.ServerContact.AzureTenant}",
-                        App.Instance.State.ServerContact.AzureClientId, "openid email profile id_token user.read", AuthenticationFlow.AuthorizationCode,
-                        true, true, true, true, "email", true, !includeDomain, false, string.Empty, 600);
-
-                options = GetOidcClientOptions(conf, true);
-            }
-
-            // logout on device with browser plus augment options for azure authentication mode and logout
-            if (options != null)
-            {
-                string idToken = Mvx.Resolve<IOpenIdTokenService>().GetIdentityToken();
-
-                var request = new LogoutRequest
-                {
-                    IdTokenHint = idToken,
-                    BrowserDisplayMode = DisplayMode.Hidden
-                };
-
                 try
                 {
                     var oidcClient = new OidcClient(options);
