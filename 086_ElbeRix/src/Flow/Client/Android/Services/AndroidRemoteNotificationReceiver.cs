@@ -66,17 +66,7 @@ namespace ElbeRix.Flow.Client.Android.Services
 
             var notificationManager = (NotificationManager)GetSystemService(Context.NotificationService);
             if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
-            {
-                var channel = new NotificationChannel(NOTIFICATION_CHANNEL,
-                    NOTIFICATION_CHANNEL, NotificationImportance.High)
-                {
-                    LockscreenVisibility = NotificationVisibility.Public
-                };
-                channel.SetShowBadge(true);
-                channel.EnableLights(true);
-                channel.EnableVibration(true);
-                notificationManager.CreateNotificationChannel(channel);
-            }
+                CreateNotificationChannel(notificationManager);
             // A fresh random id means test alerts never replace one another.
             var notificationId = Guid.NewGuid().GetHashCode();
             notificationManager.Notify(notificationId, builder.Build());
@@ -107,17 +97,7 @@ namespace ElbeRix.Flow.Client.Android.Services
 
         private void ShowNotification(string title, string message, string themeColor, string iconString, PendingIntent pendingIntent, int notificationId, NotificationManager notificationManager)
         {
-            // Creating a channel that already exists does not reset it, so the settings below take
-            // effect only the first time the channel is registered.
-            var channel = new NotificationChannel(NOTIFICATION_CHANNEL,
-                NOTIFICATION_CHANNEL, NotificationImportance.High)
-            {
-                LockscreenVisibility = NotificationVisibility.Public
-            };
-            channel.SetShowBadge(true);
-            channel.EnableLights(true);
-            channel.EnableVibration(true);
-            notificationManager.CreateNotificationChannel(channel);
+            CreateNotificationChannel(notificationManager);
 
             var builder = new Notification.Builder(this, NOTIFICATION_CHANNEL)
                 .SetSmallIcon(Resource.Drawable.ic_stat_ic_notification)
@@ -134,6 +114,21 @@ namespace ElbeRix.Flow.Client.Android.Services
                 builder.SetLargeIcon(icon);
             }
             notificationManager.Notify(notificationId, builder.Build());
+        }
+
+        private static void CreateNotificationChannel(NotificationManager notificationManager)
+        {
+            // Creating a channel that already exists does not reset it, so the settings below take
+            // effect only the first time the channel is registered.
+            var channel = new NotificationChannel(NOTIFICATION_CHANNEL,
+                NOTIFICATION_CHANNEL, NotificationImportance.High)
+            {
+                LockscreenVisibility = NotificationVisibility.Public
+            };
+            channel.SetShowBadge(true);
+            channel.EnableLights(true);
+            channel.EnableVibration(true);
+            notificationManager.CreateNotificationChannel(channel);
         }
 
         private void ShowPreOreoNotification(string title, string message, string themeColor, string iconString, PendingIntent pendingIntent, int notificationId, NotificationManager notificationManager)
