@@ -242,16 +242,7 @@ namespace ElbeRix.Workflow.Scripting.Compilation
 						}
 
 
-						if (!reader.Read())
-						{
-							if (until == null || allowEofBeforeUntil)
-							{
-								break;
-							}
-							throw new SyntaxException("Unexpected end of text");
-						}
-
-						if (until != null && reader.Current != null && until(reader.Current))
+						if (!ReadOnOrStop(reader, until, allowEofBeforeUntil))
 						{
 							break;
 						}
@@ -270,16 +261,7 @@ namespace ElbeRix.Workflow.Scripting.Compilation
 						break;
 					}
 
-					if (!reader.Read())
-					{
-						if (until == null || allowEofBeforeUntil)
-						{
-							break;
-						}
-						throw new SyntaxException("Unexpected end of text");
-					}
-
-					if (until != null && reader.Current != null && until(reader.Current))
+					if (!ReadOnOrStop(reader, until, allowEofBeforeUntil))
 					{
 						break;
 					}
@@ -302,16 +284,7 @@ namespace ElbeRix.Workflow.Scripting.Compilation
 						// Ignorera aliasing
 						reader.Read();
 						reader.ExtractCurrent();
-						if (!reader.Read())
-						{
-							if (until == null || allowEofBeforeUntil)
-							{
-								break;
-							}
-							throw new SyntaxException("Unexpected end of text");
-						}
-
-						if (until != null && reader.Current != null && until(reader.Current))
+						if (!ReadOnOrStop(reader, until, allowEofBeforeUntil))
 						{
 							break;
 						}
@@ -352,6 +325,25 @@ namespace ElbeRix.Workflow.Scripting.Compilation
 				}
 
 				return ConvertToPostfix(nodes);
+			}
+
+			/// <summary>
+			/// Moves past the token just parsed. False means the expression ends there: the text ended
+			/// (allowed only without until or with allowEofBeforeUntil, else a SyntaxException) or the
+			/// new Current matches until and is left for the caller.
+			/// </summary>
+			private static bool ReadOnOrStop(TokenReader reader, Predicate<Token> until, bool allowEofBeforeUntil)
+			{
+				if (!reader.Read())
+				{
+					if (until == null || allowEofBeforeUntil)
+					{
+						return false;
+					}
+					throw new SyntaxException("Unexpected end of text");
+				}
+
+				return !(until != null && reader.Current != null && until(reader.Current));
 			}
 			
 
