@@ -92,13 +92,8 @@ namespace ElbeRix.Flow.Client.Core.ViewModels.Execution.Controls
             var groupSep = CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator;
             var decSep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
-            // A string that holds both separators cannot be mapped to one of them, so this throws;
-            // IsComplete rejects such input before calling this.
-            if (s.Contains(".") && s.Contains(","))
-            {
-                throw new Exception($"Cannot determine the number format of {s}");
-            }
-
+            // A string that holds both separators cannot be mapped to one of them; IsComplete
+            // rejects such input before calling this.
             if (decSep == ".")
             {
                 s = s.Replace(',', '.');
