@@ -40,7 +40,7 @@ namespace ElbeRix.Flow.Client.Android.Services
                 return null;
             }
 
-            if(vm != null && activity != null && activity.ViewModel != vm){
+            if(vm != null && activity.ViewModel != vm){
                 return null;
             }
 
