@@ -255,16 +255,13 @@ namespace ElbeRix.Flow.Client.Android.Views
             base.OnActivityResult(requestCode, resultCode, data);
 
             // -1 is the value of Result.Ok.
-            if (requestCode == RequestCode && (int)resultCode == -1)
+            if (requestCode == RequestCode && (int)resultCode == -1 && FileUpploadCallback != null)
             {
                 // A result with a data URI is a picked file; without one it is a camera capture
                 // written to the temp file, used only if it exists and is not empty.
                 if (data != null && data.Data != null)
-                {
-                    if (FileUpploadCallback != null)
-                        FileUpploadCallback.FileChoosen(data.Data);
-                }
-                else if (FileUpploadCallback != null)
+                    FileUpploadCallback.FileChoosen(data.Data);
+                else
                 {
                     var tmpFile = new Java.IO.File(FileUpploadCallback.TempFileName);
                     if (tmpFile.Exists() && tmpFile.Length() > 0)

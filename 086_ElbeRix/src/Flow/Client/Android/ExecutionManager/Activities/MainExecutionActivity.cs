@@ -608,14 +608,13 @@ namespace ElbeRix.Flow.Client.Android.ExecutionManager.Activities
             // A picker returns its content in data.Data. Otherwise the result is taken to be a
             // camera capture written to TempFileName. A missing or zero-length file shows the
             // corrupted-picture message instead of passing on an empty file.
-            if (requestCode == RequestCode && resultCode == Result.Ok)
+            if (requestCode == RequestCode && resultCode == Result.Ok && FileUpploadCallback != null)
             {
                 if (data != null && data.Data != null)
                 {
-                    if (FileUpploadCallback != null)
-                        FileUpploadCallback.FileChoosen(data.Data);
+                    FileUpploadCallback.FileChoosen(data.Data);
                 }
-                else if (FileUpploadCallback != null)
+                else
                 {
                     File file = new File(FileUpploadCallback.TempFileName);
                     if (file.Exists() && file.Length() > 0)
