@@ -161,9 +161,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
 			        // Resetting the accumulated scan text keeps a new view model from inheriting
 			        // scans made for the previous one.
 			        multiLineScanText = string.Empty;
-			        subscriptions.Add(viewModel.WeakSubscribe(ModelOnPropertyChanged));
-			        subscriptions.Add(typeof (TextInputViewModel).GetEvent("TakeFocusEvent").WeakSubscribe(viewModel, TakeFocus));
-			        subscriptions.Add(typeof (TextInputViewModel).GetEvent("ScanEvent").WeakSubscribe<string>(viewModel, OnBarcodeScanned));
+			        SubscribeToViewModel();
 			        label.Text = viewModel.Prompt;
 			        label.Visibility = !string.IsNullOrEmpty(viewModel.Prompt) ? ViewStates.Visible : ViewStates.Gone;
 
@@ -283,11 +281,16 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
 			subscriptions.Clear();
 			if (viewModel != null)
 			{
-				subscriptions.Add(viewModel.WeakSubscribe(ModelOnPropertyChanged));
-				subscriptions.Add(typeof (TextInputViewModel).GetEvent("TakeFocusEvent").WeakSubscribe(viewModel, TakeFocus));
-				subscriptions.Add(typeof (TextInputViewModel).GetEvent("ScanEvent").WeakSubscribe<string>(viewModel, OnBarcodeScanned));
+				SubscribeToViewModel();
 				editText.Enabled = editText.Clickable = viewModel.IsEnabled;
 			}
+		}
+
+		private void SubscribeToViewModel()
+		{
+			subscriptions.Add(viewModel.WeakSubscribe(ModelOnPropertyChanged));
+			subscriptions.Add(typeof (TextInputViewModel).GetEvent("TakeFocusEvent").WeakSubscribe(viewModel, TakeFocus));
+			subscriptions.Add(typeof (TextInputViewModel).GetEvent("ScanEvent").WeakSubscribe<string>(viewModel, OnBarcodeScanned));
 		}
 
 		protected override void OnDetachedFromWindow()
