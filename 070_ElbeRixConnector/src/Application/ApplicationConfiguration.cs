@@ -194,8 +194,7 @@ namespace ElbeRix.Connector.Application
                 // Matching keys that do not end in an integer after the prefix are skipped.
                 // For example, with "cmd1" and "cmd3" present, GetNextCommandName("cmd") returns
                 // "cmd4".
-                int parsed;
-                i = existing.Where(c => c.Key.StartsWith(commandString) && int.TryParse(c.Key.Substring(commandString.Length), out parsed)).Select(c => int.Parse(c.Key.Substring(commandString.Length))).DefaultIfEmpty(0).Max() + 1;
+                i = (existing.Where(c => c.Key.StartsWith(commandString)).Select(c => int.TryParse(c.Key.Substring(commandString.Length), out var parsed) ? parsed : (int?)null).Max() ?? 0) + 1;
             }
 
             return commandString + i;
