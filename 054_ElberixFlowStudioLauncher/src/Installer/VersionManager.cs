@@ -48,11 +48,12 @@ namespace Elberix.Flow.Studio.Launcher.Installer
             var configJson = ConfigPath;
             var wcValid = true;
             // A missing file gives an empty map; a file holding "null" deserializes to null and
-            // also ends up as an empty map through the fallback below.
-            var vals = File.Exists(configJson) ? JsonConvert.DeserializeObject<Dictionary<int, InstalledVersion>>(File.ReadAllText(configJson)) : new Dictionary<int, InstalledVersion>();
+            // also ends up as an empty map through the fallback.
+            var vals = (File.Exists(configJson) ? JsonConvert.DeserializeObject<Dictionary<int, InstalledVersion>>(File.ReadAllText(configJson)) : null)
+                ?? new Dictionary<int, InstalledVersion>();
 
             Versions = new();
-            foreach (var version in (vals ?? new Dictionary<int, InstalledVersion>()).ToArray())
+            foreach (var version in vals.ToArray())
             {
                 if (!File.Exists(Path.Combine(appsDirectory, version.Value.Directory, STUDIO_EXE)))
                 {
@@ -69,7 +70,7 @@ namespace Elberix.Flow.Studio.Launcher.Installer
                 Versions.Add(version.Key, (null, v, null));
             }
 
-            configs = vals ?? new Dictionary<int, InstalledVersion>();
+            configs = vals;
             // The file is rewritten only when an entry was dropped, so a plain read never touches
             // disk.
             if (!wcValid)
