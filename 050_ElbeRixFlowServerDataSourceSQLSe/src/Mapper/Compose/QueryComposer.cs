@@ -89,10 +89,8 @@ namespace ElbeRix.Flow.Server.DataSource.SQLServerBased.Mapper.Compose
 
       var builder = new StringBuilder();
 
-      if (queryType == QueryType.SelectTop && distinct)
-        builder.Append($"SELECT DISTINCT TOP {limit.Value} [{fieldToSelect}] Value__ FROM [{tableName}]");
-      else if (queryType == QueryType.SelectTop)
-        AddSelectTop(builder, limit.Value, tableName, fieldToSelect);
+      if (queryType == QueryType.SelectTop)
+        AddSelectTop(builder, limit.Value, tableName, fieldToSelect, distinct);
       else
         AddSelect(builder, tableName, fieldToSelect, distinct);
 
@@ -158,9 +156,10 @@ namespace ElbeRix.Flow.Server.DataSource.SQLServerBased.Mapper.Compose
       builder.Append($"SELECT TOP {limit} * FROM [{tableName}]");
     }
 
-    private void AddSelectTop(StringBuilder builder, int limit, string tableName, string fieldToSelect)
+    private void AddSelectTop(StringBuilder builder, int limit, string tableName, string fieldToSelect, bool distinct)
     {
-      builder.Append($"SELECT TOP {limit} [{fieldToSelect}] Value__ FROM [{tableName}]");
+      string modifier = distinct ? "DISTINCT " : "";
+      builder.Append($"SELECT {modifier}TOP {limit} [{fieldToSelect}] Value__ FROM [{tableName}]");
     }
 
     private void AddSetters(StringBuilder builder, UpdateInstruction update)
