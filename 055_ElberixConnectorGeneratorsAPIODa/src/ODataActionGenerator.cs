@@ -207,7 +207,7 @@ public class ODataActionGenerator : IIncrementalGenerator
         }
 
         // Fourth step: Containername 
-        var containerAttribute = (methodSyntax.Parent as ClassDeclarationSyntax)?.AttributeLists.SelectMany(sm => sm.Attributes).Where(x => semanticModel.GetSymbolInfo(x).Symbol is IMethodSymbol attributeSymbol && attributeSymbol.ContainingType.ToDisplayString() == typeof(ODataContainerAttribute).FullName).FirstOrDefault();
+        var containerAttribute = (methodSyntax.Parent as ClassDeclarationSyntax)?.AttributeLists.SelectMany(sm => sm.Attributes).Where(x => semanticModel.IsAttributeOfType(x, typeof(ODataContainerAttribute).FullName)).FirstOrDefault();
         var odataContainerAttributeData = containerAttribute?.ArgumentList?.Arguments.FirstOrDefault();
         // Without the container attribute or a constant string argument, the container name falls
         // back to the class name, as in the service generator.
@@ -251,13 +251,8 @@ public class ODataActionGenerator : IIncrementalGenerator
         {
             foreach (AttributeSyntax attributeSyntax in attributeListSyntax.Attributes)
             {
-                if (!(context.SemanticModel.GetSymbolInfo(attributeSyntax).Symbol is IMethodSymbol attributeSymbol))
-                    continue; // if we can't get the symbol, ignore it
-
-                string attributeName = attributeSymbol.ContainingType.ToDisplayString();
-
                 // Did we find the attribute?
-                if (attributeName == ODataContainerAttributeFullName)
+                if (context.SemanticModel.IsAttributeOfType(attributeSyntax, ODataContainerAttributeFullName))
                 {
                     return methodDeclarationSyntax;
                 }

@@ -46,20 +46,8 @@ namespace Elberix.Connector.Generators.API.OData
 
             foreach (var attributeSyntax in containerCandidateAttributes)
             {
-                // The resolved symbol of an attribute is its constructor, so the attribute type is
-                // the constructor's containing type.
-                if (context.SemanticModel.GetSymbolInfo(attributeSyntax)
-                    .Symbol is not IMethodSymbol attributeSymbol)
-                {
-                    // weird, we couldn't get the symbol, ignore it
-                    continue;
-                }
-
-                var attributeContainingTypeSymbol = attributeSymbol.ContainingType;
-                var fullName = attributeContainingTypeSymbol.ToDisplayString();
-
                 // Is the attribute the [ODataContainer] attribute?
-                if (fullName == ODataContainerAttributeFullName)
+                if (context.SemanticModel.IsAttributeOfType(attributeSyntax, ODataContainerAttributeFullName))
                 {
                     return currentClass;
                 }
@@ -103,8 +91,7 @@ namespace Elberix.Connector.Generators.API.OData
                     classDeclarationSyntax
                         .AttributeLists
                         .SelectMany(sm => sm.Attributes)
-                        .Single(x => semanticModel.GetSymbolInfo(x).Symbol is IMethodSymbol attributeSymbol
-                            && attributeSymbol.ContainingType.ToDisplayString() == ODataContainerAttributeFullName)
+                        .Single(x => semanticModel.IsAttributeOfType(x, ODataContainerAttributeFullName))
                         .ArgumentList?.Arguments
                         .Select(argument => semanticModel.GetConstantValue(argument.Expression).Value as string)
                         .FirstOrDefault() ?? symbol.Name;
@@ -133,8 +120,7 @@ namespace Elberix.Connector.Generators.API.OData
             var actionNames =
                 classDeclarationSyntax.Members
                     .OfType<MethodDeclarationSyntax>()
-                    .Where(method => method.AttributeLists.Any(a => a.Attributes.Any(attr => semanticModel.GetSymbolInfo(attr).Symbol is IMethodSymbol attributeSymbol
-                        && attributeSymbol.ContainingType.ToDisplayString() == typeof(ODataActionAttribute).FullName)))
+                    .Where(method => method.AttributeLists.Any(a => a.Attributes.Any(attr => semanticModel.IsAttributeOfType(attr, typeof(ODataActionAttribute).FullName))))
                     .Select(method => method.Identifier.ToString())
                     .ToList();
 
