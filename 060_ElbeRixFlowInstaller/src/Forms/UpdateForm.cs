@@ -311,10 +311,10 @@ namespace ElbeRix.Flow.Installer.Forms
 
             var lastWebServiceCount = installedComponents.Count(c => c.GetType() == typeof(ServiceComponent));
 
-            if (incomingVersion.Major > 6 || (incomingVersion.Major == 6 && incomingVersion.Minor >= 13))
+            if (incomingVersion >= new Version(6, 13))
                 installedComponentsCount -= lastPortal2Count;
 
-            if (incomingVersion.Major > 6 || (incomingVersion.Major == 6 && incomingVersion.Minor >= 12))
+            if (incomingVersion >= new Version(6, 12))
                 installedComponentsCount -= lastWebServiceCount;
 
             return installedComponentsCount;

@@ -89,7 +89,7 @@ namespace ElbeRix.Flow.Installer.Controls.InstallPanels
 		{
 			// A null version enables device management, as does any version from 6.3 upwards,
 			// including 7.0.
-			cbUseDeviceManagement.Enabled = (version == null || version.Major > 6 || (version.Major == 6 && version.Minor >= 3));
+			cbUseDeviceManagement.Enabled = (version == null || version >= new Version(6, 3));
             cbBlockFlowStudioRequests.Enabled = VersionService.GetInstance().Available(version, VersionService.Feature.ApiHardening);
 			cbForceLogin.Enabled = VersionService.GetInstance().Available(version, VersionService.Feature.ForceLogin);
 		}
