@@ -82,17 +82,16 @@ namespace ElbeRix.Flow.Installer.Engine.Wrappers
                     }
                 }
             }
-            // Site wrappers are rebuilt from the manager after every attempt so they never refer
-            // to stale objects.
-            ReloadSites(); // fresh objects from the wmi
             if (!isCommited)
             {
                 messageBoxWrapper.Show(null, "Applicationhost.config file of the IIS server is locked for editing. Please ensure it is not open in any text editors or locked by any other proccess", "Changes not commited", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 // After a failed commit a new ServerManager replaces the old one, so pending
                 // changes are dropped and the old instance is not disposed.
                 serverManager = new ServerManager();
-                ReloadSites();
             }
+            // Site wrappers are rebuilt from the current manager after every attempt so they never
+            // refer to stale objects.
+            ReloadSites(); // fresh objects from the wmi
             return isCommited;
         }
 
