@@ -91,20 +91,8 @@ namespace ElbeRix.Flow.ApiConnector
           return false;
         }
 
-        // With the flag set, it depends on the children; otherwise it is assigned.
-        if (!selfUnassigned || Children.Any())
-        {
-          if (selfUnassigned)
-          {
-            return Children.All(c => c.IsUnassigned);
-          }
-          else
-          {
-            return false;
-          }
-        }
-
-        return true;
+        // With the flag set, the children (there are some here) decide; otherwise it is assigned.
+        return selfUnassigned && Children.All(c => c.IsUnassigned);
       }
       set
       {
