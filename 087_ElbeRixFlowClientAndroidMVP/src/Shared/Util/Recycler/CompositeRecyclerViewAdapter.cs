@@ -9,21 +9,21 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared.Util.Recycler
     internal class CompositeRecyclerViewAdapter : ComposableRecyclerViewAdapter
     {
         /// <summary>
-        /// Each inner adapter paired with its start position in the combined list, in constructor
-        /// order.
+        /// The inner adapters, in constructor order; their start positions in the combined list are
+        /// computed from the current item counts by CurrentStarts.
         /// </summary>
-        private readonly List<(ComposableRecyclerViewAdapter, int)> _adapters;
+        private readonly List<ComposableRecyclerViewAdapter> _adapters;
         public CompositeRecyclerViewAdapter(params ComposableRecyclerViewAdapter[] inners)
         {
             // Position lookups and notifications recompute the starts from the current item
             // counts.
-            _adapters = CalculateStartPositions(inners).ToList();
+            _adapters = inners.ToList();
             // Each inner adapter reports its changes shifted by its current start, so local
             // positions reach the outer notifyee as combined positions.
-            _adapters.ForEach(t => t.Item1.SetNotifyee(new RangeShiftedNotifyee(() => CurrentStarts().First(c => c.Item1 == t.Item1).Item2, this)));
+            _adapters.ForEach(a => a.SetNotifyee(new RangeShiftedNotifyee(() => CurrentStarts().First(c => c.Item1 == a).Item2, this)));
         }
 
-        public override int ItemCount => _adapters.Sum(t => t.Item1.ItemCount);
+        public override int ItemCount => _adapters.Sum(a => a.ItemCount);
 
         /// <summary>
         /// Running sum of item counts, e.g. counts 3, 0 and 5 give starts 0, 3 and 3.
@@ -44,15 +44,15 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared.Util.Recycler
         /// </summary>
         private ComposableRecyclerViewAdapter AdapterForPosition(int position) => CurrentStarts().Last(t => position >= t.Item2).Item1;
         private int LocalIndex(int position) => position - CurrentStarts().Last(t => position >= t.Item2).Item2;
-        private IEnumerable<(ComposableRecyclerViewAdapter, int)> CurrentStarts() => CalculateStartPositions(_adapters.Select(t => t.Item1));
+        private IEnumerable<(ComposableRecyclerViewAdapter, int)> CurrentStarts() => CalculateStartPositions(_adapters);
 
         public override void BindTyped(DisposalBagRecyclerViewHolder viewHolder, int position) => AdapterForPosition(position).BindTyped(viewHolder, LocalIndex(position));
         /// <summary>
         /// The first inner adapter that claims the resource id creates the holder, so two adapters
         /// using one layout must build the same holder type.
         /// </summary>
-        public override RecyclerView.ViewHolder Create(View itemView, int resourceId) => _adapters.First(a => a.Item1.CreatesResourceId(resourceId)).Item1.Create(itemView, resourceId);
-        public override bool CreatesResourceId(int resourceId) => _adapters.Any(a => a.Item1.CreatesResourceId(resourceId));
+        public override RecyclerView.ViewHolder Create(View itemView, int resourceId) => _adapters.First(a => a.CreatesResourceId(resourceId)).Create(itemView, resourceId);
+        public override bool CreatesResourceId(int resourceId) => _adapters.Any(a => a.CreatesResourceId(resourceId));
         public override int ResourceIdForPosition(int position) => AdapterForPosition(position).ResourceIdForPosition(LocalIndex(position));
     }
 }
