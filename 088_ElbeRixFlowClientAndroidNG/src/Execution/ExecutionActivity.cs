@@ -772,20 +772,15 @@ public class ExecutionActivity :
         {
             // A result can arrive before ViewInjector has called Inject. It is then stored, and
             // Inject runs it once before starting the presenter.
-            _resultAction = Actually.Yes<Action>(() =>
-            {
-                if (_filePicker.OnActivityResultHandler(requestCode, data))
-                    return;
-
-                if (_gpsService.OnActivityResultHandler(requestCode, resultCode))
-                    return;
-
-                _externalAppHandler.OnActivityResultHandler(requestCode, resultCode, data,
-                    _currentStepPresenter.Bind(p => p.Left()));
-            });
+            _resultAction = Actually.Yes<Action>(() => HandleActivityResult(requestCode, resultCode, data));
             return;
         }
 
+        HandleActivityResult(requestCode, resultCode, data);
+    }
+
+    private void HandleActivityResult(int requestCode, global::Android.App.Result resultCode, Intent? data)
+    {
         if (_filePicker.OnActivityResultHandler(requestCode, data))
             return;
 
