@@ -39,12 +39,11 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
 		/// </summary>
 		public static Bitmap ToBitMap(this Drawable drawable, IMaybe<Color> color, int size = 0)
 		{
-			var tinted = false;
-			color.IfSome(c => { drawable.SetTint((int)c); tinted = true; });
+			color.IfSome(c => drawable.SetTint((int)c));
 
 			// An untinted bitmap drawable returns its own bitmap, so the size argument is ignored
 			// on this path.
-			if (!tinted && drawable is BitmapDrawable bitmapDrawable && bitmapDrawable.Bitmap != null)
+			if (color.IsNone() && drawable is BitmapDrawable bitmapDrawable && bitmapDrawable.Bitmap != null)
 			{
 				return bitmapDrawable.Bitmap;
 			}
