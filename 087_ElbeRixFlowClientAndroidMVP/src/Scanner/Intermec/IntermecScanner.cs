@@ -28,11 +28,6 @@ namespace ElbeRix.Flow.Client.Android.MVP.Scanner.Intermec
         /// </summary>
         private bool _editing;
 
-        /// <summary>
-        /// Set while enabling is retried after a failure, so the retry happens only once.
-        /// </summary>
-        private bool _retrying;
-
         public IntermecScanner(
             IUIThreadRunner runner,
             AndroidApp::Application application,
@@ -87,7 +82,12 @@ namespace ElbeRix.Flow.Client.Android.MVP.Scanner.Intermec
             return result;
         }
 
-        public override void EnableScanner()
+        public override void EnableScanner() => EnableScanner(retry: true);
+
+        /// <summary>
+        /// Retry is false on the second attempt after a failure, so enabling is retried only once.
+        /// </summary>
+        private void EnableScanner(bool retry)
         {
             try
             {
@@ -105,17 +105,9 @@ namespace ElbeRix.Flow.Client.Android.MVP.Scanner.Intermec
             {
                 if (!(e is AndroidOs.RemoteException)) _exceptionCaughtLogger.Caught(e);
                 // On failure the AIDC manager is created again and enabling is retried once.
-                if (_retrying) return;
+                if (!retry) return;
                 _scannerFactory.Create();
-                _retrying = true;
-                try
-                {
-                    EnableScanner();
-                }
-                finally
-                {
-                    _retrying = false;
-                }
+                EnableScanner(retry: false);
             }
         }
 

@@ -19,7 +19,6 @@ internal class IntermecScanner : AndroidAbstractExternalScanner
     private readonly IntermecScannerFactory _scannerFactory;
     
     private bool _editing;
-    private bool _retrying;
 
     public IntermecScanner(IUIThreadRunner runner, Application application, IPersistentStorage persistentStorage, 
         ISerializer serializer, IExceptionCaughtLogger exceptionCaughtLogger) 
@@ -69,7 +68,9 @@ internal class IntermecScanner : AndroidAbstractExternalScanner
         return update ? ScannerSettingsUpdateResult.Updated : ScannerSettingsUpdateResult.NothingToUpdate;
     }
     
-    public override void EnableScanner()
+    public override void EnableScanner() => EnableScanner(retry: true);
+
+    private void EnableScanner(bool retry)
     {
         try
         {
@@ -86,19 +87,11 @@ internal class IntermecScanner : AndroidAbstractExternalScanner
             if(exception is not (RemoteException or DeadObjectException))
                 _exceptionCaughtLogger.Caught(exception);
             
-            if (_retrying)
+            if (!retry)
                 return;
 
             _scannerFactory.Create();
-            _retrying = true;
-            try
-            {
-                EnableScanner();
-            }
-            finally
-            {
-                _retrying = false;
-            }
+            EnableScanner(retry: false);
         }
     }
 
