@@ -235,7 +235,7 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
 
                     // Flattened into a list inside the lock, so no caller enumerates the bucket
                     // list after the lock has been released.
-                    return buckets.SelectMany(b => b.GetTasks().ToList()).ToList();
+                    return buckets.SelectMany(b => b.GetTasks()).ToList();
                 }
                 finally
                 {
