@@ -99,9 +99,10 @@ namespace ElbeRix.Flow.Client.Runtime
         /// </summary>
         public async ValueTask CleanSingleTreasureInProcess(Guid processId, Guid executionId)
         {
-            // Entries are deleted inside the process subsector, keyed by execution id. The
-            // execution and treasure stores must use the same layout.
-            await GetExecutionsSector().Subsector(processId.ToShortGuid()).DeleteEntry(executionId.ToShortGuid());
+            // Execution state lives in its own subsector keyed by execution id; treasure entries
+            // are deleted inside the process subsector, keyed by execution id.
+            string executionKey = executionId.ToShortGuid().ToLower();
+            await GetExecutionsSector().CombSubsectors((string id) => id.ToLower() != executionKey);
             await GetTreasuresSector().Subsector(processId.ToShortGuid()).DeleteEntry(executionId.ToShortGuid());
         }
 
