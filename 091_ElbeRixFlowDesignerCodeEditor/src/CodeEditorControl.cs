@@ -140,8 +140,8 @@ namespace ElbeRix.Flow.Designer.CodeEditor
         }
 
         /// <summary>
-        /// The finalizer runs on the finalizer thread, and the timers are also disposed through
-        /// Dispose only by this path.
+        /// The finalizer runs on the finalizer thread. Dispose also disposes the timers when the
+        /// control is disposed normally.
         /// </summary>
         ~CodeEditorControl()
         {
@@ -193,7 +193,7 @@ namespace ElbeRix.Flow.Designer.CodeEditor
         {
             get
             {
-                return tokenRectangles.Keys.Any(k => k.Color == System.Drawing.Color.DarkRed);
+                return currentTokens.Any(k => k.Color == System.Drawing.Color.DarkRed);
             }
         }
 
@@ -294,8 +294,7 @@ namespace ElbeRix.Flow.Designer.CodeEditor
 
         /// <summary>
         /// Returns the line containing characterIndex, without its line breaks. Note that end stops
-        /// at the last character before a break, so Substring(start, end - start) leaves out the
-        /// character at end. Callers use only the leading whitespace, which that does not affect.
+        /// at the line break or the text end, so Substring(start, end - start) covers the whole line.
         /// </summary>
         string GetLineAtIndex(int characterIndex)
         {
@@ -308,9 +307,9 @@ namespace ElbeRix.Flow.Designer.CodeEditor
                 start--;
             }
             int end = characterIndex;
-            while (end < text2.Length - 1)
+            while (end < text2.Length)
             {
-                if (text2[end + 1] == LinebreakChar)
+                if (text2[end] == LinebreakChar)
                     break;
                 end++;
             }
@@ -613,7 +612,7 @@ namespace ElbeRix.Flow.Designer.CodeEditor
 
             // Normalization runs before tokenizing and layout so that both see the same indices as
             // the stored text.
-            text = NormalizeTabs(NormalizeLinebreaks(value));
+            text = value == null ? null : NormalizeTabs(NormalizeLinebreaks(value));
 
             if (tokenize)
                 Tokenize();
@@ -744,6 +743,9 @@ namespace ElbeRix.Flow.Designer.CodeEditor
             if (CanRedo)
             {
                 var item = redoStack.Pop();
+                var pendingRedo = redoStack;
+                PushUndo(selectionStart, SelectionLength);
+                redoStack = pendingRedo;
                 {
 
                     Text = item.Text;
@@ -769,6 +771,7 @@ namespace ElbeRix.Flow.Designer.CodeEditor
             // Undo restores both.
             UndoItem item = new UndoItem(text, pushSelectionStart, pushSelectionLength);
             undoStack.Push(item);
+            redoStack = new Stack<UndoItem>();
         }
 
         void PushRedo(string redoText, int pushSelectionStart, int pushSelectionLength)
@@ -787,6 +790,16 @@ namespace ElbeRix.Flow.Designer.CodeEditor
             {
                 glyphLayoutEngine.Dispose();
                 glyphLayoutEngine = null;
+            }
+
+            if (disposing)
+            {
+                autocompleteTimer.Dispose();
+                resizeTimer.Dispose();
+                caretTimer.Dispose();
+                typingTimer.Dispose();
+                tooltip.Dispose();
+                errorPen.Dispose();
             }
 
             base.Dispose(disposing);
@@ -948,7 +961,7 @@ namespace ElbeRix.Flow.Designer.CodeEditor
                 }
                 lastDoubleClickTicks = null;
             }
-            else if (e.Button == MouseButtons.Left && IsInsideVScrollerRectangle(e) && !CanGoToFlowScriptPopUpWindow())
+            else if (e.Button == MouseButtons.Left && IsInsideVScrollerRectangle(e) && !IsInsidePopupButtonBounds(e))
             {
                 MouseDownLocation = e.Location;
                 if (mouseDelta != null)
@@ -971,7 +984,8 @@ namespace ElbeRix.Flow.Designer.CodeEditor
                     {"Redo",Keys.Y | Keys.Control}
                 };
 
-                using (var menuStrip = new ContextMenuStrip())
+                var menuStrip = new ContextMenuStrip();
+                menuStrip.Closed += (s, args) => BeginInvoke(new Action(menuStrip.Dispose));
                 {
                     foreach (var menuInfo in m)
                     {
@@ -999,6 +1013,7 @@ namespace ElbeRix.Flow.Designer.CodeEditor
                 else
                 {
                     lastMouseDownTicks = Environment.TickCount;
+                    lastDoubleClickTicks = null;
                     if ((ModifierKeys & Keys.Shift) == Keys.Shift)
                     {
                         SelectionEnd = GetCharacterIndexAtPoint(new Point(e.X, e.Y));
@@ -2100,6 +2115,7 @@ namespace ElbeRix.Flow.Designer.CodeEditor
                 else if (e.KeyCode == Keys.End)
                 {
                     SelectionStart = glyphLayoutEngine.FindLineEndIndex(SelectionStart);
+                    SelectionLength = 0;
                 }
                 else // ctrl-end
                 {
@@ -2384,7 +2400,7 @@ namespace ElbeRix.Flow.Designer.CodeEditor
             // normalizes to (2,2). Inserting "X" then gives "abXef".
             string nextText = text2.Substring(0, start) + s + text2.Substring(start + end);
             SetTextUsingQuickTokenizerIfAvailable(nextText);
-            SelectionStart = start + s.Length;
+            SelectionStart = TextLength - (text2.Length - start - end);
             SelectionLength = 0;
             ToggleTypingTimer(stop: false);
             OnTextInserted(new TextInsertedEventArgs() { Text = s });
