@@ -31,9 +31,9 @@ namespace ElbeRix.Flow.Designer.CodeEditor
         public bool ParticipatesInBraceMatching => _original.ParticipatesInBraceMatching;
 
         /// <summary>
-        /// Copy adds the shift before delegating, so the copy is made from the original token.
+        /// Copy removes the shift before delegating and rewraps the result, so the copy is made from the original token.
         /// </summary>
         public IToken Copy(int start, int length)
-            => _original.Copy(start + _shift, length);
+            => new ShiftedToken(_original.Copy(start - _shift, length), _shift);
     }
 }
