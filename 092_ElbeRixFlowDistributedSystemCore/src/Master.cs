@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Xml;
 using System.Xml.Linq;
 
 namespace ElbeRix.Flow.DistributedSystem.Core
@@ -51,9 +52,17 @@ namespace ElbeRix.Flow.DistributedSystem.Core
                         while (r.Read())
                         {
                             string messageId = r.GetString(0);
-                            // A row whose data is not well-formed XML throws here, before any
-                            // message has run, so the whole batch stays waiting.
-                            XElement execution = XDocument.Parse(r.GetString(1)).Root;
+                            // A row whose data is not well-formed XML is kept without an
+                            // execution element and is marked 'E' below.
+                            XElement execution;
+                            try
+                            {
+                                execution = XDocument.Parse(r.GetString(1)).Root;
+                            }
+                            catch (XmlException)
+                            {
+                                execution = null;
+                            }
                             // Only the first row per messageID is kept, in ascending ID order;
                             // later waiting rows with the same messageID are skipped here but
                             // still share its status update, since the updates match on messageID.
@@ -79,12 +88,20 @@ namespace ElbeRix.Flow.DistributedSystem.Core
                     // A new runner is made for each message.
                     var runner = new WorkflowRunner(this.flowServerAddress, this.flowServerUser, this.flowServerLanguageCode, this.flowServerEnvironment);
 
+                    bool prepared = false;
                     try
                     {
+                        if (execution == null)
+                        {
+                            throw new XmlException("The inbox data is not well-formed XML.");
+                        }
                         // Each child element becomes one named argument, e.g. <a name="x">1</a>
                         // gives "x" -> "1"; two children with the same name make ToDictionary
                         // throw, and that exception is not a WorkflowExecutionException.
-                        await runner.Run(execution.Attribute("workflow").Value, execution.Elements().ToDictionary(e => e.Attribute("name").Value, e => e.Value));
+                        string workflowName = execution.Attribute("workflow").Value;
+                        var arguments = execution.Elements().ToDictionary(e => e.Attribute("name").Value, e => e.Value);
+                        prepared = true;
+                        await runner.Run(workflowName, arguments);
 
                         using (var commandUpdateExecuted = conn.CreateCommand())
                         {
@@ -101,7 +118,7 @@ namespace ElbeRix.Flow.DistributedSystem.Core
                             succeeded(this, new WorkflowSucceededEventArgs() { MessageID = messageId });
                         }
                     }
-                    catch (WorkflowExecutionException exc)
+                    catch (Exception exc) when (exc is WorkflowExecutionException || !prepared)
                     {
                         using (var commandUpdateExecuted = conn.CreateCommand())
                         {
