@@ -49,9 +49,9 @@ namespace ElbeRix.Flow.DistributedSystem.Core
         {
             await Send();
 
-            // Receive returns false only when a successful response carries no messages. A failed
-            // request still returns true, so the loop keeps polling until the service answers with
-            // an empty list.
+            // Receive returns false when a successful response carries no messages or when the
+            // request fails, so the loop keeps polling until the service answers with an empty
+            // list or reports an error.
             while (await Receive()) { }
         }
 
@@ -126,9 +126,9 @@ namespace ElbeRix.Flow.DistributedSystem.Core
                 // Sent = 0 and is posted again on the next call.
                 if (sendFailed)
                 {
-                    // Subscribers are invoked directly, so with no handler attached this line
-                    // throws. The same applies to every other event raised in this class.
-                    SendFailed(this, new SendFailedEventArgs { MessageIDs = messageIds, Error = errorMessage });
+                    // Subscribers are invoked only when attached, so with no handler this line
+                    // does nothing. The same applies to every other event raised in this class.
+                    SendFailed?.Invoke(this, new SendFailedEventArgs { MessageIDs = messageIds, Error = errorMessage });
                 }
                 else
                 {
@@ -143,7 +143,7 @@ namespace ElbeRix.Flow.DistributedSystem.Core
                             command.ExecuteNonQuery();
                         }
                     }
-                    SendSucceeded(this, new SendSucceededEventArgs { MessageIDs = messageIds });
+                    SendSucceeded?.Invoke(this, new SendSucceededEventArgs { MessageIDs = messageIds });
                 }
             }
         }         
@@ -231,14 +231,14 @@ namespace ElbeRix.Flow.DistributedSystem.Core
                             // affectedRows is 0 for a duplicate message, so ReceiveSucceeded is
                             // raised only for newly stored rows.
                             if (affectedRows > 0)
-                                ReceiveSucceeded(this, new ReceiveSucceededEventArgs { MessageID = messageID });
+                                ReceiveSucceeded?.Invoke(this, new ReceiveSucceededEventArgs { MessageID = messageID });
                         }
                     }
                 }
                 else
                 {
                     // Only the status code is reported. The body of a failed response is not read.
-                    ReceiveFailed(this, new ReceiveFailedEventArgs { Error = response.StatusCode.ToString() });
+                    ReceiveFailed?.Invoke(this, new ReceiveFailedEventArgs { Error = response.StatusCode.ToString() });
                 }
 
                 // Confirmation and workflow runs happen after every poll, including a failed one.
@@ -246,7 +246,7 @@ namespace ElbeRix.Flow.DistributedSystem.Core
                 // time.
                 await TrySendMessagesReceivedConfirmation(connection);
                 await RunInboxWorkflows(connection);
-                return true;
+                return response.IsSuccessStatusCode;
             }
         }
 
@@ -272,22 +272,40 @@ namespace ElbeRix.Flow.DistributedSystem.Core
             foreach (var message in messages)
             {
                 var messageId = message.MessageId;
-                var xElement = XDocument.Parse(message.Data).Root;
-
+                string workflowName;
+                Dictionary<string, string> parameters;
                 try
-                {                    
+                {
+                    var xElement = XDocument.Parse(message.Data).Root;
                     // The payload root must have a workflow attribute, and each child element
                     // needs a name attribute that is unique among its siblings, because
                     // ToDictionary throws on duplicate keys. Example: <x workflow="w"><p
                     // name="a">1</p></x> runs workflow "w" with {a: "1"}.
-                    await workflowRunner.Run(xElement.Attribute("workflow").Value, xElement.Elements().ToDictionary(e => e.Attribute("name").Value, e => e.Value));
+                    workflowName = xElement.Attribute("workflow").Value;
+                    parameters = xElement.Elements().ToDictionary(e => e.Attribute("name").Value, e => e.Value);
+                }
+                catch (Exception exc)
+                {
+                    using (var command = connection.CreateCommand())
+                    {
+                        command.CommandText = "update inbox set status = 'E' where messageID = @messageId";
+                        command.Parameters.Add(new SqlParameter("@messageId", messageId));
+                        command.ExecuteNonQuery();
+                    }
+                    WorkflowFailed?.Invoke(this, new WorkflowFailedEventArgs { MessageID = messageId, Error = exc.Message });
+                    continue;
+                }
+
+                try
+                {                    
+                    await workflowRunner.Run(workflowName, parameters);
                     using (var command = connection.CreateCommand())
                     {
                         command.CommandText = "update inbox set status = 'K' where messageID = @messageId";
                         command.Parameters.Add(new SqlParameter("@messageId", messageId));
                         command.ExecuteNonQuery();
                     }
-                    WorkflowSucceeded(this, new WorkflowSucceededEventArgs { MessageID = messageId });
+                    WorkflowSucceeded?.Invoke(this, new WorkflowSucceededEventArgs { MessageID = messageId });
                 }
                 catch (WorkflowExecutionException exc)
                 {
@@ -299,7 +317,7 @@ namespace ElbeRix.Flow.DistributedSystem.Core
                         command.Parameters.Add(new SqlParameter("@messageId", messageId));
                         command.ExecuteNonQuery();
                     }
-                    WorkflowFailed(this, new WorkflowFailedEventArgs { MessageID = messageId, Error = exc.Message });
+                    WorkflowFailed?.Invoke(this, new WorkflowFailedEventArgs { MessageID = messageId, Error = exc.Message });
                 }
             }
         }
