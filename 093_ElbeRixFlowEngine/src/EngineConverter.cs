@@ -203,7 +203,7 @@ namespace ElbeRix.Flow.Engine
                 // Each item is converted by its runtime type and then coerced to a record; a null
                 // sequence or a null result from the async select yields an empty table instead of
                 // an exception.
-                var rowEnumerable = (value as IEnumerable<object>)!=null?await (value as IEnumerable<object>).SelectAsyncValue(async v => {
+                var rowEnumerable = (value as IEnumerable)!=null?await (value as IEnumerable).Cast<object>().SelectAsyncValue(async v => {
                     var t = ObjectToTrinketAsync(v.GetType(), v, treasurer, tableFactory);
                     return await TrinketConvert.ConvertAsync(await t, typeof(RecordTrinket)) as RecordTrinket;
                 })?? Enumerable.Empty<RecordTrinket>(): Enumerable.Empty<RecordTrinket>();
