@@ -64,13 +64,14 @@ namespace ElbeRix.Flow.Engine.Model.Analysis
 
         private bool ResolveLoopSteps()
         {
+            var resolvedAny = false;
             foreach (var step in usedVariablesMap.Where(s => s.Value.LoopSteps.Any()))
             {
                 var loopSteps = new List<WorkflowStep>();
                 foreach (var loopStep in step.Value.LoopSteps)
                 {
                     var variables = TryToResolve(loopStep);
-                    if (variables.Any())
+                    if (usedVariablesMap[loopStep].LoopSteps.Count == 0)
                     {
                         step.Value.UsedVariables.AddRange(variables);
                         loopSteps.Add(loopStep);
@@ -80,10 +81,36 @@ namespace ElbeRix.Flow.Engine.Model.Analysis
                 foreach (var removedLoop in loopSteps)
                 {
                     step.Value.LoopSteps.Remove(removedLoop);
+                    resolvedAny = true;
                 }
             }
 
+            if (!resolvedAny)
+                ResolveCycles();
+
             return usedVariablesMap.Any(s => s.Value.LoopSteps.Any());
+        }
+
+        private void ResolveCycles()
+        {
+            // Steps still pending wait on each other; merge their usage until nothing changes.
+            var pending = usedVariablesMap.Values.Where(v => v.LoopSteps.Any()).ToList();
+            bool changed;
+            do
+            {
+                changed = false;
+                foreach (var info in pending)
+                    foreach (var loopStep in info.LoopSteps)
+                        foreach (var variable in usedVariablesMap[loopStep].UsedVariables.ToList())
+                            if (!info.UsedVariables.Contains(variable))
+                            {
+                                info.UsedVariables.Add(variable);
+                                changed = true;
+                            }
+            } while (changed);
+
+            foreach (var info in pending)
+                info.LoopSteps.Clear();
         }
 
         private List<string> TryToResolve(WorkflowStep loopStep)
