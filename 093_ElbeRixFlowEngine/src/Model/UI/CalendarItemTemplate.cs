@@ -357,7 +357,7 @@ namespace ElbeRix.Flow.Engine.Model.UI
 				StylingTrinketNames = this.specialTrinketNames.ToList(),
 				LargeText = packingContext.Pack(this.LargeText),
 				SmallText = packingContext.Pack(this.SmallText),
-				Blurbs = Packer.PackMany(this.BlurbTemplates.Cast<ICanBePacked>(), packingContext),
+				Blurbs = Packer.PackMany(this.BlurbTemplates?.Cast<ICanBePacked>() ?? Enumerable.Empty<ICanBePacked>(), packingContext),
 			}.WithParent(base.Pack(packingContext));
 		}
 	}
