@@ -52,8 +52,7 @@ namespace ElbeRix.Flow.Engine.Model.UI
                 yield return variableName;
             }
 
-            // DefaultValue may be null, as Create allows, but this line calls it without a check.
-            // That makes non-null DefaultValue a precondition here.
+            // DefaultValue may be null, as Create allows; the extension then yields no names.
             foreach (var variableName in DefaultValue.GetNamesOfUsedVariables())
             {
                 yield return variableName;
