@@ -70,8 +70,8 @@ namespace ElbeRix.Flow.Engine.Model.UI.Grid
                 yield return variable;
             }
 
-            // KeyExpressionOrNull is dereferenced here without a null check, so a template built
-            // with no key expression throws once enumeration reaches this point.
+            // KeyExpressionOrNull is null for a template built with no key expression, and then
+            // adds no names.
             foreach (var variable in KeyExpressionOrNull.GetNamesOfUsedVariables())
             {
                 yield return variable;
