@@ -13,7 +13,7 @@ namespace ElbeRix.Flow.Engine.Model.UI
 			// Builds a new list on every property read, so a caller changing it does not affect
 			// other callers. Sizes are width by height, smallest first.
 			return new List<ImageSize>() {
-				new ImageSize(854,450,ImageSizeMode.Small),
+				new ImageSize(854,480,ImageSizeMode.Small),
 				new ImageSize(1366,768,ImageSizeMode.Medium),
 				new ImageSize(1920,1080,ImageSizeMode.Large)
 			};
