@@ -60,8 +60,8 @@ namespace ElbeRix.Flow.Engine.Model.UI
                 yield return item;
             foreach (var item in Prompt.GetNamesOfUsedVariables())
                 yield return item;
-            // DefaultValue is used here without a null check, although Create treats it as
-            // optional.
+            // DefaultValue may be null, since Create treats it as optional; the extension then
+            // yields no names.
             foreach (var item in DefaultValue.GetNamesOfUsedVariables())
                 yield return item;
             foreach (var item in FailureText.GetNamesOfUsedVariables())
