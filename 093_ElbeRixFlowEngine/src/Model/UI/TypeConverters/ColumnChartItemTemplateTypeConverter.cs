@@ -24,8 +24,7 @@ namespace ElbeRix.Flow.Engine.Model.UI.TypeConverters
         private const string DATA_SOURCE_NAME = "ds";
         private const string CATEGORY_COLUMN_NAME = "cc";
         /// <summary>
-        /// This key has the same value as SHOW_LABEL. Both booleans are read and written through
-        /// SHOW_LABEL, so the legend flag stays under "sl" in the data.
+        /// This key has the same value as SHOW_LABEL, so the legend flag stays under "sl" in the data.
         /// </summary>
         private const string SHOW_LEGEND_NAME = "sl";
         private const string X_AXIS_LABEL_NAME = "xal";
@@ -86,9 +85,9 @@ namespace ElbeRix.Flow.Engine.Model.UI.TypeConverters
             writer.WriteStringProperty(CHART_SIZE_MODE, template.ChartSize.ToString());
             writer.WriteStringProperty(DATA_SOURCE_NAME,template.Source?.ToTypeAndPathString());
             writer.WriteStringProperty(CATEGORY_COLUMN_NAME, template.CategoryColumn);
-            // The value written in this slot is ShowLabels, and the reader at FromJsonV1 loads it
+            // The value written in this slot is ShowLegends, and the reader at FromJsonV1 loads it
             // as showLegend.
-            writer.WriteBoolProperty(SHOW_LABEL, template.ShowLabels);
+            writer.WriteBoolProperty(SHOW_LEGEND_NAME, template.ShowLegends);
             await writer.WriteKnownObjectAsync(X_AXIS_LABEL_NAME, template.XAxisLabelTemplate , context);
             await writer.WriteKnownObjectAsync(Y_AXIS_LABEL_NAME, template.YAxisLabelTemplate, context);
             await writer.WriteKnownObjectAsync(TITLE_NAME, template.TitleTemplate, context);
