@@ -48,11 +48,13 @@ namespace ElbeRix.Flow.Engine.Model
             HashSet<WorkflowStep> connectedSteps)
         {
             var stepStack = new Stack<WorkflowStep>(steps);
+            var visited = new HashSet<WorkflowStep>(connectedSteps);
             // Set.Add returning false marks a step as already visited, which stops cycles in the
             // graph.
             while (stepStack.TryPop(out var current))
-                if (connectedSteps.Add(current))
+                if (visited.Add(current))
                 {
+                    connectedSteps.Add(current);
                     AddDataNodesToSet(current, connectedSteps);
                     foreach (var connected in current.ConnectedSteps)
                         stepStack.Push(connected);
