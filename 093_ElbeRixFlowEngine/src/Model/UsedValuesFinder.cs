@@ -29,6 +29,8 @@ public static class UsedValuesFinder
     {
         HashSet<WorkflowStep> connectedSteps = [currentStep];
 
+        AddDataNodesToSet(currentStep, connectedSteps);
+
         AddForwardingStepsToSet(steps, connectedSteps);
 
         // Pinned steps from the trail are added alone; their successors and data sources are not
