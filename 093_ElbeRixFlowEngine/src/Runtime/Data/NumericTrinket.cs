@@ -70,8 +70,9 @@ namespace ElbeRix.Flow.Engine.Runtime.Data {
         }
 
         public override int CompareTo(object obj) {
-            // Not-a-number ranks equal to an empty string and below everything else.
+            // Not-a-number ranks equal to another not-a-number or an empty string and below everything else.
             if (IsNaN) {
+                if ((obj as NumericTrinket)?.IsNaN == true) return 0;
                 var str = obj as StringTrinket;
                 if (str != null && str.Value == "") return 0;
                 return -1;
