@@ -59,9 +59,8 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 			if (await _provider.CanUseOrderBy(orderByClauses, _scope))
 				return await _provider.GetReader(_evaluator, _scope, _exclude, orderByClauses);
 			
-			// Ordering falls back to a full in-memory sort, which does not apply this provider's
-			// filter.
-			return await (await FullTableScan.Order(_provider, orderByClauses)).GetReader();
+			// Ordering falls back to a full in-memory sort over this provider's filtered rows.
+			return await (await FullTableScan.Order(this, orderByClauses)).GetReader();
 		}
 
 		/// <summary>
