@@ -13,11 +13,12 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
     {
         public int Compare(Trinket x, Trinket y)
         {
-            // Only x must already be numeric; y may be a boolean or numeric string, so "2"
+            // One side must already be numeric; the other may be a boolean or numeric string, so "2"
             // compares as 2.
-            if (x.IsNumeric() && TrinketConvert.CanConvert<NumericTrinket>(y))
+            if ((x.IsNumeric() && TrinketConvert.CanConvert<NumericTrinket>(y))
+                || (y.IsNumeric() && TrinketConvert.CanConvert<NumericTrinket>(x)))
             {
-                var xNumeric = x.AsNumeric();
+                var xNumeric = x.ConvertToNumericTrinket();
                 var yNumeric = y.ConvertToNumericTrinket();
                 // NaN sorts below every number and equals another NaN, giving a total order.
                 if(xNumeric.IsNaN)
