@@ -10,10 +10,16 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 		{
 			const int EXPECTED_TRUE_VALUE = 1;
 			// Date-like strings hash as their parsed date; a matching prefix that fails to parse
-			// throws here.
+			// hashes as the value itself.
 			if (TrinketConvert.CanConvert<DateTimeTrinket>(value))
 			{
-				return value.ConvertToDateTimeTrinket().GetHashCode();
+				try
+				{
+					return value.ConvertToDateTimeTrinket().GetHashCode();
+				}
+				catch (TrinketConversionException)
+				{
+				}
 			}
 			else if (TrinketConvert.CanConvert<NumericTrinket>(value) && !(value is BooleanTrinket)) //We do not want to hash a numeric value with a boolean trinket, since 1 and true don't necessarily match
 			{
