@@ -33,7 +33,8 @@ namespace ElbeRix.Flow.Engine.Runtime
             if (await TrinketMemorizer.ShouldMemorize(outerTrinket))
             {
                 Trinket memorized = await TrinketMemorizer.Memorize(outerTrinket);
-                // Add throws if two overlapping reads of the same name both memorize it.
+                // If an overlapping read of the same name memorized it first, that value wins.
+                if (_memorized.TryGetValue(name, out Trinket existing)) return existing;
                 _memorized.Add(name, memorized);
                 return memorized;
             }
@@ -66,6 +67,7 @@ namespace ElbeRix.Flow.Engine.Runtime
             if (await TrinketMemorizer.ShouldMemorize(trinket))
             {
                 Trinket memorized = await TrinketMemorizer.Memorize(trinket);
+                if (_memorized.TryGetValue(name, out Trinket existing)) return existing;
                 _memorized.Add(name, memorized);
                 return memorized;
             }
