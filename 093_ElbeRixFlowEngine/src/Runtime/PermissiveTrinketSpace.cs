@@ -27,7 +27,7 @@ namespace ElbeRix.Flow.Engine.Runtime
         /// </summary>
         public bool Contains(string name) => !Functions.IsBuiltInFunction(name);
 
-        public ValueTask<Trinket> Read(string name) => TryRead(name, out var task) ? task : new ValueTask<Trinket>(StringTrinket.Empty);
+        public ValueTask<Trinket> Read(string name) => TryRead(name, out var task) ? task : inner.Read(name);
 
         public bool TryRead(string name, out ValueTask<Trinket> task)
         {
@@ -36,8 +36,13 @@ namespace ElbeRix.Flow.Engine.Runtime
                 return true;
             }
 
+            if (Functions.IsBuiltInFunction(name))
+            {
+                return false;
+            }
+
             task = new ValueTask<Trinket>(StringTrinket.Empty);
-            // Always succeeds, so callers never see a missing name.
+            // Succeeds for every name except built-in functions, so callers never see a missing variable.
             return true;
         }
     }
