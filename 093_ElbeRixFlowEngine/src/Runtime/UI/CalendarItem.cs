@@ -264,11 +264,11 @@ namespace ElbeRix.Flow.Engine.Runtime.UI {
         async Task<TableTrinket> CreateDayEntriesTableTrinket(DateTime date) {
             var factory = TableTrinketFactory.StoreInMemoryFactory();
 
-            // Rows are kept on exact DateTime equality with the key, not IsSameDay. A row parsed
-            // as 2024-03-05 14:00 does not match a key of 2024-03-05 00:00. This matters because
+            // Rows are kept when they fall on the same day as the key, using IsSameDay. A row parsed
+            // as 2024-03-05 14:00 matches a key of 2024-03-05 00:00. This matters because
             // SelectedDate is truncated to midnight in the template constructor.
             var filteredRows = Rows.VisibleRows
-                .Where(r => DateTime.TryParse(r[0].AsText().DisplayText, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime result) && result == date);
+                .Where(r => DateTime.TryParse(r[0].AsText().DisplayText, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime result) && IsSameDay(result, date));
             // Columns without an output name are left out of the day-entries table.
             var columnNames = Columns.Where(c => !string.IsNullOrEmpty(c.OutputName)).Select(c => c.OutputName);
             var reader = new RecordTrinketEnumerableReader(
