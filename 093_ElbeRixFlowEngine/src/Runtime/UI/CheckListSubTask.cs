@@ -209,7 +209,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
         {
             var listTable = new TableTrinket(new MemoryTableTrinketDataProvider(items
                 .Where(i => i.IsCompleted)
-                .Select(i => i.ResultOrNull.ToDictionary())
+                .Select(i => (i.ResultOrNull ?? RecordTrinket.Empty).ToDictionary())
                 .ToList(), WorkflowOutputVariables.Select(v => v.Name)));
 
             var resultDictionary = new TrinketDictionary
