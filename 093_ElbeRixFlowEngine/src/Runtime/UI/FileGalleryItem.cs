@@ -134,8 +134,8 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
         {
             var records = AddedRecords;
             // IsOutputAcceptable is also true when the item is hidden, so a hidden single-upload
-            // gallery with no added file reaches First() here and throws.
-            if (Template.UploadMode == FileGalleryUploadMode.SingleUpload && IsOutputAcceptable)
+            // gallery with no added file falls through to the empty table below.
+            if (Template.UploadMode == FileGalleryUploadMode.SingleUpload && IsOutputAcceptable && records.Any())
             {
                 return records.First();
             }
@@ -244,11 +244,6 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
     public class FileReference : ICanBePacked, ITypeConvertable
     {
         /// <summary>
-        /// One shared empty stream is returned to every reader of a name-only reference; it must
-        /// not be disposed or written to.
-        /// </summary>
-        private static readonly MemoryStream emptyStream = new MemoryStream();
-        /// <summary>
         /// Constructs a FileReference
         /// </summary>
         /// <param name="name">Name of the file (shown in the UI)</param>
@@ -332,7 +327,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
             }
             else
             {
-                return emptyStream;
+                return new MemoryStream();
             }
         }
 
