@@ -38,8 +38,8 @@ namespace ElbeRix.Flow.Engine.Runtime.UI {
 
             foreach (var row in rows) {
                 // First throws InvalidOperationException if the row has no field with key
-                // groupFieldId; a null field value throws on ToString.
-                string group = row.ToTrinketDictionary().First(itm => itm.Key == groupFieldId).Value.ToString();
+                // groupFieldId; a null field value yields a null group.
+                string group = row.ToTrinketDictionary().First(itm => itm.Key == groupFieldId).Value?.ToString();
                 // Folds a null or empty group value into the empty-string key, so such rows share
                 // one group.
                 if (string.IsNullOrEmpty(group)) {
