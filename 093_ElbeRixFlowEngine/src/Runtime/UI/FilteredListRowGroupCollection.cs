@@ -81,8 +81,8 @@ namespace ElbeRix.Flow.Engine.Runtime.UI {
             // change restarts from the original groups. This assumes MatchesFilter is monotone
             // under extension.
             if (Filter != null && newFilter != null && newFilter.StartsWith(Filter)) {
-                // The groups passed here keep their original group numbers, but CreateGroups
-                // renumbers by list position.
+                // The groups passed here keep their original group numbers, which CreateGroups
+                // preserves.
                 return Create(_groups.Select(p => p.Value).ToList(), newFilter, _original);
             } else {
                 return Create(_original.Groups, newFilter, _original);
@@ -96,15 +96,15 @@ namespace ElbeRix.Flow.Engine.Runtime.UI {
         /// <param name="filter"></param>
         /// <returns></returns>
         private static IEnumerable<ListRowGroup<SelectableListRow>> CreateGroups(IReadOnlyList<ListRowGroup<SelectableListRow>> originalGroups, string filter) {
-            // The loop index becomes the group number, so it matches the original index only when
-            // originalGroups is the full original list.
+            // Each group keeps its own group number, so it matches the original index even when
+            // originalGroups is an already filtered list.
             for (int i = 0; i < originalGroups.Count; i++) {
                 // Filtered rows are materialised so the Any check and the new group do not
                 // evaluate the filter twice.
                 var rows = originalGroups[i].Rows.Where(r => r.MatchesFilter(filter)).ToArray();;
                 // a group is only included if the filter matches any of its rows.
                 if (rows.Any()) {
-                    yield return new FilteredListRowGroup(originalGroups[i].Text, rows, i);
+                    yield return new FilteredListRowGroup(originalGroups[i].Text, rows, originalGroups[i].Group);
                 }
             }
         }
