@@ -403,16 +403,19 @@ namespace ElbeRix.Flow.Engine.Runtime.UI.Grid
             Dictionary<string, Trinket> dict = new Dictionary<string, Trinket>();
             for (int i = 0; i < columnCollection.Count; i++)
             {
-                // Dictionary.Add throws if two columns share an output name or an extras key
-                // matches one. RowState and IsSelected use the indexer, so they overwrite such
-                // keys.
+                // Dictionary.Add throws if two columns share an output name. An extras key that
+                // matches one is skipped. RowState and IsSelected use the indexer, so they
+                // overwrite such keys.
                 dict.Add(columnCollection[i].OutputName, await this[i].ToTrinket(forOutput));
             }
 
             // Add extras
             foreach (var key in Extras.Keys)
             {
-                dict.Add(key, Extras[key]);
+                if (!dict.ContainsKey(key))
+                {
+                    dict.Add(key, Extras[key]);
+                }
             }
 
             // Add rowstate and isselected fields
