@@ -156,7 +156,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI.Grid
         private static bool MatchesFilter(GridRow row, string filter)
         {
             // A row matches when any cell's display text contains the filter, ignoring case.
-            return row.Cells.Any(c => c.DisplayText.Contains(filter, StringComparison.OrdinalIgnoreCase));
+            return row.Cells.Any(c => (c.DisplayText ?? "").Contains(filter, StringComparison.OrdinalIgnoreCase));
         }
 
         private static IEnumerable<GridRow> SortRows(GridItem grid, IEnumerable<GridRow> rows, Guid columnId, bool descending)
