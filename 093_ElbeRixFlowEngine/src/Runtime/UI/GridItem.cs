@@ -410,6 +410,11 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
             outerTrinkets = new MemorizingTrinketSpace(Unpacker.Unpack<TrinketDictionary>(packed.KeeperTrinkets, packingContext));
 
             Prompt = (string)packed.Prompt;
+
+            var sortedColumnId = (string)packed.IntrinsicSortedColumnIdOrEmpty;
+            if (!string.IsNullOrEmpty(sortedColumnId))
+                IntrinsicSorting = new GridSortingInfo(Guid.Parse(sortedColumnId), (bool)packed.InstrisicSortingDescending).ToSome();
+
             Columns = new GridColumnCollection(Unpacker.UnpackMany<GridColumn, GridItemTemplate>(packed.Columns, packingContext, GridItemTemplate));
 
             Columns.ForEach(c =>
