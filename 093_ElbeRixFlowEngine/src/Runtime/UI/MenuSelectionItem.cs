@@ -71,12 +71,12 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
         {
             // With no rows, or an empty option still selected when that is not allowed, the output
             // is the empty string.
-            if (!this.IsOutputAcceptable || !Rows.Any())
+            if (!this.IsOutputAcceptable || !Rows.Any() || this.SelectedIndex < 0 || this.SelectedIndex >= Rows.Count)
             {
                 return Task.FromResult((Trinket) StringTrinket.Empty);
             }
 
-            // This assumes SelectedIndex is within Rows. An index out of range throws here.
+            // SelectedIndex is within Rows here; an index out of range gives the empty string above.
             return Task.FromResult(Rows[this.SelectedIndex].Value);
         }
 
