@@ -81,9 +81,9 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
             : base(packed.Parent, packingContext)
         {
             // Parsed with the same invariant culture used when packing. InitialValue is not
-            // packed, so after this restore it stays null, while the container constructor below
-            // does set it.
-            Value = packed.Value.Value.Length > 0 ? decimal.Parse((string)packed.Value, CultureInfo.InvariantCulture) : new decimal?();
+            // packed, so after this restore it takes the restored value, while the container
+            // constructor below restores it directly.
+            Value = InitialValue = packed.Value.Value.Length > 0 ? decimal.Parse((string)packed.Value, CultureInfo.InvariantCulture) : new decimal?();
             Prompt = packed.Prompt;
         }
 
