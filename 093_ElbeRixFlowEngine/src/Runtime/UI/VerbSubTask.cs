@@ -98,9 +98,9 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
 				resultTrinkets.Add(resultOrNull);
 			}
 			Invoked = true;
-			// The event fires before pills are refreshed, so handlers see the previous Pills.
-			OnFinishedSubworkflow?.Invoke(this, EventArgs.Empty);
+			// Pills are refreshed before the event fires, so handlers see the current Pills.
 			await UpdatePills();
+			OnFinishedSubworkflow?.Invoke(this, EventArgs.Empty);
 		}
 
 		/// <summary>
@@ -173,8 +173,10 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
 			AllowMultipleInvokes = packed.AllowMultipleInvokes;
 			Invoked = packed.Invoked;
 
-			// This unpacks ResultTrinkets without a null check, unlike the other packed fields.
-			resultTrinkets = Unpacker.UnpackMany<RecordTrinket>(packed.ResultTrinkets, packingContext).ToList();
+			// Older packed data may lack ResultTrinkets, like the other packed fields.
+			resultTrinkets = packed.ResultTrinkets != null
+				? Unpacker.UnpackMany<RecordTrinket>(packed.ResultTrinkets, packingContext).ToList()
+				: new List<RecordTrinket>();
 		}
 
 		internal VerbSubTask(VerbSubTaskContainer container, PackingContext context) : base(container.Parent, context)
