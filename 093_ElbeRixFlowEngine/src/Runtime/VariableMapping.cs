@@ -41,9 +41,9 @@ namespace ElbeRix.Flow.Engine.Runtime
                     }
                     return TemplateString.Parse(MappingExpression).ToSingleExpression().Code;
                 case WorkflowVariable.VariableType.Table:
-                    // A table with members and no expression of its own becomes "map <expr> as
+                    // A table with members and an expression of its own becomes "map <expr> as
                     // [member: expr, ...]".
-                    if (Childs != null && Childs.Any() && string.IsNullOrWhiteSpace(MappingExpression))
+                    if (Childs != null && Childs.Any() && !string.IsNullOrWhiteSpace(MappingExpression))
                     {
                         return "map " + TemplateString.Parse(MappingExpression).ToSingleExpression().Code + " as " + this.GetChildMemberList();
                     }
