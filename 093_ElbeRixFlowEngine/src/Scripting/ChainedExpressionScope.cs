@@ -123,6 +123,6 @@ namespace ElbeRix.Flow.Engine.Scripting
         /// <summary>
         /// Gets the resolution context for performing flowscript execution.
         /// </summary>
-        public IExpressionResolutionContext ResolutionContext => parent.ResolutionContext;
+        public IExpressionResolutionContext ResolutionContext => parent?.ResolutionContext;
     }
 }
