@@ -111,7 +111,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
         }
 
         /// <summary>
-        /// Parses a type record comma-separated list of named fields.
+        /// Parses a type record: a bracketed, comma-separated list of named fields, e.g. "[a, b]".
         /// </summary>
         /// <param name="typeContents">
         /// The literal string which contains the type contents.
@@ -729,6 +729,10 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
                 else if (reader.CurrentIs(TokenType.LessThan) && !IsGenericParameterList(reader))
                 {
                     return false;
+                }
+                else if (reader.CurrentIs(TokenType.Comma))
+                {
+                    reader.Read();
                 }
             }
             return false;
