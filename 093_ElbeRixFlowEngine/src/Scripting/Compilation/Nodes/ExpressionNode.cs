@@ -185,11 +185,13 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation.Nodes
                             var result = await operatorNode.EvaluateBinary( subtrahend, minuend );
                             stack.Push( result );
 
-                            // Short-circuit: with no OR anywhere, a false AND makes the whole
-                            // result false. The loop stops and returns that false value, and the
-                            // remaining children are skipped.
+                            // Short-circuit: with no OR anywhere, a false AND followed only by
+                            // AND operators makes the whole result false. The loop stops and
+                            // returns that false value, and the remaining children are skipped.
                             if ( this._containsAnyOrs.HasValue && !this._containsAnyOrs.Value && !result.IsTruthy &&
-                                 operatorNode.Operator == OperatorNode.OperatorType.And )
+                                 operatorNode.Operator == OperatorNode.OperatorType.And &&
+                                 this.ChildNodes.SkipWhile( c => !ReferenceEquals( c, child ) ).Skip( 1 )
+                                     .OfType<OperatorNode>().All( c => c.Operator == OperatorNode.OperatorType.And ) )
                                 break;
                         }
                     }
