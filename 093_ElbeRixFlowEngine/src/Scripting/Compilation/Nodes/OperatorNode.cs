@@ -243,7 +243,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation.Nodes
                 case "\u0080": return OperatorType.UnaryMinus;
                 case "∗": return OperatorType.UnaryTimes;
             }
-            switch (input.ToUpper())
+            switch (input.ToUpperInvariant())
             {
                 case "OR": return OperatorType.Or;
                 case "AND": return OperatorType.And;
