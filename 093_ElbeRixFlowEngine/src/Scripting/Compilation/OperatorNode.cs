@@ -298,7 +298,8 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
                 case "<": return OperatorType.LessThan;
                 case "<=": return OperatorType.LessThanOrEquals;
                 case "=": return OperatorType.Equals;
-                // Only "!=" maps to NotEquals here.
+                // Both "<>" and "!=" map to NotEquals here.
+                case "<>":
                 case "!=": return OperatorType.NotEquals;
                 case "LIKE": return OperatorType.Like;
                 case "\u0080": return OperatorType.UnaryMinus;
