@@ -231,8 +231,16 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
             var scope = parentScope.ChildScope();
             // The set is evaluated in the parent scope, and only its first iterated item is used
             // as the typed loop variable; an empty set makes First throw.
-            var iterator = (await(await forEach.SetExpression.Evaluate(parentScope, adapter)).Iterate()).First();
-            scope.AddVariable(forEach.IteratorName, iterator);
+            try
+            {
+                var iterator = (await(await forEach.SetExpression.Evaluate(parentScope, adapter)).Iterate()).First();
+                scope.AddVariable(forEach.IteratorName, iterator);
+            }
+            catch (Exception e)
+            {
+                errors.Add(new SimulationError(e.Message, forEach));
+                return StatementSimulationResult.Error();
+            }
 
             return await SimulateStatements(forEach.Body, scope);
         }
