@@ -154,12 +154,11 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
         }
 
         /// <summary>
-        /// Reports runtime even though it is used at design time; code that checks IsRuntime will
-        /// treat this scope differently from the others.
+        /// Reports design time, matching the other design-time scopes.
         /// </summary>
         public override bool IsRuntime
         {
-            get { return true; }
+            get { return false; }
         }
 
         public override IFunctionLibrary CreateFunctionLibrary()
