@@ -44,13 +44,13 @@ internal class TypeDeclarationScope : IDesigntimeExpressionScope
 
     /// <summary>
     /// Only the declared name resolves here, and it resolves to a type with no members; other names
-    /// are not passed on to the parent.
+    /// are passed on to the parent.
     /// </summary>
     public IMaybe<TypeValue> ResolveType(string typeName)
     {
         if (typeName != TypeName)
         {
-            return Actually.No<TypeValue>();
+            return Parent.ResolveType(typeName);
         }
 
         return new TypeValue(typeName, new Model.Variables.DirectComplexContents(Enumerable.Empty<Model.Variables.WorkflowVariable>()))
@@ -60,7 +60,7 @@ internal class TypeDeclarationScope : IDesigntimeExpressionScope
     public ValueTask<IValue> ResolveVariable(string symbol)
     {
         // The declared type name shadows a parent variable of the same name.
-        if (ResolveType(symbol).TryGetValue(out var type))
+        if (symbol == TypeName && ResolveType(symbol).TryGetValue(out var type))
         {
             return new ValueTask<IValue>(type);
         }
