@@ -335,10 +335,10 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
             }
 
             HashSet<string> leftNames = table.FieldNames().ToHashSet();
-            // If otherAlias is non-null, the name is taken from the first DotAccessorNode child
-            // (alias.column); otherwise the first symbol is the column name. Right-side join
-            // columns named here are left out of the output.
-            HashSet<string> rightNames = rightClauses.Select(x => otherAlias != null || x.AllSymbols.First() == otherAlias ? x.ChildNodes.OfType<DotAccessorNode>().First().MemberName : x.AllSymbols.First()).ToHashSet();
+            // If the first symbol is the non-null otherAlias, the name is taken from the first
+            // DotAccessorNode child (alias.column); otherwise the first symbol is the column name.
+            // Right-side join columns named here are left out of the output.
+            HashSet<string> rightNames = rightClauses.Select(x => otherAlias != null && x.AllSymbols.First() == otherAlias ? x.ChildNodes.OfType<DotAccessorNode>().First().MemberName : x.AllSymbols.First()).ToHashSet();
 
             Dictionary<string, string> rightColumnNames = new Dictionary<string, string>();
             foreach (var fieldName in otherTable.FieldNames().Where(x => !rightNames.Contains(x)))
@@ -389,9 +389,8 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
                         }
                     }
 
-                    // Keep the written order only when the left node fits the left table and the
-                    // right node fits the right table; in every other case the two nodes are
-                    // swapped.
+                    // Keep the written order whenever the left node fits the left table; the two
+                    // nodes are swapped only when it does not.
                     if (rightSymbols.All(x => rightFields.Contains(x) || (otherAlias != null && otherAlias == x)))
                     {
                         first.Add(clause.Left);
@@ -400,8 +399,8 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
                     else
                     {
                         // the right-hand is ambiguous -- just go with the top node being left
-                        first.Add(clause.Right);
-                        second.Add(clause.Left);
+                        first.Add(clause.Left);
+                        second.Add(clause.Right);
                     }
                 }
                 else
