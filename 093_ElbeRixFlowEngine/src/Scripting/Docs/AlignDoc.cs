@@ -10,10 +10,10 @@ namespace ElbeRix.Flow.Engine.Scripting.Docs
 
         public override void Write(StringBuilder builder, int indent, WriteState state, int maxWidth, bool flat)
         {
-            var current = -1;
+            var current = 0;
 
-            // Counts back to the last newline to find the current column: the first character
-            // always counts, later trailing characters only when non-whitespace.
+            // Counts back to the last newline to find the current column: every character
+            // on the current line counts, whitespace included.
             for (int i = builder.Length - 1; i >= 0; i--)
             {
                 var ch = builder[i];
@@ -23,10 +23,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Docs
                     break;
                 }
 
-                if (current < 0 || !char.IsWhiteSpace(ch))
-                {
-                    current++;
-                }
+                current++;
             }
 
             // Continuation lines are indented to that column in addition to the current indent.
