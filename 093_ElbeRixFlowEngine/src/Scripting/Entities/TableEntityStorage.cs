@@ -36,9 +36,16 @@ namespace ElbeRix.Flow.Engine.Scripting.Entities
             // Recursion ends at records with no nested record members; a record that contains
             // itself would recurse without end.
             var x = contents.Members.Where(m => m.Value.IsRecord())
-                    .SelectMany(m => FlattenedContents(m.Value.AsRecord().ComplexContents, prefix + "_" + m.Key));
+                    .SelectMany(m => PrefixedContents(m.Value.AsRecord().ComplexContents, prefix + "_" + m.Key));
             // The top-level simple members keep their bare names; only nested ones get the prefix.
             return contents.Members.Where(m => m.Value.IsSimple()).Select(m => m.Key).Concat(x);
+        }
+
+        private IEnumerable<string> PrefixedContents(IComplexContents contents, string prefix)
+        {
+            var x = contents.Members.Where(m => m.Value.IsRecord())
+                    .SelectMany(m => PrefixedContents(m.Value.AsRecord().ComplexContents, prefix + "_" + m.Key));
+            return contents.Members.Where(m => m.Value.IsSimple()).Select(m => prefix + "_" + m.Key).Concat(x);
         }
 
         public override void Save(RecordTrinket e)
