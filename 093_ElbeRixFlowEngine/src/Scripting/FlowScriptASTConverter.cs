@@ -86,8 +86,8 @@ namespace ElbeRix.Flow.Engine.Scripting
             if (node.IsSingleToken(TokenType.StringLiteral))
             {
                 var rawText = node.Extract();
-                // Trims every leading and trailing quote of either kind, so 'a"' becomes a.
-                return new StringLiteralNode(rawText.Trim('\'', '"'));
+                // Removes only the opening and closing delimiters, so 'a"' becomes a".
+                return new StringLiteralNode(rawText.Substring(1, rawText.Length - 2));
             }
 
             if (node.IsSingleToken(TokenType.NumberLiteral))
