@@ -552,13 +552,12 @@ namespace ElbeRix.Flow.Engine.Scripting.Legacy
         }
 
         /// <summary>
-        /// The scan begins after the two slashes and stops at '\r'. A bare '\n' does not end the
-        /// comment.
+        /// The scan begins after the two slashes and stops at '\r' or '\n'.
         /// </summary>
         private static int ScanUntilInLineCommentEnd(TextParser parser)
         {
             var length = 2;
-            while (parser.Peek(length) != '\r' && !parser.IsPastEof(length))
+            while (!parser.IsPastEof(length) && parser.Peek(length) != '\r' && parser.Peek(length) != '\n')
                 length++;
             // Dont include trailing \r in token;
             return length;
