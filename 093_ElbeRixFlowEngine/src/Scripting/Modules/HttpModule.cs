@@ -84,7 +84,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Modules
                 using (var reader = await headers.GetReader())
                 {
                     while (await reader.Read())
-                        req.Headers[reader["name"].ToString()] = reader["value"].ToString();
+                        SetHeader(req, reader["name"].ToString(), reader["value"].ToString());
                 }
                 // The response object is not disposed here; only its stream is closed.
                 var resp = await req.GetResponseAsync();
@@ -97,6 +97,22 @@ namespace ElbeRix.Flow.Engine.Scripting.Modules
                         return StringTrinket.Create(await sr.ReadToEndAsync());
                     }
                 }
+            }
+
+            static void SetHeader(WebRequest req, string name, string value)
+            {
+                var http = req as HttpWebRequest;
+                if (http != null && WebHeaderCollection.IsRestricted(name))
+                {
+                    switch (name.ToLowerInvariant())
+                    {
+                        case "accept": http.Accept = value; return;
+                        case "user-agent": http.UserAgent = value; return;
+                        case "content-type": http.ContentType = value; return;
+                        case "referer": http.Referer = value; return;
+                    }
+                }
+                req.Headers[name] = value;
             }
         }
     }
