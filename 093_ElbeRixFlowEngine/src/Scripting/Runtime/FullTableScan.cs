@@ -392,9 +392,25 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime
 				// means the left row has no match.
 				leftInRightRange = TrinketSequenceComparer.Default.Compare(leftReader.Current.Trinkets, rightReader.Current.Trinkets); 
 
+				if (leftInRightRange == 1)
+				{
+					while (await rightReader.MoveNextAsync())
+					{
+						leftInRightRange = TrinketSequenceComparer.Default.Compare(leftReader.Current.Trinkets,
+						                                                            rightReader.Current.Trinkets);
+						if (leftInRightRange != 1) break;
+					}
+
+					if (rightReader.Current.Trinkets is null) //right exhausted
+					{
+						yield break;
+					}
+				}
+
 				if (leftInRightRange == 0)
 				{
 					save = rightReader.Current;
+					var run = new List<RecordTrinket> { save.Row };
 
 					yield return new (leftReader.Current.Row, rightReader.Current.Row);
 
@@ -404,11 +420,12 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime
 
 						if (leftInRightRange != 0) break;
 
+						run.Add(rightReader.Current.Row);
 						yield return new (leftReader.Current.Row, rightReader.Current.Row);
 					}
 
 					// A null row here means the right side ran out during the equal run, so
-					// remaining left rows can only pair with the saved right row before the loop
+					// remaining left rows can only pair with the saved right rows before the loop
 					// ends.
 					if (rightReader.Current.Row is null)
 					{
@@ -419,7 +436,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime
 
 							if (leftInRightRange != 0) break;
 
-							yield return new(leftReader.Current.Row, save.Row);
+							foreach (var row in run) yield return new(leftReader.Current.Row, row);
 						}
 					}
 					else if (leftInRightRange == -1)
@@ -429,7 +446,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime
 							if (TrinketSequenceComparer.Default.Compare(leftReader.Current.Trinkets,
 							                                            save.Trinkets) == 0)
 							{
-								yield return new(leftReader.Current.Row, save.Row);
+								foreach (var row in run) yield return new(leftReader.Current.Row, row);
 							}
 							else
 							{
@@ -443,27 +460,6 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime
 					}
 
 					save           = default;
-				}
-				else
-				{
-					if (leftInRightRange == 1)
-					{
-						while (await rightReader.MoveNextAsync())
-						{
-							leftInRightRange = TrinketSequenceComparer.Default.Compare(leftReader.Current.Trinkets,
-							                                                            rightReader.Current.Trinkets);
-							if (leftInRightRange != 1) break;
-						}
-
-						if (rightReader.Current.Trinkets is null) //right exhausted
-						{
-							yield break;
-						}
-						
-						// The right side was advanced until it reached or passed the left key; a
-						// pair is yielded only on equality, otherwise the left row is dropped.
-						if (leftInRightRange != -1) yield return new (leftReader.Current.Row, rightReader.Current.Row);
-					}
 				}
 			}
 		}
