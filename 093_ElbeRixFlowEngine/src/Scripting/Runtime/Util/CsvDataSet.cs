@@ -127,7 +127,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime.Util
             CsvDataSet result = new CsvDataSet(columns);
 
             List<string> fields = new List<string>(columns.Count);
-            while (!parser.IsPastEof())
+            while (!parser.IsPastEof() && !(parser.Peek() == linebreak && parser.IsPastEof(1)))
             {
                 fields.Clear();
 
