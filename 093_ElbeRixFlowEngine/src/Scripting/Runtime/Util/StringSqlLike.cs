@@ -158,6 +158,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime.Util
                     if (lastWildcardIdx >= 0)
                     {
                         j = lastWildcardIdx;
+                        i--;
                     }
                     else
                     {
