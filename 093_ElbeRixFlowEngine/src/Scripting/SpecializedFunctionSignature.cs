@@ -35,7 +35,7 @@ namespace ElbeRix.Flow.Engine.Scripting
 
 		public WorkflowVariable GetParameterTypeDefinition(int index, IExpressionScope scope)
 		{
-			CreateSubstitutionScope(scope);
+			scope = CreateSubstitutionScope(scope);
 
 			var original = _original.GetParameterTypeDefinition(index, scope);
 			return
