@@ -180,9 +180,9 @@ namespace ElbeRix.Flow.Engine.Scripting
             const int PreviousClosedParenthesis = 2;
             const int FunctionNameToBeginning = 3;
 
-            // Returns false only when the current token is not a dot and there are fewer than
-            // three tokens; in every other case the checks continue.
-            if (Current.Type != Tokenizer.TokenType.Dot && tokens.Count < FunctionNameToBeginning)
+            // Returns false when the current token is not a dot or there are fewer than
+            // three tokens; otherwise the checks continue.
+            if (Current.Type != Tokenizer.TokenType.Dot || tokens.Count < FunctionNameToBeginning)
             {
                 return false;
             }
