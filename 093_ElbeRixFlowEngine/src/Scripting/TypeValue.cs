@@ -71,9 +71,13 @@ namespace ElbeRix.Flow.Engine.Scripting
                 throw new SyntaxException("Cannot specialize a non-generic type.");
             }
 
-            // Zip stops at the shorter sequence, so extra or missing arguments are silently
-            // dropped instead of rejected.
-            var argumentNamesAndValues = GenericTypeArgumentNames.Zip(typeValues, (name, type) => new { name, type }).ToDictionary(x => x.name, x => x.type);
+            // Zip stops at the shorter sequence, so the argument count is checked first.
+            var typeValueList = typeValues.ToList();
+            if (typeValueList.Count != _genericTypeArgumentNames.Count)
+            {
+                throw new SyntaxException("Wrong number of type arguments for a generic type.");
+            }
+            var argumentNamesAndValues = GenericTypeArgumentNames.Zip(typeValueList, (name, type) => new { name, type }).ToDictionary(x => x.name, x => x.type);
 
             // Builds names like "Pair<Text, Number>"; the result has no generic arguments, so it
             // cannot be specialized again.
