@@ -34,7 +34,7 @@ namespace ElbeRix.Flow.Engine.Values
         /// Iterates sequences while keeping a single row environment that extends
         /// the outer evaluation environment. The row processor receives the mapped environment and row value.
         /// </summary>
-        public ValueTask<IReadOnlyList<T>> ProcessSequenceOfRecords(
+        public async ValueTask<IReadOnlyList<T>> ProcessSequenceOfRecords(
             Value source,
             IEnvironment<Value> environment,
             IEnvironment<IModule<Value>> modules,
@@ -45,7 +45,7 @@ namespace ElbeRix.Flow.Engine.Values
             // A value that is not a sequence gives an empty result, and predefinedItems are not
             // included in that case.
             if (!source.IsSequence())
-                return new ValueTask<IReadOnlyList<T>>(Array.Empty<T>());
+                return Array.Empty<T>();
 
             // One replaceable layer is shared by all rows. Before each row is processed, that
             // layer is swapped to the row's fields. This lets the outer environment be extended
@@ -61,7 +61,7 @@ namespace ElbeRix.Flow.Engine.Values
             // be sized from its count.
             if (source.IsMaterializedSequence(out var materializedSeq))
             {
-                return ReadMaterializedSequence(
+                return await ReadMaterializedSequence(
                     materializedSeq,
                     replaceable,
                     evaluationEnvironment,
@@ -69,7 +69,7 @@ namespace ElbeRix.Flow.Engine.Values
             }
             if (source.IsSequence(out var asyncSeq))
             {
-                return ReadAsyncSequence(
+                return await ReadAsyncSequence(
                     asyncSeq,
                     replaceable,
                     evaluationEnvironment,
@@ -78,7 +78,7 @@ namespace ElbeRix.Flow.Engine.Values
             }
             // This is reached for a sequence value that matches neither form. Like a non-sequence,
             // it gives an empty result with no predefined items.
-            return new ValueTask<IReadOnlyList<T>>(Array.Empty<T>());
+            return Array.Empty<T>();
         }
 
         private async ValueTask<IReadOnlyList<T>> ReadMaterializedSequence(
