@@ -254,7 +254,7 @@ public sealed class ValueTrinketJsonWriter : ITopDownValueVisitor<Unit>
         WriteSequenceStart();
         for (var index = 0; index < sequence.Count; index++)
             WriteValueCore(sequence[index]);
-        WriteSequenceEnd();
+        WriteSequenceEnd(elementType);
         return Unit.Instance;
     }
 
@@ -343,11 +343,10 @@ public sealed class ValueTrinketJsonWriter : ITopDownValueVisitor<Unit>
         _tokens.WriteStartArray();
     }
 
-    private void WriteSequenceEnd()
+    private void WriteSequenceEnd(Tau elementType)
     {
         _tokens.WriteEndArray();
-        // Always writes Tau.Nothing as the element type, whatever type the sequence declared.
-        _writer.WriteStringProperty("t", Tau.Nothing.Name);
+        _writer.WriteStringProperty("t", elementType.Name);
         _tokens.WriteEndObject();
     }
 
