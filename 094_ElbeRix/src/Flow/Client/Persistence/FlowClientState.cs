@@ -103,11 +103,13 @@ namespace ElbeRix.Flow.Client.Persistence
 					// The sensitive session is fetched before the session entry is read. It is
 					// unpacked with the contact as context.
 					var sharedSession = sessionFunc(contact);
-					// The return value is ignored. If the Session entry is missing, session stays
-					// null and the next line throws NullReferenceException.
-					ReadSessionState(stateStorage, clientContext, contact, out session);
-					session.SetSensitiveSession(sharedSession);
-					ReadLeafState(stateStorage, clientContext, session, out leafState);
+					// If the Session entry is missing, session stays null and the sensitive
+					// session and leaf state are not attached or read.
+					if (ReadSessionState(stateStorage, clientContext, contact, out session))
+					{
+						session.SetSensitiveSession(sharedSession);
+						ReadLeafState(stateStorage, clientContext, session, out leafState);
+					}
 				}
 		}
 
