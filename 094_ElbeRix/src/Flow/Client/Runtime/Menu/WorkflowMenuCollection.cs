@@ -135,9 +135,9 @@ namespace ElbeRix.Flow.Client.Runtime.Menu
         {
             get
             {
-                // Duplicates are removed by version, so one workflow in two versions stays twice
+                // Duplicates are removed by identity and version, so one workflow in two versions stays twice
                 // while the same version appears once.
-                return this.AllStartableWorkflows.Select(w => w.SharedWorkflowHeader).Concat(this.AllInboxes.SelectMany(i => i.ResumableWorkflows.Select(r => r.WorkflowHeader))).Distinct(w => w.Version);
+                return this.AllStartableWorkflows.Select(w => w.SharedWorkflowHeader).Concat(this.AllInboxes.SelectMany(i => i.ResumableWorkflows.Select(r => r.WorkflowHeader))).Distinct(w => new { w.Identity, w.Version });
             }
         }
 
