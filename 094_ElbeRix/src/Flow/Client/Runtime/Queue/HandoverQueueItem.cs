@@ -235,9 +235,8 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
             }
             else
             {
-                // In the identities-only layout, the group key is cast without a null check. A
-                // packed item whose group key was null would fail here.
-                ExecutionGroupKey = (Guid)packed.ExecutionGroupKey;
+                // In the identities-only layout, the group key stays empty when none was packed.
+                ExecutionGroupKey = packed.ExecutionGroupKey == null ? (Guid?)null : (Guid)packed.ExecutionGroupKey;
                 ExecutionIdentity = packed.ExecutionIdentity;
                 processIdentity = packed.ProcessIdentity;
                 HandoverIdentity = packed.HandoverIdentity;
