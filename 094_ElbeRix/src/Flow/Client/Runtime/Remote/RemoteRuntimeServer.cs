@@ -599,10 +599,16 @@ namespace ElbeRix.Flow.Client.Runtime.Remote
                                                                  { "TREASURE_GUID", treasureId.ToShortGuid() }, 
                                                          };
 
-            // Unlike GetTreasure, the response is passed to the writer without checking for a
-            // failure, and the result again carries only the requested identifier.
+            // As in GetTreasure, failures are checked before the response is passed to the writer,
+            // and the result again carries only the requested identifier.
             using (RemoteResponse response = RemoteChannel.Get("GetSuitcaseTreasure", queryString))
             {
+                if (response.FailureInResponseBody)
+                    return DeserializeResponse<FlowServerResponse<Treasure>>(response);
+
+                if (!response.IsSuccessStatusCode)
+                    return new FlowServerResponse<Treasure>(new FlowServerFailure { IsUserError = false, Reason = FlowServerFailureReason.ServerCrush, DetailText = "Download failed." });
+
                 // The writer must consume the stream before the using block disposes the response.
                 writer.Invoke(response.ResponseBody);
                 return new Treasure(treasureId);
