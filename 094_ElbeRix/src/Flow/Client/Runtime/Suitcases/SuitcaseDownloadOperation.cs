@@ -96,8 +96,9 @@ namespace ElbeRix.Flow.Client.Runtime.Suitcases
 			if(result.IsSuccess)
 			{
 				var instance = result.Result;
-				//Clear storage
-				storage.DeleteAll();
+				//Clear storage when no previous contents are kept
+				if (previousDate == null)
+					storage.DeleteAll();
 
 				totalFileCount = instance.Inventory.Count;
 				downloadDelegateOrNull.Do(x => x.DownloadStarted(instance.Inventory.Count));
