@@ -118,7 +118,7 @@ namespace ElbeRix.Flow.Communication.DC.ApplicationPackageConfiguration
 				if(changed)
 				{
 					imageString=value;
-					InvokePropertyChanged(new PropertyChangedEventArgs("this.ImageString"));
+					InvokePropertyChanged(new PropertyChangedEventArgs("ImageString"));
 
 					if(this.ImageStringChanged!=null)
 						this.ImageStringChanged(this);
