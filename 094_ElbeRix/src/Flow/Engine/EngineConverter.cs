@@ -196,12 +196,12 @@ namespace ElbeRix.Flow.Engine
                     }
                     else
                     {
-                        // Only sequences of reference types pass the IEnumerable<object> test.
-                        // Anything else produces an empty table with the element's property
-                        // columns.
+                        // Each element, reference or value type, is converted by its runtime type.
+                        // A value that is not a sequence produces an empty table with the
+                        // element's property columns.
                         return tableFactory.CreateTableTrinket(
                             new RecordTrinketEnumerableReader(
-                            (value is IEnumerable<object> ? (value as IEnumerable<object>).Select(v => TrinketConvert.Convert(ObjectToTrinket(v.GetType(), v, treasurer, tableFactory), typeof(RecordTrinket)) as RecordTrinket) : null) ?? Enumerable.Empty<RecordTrinket>(),
+                            (value is IEnumerable ? (value as IEnumerable).Cast<object>().Select(v => TrinketConvert.Convert(ObjectToTrinket(v.GetType(), v, treasurer, tableFactory), typeof(RecordTrinket)) as RecordTrinket) : null) ?? Enumerable.Empty<RecordTrinket>(),
                             PropertyInfoCes.Select(p => p.Name)), PropertyInfoCes.Select(p => p.Name));
                     }
                 }
