@@ -32,6 +32,24 @@ namespace ElbeRix.Flow.Engine.Model.Analysis
             // Repeats until no step has pending loop targets; if two loop targets wait on each
             // other and neither ever resolves, this never ends.
             while (ResolveLoopSteps()) { }
+            // Steps copied their children's lists before loops were resolved, so carry the
+            // variables of each following step back to the steps before it until nothing changes.
+            bool changed;
+            do
+            {
+                changed = false;
+                foreach (var pair in usedVariablesMap)
+                    foreach (var next in pair.Key.ConnectedSteps)
+                        if (usedVariablesMap.TryGetValue(next, out var nextInfo))
+                        {
+                            var missing = nextInfo.UsedVariables.Except(pair.Value.UsedVariables).ToList();
+                            if (missing.Any())
+                            {
+                                pair.Value.UsedVariables.AddRange(missing);
+                                changed = true;
+                            }
+                        }
+            } while (changed);
             foreach (var pair in usedVariablesMap)
                 pair.Value.UsedVariables = pair.Value.UsedVariables.Distinct().ToList();
         }
@@ -86,9 +104,9 @@ namespace ElbeRix.Flow.Engine.Model.Analysis
                 foreach (var loopStep in element.Value.LoopSteps)
                 {
                     var usedVars = TryToResolve(loopStep);
-                    // An empty list means the target is unresolved, or resolved but uses no
-                    // variables; either way it stays pending.
-                    if (!usedVars.Any())
+                    // The target is resolved once it is in the map with no pending loop steps of
+                    // its own, even if it uses no variables; otherwise it stays pending.
+                    if (!usedVariablesMap.Any(s => ReferenceEquals(loopStep, s.Key) && !s.Value.LoopSteps.Any()))
                         continue;
                     element.Value.UsedVariables.AddRange(usedVars);
                     resolved.Add(loopStep);
