@@ -113,9 +113,9 @@ public class CheckListSubTaskTemplate : OutputSubTaskTemplate, ICanBePacked
             // the same name when blurbs are resolved.
             ChainedTrinketSpace combinedTrinketSpace = new ChainedTrinketSpace(tables, trinkets);
 
-            // The finished text is resolved against the row alone, so it can refer to columns but
-            // not to workflow variables.
-            String completeString = this.FinishedSubTaskTextTemplate.ResolveToString(tables, languageCode);
+            // The finished text is resolved against the row and workflow variables together, so it
+            // can refer to columns and workflow variables.
+            String completeString = this.FinishedSubTaskTextTemplate.ResolveToString(combinedTrinketSpace, languageCode);
             // Blurbs are resolved against the row and workflow variables together; Select is lazy,
             // so they are rendered when the item reads them.
             IEnumerable<SubworkflowErrandBlurb> renderedBlurbs = PreBlurbTemplates.Select(bt => new SubworkflowErrandBlurb(bt.Title.ResolveToString(combinedTrinketSpace, languageCode), bt.Value.ResolveToString(combinedTrinketSpace, languageCode)));
