@@ -37,9 +37,8 @@ namespace ElbeRix.Flow.Engine.Model.UI
 
         internal override InteractionItem Create(Runtime.ITrinketSpace trinkets, string languageCode, IInteractionItemHabitat habitat)
         {
-            // Without a default-value template the initial value is the current time of day as
-            // text, for example "14:05:09.1234567"; a template overrides it.
-            string resolvedDefaultValue = DateTime.Now.TimeOfDay.ToString();
+            // Without a default-value template the initial value is empty; a template overrides it.
+            string resolvedDefaultValue = string.Empty;
             string prompt = Prompt.ResolveToString(trinkets, languageCode);
             // FailureText is resolved unconditionally, so it must be set even when AllowFailure is
             // false.
