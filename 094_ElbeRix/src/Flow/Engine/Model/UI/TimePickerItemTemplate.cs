@@ -39,7 +39,7 @@ namespace ElbeRix.Flow.Engine.Model.UI
             : base(outputVariableName)
         {
             // Prompt is not replaced with an empty template when null, unlike the other inputs;
-            // Create then fails on resolving it.
+            // Create then resolves it as an empty prompt.
             Prompt = prompt;
             DefaultValue = defaultValue;
             AllowEmpty = allowEmpty;
@@ -97,7 +97,7 @@ namespace ElbeRix.Flow.Engine.Model.UI
         #endregion
         internal override InteractionItem Create(ITrinketSpace trinkets, string languageCode, IInteractionItemHabitat habitat)
         {
-            string resolvedPrompt = Prompt.ResolveToString(trinkets, languageCode);
+            string resolvedPrompt = Prompt != null ? Prompt.ResolveToString(trinkets, languageCode) : String.Empty;
             // With no default template the picker starts at the current time of day, for example
             // "14:05:30.1234567" from TimeSpan.ToString.
             string resolvedDefaultValue = DateTime.Now.TimeOfDay.ToString();
