@@ -64,7 +64,8 @@ namespace ElbeRix.Flow.Engine.Model
         public void Replace(WorkflowStep replacementStep)
         {
             foreach (var sink in Sinks.ToArray())
-                sink.GetConnectionTo(this).Reconnect(replacementStep);
+                foreach (var connection in sink.AllConnections.Where(c => c.Target == this).ToArray())
+                    connection.Reconnect(replacementStep);
             Workflow.UnregisterStep(this);
             Workflow = null;
         }
