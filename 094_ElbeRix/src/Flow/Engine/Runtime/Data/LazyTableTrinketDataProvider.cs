@@ -28,7 +28,23 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 
         public IEnumerable<Treasure> FindTreasures()
         {
-            return _readerFunc().FindTreasures();
+            var reader = _readerFunc();
+            try
+            {
+                foreach (var treasure in reader.FindTreasures())
+                    yield return treasure;
+            }
+            finally
+            {
+                DisposeReader(reader);
+            }
+        }
+
+        static void DisposeReader(ITableTrinketReader reader)
+        {
+            var disposable = reader as IDisposable;
+            if (disposable != null)
+                disposable.Dispose();
         }
 
         /// <summary>
@@ -36,7 +52,15 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
         /// </summary>
         public int GetCardinality()
         {
-            return _readerFunc().ToIndexEnumerable().Count();
+            var reader = _readerFunc();
+            try
+            {
+                return reader.ToIndexEnumerable().Count();
+            }
+            finally
+            {
+                DisposeReader(reader);
+            }
         }
 
         public ITableTrinketReader GetReader()
