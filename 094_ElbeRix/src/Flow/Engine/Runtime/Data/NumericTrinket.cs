@@ -42,6 +42,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data {
         public override int CompareTo(Object obj) {
             if (IsNaN) {
                 if (obj is StringTrinket && (obj as StringTrinket).Value == "") return 0;
+                if (obj is NumericTrinket && (obj as NumericTrinket).IsNaN) return 0;
                 return -1;
             }
             var currentValue = Value.Value;
@@ -53,13 +54,13 @@ namespace ElbeRix.Flow.Engine.Runtime.Data {
             if (obj is decimal) return currentValue.CompareTo((decimal) obj);
             NumericTrinket t;
             // A null operand is replaced by zero, so any number compares to null as it would to 0.
-            if (TryParse((obj ?? new NumericTrinket(0)).ToString(), out t)) return currentValue.CompareTo(t.Value.Value);
+            if (TryParse((obj ?? new NumericTrinket(0)).ToString(), out t)) return t.IsNaN ? 1 : currentValue.CompareTo(t.Value.Value);
             return base.CompareTo(obj);
         }
 
         public override bool Equals(object obj) {
             var other = obj as NumericTrinket;
-            // Two NaN values are equal here although CompareTo ranks NaN below another NaN.
+            // Two NaN values are equal here, and CompareTo also ranks them equal.
             return other != null && Value == other.Value;
         }
 
