@@ -432,7 +432,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
             if (_provider.CanUseOrderBy(orderByClauses, _scope))
                 return _provider.GetReader(_evaluator, _scope, _exclude, orderByClauses);
             else
-                return FullTableScan.Order(_provider, orderByClauses).GetReader();
+                return FullTableScan.Order(this, orderByClauses).GetReader();
         }
 
         public bool SupportsOrdering
