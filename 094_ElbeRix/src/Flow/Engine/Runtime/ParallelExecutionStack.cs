@@ -62,7 +62,7 @@ namespace ElbeRix.Flow.Engine.Runtime
         public ParallelExecutionStack(PackedParallelExecutionStack packed, PackingContext packingContext)
         {
             // Frame ids and execution lists are paired by index.
-            this.stack = new Stack<Frame>(packed.FrameIdentities.Thing.Zip(packed.Stack.Thing, (g, e) => new Frame(e, g)));
+            this.stack = new Stack<Frame>(packed.FrameIdentities.Thing.Zip(packed.Stack.Thing, (g, e) => new Frame(e, g)).Reverse());
         }
 
         public class Frame
