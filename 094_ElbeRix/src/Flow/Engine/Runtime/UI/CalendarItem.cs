@@ -201,9 +201,9 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
 					Blurbs = new List<SubworkflowErrandBlurb> ();
 				} else {
 				var selectedDateTrinketSpace = GetSpecialTrinketSpace (SelectedDate, true, true);
-				// Select is lazy: each blurb is resolved when Blurbs is enumerated, not here, so
-				// later enumerations resolve again against the same captured trinket space.
-				Blurbs = Template.Cast<CalendarItemTemplate>().BlurbTemplates.Select(b => b.ResolveToBlurb(languageCode, selectedDateTrinketSpace));
+				// Each blurb is resolved here, once, against the captured trinket space, and later
+				// enumerations of Blurbs reuse those results.
+				Blurbs = Template.Cast<CalendarItemTemplate>().BlurbTemplates.Select(b => b.ResolveToBlurb(languageCode, selectedDateTrinketSpace)).ToList();
 				}
 			} catch (ProgrammerSanityException ) {
 				Blurbs = new List<SubworkflowErrandBlurb>();
