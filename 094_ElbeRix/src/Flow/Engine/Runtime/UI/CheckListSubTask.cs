@@ -200,8 +200,8 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
 		{
 
 			// Each completed item's result is turned into a dictionary; a completed item with no
-			// result would fail here.
-			var tables = Items.Where(i => i.IsCompleted).Select(i => i.ResultOrNull.ToDictionary()).ToList();
+			// result adds an empty row, so counts match the completed items.
+			var tables = Items.Where(i => i.IsCompleted).Select(i => (i.ResultOrNull ?? RecordTrinket.Empty).ToDictionary()).ToList();
 			var tableDataProvider = new MemoryTableTrinketDataProvider(tables, from x in this.WorkflowOutputVariables select x.Name);
 			var outputTable = new TableTrinket(tableDataProvider);
 
