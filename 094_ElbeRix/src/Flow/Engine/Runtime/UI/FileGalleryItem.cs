@@ -112,9 +112,12 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
 			Prompt = packed.Prompt;
             Value = Unpacker.UnpackMany<FileReference>(packed.Value, packingContext).ToList();
 			initialFileTreasureIdentities = packed.InitialFiles.Thing.ToArray();
-			// The packed size string is not read back; a restored item always uses the original
+			// The packed size string is read back; if it cannot be read, the item uses the original
 			// size.
-			UploadImageSize = ImageSizeMode.OriginalSize;
+			ImageSizeMode packedSize;
+			UploadImageSize = Enum.TryParse(packed.UploadImageSize, out packedSize)
+				? packedSize
+				: ImageSizeMode.OriginalSize;
 		}
 	}
 }
