@@ -43,9 +43,9 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
 		/// <returns></returns>
 		private static string SanitizeFileName(string filename)
 		{
-			// Only path characters are replaced, so separators stay; an input of "a|b" gives
-			// "a_b".
-			char[] invalid = Path.GetInvalidPathChars();
+			// Characters illegal in a file name are replaced, path separators among them, so no
+			// directory part stays; an input of "a|b" gives "a_b".
+			char[] invalid = Path.GetInvalidFileNameChars();
 			foreach (char c in invalid)
 			{
 				filename = filename.Replace(c, '_');
@@ -76,16 +76,11 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
 
 		}
 
-	    /// <summary>
-	    /// One shared stream is handed to every caller without a treasure.
-	    /// </summary>
-	    private static readonly MemoryStream emptyStream = new MemoryStream();
-
         public Stream Read()
 		{
 			if (Treasure != null)
                 return Treasurer.OpenTreasure(Treasure);
-		    return emptyStream;
+		    return new MemoryStream();
 		}
 
 		public Trinket ToTrinket()
