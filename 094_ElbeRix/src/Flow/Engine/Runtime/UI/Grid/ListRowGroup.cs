@@ -56,7 +56,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI.Grid
 			// Extending the previous filter can only narrow the result, so the already filtered
 			// groups are searched; otherwise filtering restarts from the original groups. With
 			// "ab" after "a", only rows matching "a" are checked.
-			if (newFilter.StartsWith(filter))
+			if (newFilter.StartsWith(filter ?? string.Empty))
 				return Create(groups, newFilter, original);
 
 			return Create(original.Groups, newFilter, original);
