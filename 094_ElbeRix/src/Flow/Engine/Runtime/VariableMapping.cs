@@ -58,9 +58,9 @@ namespace ElbeRix.Flow.Engine.Runtime
                     }
 
                 case WorkflowVariable.VariableType.Table:
-                    // The map form is chosen only when MappingExpression is blank, so the source
-                    // part comes from parsing that blank expression.
-                    if (Childs != null && Childs.Any() && System.StringAssistant.IsNullOrWhiteSpace(MappingExpression))
+                    // The map form is chosen only when MappingExpression is not blank, so the source
+                    // part comes from parsing that expression.
+                    if (Childs != null && Childs.Any() && !System.StringAssistant.IsNullOrWhiteSpace(MappingExpression))
                     {
                         return string.Format("map {0} as {1}", TemplateString.Parse(MappingExpression).ToSingleExpression().Code, GetChildMemberList());
                     }
