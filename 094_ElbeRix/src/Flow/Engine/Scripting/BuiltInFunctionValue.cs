@@ -63,13 +63,12 @@ namespace ElbeRix.Flow.Engine.Scripting
 
         /// <summary>
         /// Parses declarations such as "f(a, *b)". A leading * marks a lazy parameter and commas
-        /// are optional. The reader does not skip whitespace, so a space between tokens fails at
-        /// Expect.
+        /// are optional. Whitespace between tokens is skipped by the tokenizer.
         /// </summary>
         public static BuiltInFunctionValue Parse(string declaration)
         {
             var tokenizer = new Tokenizer();
-            var tokens = tokenizer.Tokenize(declaration, skipCommentsAndWhitespace: false);
+            var tokens = tokenizer.Tokenize(declaration, skipCommentsAndWhitespace: true);
             var reader = new TokenReader(declaration, tokens);
             reader.Read();
 
