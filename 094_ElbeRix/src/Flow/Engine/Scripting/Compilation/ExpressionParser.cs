@@ -265,7 +265,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
 						// binds only to the last operand and not to operators before it.
 						nodes.Add(ParseOrderByExpression(reader, Monads.Yield<SyntaxTreeNode>(last), until));
 						if (until != null && until(reader.Current))
-							return nodes;
+							return ConvertToPostfix(nodes);
 					}
 					else if (reader.CurrentIs(Tokenizer.TokenType.ThinArrow))
 					{
@@ -275,7 +275,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
 						// The block body stops at the next -> as well, so "a -> b -> c" chains:
 						// the inner block ends on the second arrow, which is then pushed back.
 						nodes.Add(ParseScopedBlock(reader, lvalue,
-							t => until(t) || t.Type == Tokenizer.TokenType.ThinArrow));
+							t => (until != null && until(t)) || t.Type == Tokenizer.TokenType.ThinArrow));
 						// Stepping back one token makes the later Read land on the arrow again, so
 						// the next loop pass sees it after the ScopeNode operand.
 						if (reader.CurrentIs(Tokenizer.TokenType.ThinArrow))
@@ -1655,6 +1655,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
 				else if (reader.CurrentIs(Tokenizer.TokenType.OpeningCurlyBrace))
 				{
 					usesCurlySyntax = true;
+					singleStatement = false;
 					reader.Read();
 				}
 				else
