@@ -153,9 +153,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 		{
 			get
 			{
-				yield return AutoCompleteItem.CreateKeywordItem( "do" );
-				foreach( var item in this.CurrentScopeAutocompleteItems )
-					yield return item;
+				return Monads.Yield( AutoCompleteItem.CreateKeywordItem( "do" ) ).Concat( this.CurrentScopeAutocompleteItems );
 			}
 		}
 
@@ -163,9 +161,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 		{
 			get
 			{
-				yield return AutoCompleteItem.CreateKeywordItem( "function" );
-				foreach( var item in this.CurrentScopeAutocompleteItems )
-					yield return item;
+				return Monads.Yield( AutoCompleteItem.CreateKeywordItem( "function" ) ).Concat( this.CurrentScopeAutocompleteItems );
 			}
 		}
 
