@@ -175,11 +175,19 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
         {
             var childScope = parentScope.ChildScope();
             // Only the first element of the set is bound to the iterator, and the body is
-            // simulated once with it. An empty set throws from First, and this method does not
-            // catch it.
-            var firstValue = forEach.SetExpression.Evaluate(parentScope, this.adapter).Iterate().First();
+            // simulated once with it. An empty set or a failed evaluation is recorded as an
+            // error on the loop.
+            try
+            {
+                var firstValue = forEach.SetExpression.Evaluate(parentScope, this.adapter).Iterate().First();
             
-            childScope.AddVariable(forEach.IteratorName, firstValue);
+                childScope.AddVariable(forEach.IteratorName, firstValue);
+            }
+            catch (Exception ex)
+            {
+                this.errors.Add(new SimulationError(ex.Message, forEach));
+                return StatementSimulationResult.Error();
+            }
 
             return this.SimulateStatements(forEach.Body, childScope);
         }
