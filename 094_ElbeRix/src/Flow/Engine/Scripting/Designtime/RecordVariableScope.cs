@@ -28,11 +28,11 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
         }
 
         /// <summary>
-        /// Reports true even though this scope belongs to the design-time namespace.
+        /// Reports false because this scope belongs to the design-time namespace.
         /// </summary>
         public override bool IsRuntime
         {
-            get { return true; }
+            get { return false; }
         }
 
         public override IFunctionLibrary CreateFunctionLibrary()
