@@ -35,14 +35,20 @@ namespace ElbeRix.Flow.Engine.Scripting.Entities
 
         /// <summary>
         /// Yields the names of simple members, then recurses into record members; members of other
-        /// kinds are left out. The prefix grows per level, e.g. "order_address", but the names
-        /// yielded are the bare member keys, so a nested "id" and a top-level "id" give the same
-        /// column name.
+        /// kinds are left out. The prefix grows per level, e.g. "order_address"; top-level names
+        /// stay bare and each nested name is the member key joined to the prefix of its level, so
+        /// a nested "id" and a top-level "id" give different column names.
         /// </summary>
         private IEnumerable<string> FlattenedContents(IComplexContents contents, string prefix)
         {
             return contents.Members.Where(m => m.Value.IsSimple()).Select(m => m.Key).Concat(
-                contents.Members.Where(m => m.Value.IsRecord()).SelectMany(m => FlattenedContents(m.Value.AsRecord().ComplexContents, prefix + "_" + m.Key)));
+                contents.Members.Where(m => m.Value.IsRecord()).SelectMany(m => PrefixedContents(m.Value.AsRecord().ComplexContents, prefix + "_" + m.Key)));
+        }
+
+        private IEnumerable<string> PrefixedContents(IComplexContents contents, string prefix)
+        {
+            return contents.Members.Where(m => m.Value.IsSimple()).Select(m => prefix + "_" + m.Key).Concat(
+                contents.Members.Where(m => m.Value.IsRecord()).SelectMany(m => PrefixedContents(m.Value.AsRecord().ComplexContents, prefix + "_" + m.Key)));
         }
 
         public override void Save(RecordTrinket e)
