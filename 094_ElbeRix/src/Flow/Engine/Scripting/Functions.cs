@@ -79,14 +79,19 @@ namespace ElbeRix.Flow.Engine.Scripting {
             BuiltInFunctionValue.Parse("Skip(*table, count)"),
             BuiltInFunctionValue.Parse("Take(*table, count)"),
             BuiltInFunctionValue.Parse("Eval(*table)"),
+            BuiltInFunctionValue.Parse("Remove(*table)"),
             new BuiltInFunctionValue("Join").WithParameter("column", FunctionParameterKind.Anything).WithParameter("separator", FunctionParameterKind.Simple),
 
             BuiltInFunctionValue.Parse("XMLFill(*prototypeTable, data, xpath)"),
+            BuiltInFunctionValue.Parse("XMLGet(data, xpath)"),
+            BuiltInFunctionValue.Parse("JSONFill(*prototypeTable, data, jsonPath)"),
+            BuiltInFunctionValue.Parse("JSONGet(data, jsonPath)"),
             BuiltInFunctionValue.Parse("CSVFill(*prototypeTable, data, separator)"),
 
             BuiltInFunctionValue.Parse("IsNull(value, thenValue)"),
             BuiltInFunctionValue.Parse("IsNumber(value)"),
             BuiltInFunctionValue.Parse("IsNaN(value)"),
+            BuiltInFunctionValue.Parse("EncodeText(text, encoding)"),
             BuiltInFunctionValue.Parse("DecodeText(data, encoding)"),
             BuiltInFunctionValue.Parse("Range(start, count)"),
 
