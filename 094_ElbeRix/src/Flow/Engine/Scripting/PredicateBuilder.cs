@@ -164,7 +164,7 @@ namespace ElbeRix.Flow.Engine.Scripting
             // Any earlier ordering is dropped. An empty or null list gives an empty builder, so no
             // ORDER BY is written.
             OrderBuilder = new StringBuilder();
-            if (sortPredicates == null || !sortPredicates.Any())
+            if (sortPredicates == null || !sortPredicates.Any(o => o.OrderBy != SharedQuerySortOrder.None))
                 return this;
 
             OrderBuilder.Append("ORDER BY");
