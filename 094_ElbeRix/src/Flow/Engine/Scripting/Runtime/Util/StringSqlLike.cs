@@ -37,9 +37,13 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime.Util
             {
                 char currentChar = str[j];
 
-                // The input is longer than the pattern has consumed; later steps then compare
-                // against the last pattern character read.
+                // The input is longer than the pattern has consumed; no pattern character is left
+                // to compare against.
                 isEof = i >= pattern.Length; //signals wrong matching pattern
+                if (isEof)
+                {
+                    currentPatternChar = '\x0';
+                }
                 if (!isEof)
                 {
                     currentPatternChar = pattern[i];
@@ -60,9 +64,11 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime.Util
                         else
                         {
                             currentPatternChar = pattern[i];
+                            // A '_' or '[' after '%' is taken by its own branch below.
+                            isWildCard = currentPatternChar != '_' && currentPatternChar != '[';
                         }
                     }
-                    else if (currentPatternChar == '_')
+                    if (currentPatternChar == '_')
                     {
                         isSingleChar = true;
                         i++;
@@ -162,6 +168,8 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime.Util
                         if (startWildCard >= 0)
                         {
                             i = startWildCard;
+                            // The current character is read again from the '%'.
+                            j--;
                         }
                         else
                         {
