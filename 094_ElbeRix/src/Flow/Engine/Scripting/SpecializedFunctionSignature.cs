@@ -48,9 +48,9 @@ namespace ElbeRix.Flow.Engine.Scripting
         {
             IExpressionScope substScope = CreateSubstitutionScope(scope);
 
-            // Resolves against the given scope; substitution happens afterwards through Specialize
-            // on complex results.
-            WorkflowVariable result = _original.GetParameterTypeDefinition(index, scope);
+            // Resolves against the substitution scope so generic names map to their types; complex
+            // results are also specialized through Specialize.
+            WorkflowVariable result = _original.GetParameterTypeDefinition(index, substScope);
             if (result.IsComplex())
                 return result.AsComplex().ComplexContents.Specialize(_substitutions).ToVariable(result.Name, result.IsTable());
             return result;
