@@ -597,7 +597,7 @@ namespace ElbeRix.Flow.Engine.Scripting
             }
 
             // no end-quote found
-            if (parser.IsPastEof(scan)) return -1;
+            if (parser.IsPastEof(scan) || parser.Peek(scan) == '\r') return -1;
 
             return scan + 1;
         }
