@@ -110,6 +110,11 @@ namespace ElbeRix.Framework.Json.BackwordCompatibility
 
         static JsonSerializer Serializer { get; set; }
 
+        static BcSerializer()
+        {
+            Serializer = new JsonSerializer { TypeNameHandling = TypeNameHandling.Auto, ReferenceLoopHandling = ReferenceLoopHandling.Serialize };
+        }
+
         public BcSerializer()
         {
             Serializer = new JsonSerializer { TypeNameHandling = TypeNameHandling.Auto, ReferenceLoopHandling = ReferenceLoopHandling.Serialize };
