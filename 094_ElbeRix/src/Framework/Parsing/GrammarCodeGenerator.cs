@@ -72,7 +72,7 @@ namespace ElbeRix.Framework.Parsing
                 }
 
                 var first = true;
-                foreach (var upcoming in atom.Upcoming.Where(u => u.Kind == GrammarRuleAtomKind.Any || u.Kind == GrammarRuleAtomKind.Token))
+                foreach (var upcoming in atom.Upcoming.Where(u => u.Kind == GrammarRuleAtomKind.Node || u.Kind == GrammarRuleAtomKind.Token))
                 {
                     var keyword = first ? "" : "else ";
                     if (upcoming.Kind == GrammarRuleAtomKind.Token)
@@ -106,7 +106,7 @@ namespace ElbeRix.Framework.Parsing
                     if (!first) builder.AppendLine("else goto end;");
                     else builder.AppendLine("goto end;");
                 }
-                else builder.AppendLine("else return null;");
+                else builder.AppendLine(first ? "return null;" : "else return null;");
             }
 
             builder.AppendLine("end:");
