@@ -15,12 +15,13 @@ namespace System
             if (String.IsNullOrEmpty(stringValue))
                 return Guid.Empty;
 
-            // The pattern is unanchored, so text around a GUID still matches and then reaches the
-            // Guid constructor, which may throw.
+            // The pattern is unanchored, so text around a GUID still matches; Guid.TryParse then
+            // rejects such input and Guid.Empty is returned.
             var rgx = new Regex(guidPattern);
             var match = rgx.IsMatch(stringValue);
-            if (match)
-                return new Guid(stringValue);
+            Guid parsed;
+            if (match && Guid.TryParse(stringValue, out parsed))
+                return parsed;
             return Guid.Empty;
         }
 
@@ -32,6 +33,10 @@ namespace System
                 // Convert.ToInt32 returns 0 for a null string, so null parses as success with 0.
                 result = Convert.ToInt32(s);
                 success = true;
+            }
+            catch (OverflowException)
+            {
+                result = 0;
             }
             catch (FormatException)
             {
@@ -53,6 +58,10 @@ namespace System
                 result = Convert.ToByte(s);
                 success = true;
             }
+            catch (OverflowException)
+            {
+                result = 0;
+            }
             catch (FormatException)
             {
                 result = 0;
@@ -72,6 +81,10 @@ namespace System
             {
                 result = Convert.ToInt16(s);
                 success = true;
+            }
+            catch (OverflowException)
+            {
+                result = 0;
             }
             catch (FormatException)
             {
@@ -130,10 +143,14 @@ namespace System
             bool success = false;
             try
             {
-                // Goes through decimal rather than double, so values outside the decimal range
-                // raise OverflowException, which is not caught.
-                result = (float)Convert.ToDecimal(s);
+                // Parsed directly as float, so exponent notation and magnitudes beyond decimal's range
+                // parse; .NET Framework reports values outside the float range as failure.
+                result = Convert.ToSingle(s);
                 success = true;
+            }
+            catch (OverflowException)
+            {
+                result = 0;
             }
             catch (FormatException)
             {
@@ -172,10 +189,13 @@ namespace System
             bool success = false;
             try
             {
-                // The string is parsed as int and then cast, so "200" succeeds here as -56 when
-                // unchecked.
-                result = (sbyte)Convert.ToInt32(s);
+                // The string is parsed directly as sbyte, so "200" is reported as failure.
+                result = Convert.ToSByte(s);
                 success = true;
+            }
+            catch (OverflowException)
+            {
+                result = 0;
             }
             catch (FormatException)
             {
@@ -194,10 +214,14 @@ namespace System
             bool success = false;
             try
             {
-                // Parsed as ulong and then cast, so "4294967296" wraps to 0 when unchecked;
-                // negative input throws OverflowException.
-                result = (uint)Convert.ToUInt64(s);
+                // Parsed directly as uint, so "4294967296" and negative input are reported as
+                // failure.
+                result = Convert.ToUInt32(s);
                 success = true;
+            }
+            catch (OverflowException)
+            {
+                result = 0;
             }
             catch (FormatException)
             {
@@ -236,9 +260,13 @@ namespace System
             bool success = false;
             try
             {
-                // Same widening parse as the uint overload: "65536" becomes 0 when unchecked.
-                result = (ushort)Convert.ToUInt64(s);
+                // Parsed directly as ushort, like the uint overload: "65536" is reported as failure.
+                result = Convert.ToUInt16(s);
                 success = true;
+            }
+            catch (OverflowException)
+            {
+                result = 0;
             }
             catch (FormatException)
             {
