@@ -191,13 +191,15 @@ namespace Elberix.Flow.Studio.Common.Forms
             // With CORNER_RADIUS 9 this gives an 11 px arc box. cornerSize / 2 = 5 is where
             // straight edges meet the arcs.
             int cornerSize = CORNER_RADIUS + 2;
+            // The shape is laid out over the whole client area, whatever part is being repainted.
+            var clientArgs = new PaintEventArgs(e.Graphics, ClientRectangle);
 
             if (arrowDirection == ArrowDirection.Up)
-                DrawBackgroundWithArrowUp(e, cornerSize);
+                DrawBackgroundWithArrowUp(clientArgs, cornerSize);
             else if (arrowDirection == ArrowDirection.Left)
-                 DrawBackgroundWithArrowLeft(e, cornerSize);
+                 DrawBackgroundWithArrowLeft(clientArgs, cornerSize);
             else if (arrowDirection == ArrowDirection.Down) 
-                DrawBackgroundWithArrowDown(e, cornerSize);
+                DrawBackgroundWithArrowDown(clientArgs, cornerSize);
         }
 
         private void DrawBackgroundWithArrowUp(PaintEventArgs e, int cornerSize)
