@@ -37,9 +37,9 @@ namespace Elberix.Framework.Caching.Factory
                 if (!_settings.UseOnlyDistributedCache)
                 {
                     // Expiration applies per item; sliding mode restarts the timer on each read,
-                    // default mode keeps the item's configured expiry.
+                    // absolute mode expires the item after the configured lifetime.
                     options.WithSystemRuntimeCacheHandle(_settings.InstanceNameCache)
-                                    .WithExpiration(_settings.IsCacheSliding ? ExpirationMode.Sliding : ExpirationMode.Default,
+                                    .WithExpiration(_settings.IsCacheSliding ? ExpirationMode.Sliding : ExpirationMode.Absolute,
                                     _settings.DefaultCacheExpiration);
                 }
 
@@ -69,7 +69,7 @@ namespace Elberix.Framework.Caching.Factory
                     .WithJsonSerializer()
                     .WithUpdateMode(CacheUpdateMode.Up)
                     .WithRedisCacheHandle(_settings.InstanceNameCache)
-                    .WithExpiration(_settings.IsCacheSliding ? ExpirationMode.Sliding : ExpirationMode.Default,
+                    .WithExpiration(_settings.IsCacheSliding ? ExpirationMode.Sliding : ExpirationMode.Absolute,
                                    _settings.DefaultCacheExpiration);
                 }
             });
