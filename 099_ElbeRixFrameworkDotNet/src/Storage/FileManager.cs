@@ -42,6 +42,7 @@ namespace ElbeRix.Framework.DotNet.Storage
         {
             using (FileStream file = File.OpenWrite(filePath))
             {
+                file.SetLength(0);
                 await streamFunc(file);
             }
         }
@@ -70,6 +71,13 @@ namespace ElbeRix.Framework.DotNet.Storage
 
                     // ExtractToFile without the overwrite flag throws IOException if the target
                     // file already exists.
+                    if (string.IsNullOrEmpty(entry.Name))
+                    {
+                        Directory.CreateDirectory(destinationPath);
+                        continue;
+                    }
+
+                    Directory.CreateDirectory(Path.GetDirectoryName(destinationPath));
                     entry.ExtractToFile(destinationPath);
                 }
             }
