@@ -57,9 +57,8 @@ namespace ElbeRix.Framework.DotNet.Storage
 
         public void DeleteSubPath(string id)
         {
-            // With an absolute Root, Path.Combine restarts at the second Root, so this resolves to
-            // Root\id.
-            DeleteDirectory(CreatePath(id, Root));
+            // This resolves to Root\id.
+            DeleteDirectory(CreatePath(id, string.Empty));
         }
 
         public void DeleteRoot()
@@ -100,7 +99,9 @@ namespace ElbeRix.Framework.DotNet.Storage
 
             var fullPath = CreatePath(path, "");
             // Rejects paths such as ..\other that resolve outside Root.
-            if (!System.IO.Path.GetFullPath(fullPath).StartsWith(Root))
+            var separators = new[] { System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar };
+            var fullRoot = System.IO.Path.GetFullPath(Root).TrimEnd(separators) + System.IO.Path.DirectorySeparatorChar;
+            if (!(System.IO.Path.GetFullPath(fullPath).TrimEnd(separators) + System.IO.Path.DirectorySeparatorChar).StartsWith(fullRoot))
             {
                 throw new System.InvalidOperationException("Invalid file path.");
             }
@@ -200,9 +201,12 @@ namespace ElbeRix.Framework.DotNet.Storage
                 }
                 catch
                 {
-                    Thread.Sleep(50);
-                    action(arg);
                     retried = retried + 1;
+                    if (retried >= 10)
+                    {
+                        throw;
+                    }
+                    Thread.Sleep(50);
                 }
             }
         }
@@ -224,9 +228,12 @@ namespace ElbeRix.Framework.DotNet.Storage
                 }
                 catch
                 {
-                    await Task.Delay(50);
-                    await func(arg);
                     retried = retried + 1;
+                    if (retried >= 10)
+                    {
+                        throw;
+                    }
+                    await Task.Delay(50);
                 }
             }
         }
