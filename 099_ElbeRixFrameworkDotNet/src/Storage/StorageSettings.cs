@@ -28,8 +28,8 @@ namespace ElbeRix.Framework.DotNet.Storage
         public const string VaultAccountKey = "VaultAccountKey";
 
         public const string SectorType = "SectorType";
-        public const string SectorAccountName = "VaultAccountName";
-        public const string SectorAccountKey = "VaultAccountKey";
+        public const string SectorAccountName = "SectorAccountName";
+        public const string SectorAccountKey = "SectorAccountKey";
 
         public const string ArchivingExecutionDaysKey = "Archiving_NumberOfDaysSinceLastExecutionAccess";
         public const string ArchivingFlowServerVersionsKey = "Archiving_NumberOfFlowServerObjectVersionKeptInMainBase";
@@ -85,8 +85,8 @@ namespace ElbeRix.Framework.DotNet.Storage
             ForVault.AccountName = configurationManager.GetStringSetting(VaultAccountName);
             
             ForSector.Type = FactoryEnums.EnumDataSource(configurationManager.GetStringSetting(SectorType), FileOrBlobEngine.FileBased);
-            ForSector.AccountKey = configurationManager.GetStringSetting(VaultAccountKey);
-            ForSector.AccountName = configurationManager.GetStringSetting(VaultAccountName);
+            ForSector.AccountKey = configurationManager.GetStringSetting(SectorAccountKey, ForVault.AccountKey);
+            ForSector.AccountName = configurationManager.GetStringSetting(SectorAccountName, ForVault.AccountName);
 
             // These defaults match ForArchive's constants: 30 days and 5 versions.
             ForArchive.DaysSinceLastExecutionAccess = configurationManager.GetIntSetting(ArchivingExecutionDaysKey,30);
