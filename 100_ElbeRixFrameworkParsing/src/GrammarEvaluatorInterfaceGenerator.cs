@@ -23,6 +23,7 @@ namespace ElbeRix.Framework.Parsing
             foreach (var rule in grammar.Rules) {
                 var argumentNames = rule.AllAtoms
                     .Where(a => a.Kind == GrammarRuleAtomKind.Node)
+                    .Distinct()
                     .Select(a => ToCamelCase(a.NodeType)).ToList();
                 var signatureList = new List<string>();
                 foreach (var argumentType in argumentNames)
