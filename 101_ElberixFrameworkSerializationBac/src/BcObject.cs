@@ -20,7 +20,7 @@ namespace Elberix.Framework.Serialization.BackwardCompatibility
         protected BcObject()
         {
             var type = GetType();
-            TypeFullName = type.Namespace + "." + type.Name;
+            TypeFullName = type.IsNested ? type.FullName : type.Namespace + "." + type.Name;
             AssemblyName = type.GetTypeInfo().Assembly.GetName().Name;
         }
     }
