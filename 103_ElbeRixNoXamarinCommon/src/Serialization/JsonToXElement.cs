@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using System;
 using System.Xml;
 using System.Xml.Linq;
 using ElbeRix.Flow.Common;
@@ -25,7 +26,39 @@ namespace ElbeRix.NoXamarinCommon.Serialization
             new JsonSerializer {
                 TypeNameHandling = TypeNameHandling.Auto,
                 ReferenceLoopHandling = ReferenceLoopHandling.Serialize,
+                SerializationBinder = new KnownTypesBinder(),
             };
+
+        /// <summary>
+        /// only resolves embedded type names of the application, generic collections and system value types
+        /// </summary>
+        private sealed class KnownTypesBinder : Newtonsoft.Json.Serialization.DefaultSerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = base.BindToType(assemblyName, typeName);
+                if (!IsAllowed(type))
+                    throw new JsonSerializationException("Type is not allowed: " + typeName);
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                    return IsAllowed(type.GetElementType());
+                if (type.IsGenericType)
+                {
+                    foreach (var arg in type.GetGenericArguments())
+                        if (!IsAllowed(arg))
+                            return false;
+                    type = type.GetGenericTypeDefinition();
+                }
+                var ns = type.Namespace ?? string.Empty;
+                return ns.Equals("ElbeRix", StringComparison.OrdinalIgnoreCase) || ns.StartsWith("ElbeRix.", StringComparison.OrdinalIgnoreCase)
+                    || ns == "System.Collections.Generic"
+                    || (ns == "System" && (type.IsValueType || type == typeof(string)));
+            }
+        }
 
         /// <summary>
         /// static method serialize the object to a XElement using the defaultSerializer
