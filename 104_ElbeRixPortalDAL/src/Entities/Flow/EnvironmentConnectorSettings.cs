@@ -12,7 +12,7 @@ namespace ElbeRix.Portal.DAL.Entities.Flow
         public virtual string Value { get; set; }
         public virtual Environments Environment { get; set; }
         /// <summary>
-        /// Equality is by reference only, never by the composite key.
+        /// Equality is by the composite key of environment, connector and setting name.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -24,7 +24,9 @@ namespace ElbeRix.Portal.DAL.Entities.Flow
             if (ReferenceEquals(this, other))
                 return true;
 
-            return false;
+            return EnvironmentId == other.EnvironmentId
+                && ConnectorId == other.ConnectorId
+                && string.Equals(Setting, other.Setting);
         }
         public override int GetHashCode()
         {
