@@ -10,7 +10,7 @@ namespace ElbeRix.Portal.DAL.Entities.Flow
         public virtual int EnvironmentId { get; set; }
 
         /// <summary>
-        /// Equality is by reference only, so two instances with the same key are never equal.
+        /// Equality is by environment id and language code together.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -22,7 +22,7 @@ namespace ElbeRix.Portal.DAL.Entities.Flow
             if (ReferenceEquals(this, other))
                 return true;
 
-            return false;
+            return EnvironmentId == other.EnvironmentId && string.Equals(LanguageCode, other.LanguageCode);
         }
         public override int GetHashCode()
         {
