@@ -13,8 +13,8 @@ namespace ElbeRix.Portal.DAL.Entities.Flow
         public virtual Environments EnvironMent { get; set; }
 
         /// <summary>
-        /// Equality is by reference only, so separately loaded copies of the same assignment
-        /// compare unequal.
+        /// Equality is by the composite key, so separately loaded copies of the same assignment
+        /// compare equal.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -26,7 +26,7 @@ namespace ElbeRix.Portal.DAL.Entities.Flow
             if (ReferenceEquals(this, other))
                 return true;
 
-            return false;
+            return UserId == other.UserId && RoleId == other.RoleId && EnvironmentId == other.EnvironmentId;
         }
 
         public override int GetHashCode()
