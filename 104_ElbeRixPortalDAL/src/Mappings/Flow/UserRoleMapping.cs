@@ -18,9 +18,9 @@ namespace ElbeRix.Portal.DAL.Mappings.Flow
             Map(x => x.UserId);
             Map(x => x.EnvironmentId);
             Map(x => x.RoleId);
-            // Cascade.All on the environment reference also persists and deletes the referenced
-            // environment through this assignment.
-            this.References(x => x.EnvironMent, "EnvironmentId").Cascade.All();
+            // Cascade.SaveUpdate on the environment reference also persists the referenced
+            // environment through this assignment, but never deletes it.
+            this.References(x => x.EnvironMent, "EnvironmentId").Cascade.SaveUpdate();
         }
     }
 }
