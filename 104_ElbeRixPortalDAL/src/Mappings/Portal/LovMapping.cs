@@ -15,10 +15,10 @@ namespace ElbeRix.Portal.DAL.Mappings.Portal
 			Map(x => x.LovText).Length(256).Not.Nullable();
 			Map(x => x.LovValue).Length(256).Not.Nullable();
 			Map(x => x.DataSourceType).CustomType<DataSourceType>();
-			// Cascade all means saving or deleting a Lov also saves or deletes its Workflow and
-			// Query, even where other rows share them.
-			References(x => x.Workflow, "WorkflowId").Cascade.All().Nullable();
-			References(x => x.Query, "QueryId").Cascade.All().Nullable();
+			// Saving a Lov also saves its Workflow and Query; deleting a Lov leaves them in place,
+			// since other rows may share them.
+			References(x => x.Workflow, "WorkflowId").Cascade.SaveUpdate().Nullable();
+			References(x => x.Query, "QueryId").Cascade.SaveUpdate().Nullable();
 		}
 	}
 }
