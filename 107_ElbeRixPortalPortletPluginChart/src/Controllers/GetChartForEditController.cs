@@ -25,6 +25,8 @@ namespace ElbeRix.Portal.PortletPlugin.Chart.Controllers
         public object Get(int id)
         {
             var chart = _chartUnitOfWork.ChartsRepository.Get().SingleOrDefault(x => x.PortletId == id);
+            if (chart == null)
+                return new JavaScriptSerializer().Serialize(new ChartDefinitionDataModel());
             var yAxis = chart.Axises.Single();
 
             var modelForEdit = new ChartDefinitionDataModel();
