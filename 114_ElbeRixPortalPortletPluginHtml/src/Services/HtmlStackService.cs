@@ -45,8 +45,8 @@ namespace ElbeRix.Portal.PortletPlugin.Html.Services
             foreach (var row in result.Rows)
             {
                 // Each row becomes a name/value list in the row's key order; a null cell value
-                // throws here on ToString.
-                var details = row.Keys.Select(key => new RowDetailViewModel { Name = key, Value = row[key].ToString() }).ToList();
+                // becomes an empty string.
+                var details = row.Keys.Select(key => new RowDetailViewModel { Name = key, Value = Convert.ToString(row[key]) }).ToList();
                 rows.Rows.Add(new RowViewModel(details));
             }
             return rows;
