@@ -31,7 +31,7 @@ namespace ElbeRix.Portal.PortletPlugin.RecordView.Migrations
                     mapper["Code"] = Guid.NewGuid();
                     mapper.Remove("Position");
                     // The group name must be read before the next line removes the Group entry.
-                    var groupName = PrimitiveExtensions.ToNullSafeString(mapper.Group.GroupName);
+                    var groupName = PrimitiveExtensions.ToNullSafeString(mapper["Group"]["GroupName"]);
                     mapper.Remove("Group");
                     // Group changes from a nested object to a plain name string, so readers of the
                     // new format must expect a string here.
