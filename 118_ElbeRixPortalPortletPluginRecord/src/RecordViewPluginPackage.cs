@@ -207,7 +207,7 @@ namespace ElbeRix.Portal.PortletPlugin.RecordView
                 {
                     // When CustomFlow was stored as a string rather than an object, it holds no Id
                     // to remap and is left as it is.
-                    if (configuaration["CustomFlow"] is string) continue;
+                    if (!configuaration.ContainsKey("CustomFlow") || configuaration["CustomFlow"] == null || configuaration["CustomFlow"] is string) continue;
 
                     var customFlow = (Dictionary<string, object>)configuaration["CustomFlow"];
                     var key = Guid.Parse(customFlow["Id"].ToString());
