@@ -129,6 +129,7 @@ namespace ElbeRix.Portal.PortletPlugin.Table.Services
                                 // Decimal values are written as raw objects, not strings, so the
                                 // spreadsheet's own number format applies to them.
                                 ws.Cells[currentRow, currentCell].Value = cell.Value;
+                                ws.Cells[currentRow, currentCell].Style.Numberformat.Format = "General";
                                 ws.Cells[currentRow, currentCell].Style.HorizontalAlignment = ExcelHorizontalAlignment.Right;
                             }
                             else
