@@ -148,10 +148,10 @@ namespace ElbeRix.Portal.PortletPlugin.Table
                     string oldCode = customAction["Code"];
 
                     // set a new id
-                    customAction["Code"] = Guid.NewGuid();
+                    customAction["Code"] = translatablePair.ContainsKey(oldCode) ? translatablePair[oldCode] : Guid.NewGuid().ToString();
 
                     // save old code and id to translatablePair
-                    translatablePair.Add(oldCode, customAction["Code"].ToString());
+                    translatablePair[oldCode] = customAction["Code"].ToString();
                 }
 
                 // serialize a new configuration
@@ -231,7 +231,7 @@ namespace ElbeRix.Portal.PortletPlugin.Table
                 foreach (var customAction in configuration)
                 {
                     // if CustomFlow is a string - do not do anything
-                    if (!(customAction["CustomFlow"] is string))
+                    if (customAction["CustomFlow"] != null && !(customAction["CustomFlow"] is string))
                     {
                         // Here CustomFlow is a deserialized JSON object, so it is changed in
                         // place. The edit is carried into the configuration serialized below.
