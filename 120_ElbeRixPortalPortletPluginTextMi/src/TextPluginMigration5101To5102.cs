@@ -44,7 +44,7 @@ namespace ElbeRix.Portal.PortletPlugin.Text.Migrations
 
                 doc.LoadHtml(portlet.Content);
 
-                foreach (var node in doc.DocumentNode.SelectNodes("//img"))
+                foreach (var node in doc.DocumentNode.SelectNodes("//img") ?? Enumerable.Empty<HtmlNode>())
                 {
                     var src = node.GetAttributeValue("src", null);
 
