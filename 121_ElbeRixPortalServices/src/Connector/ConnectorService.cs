@@ -142,7 +142,7 @@ namespace ElbeRix.Portal.Services.Connector
 
 		private SharedPortalConnectorInfo GetDatabaseConnectorByName(Guid sittingKey, string login, string languageCode, string connectorName)
 		{
-			var flowResult = (CommonWebConfiguration.FlowServerAddress + $"PortalConnectorsGetDatabaseConnectorByName?USER_NAME={login}&LANGUAGE_CODE={languageCode}&CONNECTOR_NAME={connectorName}")
+			var flowResult = (CommonWebConfiguration.FlowServerAddress + $"PortalConnectorsGetDatabaseConnectorByName?USER_NAME={login}&LANGUAGE_CODE={languageCode}&CONNECTOR_NAME={Uri.EscapeDataString(connectorName ?? string.Empty)}")
 				.GetJsonFromUrl(webReq =>
 				{
 					webReq.Headers.Add("SITTING_KEY", sittingKey.ToString());
