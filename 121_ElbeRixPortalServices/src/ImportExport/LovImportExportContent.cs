@@ -74,7 +74,7 @@ namespace ElbeRix.Portal.Services.ImportExport
                 else if(lovExport.Workflow != null && lovExport.Workflow.WorkflowId != Guid.Empty)
                 {
                     var entity = portalUnitOfWork.LovRepository.Get().FirstOrDefault(x => x.Code == lovExport.Code);
-                    // If no list with this code is found, entity is null and Update receives null.
+                    // If no list with this code is found, there is nothing to update.
                     if (entity?.Workflow != null && importObjectsMapper.WorkflowsDictionary.ContainsKey(lov.Workflow.WorkflowId))
                     {
                         entity.Workflow.Name =
@@ -82,7 +82,7 @@ namespace ElbeRix.Portal.Services.ImportExport
                         entity.Workflow.WorkflowId =
                             importObjectsMapper.WorkflowsDictionary[lov.Workflow.WorkflowId].WorkflowId;
                     }
-                    portalUnitOfWork.LovRepository.Update(entity);
+                    if (entity != null) portalUnitOfWork.LovRepository.Update(entity);
                 }
             }
         }
