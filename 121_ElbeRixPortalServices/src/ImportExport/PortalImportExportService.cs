@@ -41,13 +41,14 @@ namespace ElbeRix.Portal.Services.ImportExport
         
         public void Import(IEnumerable<ExportDto<PortalExportDto>> export, int parentId)
         {
+            var contentWiped = false;
             foreach (var dto in export.ToList())
             {
-                // In replace mode the existing content is wiped before each portal package is
-                // restored; with several packages, each later one also deletes what the earlier
-                // ones created.
-                if (!ImportObjectsMapper.Add)
+                // In replace mode the existing content is wiped once, before the first portal
+                // package is restored.
+                if (!ImportObjectsMapper.Add && !contentWiped)
                 {
+                    contentWiped = true;
                     executeRawSqlService.Execute("DELETE FROM Tab", true);
                     executeRawSqlService.Execute("DELETE FROM Lov", true);
                     executeRawSqlService.Execute("DELETE FROM GlobalVariable", true);
