@@ -112,13 +112,13 @@ namespace ElbeRix.Portal.Services.Monitoring
     }
 
     /// <summary>
-    /// Query values are concatenated unencoded, so a user name with reserved URL characters changes
-    /// the query.
+    /// Query values are escaped before being concatenated, so reserved URL characters in a user name
+    /// stay within its value.
     /// </summary>
     public bool IsSelectedUserAllowed(string sittingKey, string newPeggedUser, Guid handoverIdentity, string languageCode)
     {
       var result =
-        (CommonWebConfiguration.FlowServerAddress + "PortalMonitoringIsSelectedUserAllowed" + "?HANDOVER_ID=" + handoverIdentity + "&USER_NAME=" + newPeggedUser + "&LANGUAGE_CODE=" + languageCode)
+        (CommonWebConfiguration.FlowServerAddress + "PortalMonitoringIsSelectedUserAllowed" + "?HANDOVER_ID=" + handoverIdentity + "&USER_NAME=" + Uri.EscapeDataString(newPeggedUser ?? string.Empty) + "&LANGUAGE_CODE=" + Uri.EscapeDataString(languageCode ?? string.Empty))
         .GetJsonFromUrl(webReq =>
         {
           webReq.Headers.Add("SITTING_KEY", sittingKey);
@@ -141,7 +141,7 @@ namespace ElbeRix.Portal.Services.Monitoring
     {
       var result = (
         CommonWebConfiguration.FlowServerAddress + "PortalMonitoringReassignTask" +
-        "?HANDOVER_ID=" + handoverIdentity + "&USER_NAME=" + newPeggedUser)
+        "?HANDOVER_ID=" + handoverIdentity + "&USER_NAME=" + Uri.EscapeDataString(newPeggedUser ?? string.Empty))
         .GetJsonFromUrl(webReq =>
         {
           webReq.Headers.Add("SITTING_KEY", sittingKey.ToString());
