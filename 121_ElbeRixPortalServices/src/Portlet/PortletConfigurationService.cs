@@ -74,9 +74,9 @@ namespace ElbeRix.Portal.Services.Portlet
 
         public void CreateNew(string code, string propertyName, string content)
         {
-            // Adds the property to every portlet of the type without checking for an existing key,
-            // so calling twice leaves duplicates that make the Single lookups throw.
-            portalUnitOfWork.PortletRepository.Get().Where(x => x.PortletType == code).ToList()
+            // Adds the property to every portlet of the type that does not already hold the key,
+            // so calling twice leaves no duplicates for the Single lookups.
+            portalUnitOfWork.PortletRepository.Get().Where(x => x.PortletType == code && !x.Properties.Any(y => y.PropertyKey == propertyName)).ToList()
                .ForEach(portlet =>
                {
                    portlet.Properties.Add(new PortalPortletProperty {PropertyKey = propertyName, PropertyValue = content});
