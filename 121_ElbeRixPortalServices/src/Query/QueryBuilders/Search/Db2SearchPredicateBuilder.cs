@@ -265,9 +265,9 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders.Search
                 }
                 else if (searchPredicate.Editor == EditorType.Boolean)
                 {
-                    // Only Equal uses the value; any other operator always compares the column to
-                    // 0.
-                    if (searchPredicate.Operator == SearchOperator.Equal)
+                    // Only Equal and NotEqual use the value; any other operator always compares the
+                    // column to 0.
+                    if (searchPredicate.Operator == SearchOperator.Equal || searchPredicate.Operator == SearchOperator.NotEqual)
                     {
                         var sqlValue = "0";
 
@@ -279,7 +279,7 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders.Search
 
                         // The bit is written as a quoted literal, not as a parameter, because it
                         // can only be '0' or '1'.
-                        predicate = searchPredicate.Key + " = " + "'" + sqlValue + "'";
+                        predicate = searchPredicate.Key + (searchPredicate.Operator == SearchOperator.NotEqual ? " <> " : " = ") + "'" + sqlValue + "'";
                     }
                     else
                     {
