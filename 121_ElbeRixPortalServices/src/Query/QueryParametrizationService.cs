@@ -105,10 +105,9 @@ public class QueryParametrizationService : IQueryParametrizationService
             // Replace %{variable}%
             if (query.Contains("%{" + pair.Key + "}%") && !String.IsNullOrEmpty(pair.Value))
             {
-                // This strips every '% and %' in the whole query, not just the ones around this
-                // key.
-                query = SingleQuotePercentReplacement.Replace(query, "%");
-                query = PercentSingleQuoteReplacement.Replace(query, "%");
+                // Only the quotes right around this key's '%{key}%' are stripped.
+                query = query.Replace("'%{" + pair.Key + "}", "%{" + pair.Key + "}");
+                query = query.Replace("{" + pair.Key + "}%'", "{" + pair.Key + "}%");
                 var filterKey = "{" + pair.Key + "}";
                 var filterValue = filter[pair.Key];
                 if (!string.IsNullOrEmpty(filter[pair.Key]) && parameterListBuilder != null)
@@ -171,7 +170,7 @@ public class QueryParametrizationService : IQueryParametrizationService
     {
         if (globalVariables != null)
         {
-            foreach (var keyvalue in globalVariables)
+            foreach (var keyvalue in globalVariables.OrderByDescending(x => x.Key.Length))
             {
                 if (String.IsNullOrEmpty(keyvalue.Key)) continue;
                 // If no builder is given, every matched global becomes the empty literal ''.
@@ -257,9 +256,8 @@ public class QueryParametrizationService : IQueryParametrizationService
         currentSharedSession.CustomUserProperties?.OrderByDescending(x => x.Name.Length)
             .ForEach(prop => CreatePropertyValueMapping(prop.Type, prop.Name, prop.Value, propertyMappings));
 
-        // Dictionary order follows insertion here, so the longest-name-first order from above is
-        // the order the replacements run in.
-        fixedQuery = propertyMappings.Aggregate(fixedQuery,
+        // Replacements run longest name first across common and user properties together.
+        fixedQuery = propertyMappings.OrderByDescending(kvp => kvp.Key.Length).Aggregate(fixedQuery,
             (query, kvp) => ReplaceSessionVarWithVal(kvp.Key, kvp.Value, query));
 
         return fixedQuery;
