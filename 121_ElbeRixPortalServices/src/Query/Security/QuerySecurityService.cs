@@ -32,7 +32,7 @@ public class QuerySecurityService
             const string format = "yyyy-MM-ddTHH:mm:ss";
             // The value is parsed leniently, then written out and read back in a fixed format; a
             // parse failure throws and is caught as invalid.
-            valid = DateTime.TryParseExact(DateTimeOffset.Parse(s).ToString(format), format,
+            valid = DateTime.TryParseExact(DateTimeOffset.Parse(s).ToString(format, CultureInfo.InvariantCulture), format,
                 DateTimeFormatInfo.InvariantInfo,
                 DateTimeStyles.None, out var _);
         }
