@@ -67,7 +67,10 @@ namespace ElbeRix.Portal.Services
             }
 
             portalUnitOfWork.SectionRepository.Delete(portletContainer);
-            portalUnitOfWork.Commit();
+            if (!skipCommit)
+            {
+                portalUnitOfWork.Commit();
+            }
         }
 
         public IList<SectionDto> Get()
