@@ -40,9 +40,9 @@ namespace ElbeRix.Portal.Services.Workflow
 
         public WorkflowTreeItem[] GetMachineWorkflowItems(string sittingKey, string login, string language)
         {
-            // Login and language are appended to the query string unencoded. A value containing
-            // '&', '=' or '#' would change the request that is sent.
-            var result = (CommonWebConfiguration.FlowServerAddress + "PortalWorkflowGetMachineWorkflowItems?USER_NAME=" + login + "&LANGUAGE_CODE=" + language).GetJsonFromUrl(webReq =>
+            // Login and language are escaped before they are appended to the query string, so
+            // characters such as '&', '=' or '#' stay part of the value.
+            var result = (CommonWebConfiguration.FlowServerAddress + "PortalWorkflowGetMachineWorkflowItems?USER_NAME=" + Uri.EscapeDataString(login ?? string.Empty) + "&LANGUAGE_CODE=" + Uri.EscapeDataString(language ?? string.Empty)).GetJsonFromUrl(webReq =>
             {
                 webReq.Headers.Add("SITTING_KEY", sittingKey);
                 webReq.Headers.Add("SECRET_TOKEN", CommonWebConfiguration.SsoCommonSecret);
@@ -88,7 +88,7 @@ namespace ElbeRix.Portal.Services.Workflow
 
         public SharedPortalInboxItem[] GetAllInboxItems(string sittingKey, string login, string language)
         {
-            var result = (CommonWebConfiguration.FlowServerAddress + "PortalWorkflowGetAllInboxItems?USER_NAME=" + login + "&LANGUAGE_CODE=" + language).GetJsonFromUrl(webReq =>
+            var result = (CommonWebConfiguration.FlowServerAddress + "PortalWorkflowGetAllInboxItems?USER_NAME=" + Uri.EscapeDataString(login ?? string.Empty) + "&LANGUAGE_CODE=" + Uri.EscapeDataString(language ?? string.Empty)).GetJsonFromUrl(webReq =>
             {
                 webReq.Headers.Add("SITTING_KEY", sittingKey);
                 webReq.Headers.Add("SECRET_TOKEN", CommonWebConfiguration.SsoCommonSecret);
