@@ -102,10 +102,25 @@ namespace ElbeRix.Portal.TranslationEngine
                 title.TranslationType = TranslationType.Tab;
                 portalUnitOfWork.TranslationRepository.Update(title);
 
-                // Uses First rather than FirstOrDefault, so a tab whose title record exists
-                // without a description record makes this throw instead of recreating the
-                // description.
-                var description = portalUnitOfWork.TranslationRepository.Get().First(x => x.Code == string.Format("{0}-Description", tab.Code));
+                // A tab whose title record exists without a description record gets the
+                // description recreated.
+                var description = portalUnitOfWork.TranslationRepository.Get().FirstOrDefault(x => x.Code == string.Format("{0}-Description", tab.Code));
+                if (description == null)
+                {
+                    portalUnitOfWork.TranslationRepository.Add(new Translation
+                    {
+                        Code = string.Format("{0}-Description", tab.Code),
+                        TranslationType = TranslationType.Tab,
+                        OriginalValue = elementDto.Description,
+                        Context = translationContextCreator.GetTabContext(tab),
+                        TranslationValues = languageService.Languages.Select(language => new TranslationValue
+                        {
+                            Value = string.Empty,
+                            Language = language
+                        }).ToList()
+                    });
+                    return;
+                }
                 description.OriginalValue = elementDto.Description;
                 description.TranslationType = TranslationType.Tab;
                 description.Context = translationContextCreator.GetTabContext(tab);
