@@ -74,11 +74,11 @@ namespace ElbeRix.Portal.TranslationEngine
                     ExcelRange row = ws.Cells[rowNumber, 1, rowNumber, ws.Dimension.End.Column];
                     int column = 0;
                     var tr = new TranslationDto();
-                    // The range enumerates only cells that exist, so a blank code or original cell
-                    // shifts the count and the translation is read from the wrong column.
+                    // The range enumerates only cells that exist, so the column is taken from each
+                    // cell's own address rather than from a count.
                     foreach (var cell in row)
                     {
-
+                        column = cell.Start.Column - 1;
                         // Column 1 (original text) is ignored, so only codes and translated texts
                         // are taken from the sheet.
                         if (column == 0)
@@ -89,7 +89,6 @@ namespace ElbeRix.Portal.TranslationEngine
                         {
                             tr.Value = cell.Text;
                         }
-                        column++;
                     }
 
                     translations.Add(tr);
