@@ -19,7 +19,7 @@ namespace ElbeRix.Portal.Web.Controllers
         {
             if (!Request.Path.EndsWith("/"))
             {
-                return RedirectPermanent(Request.Url + "/");
+                return RedirectPermanent(Request.Url.GetLeftPart(UriPartial.Path) + "/" + Request.Url.Query);
             }
 
             if (!portalService.Exists())
