@@ -110,7 +110,10 @@ namespace NServiceKit.WebHost.Endpoints
                 result = error as HttpError ?? new HttpError(DtoUtils.CreateResponseDto(null, new ResponseStatus { ErrorCode = error.GetType().Name, Message = error.Message }),
                     HttpStatusCode.InternalServerError, error.GetType().Name, error.Message);
             }
-            Write(result, response);
+            if (!response.IsClosed)
+            {
+                Write(result, response);
+            }
         }
 
         private object Execute(IHttpRequest request, IHttpResponse response)
@@ -131,6 +134,15 @@ namespace NServiceKit.WebHost.Endpoints
                 }
                 var dto = Bind(requestType, request, variables);
                 RequestFilters.ForEach(f => f(request, response, dto));
+                foreach (var filter in serviceType.GetCustomAttributes<RequestFilterAttribute>().Concat(method.GetCustomAttributes<RequestFilterAttribute>())
+                    .Concat(requestType.GetCustomAttributes<RequestFilterAttribute>()))
+                {
+                    filter.Execute(request, response, dto);
+                    if (response.IsClosed)
+                    {
+                        return null;
+                    }
+                }
                 var service = (Service)Container.Autowire(serviceType);
                 service.Request = request;
                 service.Response = response;

@@ -50,6 +50,10 @@ namespace NServiceKit.WebHost.Endpoints
         public Stream OutputStream => _response.OutputStream;
 
         public void AddHeader(string name, string value) => _response.AddHeader(name, value);
+
+        public void Close() => IsClosed = true;
+
+        public bool IsClosed { get; private set; }
     }
 
     internal sealed class UploadedFile : IFile
@@ -164,5 +168,9 @@ namespace NServiceKit.WebHost.Endpoints
         public Stream OutputStream => _response.OutputStream;
 
         public void AddHeader(string name, string value) => _response.AddHeader(name, value);
+
+        public void Close() => IsClosed = true;
+
+        public bool IsClosed { get; private set; }
     }
 }

@@ -51,6 +51,11 @@ namespace NServiceKit.ServiceHost
         Stream OutputStream { get; }
 
         void AddHeader(string name, string value);
+
+        /// <summary>Ends the call: a request filter that closes the response keeps the service from running.</summary>
+        void Close();
+
+        bool IsClosed { get; }
     }
 
     public interface IFile

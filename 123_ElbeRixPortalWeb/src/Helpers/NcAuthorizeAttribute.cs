@@ -9,9 +9,9 @@ using System.Web.Mvc;
 
 namespace ElbeRix.Portal.Web.Helpers
 {
-    public class NcAuthorizeAttribute : ResponseFilterAttribute
+    public class NcAuthorizeAttribute : RequestFilterAttribute
     {
-        public override void Execute(IHttpRequest req, IHttpResponse res, object responseDto)
+        public override void Execute(IHttpRequest req, IHttpResponse res, object requestDto)
         {
             var sessionService = new SessionService();
             var cacheDataService = DependencyResolver.Current.GetService<ElbeRix.Flow.Client.Web.DataAccessLayer.Interfaces.ICacheDataProvider>();
@@ -22,6 +22,7 @@ namespace ElbeRix.Portal.Web.Helpers
             if (accessLevel == SharedAccessLevel.ReadOnly)
             {
                 res.StatusCode = 403;
+                res.Close();
             }
         }
     }
