@@ -116,9 +116,26 @@ namespace ElbeRix.Portal.Web.Misc
             return openIdConfig;
         }
 
-        public static ElbeRix.Flow.Client.Web.DataAccessLayer.Misc.AzureConfig AzureConfiguration => Task.Run(GetAzureConfigOrNull).GetAwaiter().GetResult();
+        public static ElbeRix.Flow.Client.Web.DataAccessLayer.Misc.AzureConfig AzureConfiguration => RunWithHttpContext(GetAzureConfigOrNull);
 
-        public static OpenIdConfiguration OpenIdConfiguration => Task.Run(GetOpenIdConfigurationOrNull).GetAwaiter().GetResult();
+        public static OpenIdConfiguration OpenIdConfiguration => RunWithHttpContext(GetOpenIdConfigurationOrNull);
+
+        private static T RunWithHttpContext<T>(Func<Task<T>> loader)
+        {
+            var httpContext = HttpContext.Current;
+            return Task.Run(() =>
+            {
+                HttpContext.Current = httpContext;
+                try
+                {
+                    return loader();
+                }
+                finally
+                {
+                    HttpContext.Current = null;
+                }
+            }).GetAwaiter().GetResult();
+        }
 
         private static bool IsValidExtraQueryParams(string param)
         {
