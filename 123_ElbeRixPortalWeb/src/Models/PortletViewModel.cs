@@ -16,12 +16,12 @@ namespace ElbeRix.Portal.Web.Models
         public int OrderId { get; set; }
 
         /// <summary>
-        /// Marked base64Binary, although the property is a string.
+        /// Serialized as a plain string attribute.
         /// </summary>
-        [XmlAttribute("Content", DataType = "base64Binary")]
+        [XmlAttribute("Content")]
         public string Content { get; set; }
 
-        [XmlAttribute("Configuration", DataType = "base64Binary")]
+        [XmlAttribute("Configuration")]
         public string Configuration { get; set; }
         
         [XmlAttribute("PortletType")]
