@@ -17,15 +17,15 @@ namespace ElbeRix.Portal.Web.Models
         public int PortletContainerId { get; set; }
 
         /// <summary>
-        /// Marked base64Binary, although the property is a string.
+        /// Written as a plain string attribute.
         /// </summary>
-        [XmlAttribute("Content", DataType = "base64Binary")]
+        [XmlAttribute("Content")]
         public string Content { get; set; }
 
         /// <summary>
-        /// Marked base64Binary like Content; both use the same attribute setting.
+        /// Written as a plain string like Content; both use the same attribute setting.
         /// </summary>
-        [XmlAttribute("Configuration", DataType = "base64Binary")]
+        [XmlAttribute("Configuration")]
         public string Configuration { get; set; }
 
         [XmlAttribute("PortletType")]
