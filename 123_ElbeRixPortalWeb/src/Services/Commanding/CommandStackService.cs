@@ -13,7 +13,7 @@ using ElbeRix.Portal.Services;
 namespace ElbeRix.Portal.Web.Services.Commanding
 {
     /// <summary>
-    /// Only the per-portlet-type query needs authorization; listing every outbox command is open.
+    /// Both the per-portlet-type query and listing every outbox command need authorization.
     /// </summary>
     public class CommandStackService : Service
     {
@@ -35,6 +35,7 @@ namespace ElbeRix.Portal.Web.Services.Commanding
             return _commandService.GetCommands(commandRequest.PortletType, CommandType.Outbox).Select(Mapper.Map<CommandViewModel>).ToList();
         }
 
+        [NcAuthorize]
         public List<CommandViewModel> Get(CommandsRequest commandRequest)
         {
             return _commandService.GetCommands(CommandType.Outbox).Select(Mapper.Map<CommandViewModel>).ToList();
