@@ -78,7 +78,15 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
         /// </summary>
         public IEnumerable<Trinket> TrinketsAt( int index )
         {
-            return _readerFunc().ToRowEnumerable().ElementAt(index);
+            var reader = _readerFunc();
+            try
+            {
+                return reader.ToRowEnumerable().ElementAt(index);
+            }
+            finally
+            {
+                DisposeReader(reader);
+            }
         }
 
         #endregion
