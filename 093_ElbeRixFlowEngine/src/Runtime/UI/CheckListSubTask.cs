@@ -199,10 +199,9 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
             item.SetResult(resultOrNull);
             await CalculatePostBlurbs(item);
 
-            // Listeners are notified before the pills are updated, so they still see the old
-            // pills.
-            OnFinishedSubworkflow?.Invoke(this, EventArgs.Empty);
+            // Pills are updated before listeners are notified, so they see the current pills.
             await UpdatePills();
+            OnFinishedSubworkflow?.Invoke(this, EventArgs.Empty);
         }
 
         private async Task UpdatePills()
