@@ -188,12 +188,11 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
 			subTaskErrand.IsCompleted = true;
 			subTaskErrand.SetResult(resultOrNull);
 			subTaskErrand.SetBlurbs(blurbs);
+			UpdatePills();
 			
 			// Fire an event so that the notifier can create a notification
 			if (OnFinishedSubworkflow != null)	
 				OnFinishedSubworkflow(this, EventArgs.Empty);
-
-			UpdatePills();
 		}
 
 		private void UpdatePills()
