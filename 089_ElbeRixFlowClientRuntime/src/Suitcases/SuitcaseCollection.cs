@@ -16,7 +16,7 @@ namespace ElbeRix.Flow.Client.Runtime.Suitcases
 	/// </summary>
 	public class SuitcaseCollection : ICanBePacked, ITypeConvertable
 	{
-		private readonly Semaphore semaphore = new Semaphore( 1, 1 );
+		private readonly SemaphoreSlim semaphore = new SemaphoreSlim( 1, 1 );
 		private IReadOnlyList<Suitcase> suitcases;
 		private readonly SuitcaseStorageCoordinator storageCoordinator;
 		private readonly IPackingKit writerPackingKit;
@@ -24,9 +24,9 @@ namespace ElbeRix.Flow.Client.Runtime.Suitcases
 
 		public async Task Save()
 		{
-			// A blocking Semaphore is waited on inside an async method, so the calling thread is
-			// held while the save runs.
-			semaphore.WaitOne();
+			// The wait is awaited, so an overlapping save does not block the thread the first one
+			// resumes on.
+			await semaphore.WaitAsync();
 
 			// Release runs in finally, so a failed Clear or write does not block later saves.
 			try
