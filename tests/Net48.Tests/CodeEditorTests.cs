@@ -41,4 +41,24 @@ public class CodeEditorTests
         editor.AcceptAutocompleteItem();
         Assert.Equal("count + customerName", editor.Text);
     }
+
+    [Fact]
+    public void UndoAfterRedoAndRedoAfterANewEditKeepTheEdits()
+    {
+        using var form = new Form();
+        var editor = new CodeEditorControl { Dock = DockStyle.Fill };
+        form.Controls.Add(editor);
+        form.Show();
+        editor.Insert("a");
+        editor.Insert("b");
+
+        editor.Undo();
+        editor.Redo();
+        editor.Undo();
+        Assert.Equal("a", editor.Text);
+
+        editor.Insert("c");
+        editor.Redo();
+        Assert.Equal("ac", editor.Text);
+    }
 }
