@@ -41,6 +41,14 @@ namespace Framework.Tests.Bc101
             => new Drawing { Title = BcSerializer.DeserializeArchive<DrawingVer1>(jObject).Name };
     }
 
+    public static class Plan
+    {
+        public class Square : Shape
+        {
+            public double Side { get; set; }
+        }
+    }
+
     public class BcSerializationTests
     {
         [Fact]
@@ -53,6 +61,14 @@ namespace Framework.Tests.Bc101
             Assert.Contains("\"$type\"", json);
             Assert.Equal("plan", drawing.Title);
             Assert.Equal(2, Assert.IsType<Circle>(Assert.Single(drawing.Shapes)).Radius);
+        }
+
+        [Fact]
+        public void RoundTripsNestedTypeThroughPolymorphicMember()
+        {
+            var json = BcSerializer.Serialize(new Drawing { Shapes = new List<Shape> { new Plan.Square { Side = 3 } } });
+
+            Assert.Equal(3, Assert.IsType<Plan.Square>(Assert.Single(BcSerializer.Deserialize<Drawing>(json).Shapes)).Side);
         }
 
         [Fact]
