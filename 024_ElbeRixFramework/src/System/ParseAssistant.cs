@@ -106,6 +106,10 @@ namespace System
                 result = Convert.ToInt64(s);
                 success = true;
             }
+            catch (OverflowException)
+            {
+                result = 0L;
+            }
             catch (FormatException)
             {
                 result = 0L;
@@ -125,6 +129,10 @@ namespace System
             {
                 result = Convert.ToDecimal(s);
                 success = true;
+            }
+            catch (OverflowException)
+            {
+                result = 0;
             }
             catch (FormatException)
             {
@@ -171,6 +179,10 @@ namespace System
             {
                 result = Convert.ToDouble(s);
                 success = true;
+            }
+            catch (OverflowException)
+            {
+                result = 0;
             }
             catch (FormatException)
             {
@@ -242,6 +254,10 @@ namespace System
             {
                 result = Convert.ToUInt64(s);
                 success = true;
+            }
+            catch (OverflowException)
+            {
+                result = 0;
             }
             catch (FormatException)
             {
@@ -334,6 +350,10 @@ namespace System
             {
                 result = Decimal.Parse(s, styles, provider);
                 success = true;
+            }
+            catch (OverflowException)
+            {
+                result = 0;
             }
             catch (FormatException)
             {
