@@ -2050,7 +2050,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
 
             // Only FOR name IN source is supported; IN arrives as a binary-operator token and is
             // compared without regard to case.
-            if (reader.CurrentIs(TokenType.BinaryOperator) && reader.ExtractCurrent().ToUpper() == "IN")
+            if (reader.CurrentIs(TokenType.BinaryOperator) && reader.ExtractCurrent().ToUpperInvariant() == "IN")
             {
                 return ParseForEachStatement(reader, iteratorName);
             }
@@ -2062,7 +2062,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
 
         private ForEachStatementNode ParseForEachStatement(TokenReader reader, string iteratorName)
         {
-            if (!(reader.CurrentIs(TokenType.BinaryOperator) && reader.ExtractCurrent().ToUpper() == "IN"))
+            if (!(reader.CurrentIs(TokenType.BinaryOperator) && reader.ExtractCurrent().ToUpperInvariant() == "IN"))
             {
                 throw new InvalidOperationException("Reader must be at the IN token.");
             }
