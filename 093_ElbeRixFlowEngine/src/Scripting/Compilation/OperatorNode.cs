@@ -279,7 +279,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
         /// </summary>
         private static OperatorType Parse(string input)
         {
-            input = input.ToUpper();
+            input = input.ToUpperInvariant();
                 
             switch (input)
             {
