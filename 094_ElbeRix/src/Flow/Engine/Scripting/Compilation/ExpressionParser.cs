@@ -1448,14 +1448,14 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
 			reader.Read();
 			// IN comes from the tokenizer as a binary operator, so it is matched by its text, in
 			// any case.
-			if (reader.CurrentIs(Tokenizer.TokenType.BinaryOperator) && reader.ExtractCurrent().ToUpper() == "IN")
+			if (reader.CurrentIs(Tokenizer.TokenType.BinaryOperator) && reader.ExtractCurrent().ToUpperInvariant() == "IN")
 				return ParseForEachStatement(reader, iteratorName);
 			throw new SyntaxException("Unexpected token", reader.Current);
 		}
 
 		private ForEachStatementNode ParseForEachStatement(TokenReader reader, string iteratorName)
 		{
-			if (!reader.CurrentIs(Tokenizer.TokenType.BinaryOperator) || reader.ExtractCurrent().ToUpper() != "IN")
+			if (!reader.CurrentIs(Tokenizer.TokenType.BinaryOperator) || reader.ExtractCurrent().ToUpperInvariant() != "IN")
 				throw new InvalidOperationException("Reader must be at the IN token.");
 
 			Monads.Do(Delegate, x => x.OnParseForLoopHeader(reader.Previous, reader.Current));
