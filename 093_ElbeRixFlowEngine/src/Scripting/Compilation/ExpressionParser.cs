@@ -315,7 +315,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
 
                         if (until != null && until(reader.Current))
                         {
-                            return parsed;
+                            return ConvertToPostfix(parsed);
                         }
                     }
                     else if (reader.CurrentIs(TokenType.Group))
@@ -324,7 +324,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
                         parsed.Add(ParseGroupByExpression(reader, Yield(last), until));
                         if (until != null && until(reader.Current))
                         {
-                            return parsed;
+                            return ConvertToPostfix(parsed);
                         }
                     }
                     else if (reader.CurrentIs(TokenType.ThinArrow))
