@@ -55,9 +55,11 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime.Util
                         else
                         {
                             actualPatternCharacter = pattern[j];
+                            // A '_' or '[' after '%' is taken by its own branch below.
+                            wildcard = actualPatternCharacter != '_' && actualPatternCharacter != '[';
                         }
                     }
-                    else if (actualPatternCharacter == '_')
+                    if (actualPatternCharacter == '_')
                     {
                         j++;
                         chMatch = true;
