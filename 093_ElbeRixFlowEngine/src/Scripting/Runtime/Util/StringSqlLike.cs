@@ -110,6 +110,11 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime.Util
                         j++;
                     }
                 }
+                else
+                {
+                    // No pattern character is left to compare against.
+                    actualPatternCharacter = '\x00';
+                }
 
                 //compare the characters
                 if (wildcard)
