@@ -330,7 +330,7 @@ namespace ElbeRix.Flow.Engine.Scripting
                 scanner++;
 
             // An error occurred.
-            if (parser.IsPastEof(scanner))
+            if (parser.IsPastEof(scanner) || parser.Peek(scanner) == '\r')
                 return -1;
             // Adds one so the returned length covers both the opening and the closing quote; for
             // 'ab' the length is 4.
