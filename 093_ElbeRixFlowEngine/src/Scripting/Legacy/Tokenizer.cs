@@ -534,8 +534,8 @@ namespace ElbeRix.Flow.Engine.Scripting.Legacy
         
         /// <summary>
         /// The opening quote sets the closing one, so 'a"b' is a single literal. A '\r' also ends
-        /// the scan, so for a line broken inside a string the returned length stops one past the
-        /// '\r'. Example: "ab" scans to length 3 and returns 4.
+        /// the scan, and a line broken inside a string returns -1 like a missing quote. Example:
+        /// "ab" scans to length 3 and returns 4.
         /// </summary>
         private static int ScanUntilStringLiteralEnd(TextParser parser)
         {
@@ -545,7 +545,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Legacy
             // the scan stops.
             while (parser.Peek(length) != ch && parser.Peek(length) != '\r' && !parser.IsPastEof(length))
                 length++;
-            if (parser.IsPastEof(length))
+            if (parser.IsPastEof(length) || parser.Peek(length) == '\r')
                 return -1;
             // Include trailing " in token
             return length + 1;
