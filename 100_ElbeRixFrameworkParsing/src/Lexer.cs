@@ -534,7 +534,7 @@ namespace ElbeRix.Framework.Parsing
 				result += 1;
 			}
 
-			if (parser.IsPastEof(result))
+			if (parser.IsPastEof(result) || parser.Peek(result) == '\r')
 				return -1;	// Not found...
 
 			return result + 1;
