@@ -603,14 +603,13 @@ namespace ElbeRix.Flow.Engine.Scripting
         }
 
         /// <summary>
-        /// The result counts the two slashes and everything up to, but not including, the next '\r'
-        /// or the end of text. "// x" at the end of the text gives 4. Only '\r' ends a comment, not
-        /// '\n' on its own.
+        /// The result counts the two slashes and everything up to, but not including, the next '\r',
+        /// '\n' or the end of text. "// x" at the end of the text gives 4.
         /// </summary>
         private int ScanUntilInLineCommentEnd(TextParser parser)
         {
             var scan = 2; // skip past '//'
-            while (parser.Peek(scan) != '\r' && !parser.IsPastEof(scan))
+            while (parser.Peek(scan) != '\r' && parser.Peek(scan) != '\n' && !parser.IsPastEof(scan))
             {
                 scan++;
             }
