@@ -79,6 +79,36 @@ public class EngineTests
     }
 
     [Fact]
+    public async Task InnerJoinPairsEveryRowOfEqualKeys()
+    {
+        var left = new TableTrinket(new MemoryTableTrinketDataProvider(new[] { "k", "l" }, new[]
+        {
+            new Trinket[] { NumericTrinket.Create(2), StringTrinket.Create("a") },
+            new Trinket[] { NumericTrinket.Create(2), StringTrinket.Create("b") },
+        }));
+        var right = new TableTrinket(new MemoryTableTrinketDataProvider(new[] { "rk", "r" }, new[]
+        {
+            new Trinket[] { NumericTrinket.Create(1), StringTrinket.Create("x") },
+            new Trinket[] { NumericTrinket.Create(2), StringTrinket.Create("y") },
+            new Trinket[] { NumericTrinket.Create(2), StringTrinket.Create("z") },
+        }));
+
+        var count = await new FlowScriptExpression("Count(lt inner join rt on k = rk)").Evaluate(Vars(("lt", left), ("rt", right)));
+
+        Assert.Equal(4m, Number(count));
+    }
+
+    [Fact]
+    public async Task LikeMatchesAfterPercentSign()
+    {
+        async Task<bool> Like(string text) => ((BooleanTrinket)await new FlowScriptExpression(text).Evaluate(Vars())).Value;
+
+        Assert.True(await Like("'aab' like '%ab'"));
+        Assert.True(await Like("'abcd' like '%_cd'"));
+        Assert.False(await Like("'abb' like 'ab'"));
+    }
+
+    [Fact]
     public async Task RunsMachineWorkflowToEnd()
     {
         var workflow = FlowWorkflow.Create(Guid.NewGuid(), Guid.NewGuid(), new[] { new Lane(LaneMode.Machine) });
