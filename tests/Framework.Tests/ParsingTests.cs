@@ -41,4 +41,13 @@ public class ParsingTests
 
         Assert.Contains("(node = ParseValue(tokens, index, source)) != null", code);
     }
+
+    [Fact]
+    public void GeneratedInterfaceTakesNodeAfterOptionalItemOnce()
+    {
+        var code = GrammarEvaluatorInterfaceGenerator.GenerateInterface(
+            "$Assign = Symbol Colon? $Value Semicolon; $Value = NumberLiteral | StringLiteral;", "IAssign", "object");
+
+        Assert.Contains("object EvaluateAssign(object value);", code);
+    }
 }
