@@ -41,9 +41,8 @@ namespace ElbeRix.Flow.Engine.Model.UI
 
         public override async Task<InteractionItem> Create(ITrinketSpace trinkets, string languageCode, IInteractionItemHabitat habitat)
         {
-            // The time of day is the fallback value. It is replaced only when a DefaultValue
-            // template exists.
-            string value = DateTime.Now.TimeOfDay.ToString();
+            // Without a DefaultValue template the location starts empty.
+            string value = string.Empty;
             string prompt = await this.Prompt.ResolveToString(trinkets, languageCode);
             string failureText = await this.FailureText.ResolveToString(trinkets, languageCode);
             if (this.DefaultValue != null)
