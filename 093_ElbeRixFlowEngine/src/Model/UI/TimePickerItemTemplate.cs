@@ -50,7 +50,7 @@ namespace ElbeRix.Flow.Engine.Model.UI
 
         public override async Task<InteractionItem> Create(ITrinketSpace trinkets, string languageCode, IInteractionItemHabitat habitat)
         {
-            string prompt = await Prompt.ResolveToString(trinkets, languageCode);
+            string prompt = Prompt != null ? await Prompt.ResolveToString(trinkets, languageCode) : string.Empty;
             // Without a default template, the current local time of day is used, e.g.
             // 14:05:09.1234567 as TimeSpan text.
             var currentDefaultValue = DateTime.Now.TimeOfDay.ToString();
