@@ -38,6 +38,7 @@ namespace ElbeRix.Flow.Engine.Model
         {
             var connectedSteps = new HashSet<WorkflowStep> {currentStep};
             AddForwardingStepsToSet(steps, connectedSteps);
+            AddDataNodesToSet(currentStep, connectedSteps);
             // Pinned steps in the trail are kept even when no connection reaches them.
             foreach (var pinnedInstance in trail.OfType<PinnedStepInstance>())
                 connectedSteps.Add(pinnedInstance.PinnedStep);
