@@ -29,9 +29,9 @@ public static class UsedValuesFinder
     {
         HashSet<WorkflowStep> connectedSteps = [currentStep];
 
-        AddDataNodesToSet(currentStep, connectedSteps);
-
         AddForwardingStepsToSet(steps, connectedSteps);
+
+        AddDataNodesToSet(currentStep, connectedSteps);
 
         // Pinned steps from the trail are added alone; their successors and data sources are not
         // walked.
@@ -50,11 +50,13 @@ public static class UsedValuesFinder
     private static void AddForwardingStepsToSet(IEnumerable<WorkflowStep> steps, HashSet<WorkflowStep> connectedSteps)
     {
         Stack<WorkflowStep> stepsToAdd = new(steps);
+        HashSet<WorkflowStep> visited = new(connectedSteps);
 
         while (stepsToAdd.TryPop(out var connectedStep))
         {
-            if (connectedSteps.Add(connectedStep))
+            if (visited.Add(connectedStep))
             {
+                connectedSteps.Add(connectedStep);
                 // Data source steps are walked only through DataSources, never through their
                 // ConnectedSteps.
                 AddDataNodesToSet(connectedStep, connectedSteps);
