@@ -29,8 +29,8 @@ namespace ElbeRix.Flow.Engine.Model.Analysis
             // reused, so a step shared by two entry points is analysed once.
             foreach (var entryPoint in workflow.EntryPoints)
                 CalculateVariableUsage(entryPoint, new List<WorkflowStep> { Capacity = 2048 });
-            // Repeats until no step has pending loop targets; if two loop targets wait on each
-            // other and neither ever resolves, this never ends.
+            // Repeats until no step has pending loop targets; loop targets that wait on each other
+            // are merged by ResolveCycles once a pass resolves nothing.
             while (ResolveLoopSteps()) { }
             // Steps copied their children's lists before loops were resolved, so carry the
             // variables of each following step back to the steps before it until nothing changes.
@@ -96,6 +96,7 @@ namespace ElbeRix.Flow.Engine.Model.Analysis
         /// </summary>
         private bool ResolveLoopSteps()
         {
+            var resolvedAny = false;
             var loopSteps = usedVariablesMap
                 .Where(s => s.Value.LoopSteps.Any());
             foreach (var element in loopSteps)
@@ -112,11 +113,38 @@ namespace ElbeRix.Flow.Engine.Model.Analysis
                     resolved.Add(loopStep);
                 }
                 foreach (var resolvedStep in resolved)
+                {
                     element.Value.LoopSteps.Remove(resolvedStep);
+                    resolvedAny = true;
+                }
             }
+            if (!resolvedAny)
+                ResolveCycles();
             var hasUnresolved = usedVariablesMap.Any(s => s.Value.LoopSteps.Any());
 
             return hasUnresolved;
+        }
+
+        private void ResolveCycles()
+        {
+            // Steps still pending wait on each other; merge their usage until nothing changes.
+            var pending = usedVariablesMap.Values.Where(v => v.LoopSteps.Any()).ToList();
+            bool changed;
+            do
+            {
+                changed = false;
+                foreach (var info in pending)
+                    foreach (var loopStep in info.LoopSteps)
+                        foreach (var variable in usedVariablesMap[loopStep].UsedVariables.ToList())
+                            if (!info.UsedVariables.Contains(variable))
+                            {
+                                info.UsedVariables.Add(variable);
+                                changed = true;
+                            }
+            } while (changed);
+
+            foreach (var info in pending)
+                info.LoopSteps.Clear();
         }
 
         /// <summary>
