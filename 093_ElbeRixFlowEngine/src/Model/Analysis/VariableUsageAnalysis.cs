@@ -22,6 +22,25 @@ namespace ElbeRix.Flow.Engine.Model.Analysis
             {
             } while (ResolveLoopSteps());
 
+            // Steps copied their successors' lists before loops were resolved, so carry the
+            // variables of each following step back to the steps before it until nothing changes.
+            bool changed;
+            do
+            {
+                changed = false;
+                foreach (var step in usedVariablesMap)
+                    foreach (var next in step.Key.ConnectedSteps)
+                        if (usedVariablesMap.TryGetValue(next, out var nextInfo))
+                        {
+                            var missing = nextInfo.UsedVariables.Except(step.Value.UsedVariables).ToList();
+                            if (missing.Any())
+                            {
+                                step.Value.UsedVariables.AddRange(missing);
+                                changed = true;
+                            }
+                        }
+            } while (changed);
+
             foreach (var step in usedVariablesMap)
                 step.Value.UsedVariables = step.Value.UsedVariables.Distinct().ToList();
         }
