@@ -1,0 +1,77 @@
+using ElbeRix.Flow.Engine;
+using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Flow.Engine.Model.UI;
+using ElbeRix.Flow.Engine.Runtime;
+using ElbeRix.Flow.Engine.Runtime.Data;
+using ElbeRix.Flow.Engine.Runtime.State.Extensions;
+using ElbeRix.Flow.Engine.Runtime.Step;
+using ElbeRix.Flow.Engine.Runtime.UI;
+using ElbeRix.Flow.Engine.Text;
+using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
+
+namespace Workflow.Tests;
+
+/// <summary>The engine's model (093): what a consolidated state keeps, and how inputs and .NET objects become values.</summary>
+public class ModelTests
+{
+    private static LocalizedTemplateString Text(string text) => LocalizedTemplateString.FromString("en", text);
+
+    [Fact]
+    public void ConsolidationKeepsTheVariablesOfDataSourcesAndOfStepsAfterThem()
+    {
+        var workflow = FlowWorkflow.Create(Guid.NewGuid(), Guid.NewGuid(), new[] { new Lane(LaneMode.OnlineOnly) });
+        var lookup = new AssignmentStep(workflow, new Assignment("regions", new TemplateString("{region}")));
+        var source = new AssignmentStep(workflow, new Assignment("rows", new TemplateString("{filter}")));
+        var after = new AssignmentStep(workflow, new Assignment("total", new TemplateString("{amount * 2}")));
+        var end = new EndStep(workflow, new[] { "total" }, Guid.Empty, Guid.Empty, null);
+        var current = new UserStep(workflow, new[] { new DataNode(lookup) }, false, false, 0, TemplateString.Empty, false, null,
+            new NumericInputItemTemplate("amount", Text("Amount"), null, false, ReloadMergeStrategy.KeepMyChanges));
+        var review = new UserStep(workflow, new[] { new DataNode(source) }, false, false, 0, TemplateString.Empty, false, null,
+            new TimePickerItemTemplate("time", Text("Time"), null, true, ReloadMergeStrategy.KeepMyChanges));
+        current.Connections.Add(new UserStepConnection(Text("Next"), review));
+        review.Connections.Add(new UserStepConnection(Text("Next"), source));
+        source.Connection = new Connection(after);
+        after.Connection = new Connection(end);
+
+        var finder = new UsedTrinketsFinder();
+        var names = finder.GetReferencedVariableNames(
+            finder.GetCurrentAndAllConnectedSteps(current, current.ConnectedSteps, Array.Empty<WorkflowStepInstance>()));
+
+        Assert.Contains("region", names);
+        Assert.Contains("filter", names);
+        Assert.Contains("amount", names);
+    }
+
+    [Fact]
+    public async Task ALocationWithoutDefaultStartsEmpty()
+    {
+        var workflow = FlowWorkflow.Create(Guid.NewGuid(), Guid.NewGuid(), new[] { new Lane(LaneMode.OnlineOnly) });
+        var start = new UserEntryPoint(workflow);
+        workflow.AddEntryPoint(start);
+        var ask = new UserStep(workflow, Enumerable.Empty<DataNode>(), false, false, 0, TemplateString.Empty, false, null,
+            new LocationInputItemTemplate("where", Text("Where?"), null, Text("No fix"), false, ReloadMergeStrategy.KeepMyChanges));
+        start.Connection = new Connection(ask);
+        ask.Connections.Add(new UserStepConnection(Text("Next"), new EndStep(workflow, new[] { "where" }, Guid.Empty, Guid.Empty, null)));
+
+        var execution = await UserWorkflowExecution.Create(start, new EngineHost(), null, null);
+        Assert.True((await execution.MoveForward()).Result);
+
+        var location = (LocationInputItem)execution.State.AsUser().UserStepInstance.InteractionItems.Single();
+        Assert.Equal(string.Empty, location.Value);
+        Assert.False(location.IsOutputAcceptable);
+    }
+
+    [Fact]
+    public async Task AListOfStructsBecomesATableWithARowPerItem()
+    {
+        var pairs = new List<KeyValuePair<string, int>> { new("tea", 3), new("cake", 8) };
+
+        var table = (TableTrinket)await EngineConverter.ObjectToTrinketAsync(pairs.GetType(), pairs, new InMemoryTreasurer(), TableTrinketFactory.StoreInMemoryFactory());
+
+        var keys = new List<string>();
+        using (var reader = await table.GetReader())
+            while (await reader.Read())
+                keys.Add(reader.ToRecordTrinket(table.FieldNames)["Key"].ToString());
+        Assert.Equal(new[] { "tea", "cake" }, keys);
+    }
+}
