@@ -109,6 +109,20 @@ public class EngineTests
     }
 
     [Fact]
+    public async Task OrderBySortsRowsInMemory()
+    {
+        var table = new TableTrinket(new MemoryTableTrinketDataProvider(new[] { "k", "l" }, new[]
+        {
+            new Trinket[] { NumericTrinket.Create(2), StringTrinket.Create("a") },
+            new Trinket[] { NumericTrinket.Create(1), StringTrinket.Create("b") },
+        }));
+
+        var first = await new FlowScriptExpression("First(t order by k).l").Evaluate(Vars(("t", table)));
+
+        Assert.Equal("b", ((StringTrinket)first).Value);
+    }
+
+    [Fact]
     public async Task RunsMachineWorkflowToEnd()
     {
         var workflow = FlowWorkflow.Create(Guid.NewGuid(), Guid.NewGuid(), new[] { new Lane(LaneMode.Machine) });

@@ -107,16 +107,16 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime
 			if (clauses.First().Descending)
 			{
 				ordered = records.ToAsyncEnumerable()
-										   .OrderByDescendingAwait<RecordTrinket, Trinket>
-											   (async r => ThrowIfNotATrinket(
+										   .OrderByDescending<RecordTrinket, Trinket>
+											   (async (r, _) => ThrowIfNotATrinket(
 												   await clauses.First().Evaluator.Evaluate(
 													   new RecordTrinketScope(r, null), adapter)), comparer);
 			}
 			else
 			{
 				ordered = records.ToAsyncEnumerable()
-										   .OrderByAwait<RecordTrinket, Trinket>
-											   (async r => ThrowIfNotATrinket(
+										   .OrderBy<RecordTrinket, Trinket>
+											   (async (r, _) => ThrowIfNotATrinket(
 												   await clauses.First().Evaluator.Evaluate(
 													   new RecordTrinketScope(r, null), adapter)), comparer);
 			}
@@ -125,15 +125,15 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime
 			{
 				if (clause.Descending)
 				{
-					ordered =ordered.ThenByDescendingAwait(
-						async r => ThrowIfNotATrinket(
+					ordered =ordered.ThenByDescending(
+						async (r, _) => ThrowIfNotATrinket(
 							await clause.Evaluator
 							            .Evaluate(new RecordTrinketScope(r, null), adapter)), comparer);
 				}
 				else
 				{
-					ordered = ordered.ThenByAwait(
-						async r => ThrowIfNotATrinket(
+					ordered = ordered.ThenBy(
+						async (r, _) => ThrowIfNotATrinket(
 							await clause.Evaluator.Evaluate(new RecordTrinketScope(r, null),
 							                                adapter)), comparer);
 				}
