@@ -57,7 +57,7 @@ namespace ElbeRix.Portal.Services.Workflow
         {
             // This requests the full tree. The machine-workflow call above uses a different
             // endpoint but the same headers and reply shape.
-            var result = (CommonWebConfiguration.FlowServerAddress + "PortalWorkflowGetAllWorkflowItems?USER_NAME=" + login + "&LANGUAGE_CODE=" + language).GetJsonFromUrl(webReq =>
+            var result = (CommonWebConfiguration.FlowServerAddress + "PortalWorkflowGetAllWorkflowItems?USER_NAME=" + Uri.EscapeDataString(login ?? string.Empty) + "&LANGUAGE_CODE=" + Uri.EscapeDataString(language ?? string.Empty)).GetJsonFromUrl(webReq =>
             {
                 webReq.Headers.Add("SITTING_KEY", sittingKey);
                 webReq.Headers.Add("SECRET_TOKEN", CommonWebConfiguration.SsoCommonSecret);
@@ -73,7 +73,7 @@ namespace ElbeRix.Portal.Services.Workflow
         public Dictionary<string, string> GetWorkflowNames(string sittingKey, string login, string language)
         {
             var workflowNames = new Dictionary<string, string>();
-            var result = (CommonWebConfiguration.FlowServerAddress + "PortalWorkflowGetAllWorkflowItems?USER_NAME=" + login + "&LANGUAGE_CODE=" + language).GetJsonFromUrl(webReq =>
+            var result = (CommonWebConfiguration.FlowServerAddress + "PortalWorkflowGetAllWorkflowItems?USER_NAME=" + Uri.EscapeDataString(login ?? string.Empty) + "&LANGUAGE_CODE=" + Uri.EscapeDataString(language ?? string.Empty)).GetJsonFromUrl(webReq =>
             {
                 webReq.Headers.Add("SITTING_KEY", sittingKey);
                 webReq.Headers.Add("SECRET_TOKEN", CommonWebConfiguration.SsoCommonSecret);
