@@ -130,7 +130,7 @@ namespace ElbeRix.Portal.Services.Connector
 
 		private IEnumerable<SharedPortalConnectorInfo> GetDatabaseConnectors(Guid sittingKey, string login, string languageCode)
 		{
-			var flowResult = (CommonWebConfiguration.FlowServerAddress + "PortalConnectorsGetDatabaseConnectors?USER_NAME=" + login + "&LANGUAGE_CODE=" + languageCode)
+			var flowResult = (CommonWebConfiguration.FlowServerAddress + "PortalConnectorsGetDatabaseConnectors?USER_NAME=" + Uri.EscapeDataString(login ?? string.Empty) + "&LANGUAGE_CODE=" + Uri.EscapeDataString(languageCode ?? string.Empty))
 				.GetJsonFromUrl(webReq =>
 				{
 					webReq.Headers.Add("SITTING_KEY", sittingKey.ToString());
@@ -142,7 +142,7 @@ namespace ElbeRix.Portal.Services.Connector
 
 		private SharedPortalConnectorInfo GetDatabaseConnectorByName(Guid sittingKey, string login, string languageCode, string connectorName)
 		{
-			var flowResult = (CommonWebConfiguration.FlowServerAddress + $"PortalConnectorsGetDatabaseConnectorByName?USER_NAME={login}&LANGUAGE_CODE={languageCode}&CONNECTOR_NAME={Uri.EscapeDataString(connectorName ?? string.Empty)}")
+			var flowResult = (CommonWebConfiguration.FlowServerAddress + $"PortalConnectorsGetDatabaseConnectorByName?USER_NAME={Uri.EscapeDataString(login ?? string.Empty)}&LANGUAGE_CODE={Uri.EscapeDataString(languageCode ?? string.Empty)}&CONNECTOR_NAME={Uri.EscapeDataString(connectorName ?? string.Empty)}")
 				.GetJsonFromUrl(webReq =>
 				{
 					webReq.Headers.Add("SITTING_KEY", sittingKey.ToString());
