@@ -62,12 +62,12 @@ namespace ElbeRix.Portal.Services.Monitoring
     }
 
     /// <summary>
-    /// The language code is concatenated into the query string without encoding.
+    /// The language code is escaped before it is concatenated into the query string.
     /// </summary>
     public List<SharedMonitoringApplication> GetApplications(Guid sittingKey, string languageCode)
     {
       var result =
-        (CommonWebConfiguration.FlowServerAddress + "PortalMonitoringGetApplications" + "?LANGUAGE_CODE=" + languageCode)
+        (CommonWebConfiguration.FlowServerAddress + "PortalMonitoringGetApplications" + "?LANGUAGE_CODE=" + Uri.EscapeDataString(languageCode ?? string.Empty))
         .GetJsonFromUrl(webReq =>
         {
           webReq.Headers.Add("SITTING_KEY", sittingKey.ToString());
