@@ -34,13 +34,6 @@ public class QueryParametrizationService : IQueryParametrizationService
     private static readonly Regex BracketedContent = new Regex(@"\{([^}]*)\}", RegexOptions.Compiled);
 
     /// <summary>
-    /// '% and %' lose their quote so a LIKE pattern such as '%{name}%' collapses to one bound
-    /// parameter that carries the wildcards.
-    /// </summary>
-    private static readonly Regex SingleQuotePercentReplacement = new Regex("'%", RegexOptions.Compiled);
-    private static readonly Regex PercentSingleQuoteReplacement = new Regex("%'", RegexOptions.Compiled);
-
-    /// <summary>
     /// Replaces input placeholders such as {name} with the provided values and session variables.
     /// Additionally replaces session vars in the form of :UserName with the actual values.
     /// </summary>
@@ -122,7 +115,7 @@ public class QueryParametrizationService : IQueryParametrizationService
             // Replace %{variable}
             else if (query.Contains("%{" + pair.Key + "}") && !String.IsNullOrEmpty(pair.Value))
             {
-                query = SingleQuotePercentReplacement.Replace(query, "%");
+                query = query.Replace("'%{" + pair.Key + "}", "%{" + pair.Key + "}");
                 var filterKey = "{" + pair.Key + "}";
                 var filterValue = filter[pair.Key];
 
@@ -136,7 +129,7 @@ public class QueryParametrizationService : IQueryParametrizationService
             // Replace {variable}%
             else if (query.Contains("{" + pair.Key + "}%") && !String.IsNullOrEmpty(pair.Value))
             {
-                query = PercentSingleQuoteReplacement.Replace(query, "%");
+                query = query.Replace("{" + pair.Key + "}%'", "{" + pair.Key + "}%");
                 var filterKey = "{" + pair.Key + "}";
                 var filterValue = filter[pair.Key];
                 if (!string.IsNullOrEmpty(filter[pair.Key]) && parameterListBuilder != null)
@@ -178,8 +171,8 @@ public class QueryParametrizationService : IQueryParametrizationService
                 // Replace %:Global.variable%
                 if (query.Contains("%:Global." + keyvalue.Key + "%") && !String.IsNullOrEmpty(keyvalue.Value))
                 {
-                    query = SingleQuotePercentReplacement.Replace(query, "%");
-                    query = PercentSingleQuoteReplacement.Replace(query, "%");
+                    query = query.Replace("'%:Global." + keyvalue.Key + "%", "%:Global." + keyvalue.Key + "%");
+                    query = query.Replace("%:Global." + keyvalue.Key + "%'", "%:Global." + keyvalue.Key + "%");
                     var filterKey = "%:Global." + keyvalue.Key + "%";
 
                     if (parameterListBuilder != null)
@@ -192,7 +185,7 @@ public class QueryParametrizationService : IQueryParametrizationService
                 // Replace %:Global.variable
                 else if (query.Contains("%:Global." + keyvalue.Key) && !String.IsNullOrEmpty(keyvalue.Value))
                 {
-                    query = SingleQuotePercentReplacement.Replace(query, "%");
+                    query = query.Replace("'%:Global." + keyvalue.Key, "%:Global." + keyvalue.Key);
                     var filterKey = "%:Global." + keyvalue.Key;
                     if (parameterListBuilder != null)
                     {
@@ -204,7 +197,7 @@ public class QueryParametrizationService : IQueryParametrizationService
                 // Replace :Global.variable%
                 else if (query.Contains(":Global." + keyvalue.Key + "%") && !String.IsNullOrEmpty(keyvalue.Value))
                 {
-                    query = PercentSingleQuoteReplacement.Replace(query, "%");
+                    query = query.Replace(":Global." + keyvalue.Key + "%'", ":Global." + keyvalue.Key + "%");
                     var filterKey = ":Global." + keyvalue.Key + "%" ;
                     if (parameterListBuilder != null)
                     {
