@@ -1,13 +1,18 @@
 using Autofac;
+using ElbeRix.Flow.Connector.Database;
 using ElbeRix.Portal.DAL.NHibernateConfiguration;
 using ElbeRix.Portal.DAL.Repositories;
 using ElbeRix.Portal.DTO;
+using ElbeRix.Portal.DTO.DataSource;
 using ElbeRix.Portal.Interfaces;
 using ElbeRix.Portal.MigrationEngine.Installation;
 using ElbeRix.Portal.MigrationEngine.Migration;
 using ElbeRix.Portal.PortletPlugin;
 using ElbeRix.Portal.Services;
 using ElbeRix.Portal.Services.Portal;
+using ElbeRix.Portal.Services.Query;
+using ElbeRix.Portal.Services.Query.QueryBuilders;
+using ElbeRix.Portal.Services.Query.QueryBuilders.Search;
 using ElbeRix.Portal.TranslationEngine;
 
 namespace Net48.Tests;
@@ -67,5 +72,16 @@ public class PortalTests
             Assert.Equal(("Open orders", "<p>3</p>"), (portlet.Title, portlet.Content));
             return 0;
         });
+    }
+
+    [Fact]
+    public void AWildcardFilterLeavesTheQuotesOfOtherLiteralsAndABooleanNotEqualTakesItsValue()
+    {
+        var query = new QueryParametrizationService().Parametrize("select * from t where a like '%x%' and b like '%{k}%'", null,
+            new ParameterListBuilder(DatabaseType.SqlServer), new Dictionary<string, string> { ["k"] = "v" });
+        Assert.Equal("select * from t where a like '%x%' and b like @p1", query);
+
+        var predicate = new SearchPredicateDto { Key = "ACTIVE", Value = "False", Operator = SearchOperator.NotEqual, Editor = EditorType.Boolean };
+        Assert.Equal(" WHERE ACTIVE <> '0'", new Db2SearchPredicateBuilder().StringifySearchPredicates([predicate]));
     }
 }
