@@ -203,6 +203,32 @@ public class PortalHostTests(PortalFixture fixture) : IClassFixture<PortalFixtur
     }
 
     [Fact]
+    public async Task ATranslationWhoseOriginalTextIsBlankInTheSheetIsImported()
+    {
+        await portal.Json(HttpMethod.Post, "tab", new { Code = Guid.NewGuid(), Title = "Returns", InternalName = "returns", PortalId = 1, FlowRoles = new string[0] });
+        await portal.Json(HttpMethod.Put, "synchronize/", "{}");
+        var search = new[] { new { Key = "Language", Value = "de" } };
+        var excel = (string)(await portal.Json(HttpMethod.Post, "exportTranslations", new { Search = search }))["Value"];
+        using var package = new ExcelPackage(new MemoryStream(Convert.FromBase64String(excel)));
+        var sheet = package.Workbook.Worksheets.First();
+        var row = Enumerable.Range(3, sheet.Dimension.End.Row - 2).First(r => sheet.Cells[r, 2].Text == "Returns");
+        // the original text is only shown, not read back: a sheet may leave it blank
+        sheet.Cells[row, 2].Value = null;
+        sheet.Cells[row, 3].Value = "Rücksendungen";
+        var form = new MultipartFormDataContent { { new ByteArrayContent(package.GetAsByteArray()), "file", "de.xlsx" } };
+        Assert.True((await portal.Client.PostAsync("importTranslations", form)).IsSuccessStatusCode);
+
+        var translations = await portal.Json(HttpMethod.Post, "paginationTranslations", new { Take = 1000, Search = search });
+        Assert.Contains(translations["Translations"], t => (string)t["Code"] == sheet.Cells[row, 1].Text && (string)t["Value"] == "Rücksendungen");
+    }
+
+    [Fact]
+    public async Task TheStartPageAskedWithoutItsSlashAndWithAQueryIsShown()
+    {
+        Assert.Contains("up to date", await portal.Client.GetStringAsync("Home?tab=1"));
+    }
+
+    [Fact]
     public async Task KeepsListsOfValuesAndGlobalVariablesAndRefusesATakenCode()
     {
         await portal.Json(HttpMethod.Put, "lov", new { Code = "colours", LovText = "Name", LovValue = "Id", DataSourceType = "Database", Query = new { Query = "select 1" } });
@@ -259,6 +285,15 @@ public class PortalHostTests(PortalFixture fixture) : IClassFixture<PortalFixtur
         var html = await portal.Json(HttpMethod.Post, "plugins/htmlData", await Query());
         Assert.Contains(html["Rows"][0]["Details"], d => (string)d["Name"] == "item" && (string)d["Value"] == "bolts");
         Assert.Equal(1, (int)(await portal.Json(HttpMethod.Post, "plugins/recordView", await Query()))["Total"]);
+    }
+
+    [Fact]
+    public async Task AnHtmlPortletShowsARowWithAnEmptyCell()
+    {
+        var query = JObject.FromObject(await Query());
+        query["RowFilter"]["note"] = null;
+        var html = await portal.Json(HttpMethod.Post, "plugins/htmlData", query);
+        Assert.Contains(html["Rows"][0]["Details"], d => (string)d["Name"] == "note" && (string)d["Value"] == "");
     }
 
     [Fact]
