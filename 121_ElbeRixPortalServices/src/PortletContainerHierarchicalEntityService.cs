@@ -74,7 +74,10 @@ namespace ElbeRix.Portal.Services
             // Translations are removed before the container, while its id is still loaded.
             translateService.Delete(portletContainer.Id);
             portalUnitOfWork.PortletContainerRepository.Delete(portletContainer);
-            portalUnitOfWork.Commit();
+            if (!skipCommit)
+            {
+                portalUnitOfWork.Commit();
+            }
         }
 
         public IList<PortletContainerDto> Get()

@@ -101,9 +101,11 @@ namespace ElbeRix.Portal.Services.Tab
 
             translateService.Delete(tab.Id);
 
-            // Delete always commits and ignores SkipCommit.
             portalUnitOfWork.TabRepository.Delete(tab);
-            portalUnitOfWork.Commit();
+            if (!skipCommit)
+            {
+                portalUnitOfWork.Commit();
+            }
         }
 
         public IList<TabDto> Get()
