@@ -20,7 +20,7 @@ namespace ElbeRix.Portal.Services.Access
 
 		public IEnumerable<PortalMenu> GetPortalMenus(Guid sittingKey, string languageCode)
 		{
-			var flowResult = (CommonWebConfiguration.FlowServerAddress + "PortalFlowEnvironmentGetPortalMenus" + "?LANGUAGE_CODE=" + languageCode)
+			var flowResult = (CommonWebConfiguration.FlowServerAddress + "PortalFlowEnvironmentGetPortalMenus" + "?LANGUAGE_CODE=" + Uri.EscapeDataString(languageCode ?? string.Empty))
 				.GetJsonFromUrl(webReq =>
 				{
 					webReq.Headers.Add("SITTING_KEY", sittingKey.ToString());

@@ -33,7 +33,7 @@ namespace ElbeRix.Portal.Services.DataSource
 
 		public WorkflowTreeItem[] GetDataSourceWorkflowItems(Guid sittingKey, string language, bool includeDataSourceItems)
 		{
-			var flowResult = ($"{CommonWebConfiguration.FlowServerAddress}PortalDataSourceGetDataSourceWorkflowItems?LANGUAGE_CODE={language}&INCLUDE_DATA_SOURCE_ITEMS={includeDataSourceItems}")
+			var flowResult = ($"{CommonWebConfiguration.FlowServerAddress}PortalDataSourceGetDataSourceWorkflowItems?LANGUAGE_CODE={Uri.EscapeDataString(language ?? string.Empty)}&INCLUDE_DATA_SOURCE_ITEMS={includeDataSourceItems}")
 				.GetJsonFromUrl(webReq =>
 				{
 					webReq.Headers.Add("SITTING_KEY", sittingKey.ToString());
@@ -45,7 +45,7 @@ namespace ElbeRix.Portal.Services.DataSource
 
 		public WorkflowTreeItem[] GetDataSourceWorkflowList(Guid sittingKey, string language)
 		{
-			var flowResult = (CommonWebConfiguration.FlowServerAddress + $"PortalDataSourceGetDataSourceWorkflowList?LANGUAGE_CODE=" + language)
+			var flowResult = (CommonWebConfiguration.FlowServerAddress + $"PortalDataSourceGetDataSourceWorkflowList?LANGUAGE_CODE=" + Uri.EscapeDataString(language ?? string.Empty))
 				.GetJsonFromUrl(webReq =>
 				{
 					webReq.Headers.Add("SITTING_KEY", sittingKey.ToString());
