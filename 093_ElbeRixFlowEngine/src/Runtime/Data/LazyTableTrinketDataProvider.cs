@@ -32,13 +32,20 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 
 		/// <summary>Find the treasures in a data provider.</summary>
 		/// <returns>The treasures found.</returns>
-		public IAsyncEnumerable<Treasure> FindTreasures()
-		{ return _readerFunc().FindTreasures(); }
+		public async IAsyncEnumerable<Treasure> FindTreasures()
+		{
+			using (var reader = _readerFunc())
+				await foreach (var treasure in reader.FindTreasures())
+					yield return treasure;
+		}
 
 		/// <summary>The cardinality of this data provider.</summary>
 		/// <returns>The cardinality</returns>
 		public async ValueTask<int> GetCardinality()
-		{ return await _readerFunc().ToRowEnumerable().CountAsync(); }
+		{
+			using (var reader = _readerFunc())
+				return await reader.ToRowEnumerable().CountAsync();
+		}
 
 		/// <summary>Get a reader for this data provider.</summary>
 		/// <returns>The reader</returns>
@@ -56,6 +63,9 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 		/// <param name="index">The index</param>
 		/// <returns>The trinkets</returns>
 		public async ValueTask<IEnumerable<Trinket>> TrinketsAt(int index)
-		{ return await _readerFunc().ToRowEnumerable().ElementAtAsync(index); }
+		{
+			using (var reader = _readerFunc())
+				return await reader.ToRowEnumerable().ElementAtAsync(index);
+		}
 	}
 }
