@@ -87,11 +87,11 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
                 executionIdentity,
                 this));
 
-            // The event fires before the pills are refreshed, so handlers see the new item but the
-            // old pills.
-            OnFinishedSubworkflow?.Invoke(this, EventArgs.Empty);
-
+            // Pills are refreshed before the event fires, so handlers see the new item and the
+            // current pills.
             await UpdatePills();
+
+            OnFinishedSubworkflow?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
