@@ -81,12 +81,12 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
             // allows a single invoke cannot run again.
             invoked = true;
 
-            // Listeners are raised before the pills are rebuilt, so a handler reading Pills still
-            // sees the values from before this result.
+            // Pills are rebuilt before listeners are raised, so a handler reading Pills sees this
+            // result.
+            UpdatePills();
+
             if (OnFinishedSubworkflow != null)
                 OnFinishedSubworkflow(this, EventArgs.Empty);
-
-            UpdatePills();
         }
 
         public Trinket Output(ITrinketSpace trinkets, IExecutionContext context)
