@@ -78,12 +78,12 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
 
             items.Add(new CreatedSubTaskErrand(statusText, resultOrNull, blurbs, reversible, executionIdentity, this));
 
-            // Raised after the new errand is in the list, so handlers already see it in Items.
+            // Runs after the new errand is in the list, so the pills count the errand just added.
+            UpdatePills();
+
+            // Raised last, so handlers see the new errand in Items and in the pills.
             if (OnFinishedSubworkflow != null)
                 OnFinishedSubworkflow(this, EventArgs.Empty);
-
-            // Runs last so the pills count the errand just added.
-            UpdatePills();
         }
 
         private void UpdatePills()
