@@ -99,12 +99,12 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
         }
 
         /// <summary>
-        /// The packed form carries no InitialValue, so it stays null after this restore and later
-        /// merges compare against null.
+        /// The packed form carries no InitialValue, so after this restore it takes the restored
+        /// value and later merges compare against that.
         /// </summary>
         public TextInputItem(PackedTextInputItem packed, PackingContext packingContext) : base(packed.Parent, packingContext)
         {
-            Value = packed.Value;
+            Value = InitialValue = packed.Value;
             Prompt = packed.Prompt;
         }
 
