@@ -86,13 +86,13 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
 
 
 		/// <summary>
-		/// The packed form carries no InitialValue, so it stays false here. The container form
-		/// below sets it to the stored value.
+		/// The packed form carries no InitialValue, so it takes the stored value here, as in the
+		/// container form below.
 		/// </summary>
 		public CheckBoxItem(PackedCheckBoxItem packed, PackingContext packingContext)
 			: base(packed.Parent, packingContext)
 		{
-			Value = packed.Value;
+			Value = InitialValue = packed.Value;
 			Prompt = packed.Prompt;
 		}
 
