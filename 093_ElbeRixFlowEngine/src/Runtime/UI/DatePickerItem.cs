@@ -113,8 +113,8 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
         }
 
         /// <summary>
-        /// This constructor never sets InitialValue, so it stays default(DateTime) after unpacking,
-        /// and a later MergeFrom compares against that default.
+        /// The packed form carries no InitialValue, so after unpacking it takes the restored value,
+        /// and a later MergeFrom compares against that.
         /// </summary>
         public DatePickerItem(PackedDatePickerItem packed, PackingContext packingContext) : base(
             packed.Parent, packingContext)
@@ -122,7 +122,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
             // It is fine to cast directly here to out packed types, since we 
             // are sure about the structure from the version where they 
             //  are packed.
-            Value = DateTime.Parse(packed.Value, CultureInfo.InvariantCulture);
+            Value = InitialValue = DateTime.Parse(packed.Value, CultureInfo.InvariantCulture);
             Prompt = packed.Prompt;
             AllowEmpty = packed.AllowEmpty;
         }
