@@ -116,14 +116,14 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
 		public TimePickerItem(PackedTimePickerItem packed, PackingContext context)
 			: base(packed.Parent, context)
 		{
-			Value = packed.Value;
+			Value = InitialValue = packed.Value;
 			Prompt = packed.Prompt;
 			AllowEmpty = packed.AllowEmpty;
 		}
 
 		/// <summary>
 		/// Unlike the packed constructor, this path restores InitialValue, so later merges compare
-		/// against the original value rather than null.
+		/// against the original value rather than the restored one.
 		/// </summary>
 		internal TimePickerItem(TimePickerItemContainer container, PackingContext context)
 			: base(container.Parent, context)
