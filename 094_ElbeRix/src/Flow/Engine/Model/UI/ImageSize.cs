@@ -37,10 +37,10 @@ namespace ElbeRix.Flow.Engine.Model.UI
 
 		private static List<ImageSize> GetImageSizes()
 		{
-			// Small is 854x450, Medium is 1366x768 and Large is 1920x1080.
+			// Small is 854x480, Medium is 1366x768 and Large is 1920x1080.
 			var imageSizes = new List<ImageSize>()
 				{
-					new ImageSize(854,450,ImageSizeMode.Small),
+					new ImageSize(854,480,ImageSizeMode.Small),
 					new ImageSize(1366,768,ImageSizeMode.Medium),
 					new ImageSize(1920,1080,ImageSizeMode.Large)
 				};
