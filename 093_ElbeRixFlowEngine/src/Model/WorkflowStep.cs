@@ -84,7 +84,8 @@ namespace ElbeRix.Flow.Engine.Model
         public void Replace(WorkflowStep replacementStep)
         {
             foreach (WorkflowStep c in Sinks.ToArray())
-                c.GetConnectionTo(this).Reconnect(replacementStep);
+                foreach (Connection connection in c.AllConnections.Where(x => x.Target == this).ToArray())
+                    connection.Reconnect(replacementStep);
             this.Workflow.UnregisterStep(this);
             this.Workflow = null;
         }
