@@ -94,10 +94,9 @@ namespace ElbeRix.Flow.Engine.Model.UI
                         return await PreBlurbTemplates.SelectAsync(async bt => new SubworkflowErrandBlurb(await bt.Title.ResolveToString(combinedTrinketSpace, languageCode), await bt.Value.ResolveToString(combinedTrinketSpace, languageCode)));
                     }
 
-                    // The errand title is resolved against the row alone, with no outer trinkets.
-                    // Variables outside the row are therefore not available to
-                    // FinishedSubTaskTextTemplate here.
-                    var errandTitle = await FinishedSubTaskTextTemplate.ResolveToString(record.ToTrinketSpace(), languageCode);
+                    // The errand title is resolved against the row and the outer trinkets together,
+                    // like the pre-blurbs, so it can refer to columns and workflow variables.
+                    var errandTitle = await FinishedSubTaskTextTemplate.ResolveToString(new ChainedTrinketSpace(record.ToTrinketSpace(), trinkets), languageCode);
                     var blurbs = await CreateBlurbs();
 
                     yield return new CheckListSubTaskErrand(errandTitle, blurbs, record, parent);
