@@ -304,14 +304,19 @@ namespace ElbeRix.Flow.Engine.Scripting
                 BuiltInFunctionValue.Parse("Skip(*table, count)"),
                 BuiltInFunctionValue.Parse("Take(*table, count)"),
                 BuiltInFunctionValue.Parse("Eval(*table)"),
+                BuiltInFunctionValue.Parse("Remove(*table)"),
                 new BuiltInFunctionValue("JOIN".ToUpperInitial()).WithParameter("column", FunctionParameterKind.Anything).WithParameter("separator", FunctionParameterKind.Simple),
 
                 BuiltInFunctionValue.Parse("XMLFill(*prototypeTable, data, xpath)"),
+                BuiltInFunctionValue.Parse("XMLGet(data, xpath)"),
+                BuiltInFunctionValue.Parse("JSONFill(*prototypeTable, data, jsonPath)"),
+                BuiltInFunctionValue.Parse("JSONGet(data, jsonPath)"),
                 BuiltInFunctionValue.Parse("CSVFill(*prototypeTable, data, separator)"),
 
                 BuiltInFunctionValue.Parse("IsNull(value, thenValue)"),
                 BuiltInFunctionValue.Parse("IsNumber(value)"),
                 BuiltInFunctionValue.Parse("IsNaN(value)"),
+                BuiltInFunctionValue.Parse("EncodeText(text, encoding)"),
                 BuiltInFunctionValue.Parse("DecodeText(data, encoding)"),
                 BuiltInFunctionValue.Parse("Base64Encode(data, encoding)"),
                 BuiltInFunctionValue.Parse("Base64DecodeText(data, encoding)"),
@@ -327,8 +332,8 @@ namespace ElbeRix.Flow.Engine.Scripting
 
         public IEnumerable<string> NonDeprecatedFunctions
         {
-            // Names are compared exactly as written, so the Remove entry only has an effect if a
-            // function by that exact name is listed.
+            // Names are compared exactly as written, so each deprecated entry must match the casing
+            // of its listed function.
             get { return AllFunctions.Except(deprecatedFunctions); }
         }
 
