@@ -130,7 +130,7 @@ namespace ElbeRix.Framework.Parsing
                 }
                 else
                 {
-                    builder.AppendLine("else return null;");
+                    builder.AppendLine(first ? "return null;" : "else return null;");
                 }
             }
             builder.AppendLine("end:");
