@@ -747,7 +747,7 @@ namespace ElbeRix.Framework.Parsing
 		}
 
 		/// <summary>
-		/// Returns the literal length including both quotes, or -1 if the end of text comes first.
+		/// Returns the literal length including both quotes, or -1 if the end of text or '\r' comes first.
 		/// The closing quote must match the opening one, so 'a"b' is one literal of length 5. There
 		/// is no escape character.
 		/// </summary>
@@ -760,7 +760,7 @@ namespace ElbeRix.Framework.Parsing
 			{
 				num++;
 			}
-			if (parser.IsPastEof(num))
+			if (parser.IsPastEof(num) || parser.Peek(num) == '\r')
 			{
 				return -1;
 			}
