@@ -59,9 +59,9 @@ namespace ElbeRix.Flow.Engine.Scripting
         }
 
         /// <summary>
-        /// This depends on a parent being present.
+        /// Null when there is no parent.
         /// </summary>
-        public IExpressionResolutionContext ResolutionContext { get { return this.parent.ResolutionContext; } }
+        public IExpressionResolutionContext ResolutionContext { get { return this.parent?.ResolutionContext; } }
 
         public virtual IFunctionLibrary CreateFunctionLibrary()
         {
