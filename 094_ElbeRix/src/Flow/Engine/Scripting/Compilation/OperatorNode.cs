@@ -278,7 +278,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
         /// </summary>
         static OperatorType Parse(string input)
         {
-            input = input.ToUpper();
+            input = input.ToUpperInvariant();
             switch (input)
             {
                 case "+":
