@@ -7,7 +7,7 @@ namespace ElbeRix.Framework.Json.BackwordCompatibility {
 
         protected BcObject() {
             Type t = GetType();
-            this.TypeFullName = t.Namespace + "." + t.Name;
+            this.TypeFullName = t.IsNested ? t.FullName : t.Namespace + "." + t.Name;
             this.AssemblyName = t.GetTypeInfo().Assembly.GetName().Name;
         }
 
