@@ -58,8 +58,8 @@ namespace ElbeRix.Framework.Json.BackwordCompatibility
 		protected BcObject()
 		{
 			var classType = this.GetType();
-			// For a nested type this drops the outer type name, unlike Type.FullName.
-			TypeFullName = string.Format("{0}.{1}", classType.Namespace, classType.Name);
+			// A nested type keeps its outer type name, as in Type.FullName.
+			TypeFullName = classType.IsNested ? classType.FullName : string.Format("{0}.{1}", classType.Namespace, classType.Name);
 			AssemblyName = classType.GetTypeInfo().Assembly.GetName().Name;
 		}
 		#endregion
