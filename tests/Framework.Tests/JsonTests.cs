@@ -21,6 +21,8 @@ namespace Framework.Tests.Json
 
     public class Circle : Shape { public double Radius { get; set; } }
 
+    public class Plan { public class Square : Shape { public double Side { get; set; } } }
+
     public class Drawing : BcObject
     {
         public Drawing() { Version = 2; }
@@ -83,6 +85,14 @@ namespace Framework.Tests.Json
 
             Assert.Equal("plan", drawing.Title);
             Assert.Equal(2, Assert.IsType<Circle>(Assert.Single(drawing.Shapes)).Radius);
+        }
+
+        [Fact]
+        public void BcSerializerRoundTripsNestedTypeThroughPolymorphicMember()
+        {
+            var json = BcSerializer.Serialize(new Drawing { Shapes = new List<Shape> { new Plan.Square { Side = 3 } } });
+
+            Assert.Equal(3, Assert.IsType<Plan.Square>(Assert.Single(BcSerializer.Deserialize<Drawing>(json).Shapes)).Side);
         }
 
         [Fact]
