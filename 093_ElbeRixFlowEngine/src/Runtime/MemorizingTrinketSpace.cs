@@ -29,17 +29,7 @@ namespace ElbeRix.Flow.Engine.Runtime
             // called.
             if (_memorized.TryGetValue(name, out Trinket trinket)) return trinket;
 
-            Trinket outerTrinket = await _outer.Read(name);
-            if (await TrinketMemorizer.ShouldMemorize(outerTrinket))
-            {
-                Trinket memorized = await TrinketMemorizer.Memorize(outerTrinket);
-                // If an overlapping read of the same name memorized it first, that value wins.
-                if (_memorized.TryGetValue(name, out Trinket existing)) return existing;
-                _memorized.Add(name, memorized);
-                return memorized;
-            }
-
-            return outerTrinket;
+            return await MemorizeIfNeeded(name, await _outer.Read(name));
         }
 
         public bool TryRead(string name, out ValueTask<Trinket> task)
@@ -67,6 +57,7 @@ namespace ElbeRix.Flow.Engine.Runtime
             if (await TrinketMemorizer.ShouldMemorize(trinket))
             {
                 Trinket memorized = await TrinketMemorizer.Memorize(trinket);
+                // If an overlapping read of the same name memorized it first, that value wins.
                 if (_memorized.TryGetValue(name, out Trinket existing)) return existing;
                 _memorized.Add(name, memorized);
                 return memorized;
