@@ -69,14 +69,13 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
 
         protected override Task<Trinket> ToTrinket(ITrinketSpace trinkets, IExecutionContext context)
         {
-            // With no rows, or an empty option still selected when that is not allowed, the output
-            // is the empty string.
-            if (!this.IsOutputAcceptable || !Rows.Any() || this.SelectedIndex < 0 || this.SelectedIndex >= Rows.Count)
+            // With no rows or an index outside them, or an empty option still selected when that is
+            // not allowed, the output is the empty string.
+            if (!this.IsOutputAcceptable || this.SelectedIndex < 0 || this.SelectedIndex >= Rows.Count)
             {
                 return Task.FromResult((Trinket) StringTrinket.Empty);
             }
 
-            // SelectedIndex is within Rows here; an index out of range gives the empty string above.
             return Task.FromResult(Rows[this.SelectedIndex].Value);
         }
 
