@@ -104,32 +104,13 @@ namespace ElbeRix.Flow.Engine.Model.Analysis
                 }
             }
 
+            // Steps still pending wait on each other. Their usage is merged by the constructor's
+            // pass over all connections, so they are only released here.
             if (!resolvedAny)
-                ResolveCycles();
+                foreach (var info in usedVariablesMap.Values)
+                    info.LoopSteps.Clear();
 
             return usedVariablesMap.Any(s => s.Value.LoopSteps.Any());
-        }
-
-        private void ResolveCycles()
-        {
-            // Steps still pending wait on each other; merge their usage until nothing changes.
-            var pending = usedVariablesMap.Values.Where(v => v.LoopSteps.Any()).ToList();
-            bool changed;
-            do
-            {
-                changed = false;
-                foreach (var info in pending)
-                    foreach (var loopStep in info.LoopSteps)
-                        foreach (var variable in usedVariablesMap[loopStep].UsedVariables.ToList())
-                            if (!info.UsedVariables.Contains(variable))
-                            {
-                                info.UsedVariables.Add(variable);
-                                changed = true;
-                            }
-            } while (changed);
-
-            foreach (var info in pending)
-                info.LoopSteps.Clear();
         }
 
         private List<string> TryToResolve(WorkflowStep loopStep)
