@@ -95,10 +95,11 @@ namespace ElbeRix.Flow.Engine.Runtime.Data {
             if (str2 != null && string.IsNullOrEmpty(str2.Value)) return 1;
 
             NumericTrinket otherT;
-            // Other values are compared by parsing their text; null is treated as zero, empty text
-            // ranks below, and text that fails to parse goes to the base comparison.
+            // Other values are compared by parsing their text and comparing the number as above;
+            // null is treated as zero, empty text ranks below, and text that fails to parse goes
+            // to the base comparison.
             return TryParse((obj ?? Create(0)).ToString(), out otherT)
-                ? (otherT.IsNaN ? 1 : thisVal.CompareTo(otherT.Value.Value))
+                ? CompareTo(otherT)
                 : base.CompareTo(obj);
         }
 
