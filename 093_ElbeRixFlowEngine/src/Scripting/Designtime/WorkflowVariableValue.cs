@@ -391,17 +391,8 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
 
                     // Keep the written order whenever the left node fits the left table; the two
                     // nodes are swapped only when it does not.
-                    if (rightSymbols.All(x => rightFields.Contains(x) || (otherAlias != null && otherAlias == x)))
-                    {
-                        first.Add(clause.Left);
-                        second.Add(clause.Right);
-                    }
-                    else
-                    {
-                        // the right-hand is ambiguous -- just go with the top node being left
-                        first.Add(clause.Left);
-                        second.Add(clause.Right);
-                    }
+                    first.Add(clause.Left);
+                    second.Add(clause.Right);
                 }
                 else
                 {
