@@ -722,15 +722,13 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
                 }
                 hasItems = true;
                 reader.Read();
-                if (reader.CurrentIs(TokenType.Comma))
-                {
-                    reader.Read();
-                }
-                else if (reader.CurrentIs(TokenType.LessThan) && !IsGenericParameterList(reader))
+                // A nested list consumes its own closing >; the comma after it, as after a
+                // symbol, is read below.
+                if (reader.CurrentIs(TokenType.LessThan) && !IsGenericParameterList(reader))
                 {
                     return false;
                 }
-                else if (reader.CurrentIs(TokenType.Comma))
+                if (reader.CurrentIs(TokenType.Comma))
                 {
                     reader.Read();
                 }
