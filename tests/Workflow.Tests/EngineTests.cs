@@ -109,6 +109,13 @@ public class EngineTests
     }
 
     [Fact]
+    public async Task FindsXmlGetAndJsonGet()
+    {
+        Assert.Equal("Anna", (await new FlowScriptExpression("XMLGet('<a><b>Anna</b></a>', '/a/b')").Evaluate(Vars())).ToString());
+        Assert.Equal("Anna", (await new FlowScriptExpression("JSONGet('{\"a\": \"Anna\"}', '$.a')").Evaluate(Vars())).ToString());
+    }
+
+    [Fact]
     public async Task OrderBySortsRowsInMemory()
     {
         var table = new TableTrinket(new MemoryTableTrinketDataProvider(new[] { "k", "l" }, new[]

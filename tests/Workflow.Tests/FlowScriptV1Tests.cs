@@ -53,15 +53,6 @@ public class FlowScriptV1Tests
     }
 
     [Fact]
-    public async Task FlowEngineFindsXmlGetAndJsonGet()
-    {
-        var trinkets = new ElbeRix.Flow.Engine.Runtime.TrinketDictionary();
-
-        Assert.Equal("Anna", (await new ElbeRix.Flow.Engine.Scripting.FlowScriptExpression("XMLGet('<a><b>Anna</b></a>', '/a/b')").Evaluate(trinkets)).ToString());
-        Assert.Equal("Anna", (await new ElbeRix.Flow.Engine.Scripting.FlowScriptExpression("JSONGet('{\"a\": \"Anna\"}', '$.a')").Evaluate(trinkets)).ToString());
-    }
-
-    [Fact]
     public async Task RemovedTrinketIsNotFoundAndCanBeAddedAgain()
     {
         var trinkets = new WorkflowTrinkets();
