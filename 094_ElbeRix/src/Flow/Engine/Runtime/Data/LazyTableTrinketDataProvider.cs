@@ -28,23 +28,9 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
 
         public IEnumerable<Treasure> FindTreasures()
         {
-            var reader = _readerFunc();
-            try
-            {
+            using (var reader = _readerFunc())
                 foreach (var treasure in reader.FindTreasures())
                     yield return treasure;
-            }
-            finally
-            {
-                DisposeReader(reader);
-            }
-        }
-
-        static void DisposeReader(ITableTrinketReader reader)
-        {
-            var disposable = reader as IDisposable;
-            if (disposable != null)
-                disposable.Dispose();
         }
 
         /// <summary>
@@ -52,15 +38,8 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
         /// </summary>
         public int GetCardinality()
         {
-            var reader = _readerFunc();
-            try
-            {
+            using (var reader = _readerFunc())
                 return reader.ToIndexEnumerable().Count();
-            }
-            finally
-            {
-                DisposeReader(reader);
-            }
         }
 
         public ITableTrinketReader GetReader()
@@ -78,15 +57,8 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
         /// </summary>
         public IEnumerable<Trinket> TrinketsAt( int index )
         {
-            var reader = _readerFunc();
-            try
-            {
+            using (var reader = _readerFunc())
                 return reader.ToRowEnumerable().ElementAt(index);
-            }
-            finally
-            {
-                DisposeReader(reader);
-            }
         }
 
         #endregion
