@@ -105,9 +105,10 @@ namespace ElbeRix.Flow.Engine.Model.Analysis
                 foreach (var loopStep in element.Value.LoopSteps)
                 {
                     var usedVars = TryToResolve(loopStep);
-                    // The target is resolved once it is in the map with no pending loop steps of
-                    // its own, even if it uses no variables; otherwise it stays pending.
-                    if (!usedVariablesMap.Any(s => ReferenceEquals(loopStep, s.Key) && !s.Value.LoopSteps.Any()))
+                    // The target is resolved once it has no pending loop steps of its own, even if
+                    // it uses no variables; otherwise it stays pending. Every loop target was
+                    // analysed before this pass, so it is in the map.
+                    if (usedVariablesMap[loopStep].LoopSteps.Any())
                         continue;
                     element.Value.UsedVariables.AddRange(usedVars);
                     resolved.Add(loopStep);
