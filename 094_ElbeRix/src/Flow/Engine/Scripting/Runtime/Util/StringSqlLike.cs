@@ -37,13 +37,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime.Util
             {
                 char currentChar = str[j];
 
-                // The input is longer than the pattern has consumed; no pattern character is left
-                // to compare against.
                 isEof = i >= pattern.Length; //signals wrong matching pattern
-                if (isEof)
-                {
-                    currentPatternChar = '\x0';
-                }
                 if (!isEof)
                 {
                     currentPatternChar = pattern[i];
@@ -117,6 +111,12 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime.Util
 
                         i++;
                     }
+                }
+                else
+                {
+                    // The input is longer than the pattern has consumed; no pattern character is
+                    // left to compare against.
+                    currentPatternChar = '\x0';
                 }
 
                 if (isWildCard)
