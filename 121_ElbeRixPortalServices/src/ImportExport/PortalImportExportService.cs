@@ -41,22 +41,21 @@ namespace ElbeRix.Portal.Services.ImportExport
         
         public void Import(IEnumerable<ExportDto<PortalExportDto>> export, int parentId)
         {
-            var contentWiped = false;
-            foreach (var dto in export.ToList())
+            var dtos = export.ToList();
+            // In replace mode the existing content is wiped once, before the first portal
+            // package is restored.
+            if (!ImportObjectsMapper.Add && dtos.Count > 0)
             {
-                // In replace mode the existing content is wiped once, before the first portal
-                // package is restored.
-                if (!ImportObjectsMapper.Add && !contentWiped)
-                {
-                    contentWiped = true;
-                    executeRawSqlService.Execute("DELETE FROM Tab", true);
-                    executeRawSqlService.Execute("DELETE FROM Lov", true);
-                    executeRawSqlService.Execute("DELETE FROM GlobalVariable", true);
-                    executeRawSqlService.Execute("DELETE FROM FlowGroupTab", true);
-                    // Translation types 0 and 1 survive the wipe; every other type is deleted.
-                    executeRawSqlService.Execute("DELETE FROM Translation Where TranslationType != 0 AND TranslationType != 1", true);
-                }
+                executeRawSqlService.Execute("DELETE FROM Tab", true);
+                executeRawSqlService.Execute("DELETE FROM Lov", true);
+                executeRawSqlService.Execute("DELETE FROM GlobalVariable", true);
+                executeRawSqlService.Execute("DELETE FROM FlowGroupTab", true);
+                // Translation types 0 and 1 survive the wipe; every other type is deleted.
+                executeRawSqlService.Execute("DELETE FROM Translation Where TranslationType != 0 AND TranslationType != 1", true);
+            }
 
+            foreach (var dto in dtos)
+            {
                 foreach (var importExportContent in dto.Contents)
                 {
                     // Content types with no matching handler are skipped without error.
