@@ -72,13 +72,12 @@ namespace ElbeRix.Portal.TranslationEngine
                 for (int rowNumber = 3; rowNumber <= ws.Dimension.End.Row; rowNumber++)
                 {
                     ExcelRange row = ws.Cells[rowNumber, 1, rowNumber, ws.Dimension.End.Column];
-                    int column = 0;
                     var tr = new TranslationDto();
                     // The range enumerates only cells that exist, so the column is taken from each
                     // cell's own address rather than from a count.
                     foreach (var cell in row)
                     {
-                        column = cell.Start.Column - 1;
+                        var column = cell.Start.Column - 1;
                         // Column 1 (original text) is ignored, so only codes and translated texts
                         // are taken from the sheet.
                         if (column == 0)
