@@ -101,8 +101,7 @@ namespace ElbeRix.Flow.Client.Runtime
         {
             // Execution state lives in its own subsector keyed by execution id; treasure entries
             // are deleted inside the process subsector, keyed by execution id.
-            string executionKey = executionId.ToShortGuid().ToLower();
-            await GetExecutionsSector().CombSubsectors((string id) => id.ToLower() != executionKey);
+            await GetExecutionsSector().DeleteSubsector(executionId.ToShortGuid());
             await GetTreasuresSector().Subsector(processId.ToShortGuid()).DeleteEntry(executionId.ToShortGuid());
         }
 
