@@ -272,32 +272,17 @@ namespace ElbeRix.Flow.DistributedSystem.Core
             foreach (var message in messages)
             {
                 var messageId = message.MessageId;
-                string workflowName;
-                Dictionary<string, string> parameters;
+                bool prepared = false;
                 try
-                {
+                {                    
                     var xElement = XDocument.Parse(message.Data).Root;
                     // The payload root must have a workflow attribute, and each child element
                     // needs a name attribute that is unique among its siblings, because
                     // ToDictionary throws on duplicate keys. Example: <x workflow="w"><p
                     // name="a">1</p></x> runs workflow "w" with {a: "1"}.
-                    workflowName = xElement.Attribute("workflow").Value;
-                    parameters = xElement.Elements().ToDictionary(e => e.Attribute("name").Value, e => e.Value);
-                }
-                catch (Exception exc)
-                {
-                    using (var command = connection.CreateCommand())
-                    {
-                        command.CommandText = "update inbox set status = 'E' where messageID = @messageId";
-                        command.Parameters.Add(new SqlParameter("@messageId", messageId));
-                        command.ExecuteNonQuery();
-                    }
-                    WorkflowFailed?.Invoke(this, new WorkflowFailedEventArgs { MessageID = messageId, Error = exc.Message });
-                    continue;
-                }
-
-                try
-                {                    
+                    string workflowName = xElement.Attribute("workflow").Value;
+                    var parameters = xElement.Elements().ToDictionary(e => e.Attribute("name").Value, e => e.Value);
+                    prepared = true;
                     await workflowRunner.Run(workflowName, parameters);
                     using (var command = connection.CreateCommand())
                     {
@@ -307,7 +292,7 @@ namespace ElbeRix.Flow.DistributedSystem.Core
                     }
                     WorkflowSucceeded?.Invoke(this, new WorkflowSucceededEventArgs { MessageID = messageId });
                 }
-                catch (WorkflowExecutionException exc)
+                catch (Exception exc) when (exc is WorkflowExecutionException || !prepared)
                 {
                     using (var command = connection.CreateCommand())
                     {
