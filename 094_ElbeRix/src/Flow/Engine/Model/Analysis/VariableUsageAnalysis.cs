@@ -30,7 +30,7 @@ namespace ElbeRix.Flow.Engine.Model.Analysis
             foreach (var entryPoint in workflow.EntryPoints)
                 CalculateVariableUsage(entryPoint, new List<WorkflowStep> { Capacity = 2048 });
             // Repeats until no step has pending loop targets; loop targets that wait on each other
-            // are merged by ResolveCycles once a pass resolves nothing.
+            // are released once a pass resolves nothing, and merged by the pass below.
             while (ResolveLoopSteps()) { }
             // Steps copied their children's lists before loops were resolved, so carry the
             // variables of each following step back to the steps before it until nothing changes.
@@ -119,33 +119,14 @@ namespace ElbeRix.Flow.Engine.Model.Analysis
                     resolvedAny = true;
                 }
             }
+            // Steps still pending wait on each other. Their usage is merged by the constructor's
+            // pass over all connections, so they are only released here.
             if (!resolvedAny)
-                ResolveCycles();
+                foreach (var info in usedVariablesMap.Values)
+                    info.LoopSteps.Clear();
             var hasUnresolved = usedVariablesMap.Any(s => s.Value.LoopSteps.Any());
 
             return hasUnresolved;
-        }
-
-        private void ResolveCycles()
-        {
-            // Steps still pending wait on each other; merge their usage until nothing changes.
-            var pending = usedVariablesMap.Values.Where(v => v.LoopSteps.Any()).ToList();
-            bool changed;
-            do
-            {
-                changed = false;
-                foreach (var info in pending)
-                    foreach (var loopStep in info.LoopSteps)
-                        foreach (var variable in usedVariablesMap[loopStep].UsedVariables.ToList())
-                            if (!info.UsedVariables.Contains(variable))
-                            {
-                                info.UsedVariables.Add(variable);
-                                changed = true;
-                            }
-            } while (changed);
-
-            foreach (var info in pending)
-                info.LoopSteps.Clear();
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data {
             if (obj is decimal) return currentValue.CompareTo((decimal) obj);
             NumericTrinket t;
             // A null operand is replaced by zero, so any number compares to null as it would to 0.
-            if (TryParse((obj ?? new NumericTrinket(0)).ToString(), out t)) return t.IsNaN ? 1 : currentValue.CompareTo(t.Value.Value);
+            if (TryParse((obj ?? new NumericTrinket(0)).ToString(), out t)) return CompareTo(t);
             return base.CompareTo(obj);
         }
 
