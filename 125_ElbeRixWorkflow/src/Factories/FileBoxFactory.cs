@@ -49,8 +49,8 @@ namespace ElbeRix.Workflow.Factories
 
             FileBox control = new FileBox() { AllowAdd = AllowAdd, AllowDelete = AllowDelete, Prompt = prompt, Target = Target };
 
-            // Without a Source, neither existing nor added files are listed, even if Target
-            // already holds files.
+            // Without a Source, no existing files are listed; files already added under Target
+            // are still listed.
             if (Source != null)
             {
                 Trinket source = await Source.ResolveAsync(trinkets, workflowTaskScheduler).ConfigureAwait(false);
@@ -77,22 +77,22 @@ namespace ElbeRix.Workflow.Factories
                         }
                     }
                 }
+            }
 
-                TrinketProxy proxy;
+            TrinketProxy proxy;
 
-                if (trinkets.TryGetValue(Target, out proxy))
+            if (trinkets.TryGetValue(Target, out proxy))
+            {
+                // Files under Target are the ones added in this step, so they are flagged
+                // IsNew to tell them apart from existing ones.
+                RecordSetTrinket recordSet = TrinketConvert.Convert<RecordSetTrinket>(await proxy.ResolveAsync(trinkets, workflowTaskScheduler));
+
+                foreach (RecordTrinket record in recordSet)
                 {
-                    // Files under Target are the ones added in this step, so they are flagged
-                    // IsNew to tell them apart from existing ones.
-                    recordSet = TrinketConvert.Convert<RecordSetTrinket>(await proxy.ResolveAsync(trinkets, workflowTaskScheduler));
+                    string fileName = TrinketConvert.Convert<StringTrinket>(record["filename"]).Value;
+                    BinaryStreamTrinket data = record["data"] as BinaryStreamTrinket;
 
-                    foreach (RecordTrinket record in recordSet)
-                    {
-                        string fileName = TrinketConvert.Convert<StringTrinket>(record["filename"]).Value;
-                        BinaryStreamTrinket data = record["data"] as BinaryStreamTrinket;
-
-                        control.FileReferences.Add(new FileBox.FileReference() { Name = fileName, StreamFunc = () => data.GetStream(), IsNew = true });
-                    }
+                    control.FileReferences.Add(new FileBox.FileReference() { Name = fileName, StreamFunc = () => data.GetStream(), IsNew = true });
                 }
             }
 
