@@ -230,16 +230,16 @@ namespace ElbeRix.Workflow.Scripting.Designtime
         }
 
         /// <summary>
-        /// Stack enumeration runs from top to bottom, so Reverse starts at the bottom and this
-        /// returns the outermost statement list context, not the innermost. It is null when no
-        /// statement list is open, which is always the case in expression mode.
+        /// Stack enumeration runs from top to bottom, so this returns the innermost statement
+        /// list context. It is null when no statement list is open, which is always the case in
+        /// expression mode.
         /// </summary>
         private StatementListScope CurrentStatementListScope
         {
             get
             {
                 // Return yields the fallback null when no statement list context exists.
-                return stack.Reverse().FirstOrDefault(s => s is StatementListContext).Return(s => (s as StatementListContext).Scope as StatementListScope, null);
+                return stack.FirstOrDefault(s => s is StatementListContext).Return(s => (s as StatementListContext).Scope as StatementListScope, null);
             }
         }
 
@@ -527,8 +527,8 @@ namespace ElbeRix.Workflow.Scripting.Designtime
         }
 
         /// <summary>
-        /// This pushes a context like the where clause does, but OnAfterParseExceptWhereExpression
-        /// does not pop it. The context stays on the stack for the callbacks that follow.
+        /// This pushes a context like the where clause does, and OnAfterParseExceptWhereExpression
+        /// pops it.
         /// </summary>
         public void OnBeforeParseExceptWhereExpression(Token exceptKeyword, Token whereKeyword, ExpressionNode sourceExpressionNode)
         {
@@ -558,6 +558,7 @@ namespace ElbeRix.Workflow.Scripting.Designtime
 
         public void OnAfterParseExceptWhereExpression(ExceptWhereNode node)
         {
+            stack.Pop();
         }
 
         public void OnParseNextTupleField(Token comma)
@@ -636,7 +637,7 @@ namespace ElbeRix.Workflow.Scripting.Designtime
                 {
                     var variable = (value as WorkflowVariableValue).Variable.CloneAndRename(node.VariableName);
                     // Do skips the call when there is no statement list scope. Because of
-                    // CurrentStatementListScope, the name goes into the outermost statement list.
+                    // CurrentStatementListScope, the name goes into the innermost statement list.
                     CurrentStatementListScope.Do(s => s.AddVariable(variable));
                 }
             }
@@ -673,17 +674,12 @@ namespace ElbeRix.Workflow.Scripting.Designtime
 
         /// <summary>
         /// A function declaration opens its own statement list, so parameters and locals declared
-        /// inside it stay inside it. OnAfterParseFunctionDeclaration pops it.
+        /// inside it stay inside it. OnAfterParseFunctionDeclarationBody pops it.
         /// </summary>
         public void OnBeforeParseFunctionDeclaration(Token functionKeyword)
         {
             colorRanges.Add(new HighlightRange(functionKeyword.Start, functionKeyword.Length, HighlightRange.RangeType.AlphaKeyword));
             stack.Push(new StatementListContext { Scope = new StatementListScope(CurrentScope) });
-        }
-
-        public void OnAfterParseFunctionDeclaration(FunctionDeclarationNode node)
-        {
-            stack.Pop();
         }
 
         public void OnParseFunctionParameterDeclaration(Token symbolToken)
@@ -700,6 +696,7 @@ namespace ElbeRix.Workflow.Scripting.Designtime
 
         public void OnAfterParseFunctionDeclarationBody(FunctionDeclarationNode node)
         {
+            stack.Pop();
         }
 
         /// <summary>
