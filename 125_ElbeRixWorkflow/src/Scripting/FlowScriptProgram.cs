@@ -82,7 +82,7 @@ namespace ElbeRix.Workflow.Scripting
 
             // Assumes the trinket adapter produced a TrinketValueObject; any other IValue becomes
             // null here.
-            return (result as TrinketValueObject).Trinket;
+            return (result as TrinketValueObject)?.Trinket;
         }
 
         public void Check(WorkflowVariableCollection variables)
