@@ -53,8 +53,8 @@ namespace ElbeRix.Workflow.Factories
 				Prompt = await this.Prompt.FirstOrEmpty(languageCodes).ResolveToStringAsync(trinkets, workflowTaskScheduler),
 				Target = this.Target
 			};
-			// Both lists load only when Source is set; without Source, files already in Target are
-			// not shown.
+			// Existing files load only when Source is set; files already in Target are shown either
+			// way.
 			if (this.Source != null)
 			{
 				RecordSetTrinket recordSetTrinket = await this.Source.ResolveAsync(trinkets, workflowTaskScheduler).ConfigureAwait(false) as RecordSetTrinket;
@@ -80,28 +80,28 @@ namespace ElbeRix.Workflow.Factories
 						}
 					}
 				}
-				TrinketProxy tp;
-				// Files already in Target were added earlier and are marked IsNew so they stay
-				// apart from the Source files.
-				if (trinkets.TryGetValue(this.Target, out tp))
+			}
+			TrinketProxy tp;
+			// Files already in Target were added earlier and are marked IsNew so they stay
+			// apart from the Source files.
+			if (trinkets.TryGetValue(this.Target, out tp))
+			{
+				RecordSetTrinket recordSetTrinket2 = TrinketConvert.Convert<RecordSetTrinket>(await tp.ResolveAsync(trinkets, workflowTaskScheduler));
+				foreach (RecordTrinket current in recordSetTrinket2)
 				{
-					RecordSetTrinket recordSetTrinket2 = TrinketConvert.Convert<RecordSetTrinket>(await tp.ResolveAsync(trinkets, workflowTaskScheduler));
-					foreach (RecordTrinket current in recordSetTrinket2)
+					// Name and data are copied into new locals on each pass, so every delegate
+					// opens its own file's stream and not the last one read.
+					string tempName = TrinketConvert.Convert<StringTrinket>(current["filename"]).Value;
+					BinaryStreamTrinket bst = current["data"] as BinaryStreamTrinket;
+					fileBox.FileReferences.Add(new FileBox.FileReference
 					{
-						// Name and data are copied into new locals on each pass, so every delegate
-						// opens its own file's stream and not the last one read.
-						string tempName = TrinketConvert.Convert<StringTrinket>(current["filename"]).Value;
-						BinaryStreamTrinket bst = current["data"] as BinaryStreamTrinket;
-						fileBox.FileReferences.Add(new FileBox.FileReference
+						Name = tempName,
+						StreamFunc = delegate
 						{
-							Name = tempName,
-							StreamFunc = delegate
-							{
-								return bst.GetStream();
-							},
-							IsNew = true
-						});
-					}
+							return bst.GetStream();
+						},
+						IsNew = true
+					});
 				}
 			}
 			return fileBox;
