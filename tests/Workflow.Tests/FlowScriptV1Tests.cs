@@ -1,5 +1,8 @@
+using ElbeRix.Connector.Contracts;
 using ElbeRix.Connector.Data;
 using ElbeRix.Workflow;
+using ElbeRix.Workflow.Factories;
+using ElbeRix.Workflow.Language;
 using ElbeRix.Workflow.Scripting;
 using ElbeRix.Workflow.Scripting.Compilation;
 using ElbeRix.Workflow.Trinkets;
@@ -62,5 +65,23 @@ public class FlowScriptV1Tests
         Assert.False(trinkets.TryGetValue("date_default", out _));
         trinkets.Add("date_default", new TrinketValue(new StringTrinket("2024-02-01")));
         Assert.Equal("2024-02-01", (await trinkets["date_default"].ResolveAsync(trinkets, null)).ToString());
+    }
+
+    [Fact]
+    public async Task FileBoxWithoutSourceListsFilesAlreadyUnderTarget()
+    {
+        var added = new RecordSetTrinket(new RecordSetContract(new[] { "filename", "data" }),
+            new RecordSetTrinket.SerializableRecordSetTrinketProvider(
+                new List<Dictionary<string, Trinket>> { new() { ["filename"] = new StringTrinket("offer.pdf"), ["data"] = new BufferedBinaryStreamTrinket(new byte[] { 1 }) } },
+                new[] { "filename", "data" }));
+        var trinkets = new WorkflowTrinkets();
+        trinkets["files"] = new TrinketValue(added);
+
+        var factory = new FileBoxFactory { Target = "files", Prompt = new MultilanguageString(), AllowAdd = true };
+        var box = (ElbeRix.Flow.Common.Step.Controls.FileBox)await factory.CreateAsync(trinkets, new List<string> { "en" }, null);
+
+        var file = Assert.Single(box.FileReferences);
+        Assert.Equal("offer.pdf", file.Name);
+        Assert.True(file.IsNew);
     }
 }
