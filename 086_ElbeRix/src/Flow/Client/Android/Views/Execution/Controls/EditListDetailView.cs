@@ -185,10 +185,6 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
         private View CreateValueListColumnView(EditListViewModel.Row row, int columnIndex, EditListViewModel viewModel)
         {
             var view = new Spinner(Context);
-            
-            // Keys as they were when the spinner was created; a selection reads the current list
-            // source so positions match the keys shown by the adapter.
-            var keys = row.ListSources[columnIndex].Select(p => p.Key).ToList();
 
             row.ListSources[columnIndex].CollectionChanged += (s, e) => UpdateSpinner(view, row.ListSources[columnIndex], row[columnIndex]);
             UpdateSpinner(view, row.ListSources[columnIndex], row[columnIndex]);
@@ -198,7 +194,8 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
                 var position = e.Position;
 
                 // Selecting also fires on the initial SetSelection, so an unknown stored key is
-                // replaced by the first key.
+                // replaced by the first key. The key is read from the current list source, so the
+                // position matches the keys shown by the adapter.
                 row[columnIndex] = row.ListSources[columnIndex].ElementAt(position).Key;
             };
 
