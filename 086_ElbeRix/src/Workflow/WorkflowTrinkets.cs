@@ -190,7 +190,7 @@ namespace ElbeRix.Workflow
 		ICollection<TrinketProxy> IDictionary<string, TrinketProxy>.Values => Values.ToList();
 
         public IEnumerable<string> Keys => Nodes.SelectMany(n => n.Trinkets.Keys).Distinct()
-            .Where(k => { TrinketProxy t; return TryGetValue(k, out t); });
+            .Where(ContainsKey);
 
         public IEnumerable<TrinketProxy> Values => Keys.Select(k => this[k]);
 
