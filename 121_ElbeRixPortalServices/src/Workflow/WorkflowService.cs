@@ -38,11 +38,18 @@ namespace ElbeRix.Portal.Services.Workflow
             this.responseValidator = responseValidator ?? throw new ArgumentNullException(nameof(responseValidator));
         }
 
+        /// <summary>
+        /// The USER_NAME and LANGUAGE_CODE query string shared by the per-user calls. Both values
+        /// are escaped, so characters such as '&', '=' or '#' stay part of the value.
+        /// </summary>
+        private static string UserLanguageQuery(string login, string language)
+        {
+            return "?USER_NAME=" + Uri.EscapeDataString(login ?? string.Empty) + "&LANGUAGE_CODE=" + Uri.EscapeDataString(language ?? string.Empty);
+        }
+
         public WorkflowTreeItem[] GetMachineWorkflowItems(string sittingKey, string login, string language)
         {
-            // Login and language are escaped before they are appended to the query string, so
-            // characters such as '&', '=' or '#' stay part of the value.
-            var result = (CommonWebConfiguration.FlowServerAddress + "PortalWorkflowGetMachineWorkflowItems?USER_NAME=" + Uri.EscapeDataString(login ?? string.Empty) + "&LANGUAGE_CODE=" + Uri.EscapeDataString(language ?? string.Empty)).GetJsonFromUrl(webReq =>
+            var result = (CommonWebConfiguration.FlowServerAddress + "PortalWorkflowGetMachineWorkflowItems" + UserLanguageQuery(login, language)).GetJsonFromUrl(webReq =>
             {
                 webReq.Headers.Add("SITTING_KEY", sittingKey);
                 webReq.Headers.Add("SECRET_TOKEN", CommonWebConfiguration.SsoCommonSecret);
@@ -57,7 +64,7 @@ namespace ElbeRix.Portal.Services.Workflow
         {
             // This requests the full tree. The machine-workflow call above uses a different
             // endpoint but the same headers and reply shape.
-            var result = (CommonWebConfiguration.FlowServerAddress + "PortalWorkflowGetAllWorkflowItems?USER_NAME=" + Uri.EscapeDataString(login ?? string.Empty) + "&LANGUAGE_CODE=" + Uri.EscapeDataString(language ?? string.Empty)).GetJsonFromUrl(webReq =>
+            var result = (CommonWebConfiguration.FlowServerAddress + "PortalWorkflowGetAllWorkflowItems" + UserLanguageQuery(login, language)).GetJsonFromUrl(webReq =>
             {
                 webReq.Headers.Add("SITTING_KEY", sittingKey);
                 webReq.Headers.Add("SECRET_TOKEN", CommonWebConfiguration.SsoCommonSecret);
@@ -73,7 +80,7 @@ namespace ElbeRix.Portal.Services.Workflow
         public Dictionary<string, string> GetWorkflowNames(string sittingKey, string login, string language)
         {
             var workflowNames = new Dictionary<string, string>();
-            var result = (CommonWebConfiguration.FlowServerAddress + "PortalWorkflowGetAllWorkflowItems?USER_NAME=" + Uri.EscapeDataString(login ?? string.Empty) + "&LANGUAGE_CODE=" + Uri.EscapeDataString(language ?? string.Empty)).GetJsonFromUrl(webReq =>
+            var result = (CommonWebConfiguration.FlowServerAddress + "PortalWorkflowGetAllWorkflowItems" + UserLanguageQuery(login, language)).GetJsonFromUrl(webReq =>
             {
                 webReq.Headers.Add("SITTING_KEY", sittingKey);
                 webReq.Headers.Add("SECRET_TOKEN", CommonWebConfiguration.SsoCommonSecret);
@@ -88,7 +95,7 @@ namespace ElbeRix.Portal.Services.Workflow
 
         public SharedPortalInboxItem[] GetAllInboxItems(string sittingKey, string login, string language)
         {
-            var result = (CommonWebConfiguration.FlowServerAddress + "PortalWorkflowGetAllInboxItems?USER_NAME=" + Uri.EscapeDataString(login ?? string.Empty) + "&LANGUAGE_CODE=" + Uri.EscapeDataString(language ?? string.Empty)).GetJsonFromUrl(webReq =>
+            var result = (CommonWebConfiguration.FlowServerAddress + "PortalWorkflowGetAllInboxItems" + UserLanguageQuery(login, language)).GetJsonFromUrl(webReq =>
             {
                 webReq.Headers.Add("SITTING_KEY", sittingKey);
                 webReq.Headers.Add("SECRET_TOKEN", CommonWebConfiguration.SsoCommonSecret);
