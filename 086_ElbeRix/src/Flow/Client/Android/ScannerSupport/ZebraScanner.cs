@@ -249,12 +249,7 @@ namespace ElbeRix.Flow.Client.Android.ScannerSupport
                             scanner.Read();
                     }
                 }
-                catch(ScannerException e1)
-                {
-                    statusStr = e1.Message;
-                    DisplayStatus(statusStr);
-                }
-                catch(FormatException e1)
+                catch(Exception e1) when (e1 is ScannerException || e1 is FormatException)
                 {
                     statusStr = e1.Message;
                     DisplayStatus(statusStr);
