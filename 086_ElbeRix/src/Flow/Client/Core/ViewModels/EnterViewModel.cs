@@ -159,12 +159,12 @@ namespace ElbeRix.Flow.Client.Core.ViewModels
         /// </summary>
         public String HelpLink
         {
-            get { return this.Environments == null || !this.Environments.Any () ? null : this.Environments.FirstOrDefault ().HelpLink; }
+            get { return this.Environments?.Count > 0 ? this.Environments [0].HelpLink : null; }
         }
 
         public String HelpLinkDescription
         {
-            get { return Environments == null || !this.Environments.Any () ? null : this.Environments.FirstOrDefault ().HelpLinkDescription; }
+            get { return this.Environments?.Count > 0 ? this.Environments [0].HelpLinkDescription : null; }
         }
 
         public IMvxCommand ChangeServerAddressCommand
