@@ -39,8 +39,7 @@ namespace ElbeRix.Flow.Client.Android.Services
                 Mvx.Resolve<IDialogService>().ShowOkDialog("No camera feature", "This device doesn’t have a camera", "OK");
                 tcs.TrySetResult(false);
                 // With no camera there is nothing to take, so an empty result is returned.
-                cameraTask.TrySetResult(null);
-                return await cameraTask.Task;
+                return null;
             }
             new AlertDialog.Builder(Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity)
                 .SetMessage(translations.ChooseFileOrTakePicture)
