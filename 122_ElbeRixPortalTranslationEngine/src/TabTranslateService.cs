@@ -63,23 +63,21 @@ namespace ElbeRix.Portal.TranslationEngine
             var tab = GetTab(id);
             // Calling this twice for the same tab adds a second pair of records with the same
             // codes, since nothing here checks for existing ones.
+            AddTranslation(tab, string.Format("{0}-Title", tab.Code), elementDto.Title);
+            AddTranslation(tab, string.Format("{0}-Description", tab.Code), elementDto.Description);
+        }
+
+        /// <summary>
+        /// Adds a tab translation record with one empty value per language known to the language
+        /// service.
+        /// </summary>
+        private void AddTranslation(Tab tab, string code, string originalValue)
+        {
             portalUnitOfWork.TranslationRepository.Add(new Translation
             {
-                Code = string.Format("{0}-Title", tab.Code),
+                Code = code,
                 TranslationType = TranslationType.Tab,
-                OriginalValue = elementDto.Title,
-                Context = translationContextCreator.GetTabContext(tab),
-                TranslationValues = languageService.Languages.Select(language => new TranslationValue
-                {
-                    Value = string.Empty,
-                    Language = language
-                }).ToList()
-            });
-            portalUnitOfWork.TranslationRepository.Add(new Translation
-            {
-                Code = string.Format("{0}-Description", tab.Code),
-                TranslationType = TranslationType.Tab,
-                OriginalValue = elementDto.Description,
+                OriginalValue = originalValue,
                 Context = translationContextCreator.GetTabContext(tab),
                 TranslationValues = languageService.Languages.Select(language => new TranslationValue
                 {
@@ -107,18 +105,7 @@ namespace ElbeRix.Portal.TranslationEngine
                 var description = portalUnitOfWork.TranslationRepository.Get().FirstOrDefault(x => x.Code == string.Format("{0}-Description", tab.Code));
                 if (description == null)
                 {
-                    portalUnitOfWork.TranslationRepository.Add(new Translation
-                    {
-                        Code = string.Format("{0}-Description", tab.Code),
-                        TranslationType = TranslationType.Tab,
-                        OriginalValue = elementDto.Description,
-                        Context = translationContextCreator.GetTabContext(tab),
-                        TranslationValues = languageService.Languages.Select(language => new TranslationValue
-                        {
-                            Value = string.Empty,
-                            Language = language
-                        }).ToList()
-                    });
+                    AddTranslation(tab, string.Format("{0}-Description", tab.Code), elementDto.Description);
                     return;
                 }
                 description.OriginalValue = elementDto.Description;
