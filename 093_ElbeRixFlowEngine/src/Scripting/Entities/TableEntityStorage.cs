@@ -31,21 +31,14 @@ namespace ElbeRix.Flow.Engine.Scripting.Entities
         /// entity "Order" yields "Order_Address_City". Simple members of the current level come
         /// first, then the flattened columns of nested records.
         /// </summary>
-        private IEnumerable<string> FlattenedContents(IComplexContents contents, string prefix)
+        private IEnumerable<string> FlattenedContents(IComplexContents contents, string prefix, bool prefixSimpleMembers = false)
         {
             // Recursion ends at records with no nested record members; a record that contains
             // itself would recurse without end.
             var x = contents.Members.Where(m => m.Value.IsRecord())
-                    .SelectMany(m => PrefixedContents(m.Value.AsRecord().ComplexContents, prefix + "_" + m.Key));
+                    .SelectMany(m => FlattenedContents(m.Value.AsRecord().ComplexContents, prefix + "_" + m.Key, prefixSimpleMembers: true));
             // The top-level simple members keep their bare names; only nested ones get the prefix.
-            return contents.Members.Where(m => m.Value.IsSimple()).Select(m => m.Key).Concat(x);
-        }
-
-        private IEnumerable<string> PrefixedContents(IComplexContents contents, string prefix)
-        {
-            var x = contents.Members.Where(m => m.Value.IsRecord())
-                    .SelectMany(m => PrefixedContents(m.Value.AsRecord().ComplexContents, prefix + "_" + m.Key));
-            return contents.Members.Where(m => m.Value.IsSimple()).Select(m => prefix + "_" + m.Key).Concat(x);
+            return contents.Members.Where(m => m.Value.IsSimple()).Select(m => prefixSimpleMembers ? prefix + "_" + m.Key : m.Key).Concat(x);
         }
 
         public override void Save(RecordTrinket e)
