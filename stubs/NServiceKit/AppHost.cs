@@ -134,8 +134,7 @@ namespace NServiceKit.WebHost.Endpoints
                 }
                 var dto = Bind(requestType, request, variables);
                 RequestFilters.ForEach(f => f(request, response, dto));
-                foreach (var filter in serviceType.GetCustomAttributes<RequestFilterAttribute>().Concat(method.GetCustomAttributes<RequestFilterAttribute>())
-                    .Concat(requestType.GetCustomAttributes<RequestFilterAttribute>()))
+                foreach (var filter in FilterAttributes<RequestFilterAttribute>(serviceType, method, requestType))
                 {
                     filter.Execute(request, response, dto);
                     if (response.IsClosed)
@@ -149,14 +148,20 @@ namespace NServiceKit.WebHost.Endpoints
                 var result = typeof(AppHostBase).GetMethod(nameof(Run), BindingFlags.NonPublic | BindingFlags.Instance).MakeGenericMethod(requestType)
                     .Invoke(this, new[] { request, service, method, dto });
                 ResponseFilters.ForEach(f => f(request, response, result));
-                foreach (var filter in serviceType.GetCustomAttributes<ResponseFilterAttribute>().Concat(method.GetCustomAttributes<ResponseFilterAttribute>())
-                    .Concat(requestType.GetCustomAttributes<ResponseFilterAttribute>()))
+                foreach (var filter in FilterAttributes<ResponseFilterAttribute>(serviceType, method, requestType))
                 {
                     filter.Execute(request, response, result);
                 }
                 return method.ReturnType == typeof(void) && result == null ? new HttpResult(HttpStatusCode.NoContent) : result;
             }
             throw new HttpError(HttpStatusCode.NotFound, $"No route for {verb} /{string.Join("/", path)}");
+        }
+
+        /// <summary>The filters put on the service, then on its method, then on the request DTO.</summary>
+        private static IEnumerable<TFilter> FilterAttributes<TFilter>(Type serviceType, MethodInfo method, Type requestType) where TFilter : Attribute
+        {
+            return serviceType.GetCustomAttributes<TFilter>().Concat(method.GetCustomAttributes<TFilter>())
+                .Concat(requestType.GetCustomAttributes<TFilter>());
         }
 
         /// <summary>The runner a host gives each call; override to act before calls or to answer their exceptions.</summary>
