@@ -266,15 +266,6 @@ namespace ElbeRix.Workflow.Scripting.Compilation
 						break;
 					}
 
-					// Everything parsed so far becomes the first member of the tuple, and the rest
-					// of the expression is handled by ParseTuple, so a comma has the lowest
-					// binding of all.
-					if (reader.CurrentIs(TokenType.Comma))
-					{
-						if (nodes.Count == 0) throw new SyntaxException("Unexpected comma", reader.Current);
-						return new[] { ParseTuple(reader, ConvertToPostfix(nodes), until) };
-					}
-
 					// "expr AS name" is allowed and the name is dropped. The two Reads leave
 					// Current on the token after the alias, which the checks below look at.
 					if (reader.CurrentIs(TokenType.As) && reader.NextIs(TokenType.Symbol))
@@ -288,11 +279,15 @@ namespace ElbeRix.Workflow.Scripting.Compilation
 						{
 							break;
 						}
+					}
 
-						if (reader.CurrentIs(TokenType.Comma))
-						{
-							return new[] { ParseTuple(reader, ConvertToPostfix(nodes), until) };
-						}
+					// Everything parsed so far becomes the first member of the tuple, and the rest
+					// of the expression is handled by ParseTuple, so a comma has the lowest
+					// binding of all.
+					if (reader.CurrentIs(TokenType.Comma))
+					{
+						if (nodes.Count == 0) throw new SyntaxException("Unexpected comma", reader.Current);
+						return new[] { ParseTuple(reader, ConvertToPostfix(nodes), until) };
 					}
 
 					if (reader.CurrentIs(TokenType.Where))
