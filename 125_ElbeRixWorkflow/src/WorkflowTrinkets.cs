@@ -234,7 +234,7 @@ namespace ElbeRix.Workflow
 
         public IEnumerable<string> Keys
         {
-            get { return Nodes.SelectMany(n=> n.Trinkets.Keys).Distinct().Where(k => { Trinkets.TrinketProxy t; return TryGetValue(k, out t); }); }
+            get { return Nodes.SelectMany(n=> n.Trinkets.Keys).Distinct().Where(ContainsKey); }
         }
 
         public IEnumerable<Trinkets.TrinketProxy> Values
