@@ -41,7 +41,9 @@ internal class DatalogicScanner : AndroidAbstractExternalScanner
         return ScannerSettingsUpdateResult.NothingToUpdate;
     }
 
-    public override void EnableScanner()
+    public override void EnableScanner() => EnableScanner(retry: true);
+
+    private void EnableScanner(bool retry)
     {
         try
         {
@@ -52,15 +54,8 @@ internal class DatalogicScanner : AndroidAbstractExternalScanner
             if(exception is not (DecodeException or DeadObjectException))
                 _exceptionCaughtLogger.Caught(exception);
             
-            try
-            {
-                _decoder?.AddReadListener(_listener);
-            }
-            catch (Exception retryException)
-            {
-                if(retryException is not (DecodeException or DeadObjectException))
-                    _exceptionCaughtLogger.Caught(retryException);
-            }
+            if (retry)
+                EnableScanner(retry: false);
         }
     }
 
