@@ -207,20 +207,8 @@ public class GridTableAdapter : RecyclerView.Adapter
         }
         else if (layout.ChildCount < totalChildren)
         {
-            var missingCells = totalChildren - layout.ChildCount;
-
-            if (position == 0 && HasSelectionColumn)
-            {
-                layout.InflateChildren(_selectionMode == GridSelectionMode.MultiSelect
-                                           ? ResourceIdForCheckboxSelectionBodyCell
-                                           : ResourceIdForRadioSelectionBodyCell,
-                                       missingCells);
-            }
-            else
-            {
-                layout.InflateChildren(GridRowSizeResourceResolver.GetResource(_rowHeight),
-                                       missingCells);
-            }
+            layout.InflateChildren(BodyCellResourceId(position == 0 && HasSelectionColumn),
+                                   totalChildren - layout.ChildCount);
         }
 
         for (var i = 0; i < totalChildren; i++)
@@ -405,26 +393,27 @@ public class GridTableAdapter : RecyclerView.Adapter
                                        ? ResourceIdForHeadMultiSelectionCell
                                        : ResourceIdForHeaderCell,
                                    1);
-
-            if (_selectionMode == GridSelectionMode.SingleSelect)
-            {
-                layout.InflateChildren(ResourceIdForRadioSelectionBodyCell, _rows.Count);
-            }
-            else if (_selectionMode == GridSelectionMode.MultiSelect)
-            {
-                layout.InflateChildren(ResourceIdForCheckboxSelectionBodyCell, _rows.Count);
-            }
+            layout.InflateChildren(BodyCellResourceId(selectionColumn: true), _rows.Count);
         }
         else
         {
             layout.InflateChildren(ResourceIdForHeaderCell, 1);
-            // Body cells use the layout chosen for the configured row height.
-            layout.InflateChildren(GridRowSizeResourceResolver.GetResource(_rowHeight),
-                                   _rows.Count);
+            layout.InflateChildren(BodyCellResourceId(selectionColumn: false), _rows.Count);
         }
 
         return new GridTableViewHolder(layout);
     }
+
+    /// <summary>
+    /// The selection column's body cells are radio buttons, or check boxes in multiselect; other
+    /// body cells use the layout chosen for the configured row height.
+    /// </summary>
+    private int BodyCellResourceId(bool selectionColumn) =>
+        !selectionColumn
+            ? GridRowSizeResourceResolver.GetResource(_rowHeight)
+            : _selectionMode == GridSelectionMode.MultiSelect
+                ? ResourceIdForCheckboxSelectionBodyCell
+                : ResourceIdForRadioSelectionBodyCell;
 
     public override int GetItemViewType(int position)
     {
