@@ -238,12 +238,8 @@ public class HomeViewPhoneFragment : FragmentBase,
         // refresh by accident.
         _swipeRefreshLayout.SetDistanceToTriggerSync(400);
 
-        // Injection needs the view bag and swipe layout already in place;
-        // OnOfflineAttentionJobStatusChange is started with true here and stopped with false in
-        // OnStop.
+        // Injection needs the view bag and swipe layout already in place.
         ViewInjector.Instance.Inject((IHomeViewFragment)this);
-        _presenter?.OnOfflineAttentionJobStatusChange.Start(true);
-        _offlineAttentionJobStopped = false;
 
         return view;
     }
@@ -261,19 +257,13 @@ public class HomeViewPhoneFragment : FragmentBase,
     public override void OnStart()
     {
         base.OnStart();
-        if (_offlineAttentionJobStopped)
-        {
-            _offlineAttentionJobStopped = false;
-            _presenter?.OnOfflineAttentionJobStatusChange.Start(true);
-        }
+        // Observes offline-attention job status while the view is shown; OnStop stops it again.
+        _presenter?.OnOfflineAttentionJobStatusChange.Start(true);
     }
-
-    private bool _offlineAttentionJobStopped;
 
     public override void OnStop()
     {
         _presenter?.OnOfflineAttentionJobStatusChange.Start(false);
-        _offlineAttentionJobStopped = true;
         base.OnStop();
     }
 
