@@ -108,17 +108,7 @@ namespace ElbeRix.Framework.Json.BackwordCompatibility
             return Deserialize<T>(cdata.Value);
         }
 
-        static JsonSerializer Serializer { get; set; }
-
-        static BcSerializer()
-        {
-            Serializer = new JsonSerializer { TypeNameHandling = TypeNameHandling.Auto, ReferenceLoopHandling = ReferenceLoopHandling.Serialize };
-        }
-
-        public BcSerializer()
-        {
-            Serializer = new JsonSerializer { TypeNameHandling = TypeNameHandling.Auto, ReferenceLoopHandling = ReferenceLoopHandling.Serialize };
-        }
+        static JsonSerializer Serializer { get; set; } = new JsonSerializer { TypeNameHandling = TypeNameHandling.Auto, ReferenceLoopHandling = ReferenceLoopHandling.Serialize };
 
         static JsonSerializer CreateBcSerializerWithConverter()
         {
