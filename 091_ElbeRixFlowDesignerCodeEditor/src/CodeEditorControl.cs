@@ -743,9 +743,7 @@ namespace ElbeRix.Flow.Designer.CodeEditor
             if (CanRedo)
             {
                 var item = redoStack.Pop();
-                var pendingRedo = redoStack;
-                PushUndo(selectionStart, SelectionLength);
-                redoStack = pendingRedo;
+                RecordUndo(selectionStart, SelectionLength);
                 {
 
                     Text = item.Text;
@@ -758,11 +756,21 @@ namespace ElbeRix.Flow.Designer.CodeEditor
         }
 
         /// <summary>
+        /// Records an edit about to be made. Redo steps belong to the states before it, so they are
+        /// dropped.
+        /// </summary>
+        void PushUndo(int pushSelectionStart, int pushSelectionLength)
+        {
+            RecordUndo(pushSelectionStart, pushSelectionLength);
+            redoStack = new Stack<UndoItem>();
+        }
+
+        /// <summary>
         /// Before pushing, keeps only the 19 most recent entries once the stack reaches 20, so the
         /// history never holds more than editHistorySize. Take walks from the top of the stack, so
         /// Reverse is needed to rebuild it with the newest entry still on top.
         /// </summary>
-        void PushUndo(int pushSelectionStart, int pushSelectionLength)
+        void RecordUndo(int pushSelectionStart, int pushSelectionLength)
         {
             // enforce history size limit
             if (undoStack.Count >= editHistorySize)
@@ -771,7 +779,6 @@ namespace ElbeRix.Flow.Designer.CodeEditor
             // Undo restores both.
             UndoItem item = new UndoItem(text, pushSelectionStart, pushSelectionLength);
             undoStack.Push(item);
-            redoStack = new Stack<UndoItem>();
         }
 
         void PushRedo(string redoText, int pushSelectionStart, int pushSelectionLength)
