@@ -51,7 +51,6 @@ namespace ElbeRix.Flow.Client.Android.MVP.Home
 		private IMaybe<IParcelable> _scrollState = No<IParcelable>();
 		IMaybe<ItemTouchHelper> _itemTouchHelper = No<ItemTouchHelper>();
 		private HomeViewDisplayMode _displayMode = HomeViewDisplayMode.List;
-		private bool _offlineAttentionStopped;
 		private readonly Presenter.Shared.Receiver _progressReceiver = new Presenter.Shared.Receiver();
 
 		protected HomeViewPhoneFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) {
@@ -142,10 +141,6 @@ namespace ElbeRix.Flow.Client.Android.MVP.Home
 			// Injection happens after _bag exists, since View<TView> lookups go through the bag.
 			ViewInjector.Instance.Inject(this);
 
-			// Offline-attention tracking is switched on when the view is created, off in
-			// OnStop, and on again in OnStart after a stop.
-			_presenter?.OnOfflineAttentionJobStatusChange.Start(true);
-
 			return view;
 		}
 
@@ -158,15 +153,13 @@ namespace ElbeRix.Flow.Client.Android.MVP.Home
 
 		public override void OnStart() {
 			base.OnStart();
-			if (_offlineAttentionStopped) {
-				_offlineAttentionStopped = false;
-				_presenter?.OnOfflineAttentionJobStatusChange.Start(true);
-			}
+			// Offline-attention tracking is switched on at every start, after the views exist, and
+			// off in OnStop.
+			_presenter?.OnOfflineAttentionJobStatusChange.Start(true);
 		}
 
 		public override void OnStop() {
 			_presenter?.OnOfflineAttentionJobStatusChange.Start(false);
-			_offlineAttentionStopped = true;
 			base.OnStop();
 		}
 
