@@ -39,16 +39,10 @@ namespace ElbeRix.Flow.Engine.Scripting.Entities
         /// stay bare and each nested name is the member key joined to the prefix of its level, so
         /// a nested "id" and a top-level "id" give different column names.
         /// </summary>
-        private IEnumerable<string> FlattenedContents(IComplexContents contents, string prefix)
+        private IEnumerable<string> FlattenedContents(IComplexContents contents, string prefix, bool prefixSimpleMembers = false)
         {
-            return contents.Members.Where(m => m.Value.IsSimple()).Select(m => m.Key).Concat(
-                contents.Members.Where(m => m.Value.IsRecord()).SelectMany(m => PrefixedContents(m.Value.AsRecord().ComplexContents, prefix + "_" + m.Key)));
-        }
-
-        private IEnumerable<string> PrefixedContents(IComplexContents contents, string prefix)
-        {
-            return contents.Members.Where(m => m.Value.IsSimple()).Select(m => prefix + "_" + m.Key).Concat(
-                contents.Members.Where(m => m.Value.IsRecord()).SelectMany(m => PrefixedContents(m.Value.AsRecord().ComplexContents, prefix + "_" + m.Key)));
+            return contents.Members.Where(m => m.Value.IsSimple()).Select(m => prefixSimpleMembers ? prefix + "_" + m.Key : m.Key).Concat(
+                contents.Members.Where(m => m.Value.IsRecord()).SelectMany(m => FlattenedContents(m.Value.AsRecord().ComplexContents, prefix + "_" + m.Key, prefixSimpleMembers: true)));
         }
 
         public override void Save(RecordTrinket e)
