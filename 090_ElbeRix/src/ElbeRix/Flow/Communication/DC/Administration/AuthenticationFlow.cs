@@ -1,13 +1,23 @@
-namespace Elberix.Flow.Communication.DC.Administration
+namespace ElbeRix.Flow.Communication.DC.Administration
 {
     /// <summary>
-    /// SharedFriendlyName gives the display text; the member names are the serialised values.
+    /// Describes the type of authentication flow Flow utilizes in OpenId Connect protocol
     /// </summary>
     public enum AuthenticationFlow
     {
-        [SharedFriendlyName(name: "Authorization Code Flow + PKCE")]
+        /// <summary>
+        /// Authorization grant flow
+        /// </summary>
+        [SharedFriendlyName("Authorization Code Flow + PKCE")]
         AuthorizationCode,
-        [SharedFriendlyName(name: "Implicit Flow")]
-        Implicit
+        /// <summary>
+        /// OAuth 2.0 standard authentication flow
+        /// </summary>
+        [SharedFriendlyName("Implicit Flow")]
+        Implicit,
+        /// <summary>
+        /// Hybrid flow
+        /// </summary>
+        Hybrid,
     }
 }
