@@ -21,7 +21,7 @@ public static class PackedDocument
         // Consumes exactly one character, so the JSON reader below starts right after the marker;
         // an empty stream yields -1 and fails the check.
         var marker = textReader.Read();
-        if (marker != ((int) Marker))
+        if (marker != Marker)
             throw new ProgrammerSanityException("The application you're trying to open was stored in a corrupted state. Please log out and log in again");
 
         return await Read(textReader, context, readRoot);

@@ -62,8 +62,7 @@ namespace ElbeRix.Framework.Json.JsonReview
 
             // A scalar becomes a leaf node named "name: value"; for example, "count" and 3 give
             // "count: 3". A JSON null shows an empty value.
-            var name = string.Format("{0}: {1}", jsonTreeNode.Name, jValue.Value);
-            jsonTreeNode.Name = name;
+            jsonTreeNode.Name = string.Format("{0}: {1}", jsonTreeNode.Name, jValue.Value);
         }
 
         private static void AddJToken(JToken token, string name, ICollection<JsonTreeNode> jsonNodes)

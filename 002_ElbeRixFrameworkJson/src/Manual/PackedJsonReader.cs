@@ -348,8 +348,7 @@ namespace ElbeRix.Framework.Json.Manual
             // context.
             await context.WithScopeAsync(scopeObject, async () =>
             {
-                var res = await ReadMany<T>(name, context);
-                result = res;
+                result = await ReadMany<T>(name, context);
             });
             return result;
         }
@@ -554,7 +553,7 @@ namespace ElbeRix.Framework.Json.Manual
             {
                 var key = (Value as string)!;
 
-                var value = (T) await ReadKnownObject<T>(context);
+                var value = await ReadKnownObject<T>(context);
 
                 // As in ReadDictionary, this Read moves to the next key or EndObject.
                 Read(); // Move to EndObject of the subobject.
@@ -645,7 +644,7 @@ namespace ElbeRix.Framework.Json.Manual
                     throw new FormatException("Version could not be read as int32");
                 }
 
-                return(int)version.Value;
+                return version.Value;
             }
 
             throw new InvalidOperationException($"Version or '{name}' is not the next property");

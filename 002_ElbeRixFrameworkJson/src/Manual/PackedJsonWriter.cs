@@ -329,7 +329,7 @@ namespace ElbeRix.Framework.Json.Manual
         public void WriteIntProperty(string name, int value)
         {
             WritePropertyName(name);
-            WriteValue((long?)value);
+            WriteValue(value);
         }
 
         public async ValueTask WriteKnownObjectAsync<T>(string name, T? obj, PackingContext context)
