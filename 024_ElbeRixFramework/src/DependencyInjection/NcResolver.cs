@@ -12,8 +12,7 @@ namespace ElbeRix.Framework.DependencyInjection
 		{
 			get
 			{
-				var loggerInstance = NcDependencyResolver.Instance.Resolve<INcLogger, NcLoggerEmpty>();
-				return loggerInstance;
+				return NcDependencyResolver.Instance.Resolve<INcLogger, NcLoggerEmpty>();
 			}
 		}
 
@@ -21,10 +20,9 @@ namespace ElbeRix.Framework.DependencyInjection
 		{
 			get
 			{
-				var loggerInstance =
+				return
 					NcDependencyResolver.Instance.Resolve<INcDiagnosticLogger,
 						NcDiagnosticLoggerEmpty>();
-				return loggerInstance;
 			}
 		}
 	}

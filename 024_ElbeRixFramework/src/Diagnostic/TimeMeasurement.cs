@@ -164,7 +164,7 @@ namespace ElbeRix.Framework.Diagnostic
         /// </summary>
         public virtual TimeMeasurementLog ToLog()
         {
-	        var measurementLog = new TimeMeasurementLog
+	        return new TimeMeasurementLog
 	        {
 		        Identity = Identity,
 		        ParentIdentity = Parent?.Identity ?? Guid.Empty,
@@ -174,8 +174,6 @@ namespace ElbeRix.Framework.Diagnostic
 		        ElapsedMilliseconds = ElapsedMilliseconds,
 				InnerMeasurementLogs = InnerMeasurements.Select(i => i.ToLog()).ToList()
 			};
-
-	        return measurementLog;
         }
 
 		/// <summary>

@@ -7,5 +7,5 @@ public static class NullableExtensions
     /// gives 6.
     /// </summary>
     public static TOut? Select<TIn, TOut>(this TIn? n, Func<TIn, TOut> f) where TIn : struct where TOut : struct =>
-        n is TIn nn ? f(nn) : (TOut?)null;
+        n is TIn nn ? f(nn) : null;
 }

@@ -104,8 +104,7 @@ namespace ElbeRix.Framework.Serialization
             // containers, Unpacker builds the object.
             var dict = packingContext.Writer.Read(reader);
             var packed = packingContext.Formatter.Deformat(dict);
-            var unpacked = Unpacker.Unpack<TUnpacked>(packed, packingContext);
-            return unpacked;
+            return Unpacker.Unpack<TUnpacked>(packed, packingContext);
         }
 
         public static TUnpacked ReadAndUnpack<TUnpacked, TContext>(this IPackingKit kit, Stream stream, Encoding encoding, TContext context)

@@ -44,16 +44,14 @@ namespace ElbeRix.Framework.Serialization
         public static T DeepClone<T>(this ISerializer self, T obj) where T : new()
         {
             var serialized = self.Serialize(obj);
-            var cloned = self.Deserialize<T>(serialized);
-            return cloned;
+            return self.Deserialize<T>(serialized);
         }
 
         public static XElement SerializeToXElement(this ISerializer serializer, object obj, string xElementName)
         {
             var serialized = serializer.Serialize(obj);
             // The text is wrapped in CDATA so markup inside it is not parsed as child elements.
-            var element = new XElement(xElementName, new XCData(serialized));
-            return element;
+            return new XElement(xElementName, new XCData(serialized));
         }
 
         public static T DeserializeFromXElement<T>(this ISerializer serializer, XElement element)
@@ -63,8 +61,7 @@ namespace ElbeRix.Framework.Serialization
             var xcData = element.FirstNode as XCData;
             if (xcData == null)
                 throw new Exception("");
-            var deserialized = serializer.Deserialize<T>(xcData.Value);
-            return deserialized;
+            return serializer.Deserialize<T>(xcData.Value);
         }
     }
 }

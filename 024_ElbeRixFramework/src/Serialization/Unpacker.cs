@@ -113,9 +113,7 @@ namespace ElbeRix.Framework.Serialization
             if (ctor == null)
                 return null;
 
-            var packClass = (TUnpacked)ctor.ConstuctorInfo.Invoke(new object[] { packed, packingContext });
-
-            return packClass;
+            return (TUnpacked)ctor.ConstuctorInfo.Invoke(new object[] { packed, packingContext });
         }
 
         private static TUnpacked CreateUsingUnpackingMethodOrNull<TUnpacked>(Type type, PackingContainer packed, PackingContext packingContext) where TUnpacked : class
@@ -137,9 +135,7 @@ namespace ElbeRix.Framework.Serialization
                 return null;
             }
 
-            var packClass = (TUnpacked)unpackMethod.Invoke(null, new object[] { packed, packingContext });
-
-            return packClass;
+            return (TUnpacked)unpackMethod.Invoke(null, new object[] { packed, packingContext });
         }
 
         public static TUnpacked Unpack<TUnpacked>(this PackingContainer packed, PackingContext packingContext) where TUnpacked : class

@@ -11,7 +11,7 @@ namespace ElbeRix.Framework.Util
         /// then is invoked only when condition is true, so it may depend on that condition.
         /// </summary>
         public static IMaybe<T> If<T>(bool condition, Func<T> then) =>
-            condition ? (IMaybe<T>)new Some<T>(then()) : new None<T>();
+            condition ? new Some<T>(then()) : new None<T>();
 
         public static PartialMaybe If(bool condition) => new PartialMaybe(condition);
         public static PartialMaybe IfNotNullOrEmpty(string s) => new PartialMaybe(!string.IsNullOrEmpty(s));
@@ -20,9 +20,9 @@ namespace ElbeRix.Framework.Util
         /// A non-nullable value type is never null here, so 0 or any default value still gives
         /// Some.
         /// </summary>
-        public static IMaybe<T> IfNotNull<T>(T item) => item != null ? (IMaybe<T>)new Some<T>(item) : new None<T>();
+        public static IMaybe<T> IfNotNull<T>(T item) => item != null ? new Some<T>(item) : new None<T>();
 
         public static IMaybe<T> FromNullable<T>(T? nullable) where T : struct =>
-            nullable.HasValue ? (IMaybe<T>)new Some<T>(nullable.Value) : new None<T>();
+            nullable.HasValue ? new Some<T>(nullable.Value) : new None<T>();
     }
 }
