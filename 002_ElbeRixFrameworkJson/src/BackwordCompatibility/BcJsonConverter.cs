@@ -44,23 +44,23 @@ namespace ElbeRix.Framework.Json.BackwordCompatibility {
                 throw new InvalidOperationException($"Json: expected {objectType}, got {jToken.Type}");
             }
             JObject jObject = (JObject) jToken;
-            var typefullName = (objectType.GetTypeInfo().IsAbstract || objectType.GetTypeInfo().IsInterface)
+            var deserializationType = (objectType.GetTypeInfo().IsAbstract || objectType.GetTypeInfo().IsInterface)
                 ? GetAbstractOrInterfaceType(jObject)
                 : objectType;
-            if (typefullName == null
-                || !objectType.GetTypeInfo().IsAssignableFrom(typefullName.GetTypeInfo())
-                || !typeof(ZalsaZoSerializable).GetTypeInfo().IsAssignableFrom(typefullName.GetTypeInfo()))
+            if (deserializationType == null
+                || !objectType.GetTypeInfo().IsAssignableFrom(deserializationType.GetTypeInfo())
+                || !typeof(ZalsaZoSerializable).GetTypeInfo().IsAssignableFrom(deserializationType.GetTypeInfo()))
             {
-                throw new InvalidOperationException($"Json: type {typefullName} is not compatible with {objectType}");
+                throw new InvalidOperationException($"Json: type {deserializationType} is not compatible with {objectType}");
             }
-            var obj = (ZalsaZoSerializable) Activator.CreateInstance(typefullName);
+            var obj = (ZalsaZoSerializable) Activator.CreateInstance(deserializationType);
             int bcVersion = jObject.BcVersion();
             if (bcVersion != obj.Version)
             {
                 return obj.GetFromPreviousVersion(new BcJObject(jObject));
             }
-            this.blockedType.Value = typefullName;
-            return serializer.Deserialize(jObject.CreateReader(), typefullName);
+            this.blockedType.Value = deserializationType;
+            return serializer.Deserialize(jObject.CreateReader(), deserializationType);
         }
 
         private static Type GetAbstractOrInterfaceType(JObject jObject)
