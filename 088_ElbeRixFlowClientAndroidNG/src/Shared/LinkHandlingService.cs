@@ -76,8 +76,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
 
 		void HandleUriLink(string uri)
 		{
-			var uria = new Intent(Intent.ActionView, global::Android.Net.Uri.Parse(uri));
-			if (IsIntentHandlerAvailable(uria)) StartActivity(uria);
+			var viewIntent = new Intent(Intent.ActionView, global::Android.Net.Uri.Parse(uri));
+			if (IsIntentHandlerAvailable(viewIntent)) StartActivity(viewIntent);
 		}
 
 		/// <summary>
