@@ -35,7 +35,7 @@ namespace ElbeRix.Droid.CalendarControl
 			{
 				// Maybe is a reference type here; an empty selection must be passed as an empty
 				// Maybe, not as null.
-				if ((object) value == null) throw new ArgumentNullException(nameof(value));
+				if (value == null) throw new ArgumentNullException(nameof(value));
 				var previousSelectedDay = _selectedDay;
 				_selectedDay = value;
 
@@ -248,7 +248,7 @@ namespace ElbeRix.Droid.CalendarControl
 			}
 
 			// Dim the days outside its scale
-			view.SetTextColor((Color) Color.Argb(200, 0, 0 ,0));
+			view.SetTextColor(Color.Argb(200, 0, 0 ,0));
 			// A day is dimmed when it falls outside this month or when no adapter says it is
 			// enabled, so with no adapter every day is dimmed.
 			if (!inMonth || _adapter?.IsEnabled(date) != true)
