@@ -264,8 +264,7 @@ namespace ElbeRix.Workflow
             // saved before any step is undone.
             await workflow.Steps.First(x => x.Guid == Trinkets.CurrentStep.StepGuid)
                 .SaveStateAsync(Trinkets, workflowTaskScheduler);
-            var count = await DoMoveToPreviousAsync(workflow, listener, workflowTaskScheduler, stepInstanceGuid).ConfigureAwait(false);
-            return count;
+            return await DoMoveToPreviousAsync(workflow, listener, workflowTaskScheduler, stepInstanceGuid).ConfigureAwait(false);
         }
 
         Trinket ExtractCustomProperties(Dictionary<string,CustomProperty> customProperties) => new RecordTrinket(
@@ -666,8 +665,7 @@ namespace ElbeRix.Workflow
             var exceptionTrinkets = new Dictionary<string, IDictionary<string, string>>();
             foreach (var entry in Trinkets)
             {
-                var trinketDisplay = await ToTrinketDisplay(entry.Value, workflowTaskScheduler);
-                exceptionTrinkets[entry.Key] = trinketDisplay;
+                exceptionTrinkets[entry.Key] = await ToTrinketDisplay(entry.Value, workflowTaskScheduler);
 
             }
             workflowException.Trinkets = exceptionTrinkets;

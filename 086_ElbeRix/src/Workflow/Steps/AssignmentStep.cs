@@ -40,7 +40,7 @@ namespace ElbeRix.Workflow.Steps
 				}
 				else
 				{
-					trinkets [ass.TargetVariable] = (Trinket)new StringTrinket (value.Aggregate(new System.Text.StringBuilder(), (b,x) => b.Append(x.ToString())).ToString());
+					trinkets [ass.TargetVariable] = new StringTrinket (value.Aggregate(new System.Text.StringBuilder(), (b,x) => b.Append(x.ToString())).ToString());
 				}
 			}
 

@@ -39,8 +39,7 @@ namespace ElbeRix.Flow.Client.Android
             if (adapter == null)
                 return;
 
-            var resId = MvxAttributeHelpers.ReadListItemTemplateId(context, attrs);
-            adapter.ItemTemplateId = resId;
+            adapter.ItemTemplateId = MvxAttributeHelpers.ReadListItemTemplateId(context, attrs);
             Adapter = adapter;
         }
 

@@ -13,8 +13,7 @@ namespace ElbeRix.Flow.Client.Android.Converters
 
         protected override int Convert(bool value, Type targetType, object parameter, CultureInfo culture)
         {
-            var resourceId = value ? Resource.Drawable.border_hilite : Resource.Drawable.border_normal;
-            return resourceId;
+            return value ? Resource.Drawable.border_hilite : Resource.Drawable.border_normal;
         }
 
         #endregion

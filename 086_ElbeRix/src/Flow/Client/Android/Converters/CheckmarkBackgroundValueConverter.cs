@@ -12,8 +12,7 @@ namespace ElbeRix.Flow.Client.Android.Converters
         #region implemented abstract members of MvxValueConverter
         protected override int Convert(bool value, Type targetType, object parameter, CultureInfo culture)
         {
-            var resourceId = value ? Resource.Drawable.ic_check : Resource.Drawable.empty_check;
-            return resourceId;
+            return value ? Resource.Drawable.ic_check : Resource.Drawable.empty_check;
         }
         #endregion
     }

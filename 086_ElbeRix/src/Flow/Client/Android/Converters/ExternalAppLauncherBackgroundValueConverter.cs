@@ -12,8 +12,7 @@ namespace ElbeRix.Flow.Client.Android.Converters
         #region implemented abstract members of MvxValueConverter
         protected override int Convert(bool value, Type targetType, object parameter, CultureInfo culture)
         {
-            var resourceId = value ? Resource.Drawable.Aktivierungsblock_focus : Resource.Drawable.launcher_bar;
-            return resourceId;
+            return value ? Resource.Drawable.Aktivierungsblock_focus : Resource.Drawable.launcher_bar;
         }
         #endregion
     }

@@ -11,8 +11,7 @@ namespace ElbeRix.Flow.Client.Android.Converters
     {
         protected override int Convert(bool value, Type targetType, object parameter, CultureInfo culture)
         {
-            int resourceID = value ? Resource.Drawable.Souvenir_Icon : Resource.Drawable.Souvenir_Icon_outline;
-            return resourceID;
+            return value ? Resource.Drawable.Souvenir_Icon : Resource.Drawable.Souvenir_Icon_outline;
         }
     }
 }

@@ -25,17 +25,17 @@ namespace ElbeRix.Flow.Client.Android.Helpers
                 var x = (View)target;
 
                 // Any running animation on the old background is stopped before it is replaced.
-                if (((View)x).Background is AnimationDrawable)
+                if (x.Background is AnimationDrawable)
                 {
-                    (((View)x).Background as AnimationDrawable).Stop();
+                    (x.Background as AnimationDrawable).Stop();
                 }
 
-                ((View)x).SetBackgroundResource((int)value);
+                x.SetBackgroundResource((int)value);
 
                 // An animation drawable does not run by itself once set, so it is started here.
-                if (((View)x).Background is AnimationDrawable)
+                if (x.Background is AnimationDrawable)
                 {
-                    (((View)x).Background as AnimationDrawable).Start();
+                    (x.Background as AnimationDrawable).Start();
                 }
             }
             catch (Exception ex)

@@ -95,9 +95,7 @@ namespace ElbeRix.Flow.Client.Android.Services
             // setting.
             await tcs.Task;
             activity.RequestedOrientation = lastOrientation;
-            var response = await tcs.Task;
-
-            return response;
+            return await tcs.Task;
         }
     }
 }

@@ -26,7 +26,7 @@ namespace ElbeRix.Flow.Client.Android.Services
                 return await task;
             }
 
-            var activity = Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity as Activity;
+            var activity = Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
 
             // With indicator false no dialog is made, so the null checks below must stay.
             ProgressDialog dialog = indicator ? new ProgressDialog(activity) : null;
@@ -77,7 +77,7 @@ namespace ElbeRix.Flow.Client.Android.Services
             }
 
 
-            var activity = Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity as Activity;
+            var activity = Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
 
             ProgressDialog dialog = new ProgressDialog(activity);
             dialog.SetMessage(text);

@@ -257,8 +257,7 @@ namespace ElbeRix.Flow.Client.Android.Views
         {
             // Icon size follows screen density: 24, 32, 48 and 64 for low to xhigh, and 96 for
             // every denser or unknown bucket.
-            DisplayMetricsDensity d = Resources.DisplayMetrics.DensityDpi;
-            switch (d)
+            switch (Resources.DisplayMetrics.DensityDpi)
 
             {
                 case DisplayMetricsDensity.Low:

@@ -196,13 +196,12 @@ namespace ElbeRix.Flow.Client.Core.Services
             {
             var httpResponse = (HttpWebResponse) respo;
             var statusCode = httpResponse.StatusCode;
-            var response = new MvxRestResponse()
+            return new MvxRestResponse()
             {
                 CookieCollection = httpResponse.Cookies,
                 Tag = restRequest.Tag,
                 StatusCode = statusCode
             };
-            return response;
             }
         }
 
@@ -236,15 +235,13 @@ namespace ElbeRix.Flow.Client.Core.Services
             }
 
             // Disposing the wrapper stream also closes the underlying response stream.
-            var response = new MvxStreamRestResponse()
+            return new MvxStreamRestResponse()
             {
                 CookieCollection = httpResponse.Cookies,
                 Stream = readStream,
                 Tag = restRequest.Tag,
                 StatusCode = statusCode
             };
-
-            return response;
         }
 
         protected virtual async Task ProcessRequest(MvxRestRequest restRequest, HttpWebRequest httpRequest)

@@ -463,9 +463,7 @@ namespace ElbeRix.Flow.Client.Core.Services
                         }
                     }
 
-                    var newInfos = await DownloadNewWorkFlowInfos(session, connection, oldInfos);
-
-                    return newInfos;
+                    return await DownloadNewWorkFlowInfos(session, connection, oldInfos);
                 });
         }
 

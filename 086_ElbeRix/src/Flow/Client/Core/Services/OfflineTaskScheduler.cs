@@ -41,7 +41,7 @@ namespace ElbeRix.Flow.Client.Core.Services
 		/// </summary>
 		public async Task<TrinketProxy> BeginAsync(WorkflowTask workflowTask)
 		{
-			var trinketFuture = await databaseService.Run(async connection =>
+			return await databaseService.Run(async connection =>
 				{
 					// Save task data for pre-fetching later, when we are online again.
 					connection.Insert(new WorkflowTaskInfo
@@ -75,8 +75,6 @@ namespace ElbeRix.Flow.Client.Core.Services
 
 					return new TrinketFuture(workflowTask.Guid);
 				});
-
-			return trinketFuture;
 		}
 
 		/// <summary>
@@ -110,9 +108,7 @@ namespace ElbeRix.Flow.Client.Core.Services
 			if (prefetched != null)
 			{
 				var trinketJson = prefetched.Trinket;
-				var trinket = JsonSerializerEx.Deserialize<TrinketValue>(serializer, trinketJson).Trinket;
-
-				return trinket;
+				return JsonSerializerEx.Deserialize<TrinketValue>(serializer, trinketJson).Trinket;
 			}
 
 			var workflowTaskResult = await databaseService.Run(connection =>
@@ -121,9 +117,7 @@ namespace ElbeRix.Flow.Client.Core.Services
 			if (workflowTaskResult != null)
 			{
 				var trinketJson = workflowTaskResult.Trinket;
-				var trinket = JsonSerializerEx.Deserialize<TrinketValue>(serializer, trinketJson).Trinket;
-
-				return trinket;
+				return JsonSerializerEx.Deserialize<TrinketValue>(serializer, trinketJson).Trinket;
 			}
 
 			// Neither a prefetched nor a completed result exists, so the step cannot finish

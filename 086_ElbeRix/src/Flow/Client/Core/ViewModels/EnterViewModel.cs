@@ -392,8 +392,7 @@ namespace ElbeRix.Flow.Client.Core.ViewModels
                     await this.progressService.WaitFor(this.flowClientService.TryConnection(), "Connecting...", 250, true);
 
                     Console.WriteLine("LOAD ENVIRONMENTS");
-                    var environments = (await this.progressService.WaitFor(this.flowClientService.GetEnvironmentInfos(), "Downloading Environments...", 750, true)).ToList();
-                    this.Environments = environments;
+                    this.Environments = (await this.progressService.WaitFor(this.flowClientService.GetEnvironmentInfos(), "Downloading Environments...", 750, true)).ToList();
 
                     // Try to load logos
                     try

@@ -24,8 +24,7 @@ namespace ElbeRix.Flow.Client.MvvmCross.Services
                 using (var inputStream = context.ContentResolver.OpenInputStream(uri))
                 using (var exif = new ExifInterface(inputStream))
                 {
-                    var orientation = exif.GetAttribute(ExifInterface.TagOrientation);
-                    return orientation;
+                    return exif.GetAttribute(ExifInterface.TagOrientation);
                 }
             }
             catch(Exception)

@@ -521,8 +521,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Helpers
             velocityTracker.AddMovement(e);
 
             var y = e.GetY();
-            var eventaction = e.Action;
-            switch (eventaction)
+            switch (e.Action)
             {
                 case MotionEventActions.Down:
                     if (!scroller.IsFinished)

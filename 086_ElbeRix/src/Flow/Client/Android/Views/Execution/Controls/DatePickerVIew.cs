@@ -122,8 +122,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
         public void OnDateSet(DatePicker view, int year, int monthOfYear, int dayOfMonth)
         {
             // Converts the picker's 0-based month back to DateTime's 1-based month.
-            var dateTime = new DateTime(year, monthOfYear + 1, dayOfMonth);
-            Model.Value = dateTime;
+            Model.Value = new DateTime(year, monthOfYear + 1, dayOfMonth);
             SetDateTime(Model.Value);
         }
 

@@ -117,10 +117,9 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
         private void InitCommands(TableLayout mainTable)
         {
             var row = new TableRow(Context);
-            var rowLayoutParams = new TableLayout.LayoutParams(
+            row.LayoutParameters = new TableLayout.LayoutParams(
                     ViewGroup.LayoutParams.WrapContent,
                     ViewGroup.LayoutParams.WrapContent);
-            row.LayoutParameters = rowLayoutParams;
 
             if (Model.AllowAdd)
             {
@@ -281,7 +280,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
         {
             var activity = (ExecutionView)Context;
             activity.FileUpploadCallback = this;
-            ((Activity)activity).StartActivityForResult(fileintent, AddFileButtonId);
+            activity.StartActivityForResult(fileintent, AddFileButtonId);
         }
 
         private FileAction ButtonAndIntent(View view)

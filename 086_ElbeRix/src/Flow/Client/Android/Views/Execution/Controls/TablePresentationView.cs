@@ -336,7 +336,7 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
                 tableRow.SetGravity(GravityFlags.Center);
                 var textView = new TextView(Context);
                 textView.Text = "...";
-                textView.SetTextSize(ComplexUnitType.Dip, (float) 24);
+                textView.SetTextSize(ComplexUnitType.Dip, 24);
                 textView.SetPadding(10, 10, 10, 10);
                 textView.Click += (sender, args) =>
                 {

@@ -187,8 +187,8 @@ namespace ElbeRix.Flow.Client.Android.Views.Execution.Controls
             // A failed or cancelled scan leaves the text unchanged.
             if (result.Success)
             {
-                this.Post(() => { ((TextView)textBox).Text = result.Code; 
-                                  var next = ((TextView)textBox).FocusSearch(FocusSearchDirection.Forward);
+                this.Post(() => { textBox.Text = result.Code; 
+                                  var next = textBox.FocusSearch(FocusSearchDirection.Forward);
                                   if (next != null) next.RequestFocus(); });
             }
         }
