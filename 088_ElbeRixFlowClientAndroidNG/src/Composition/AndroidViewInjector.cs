@@ -269,7 +269,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 			// "connectionhistory".
 			const int previousServerAddressesCount = 5;
 
-			var presenter = new UnconnectedViewPresenter(_appBridge,
+			return new UnconnectedViewPresenter(_appBridge,
 				new RestFlowCloudBridge(_serializer, new AndroidClientHandler(), _exceptionCaughtLogger),
 				_cameraScannerService,
 				new UnconnectedViewStrings(_defaultTranslations),
@@ -279,8 +279,6 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 				new NullNfcReaderService(),
 				_requestCredentialService,
 				_dialogBroadcastSender, _userIdMemory,_appConfigurationService);
-
-			return presenter;
 		}
 
 		private IMaybe<string> GetCurrentUserId()
@@ -841,7 +839,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 				(IScannerSubscriber)_scannerIntention,
 				_walkLoggerService);
 
-			var executionPresenter = new ExecutionViewPresenter(
+			return new ExecutionViewPresenter(
 				bridge,
 				new DispatchingExecutionMutator(bridge, errors),
 				new MainLooperRunner(),
@@ -875,8 +873,6 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 				RunMode.Regular,
 				(IScannerListener)_scannerIntention,
 				_cameraScannerService);
-
-			return executionPresenter;
 		}
 
 		/// <summary>

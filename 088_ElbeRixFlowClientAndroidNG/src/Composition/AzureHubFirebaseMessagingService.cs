@@ -224,12 +224,12 @@ namespace ElbeRix.Flow.Client.Android.NG.Composition
 
       // The bitmap is square, so half its width is both the circle's centre and its radius, and
       // the circle fills the whole bitmap.
-      var circleRadius = (float)(bitmap.Width) / 2.0f;
+      var circleRadius = bitmap.Width / 2.0f;
       canvas.DrawCircle(circleRadius, circleRadius, circleRadius, paint);
 
       // Centres the glyph on both axes, using one offset for x and y. Example: a 336 px canvas
       // with a 200 px glyph gives an offset of 68 px.
-      var left = (float)(iconSize - drawable.Width) / 2.0f;
+      var left = (iconSize - drawable.Width) / 2.0f;
       canvas.DrawBitmap(drawable, left, left, null);
 
       return bitmap;

@@ -179,7 +179,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution {
 			// After the overlay state is applied, OnStarted is run; the presenter answers through
 			// Started with the file's stream source.
 			UpdateProcess(busy);
-			((ICommand) _presenter!.OnStarted).Run();
+			_presenter!.OnStarted.Run();
 
 		}
 

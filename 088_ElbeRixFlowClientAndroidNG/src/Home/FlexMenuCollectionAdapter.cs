@@ -105,8 +105,7 @@ class FlexMenuCollectionAdapter : RecyclerViewAdapter<DisposalBagRecyclerViewHol
     }
 
     public override AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder Create(View itemView, int resourceId) {
-        var viewHolder = new DisposalBagRecyclerViewHolder(itemView);
-        return viewHolder;
+        return new DisposalBagRecyclerViewHolder(itemView);
     }
     
     /// <summary>

@@ -59,10 +59,9 @@ public class HomeViewPhoneFragment : FragmentBase,
         var searchView = menu?.FindItem(Resource.Id.menu_search)?.ActionView as SearchView;
         var auto = searchView?.FindViewById<AutoCompleteTextView>(Resource.Id.search_src_text);
         auto.SetDropDownBackgroundResource(Resource.Drawable.item_home_search_dropdown_background);
-        var adapter = new HomeSearchAdapter(Context, HomeSearchAdapter.HomeSearchResultResourceId,
+        auto.Adapter = new HomeSearchAdapter(Context, HomeSearchAdapter.HomeSearchResultResourceId,
             _searchProvider, _homeViewStrings, _iconResolver, _colorMixer,
             homeResultItem => _presenter.OpenSearchResult(homeResultItem).InLoadMask(_progressOverlay).Start());
-        auto.Adapter = adapter;
         // Lets the search field use the full toolbar width instead of the default cap.
         searchView.MaxWidth = int.MaxValue;
         // Keeps the search field inline in landscape rather than opening the full-screen input
@@ -239,7 +238,7 @@ public class HomeViewPhoneFragment : FragmentBase,
         _swipeRefreshLayout.SetDistanceToTriggerSync(400);
 
         // Injection needs the view bag and swipe layout already in place.
-        ViewInjector.Instance.Inject((IHomeViewFragment)this);
+        ViewInjector.Instance.Inject(this);
 
         return view;
     }

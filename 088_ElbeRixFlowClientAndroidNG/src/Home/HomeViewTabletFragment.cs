@@ -112,14 +112,13 @@ namespace ElbeRix.Flow.Client.Android.NG.Home
             var searchMenuItem = menu?.FindItem(Resource.Id.menu_home_tablet_search)?.ActionView as AndroidX.AppCompat.Widget.SearchView;
             var autoText = searchMenuItem?.FindViewById<AutoCompleteTextView>(Resource.Id.search_src_text);
             autoText.SetDropDownBackgroundResource(Resource.Drawable.search_dropdown_bg);
-            var homeSearchAdapter = new HomeSearchAdapter(Context,
+            autoText.Adapter = new HomeSearchAdapter(Context,
                 HomeSearchAdapter.HomeSearchResultResourceId,
                 _searchProvider,
                 _homeViewStrings,
                 _iconResolver,
                 _colorMixer,
                 homeResultItem => _presenter.OpenSearchResult(homeResultItem).InLoadMask(_progressOverlay).Start());
-            autoText.Adapter = homeSearchAdapter;
             // Lets the search field take the full toolbar width instead of the default capped
             // width.
             searchMenuItem.MaxWidth = int.MaxValue;

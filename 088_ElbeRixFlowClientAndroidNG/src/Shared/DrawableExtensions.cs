@@ -29,8 +29,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
 			var iconRadius = Util.ViewExtensions.DpToPx(context, 4.0f);
 			// Negative left/top and positive right/bottom insets of 4 dp shift the combined image
 			// up and left by that amount.
-			var insetBackgroundDrawable = new InsetDrawable(layerDrawable, -iconRadius, -iconRadius, iconRadius, iconRadius);
-			return insetBackgroundDrawable;
+			return new InsetDrawable(layerDrawable, -iconRadius, -iconRadius, iconRadius, iconRadius);
 		}
 
 		/// <summary>

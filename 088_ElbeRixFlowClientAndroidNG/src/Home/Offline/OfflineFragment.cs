@@ -166,9 +166,8 @@ namespace ElbeRix.Flow.Client.Android.NG.Home.Offline
         {
             var downloadRequest = SuitcaseDownloadService.CreateRequest(suitcase.Id.ToString());
 
-            var progress = WorkManager.GetInstance(Context)
+            return WorkManager.GetInstance(Context)
                 .Enqueue(downloadRequest);
-            return progress;
         }
     }
 }

@@ -212,8 +212,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared.FileProviders
                 }
 
                 // Insert may return null.
-                global::Android.Net.Uri uri = global::Android.App.Application.Context.ContentResolver.Insert(MediaStore.Files.GetContentUri("external_primary"), contentValues);
-                return uri;
+                return global::Android.App.Application.Context.ContentResolver.Insert(MediaStore.Files.GetContentUri("external_primary"), contentValues);
             }
             else
             {

@@ -354,7 +354,7 @@ public class GridDetailFragment :
     public void Closing()
     {
         // The soft keyboard is hidden first, so it does not remain over the previous screen.
-        if (((Context)(Activity!)).GetSystemService("input_method") is InputMethodManager imm)
+        if (Activity!.GetSystemService("input_method") is InputMethodManager imm)
         {
             var windowToken = View!.WindowToken;
             imm.HideSoftInputFromWindow(windowToken, 0);

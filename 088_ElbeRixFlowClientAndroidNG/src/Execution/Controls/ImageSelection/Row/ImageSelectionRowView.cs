@@ -105,8 +105,7 @@ public class ImageSelectionRowView(
         TextView textView)
     {
         // A selected item titled "Door" shows as "✓ Door".
-        var itemSelectedText = item.IsSelected() ? $"✓ {item.Title()}" : item.Title();
-        textView.Text = itemSelectedText;
+        textView.Text = item.IsSelected() ? $"✓ {item.Title()}" : item.Title();
         textView.SetTextColor(item.IsSelected()
             ? new Color(ContextCompat.GetColor(textView.Context, Resource.Color.secondary))
             : new Color(ContextCompat.GetColor(textView.Context, Resource.Color.darkGray)));

@@ -41,7 +41,7 @@ internal static class ErrandBinder
         }
         else
         {
-            card.CardElevation = (int) card.DpToPx(2);
+            card.CardElevation = card.DpToPx(2);
             contentLayout.SetBackgroundColor(Color.White);
             card.SetOnClickListener(new ActionClickListener(openErrand));
             card.Enabled = true; 

@@ -33,7 +33,7 @@ namespace ElbeRix.Flow.Client.Android.NG.Execution.Controls.SubTask.InlineHeader
             _iconResolver = iconResolver;
             _colorMixer = colorMixer;
             _presenter = presenter;
-            ((IControlPresenter)_presenter).OnInitialize.Start();
+            _presenter.OnInitialize.Start();
         }
 
         public void Initialize(string title, string icon, ColorCode themeColorCode, IReadOnlyCollection<string> pills)
