@@ -9,7 +9,6 @@ using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Engine.Runtime.UI;
 using ElbeRix.Flow.Engine.Text;
 using ElbeRix.Framework.Serialization;
-using TypeageSerializer = Newtonsoft.Json.JsonSerializer;
 
 namespace ElbeRix.Flow.Engine.Model.UI
 {

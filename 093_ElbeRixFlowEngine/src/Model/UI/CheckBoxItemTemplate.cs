@@ -10,7 +10,6 @@ using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Flow.Engine.Runtime.UI;
 using ElbeRix.Flow.Engine.Text;
 using ElbeRix.Framework.Serialization;
-using TypeageSerializer = Newtonsoft.Json.JsonSerializer;
 
 namespace ElbeRix.Flow.Engine.Model.UI
 {

@@ -12,7 +12,6 @@ using ElbeRix.Flow.Engine.Runtime.UI;
 using ElbeRix.Flow.Engine.Text;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Util;
-using TypeageSerializer = Newtonsoft.Json.JsonSerializer;
 
 namespace ElbeRix.Flow.Engine.Model.UI
 {
