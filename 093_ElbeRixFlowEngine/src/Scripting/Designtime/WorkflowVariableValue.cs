@@ -134,13 +134,13 @@ namespace ElbeRix.Flow.Engine.Scripting.Designtime
                 // Matched case-insensitively, so the function name may be written in any case.
                 if (Functions.UfcsableFunctionsForTables.Any(f => f.Equals(symbol, StringComparison.OrdinalIgnoreCase)))
                 {
-                    return new ValueTask<IValue>(new UfscedFunctionValue(Functions.GetStandardFunctionValue(symbol), this));
+                    return new ValueTask<IValue>(new UfcsedFunctionValue(Functions.GetStandardFunctionValue(symbol), this));
                 }
                 throw new SyntaxException($"Column {symbol} is not part of the table");
             }
             else if (this.Variable is SimpleVariable && Functions.UfcsableFunctionsForSimpleValues.Any(f => f.Equals(symbol, StringComparison.OrdinalIgnoreCase)))
             {
-                return new ValueTask<IValue>(new UfscedFunctionValue(Functions.GetStandardFunctionValue(symbol), this));
+                return new ValueTask<IValue>(new UfcsedFunctionValue(Functions.GetStandardFunctionValue(symbol), this));
             }
             throw new SyntaxException("Invalid dot operator.");
         }

@@ -272,13 +272,13 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime {
 								}
 							}));
 						} else if (Functions.UfcsableFunctionsForTables.Any(f => f.Equals(symbol, StringComparison.OrdinalIgnoreCase))) {
-								return new UfscedFunctionValue(Functions.GetStandardFunctionValue(symbol), this);
+								return new UfcsedFunctionValue(Functions.GetStandardFunctionValue(symbol), this);
 						} else if (await table.Provider.GetCardinality() == 0) {
 							return Create(new TupleTrinket(() => Task.FromResult(Enumerable.Empty<Trinket>())));
 						}
 					} else if (Trinket is SimpleTrinket && 
 									Functions.UfcsableFunctionsForSimpleValues.Any(f => f.Equals(symbol, StringComparison.OrdinalIgnoreCase))) {
-						return new UfscedFunctionValue(Functions.GetStandardFunctionValue(symbol), this);
+						return new UfcsedFunctionValue(Functions.GetStandardFunctionValue(symbol), this);
 					}
 			}
 			return new UndefinedValue();

@@ -10,17 +10,17 @@ namespace ElbeRix.Flow.Engine.Scripting
     /// <summary>
     /// Wraps a function with a fixed first argument, so that value.f(a) calls f(value, a).
     /// </summary>
-    internal class UfscedFunctionValue : FunctionValue
+    internal class UfcsedFunctionValue : FunctionValue
     {
         private readonly IValue self;
         private readonly FunctionValue original;
         private readonly IFunctionSignature signature;
 
-        public UfscedFunctionValue(FunctionValue original, IValue self)
+        public UfcsedFunctionValue(FunctionValue original, IValue self)
         {
             this.self = self;
             this.original = original;
-            signature = new UfscedFunctionValueSignature(original.Signature);
+            signature = new UfcsedFunctionValueSignature(original.Signature);
         }
 
         public override IFunctionSignature Signature
@@ -39,11 +39,11 @@ namespace ElbeRix.Flow.Engine.Scripting
     /// Hides the bound first parameter: every index here is shifted by one before reaching the
     /// original signature.
     /// </summary>
-    internal class UfscedFunctionValueSignature : IFunctionSignature
+    internal class UfcsedFunctionValueSignature : IFunctionSignature
     {
         private readonly IFunctionSignature _originalSignature;
 
-        public UfscedFunctionValueSignature(IFunctionSignature originalSignature)
+        public UfcsedFunctionValueSignature(IFunctionSignature originalSignature)
         {
             _originalSignature = originalSignature;
         }
