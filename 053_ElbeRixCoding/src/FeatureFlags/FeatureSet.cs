@@ -83,7 +83,7 @@ namespace ElbeRix.Coding.FeatureFlags
                 FlowFeature result;
                 // TryParse also accepts numeric strings, so "3" parses to whatever value that
                 // number maps to.
-                return System.Enum.TryParse(featureString, out result) ? result : (FlowFeature?) null;
+                return System.Enum.TryParse(featureString, out result) ? result : null;
             }
             catch
             {
