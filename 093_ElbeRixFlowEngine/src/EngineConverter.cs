@@ -166,8 +166,7 @@ namespace ElbeRix.Flow.Engine
                     {
                         records.Add(new TrinketRow(new Trinket[] { await ObjectToTrinketAsync(item.GetType(), item, treasurer, tableFactory) }));
                     }
-                    var wrapTable = await tableFactory.CreateTableTrinket(new MemoryTableReader(new List<string> { "value" }, records), new string[] { "value" });
-                    return wrapTable;
+                    return await tableFactory.CreateTableTrinket(new MemoryTableReader(new List<string> { "value" }, records), new string[] { "value" });
                 }
 
                 var columns = type.GetInterface(typeof(IEnumerable<>).Name).GetGenericArguments()[0].GetProperties().ToList();
@@ -209,9 +208,7 @@ namespace ElbeRix.Flow.Engine
                 })?? Enumerable.Empty<RecordTrinket>(): Enumerable.Empty<RecordTrinket>();
                 // Column names come from the declared element type, so properties that exist only
                 // on derived item types get no column.
-                var wrapTable2 = await tableFactory.CreateTableTrinket(new RecordTrinketEnumerableReader(rowEnumerable, columns.Select(p => p.Name)), columns.Select(p => p.Name));
-
-                return wrapTable2;
+                return await tableFactory.CreateTableTrinket(new RecordTrinketEnumerableReader(rowEnumerable, columns.Select(p => p.Name)), columns.Select(p => p.Name));
             }
 
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>))
@@ -221,8 +218,7 @@ namespace ElbeRix.Flow.Engine
                     return await TrinketConvert.ConvertAsync(await t, typeof(RecordTrinket)) as RecordTrinket;
                 }) ?? Enumerable.Empty<RecordTrinket>():Enumerable.Empty<RecordTrinket>();
                 var columns = type.GetGenericArguments()[0].GetProperties().ToList();
-                var wrapTable = await tableFactory.CreateTableTrinket(new RecordTrinketEnumerableReader(rows, columns.Select(p => p.Name)), columns.Select(p => p.Name));
-                return wrapTable;
+                return await tableFactory.CreateTableTrinket(new RecordTrinketEnumerableReader(rows, columns.Select(p => p.Name)), columns.Select(p => p.Name));
             }
 
             if (type.IsArray)
@@ -239,9 +235,7 @@ namespace ElbeRix.Flow.Engine
                     var t = ObjectToTrinketAsync(arrayValue.GetType(), arrayValue[i], treasurer, tableFactory);
                     return await TrinketConvert.ConvertAsync(await t, typeof(RecordTrinket)) as RecordTrinket;
                 }).ToListAsync();
-                var wrapTable = await tableFactory.CreateTableTrinket(new RecordTrinketEnumerableReader(rows, columns.Select(p => p.Name)), columns.Select(p => p.Name));
-
-                return wrapTable;
+                return await tableFactory.CreateTableTrinket(new RecordTrinketEnumerableReader(rows, columns.Select(p => p.Name)), columns.Select(p => p.Name));
             }
 
             // A boxed nullable arrives as its underlying value, so the simple conversion applies
@@ -283,8 +277,7 @@ namespace ElbeRix.Flow.Engine
                                 new KeyValuePair<string, Trinket>(f.Name,
                                     await ObjectToTrinketAsync(f.FieldType, f.GetValue(value), treasurer, tableFactory)))
                         ).Where(x => x.Value != null).ToDictionaryAsync(x => x.Key, x => x.Value);
-                    var record = new RecordTrinket(await wrapType, true);
-                    return record;
+                    return new RecordTrinket(await wrapType, true);
                 }
                 
             }

@@ -45,7 +45,7 @@ namespace ElbeRix.Flow.Engine.Model
 
                 if (this.FallbackConnectionOrNull != null)
                 {
-                    yield return (Connection)this.FallbackConnectionOrNull;
+                    yield return this.FallbackConnectionOrNull;
                 }
             }
         }

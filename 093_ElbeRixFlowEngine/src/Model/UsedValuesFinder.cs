@@ -75,8 +75,7 @@ public static class UsedValuesFinder
 
         foreach (var dataNode in step.DataSources)
         {
-            // The cast throws if a data source step is not a WorkflowStep.
-            stepsToAdd.Push((WorkflowStep)dataNode.Step);
+            stepsToAdd.Push(dataNode.Step);
         }
 
         while (stepsToAdd.TryPop(out var connectedStep))
@@ -85,7 +84,7 @@ public static class UsedValuesFinder
             {
                 foreach (var dataNode in connectedStep.DataSources)
                 {
-                    stepsToAdd.Push((WorkflowStep)dataNode.Step);
+                    stepsToAdd.Push(dataNode.Step);
                 }
             }
         }

@@ -215,9 +215,7 @@ namespace ElbeRix.Flow.Engine.Model
 		internal async Task<bool> ShouldBeVisible(ITrinketSpace trinkets)
 		{
 			// A missing or empty condition makes the exit always visible.
-			var condition = TemplateString.IsNullOrEmpty(Condition) || await Condition.IsTruthy(trinkets);
-
-			return condition;
+			return TemplateString.IsNullOrEmpty(Condition) || await Condition.IsTruthy(trinkets);
 		}
 
 

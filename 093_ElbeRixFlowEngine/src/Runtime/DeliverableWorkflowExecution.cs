@@ -98,7 +98,7 @@ namespace ElbeRix.Flow.Engine.Runtime
         /// <summary>
         /// Null when no parallel level is active, otherwise the identity of the innermost level.
         /// </summary>
-        public Guid? ExecutionGroupKey => ParallelExecutionStack.Any ? ParallelExecutionStack.CurrentLevelIdentity : (Guid?)null;
+        public Guid? ExecutionGroupKey => ParallelExecutionStack.Any ? ParallelExecutionStack.CurrentLevelIdentity : null;
 
         public IEnumerable<WorkflowStepInstance> Trail => trail;
 
@@ -197,7 +197,7 @@ namespace ElbeRix.Flow.Engine.Runtime
             ExecutionIdentity = Guid.Parse(packed.ExecutionIdentity);
             HandoverIdentity = Guid.Parse(packed.HandoverIdentity);
             // Both null and empty strings mean no previous handover.
-            PreviousHandoverIdentityOrNull = !string.IsNullOrEmpty(packed.PreviousHandoverIdentity) ? Guid.Parse(packed.PreviousHandoverIdentity) : (Guid?)null;
+            PreviousHandoverIdentityOrNull = !string.IsNullOrEmpty(packed.PreviousHandoverIdentity) ? Guid.Parse(packed.PreviousHandoverIdentity) : null;
             ProcessIdentity = (Guid)packed.ProcessIdentity;
             WorkflowVersion = Guid.Parse(packed.WorkflowVersion);
             WorkflowIdentity = Guid.Parse(packed.WorkflowIdentity);
@@ -228,7 +228,7 @@ namespace ElbeRix.Flow.Engine.Runtime
             Guid workflowIdentity = reader.ReadGuidProperty("wi");
             Guid handoverIdentity = reader.ReadGuidProperty("hi");
             ParallelExecutionStack parallelExecutionStack = await reader.ReadKnownObject<ParallelExecutionStack>("pe", context);
-            Guid? previousHandoverIdentity = reader.ReadStringProperty("phi") is string str ? Guid.Parse(str) : (Guid?)null;
+            Guid? previousHandoverIdentity = reader.ReadStringProperty("phi") is string str ? Guid.Parse(str) : null;
 
             Workflow workflow = await context.Peek<IWorkflowSupplier>().SupplyWorkflowAsync(workflowVersion);
             IEnumerable<WorkflowStepInstance> trailEnumerable = await reader.ReadManyWithScope<WorkflowStepInstance, Workflow>("t", workflow, context);

@@ -36,7 +36,7 @@ namespace ElbeRix.Flow.Engine.Runtime
         public IEnumerable<Guid> CurrentLevelExecution =>
             !this.stack.Any() ? Enumerable.Empty<Guid>() : this.stack.Peek().ExecutionIdentities;
 
-        public Guid? CurrentLevelIdentity => !this.stack.Any() ? (Guid?) null : this.stack.Peek().Identity;
+        public Guid? CurrentLevelIdentity => !this.stack.Any() ? null : this.stack.Peek().Identity;
 
         public bool Any => this.stack.Any();
 

@@ -27,7 +27,7 @@ namespace ElbeRix.Flow.Engine.Scripting
         /// The library is created once; runtime scopes get runtime functions and design-time scopes
         /// get design-time functions.
         /// </summary>
-        public IFunctionLibrary CreateFunctionLibrary() => _functions ?? (_functions = IsRuntime ? (IFunctionLibrary)new Runtime.RuntimeFunctions(this, Runtime.TrinketLiteralAdapter.Instance) : new Designtime.DesigntimeFunctions( WorkflowVariableLiteralAdapter.Instance, this));
+        public IFunctionLibrary CreateFunctionLibrary() => _functions ?? (_functions = IsRuntime ? new Runtime.RuntimeFunctions(this, Runtime.TrinketLiteralAdapter.Instance) : new Designtime.DesigntimeFunctions( WorkflowVariableLiteralAdapter.Instance, this));
 
         public bool HasVariable(string symbol) => false;
         public IMaybe<TypeValue> ResolveType(string typeName) => Actually.No<TypeValue>();

@@ -29,14 +29,14 @@ namespace ElbeRix.Flow.Engine.Scripting
         {
             // Dictionary.Add throws if a name is registered twice.
             _functions.Add(
-                name, (NativeFunctionValue)new FuncNativeFunctionValue(signature,
+                name, new FuncNativeFunctionValue(signature,
                     (async args => (await execute(args.Where(p => p.Value.IsTrinket())
                                             .ToDictionary(p => p.Key, p => p.Value.AsTrinket().Trinket))).ToIValue())));
         }
 
         public void Register(string name, string signature, Func<IReadOnlyDictionary<string, IValue>, ValueTask<IValue>> execute)
         {
-            _functions.Add(name, (NativeFunctionValue)new FuncNativeFunctionValue(signature, execute));
+            _functions.Add(name, new FuncNativeFunctionValue(signature, execute));
         }
 
         public void AddToScope(IMutableScope scope)

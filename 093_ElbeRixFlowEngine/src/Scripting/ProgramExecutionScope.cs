@@ -95,7 +95,7 @@ namespace ElbeRix.Flow.Engine.Scripting
 		/// </summary>
 		public IFunctionLibrary CreateFunctionLibrary() =>
 			_functions ??
-			(this._functions = runtime ? (IFunctionLibrary) new RuntimeFunctions(scope: this, trinketLiteralAdapter: TrinketLiteralAdapter.Instance) :
+			(this._functions = runtime ? new RuntimeFunctions(scope: this, trinketLiteralAdapter: TrinketLiteralAdapter.Instance) :
 				new DesigntimeFunctions(adapter: WorkflowVariableLiteralAdapter.Instance, scope: this));
 
 		public IMaybe<TypeValue> ResolveType(string typeName)

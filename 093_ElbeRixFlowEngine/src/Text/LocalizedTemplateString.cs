@@ -112,7 +112,7 @@ namespace ElbeRix.Flow.Engine.Text
             {
 
                 var chosen = translations.FirstOrDefault(t => t.LanguageCode == languageCode);
-                return chosen.Return(t => t.Value, (TemplateString)null);
+                return chosen.Return(t => t.Value, null);
             }
         }
 

@@ -45,7 +45,7 @@ public sealed class ValueTrinketJsonWriter : ITopDownValueVisitor<Unit>
     {
         var storage = new StorageToTreasureAdapter(treasurer);
         var materialized = value is null
-            ? (Value?)null
+            ? null
             : await MaterializeValue(value, storage);
         Write(name, materialized);
     }

@@ -51,9 +51,8 @@ namespace ElbeRix.Flow.Engine.Model.Machine
         private ConnectorTask(PackedConnectorTask packed, PackingContext context)
         {
             Identity = packed.Identity;
-            // The object cast makes the null check ignore any operators PackedString defines; text
-            // that is not valid XML throws during parsing.
-            CommandElement = (object)packed.CommandElement != null ? XElement.Parse(packed.CommandElement) : null;
+            // Text that is not valid XML throws during parsing.
+            CommandElement = packed.CommandElement != null ? XElement.Parse(packed.CommandElement) : null;
             ConnectorInstanceName = packed.ConnectorInstanceName;
             TargetVariableName = packed.TargetVariableName;
         }

@@ -26,6 +26,6 @@ namespace ElbeRix.Flow.Engine.Model.Triggers
         /// </summary>
         public Trinket GetDefault() => DataType == BtleTriggerDataType.Utf8Text
             ? StringTrinket.Create("")
-            : (Trinket) NumericTrinket.Create(default(decimal?));
+            : NumericTrinket.Create(default(decimal?));
     }
 }

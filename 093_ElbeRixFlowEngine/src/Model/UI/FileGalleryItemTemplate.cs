@@ -76,8 +76,7 @@ namespace ElbeRix.Flow.Engine.Model.UI
             var interactionItemHabitat = habitat;
             var targetImageSize = SelectedImageSizeMode;
             var isReadOnlyItem = await ConditionToHideTemplate.IsTruthy(trinkets);
-            var graph = new FileGalleryItem(this, prompt, autoShow, rows, fileReference, interactionItemHabitat, targetImageSize, isReadOnlyItem);
-            return graph;
+            return new FileGalleryItem(this, prompt, autoShow, rows, fileReference, interactionItemHabitat, targetImageSize, isReadOnlyItem);
         }
 
         public TemplateString GroupFieldId { get; }

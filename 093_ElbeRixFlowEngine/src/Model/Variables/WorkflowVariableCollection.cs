@@ -19,7 +19,7 @@ namespace ElbeRix.Flow.Engine.Model.Variables
         public WorkflowVariableCollection(IEnumerable<WorkflowVariable> variables)
         {
             // When names repeat, the first variable with that name is kept.
-            _variables = variables.Distinct(v => (object) v.Name).ToDictionary(x => x.Name, x => x);
+            _variables = variables.Distinct(v => v.Name).ToDictionary(x => x.Name, x => x);
         }
 
         public WorkflowVariableCollection(IDictionary<string, WorkflowVariable> variables)

@@ -93,8 +93,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
                     records = await reader.ToRowEnumerable().ElementsAtAsync(indices).ToArrayAsync();
             }
 
-            TableTrinket rtn = new TableTrinket(new MemoryTableTrinketDataProvider(FieldNames, records));
-            return rtn;
+            return new TableTrinket(new MemoryTableTrinketDataProvider(FieldNames, records));
         }
 
         public async ValueTask<RecordTrinket> GetRecord(int index)

@@ -86,8 +86,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data
                 segmentIndex += 1;
                 using (var stream = await treasurer.OpenTreasure(dataProvider.SegmentTreasures[segmentIndex]))
                 {
-                    var currentSegment = packingKit.ReadAndUnpack<TableSegment, ITreasurer>(stream, Encoding.UTF8, treasurer);
-                    this.currentSegment = currentSegment;
+                    this.currentSegment = packingKit.ReadAndUnpack<TableSegment, ITreasurer>(stream, Encoding.UTF8, treasurer);
                 }
             }
         }

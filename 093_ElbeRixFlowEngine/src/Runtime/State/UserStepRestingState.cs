@@ -60,7 +60,7 @@ namespace ElbeRix.Flow.Engine.Runtime.State
         {
             // Context common trinkets come after this state's data, so state values take
             // precedence.
-            var trinkets = (ITrinketSpace)this.Chain(context.CommonTrinkets);
+            var trinkets = this.Chain(context.CommonTrinkets);
 
             var oldUserStep = UserStepInstance;
             var (result, data) =

@@ -274,15 +274,15 @@ namespace ElbeRix.Flow.Engine.Runtime.UI {
             var reader = new RecordTrinketEnumerableReader(
                     (await filteredRows.SelectAsync(r => r.ToRecordTrinket(Columns, false, GridItemTemplate))), columnNames);
 
-            return (TableTrinket)await factory.CreateTableTrinket(reader, columnNames);
+            return await factory.CreateTableTrinket(reader, columnNames);
         }
 
         public PackingContainer Pack(PackingContext packingContext) {
             var packed = new PackedCalendarItem() {
-                UnderliningExpression = packingContext.Pack((ICanBePacked)UnderliningExpression),
-                StarringExpression = packingContext.Pack((ICanBePacked)StarringExpression),
-                BlockedDaysExpression = packingContext.Pack((ICanBePacked)BlockedDaysExpression),
-                ReadOnlyDaysExpression = packingContext.Pack((ICanBePacked)ReadOnlyDaysExpression),
+                UnderliningExpression = packingContext.Pack(UnderliningExpression),
+                StarringExpression = packingContext.Pack(StarringExpression),
+                BlockedDaysExpression = packingContext.Pack(BlockedDaysExpression),
+                ReadOnlyDaysExpression = packingContext.Pack(ReadOnlyDaysExpression),
                 StylingTrinkets = Packer.Pack(
                     BlockableTask.Run(async () => await TrinketDictionary.Create(specialTrinkets)).GetAwaiter().GetResult(),
                     packingContext),
@@ -305,9 +305,9 @@ namespace ElbeRix.Flow.Engine.Runtime.UI {
             // A start date that is unparsable or empty becomes null rather than failing the
             // unpack.
             StartDate = DateTime.TryParse(packed.StartDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out var startDateParsed)
-                ? startDateParsed : (DateTime?)null;
+                ? startDateParsed : null;
             EndDate = DateTime.TryParse(packed.EndDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out var endDateParsed)
-                ? endDateParsed : (DateTime?)null;
+                ? endDateParsed : null;
             // Unlike the optional dates, the selected date must parse, or Parse throws and
             // unpacking stops.
             SelectedDate = DateTime.Parse(packed.SelectedDate, CultureInfo.InvariantCulture);

@@ -64,7 +64,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
             IsCompleted = packed.IsCompleted;
             RowTrinket = packingContext.Unpack<RecordTrinket>(packed.RowTrinket);
             // The identity is packed as text, so null means the row was never started.
-            ExecutionIdentity = packed.ExecutionIdentity == null ? (Guid?)null : Guid.Parse(packed.ExecutionIdentity);
+            ExecutionIdentity = packed.ExecutionIdentity == null ? null : Guid.Parse(packed.ExecutionIdentity);
         }
 
         internal CheckListSubTaskErrand(CheckListSubTaskErrandContainer container, PackingContext context) : base(container.Parent, context)

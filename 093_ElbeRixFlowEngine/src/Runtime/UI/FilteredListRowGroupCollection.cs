@@ -119,8 +119,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI {
             get {
                 // Returns null for groups removed by the filter or numbers out of range rather
                 // than throwing.
-                var retval = _groups.TryGetValue(index, out var group) ? group : null;
-                return retval;
+                return _groups.TryGetValue(index, out var group) ? group : null;
             }
         }
 

@@ -107,8 +107,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
             var outputSoFar = new TableTrinket(resultSource);
 
             var namedOutput = new TrinketDictionary {{OutputVariableName, outputSoFar}};
-            var pills = await PillTemplates.SelectAsyncValue(pt => pt.ResolveToString(namedOutput));
-            Pills = pills;
+            Pills = await PillTemplates.SelectAsyncValue(pt => pt.ResolveToString(namedOutput));
         }
 
         /// <summary>

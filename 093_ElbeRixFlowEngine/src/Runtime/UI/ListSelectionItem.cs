@@ -162,7 +162,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
             return new PackedListSelectionItem
                    {
                        Prompt = this.Prompt,
-                       Rows = Packer.Pack((ICanBePacked) this.Rows, packingContext)
+                       Rows = Packer.Pack(this.Rows, packingContext)
                    }.WithParent(base.Pack(packingContext));
         }
 

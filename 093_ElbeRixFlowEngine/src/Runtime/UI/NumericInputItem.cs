@@ -74,7 +74,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
             {
                 Value = Value?.ToString(CultureInfo.InvariantCulture) ?? "",
                 Prompt = Prompt,
-            }.WithParent(base.Pack(packingContext)) as PackedNumericInputItem;
+            }.WithParent(base.Pack(packingContext));
         }
 
         public NumericInputItem(PackedNumericInputItem packed, PackingContext packingContext)

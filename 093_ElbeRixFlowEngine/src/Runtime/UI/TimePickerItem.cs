@@ -110,7 +110,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
 				Value = Value,
 				Prompt = Prompt,
 				AllowEmpty = AllowEmpty
-			}.WithParent((PackingContainer)base.Pack(packingContext));
+			}.WithParent(base.Pack(packingContext));
 		}
 
 		public TimePickerItem(PackedTimePickerItem packed, PackingContext context)

@@ -201,7 +201,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
                     {
                         if (state == ShuntingState.Operand)
                         {
-                            throw new SyntaxException("Unexpected operator", (Token)null);
+                            throw new SyntaxException("Unexpected operator", null);
                         }
                         operatorStack.Push(opNode);
                         state = ShuntingState.UnaryOperator;
@@ -210,7 +210,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
 
                     if (state != ShuntingState.Operand)
                     {
-                        throw new SyntaxException("Unexpected operator", (Token)null);
+                        throw new SyntaxException("Unexpected operator", null);
                     }
 
                     var precedence = opNode.Precedence;
@@ -226,7 +226,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
                 {
                     if (state == ShuntingState.Operand)
                     {
-                        throw new SyntaxException("Unexpected operand", (Token)null);
+                        throw new SyntaxException("Unexpected operand", null);
                     }
                     postfix.Add(node);
                     state = ShuntingState.Operand;
@@ -521,8 +521,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
             {
                 if (otherTableUntil == null || !otherTableUntil(reader.Current))
                 {
-                    var otherTableSource = ParseExpression(reader, otherTableUntil).Last() as OperandNode;
-                    joinNode.OtherTableExpressionNode = otherTableSource;
+                    joinNode.OtherTableExpressionNode = ParseExpression(reader, otherTableUntil).Last() as OperandNode;
                 }
             }
 
@@ -1231,8 +1230,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation
             {
                 throw new SyntaxException("Expected '['");
             }
-            var rightCriteria = ParseRecordLiteral(reader);
-            node.MappingExpression = rightCriteria;
+            node.MappingExpression = ParseRecordLiteral(reader);
             Delegate?.OnAfterParseMapExpression(node);
 
             return node;

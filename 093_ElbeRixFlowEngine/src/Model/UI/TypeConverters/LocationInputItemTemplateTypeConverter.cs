@@ -42,9 +42,7 @@ namespace ElbeRix.Flow.Engine.Model.UI.TypeConverters
                 => (new InputInteractionItemTemplateAbstractConverter()).FromJson(reader, context));
 
             var template = new LocationInputItemTemplateContainer(prompt, defaultValue, failureText, allowFailure, baseTemplate);
-            IInteractionItemTemplate item = new LocationInputItemTemplate(template, context);
-
-            return item;
+            return new LocationInputItemTemplate(template, context);
         }
 
         public async ValueTask ToJson(ITypeConvertable canBeParsed, IJsonWriter writer, PackingContext context)

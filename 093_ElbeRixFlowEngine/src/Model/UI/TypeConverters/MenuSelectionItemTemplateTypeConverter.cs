@@ -61,9 +61,7 @@ namespace ElbeRix.Flow.Engine.Model.UI.TypeConverters
                 keyFieldId,
                 source,
                 baseTemplate);
-            IInteractionItemTemplate item = new MenuSelectionItemTemplate(result, context);
-
-            return item;
+            return new MenuSelectionItemTemplate(result, context);
         }
 
         public async ValueTask ToJson(ITypeConvertable canBeParsed, IJsonWriter writer, PackingContext context)

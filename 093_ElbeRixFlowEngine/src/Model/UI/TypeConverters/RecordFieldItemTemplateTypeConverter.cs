@@ -36,9 +36,7 @@ namespace ElbeRix.Flow.Engine.Model.UI.TypeConverters
             var baseTemplate = await reader.ReadParentAsync(() => (new InteractionItemTemplateAbstractConverter()).FromJson(reader, context));
 
             var template = new RecordFieldItemTemplateContainer(label, text, useLargeText, baseTemplate);
-            ITypeConvertable item = new RecordFieldItemTemplate(template, context);
-
-            return item;
+            return new RecordFieldItemTemplate(template, context);
         }
 
         public async ValueTask ToJson(ITypeConvertable canBeParsed, IJsonWriter writer, PackingContext context)

@@ -107,7 +107,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data.SQLite
                         {
                             // Numeric columns store the converted numeric value, and all other
                             // columns store the value's text form.
-                            c2.AddParameter(field, numericColumns.Contains(field) ? (object)TrinketConvert.ConvertToNumericTrinket(reader[field]).Value : reader[field].ToString());
+                            c2.AddParameter(field, numericColumns.Contains(field) ? TrinketConvert.ConvertToNumericTrinket(reader[field]).Value : reader[field].ToString());
                         }
                         c2.ExecuteNonQuery();
                     }

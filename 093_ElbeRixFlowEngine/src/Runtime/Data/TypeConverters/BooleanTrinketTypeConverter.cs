@@ -15,7 +15,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Data.TypeConverters
 		{
 			var value = reader.ReadStringProperty(VALUE_PROPERTY_NAME);
 			// Anything other than "1", including missing or "true", reads as false.
-			return new ValueTask<ITypeConvertable>(value == "1" ? (ITypeConvertable)BooleanTrinket.True : (ITypeConvertable)BooleanTrinket.False);
+			return new ValueTask<ITypeConvertable>(value == "1" ? BooleanTrinket.True : BooleanTrinket.False);
 		}
 
 		public ValueTask ToJson(ITypeConvertable canBeParsed, IJsonWriter writer, PackingContext context)

@@ -21,7 +21,7 @@ namespace ElbeRix.Flow.Engine.Runtime.State.TypeConverters
             // Only the shared fields are restored: the record trinket and linked transition are
             // passed as null, and the previous state is taken only if already loaded.
             return new EndOfWorkflowRestingState(container.ExecutionIdentifier, container.Trinkets, container.Trail,
-                container.PreviousOrNull?.Thing, (RecordTrinket)null, (LinkedWorkflowTransition)null);
+                container.PreviousOrNull?.Thing, null, null);
         }
 
         /// <summary>

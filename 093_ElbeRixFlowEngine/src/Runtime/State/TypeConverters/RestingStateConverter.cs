@@ -67,7 +67,7 @@ namespace ElbeRix.Flow.Engine.Runtime.State.TypeConverters
 
             // When a previous state exists, lookups fall through to it after this state's own
             // values. Only this state's own values are kept in the container.
-            ITrinketSpace space = previous?.Thing == null ? (ITrinketSpace)trinkets : trinkets.Chain(previous.Thing);
+            ITrinketSpace space = previous?.Thing == null ? trinkets : trinkets.Chain(previous.Thing);
 
             // The trail is read with the chained value space on the context. The pop must match
             // this push, or later reads see the wrong space.

@@ -42,8 +42,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step.TypeConverters
             // so a stored instance must always carry it.
             var backgroundColorIndex = int.Parse(reader.ReadStringProperty(BACKGROUND_COLOR_INDEX_PROPERTY_NAME));
 
-            var pinnedStepInstance = new PinnedStepInstance(container, interactionItems, iconStringName, backgroundColorIndex, context, pinnedStep);
-            return pinnedStepInstance;
+            return new PinnedStepInstance(container, interactionItems, iconStringName, backgroundColorIndex, context, pinnedStep);
         }
 
         public async ValueTask ToJson(ITypeConvertable canBeParsed, IJsonWriter writer, PackingContext context)

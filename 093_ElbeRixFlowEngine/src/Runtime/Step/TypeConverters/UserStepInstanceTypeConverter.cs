@@ -53,8 +53,7 @@ namespace ElbeRix.Flow.Engine.Runtime.Step.TypeConverters
             var exitIndex = int.Parse(reader.ReadStringProperty(EXIT_INDEX_PROPERTY_NAME));
             var souvenir = await reader.ReadKnownObject<UserStepSouvenir>(SOUVENIR_PROPERTY_NAME, context);
 
-            var userStepInstance = new UserStepInstance(container, userStep, interactionItems, exits, souvenir, exitIndex, context);
-            return userStepInstance;
+            return new UserStepInstance(container, userStep, interactionItems, exits, souvenir, exitIndex, context);
         }
 
         public async ValueTask ToJson(ITypeConvertable canBeParsed, IJsonWriter writer, PackingContext context)

@@ -372,8 +372,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI.Grid
             foreach (var cell in cells)
             {
                 // The row space is used here without the extra outer chaining that Create applies.
-                string color = cell.Column.CellColorTemplate != null ? (await cell.Column.CellColorTemplate.ResolveToString(trinkets)).Trim() : string.Empty;
-                cell.CellColor = color;
+                cell.CellColor = cell.Column.CellColorTemplate != null ? (await cell.Column.CellColorTemplate.ResolveToString(trinkets)).Trim() : string.Empty;
             }
         }
 

@@ -57,7 +57,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI.TypeConverters
                 itemId,
                 isCompleted,
                 rowTrinket,
-                executionId == Guid.Empty ? (Guid?)null : executionId,
+                executionId == Guid.Empty ? null : executionId,
                 parenterrand);
         }
 

@@ -41,7 +41,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI.TypeConverters
             // Guid.Empty on disk is turned back into a null execution identity, mirroring ToJson.
             return new CreatedSubTaskErrandContainer(
                 isRemovable,
-                executionId == Guid.Empty ? (Guid?)null : executionId,
+                executionId == Guid.Empty ? null : executionId,
                 parenterrand);
         }
 

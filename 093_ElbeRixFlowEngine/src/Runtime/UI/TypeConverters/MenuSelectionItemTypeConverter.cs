@@ -63,9 +63,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI.TypeConverters
 
             writer.WriteVersionTag(VERSION);
             writer.WriteStringProperty(PROMPT_NAME, _object.Prompt);
-            // Rows are cast to IReadOnlyList<MenuRow> for the writer, so the Rows object has to
-            // implement that interface or the cast throws.
-            await writer.WriteManyKnownAsync(ROWS_NAME, (IReadOnlyList<MenuRow>)_object.Rows, context);
+            await writer.WriteManyKnownAsync(ROWS_NAME, _object.Rows, context);
             // The invariant culture keeps the index text readable by the int.Parse calls in
             // FromJson.
             writer.WriteStringProperty(SELECTED_INDEX_NAME, _object.SelectedIndex.ToString(CultureInfo.InvariantCulture));

@@ -76,7 +76,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI.TypeConverters
         /// </summary>
         private decimal? Parse(String valueString)
         {
-            return valueString == null ? null : (decimal?)Decimal.Parse(valueString, CultureInfo.InvariantCulture);
+            return valueString == null ? null : Decimal.Parse(valueString, CultureInfo.InvariantCulture);
         }
 
         public ValueTask ToJson(ITypeConvertable canBeParsed, IJsonWriter writer, PackingContext context)

@@ -199,7 +199,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation.Nodes
                 case OperatorType.Like: return left.Like(right);
                 // Calling this on a unary operator gives InvalidOperationException. An unhandled
                 // binary operator gives NotImplementedException.
-                default: throw this.IsUnary ? (Exception)new InvalidOperationException("This operator is not binary") : new NotImplementedException("Operator not implemented");
+                default: throw this.IsUnary ? new InvalidOperationException("This operator is not binary") : new NotImplementedException("Operator not implemented");
             }
         }
 
@@ -212,7 +212,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Compilation.Nodes
                 case OperatorType.UnaryTimes: return operand.UnaryTimes();
                 // The test is the mirror of the one in EvaluateBinary. A binary operator here is a
                 // misuse, and a unary operator without a case is unimplemented.
-                default: throw !this.IsUnary ? (Exception)new InvalidOperationException("This operator is not unary") : new NotImplementedException("Operator not implemented");
+                default: throw !this.IsUnary ? new InvalidOperationException("This operator is not unary") : new NotImplementedException("Operator not implemented");
             }
         }
 
