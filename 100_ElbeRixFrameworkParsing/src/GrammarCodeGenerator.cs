@@ -144,8 +144,7 @@ namespace ElbeRix.Framework.Parsing
             // Labels combine position and atom text, e.g. index 3 gives "p3_" plus the text with
             // ": " turned into "_".
             var safeName = atom.ToString().Replace(": ", "_");
-            var position = string.Format("p{0}_{1}", index, safeName);
-            return position;
+            return string.Format("p{0}_{1}", index, safeName);
         }
 
         private static IList<GrammarRuleAtom> ListAtoms(GrammarRuleAtom start, HashSet<GrammarRuleAtom> visited)

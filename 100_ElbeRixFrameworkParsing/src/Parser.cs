@@ -13,8 +13,7 @@ namespace ElbeRix.Framework.Parsing
         public static AbstractNode Parse(Grammar grammar, string source, bool isGrammar)
         {
             var stream = new LexicalElementStream(Lexer.TokenizeText(source, !isGrammar), source);
-            var result = grammar.Derive(stream);
-            return result;
+            return grammar.Derive(stream);
         }
     }
 }
