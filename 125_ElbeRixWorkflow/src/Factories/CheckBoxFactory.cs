@@ -90,8 +90,7 @@ namespace ElbeRix.Workflow.Factories
                 var key = Target;
                 // Resolves the stored value and writes it back as a BooleanTrinket, so the state
                 // keeps a boolean under Target.
-                var result = TrinketConvert.Convert<BooleanTrinket>(await trinket.ResolveAsync(trinkets, workflowTaskScheduler));
-                val[key] = result;
+                val[key] = TrinketConvert.Convert<BooleanTrinket>(await trinket.ResolveAsync(trinkets, workflowTaskScheduler));
             }
         }
     }

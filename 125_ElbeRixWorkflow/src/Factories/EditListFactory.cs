@@ -107,8 +107,8 @@ namespace ElbeRix.Workflow.Factories
             tc.Prompt = await Prompt.FirstOrEmpty(languageCodes).ResolveToStringAsync(trinkets, workflowTaskScheduler).ConfigureAwait(false);
             // The row templates stay live values, tracking the symbols used in every language's
             // text so the rows update when those values change.
-            tc.LargeTextTemplate = (ILiveValue)await TrinketLiveValue.Create(LargeRowText.FirstOrEmpty(languageCodes), trinkets, LargeRowText.Strings.Select(s => s.Text).SelectMany(vs => vs.AllSymbols).Distinct(), workflowTaskScheduler);
-            tc.SmallTextTemplate = (ILiveValue)await TrinketLiveValue.Create(SmallRowText.FirstOrEmpty(languageCodes), trinkets, SmallRowText.Strings.Select(s => s.Text).SelectMany(vs => vs.AllSymbols).Distinct(), workflowTaskScheduler);
+            tc.LargeTextTemplate = await TrinketLiveValue.Create(LargeRowText.FirstOrEmpty(languageCodes), trinkets, LargeRowText.Strings.Select(s => s.Text).SelectMany(vs => vs.AllSymbols).Distinct(), workflowTaskScheduler);
+            tc.SmallTextTemplate = await TrinketLiveValue.Create(SmallRowText.FirstOrEmpty(languageCodes), trinkets, SmallRowText.Strings.Select(s => s.Text).SelectMany(vs => vs.AllSymbols).Distinct(), workflowTaskScheduler);
 
             tc.__Rows = await CreateData(columnDefinitions.Select(c => c.Name), trinkets, workflowTaskScheduler);
 

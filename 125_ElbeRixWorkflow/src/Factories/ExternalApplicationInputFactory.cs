@@ -44,7 +44,7 @@ namespace ElbeRix.Workflow.Factories
             ExternalApplicationInput result = new ExternalApplicationInput();
             // The first text matching the language codes is resolved against process data, so the
             // button text may contain variables.
-            result.ButtonText = await ((VariableString)ButtonText.FirstOrEmpty(languageCodes)).ResolveToStringAsync(trinkets, workflowTaskScheduler).ConfigureAwait(false);
+            result.ButtonText = await ButtonText.FirstOrEmpty(languageCodes).ResolveToStringAsync(trinkets, workflowTaskScheduler).ConfigureAwait(false);
             result.Target = Target;
             // ButtonCommand and CommandArgs are dereferenced without a null check, so both must be
             // set before CreateAsync runs.

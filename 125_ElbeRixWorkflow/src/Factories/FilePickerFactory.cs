@@ -89,7 +89,7 @@ namespace ElbeRix.Workflow.Factories
             {
                 if (MultiSelect)
                 {
-                    trinkets[Target] = (TrinketProxy)(Trinket)new RecordSetTrinket(new RecordSetContract(new string[] { "data", "filename", "mimeType", "size" }), new RecordSetTrinket.SerializableRecordSetTrinketProvider());
+                    trinkets[Target] = (TrinketProxy)new RecordSetTrinket(new RecordSetContract(new string[] { "data", "filename", "mimeType", "size" }), new RecordSetTrinket.SerializableRecordSetTrinketProvider());
                 }
                 else
                 {

@@ -62,7 +62,7 @@ namespace ElbeRix.Workflow.Factories
 			// A value from an earlier visit of this step is restored so the pad shows the previous
 			// signature; on a first visit Value stays null.
 			if (trinkets.TryGetHistoryValue(this.Target, out trinketProxy))
-				value = (byte[])((Trinket)TrinketConvert.Convert<BinaryStreamTrinket>(await trinketProxy.ResolveAsync(trinkets, workflowTaskScheduler).ConfigureAwait(false))).ToNativeType();
+				value = (byte[])TrinketConvert.Convert<BinaryStreamTrinket>(await trinketProxy.ResolveAsync(trinkets, workflowTaskScheduler).ConfigureAwait(false)).ToNativeType();
 
 			ElbeRix.Flow.Common.Step.Controls.Signature control =
 				new ElbeRix.Flow.Common.Step.Controls.Signature
@@ -105,7 +105,7 @@ namespace ElbeRix.Workflow.Factories
 				else if (trinket is RecordTrinket)
 					trinkets[this.Target] = (TrinketProxy) trinket;
 				else if (trinket is BinaryStreamTrinket)
-					trinkets[this.Target] = (TrinketProxy) (Trinket) TrinketConvert.Convert<RecordTrinket>(trinket);
+					trinkets[this.Target] = (TrinketProxy) TrinketConvert.Convert<RecordTrinket>(trinket);
 				else
 					throw new InvalidOperationException();
 			}

@@ -103,9 +103,7 @@ namespace ElbeRix.Workflow.Language
             var languageCode = languageCodes.FirstOrDefault(x => Strings.Any(y => y.LanguageCode.ToLower().Trim() == x.ToLower().Trim() && y.Text.ToString() != ""));
             // When no requested code matches, this returns the text of the first entry even if it
             // is empty, or a new empty VariableString when Strings is empty.
-            var id = languageCode == null ? Strings.Select(x => x.Text).FirstOrDefault() ?? new VariableString("") : Strings.First(x => x.LanguageCode.ToLower().Trim() == languageCode.ToLower().Trim()).Text;
-
-            return id;
+            return languageCode == null ? Strings.Select(x => x.Text).FirstOrDefault() ?? new VariableString("") : Strings.First(x => x.LanguageCode.ToLower().Trim() == languageCode.ToLower().Trim()).Text;
         }
 
         /// <summary>
@@ -242,7 +240,7 @@ namespace ElbeRix.Workflow.Language
                 return null;
             }
 
-            return new MultilanguageString(x as IEnumerable<KeyValuePair<string, string>>);
+            return new MultilanguageString(x);
         }
 
         public override bool CanConvert(Type objectType)

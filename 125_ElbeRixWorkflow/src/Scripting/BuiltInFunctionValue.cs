@@ -19,7 +19,7 @@ namespace ElbeRix.Workflow.Scripting
             // An ExpressionValue argument is passed on unevaluated as a compiled expression, so
             // the library function decides when and how often to run it; every other value is
             // passed as is.
-            var callArguments = arguments.Select(p => (!(p is ExpressionValue)) ? (FunctionParameter)new ValueParameter(p) : (FunctionParameter)new ExpressionParameter(new CompiledExpression((p as ExpressionValue).Expression)));
+            var callArguments = arguments.Select(p => (!(p is ExpressionValue)) ? (FunctionParameter)new ValueParameter(p) : new ExpressionParameter(new CompiledExpression((p as ExpressionValue).Expression)));
             // ToList forces the lazy Select once, so each argument is wrapped exactly once before
             // the library sees it.
             return functions.ExecuteFunction(name, callArguments.ToList());

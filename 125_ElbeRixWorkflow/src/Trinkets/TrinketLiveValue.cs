@@ -52,7 +52,7 @@ namespace ElbeRix.Workflow.Trinkets
 		/// </summary>
 		public async Task<string> ResolveToString (Dictionary<string, string> dependencyValues)
 		{
-			var proxies = dependencyValues.ToDictionary (p => p.Key, p => new TrinketValue ((Trinket)new StringTrinket(p.Value)) as TrinketProxy);
+			var proxies = dependencyValues.ToDictionary (p => p.Key, p => new TrinketValue (new StringTrinket(p.Value)) as TrinketProxy);
 			foreach(var d in outsideTrinkets) {
 				proxies [d.Key] = d.Value;
 			}
@@ -61,7 +61,7 @@ namespace ElbeRix.Workflow.Trinkets
 
 		public async Task<IEnumerable<KeyValuePair<string, string>>> ResolveToKeyValueList (Dictionary<string, string> dependencyValues)
 		{
-			var proxies = dependencyValues.ToDictionary (p => p.Key, p => new TrinketValue ((Trinket)new StringTrinket(p.Value)) as TrinketProxy);
+			var proxies = dependencyValues.ToDictionary (p => p.Key, p => new TrinketValue (new StringTrinket(p.Value)) as TrinketProxy);
 			foreach(var d in outsideTrinkets) {
 				proxies [d.Key] = d.Value;
 			}
@@ -72,7 +72,7 @@ namespace ElbeRix.Workflow.Trinkets
 				throw new Exception ("Result must be a recordset");
 			}
 
-			var recordSet = (RecordSetTrinket)(list as RecordSetTrinket);
+			var recordSet = list as RecordSetTrinket;
 			if (!recordSet.Contract.FieldNames.Contains ("key") || !recordSet.Contract.FieldNames.Contains ("value")) {
 				throw new Exception ("Expected columns 'key' and 'value'");
 			}
@@ -94,7 +94,7 @@ namespace ElbeRix.Workflow.Trinkets
 		/// </summary>
 		public async Task<Dictionary<string, string>> ResolveToValidationResult (Dictionary<string, string> dependencyValues)
 		{
-			var proxies = dependencyValues.ToDictionary (p => p.Key, p => new TrinketValue((Trinket)new StringTrinket(p.Value)) as TrinketProxy);
+			var proxies = dependencyValues.ToDictionary (p => p.Key, p => new TrinketValue(new StringTrinket(p.Value)) as TrinketProxy);
 			foreach(var d in outsideTrinkets) {
 				proxies [d.Key] = d.Value;
 			}

@@ -58,7 +58,7 @@ namespace ElbeRix.Workflow.Variables
 		{
 			// Plain trinkets are wrapped as TrinketValue proxies, and no scheduler is passed, so
 			// this overload works without one.
-			return ResolveToTrinket(str, (IReadOnlyDictionary<string, TrinketProxy>)trinkets.ToDictionary(pair => pair.Key, pair => (TrinketProxy)new TrinketValue(pair.Value)), null);
+			return ResolveToTrinket(str, trinkets.ToDictionary(pair => pair.Key, pair => (TrinketProxy)new TrinketValue(pair.Value)), null);
 		}
 
 		public static string ResolveToString(this VariableString str, IReadOnlyDictionary<string, TrinketProxy> trinkets, IWorkflowTaskScheduler workflowTaskScheduler)

@@ -63,8 +63,7 @@ namespace ElbeRix.Workflow.Scripting.Compilation
 			reader.Read();
 			var statements = ParseStatements(reader);
 
-			var program = new CompiledProgram { Statements = statements.ToList() };
-			return program;
+			return new CompiledProgram { Statements = statements.ToList() };
 		}
 
 		#endregion
@@ -81,9 +80,7 @@ namespace ElbeRix.Workflow.Scripting.Compilation
 
 			reader.Read();
 			var expressionNode = new ExpressionNode(ParseExpression(reader));
-			var expression = new CompiledExpression(expressionNode);
-
-			return expression;
+			return new CompiledExpression(expressionNode);
 		}
 
 		/// <summary>
@@ -95,8 +92,7 @@ namespace ElbeRix.Workflow.Scripting.Compilation
 			if (reader == null) throw new ArgumentNullException("reader");
 			if (until == null) throw new ArgumentNullException("until");
 
-			var expressionNode = new ExpressionNode(ParseExpression(reader, until));
-			return expressionNode;
+			return new ExpressionNode(ParseExpression(reader, until));
 		}
 
 		#endregion
@@ -754,8 +750,7 @@ namespace ElbeRix.Workflow.Scripting.Compilation
 					throw new SyntaxException("Expected '['");
 				}
 
-				var mappingExpr = ParseRecordLiteral(reader);
-				mapNode.MappingExpression = mappingExpr;
+				mapNode.MappingExpression = ParseRecordLiteral(reader);
 
 				Monads.Do(Delegate, x => x.OnAfterParseMapExpression(mapNode));
 

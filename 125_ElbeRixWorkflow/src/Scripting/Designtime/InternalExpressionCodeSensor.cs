@@ -648,7 +648,7 @@ namespace ElbeRix.Workflow.Scripting.Designtime
         {
             // Set only offers locals of the statement list scope. When there is no such scope, it
             // offers an empty list.
-            IEnumerable<AutoCompleteItem> items = (CurrentStatementListScope as StatementListScope).Return(s => s.Locals.Select(AutoCompleteItem.CreateVariableItem), Enumerable.Empty<AutoCompleteItem>());
+            IEnumerable<AutoCompleteItem> items = CurrentStatementListScope.Return(s => s.Locals.Select(AutoCompleteItem.CreateVariableItem), Enumerable.Empty<AutoCompleteItem>());
 
             colorRanges.Add(new HighlightRange(setToken.Start, setToken.Length, HighlightRange.RangeType.AlphaKeyword, items));
         }
@@ -766,7 +766,7 @@ namespace ElbeRix.Workflow.Scripting.Designtime
 
             try
             {
-                WorkflowVariableValue valueObject = (node as ForEachStatementNode).SetExpression.Evaluate(CurrentScope, library, adapter) as WorkflowVariableValue;
+                WorkflowVariableValue valueObject = node.SetExpression.Evaluate(CurrentScope, library, adapter) as WorkflowVariableValue;
                 if (valueObject != null)
                 {
                     // Iterating a tuple declares a plain iterator variable, while iterating a
