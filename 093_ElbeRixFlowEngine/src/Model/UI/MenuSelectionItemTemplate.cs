@@ -105,10 +105,10 @@ namespace ElbeRix.Flow.Engine.Model.UI
 		public override IEnumerable<string> GetNamesOfUsedVariables()
 		{
 			foreach (string item in ConditionToHideTemplate.GetNamesOfUsedVariables()) yield return item;
-			foreach (string item2 in Prompt.GetNamesOfUsedVariables()) yield return item2;
-			foreach (string item3 in DefaultValue.GetNamesOfUsedVariables()) yield return item3;
-			foreach (string item4 in RowText.GetNamesOfUsedVariables()) yield return item4;
-			foreach (string item5 in EmptyOptionText.GetNamesOfUsedVariables()) yield return item5;
+			foreach (string item in Prompt.GetNamesOfUsedVariables()) yield return item;
+			foreach (string item in DefaultValue.GetNamesOfUsedVariables()) yield return item;
+			foreach (string item in RowText.GetNamesOfUsedVariables()) yield return item;
+			foreach (string item in EmptyOptionText.GetNamesOfUsedVariables()) yield return item;
 			if (!string.IsNullOrEmpty(Source?.RootName))
 				yield return Source.RootName;
 		}

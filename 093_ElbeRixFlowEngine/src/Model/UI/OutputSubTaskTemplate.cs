@@ -54,25 +54,25 @@ namespace ElbeRix.Flow.Engine.Model.UI
 			}
 			// Pills and PostBlurbTemplates may be null here and then contribute nothing, whereas
 			// Pack calls Cast on them and needs them non-null.
-			IEnumerable<string> collection = (this.Pills?.SelectMany((LocalizedTemplateString p) => p.GetNamesOfUsedVariables()) ?? Enumerable.Empty<string>());
-			foreach (string item2 in collection)
+			IEnumerable<string> pillVariableNames = (this.Pills?.SelectMany((LocalizedTemplateString p) => p.GetNamesOfUsedVariables()) ?? Enumerable.Empty<string>());
+			foreach (string item in pillVariableNames)
 			{
-				yield return item2;
+				yield return item;
 			}
-			IEnumerable<string> collection2 = (this.PostBlurbTemplates?.SelectMany((SubTaskItemBlurbTemplate p) => p.GetNamesOfUsedVariables()) ?? Enumerable.Empty<string>());
-			foreach (string item3 in collection2)
+			IEnumerable<string> postBlurbVariableNames = (this.PostBlurbTemplates?.SelectMany((SubTaskItemBlurbTemplate p) => p.GetNamesOfUsedVariables()) ?? Enumerable.Empty<string>());
+			foreach (string item in postBlurbVariableNames)
 			{
-				yield return item3;
+				yield return item;
 			}
 			// NewTextTemplate and FinishedSubTaskTextTemplate are dereferenced directly, so they
 			// must be set.
-			foreach (string item4 in this.NewTextTemplate.GetNamesOfUsedVariables())
+			foreach (string item in this.NewTextTemplate.GetNamesOfUsedVariables())
 			{
-				yield return item4;
+				yield return item;
 			}
-			foreach (string item5 in this.FinishedSubTaskTextTemplate.GetNamesOfUsedVariables())
+			foreach (string item in this.FinishedSubTaskTextTemplate.GetNamesOfUsedVariables())
 			{
-				yield return item5;
+				yield return item;
 			}
 		}
 

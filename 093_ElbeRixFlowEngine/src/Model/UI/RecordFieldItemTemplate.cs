@@ -49,8 +49,8 @@ namespace ElbeRix.Flow.Engine.Model.UI
 		public override IEnumerable<string> GetNamesOfUsedVariables()
 		{
 			foreach (string item in ConditionToHideTemplate.GetNamesOfUsedVariables()) yield return item;
-			foreach (string item2 in Label.GetNamesOfUsedVariables()) yield return item2;
-			foreach (string item3 in Text.GetNamesOfUsedVariables()) yield return item3;
+			foreach (string item in Label.GetNamesOfUsedVariables()) yield return item;
+			foreach (string item in Text.GetNamesOfUsedVariables()) yield return item;
 		}
 
 		public PackingContainer Pack(PackingContext packingContext)

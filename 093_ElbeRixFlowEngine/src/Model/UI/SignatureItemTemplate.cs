@@ -40,7 +40,7 @@ namespace ElbeRix.Flow.Engine.Model.UI
 		public override IEnumerable<string> GetNamesOfUsedVariables()
 		{
 			foreach (string item in ConditionToHideTemplate.GetNamesOfUsedVariables()) yield return item;
-			foreach (string item2 in Prompt.GetNamesOfUsedVariables()) yield return item2;
+			foreach (string item in Prompt.GetNamesOfUsedVariables()) yield return item;
 		}
 
 		public PackingContainer Pack(PackingContext packingContext)
