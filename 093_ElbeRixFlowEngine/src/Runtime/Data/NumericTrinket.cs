@@ -90,9 +90,9 @@ namespace ElbeRix.Flow.Engine.Runtime.Data {
                 var otherDec = (decimal)obj;
                 return thisVal.CompareTo(otherDec);
             }
-            var str2 = obj as StringTrinket;
+            var otherString = obj as StringTrinket;
             // A real number ranks above a null or empty string.
-            if (str2 != null && string.IsNullOrEmpty(str2.Value)) return 1;
+            if (otherString != null && string.IsNullOrEmpty(otherString.Value)) return 1;
 
             NumericTrinket otherT;
             // Other values are compared by parsing their text and comparing the number as above;
