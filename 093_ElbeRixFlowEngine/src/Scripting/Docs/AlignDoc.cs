@@ -2,32 +2,34 @@ using System.Text;
 
 namespace ElbeRix.Flow.Engine.Scripting.Docs
 {
-    public class AlignDoc : WrappingDoc
+    /// <summary>
+    /// Aligns later lines of the inner doc with the column where this doc starts.
+    /// </summary>
+    class AlignDoc : Doc
     {
-        public AlignDoc(Doc doc) : base(doc)
+        readonly Doc _inner;
+
+        public AlignDoc(Doc inner)
         {
+            _inner = inner;
+        }
+
+        public override int FlattenedWidth()
+        {
+            return _inner.FlattenedWidth();
         }
 
         public override void Write(StringBuilder builder, int indent, WriteState state, int maxWidth, bool flat)
         {
-            var current = 0;
-
-            // Counts back to the last newline to find the current column: every character
-            // on the current line counts, whitespace included.
-            for (int i = builder.Length - 1; i >= 0; i--)
-            {
-                var ch = builder[i];
-
-                if (ch == '\n')
-                {
-                    break;
-                }
-
-                current++;
-            }
-
-            // Continuation lines are indented to that column in addition to the current indent.
-            Doc.Write(builder, indent + current, state, maxWidth, flat);
+            // The current column, the line's indent plus the text written on it, becomes the
+            // indent for any line breaks inside.
+            _inner.Write(
+                builder,
+                state.ActualIndent + state.LineWidth,
+                state,
+                maxWidth,
+                flat
+            );
         }
     }
 }

@@ -1,42 +1,43 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace ElbeRix.Flow.Engine.Scripting.Docs
 {
     /// <summary>
-    /// Implements a document that concatenates a document.
+    /// Writes its children one after another with the same indent and flat setting.
     /// </summary>
-    public class CompositeDoc : Doc
+    class CompositeDoc : Doc
     {
-        /// <summary>
-        /// Enumerated on every write and width call, so a lazily produced sequence is re-run each
-        /// time.
-        /// </summary>
-        private readonly IEnumerable<Doc> _docs;
+        readonly Lazy<int> _flattenedWidth;
 
         public CompositeDoc(IEnumerable<Doc> docs)
         {
-            _docs = docs;
+            Docs = docs;
+            // The width is computed once on first use; the children must not change afterwards or
+            // the cached sum goes stale.
+            _flattenedWidth = new Lazy<int>(CalculateFlattenedWidth);
         }
 
         public override void Write(StringBuilder builder, int indent, WriteState state, int maxWidth, bool flat)
         {
-            foreach (var doc in _docs)
+            foreach (var doc in Docs)
             {
                 doc.Write(builder, indent, state, maxWidth, flat);
             }
         }
 
+        private int CalculateFlattenedWidth()
+        {
+            return Docs.Sum(d => d.FlattenedWidth());
+        }
+
+        public IEnumerable<Doc> Docs { get; }
+
         public override int FlattenedWidth()
         {
-            var temp = 0;
-
-            foreach (var doc in _docs)
-            {
-                temp += doc.FlattenedWidth();
-            }
-
-            return temp;
+            return _flattenedWidth.Value;
         }
     }
 }

@@ -3,38 +3,27 @@ using System.Text;
 namespace ElbeRix.Flow.Engine.Scripting.Docs
 {
     /// <summary>
-    /// Implments a document that indents its contents following newlines.
+    /// Adds a fixed number of spaces to the indent used by line breaks inside the inner doc.
     /// </summary>
-    public class IndentDoc : WrappingDoc
+    class IndentDoc : Doc
     {
-        /// <summary>
-        /// Initializes a new indent document instance with indentation level and content.
-        /// </summary>
-        /// <param name="cols">The number of columns to indent.</param>
-        /// <param name="doc">The document to wrap in an indent document.</param>
-        public IndentDoc(int cols, Doc doc) : base(doc)
+        readonly Doc _inner;
+        readonly int _indent;
+
+        public IndentDoc(int indent, Doc inner)
         {
-            Columns = cols;
+            _indent = indent;
+            _inner = inner;
         }
 
-        /// <summary>
-        /// Gets the number of columns to indent.
-        /// </summary>
-        public int Columns { get; private set; }
-
-        /// <summary>
-        /// Writes the wrapped document with indentation.
-        /// </summary>
-        /// <param name="builder">The string builder to write to.</param>
-        /// <param name="indent">The indent in columns.</param>
-        /// <param name="state">The writing state.</param>
-        /// <param name="maxWidth">The target maximum width, my line wrapping.</param>
-        /// <param name="flat">A value indicating that newlines shouldn't be wrapped.</param>
         public override void Write(StringBuilder builder, int indent, WriteState state, int maxWidth, bool flat)
         {
-            // Indent is counted in levels; LineDoc multiplies it by four, so the default of 4 here
-            // produces 16 spaces.
-            Doc.Write(builder, indent + Columns, state, maxWidth, flat);
+            _inner.Write(builder, indent + _indent, state, maxWidth, flat);
+        }
+
+        public override int FlattenedWidth()
+        {
+            return _inner.FlattenedWidth();
         }
     }
 }

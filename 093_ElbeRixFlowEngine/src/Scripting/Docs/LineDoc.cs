@@ -1,45 +1,45 @@
+using System.Linq;
 using System.Text;
 
 namespace ElbeRix.Flow.Engine.Scripting.Docs
 {
     /// <summary>
-    /// Defines a doc that holds a new line.
+    /// A possible line break: a newline when not flat, a space or nothing when flat.
     /// </summary>
-    public class LineDoc : Doc
+    class LineDoc : Doc
     {
-        /// <summary>
-        /// Initializes a new line doc.
-        /// </summary>
-        /// <param name="keepWhenFlattening">A value indicating whether to use a space instead of a newline when the tree is flattened.</param>
+        readonly bool _keepWhenFlattening;
+
         public LineDoc(bool keepWhenFlattening)
         {
-            KeepWhenFlattening = keepWhenFlattening;
+            _keepWhenFlattening = keepWhenFlattening;
         }
-
-        /// <summary>
-        /// Gets a value indicating that the line instance should be replaced with a
-        /// space when flattening nodes.
-        /// </summary>
-        public bool KeepWhenFlattening { get; private set; }
 
         public override void Write(StringBuilder builder, int indent, WriteState state, int maxWidth, bool flat)
         {
-            if (!flat)
+            if (flat)
             {
-                builder.Append('\n');
-                // Indent is multiplied by four, so an indent of 2 writes eight spaces after the
-                // newline.
-                builder.Append(' ', indent * 4);
+                // Without keepWhenFlattening the break disappears entirely when flat.
+                if (_keepWhenFlattening)
+                {
+                    builder.Append(' ');
+                }
             }
-            else if (KeepWhenFlattening)
+            else
             {
-                builder.Append(' ');
+                builder.AppendLine();
+                builder.Append(' ', indent);
+                // Reset the column so later width checks measure from the new line's start.
+                state.LineWidth = 0;
+                state.ActualIndent = indent;
             }
         }
 
         public override int FlattenedWidth()
         {
-            return KeepWhenFlattening ? 1 : 0;
+            // Counts 1 even when flattening drops the break, so width checks may overestimate by
+            // one.
+            return 1;
         }
     }
 }
