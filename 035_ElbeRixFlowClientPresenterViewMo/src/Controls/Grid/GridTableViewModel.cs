@@ -306,9 +306,9 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls.Grid
         private GridHeaderRowViewModel CreateHeader(IEnumerable<GridTableColumn> columns, IMaybe<GridSorting> sorting, Action<int> clickAction)
         {
             var selectionHeader = CreateSelectionHeader();
-            var hej = columns.Select((col, i) => CreateHeaderCell(col, i, sorting, () => clickAction(i)));
+            var columnHeaders = columns.Select((col, i) => CreateHeaderCell(col, i, sorting, () => clickAction(i)));
 
-            return new GridHeaderRowViewModel(selectionHeader.Concat(hej).ToList());
+            return new GridHeaderRowViewModel(selectionHeader.Concat(columnHeaders).ToList());
         }
 
         private IEnumerable<GridHeaderCellViewModel> CreateSelectionHeader()
