@@ -35,7 +35,7 @@ public abstract class DiagnosticVariableComparer : IComparer<object>
 
         // determine if there are 2 different variables, but both parents to a same variable
         // i.e if they are "siblings" in the variable
-        (DiagnosticVariable? ancestor, DiagnosticVariable? a2, DiagnosticVariable? b2) = GetClosestCommonAncestor2(a, b);
+        (DiagnosticVariable? ancestor, DiagnosticVariable? a2, DiagnosticVariable? b2) = GetClosestCommonAncestor(a, b);
 
 
         // if they have a common ancestor variable
@@ -68,7 +68,7 @@ public abstract class DiagnosticVariableComparer : IComparer<object>
     /// ancestor tuple item will be null. If they do, the search results will be the ancestor of the variables
     /// a, b, ancestor sibling a and ancestor sibling b.
     /// </summary>
-    private static (DiagnosticVariable? Ancestor, DiagnosticVariable? ANext, DiagnosticVariable? BNext) GetClosestCommonAncestor2(DiagnosticVariable a, DiagnosticVariable b)
+    private static (DiagnosticVariable? Ancestor, DiagnosticVariable? ANext, DiagnosticVariable? BNext) GetClosestCommonAncestor(DiagnosticVariable a, DiagnosticVariable b)
     {
         
         // Each stack holds the root on top and the variable itself at the bottom, so popping walks
