@@ -137,14 +137,14 @@ public class LanguageService : Presenter.Languages.ILanguageService
         if (!resolveResult.TryGetSuccess(out var session))
             throw new ProgrammerSanityException("Failed to fetch languages: Not logged in.");
 
-        var result2 = await _organizationLanguageService.GetLanguages(
+        var sessionLanguages = await _organizationLanguageService.GetLanguages(
             session.TokenState.Installation,
             session.TokenState.AccessToken,
             organizationId,
             _languageStorage,
             cancellationToken);
 
-        return AddSystemLanguages(result2);
+        return AddSystemLanguages(sessionLanguages);
     }
 
     private static bool IsValidLanguageCode(IReadOnlyCollection<LanguageModel> languages, string languageCode)

@@ -27,7 +27,7 @@ internal static class UserInitialsFormatter
         }
 
         // A single word gives its first two characters, or the whole word if it is shorter.
-        var first2 = parts.FirstOrDefault() ?? string.Empty;
-        return first2.Length < 2 ? first2 : first2[..2];
+        var firstWord = parts.FirstOrDefault() ?? string.Empty;
+        return firstWord.Length < 2 ? firstWord : firstWord[..2];
     }
 }
