@@ -87,8 +87,8 @@ namespace ElbeRix.Flow.Client.Presenter.Notification
         /// </summary>
         private async Task HandleHandOverJob(Guid executionId, IDialogViewer dialogViewer)
         {
-            var res1 = await _mutator.ReloadExecutions();
-            if (res1 == CommandResult.Fail)
+            var reloadResult = await _mutator.ReloadExecutions();
+            if (reloadResult == CommandResult.Fail)
             {
                 View.Post(v => v.TransitionToHomeView());
                 return;

@@ -58,10 +58,10 @@ public class DateStringFormatter
     private static int CalculateDifferenceInDateDays(DateTimeOffset fromDate, DateTimeOffset toDate)
     {
         // Time of day is dropped so partial days never round; the result is whole calendar days.
-        var fromDate1 = fromDate.Date;
-        var toDate1 = toDate.ToOffset(fromDate.Offset).Date;
+        var fromDay = fromDate.Date;
+        var toDay = toDate.ToOffset(fromDate.Offset).Date;
 
-        var difference = toDate1 - fromDate1;
+        var difference = toDay - fromDay;
         return difference.Days;
     }
     
