@@ -152,20 +152,19 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls
         }
 
         /// <summary>
-        /// Despite the name, this returns true when the day is NOT read-only, which is what
-        /// IsRowEditable needs.
+        /// Returns true when the day is NOT read-only, which is what IsRowEditable needs.
         /// </summary>
-        private async ValueTask<bool> IsReadOnly(DateTime dt)
+        private async ValueTask<bool> IsEditableDay(DateTime dt)
         {
-            var isReadOnly = !await _item.IsReadOnlyDay(dt);
-            return isReadOnly;
+            var isEditable = !await _item.IsReadOnlyDay(dt);
+            return isEditable;
         }
 
         protected override ValueTask<bool> IsRowEditable(GridRowId rowId)
         {
             // A row with no date is never editable.
             var result = _item.DateForRow(_item.Rows[rowId])
-                .Select(IsReadOnly)
+                .Select(IsEditableDay)
                 .Otherwise(new ValueTask<bool>(false));
         
             return result;
