@@ -23,10 +23,10 @@ namespace ElbeRix.Flow.Client.Presenter.Impl
         /// Yields an empty maybe on failure; the failure detail itself is discarded.
         /// </summary>
         protected async Task<IMaybe<T>> AsyncFunc<T>(Func<T> func)
-            => ((IEither<T, Failure>) await _errorHandler.RunF(Task.Run(func))).Left();
+            => (await _errorHandler.RunF(Task.Run(func))).Left();
 
         protected async Task<IMaybe<T>> AsyncFunc<T>(Func<Task<T>> func)
-            => ((IEither<T, Failure>) await _errorHandler.RunAsyncF(func)).Left();
+            => (await _errorHandler.RunAsyncF(func)).Left();
 
         protected async Task<Response> AsyncTask(Func<Task> task)
             => await _errorHandler.RunAsync(task);

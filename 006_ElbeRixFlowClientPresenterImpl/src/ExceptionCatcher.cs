@@ -54,8 +54,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl
         {
             try
             {
-                var result = await task;
-                return result;
+                return await task;
             }
             catch (Exception ex)
             {

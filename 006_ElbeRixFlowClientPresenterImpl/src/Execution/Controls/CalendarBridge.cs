@@ -66,8 +66,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls
 
         public async ValueTask<int> NumberOfDayBlurbs()
         {
-            var count = (await _item.GetBlurbs()).Count;
-            return count;
+            return (await _item.GetBlurbs()).Count;
         }
 
         public Day SelectedDay()
@@ -100,14 +99,12 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls
 
         public async ValueTask<string> TextOfDayBlurb(int index)
         {
-            var text = (await _item.GetBlurbs())[index].Value;
-            return text;
+            return (await _item.GetBlurbs())[index].Value;
         }
 
         public async ValueTask<string> TitleOfDayBlurb(int index)
         {
-            var title = (await _item.GetBlurbs())[index].Key;
-            return title;
+            return (await _item.GetBlurbs())[index].Key;
         }
 
         public IMaybe<Values.ColorCode> ColorOfRow(GridRowId rowId)
@@ -156,8 +153,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls
         /// </summary>
         private async ValueTask<bool> IsEditableDay(DateTime dt)
         {
-            var isEditable = !await _item.IsReadOnlyDay(dt);
-            return isEditable;
+            return !await _item.IsReadOnlyDay(dt);
         }
 
         protected override ValueTask<bool> IsRowEditable(GridRowId rowId)

@@ -27,8 +27,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls
 
         public CameraInstanceId InstanceIdentifier()
         {
-            var result = new CameraInstanceId(_item.Template.Identity.ToString());
-            return result;
+            return new CameraInstanceId(_item.Template.Identity.ToString());
         }
 
         public string Prompt()

@@ -42,8 +42,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls
         /// </summary>
         public ChartSize Size()
         {
-            var chartSizeMode = _item.ColumnChartItemTemplate.ChartSize;
-            switch (chartSizeMode)
+            switch (_item.ColumnChartItemTemplate.ChartSize)
             {
                 case ChartSizeMode.Small:
                     return ChartSize.Small;

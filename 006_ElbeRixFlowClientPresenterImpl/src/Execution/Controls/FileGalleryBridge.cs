@@ -35,7 +35,7 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls
             // The file is created under name plus extension, and the callback fills the new stream
             // either by copying a given source stream or by letting a writer delegate write into
             // it.
-            var fileReference = await ((InputInteractionItem)_item).FilingAssistant.CreateFile(fileData.FileName + fileData.FileExtension, async stream =>
+            var fileReference = await _item.FilingAssistant.CreateFile(fileData.FileName + fileData.FileExtension, async stream =>
             {
                 await either.Match(async s =>
                 {

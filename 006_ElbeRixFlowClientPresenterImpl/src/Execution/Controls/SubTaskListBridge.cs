@@ -141,10 +141,10 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls
             switch (_item.SubTasks[taskIndex])
             {
                 case CheckListSubTask cl:
-                    response = Start((Errand) cl.Items[errandIndex]);
+                    response = Start(cl.Items[errandIndex]);
                     break;
                 case ItemCreationSubTask ic:
-                    response = Start((Errand) ic.Items[errandIndex]);
+                    response = Start(ic.Items[errandIndex]);
                     break;
                 default:
                     response = Task.FromResult(Response.OK());
