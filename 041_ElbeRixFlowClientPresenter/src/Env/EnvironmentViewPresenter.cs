@@ -55,10 +55,10 @@ public class EnvironmentViewPresenter : PagePresenter<IEnvironmentView>, IEnviro
             View.Post(v => { v.UpdateLoadingStatus(status); });
         });
 
-        OnInitialize = CreateAction((Func<Task>)Initialize);
-        OnLogOut = CreateAction((Action)LogOut);
+        OnInitialize = CreateAction(Initialize);
+        OnLogOut = CreateAction(LogOut);
         OnEnvironmentSelected =
-            CreateAction<EnvironmentId>((Func<EnvironmentId, Task>)EnvironmentSelected, loadMaskPolicy);
+            CreateAction<EnvironmentId>(EnvironmentSelected, loadMaskPolicy);
         OnSearch = CreateCoalescingAction<string>(Search);
     }
 

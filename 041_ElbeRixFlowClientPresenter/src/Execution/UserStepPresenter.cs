@@ -145,11 +145,10 @@ namespace ElbeRix.Flow.Client.Presenter.Execution
         {
             // With no exits and no automatic exit wanted, the step shows no buttons.
             if (!_addExitIfNoneExists) return Enumerable.Empty<IStepButtonPresenter>();
-            var buttonPresenters = new[] {
+            return new[] {
                 new UserStepButtonPresenter(
                 new FinalUserStepButtonQuerist(_strings, _querist.ThemeColorCodeForButton()), _quitAction)
             };
-            return buttonPresenters;
         }
 
         private IStepButtonPresenter CreateCombinedButtonPresenter()

@@ -47,7 +47,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery
 
                 memberTree.Add(
                     id,
-                    (IControlSelector)new FileGalleryCategorySelector(
+                    new FileGalleryCategorySelector(
                         presenterFactory.CreateFileGalleryCategoryPresenter(categoryBridge, categoryBridge)),
                     CreateCategoryMembers(
                         querist,
@@ -84,7 +84,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery
 
             memberTree.Add(
                 buttonId,
-                (IControlSelector)buttonSelector,
+                buttonSelector,
                 AddButtonVisibility(querist));
 
             return new FileGalleryGroup(memberTree);

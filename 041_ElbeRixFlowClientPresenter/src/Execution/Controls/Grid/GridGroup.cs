@@ -63,8 +63,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid {
             async System.Threading.Tasks.Task<IGridDetailPresenter> CreateDetailPresenter(GridRowId rowId, GridDetailEditorKind editorKind) {
                 ObservableLoadMask detailLoadMask = new ObservableLoadMask();
                 GridDetailBridge detailQuerist = await GridDetailBridge.Create(querist, mutator, rowId, detailLoadMask, controlValueChangedAction);
-                IGridDetailPresenter presenter = presenterFactory.CreateGridDetailPresenter(detailQuerist, detailQuerist, editorKind, detailLoadMask);
-                return presenter;
+                return presenterFactory.CreateGridDetailPresenter(detailQuerist, detailQuerist, editorKind, detailLoadMask);
             }
 
             // The lazy subscribable makes a row's receiver only when that row's record is built;

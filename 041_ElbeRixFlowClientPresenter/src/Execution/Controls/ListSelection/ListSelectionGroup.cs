@@ -228,7 +228,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection
                     // The selector type decides whether the row renders as a checkbox-style multi
                     // item or a single-choice item.
                     return querist.AllowMultiSelection()
-                        ? (IControlSelector)new ListSelectionInlineItemSelectorMulti(rowPresenter)
+                        ? new ListSelectionInlineItemSelectorMulti(rowPresenter)
                         : new ListSelectionInlineItemSelectorSingle(rowPresenter);
                 }));
 
