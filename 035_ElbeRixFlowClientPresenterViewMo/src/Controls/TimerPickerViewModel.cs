@@ -59,7 +59,7 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls
             Strings = strings;
             Prompt = title;
             // An empty maybe becomes null, which matches how Value represents "no time".
-            _value = value.Select(v => (DateTime?) v).Otherwise(() => (DateTime?) null);
+            _value = value.Select(v => (DateTime?) v).Otherwise(() => null);
             AllowEmpty = allowEmpty;
         }
     }

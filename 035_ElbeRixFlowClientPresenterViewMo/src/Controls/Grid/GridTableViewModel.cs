@@ -160,10 +160,8 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls.Grid
             // shown, and one unit per column. With width 1000, padding 8 and 5 columns: 1000 - 52
             // - 5 = 943.
             var availableSize = size - (SelectionHeader() ? 36 + GridSpacingHelper.SidePadding(RowHeight) * 2 : 0) - _columns.Count;
-            var layout = await _layoutFactory.CreateLayout(_textMeasurerProvider.GetTextMeasurer(TextMeasurerContext.GridHeader, RowHeight), _textMeasurerProvider.GetTextMeasurer(TextMeasurerContext.GridBody, RowHeight),
+            _layout = await _layoutFactory.CreateLayout(_textMeasurerProvider.GetTextMeasurer(TextMeasurerContext.GridHeader, RowHeight), _textMeasurerProvider.GetTextMeasurer(TextMeasurerContext.GridBody, RowHeight),
                 availableSize, _columnSizeLookup);
-
-            _layout = layout;
         }
 
         /// <summary>
