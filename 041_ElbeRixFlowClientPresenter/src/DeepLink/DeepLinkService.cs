@@ -12,10 +12,10 @@ namespace ElbeRix.Flow.Client.Presenter.DeepLink
     public class DeepLinkService : IDeepLinkService
     {
         /// <summary>
-        /// Despite the name, this is keyed by type. A newer link of the same type replaces the
+        /// Keyed by type. A newer link of the same type replaces the
         /// pending one.
         /// </summary>
-        public Dictionary<DeepLinkType, DeepLinkEvent> EventStack { get; } =
+        public Dictionary<DeepLinkType, DeepLinkEvent> PendingEvents { get; } =
             new Dictionary<DeepLinkType, DeepLinkEvent>();
 
         private readonly IDeepLinkUrlDecoder _urlDecoder;
@@ -58,7 +58,7 @@ namespace ElbeRix.Flow.Client.Presenter.DeepLink
 
             // A missing workflow id becomes Guid.Empty. This happens only for types that are not
             // AppLinkRunWorkflow.
-            EventStack[type] = new DeepLinkEvent(
+            PendingEvents[type] = new DeepLinkEvent(
                 uri,
                 type,
                 parameters,
@@ -134,7 +134,7 @@ namespace ElbeRix.Flow.Client.Presenter.DeepLink
                 .Bind(ParseGuid);
 
         public void Clear()
-            => EventStack.Clear();
+            => PendingEvents.Clear();
 
         /// <summary>
         /// Types are tried in the order given. An event is removed only when the receiver reports
@@ -144,7 +144,7 @@ namespace ElbeRix.Flow.Client.Presenter.DeepLink
         {
             foreach (var type in types)
             {
-                if (!EventStack.TryGetValue(type, out var deepLinkEvent))
+                if (!PendingEvents.TryGetValue(type, out var deepLinkEvent))
                 {
                     continue;
                 }
@@ -155,10 +155,10 @@ namespace ElbeRix.Flow.Client.Presenter.DeepLink
                     continue;
                 }
 
-                EventStack.Remove(type);
+                PendingEvents.Remove(type);
             }
         }
 
-        public bool ContainsEvent(DeepLinkType type) => EventStack.ContainsKey(type);
+        public bool ContainsEvent(DeepLinkType type) => PendingEvents.ContainsKey(type);
     }
 }
