@@ -221,12 +221,12 @@ namespace ElbeRix.Flow.Engine.Scripting
                     if (table.Members.ContainsKey(symbol) && table.Members[symbol] is SimpleVariable)
                         return new WorkflowVariableValue(new TupleVariable("_"));
                     else if (Functions.UfcsableFunctionsForTables.Any(f => f.Equals(symbol, StringComparison.OrdinalIgnoreCase)))
-                        return new UfscedFunctionValue(Functions.GetStandardFunctionValue(symbol), this);
+                        return new UfcsedFunctionValue(Functions.GetStandardFunctionValue(symbol), this);
                     else
                         throw new ElbeRix.Flow.Engine.Scripting.Compilation.SyntaxException("Column " + symbol + " is not part of the table");
                 }
                 else if (variable is SimpleVariable && Functions.UfcsableFunctionsForSimpleValues.Any(f => f.Equals(symbol, StringComparison.OrdinalIgnoreCase)))
-                    return new UfscedFunctionValue(Functions.GetStandardFunctionValue(symbol), this);
+                    return new UfcsedFunctionValue(Functions.GetStandardFunctionValue(symbol), this);
                 else
                     throw new ElbeRix.Flow.Engine.Scripting.Compilation.SyntaxException("Invalid dot operator.");
             }

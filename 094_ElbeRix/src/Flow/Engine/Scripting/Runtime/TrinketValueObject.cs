@@ -388,7 +388,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime
                 // Check for functions second
                 if (Functions.UfcsableFunctionsForTables.Any(f => f.Equals(symbol, StringComparison.OrdinalIgnoreCase)))
                 {
-                    return new UfscedFunctionValue(Functions.GetStandardFunctionValue(symbol), this);
+                    return new UfcsedFunctionValue(Functions.GetStandardFunctionValue(symbol), this);
                 }
 
                 // A symbol on an empty table that is neither a field nor a function gives an empty
@@ -401,7 +401,7 @@ namespace ElbeRix.Flow.Engine.Scripting.Runtime
             else if (this.Trinket is SimpleTrinket)
             {
                 if (Functions.UfcsableFunctionsForSimpleValues.Any(f => f.Equals(symbol, StringComparison.OrdinalIgnoreCase)))
-                    return new UfscedFunctionValue(Functions.GetStandardFunctionValue(symbol), this);
+                    return new UfcsedFunctionValue(Functions.GetStandardFunctionValue(symbol), this);
             }
 
             return new UndefinedValue();

@@ -10,17 +10,17 @@ namespace ElbeRix.Flow.Engine.Scripting
 	/// Wraps a function so a fixed value is passed as its first argument, letting it be called like
 	/// a method on that value.
 	/// </summary>
-	internal class UfscedFunctionValue : FunctionValue
+	internal class UfcsedFunctionValue : FunctionValue
 	{
 		private readonly IValue self;
 		private readonly FunctionValue original;
 		private IFunctionSignature signature;
 
-		public UfscedFunctionValue(FunctionValue original, IValue self)
+		public UfcsedFunctionValue(FunctionValue original, IValue self)
 		{
 			this.self = self;
 			this.original = original;
-			signature = new UfscedFunctionValueSignature(original.Signature);
+			signature = new UfcsedFunctionValueSignature(original.Signature);
 		}
 
 		public override IFunctionSignature Signature
@@ -38,10 +38,10 @@ namespace ElbeRix.Flow.Engine.Scripting
 	/// The original signature with its first parameter hidden: index i here maps to i+1 there, and
 	/// the count is one less.
 	/// </summary>
-	internal class UfscedFunctionValueSignature : IFunctionSignature
+	internal class UfcsedFunctionValueSignature : IFunctionSignature
 	{
 		private readonly IFunctionSignature _originalSignature;
-		public UfscedFunctionValueSignature(IFunctionSignature originalSignature)
+		public UfcsedFunctionValueSignature(IFunctionSignature originalSignature)
 		{
 			_originalSignature = originalSignature;
 		}
