@@ -199,9 +199,7 @@ namespace ElbeRix.Flow.Client
         /// </summary>
         public SharedConnectorAuthenticationInfo GetAuthenticationInfoOrNull(string instance)
         {
-            var credentials = ConnectorAuthenticationInfos.FirstOrDefault(c => c.ConnectorInstanceName == instance);
-
-            return credentials;
+            return ConnectorAuthenticationInfos.FirstOrDefault(c => c.ConnectorInstanceName == instance);
         }
 
         /// <summary>

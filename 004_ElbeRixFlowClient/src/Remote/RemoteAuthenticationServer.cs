@@ -166,7 +166,7 @@ namespace ElbeRix.Flow.Client.Remote
 
         public Task<FlowServerResponse<SharedUltimateOpenIdConfiguration>> GetOpenIdConfiguration()
         {
-            return Get<SharedUltimateOpenIdConfiguration>("GetOpenIdConfiguration", (Dictionary<string, string>)null);
+            return Get<SharedUltimateOpenIdConfiguration>("GetOpenIdConfiguration", null);
         }
     }
 }

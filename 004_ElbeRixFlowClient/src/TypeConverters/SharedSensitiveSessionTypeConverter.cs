@@ -71,7 +71,7 @@ namespace ElbeRix.Flow.Client.TypeConverters
             var externalCredentials = reader.ReadSerializedObject<List<SharedExternalCredential>>(EXTERNAL_CREDENTIALS_NAME, context) ?? new List<SharedExternalCredential>();
             reader.ReadSerializedObject<List<SharedOpenIdAuthenticationInfo>>(OPEN_ID_AUTHENTICATION_INFOS_NAME, context);
             reader.ReadSerializedObject<List<SharedOpenIdConfiguration>>(OPEN_ID_CONFIGURATIONS_NAME, context);
-            var session = new SharedSensitiveSession
+            return new SharedSensitiveSession
             {
                 SessionKey = sessionKey,
                 SittingKey = sittingKey,
@@ -83,7 +83,6 @@ namespace ElbeRix.Flow.Client.TypeConverters
                 BasicPass = string.Empty,
                 ConnectorAuthenticationInfos = new List<SharedConnectorAuthenticationInfo>()
             };
-            return session;
         }
 
         /// <summary>
@@ -150,7 +149,7 @@ namespace ElbeRix.Flow.Client.TypeConverters
             var externalCredentials = reader.ReadSerializedObject<List<SharedExternalCredential>>(EXTERNAL_CREDENTIALS_NAME, context) ?? new List<SharedExternalCredential>();
             var openIdAuthenticationInfo = reader.ReadSerializedObject<SharedOpenIdAuthenticationInfo>(OPEN_ID_AUTHENTICATION_INFOS_NAME, context);
             var openIdConfiguration = reader.ReadSerializedObject<SharedUltimateOpenIdConfiguration>(OPEN_ID_CONFIGURATIONS_NAME, context);
-            var session =  new SharedSensitiveSession
+            return new SharedSensitiveSession
             {
                 SessionKey = sessionKey,
                 SittingKey = sittingKey,
@@ -162,7 +161,6 @@ namespace ElbeRix.Flow.Client.TypeConverters
                 BasicPass = reader.ReadStringProperty(BASIC_PASS_KEY_NAME),
                 ConnectorAuthenticationInfos = reader.ReadSerializedObject<List<SharedConnectorAuthenticationInfo>>(CONNECTOR_CREDENTIAL_INFO, context) ?? new List<SharedConnectorAuthenticationInfo>()
             };
-            return session;
         }
 
         /// <summary>

@@ -66,8 +66,7 @@ namespace ElbeRix.Flow.Client.Remote.Default
 
         private static void HandleWebException(WebException exception)
         {
-            var status = exception.Status;
-            switch (status)
+            switch (exception.Status)
             {
                 // Keep-alive failures, closed connections and timeouts are marked as possibly
                 // temporary, so the caller may retry them.
