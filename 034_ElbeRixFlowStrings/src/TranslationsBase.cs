@@ -41,8 +41,7 @@ namespace ElbeRix.Flow.Strings
 
         private static XDocument GetDefaultDocument()
         {
-            var defaultDocument = XDocument.Load(typeof(TranslationsBase).GetTypeInfo().Assembly.GetManifestResourceStream("ElbeRix.Flow.Strings.Strings.xml"));
-            return defaultDocument;
+            return XDocument.Load(typeof(TranslationsBase).GetTypeInfo().Assembly.GetManifestResourceStream("ElbeRix.Flow.Strings.Strings.xml"));
         }
 
         protected TranslationsBase()
