@@ -237,8 +237,7 @@ namespace Elberix.Flow.Client.Web.Forms
         private string GetFilesRootPath()
         {
             var appDataPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            var flowFolder = Path.Combine(appDataPath, "NCWebApp");
-			return flowFolder;
+            return Path.Combine(appDataPath, "NCWebApp");
         }
 
         private async Task PrepareAsync(IServiceProvider serviceProvider)
