@@ -637,7 +637,7 @@ namespace ElbeRix.Flow.Client.Runtime
                                                                     var canRunOffline = firstEntryPoint.Lane.CanRunOffline && IsOfflineCapable;
                                                                     var processIdentity = await StartProcessIfNeeded(workflow, seedInfo.Title, seedInfo.WorkflowHeader.IconIdentifier, canRunOffline);
 
-                                                                    var execution = await UserWorkflowExecution.Create(firstEntryPoint, (ICanCreateExecutionContexts)this, processIdentity, SessionContext.WorkflowSupplier, seed.WorkflowHeader.ApplicationPackageID, seed.SeedTrinkets);
+                                                                    var execution = await UserWorkflowExecution.Create(firstEntryPoint, this, processIdentity, SessionContext.WorkflowSupplier, seed.WorkflowHeader.ApplicationPackageID, seed.SeedTrinkets);
                                                                     execution.Title = seed.WorkflowHeader.Title;
 
                                                                     return new PreparedSeededExecution(execution, processIdentity, seed, seedInfo.Title);

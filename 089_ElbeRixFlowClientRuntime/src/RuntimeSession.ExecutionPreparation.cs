@@ -47,7 +47,7 @@ namespace ElbeRix.Flow.Client.Runtime
 			var treasurer= await storageManager.CreateTreasurer(execInfo.Shared.ExecutionIdentity, (Guid?)execInfo.Shared.ProcessIdentity);
 			packingContext= packingContext.Push<ITreasurer>(treasurer);
 
-			var execution= await (await packingContext.ReadAndUnpackAsync<DeliverableWorkflowExecution>(packedExecution.Data)).ContinueUserExecution((ICanCreateExecutionContexts)this, SessionContext.WorkflowSupplier);
+			var execution= await (await packingContext.ReadAndUnpackAsync<DeliverableWorkflowExecution>(packedExecution.Data)).ContinueUserExecution(this, SessionContext.WorkflowSupplier);
 			return new PreparedPickedUpExecution(execution, execInfo, resumableHandedOverWorkflow.Title);
 		}
 
@@ -95,7 +95,7 @@ namespace ElbeRix.Flow.Client.Runtime
 			// other run is registered with the server below.
 			var isLocal= execPoint.Lane.CanRunOffline && this.IsOfflineCapable;
 			var processIdentity= await StartProcessIfNeeded(workflow, title, currentWorkflowHeader.IconIdentifier, isLocal);
-			var execution= await UserWorkflowExecution.Create(execPoint, (ICanCreateExecutionContexts)this, processIdentity, this.SessionContext.WorkflowSupplier, currentWorkflowHeader.ApplicationPackageID, startTrinketSpaceOrNull);
+			var execution= await UserWorkflowExecution.Create(execPoint, this, processIdentity, this.SessionContext.WorkflowSupplier, currentWorkflowHeader.ApplicationPackageID, startTrinketSpaceOrNull);
 			execution.Title= currentWorkflowHeader.Title;
 			if (!isLocal)
 			{

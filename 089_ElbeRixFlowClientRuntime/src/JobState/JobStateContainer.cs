@@ -344,8 +344,7 @@ namespace ElbeRix.Flow.Client.Runtime.JobState
                 return parent;
             }
 
-            var option = parent.SubWorkflowJobs.Select(j => FindRunningJobOrNull(searchFor, j)).FirstOrDefault(j => j != null);
-            return option;
+            return parent.SubWorkflowJobs.Select(j => FindRunningJobOrNull(searchFor, j)).FirstOrDefault(j => j != null);
         }
 
         private void PutInMemoryJob(Job job) => activeJobs[job.ExecutionIdentity] = job;

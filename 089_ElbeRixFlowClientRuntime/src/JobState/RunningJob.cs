@@ -114,7 +114,7 @@ namespace ElbeRix.Flow.Client.Runtime.JobState
                 .ToWatchableList(packingContext.Peek<IJobEnvironment>());
             // Stored as text in the packed form; a value that is not a valid Guid makes Guid.Parse
             // throw.
-            ProcessIdentity = packed.ProcessIdentity == null ? null : (Guid?)Guid.Parse(packed.ProcessIdentity);
+            ProcessIdentity = packed.ProcessIdentity == null ? null : Guid.Parse(packed.ProcessIdentity);
 
             packed.SuitcaseVersionIdentifiers.IfExists(l => SuitcaseVersionIdentifiers = l.ToArray());
             // Older packed data may lack the identifiers; an empty array keeps the property
@@ -142,11 +142,10 @@ namespace ElbeRix.Flow.Client.Runtime.JobState
             // parent from context.Peek when constructed.
             context.WithScope(this, () =>
             {
-                var x = SubWorkflowJobs = container.SubWorkflowJobContainers.Select(c => new SubWorkflowRunningJob(c, context))
+                return SubWorkflowJobs = container.SubWorkflowJobContainers.Select(c => new SubWorkflowRunningJob(c, context))
                     .ToWatchableList(context.Peek<IJobEnvironment>());
-                return x;
             });
-            ProcessIdentity = container.ProcessIdentity == null ? null : (Guid?)Guid.Parse(container.ProcessIdentity);
+            ProcessIdentity = container.ProcessIdentity == null ? null : Guid.Parse(container.ProcessIdentity);
             // Taken as given; the container supplies a lazily parsed sequence, so invalid Guid
             // text fails on first enumeration.
             SuitcaseVersionIdentifiers = container.SuitcaseVersionIdentifiers;
