@@ -51,8 +51,7 @@ public class AudioComponent : ComponentBase, IAsyncDisposable
         {
             // Loaded after the first render because JS interop is not available during
             // prerendering.
-            var sound = await Js.ImportModule("./_content/ElbeRix.Flow.Client.SharedWebComponents/PlaySound.js");
-            _module = sound;
+            _module = await Js.ImportModule("./_content/ElbeRix.Flow.Client.SharedWebComponents/PlaySound.js");
         }
 
         await base.OnAfterRenderAsync(firstRender);

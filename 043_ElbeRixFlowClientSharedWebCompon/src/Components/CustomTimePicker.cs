@@ -47,8 +47,7 @@ public class CustomTimePicker : MudTimePicker
         {
             // Any text with AM or PM, in any case, must fit "hh:mm tt" exactly, for example "07:30
             // PM"; all other text must fit "HH:mm", for example "19:30".
-            var converterFunc = (value.Contains("AM", StringComparison.InvariantCultureIgnoreCase) || value.Contains("PM", StringComparison.InvariantCultureIgnoreCase)) ? DateTime.ParseExact(value, "hh:mm tt", CultureInfo.InvariantCulture).TimeOfDay : DateTime.ParseExact(value, "HH:mm", CultureInfo.InvariantCulture).TimeOfDay;
-            return converterFunc;
+            return (value.Contains("AM", StringComparison.InvariantCultureIgnoreCase) || value.Contains("PM", StringComparison.InvariantCultureIgnoreCase)) ? DateTime.ParseExact(value, "hh:mm tt", CultureInfo.InvariantCulture).TimeOfDay : DateTime.ParseExact(value, "HH:mm", CultureInfo.InvariantCulture).TimeOfDay;
         }
         catch (Exception)
         {

@@ -408,7 +408,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Components
             for (int i = 0; i < drawSteps; i++)
             {
                 // Calculate the Bezier (x, y) coordinate for this step.
-                var t = ((float)i) / drawSteps;
+                var t = i / drawSteps;
                 var tt = t * t;
                 var ttt = tt * t;
                 var u = 1 - t;

@@ -1173,7 +1173,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Composition
         /// </summary>
         public IWedgeScannerListener GetWedgeScannerListener()
         {
-            if (((IPreferences<string, bool, int>)_preferences).WedgeListenerMode == 1)
+            if (_preferences.WedgeListenerMode == 1)
             {
                 // The stored SuffixKey must be exactly one character, or char.Parse throws; ";" is
                 // used when no key is stored. For the second character, "{" is mapped to "}", so a
@@ -1188,7 +1188,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Composition
                         () => ";")));
             }
 
-            if (((IPreferences<string, bool, int>)_preferences).WedgeListenerMode == 2)
+            if (_preferences.WedgeListenerMode == 2)
             {
                 return new SuffixScannerListener(
                     () => DateTime.Now,
@@ -1567,7 +1567,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Composition
         {
             var server = GetCurrentServerContactOrFail();
 
-            var createExternalCredentialsViewPresenter = _currentLoginViewBridge.Get(
+            return _currentLoginViewBridge.Get(
                         server.FlowClient.ServerAddress)
                     .Select(bridge => new CredentialsViewPresenter(
                         _credentialViewParams.UserId,
@@ -1589,8 +1589,6 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Composition
                     {
                         throw new ProgrammerSanityException("Failed to create External credentials view presenter");
                     });
-
-            return createExternalCredentialsViewPresenter;
         }
 
         /// <summary>

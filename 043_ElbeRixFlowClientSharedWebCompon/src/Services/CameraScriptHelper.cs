@@ -46,8 +46,7 @@ public class CameraScriptHelper: IAsyncDisposable
     {
         if (IsInitialized) return;
 
-        var module = await _js.ImportModule("./_content/ElbeRix.Flow.Client.SharedWebComponents/Webcam.js");
-        _module = module;
+        _module = await _js.ImportModule("./_content/ElbeRix.Flow.Client.SharedWebComponents/Webcam.js");
         // The reference is created only once the module is loaded, so both are present together
         // after init.
         _currentRef = DotNetObjectReference.Create(this).ToSome();

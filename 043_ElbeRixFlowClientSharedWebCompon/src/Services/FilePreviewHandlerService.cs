@@ -26,8 +26,7 @@ internal class FilePreviewHandlerService : IFilePreviewHandler
         if (_module.IsNone())
         {
             // The module is imported on first use and kept for later calls.
-            var module = await _js.ImportModule("./_content/ElbeRix.Flow.Client.SharedWebComponents/FileDownload.js");
-            _module = module;
+            _module = await _js.ImportModule("./_content/ElbeRix.Flow.Client.SharedWebComponents/FileDownload.js");
         }
         // The stream reference is disposed when the method returns, so the download has to finish
         // reading before then.

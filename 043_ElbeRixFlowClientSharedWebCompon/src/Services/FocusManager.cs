@@ -23,8 +23,7 @@ public class FocusManager
     /// </summary>
     public async Task Setup()
     {
-        var module = await _jsRuntime.ImportModule("./_content/ElbeRix.Flow.Client.SharedWebComponents/FocusManager.js");
-        _module = module;
+        _module = await _jsRuntime.ImportModule("./_content/ElbeRix.Flow.Client.SharedWebComponents/FocusManager.js");
     }
 
     public async ValueTask FocusElement(string elementId)

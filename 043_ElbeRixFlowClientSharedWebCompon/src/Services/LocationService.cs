@@ -42,8 +42,7 @@ public class LocationService : IGpsService
         }
         
         var modulePath = "./_content/ElbeRix.Flow.Client.SharedWebComponents/LocationService.js";
-        var module = await _js.ImportModule(modulePath);
-        _module = module;
+        _module = await _js.ImportModule(modulePath);
     
         _semaphore.Release();  // Release the semaphore upon exit
     }

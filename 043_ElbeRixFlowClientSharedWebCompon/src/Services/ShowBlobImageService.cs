@@ -23,8 +23,7 @@ public class ShowBlobImageService
 
     public async ValueTask Setup()
     {
-        var module = await _jsRuntime.ImportModule(JSModulePath);
-        _module = module;
+        _module = await _jsRuntime.ImportModule(JSModulePath);
     }
     
     public async Task ShowImage(string elementId, Func<ValueTask<Stream>> fetchBlob)

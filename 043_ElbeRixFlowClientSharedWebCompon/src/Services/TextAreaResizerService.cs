@@ -20,8 +20,7 @@ public class TextAreaResizerService
 
     public async Task Setup()
     {
-        var module = await _js.ImportModule("./_content/ElbeRix.Flow.Client.SharedWebComponents/TextAreaResizer.js");
-        _module = module;
+        _module = await _js.ImportModule("./_content/ElbeRix.Flow.Client.SharedWebComponents/TextAreaResizer.js");
     }
 
     /// <summary>

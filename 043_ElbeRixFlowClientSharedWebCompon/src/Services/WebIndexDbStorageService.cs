@@ -25,8 +25,7 @@ public class WebIndexDbStorageService : IStorageService
     }
     public async Task Setup(string name)
     {
-        var module = await _js.ImportModule("./_content/ElbeRix.Flow.Client.SharedWebComponents/WebDataStorage.js");
-        _module = module;
+        _module = await _js.ImportModule("./_content/ElbeRix.Flow.Client.SharedWebComponents/WebDataStorage.js");
 
         if (_module.TryGetValue(out var objectReference))
         {

@@ -27,8 +27,7 @@ public class WebTextMeasurerProvider : ITextMeasurerProvider
 
     public async Task Setup()
     {
-        var module = await _jsRuntime.ImportModule("./_content/ElbeRix.Flow.Client.SharedWebComponents/MeasureText.js");
-        _measureTextModule = module;
+        _measureTextModule = await _jsRuntime.ImportModule("./_content/ElbeRix.Flow.Client.SharedWebComponents/MeasureText.js");
     }
 
     /// <summary>

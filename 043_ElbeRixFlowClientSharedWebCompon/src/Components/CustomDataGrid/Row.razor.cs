@@ -25,8 +25,8 @@ using MudBlazor.Utilities;
         {
             __builder.OpenElement(0, "tr");
             __builder.AddAttribute(1, "class", this.Classname);
-            __builder.AddAttribute(2, "style", (string)this.Style);
-            __builder.AddMultipleAttributes(3, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.Collections.Generic.IEnumerable<global::System.Collections.Generic.KeyValuePair<string, object>>>((global::System.Collections.Generic.IEnumerable<global::System.Collections.Generic.KeyValuePair<string, object>>)(global::System.Collections.Generic.Dictionary<string, object>)this.UserAttributes));
+            __builder.AddAttribute(2, "style", this.Style);
+            __builder.AddMultipleAttributes(3, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.Collections.Generic.IEnumerable<global::System.Collections.Generic.KeyValuePair<string, object>>>((global::System.Collections.Generic.Dictionary<string, object>)this.UserAttributes));
             __builder.AddContent(4, ChildContent);
             __builder.CloseElement();
         }

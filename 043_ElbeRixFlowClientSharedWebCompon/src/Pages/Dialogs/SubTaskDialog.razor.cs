@@ -229,7 +229,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Pages.Dialogs
             {
                 _viewModel = new SubTaskErrandListViewModel(errandListPresenter);
                 _viewModel.TransitionedToExecution += StartExecution;
-                ((ViewModel)_viewModel).PropertyChanged += OnPropertyChanged;
+                _viewModel.PropertyChanged += OnPropertyChanged;
             }
 
             base.OnInitialized();
@@ -353,7 +353,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Pages.Dialogs
             if (_viewModel != null)
             {
                 _viewModel.TransitionedToExecution -= StartExecution;
-                ((ViewModel)_viewModel).PropertyChanged -= OnPropertyChanged;
+                _viewModel.PropertyChanged -= OnPropertyChanged;
                 SubTaskItemState.SetVisibility(_viewModel.Identity, false);
             }
         }

@@ -99,8 +99,7 @@ public class ImageAnnotation : ComponentBase, IAsyncDisposable
         await using var stream = await ViewModel!.Value!.Invoke();
         // The module turns the streamed bytes into a URL the editor can open; it is kept so
         // DisposeAsync can release it.
-        var url = await _module!.InvokeAsync<string>("get", new DotNetStreamReference(stream));
-        _url = url;
+        _url = await _module!.InvokeAsync<string>("get", new DotNetStreamReference(stream));
         await _imageEditor!.OpenAsync(_url);
         // The event may arrive outside the renderer's context, so the re-render is marshalled
         // through InvokeAsync.

@@ -77,25 +77,25 @@ public class UserStepControls : ComponentBase, IDisposable
                     if (control is HeaderViewModel headerViewModel)
                     {
                         __builder3.OpenComponent<Header>(9);
-                        __builder3.AddComponentParameter(10, "ViewModel", (ControlViewModel)headerViewModel);
+                        __builder3.AddComponentParameter(10, "ViewModel", headerViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is StaticTextViewModel strViewModel)
                     {
                         __builder3.OpenComponent<StaticText>(11);
-                        __builder3.AddComponentParameter(12, "ViewModel", (ControlViewModel)strViewModel);
+                        __builder3.AddComponentParameter(12, "ViewModel", strViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is TextInputViewModel textInputViewModel)
                     {
                         __builder3.OpenComponent<TextInputControl>(13);
-                        __builder3.AddComponentParameter(14, "ViewModel", (ControlViewModel)textInputViewModel);
+                        __builder3.AddComponentParameter(14, "ViewModel", textInputViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is ImageViewerViewModel imgViewModel)
                     {
                         __builder3.OpenComponent<ImageViewer>(15);
-                        __builder3.AddComponentParameter(16, "ViewModel", (ControlViewModel)imgViewModel);
+                        __builder3.AddComponentParameter(16, "ViewModel", imgViewModel);
                         // Only the image viewer can ask the parent to show or hide its scrollbar.
                         // The request is forwarded through ScrollbarVisibility.
                         __builder3.AddComponentParameter(17, "ScrollbarVisibility", EventCallback.Factory.Create<bool>(this, ScrollbarVisibility));
@@ -104,43 +104,43 @@ public class UserStepControls : ComponentBase, IDisposable
                     else if (control is SignatureViewModel signatureViewModel)
                     {
                         __builder3.OpenComponent<ElbeRix.Flow.Client.SharedWebComponents.Pages.Execution.Controls.Signature.SignatureControl>(18);
-                        __builder3.AddComponentParameter(19, "ViewModel", (ControlViewModel)signatureViewModel);
+                        __builder3.AddComponentParameter(19, "ViewModel", signatureViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is FileGalleryButtonViewModel fileGalleryButtonViewModel)
                     {
                         __builder3.OpenComponent<FileGalleryButtonControl>(20);
-                        __builder3.AddComponentParameter(21, "ViewModel", (ControlViewModel)fileGalleryButtonViewModel);
+                        __builder3.AddComponentParameter(21, "ViewModel", fileGalleryButtonViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is FileGalleryCategoryViewModel fileGalleryCategoryViewModel)
                     {
                         __builder3.OpenComponent<FileGalleryCategoryControl>(22);
-                        __builder3.AddComponentParameter(23, "ViewModel", (ControlViewModel)fileGalleryCategoryViewModel);
+                        __builder3.AddComponentParameter(23, "ViewModel", fileGalleryCategoryViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is FileGalleryFileViewModel fileGalleryFileViewModel)
                     {
                         __builder3.OpenComponent<FileGalleryFileControl>(24);
-                        __builder3.AddComponentParameter(25, "ViewModel", (ControlViewModel)fileGalleryFileViewModel);
+                        __builder3.AddComponentParameter(25, "ViewModel", fileGalleryFileViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is FileGalleryHeaderViewModel fileGalleryHeaderViewModel)
                     {
                         __builder3.OpenComponent<FileGalleryHeaderControl>(26);
-                        __builder3.AddComponentParameter(27, "ViewModel", (ControlViewModel)fileGalleryHeaderViewModel);
+                        __builder3.AddComponentParameter(27, "ViewModel", fileGalleryHeaderViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is CalendarBlurbsViewModel calendarBlurbsViewModel)
                     {
                         __builder3.OpenComponent<ElbeRix.Flow.Client.SharedWebComponents.Pages.Execution.Controls.Calendar.CalendarBlurbs>(28);
-                        __builder3.AddComponentParameter(29, "ViewModel", (ControlViewModel)calendarBlurbsViewModel);
+                        __builder3.AddComponentParameter(29, "ViewModel", calendarBlurbsViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is CalendarDatePickerViewModel calendarDatePickerViewModel)
                     {
                         __builder3.OpenComponent<ElbeRix.Flow.Client.SharedWebComponents.Pages.Execution.Controls.Calendar.CalendarDatePicker>(30);
-                        __builder3.AddComponentParameter(31, "ViewModel", (ControlViewModel)calendarDatePickerViewModel);
+                        __builder3.AddComponentParameter(31, "ViewModel", calendarDatePickerViewModel);
                         // The calendar date picker also needs to know whether the step is expanded
                         // and which container element it sits in.
                         __builder3.AddComponentParameter(32, "IsExpanded", IsExpanded);
@@ -150,73 +150,73 @@ public class UserStepControls : ComponentBase, IDisposable
                     else if (control is DatePickerViewModel datePickerViewModel)
                     {
                         __builder3.OpenComponent<DatePickerControl>(34);
-                        __builder3.AddComponentParameter(35, "ViewModel", (ControlViewModel)datePickerViewModel);
+                        __builder3.AddComponentParameter(35, "ViewModel", datePickerViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is TimerPickerViewModel timePickerViewModel)
                     {
                         __builder3.OpenComponent<TimePickerControl>(36);
-                        __builder3.AddComponentParameter(37, "ViewModel", (ControlViewModel)timePickerViewModel);
+                        __builder3.AddComponentParameter(37, "ViewModel", timePickerViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is RecordFieldViewModel recordFieldViewModel)
                     {
                         __builder3.OpenComponent<RecordField>(38);
-                        __builder3.AddComponentParameter(39, "ViewModel", (ControlViewModel)recordFieldViewModel);
+                        __builder3.AddComponentParameter(39, "ViewModel", recordFieldViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is CameraViewModel cameraViewModel)
                     {
                         __builder3.OpenComponent<ElbeRix.Flow.Client.SharedWebComponents.Pages.Execution.Controls.CameraControl>(40);
-                        __builder3.AddComponentParameter(41, "ViewModel", (ControlViewModel)cameraViewModel);
+                        __builder3.AddComponentParameter(41, "ViewModel", cameraViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is UserStepButtonViewModel userStepButtonViewModel)
                     {
                         __builder3.OpenComponent<ElbeRix.Flow.Client.SharedWebComponents.Pages.Execution.Controls.UserStepButton>(42);
-                        __builder3.AddComponentParameter(43, "ViewModel", (ControlViewModel)userStepButtonViewModel);
+                        __builder3.AddComponentParameter(43, "ViewModel", userStepButtonViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is CombinedUserStepButtonsViewModel combinedUserStepButtonsViewModel)
                     {
                         __builder3.OpenComponent<ElbeRix.Flow.Client.SharedWebComponents.Pages.Execution.Controls.CombinedUserStepButtons>(44);
-                        __builder3.AddComponentParameter(45, "ViewModel", (ControlViewModel)combinedUserStepButtonsViewModel);
+                        __builder3.AddComponentParameter(45, "ViewModel", combinedUserStepButtonsViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is LinkViewModel linkViewModel)
                     {
                         __builder3.OpenComponent<LinkControl>(46);
-                        __builder3.AddComponentParameter(47, "ViewModel", (ControlViewModel)linkViewModel);
+                        __builder3.AddComponentParameter(47, "ViewModel", linkViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is NumericViewModel numericViewModel)
                     {
                         __builder3.OpenComponent<NumericInputControl>(48);
-                        __builder3.AddComponentParameter(49, "ViewModel", (ControlViewModel)numericViewModel);
+                        __builder3.AddComponentParameter(49, "ViewModel", numericViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is CheckBoxViewModel checkBoxViewModel)
                     {
                         __builder3.OpenComponent<CheckBoxControl>(50);
-                        __builder3.AddComponentParameter(51, "ViewModel", (ControlViewModel)checkBoxViewModel);
+                        __builder3.AddComponentParameter(51, "ViewModel", checkBoxViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is BinaryOptionViewModel binaryOptionViewModel)
                     {
                         __builder3.OpenComponent<BinaryControl>(52);
-                        __builder3.AddComponentParameter(53, "ViewModel", (ControlViewModel)binaryOptionViewModel);
+                        __builder3.AddComponentParameter(53, "ViewModel", binaryOptionViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is GpsViewModel locationViewModel)
                     {
                         __builder3.OpenComponent<LocationControl>(54);
-                        __builder3.AddComponentParameter(55, "ViewModel", (ControlViewModel)locationViewModel);
+                        __builder3.AddComponentParameter(55, "ViewModel", locationViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is ListPresentationPromptViewModel listPresentationPromptViewModel)
                     {
                         __builder3.OpenComponent<ListPresentationPromptControl>(56);
-                        __builder3.AddComponentParameter(57, "ViewModel", (ControlViewModel)listPresentationPromptViewModel);
+                        __builder3.AddComponentParameter(57, "ViewModel", listPresentationPromptViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is
@@ -224,7 +224,7 @@ public class UserStepControls : ComponentBase, IDisposable
                              listPresentationCategoryViewModel)
                     {
                         __builder3.OpenComponent<ListPresentationCategoryControl>(58);
-                        __builder3.AddComponentParameter(59, "ViewModel", (ControlViewModel)listPresentationCategoryViewModel);
+                        __builder3.AddComponentParameter(59, "ViewModel", listPresentationCategoryViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is
@@ -232,7 +232,7 @@ public class UserStepControls : ComponentBase, IDisposable
                              listPresentationItemViewModel)
                     {
                         __builder3.OpenComponent<ListPresentationItemControl>(60);
-                        __builder3.AddComponentParameter(61, "ViewModel", (ControlViewModel)listPresentationItemViewModel);
+                        __builder3.AddComponentParameter(61, "ViewModel", listPresentationItemViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is
@@ -240,7 +240,7 @@ public class UserStepControls : ComponentBase, IDisposable
                              listSelectionChosenItemViewModel)
                     {
                         __builder3.OpenComponent<ListSelectionChosenItemControl>(62);
-                        __builder3.AddComponentParameter(63, "ViewModel", (ControlViewModel)listSelectionChosenItemViewModel);
+                        __builder3.AddComponentParameter(63, "ViewModel", listSelectionChosenItemViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is
@@ -248,7 +248,7 @@ public class UserStepControls : ComponentBase, IDisposable
                              listSelectionDisclosureButtonViewModel)
                     {
                         __builder3.OpenComponent<ListSelectionDisclosureButtonControl>(64);
-                        __builder3.AddComponentParameter(65, "ViewModel", (ControlViewModel)listSelectionDisclosureButtonViewModel);
+                        __builder3.AddComponentParameter(65, "ViewModel", listSelectionDisclosureButtonViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is
@@ -256,7 +256,7 @@ public class UserStepControls : ComponentBase, IDisposable
                             )
                     {
                         __builder3.OpenComponent<ListSelectionPromptControl>(66);
-                        __builder3.AddComponentParameter(67, "ViewModel", (ControlViewModel)listSelectionPromptViewModel);
+                        __builder3.AddComponentParameter(67, "ViewModel", listSelectionPromptViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is
@@ -264,25 +264,25 @@ public class UserStepControls : ComponentBase, IDisposable
                              imageSelectionHeaderViewModel)
                     {
                         __builder3.OpenComponent<ImageSelectionHeaderControl>(68);
-                        __builder3.AddComponentParameter(69, "ViewModel", (ControlViewModel)imageSelectionHeaderViewModel);
+                        __builder3.AddComponentParameter(69, "ViewModel", imageSelectionHeaderViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is ImageSelectionRowViewModel imageSelectionRowViewModel)
                     {
                         __builder3.OpenComponent<ImageSelectionRowControl>(70);
-                        __builder3.AddComponentParameter(71, "ViewModel", (ControlViewModel)imageSelectionRowViewModel);
+                        __builder3.AddComponentParameter(71, "ViewModel", imageSelectionRowViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is GridTableViewModel dataGridViewModel)
                     {
                         __builder3.OpenComponent<DataGridControl>(72);
-                        __builder3.AddComponentParameter(73, "ViewModel", (ControlViewModel)dataGridViewModel);
+                        __builder3.AddComponentParameter(73, "ViewModel", dataGridViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is MenuSelectionViewModel dayMenuViewModel)
                     {
                         __builder3.OpenComponent<MenuSelectionControl>(74);
-                        __builder3.AddComponentParameter(75, "ViewModel", (ControlViewModel)dayMenuViewModel);
+                        __builder3.AddComponentParameter(75, "ViewModel", dayMenuViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (
@@ -290,38 +290,38 @@ public class UserStepControls : ComponentBase, IDisposable
                             listSelectionFullscreenListViewModel)
                     {
                         __builder3.OpenComponent<ListSelectionGroupedListControl>(76);
-                        __builder3.AddComponentParameter(77, "ViewModel", (ControlViewModel)listSelectionFullscreenListViewModel);
+                        __builder3.AddComponentParameter(77, "ViewModel", listSelectionFullscreenListViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is GenericNoDataIndicatorViewModel
                              genericNoDataIndicatorViewModel)
                     {
                         __builder3.OpenComponent<NoDataControl>(78);
-                        __builder3.AddComponentParameter(79, "ViewModel", (ControlViewModel)genericNoDataIndicatorViewModel);
+                        __builder3.AddComponentParameter(79, "ViewModel", genericNoDataIndicatorViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is ListPresentationListViewModel listPresentationListViewModel)
                     {
                         __builder3.OpenComponent<ListPresentationGroupedListControl>(80);
-                        __builder3.AddComponentParameter(81, "ViewModel", (ControlViewModel)listPresentationListViewModel);
+                        __builder3.AddComponentParameter(81, "ViewModel", listPresentationListViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is SubTaskInlineErrandViewModel subTaskInlineErrandViewModel)
                     {
                         __builder3.OpenComponent<SubTaskInlineErrandControl>(82);
-                        __builder3.AddComponentParameter(83, "ViewModel", (ControlViewModel)subTaskInlineErrandViewModel);
+                        __builder3.AddComponentParameter(83, "ViewModel", subTaskInlineErrandViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is SubTaskInlineHeaderViewModel subTaskInlineHeaderViewModel)
                     {
                         __builder3.OpenComponent<SubTaskInlineHeaderControl>(84);
-                        __builder3.AddComponentParameter(85, "ViewModel", (ControlViewModel)subTaskInlineHeaderViewModel);
+                        __builder3.AddComponentParameter(85, "ViewModel", subTaskInlineHeaderViewModel);
                         __builder3.CloseComponent();
                     }
                     else if (control is SubTaskListItemViewModel subTaskListItemViewModel)
                     {
                         __builder3.OpenComponent<SubTaskListItemControl>(86);
-                        __builder3.AddComponentParameter(87, "ViewModel", (ControlViewModel)subTaskListItemViewModel);
+                        __builder3.AddComponentParameter(87, "ViewModel", subTaskListItemViewModel);
                         // Opening a sub-task from a list item first records how deep the list is
                         // loaded, so the same depth can be restored when the rows are supplied
                         // again.

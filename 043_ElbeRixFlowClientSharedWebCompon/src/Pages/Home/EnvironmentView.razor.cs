@@ -100,16 +100,14 @@ public partial class EnvironmentView : ComponentBase, IAsyncDisposable
     {
         if (_deviceModule.TryGetValue(out var deviceModule))
         {
-            var isMobileOrTablet = await deviceModule.InvokeAsync<bool>("isDevice");
-            _mobile = isMobileOrTablet;
+            _mobile = await deviceModule.InvokeAsync<bool>("isDevice");
             await InvokeAsync(StateHasChanged);
         }
         if (_osModule.TryGetValue(out var osModule))
         {
             // The result is compared against "Mac" exactly, case included. Any other string,
             // including an empty one, selects the Ctrl/Alt labels.
-            var getPlatform = await osModule.InvokeAsync<string>("CheckOSPlatform");
-            _platform = getPlatform;
+            _platform = await osModule.InvokeAsync<string>("CheckOSPlatform");
             await InvokeAsync(StateHasChanged);
         }
     }

@@ -220,14 +220,14 @@ public partial class PreferenceView : IAsyncDisposable
     {
         // The provider is only cleared if the user confirms; the dialog receives the action as a
         // plain Action and calls it on the positive button.
-        var parameters = new DialogParameters { { "PositiveAction", (Action)(() => GridRowProvider.ClearRowsPerPage()) }, { "Message", PreferenceViewModel.Strings.AreYouSure }, { "NegativeText", PreferenceViewModel.Strings.No }, { "PositiveText", PreferenceViewModel.Strings.Yes } };
+        var parameters = new DialogParameters { { "PositiveAction", () => GridRowProvider.ClearRowsPerPage() }, { "Message", PreferenceViewModel.Strings.AreYouSure }, { "NegativeText", PreferenceViewModel.Strings.No }, { "PositiveText", PreferenceViewModel.Strings.Yes } };
 
         DialogService.Show<QuestionDialog>(PreferenceViewModel.Strings.Clear, parameters);
     }
 
     private void ClearExpandedUserSteps()
     {
-        var parameters = new DialogParameters { { "PositiveAction", (Action)(() => UserStepExpandedProvider.ClearExpandedStates()) }, { "Message", PreferenceViewModel.Strings.AreYouSure }, { "PositiveText", PreferenceViewModel.Strings.Yes }, { "NegativeText", PreferenceViewModel.Strings.No } };
+        var parameters = new DialogParameters { { "PositiveAction", () => UserStepExpandedProvider.ClearExpandedStates() }, { "Message", PreferenceViewModel.Strings.AreYouSure }, { "PositiveText", PreferenceViewModel.Strings.Yes }, { "NegativeText", PreferenceViewModel.Strings.No } };
 
         DialogService.Show<QuestionDialog>(PreferenceViewModel.Strings.Clear, parameters);
     }

@@ -146,13 +146,13 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Pages.Home
                     builder.OpenElement(24, "div");
                     // The numeric id is written onto the wrapper div and also passed as
                     // WorkflowCardId, so the two agree for each card.
-                    builder.AddAttribute(25, "id", (object)id);
+                    builder.AddAttribute(25, "id", id);
                     builder.AddAttribute(26, "style", "display: flex;");
                     builder.OpenComponent<WorkflowItemCard>(27);
                     // The item is captured per iteration, so each card starts its own result.
                     // HomeViewModel must be set before a click, or the call throws.
-                    builder.AddComponentParameter(28, "OnClick", (Action)(() => HomeViewModel!.StartSearchResultCommand.Execute(item)));
-                    builder.AddComponentParameter(29, "OnContextualClick", (Action)(() => HomeViewModel!.ContextualSearchResultCommand.Execute(item)));
+                    builder.AddComponentParameter(28, "OnClick", () => HomeViewModel!.StartSearchResultCommand.Execute(item));
+                    builder.AddComponentParameter(29, "OnContextualClick", () => HomeViewModel!.ContextualSearchResultCommand.Execute(item));
                     builder.AddComponentParameter(30, "HasContextualClick", true);
                     builder.AddComponentParameter(31, "Icon", item.Icon);
                     builder.AddComponentParameter(32, "Color", ColorExtensions.ToWebColor(item.ColorCode));
@@ -173,10 +173,10 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Pages.Home
                     TotalNumberOfCards = cardId;
                     cardId++;
                     builder.OpenElement(38, "div");
-                    builder.AddAttribute(39, "id", (object)id);
+                    builder.AddAttribute(39, "id", id);
                     builder.AddAttribute(40, "style", "display: flex;");
                     builder.OpenComponent<WorkflowInboxCard>(41);
-                    builder.AddComponentParameter(42, "OnClick", (Action)(() => HomeViewModel!.StartSearchResultCommand.Execute(item)));
+                    builder.AddComponentParameter(42, "OnClick", () => HomeViewModel!.StartSearchResultCommand.Execute(item));
                     builder.AddComponentParameter(43, "Icon", item.Icon);
                     builder.AddComponentParameter(44, "Color", ColorExtensions.ToWebColor(item.ColorCode));
                     builder.AddComponentParameter(45, "Title", item.Title);
@@ -192,10 +192,10 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Pages.Home
                     TotalNumberOfCards = cardId;
                     cardId++;
                     builder.OpenElement(49, "div");
-                    builder.AddAttribute(50, "id", (object)id);
+                    builder.AddAttribute(50, "id", id);
                     builder.AddAttribute(51, "style", "display: flex;");
                     builder.OpenComponent<WorkflowItemCard>(52);
-                    builder.AddComponentParameter(53, "OnClick", (Action)(() => HomeViewModel!.StartSearchResultCommand.Execute(item)));
+                    builder.AddComponentParameter(53, "OnClick", () => HomeViewModel!.StartSearchResultCommand.Execute(item));
                     // Inbox tasks reuse the workflow card and list item, but with contextual click
                     // turned off and no OnContextualClick passed.
                     builder.AddComponentParameter(54, "HasContextualClick", false);
@@ -226,8 +226,8 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Pages.Home
                     if (item.IsWorkflow())
                     {
                         listContent.OpenComponent<WorkflowListItem>(71);
-                        listContent.AddComponentParameter(72, "OnClick", (Action)(() => HomeViewModel!.StartSearchResultCommand.Execute(item)));
-                        listContent.AddComponentParameter(73, "OnContextualClick", (Action)(() => HomeViewModel!.ContextualSearchResultCommand.Execute(item)));
+                        listContent.AddComponentParameter(72, "OnClick", () => HomeViewModel!.StartSearchResultCommand.Execute(item));
+                        listContent.AddComponentParameter(73, "OnContextualClick", () => HomeViewModel!.ContextualSearchResultCommand.Execute(item));
                         listContent.AddComponentParameter(74, "HasContextualClick", true);
                         listContent.AddComponentParameter(75, "Icon", item.Icon);
                         listContent.AddComponentParameter(76, "Color", ColorExtensions.ToWebColor(item.ColorCode));
@@ -243,7 +243,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Pages.Home
                     else if (item.IsInbox())
                     {
                         listContent.OpenComponent<WorkflowListInbox>(83);
-                        listContent.AddComponentParameter(84, "OnClick", (Action)(() => HomeViewModel!.StartSearchResultCommand.Execute(item)));
+                        listContent.AddComponentParameter(84, "OnClick", () => HomeViewModel!.StartSearchResultCommand.Execute(item));
                         listContent.AddComponentParameter(85, "Icon", item.Icon);
                         listContent.AddComponentParameter(86, "Color", ColorExtensions.ToWebColor(item.ColorCode));
                         listContent.AddComponentParameter(87, "Title", item.Title);
@@ -257,7 +257,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Pages.Home
                     else if (item.IsInboxTask())
                     {
                         listContent.OpenComponent<WorkflowListItem>(92);
-                        listContent.AddComponentParameter(93, "OnClick", (Action)(() => HomeViewModel!.StartSearchResultCommand.Execute(item)));
+                        listContent.AddComponentParameter(93, "OnClick", () => HomeViewModel!.StartSearchResultCommand.Execute(item));
                         listContent.AddComponentParameter(94, "HasContextualClick", false);
                         listContent.AddComponentParameter(95, "Icon", item.Icon);
                         listContent.AddComponentParameter(96, "Color", ColorExtensions.ToWebColor(item.ColorCode));

@@ -18,7 +18,7 @@ public class BinaryControl : BaseControl<BinaryOptionViewModel>
             __builder.AddComponentParameter(1, "Value", model.SelectedOption);
             // Picking a radio writes straight back to model.SelectedOption; the view model then
             // raises PropertyChanged, which redraws through the base class.
-            __builder.AddComponentParameter(2, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Options>((object)this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<Options>((object)this, new System.Action<Options>((Options __value) => model.SelectedOption = __value), model.SelectedOption)));
+            __builder.AddComponentParameter(2, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Options>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback<Options>(this, new System.Action<Options>((Options __value) => model.SelectedOption = __value), model.SelectedOption)));
             __builder.AddAttribute(3, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder2) => {
                 {
                     __builder2.OpenComponent<MudRadio<Options>>(4);
@@ -28,7 +28,7 @@ public class BinaryControl : BaseControl<BinaryOptionViewModel>
                     __builder2.AddComponentParameter(8, "Class", "binaryControlRadioButton");
                     // Focusing either radio tells the view model that this control has focus.
                     __builder2.AddComponentParameter(9, "onfocus",
-                        Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.FocusEventArgs>((object) this, new System.Action(this.ControlFocused)));
+                        Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.FocusEventArgs>(this, new System.Action(this.ControlFocused)));
                     __builder2.AddComponentParameter(10, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder3) => {
                             __builder3.AddContent(11, model.OptionOne);
                         }));
@@ -40,7 +40,7 @@ public class BinaryControl : BaseControl<BinaryOptionViewModel>
                     __builder2.AddComponentParameter(16, "Value", Options.Two);
                     __builder2.AddComponentParameter(17, "Class", "binaryControlRadioButton");
                     __builder2.AddComponentParameter(18, "onfocus",
-                        Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.FocusEventArgs>((object) this, new System.Action(this.ControlFocused)));
+                        Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.FocusEventArgs>(this, new System.Action(this.ControlFocused)));
                     __builder2.AddComponentParameter(19, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder3) => {
                             __builder3.AddContent(20, model.OptionTwo);
                         }));

@@ -232,8 +232,7 @@ public class CameraControl : BaseControl<CameraViewModel>
     {
         if (_module.TryGetValue(out var module))
         {
-            var result = await module.InvokeAsync<bool>("isDevice");
-            _isMobile = result;
+            _isMobile = await module.InvokeAsync<bool>("isDevice");
             _shouldRender = true;
             await InvokeAsync(StateHasChanged);
         }

@@ -146,7 +146,7 @@ public class FileGalleryButtonControl : BaseControl<FileGalleryButtonViewModel>
         // The cast is required because the resize title is defined on IResizeStrings rather than
         // on the strings type itself.
         DialogService.Show<Pages.Dialogs.SizeDecisionDialog>(
-            title: ((IResizeStrings)model.Strings).ResizeTitle,
+            title: model.Strings.ResizeTitle,
             parameters: parameters,
             options: options);
     }

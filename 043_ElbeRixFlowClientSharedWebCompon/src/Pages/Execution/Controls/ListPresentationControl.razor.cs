@@ -41,36 +41,36 @@ public class ListPresentationControl : BaseControl<ListPresentationListViewModel
             __builder.OpenElement(0, "div");
             __builder.AddAttribute(1, "class", "listPresentationContainer");
             __builder.OpenComponent<MudCard>(2);
-            __builder.AddComponentParameter(3, "Class", (object)"listPresentationWrapper");
+            __builder.AddComponentParameter(3, "Class", "listPresentationWrapper");
             __builder.AddAttribute(4, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment) (__builder2 => {
                 __builder2.OpenComponent<MudStack>(5);
-                __builder2.AddComponentParameter(6, "Class", (object)"listSelectionLayout");
-                __builder2.AddComponentParameter(7, "Spacing", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(0));
+                __builder2.AddComponentParameter(6, "Class", "listSelectionLayout");
+                __builder2.AddComponentParameter(7, "Spacing", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(0));
                 __builder2.AddAttribute(8, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment) (__builder3 => {
                     __builder3.OpenElement(9, "div");
                     __builder3.AddAttribute(10, "class", "listPresentationContent");
                     // The control id doubles as the selector ScrollToTopAsync uses, so it has to
                     // stay on this scrolling element.
-                    __builder3.AddAttribute(11, "id", (object)model.ControlId);
+                    __builder3.AddAttribute(11, "id", model.ControlId);
                     __builder3.AddAttribute(12, "tabindex", "0");
                     __builder3.OpenComponent<InfiniteScroll<ListPresentationListItemViewModel>>(13);
-                    __builder3.AddComponentParameter(14, "ItemsProvider", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<ItemsProviderRequestDelegate<ListPresentationListItemViewModel>>(FetchRows));
-                    __builder3.AddComponentParameter(15, "TotalItems", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(model.Items.Count));
-                    __builder3.AddComponentParameter(16, "ItemTemplate", (object)(Microsoft.AspNetCore.Components.RenderFragment<ListPresentationListItemViewModel>) (row => __builder4 => {
+                    __builder3.AddComponentParameter(14, "ItemsProvider", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<ItemsProviderRequestDelegate<ListPresentationListItemViewModel>>(FetchRows));
+                    __builder3.AddComponentParameter(15, "TotalItems", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(model.Items.Count));
+                    __builder3.AddComponentParameter(16, "ItemTemplate", (Microsoft.AspNetCore.Components.RenderFragment<ListPresentationListItemViewModel>) (row => __builder4 => {
                         __builder4.OpenComponent<ListPresentationRowItemControl>(17);
-                        __builder4.AddComponentParameter(18, "ViewModel", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<ListPresentationListItemViewModel>(row));
-                        __builder4.AddComponentParameter(19, "ClickRow", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Windows.Input.ICommand>(model.OnRowClick));
-                        __builder4.AddComponentParameter(20, "MakeItemStyleSpace", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(model.HasRowStyles));
+                        __builder4.AddComponentParameter(18, "ViewModel", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<ListPresentationListItemViewModel>(row));
+                        __builder4.AddComponentParameter(19, "ClickRow", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Windows.Input.ICommand>(model.OnRowClick));
+                        __builder4.AddComponentParameter(20, "MakeItemStyleSpace", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(model.HasRowStyles));
                         __builder4.CloseComponent();
                     }));
-                    __builder3.AddComponentParameter(21, "LoadingTemplate", (object)(Microsoft.AspNetCore.Components.RenderFragment) (__builder4 => {
+                    __builder3.AddComponentParameter(21, "LoadingTemplate", (Microsoft.AspNetCore.Components.RenderFragment) (__builder4 => {
                         __builder4.OpenComponent<MudSkeleton>(22);
-                        __builder4.AddComponentParameter(23, "Animation", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Animation>(MudBlazor.Animation.Wave));
+                        __builder4.AddComponentParameter(23, "Animation", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Animation>(MudBlazor.Animation.Wave));
                         __builder4.CloseComponent();
                     }));
-                    __builder3.AddComponentParameter(24, "EmptyTemplate", (object)(Microsoft.AspNetCore.Components.RenderFragment) (__builder4 => {
+                    __builder3.AddComponentParameter(24, "EmptyTemplate", (Microsoft.AspNetCore.Components.RenderFragment) (__builder4 => {
                         __builder4.OpenComponent<MudText>(25);
-                        __builder4.AddComponentParameter(26, "Class", (object)"listSelectionNoData");
+                        __builder4.AddComponentParameter(26, "Class", "listSelectionNoData");
                         __builder4.AddAttribute(27, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment) (__builder5 => {
                             __builder5.AddContent(28, model.Strings.NoDataAvailableText);
                         }));
@@ -89,15 +89,15 @@ public class ListPresentationControl : BaseControl<ListPresentationListViewModel
                     __builder3.OpenElement(33, "div");
                     __builder3.AddAttribute(34, "class", "listSelectionFooterContent");
                     __builder3.OpenComponent<MudText>(35);
-                    __builder3.AddComponentParameter(36, "Typo", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Typo>(MudBlazor.Typo.body2));
-                    __builder3.AddComponentParameter(37, "Style", (object)"margin-right: 16px; white-space: normal;");
+                    __builder3.AddComponentParameter(36, "Typo", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Typo>(MudBlazor.Typo.body2));
+                    __builder3.AddComponentParameter(37, "Style", "margin-right: 16px; white-space: normal;");
                     __builder3.AddAttribute(38, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment) (__builder4 => {
                         __builder4.AddContent(39, "(");
                         __builder4.AddContent(40, model.Strings.ListSelectionTotalItemsText);
                         __builder4.AddContent(41, ": ");
                         // The footer shows TotalRowsCount, which can differ from the number of
                         // rows loaded so far.
-                        __builder4.AddContent(42, (object)model.TotalRowsCount);
+                        __builder4.AddContent(42, model.TotalRowsCount);
                         __builder4.AddContent(43, ")");
                     }));
                     __builder3.CloseComponent();

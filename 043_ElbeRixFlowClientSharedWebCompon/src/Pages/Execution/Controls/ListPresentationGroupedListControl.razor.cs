@@ -14,7 +14,7 @@ public class ListPresentationGroupedListControl : BaseControl<ListPresentationLi
             __builder.OpenElement(0, "div");
             __builder.AddAttribute(1, "style", "padding-bottom: 12px;");
             __builder.OpenComponent<ControlPrompt>(2);
-            __builder.AddComponentParameter(3, "Prompt", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(model.Prompt));
+            __builder.AddComponentParameter(3, "Prompt", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(model.Prompt));
             __builder.CloseComponent();
             __builder.CloseElement();
             __builder.AddMarkupContent(4, "\r\n    ");
@@ -23,7 +23,7 @@ public class ListPresentationGroupedListControl : BaseControl<ListPresentationLi
             __builder.OpenComponent<ListPresentationControl>(7);
             // The cast to ControlViewModel matches the parameter type; the child control reads it
             // as a list view model again.
-            __builder.AddComponentParameter(8, "ViewModel", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<ElbeRix.Flow.Client.Presenter.ViewModels.Controls.ControlViewModel>((ElbeRix.Flow.Client.Presenter.ViewModels.Controls.ControlViewModel)model));
+            __builder.AddComponentParameter(8, "ViewModel", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<ElbeRix.Flow.Client.Presenter.ViewModels.Controls.ControlViewModel>(model));
             __builder.CloseComponent();
             __builder.CloseElement();
         }

@@ -21,7 +21,7 @@ public class ListPresentationItemControl : BaseControl<ListPresentationItemViewM
             __builder.AddAttribute(1, "style", ClickStyle(model));
             // The click is wired whether or not the item has a hyperlink; HasHyperlink only
             // changes the cursor style.
-            __builder.AddAttribute(2, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<MouseEventArgs>((object)this, new System.Action<MouseEventArgs>(model.ClickCommand.Execute)));
+            __builder.AddAttribute(2, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<MouseEventArgs>(this, new System.Action<MouseEventArgs>(model.ClickCommand.Execute)));
             __builder.OpenElement(3, "div");
             __builder.AddAttribute(4, "style", "display: inline-block; vertical-align: top;");
             ElbeRix.Flow.Client.Presenter.Values.ColorCode c;

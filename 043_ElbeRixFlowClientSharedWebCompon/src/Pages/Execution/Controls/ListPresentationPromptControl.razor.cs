@@ -12,7 +12,7 @@ public class ListPresentationPromptControl : BaseControl<ListPresentationPromptV
     {
         if (TryGetViewModel(out var model)) {
             __builder.OpenComponent<ControlPrompt>(0);
-            __builder.AddComponentParameter(1, "Prompt", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(model.Prompt));
+            __builder.AddComponentParameter(1, "Prompt", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(model.Prompt));
             __builder.CloseComponent();
         }
     }

@@ -26,7 +26,7 @@ public class ListSelectionDisclosureButtonControl : BaseControl<ElbeRix.Flow.Cli
             __builder.AddAttribute(1, "id", model.ControlId.ToString());
             __builder.AddAttribute(2, "Class", "listSelectionDisclosureButton");
             __builder.AddAttribute(3, "Variant", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Variant>(Variant.Outlined));
-            __builder.AddAttribute(4, "OnClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>((object)( this), new Action(() =>
+            __builder.AddAttribute(4, "OnClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(this, new Action(() =>
             {
                 this.Clicked(model);
                 return;

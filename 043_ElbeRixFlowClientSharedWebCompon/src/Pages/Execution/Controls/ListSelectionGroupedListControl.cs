@@ -49,32 +49,32 @@ public class ListSelectionGroupedListControl : BaseControl<ListSelectionListView
             __builder.AddAttribute(1, "tabindex", "0");
             __builder.AddAttribute(2, "id", "_elementId");
             __builder.AddAttribute(3, "class", "listSelectionContainer");
-            __builder.AddAttribute<KeyboardEventArgs>(4, "onkeydown", EventCallback.Factory.Create<KeyboardEventArgs>((object)( this), new Func<KeyboardEventArgs, Task>(this.OnKeyDown)));
+            __builder.AddAttribute<KeyboardEventArgs>(4, "onkeydown", EventCallback.Factory.Create<KeyboardEventArgs>(this, new Func<KeyboardEventArgs, Task>(this.OnKeyDown)));
             __builder.OpenElement(5, "div");
             __builder.AddAttribute(6, "style", "padding-bottom: 4px;");
             __builder.OpenComponent<ListSelectionListPromptControl>(7);
             __builder.AddAttribute(8, "ViewModel", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<ListSelectionListViewModel>(viewModel));
             __builder.AddAttribute(9, "IsDialog", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
-            __builder.AddComponentReferenceCapture(10, (Action<object>) (__value =>
+            __builder.AddComponentReferenceCapture(10, __value =>
             {
                 this._listSelectionListPromptControl = (ListSelectionListPromptControl) __value;
                 return;
             }
-            ));
+            );
             __builder.CloseComponent();
             __builder.CloseElement();
             __builder.AddMarkupContent(11, "\r\n        ");
             __builder.OpenElement(12, "div");
             __builder.AddAttribute(13, "style", "max-height: 80vh; overflow-y: hidden; display: flex;");
             __builder.OpenComponent<ListSelectionControl>(14);
-            __builder.AddAttribute(15, "ViewModel", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<ElbeRix.Flow.Client.Presenter.ViewModels.Controls.ControlViewModel>((ElbeRix.Flow.Client.Presenter.ViewModels.Controls.ControlViewModel)viewModel));
+            __builder.AddAttribute(15, "ViewModel", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<ElbeRix.Flow.Client.Presenter.ViewModels.Controls.ControlViewModel>(viewModel));
             __builder.AddAttribute(16, "ListSelectionId", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this._listSelectionControlIndexId));
-            __builder.AddComponentReferenceCapture(17, (Action<object>) (__value =>
+            __builder.AddComponentReferenceCapture(17, __value =>
             {
                 this._listSelectionControl = (ListSelectionControl) __value;
                 return;
             }
-            ));
+            );
             __builder.CloseComponent();
             __builder.CloseElement();
             __builder.CloseElement();

@@ -30,7 +30,7 @@ public class LocationControl : BaseControl<GpsViewModel>
                 __builder2.AddAttribute(6, "Style", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(this.CardStyle(model)));
                 // The click handler stays attached while busy; only the cursor changes, so a click
                 // during an update still runs the command again.
-                __builder2.AddAttribute(7, "onclick", EventCallback.Factory.Create<MouseEventArgs>((object) this, new Action(this.LocationClicked)));
+                __builder2.AddAttribute(7, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(this.LocationClicked)));
                 __builder2.AddAttribute(8, "tabindex", "0");
                 __builder2.AddAttribute(9, "Class", "locationContainer");
                 __builder2.AddAttribute(10, "ChildContent", ((Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>

@@ -41,7 +41,7 @@ public class MenuSelectionControl : BaseControl<MenuSelectionViewModel>
             builder.AddComponentParameter(8, "ValueChanged",
                 EventCallback.Factory.Create<MenuSelectionItemElement>(this, element => MenuValueChanged(model, element)));
             // A null MaxItems passes no item limit, so the full list can be shown.
-            builder.AddComponentParameter(9, "MaxItems", (int?)null);
+            builder.AddComponentParameter(9, "MaxItems", null);
             builder.AddComponentParameter(10, "Dense", true);
             builder.AddComponentParameter(11, "Margin", Margin.Dense);
             builder.AddComponentParameter(12, "SelectValueOnTab", true);

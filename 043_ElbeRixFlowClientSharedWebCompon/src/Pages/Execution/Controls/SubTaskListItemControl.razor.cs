@@ -189,8 +189,7 @@ public class SubTaskListItemControl : BaseControl<SubTaskListItemViewModel>
 
     private string IsTaskCompleted(bool isCompleted)
     {
-        var style = $"display: block; background-color: {(isCompleted ? "#f5f5f5" : "none")};";
-        return style;
+        return $"display: block; background-color: {(isCompleted ? "#f5f5f5" : "none")};";
     }
 
     private string SubtaskIconContainerStyle(SubTaskListItemViewModel model)

@@ -82,7 +82,7 @@ public class DataGridControl : BaseControl<GridTableViewModel>
             __builder.OpenComponent<MudDataGrid<GridRowViewModel>>(0);
             __builder.AddComponentParameter(1, "tabindex", "0");
             __builder.AddComponentParameter(2, "id", model.ControlId.ToString());
-            __builder.AddComponentParameter(3, "Items", (IEnumerable<GridRowViewModel>)model.Rows);
+            __builder.AddComponentParameter(3, "Items", model.Rows);
             __builder.AddComponentParameter(4, "HorizontalScrollbar", true);
             __builder.AddComponentParameter(5, "Virtualize", false);
             __builder.AddComponentParameter(6, "SortMode", SortMode.None);
@@ -189,7 +189,7 @@ public class DataGridControl : BaseControl<GridTableViewModel>
                 builder.AddComponentParameter(74, "SortingDirection", GetSortDirection(header));
                 // SortMode is None on the grid, so sorting is never done by the grid itself. A
                 // header click runs the header's command and the view model reorders the rows.
-                builder.AddComponentParameter(75, "SortFunc", (Action)(() => header.ClickCommand.Execute(null)));
+                builder.AddComponentParameter(75, "SortFunc", () => header.ClickCommand.Execute(null));
                 builder.AddComponentParameter(76, "CellClassFunc", (Func<GridRowViewModel, string>)(position => CellClass(model, index)));
                 builder.AddComponentParameter(77, "CellStyleFunc", (Func<GridRowViewModel, string>)(x => CellStyle(model, x, index)));
                 builder.AddComponentParameter(78, "MinWidth", GetMinWidth(header, index));
@@ -310,7 +310,7 @@ public class DataGridControl : BaseControl<GridTableViewModel>
                 // has non-empty text to display.
                 builder.AddComponentParameter(134, "ToStringFunc", (Func<GridValueListCellViewModel.ListItem, string>)(e => string.IsNullOrWhiteSpace(e?.Value) ? "\u200B" : e.Value));
                 builder.AddComponentParameter(135, "ValueChanged", EventCallback.Factory.Create<GridValueListCellViewModel.ListItem>(this, t => ValueListValueChanged(t, gridValueListCellViewModel)));
-                builder.AddComponentParameter(136, "MaxItems", (int?)null);
+                builder.AddComponentParameter(136, "MaxItems", null);
                 builder.AddComponentParameter(137, "Dense", true);
                 builder.AddComponentParameter(138, "Margin", MudBlazor.Margin.Dense);
                 builder.AddComponentParameter(139, "Variant", MudBlazor.Variant.Text);
