@@ -1173,7 +1173,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Composition
         /// </summary>
         public IWedgeScannerListener GetWedgeScannerListener()
         {
-            if (_preferences.WedgeListenerMode == 1)
+            if (_preferences.WedgeListenerMode == (int)ScannerWedgeListenerMode.PreSuffix)
             {
                 // The stored SuffixKey must be exactly one character, or char.Parse throws; ";" is
                 // used when no key is stored. For the second character, "{" is mapped to "}", so a
@@ -1188,7 +1188,7 @@ namespace ElbeRix.Flow.Client.SharedWebComponents.Composition
                         () => ";")));
             }
 
-            if (_preferences.WedgeListenerMode == 2)
+            if (_preferences.WedgeListenerMode == (int)ScannerWedgeListenerMode.Enter)
             {
                 return new SuffixScannerListener(
                     () => DateTime.Now,
