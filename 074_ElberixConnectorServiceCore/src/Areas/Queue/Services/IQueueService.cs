@@ -2,38 +2,37 @@ using Elberix.Connector.Service.Core.Areas.Queue.Model;
 using Elberix.Connector.Service.Core.Areas.Runtime;
 using Elberix.Connector.Shared;
 using System;
+using System.Collections.Concurrent;
 using System.Threading;
 using System.Threading.Tasks;
 
 namespace Elberix.Connector.Service.Core.Areas.Queue.Services;
 
 /// <summary>
-/// Requests and responses travel in separate queues. Synchronous calls pair a request with its
-/// response through a synchronization id.
+/// The semaphores signal waiting consumers when items are added. Events is concurrent because it is
+/// shared across threads.
 /// </summary>
-public interface IQueueService<TRequest, TResponse, TMessageRequest, TMessageResponse> : IQueueService
-	where TRequest : QueueItem<TMessageRequest>
-	where TResponse : QueueItem<TMessageResponse>
-	where TMessageRequest : MessageBase
-	where TMessageResponse : MessageBase
+public interface IQueueService
 {
-	Task AddToRequestQueue(TRequest message, CancellationToken cancellationToken);
+	string Name { get; }
 
-	/// <summary>
-	/// The semaphore passed in is released when the response arrives, which is how the waiting
-	/// caller is woken.
-	/// </summary>
-	Task AddSynchronousRequest(TRequest message, SemaphoreSlim semaphoreSlim, CancellationToken cancellationToken);
+	int GetRequestQueueLength();
 
-	Task<TRequest> DequeueRequest(CancellationToken cancellationToken);
+	int GetResponseQueueLength();
 
-	Task<TResponse> DequeueSynchronousResponse(Guid synchronizationId, CancellationToken cancellationToken);
+	QueueStatus GetQueueStatus();
 
-	Task AddToResponseQueue(TResponse message, CancellationToken cancellationToken);
+	SemaphoreSlim ResponseAddedEvent { get; }
 
-	Task<TResponse> DequeueResponse(CancellationToken cancellationToken);
+	SemaphoreSlim RequestAddedEvent { get; }
 
-	Task<TResponse> AddSynchronousRequestAndWaitForResponse(TRequest message, CancellationToken cancellationToken);
+	QueueRuntimeSettings RuntimeSettings { get; }
 
-	Task<TMessageResponse> AddSynchronousRequestAndWaitForResponse(TMessageRequest request, IRequestContext requestContext, CancellationToken cancellationToken);
+	bool PublishEventsOnQueueChange { get; set; }
+
+	ConcurrentDictionary<Guid, QueueEvent> Events { get; }
+
+	bool HandlesRequestsOfType(Type requestType);
+
+	Task<RelayMessage> EnqueueRelayMessageAndWaitForResponse(RelayMessage msg, IRequestContext requestContext, CancellationToken cancellationToken);
 }
