@@ -347,10 +347,10 @@ namespace Elberix.Connector.UI.ApiConnector
 
             // AdditionalMappings is ';'-separated. Union drops duplicates, so sub-editor mappings
             // A and B plus "B;C" give A, B, C.
-            var tmp = operationSelectionUISettings.GetEditSettingValue("AdditionalMappings", string.Empty, s => s);
-            if (!string.IsNullOrWhiteSpace(tmp))
+            var additionalMappingsSetting = operationSelectionUISettings.GetEditSettingValue("AdditionalMappings", string.Empty, s => s);
+            if (!string.IsNullOrWhiteSpace(additionalMappingsSetting))
             {
-                additionalMappings = tmp.Split(';').ToList();
+                additionalMappings = additionalMappingsSetting.Split(';').ToList();
             }
 
             return subEditor.GetVariableMappings().Union(additionalMappings).ToArray();

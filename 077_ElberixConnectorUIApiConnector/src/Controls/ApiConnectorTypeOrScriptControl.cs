@@ -177,8 +177,8 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
                 // Iterator item and its browser are never created.
                 try
                 {
-                    WorkflowVariableCollection tmp = new WorkflowVariableCollection(scope.ResolveVariable(variableSpace).AsComplex().Children);
-                    this.iteratorBrowserControl = new VariableBrowserWrapper(tmp, inputParameter, this.VariableReferenceChanged);
+                    WorkflowVariableCollection scopeChildren = new WorkflowVariableCollection(scope.ResolveVariable(variableSpace).AsComplex().Children);
+                    this.iteratorBrowserControl = new VariableBrowserWrapper(scopeChildren, inputParameter, this.VariableReferenceChanged);
                     var iteratorItem = new ToolStripMenuItem
                     {
                         Image = iteratorImage,
