@@ -128,8 +128,7 @@ namespace Elberix.Connector.AD.Areas.Operations
             /// </summary>
             private GroupPrincipal PrincipalGroupe(PrincipalContext context, string groupName)
             {
-                GroupPrincipal group = GroupPrincipal.FindByIdentity(context, groupName);
-                return group;
+                return GroupPrincipal.FindByIdentity(context, groupName);
             }
 
             /// <summary>

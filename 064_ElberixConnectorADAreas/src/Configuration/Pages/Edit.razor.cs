@@ -43,7 +43,7 @@ namespace Elberix.Connector.AD.Areas.Configuration.Pages
             else
             {
                 builder.OpenComponent<EditForm>(1);
-                builder.AddAttribute(2, "Model", (object)ConnectorConfiguration);
+                builder.AddAttribute(2, "Model", ConnectorConfiguration);
                 builder.AddAttribute(3, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, HandleValidSubmit));
                 // The EditContext argument is ignored; RenderForm reads ConnectorConfiguration
                 // directly.
@@ -238,8 +238,7 @@ namespace Elberix.Connector.AD.Areas.Configuration.Pages
                 {
                     // One awaited request per element and partner, one at a time; the base's cts
                     // token, not a parameter, cancels them.
-                    var s = await PartnerSpecificSettingRepository.GetPartnerSpecificSettingValue(this.Id, specificValue.ConfigurationElement,p.Partner.Id, this.cts.Token);
-                    p.Value = s;
+                    p.Value = await PartnerSpecificSettingRepository.GetPartnerSpecificSettingValue(this.Id, specificValue.ConfigurationElement,p.Partner.Id, this.cts.Token);
                 }
             }
         }

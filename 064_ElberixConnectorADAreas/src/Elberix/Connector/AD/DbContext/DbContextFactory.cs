@@ -33,12 +33,9 @@ public class DbContextFactory : IDesignTimeDbContextFactory<ADConnectorDbContext
 
         // The ephemeral provider keeps its keys only in memory, so nothing protected through this
         // context can be read in a later run.
-        var dbContext =  new ADConnectorDbContext(configuration
+        return new ADConnectorDbContext(configuration
             , new ConnectorServiceInformation() { Species = "ad", Id = Guid.Empty }
             , new EphemeralDataProtectionProvider()
             , optionsBuilder.Options);
-
-
-        return dbContext;
     }
 }

@@ -34,13 +34,9 @@ public class SqliteDbContextFactory : IDesignTimeDbContextFactory<ADConnectorSql
         optionsBuilder.UseSqlite(connectionString);
 
         // Create a new ADConnectorSqliteDbContext
-        var dbContext = new ADConnectorSqliteDbContext(configuration
+        return new ADConnectorSqliteDbContext(configuration
             , new ConnectorServiceInformation() { Species = "ad", Id = Guid.Empty }
             , new EphemeralDataProtectionProvider()
             , optionsBuilder.Options);
-
-
-
-        return dbContext;
     }
 }

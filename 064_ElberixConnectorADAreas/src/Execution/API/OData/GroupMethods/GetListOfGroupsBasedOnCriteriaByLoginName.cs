@@ -107,9 +107,7 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.GroupMethods {
 				// First throws when the authenticated principal carries no "Partner" claim, and
 				// Guid.Parse throws on a malformed value; both end as CS-Generic.
 				var partnerId = Guid.Parse(User.Claims.First(c => c.Type == "Partner").Value);
-				var partner = await partnerManagementQueueService.GetPartnerById(partnerId, cancellationToken);
-
-				IPartner partnerInformation = partner;
+				IPartner partnerInformation = await partnerManagementQueueService.GetPartnerById(partnerId, cancellationToken);
 				var context = requestContextFactory.CreateContext(Guid.NewGuid(), partnerInformation, cancellationToken);
 
 				ADConnectorConfiguration config = null;

@@ -102,8 +102,7 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.GroupMethods
                 // to a name match.
                 if (Guid.TryParse(connectorConfiguration, out Guid configurationGuid))
                 {
-                    var configurationByIdAsync = await configurationRepository.GetConfigurationByIdAsync(configurationGuid, context, cancellationToken);
-                    configuration = configurationByIdAsync;
+                    configuration = await configurationRepository.GetConfigurationByIdAsync(configurationGuid, context, cancellationToken);
                 }
                 else
                 {

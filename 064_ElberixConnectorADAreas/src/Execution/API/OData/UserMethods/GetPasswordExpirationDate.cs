@@ -86,8 +86,7 @@ public class GetPasswordExpirationDate : ODataController
 
             //Get the current partner
             Guid partnerId = Guid.Parse(User.Claims.First(c => c.Type == "Partner").Value);
-            IPartner innerCurrentPartner = await _partnerManagementQueueService.GetPartnerById(partnerId, cancellationToken);
-            IPartner currentPartner = innerCurrentPartner;
+            IPartner currentPartner = await _partnerManagementQueueService.GetPartnerById(partnerId, cancellationToken);
 
             //Create a new request scope
             IRequestContext requestContext = _requestContextFactory.CreateContext(Guid.NewGuid(), currentPartner, cancellationToken);

@@ -189,7 +189,7 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods {
                     cancellationToken);
 
                 // An execution-level failure is reported before the response payload is parsed.
-                var executionResult = result as ExecutionResponseMessage;
+                var executionResult = result;
                 if (executionResult.HasFailed) {
                     return BadRequest(new ODataError() { Message = executionResult.ErrorMessage, ErrorCode = "CS-Generic" });
                 } else {

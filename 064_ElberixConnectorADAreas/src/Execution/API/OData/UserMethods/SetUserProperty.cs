@@ -87,7 +87,7 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods
                 
                 
                 // Handle queue worker
-                var queueStatus = ((IQueueService)executionQueueService).GetQueueStatus();
+                var queueStatus = executionQueueService.GetQueueStatus();
                 // When the execution queue refuses new work, the caller gets 503 with a five
                 // second Retry-After instead of waiting on a request that cannot be queued.
                 if (!queueStatus.AcceptsMessages)
@@ -192,8 +192,7 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods
                 // The call blocks until a worker returns a response or the token is cancelled; the
                 // whole action parameter dictionary, including connectorConfiguration, is
                 // serialized as the parameters.
-                var response = await ((IQueueService<ExecutionRequestQueueItem, ExecutionResponseQueueItem, 
-                        ExecutionRequestMessage, ExecutionResponseMessage>)executionQueueService).
+                var response = await executionQueueService.
                     AddSynchronousRequestAndWaitForResponse(new ExecutionRequestMessage()
                     {
                         OperationInformation = OperationRuntimeConfigurationUtils.ToBase64(operationConfiguration, knownTypeRepository.KnownTypes),

@@ -101,13 +101,11 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods
 
                 if (Guid.TryParse(connectorConfiguration, out var configurationId))
                 {
-                    var configuration = await _configurationRepository.GetConfigurationByIdAsync(configurationId, context, cancellationToken);
-                    config = configuration;
+                    config = await _configurationRepository.GetConfigurationByIdAsync(configurationId, context, cancellationToken);
                 }
                 else
                 {
-                    var configurations1 = await _configurationRepository.GetAllConfigurationsAsync(cancellationToken);
-                    var configurations = configurations1;
+                    var configurations = await _configurationRepository.GetAllConfigurationsAsync(cancellationToken);
                     config = configurations.FirstOrDefault(c => c.Name == connectorConfiguration);
                     if (config != null)
                     {

@@ -101,13 +101,11 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods
 
                 if (Guid.TryParse(connectorConfiguration, out var configurationId))
                 {
-                    var configuration = await _configurationRepository.GetConfigurationByIdAsync(configurationId, context, cancellationToken);
-                    config = configuration;
+                    config = await _configurationRepository.GetConfigurationByIdAsync(configurationId, context, cancellationToken);
                 }
                 else
                 {
-                    var configurations1 = await _configurationRepository.GetAllConfigurationsAsync(cancellationToken);
-                    var configurations = configurations1;
+                    var configurations = await _configurationRepository.GetAllConfigurationsAsync(cancellationToken);
                     foreach (var candidate in configurations.Where(c => c.Name == connectorConfiguration))
                     {
                         config = await _configurationRepository.GetConfigurationByIdAsync(candidate.Id, context, cancellationToken);

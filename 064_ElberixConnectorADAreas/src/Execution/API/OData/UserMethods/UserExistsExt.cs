@@ -74,7 +74,7 @@ public class UserExistsExt : ODataController
             }
             // The queue is checked before any configuration lookup, so a busy service answers 503
             // with a five second Retry-After and does no partner or repository work.
-            var status = ((IQueueService)_executionQueueService).GetQueueStatus();
+            var status = _executionQueueService.GetQueueStatus();
             if (!status.AcceptsMessages)
             {
                 Response.Headers.RetryAfter = new StringValues("5");
@@ -149,7 +149,7 @@ public class UserExistsExt : ODataController
             // generic queue type; if the runtime service does not implement it, this throws and
             // becomes a CS-Generic 400. The call blocks until the queued execution answers or the
             // token is cancelled.
-            var response = await ((IQueueService<ExecutionRequestQueueItem, ExecutionResponseQueueItem, ExecutionRequestMessage, ExecutionResponseMessage>)(object)_executionQueueService).AddSynchronousRequestAndWaitForResponse(new ExecutionRequestMessage
+            var executionResponseMessage = await ((IQueueService<ExecutionRequestQueueItem, ExecutionResponseQueueItem, ExecutionRequestMessage, ExecutionResponseMessage>)(object)_executionQueueService).AddSynchronousRequestAndWaitForResponse(new ExecutionRequestMessage
             {
                 OperationInformation = operationRuntimeConfiguration.ToBase64(_knownTypeRepository.KnownTypes),
                 Parameters = JsonSerializer.Serialize(actionParameters),
@@ -159,7 +159,6 @@ public class UserExistsExt : ODataController
                 TargetName = "Message",
                 CreationTime = DateTime.UtcNow
             }, context, cancellationToken);
-            var executionResponseMessage = response;
             // Two failure levels exist: the queue or executor failing, handled here, and the
             // operation itself reporting failure inside the payload, handled after
             // deserialization.

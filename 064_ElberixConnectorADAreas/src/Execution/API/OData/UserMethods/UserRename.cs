@@ -70,7 +70,7 @@ public class UserRename : ODataController
             }
             // Checked first so an overloaded queue returns 503 with Retry-After 5 before any
             // lookup.
-            var status = ((IQueueService)_executionQueueService).GetQueueStatus();
+            var status = _executionQueueService.GetQueueStatus();
             if (!status.AcceptsMessages)
             {
                 Response.Headers.RetryAfter = new StringValues("5");
@@ -139,7 +139,7 @@ public class UserRename : ODataController
             // The cast through object relies on the runtime service implementing the generic queue
             // interface; a mismatch throws into the catch. The request waits for the executor's
             // reply.
-            var response = await ((IQueueService<ExecutionRequestQueueItem, ExecutionResponseQueueItem, ExecutionRequestMessage, ExecutionResponseMessage>)(object)_executionQueueService).AddSynchronousRequestAndWaitForResponse(new ExecutionRequestMessage
+            var executionResponseMessage = await ((IQueueService<ExecutionRequestQueueItem, ExecutionResponseQueueItem, ExecutionRequestMessage, ExecutionResponseMessage>)(object)_executionQueueService).AddSynchronousRequestAndWaitForResponse(new ExecutionRequestMessage
             {
                 OperationInformation = operationRuntimeConfiguration.ToBase64(_knownTypeRepository.KnownTypes),
                 Parameters = JsonSerializer.Serialize(actionParameters),
@@ -149,7 +149,6 @@ public class UserRename : ODataController
                 TargetName = "Message",
                 CreationTime = DateTime.UtcNow
             }, context, cancellationToken);
-            var executionResponseMessage = response;
             // Executor or queue failure; operation-level failure is checked separately after
             // reading the payload.
             if (executionResponseMessage.HasFailed)
