@@ -77,10 +77,8 @@ public class ODataActionGenerator : IIncrementalGenerator
 
             if (arg != null)
             {
-                var args = arg.TypeArgumentList.Arguments;
-
                 // Only the first type argument is used; the loop returns on its first pass.
-                foreach (var arg2 in args)
+                foreach (var arg2 in arg.TypeArgumentList.Arguments)
                 {
                     var typeSymbol = model.GetTypeInfo(arg2);
 
@@ -140,7 +138,7 @@ public class ODataActionGenerator : IIncrementalGenerator
         // Second step: Get operation parameter data
         var operationParameters = methodSyntax.ParameterList.Parameters.Select(p =>
         {
-            var type = semanticModel.GetTypeInfo((p.Type as TypeSyntax)).Type;
+            var type = semanticModel.GetTypeInfo(p.Type).Type;
 
             // System types keep their source spelling, for example "int" or "string"; every other
             // type uses the symbol's full display name.
@@ -232,9 +230,7 @@ public class ODataActionGenerator : IIncrementalGenerator
 
         template.Initialize(initParameters);
 
-        var generateActionCode = template.TransformText();
-
-        return generateActionCode;
+        return template.TransformText();
     }
 
     static bool IsAttributedMethod(SyntaxNode node) // Predicate, keeps only methods that carry attributes

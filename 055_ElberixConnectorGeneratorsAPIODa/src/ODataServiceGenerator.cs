@@ -136,9 +136,7 @@ namespace Elberix.Connector.Generators.API.OData
             // Parameters must be set before TransformText renders the template.
             containerTemplate.Initialize(containerInitParameters);
 
-            var actionSourceCode = containerTemplate.TransformText();
-
-            return actionSourceCode;
+            return containerTemplate.TransformText();
         }
     }
 }
