@@ -139,7 +139,7 @@ namespace Elberix.Connector.ApiConnector.Shared.DesignTime
                     break;
 
                 case VariableType.Record:
-                    var record = new RecordWorkflowVariable
+                    newResult.WorkflowVariable = new RecordWorkflowVariable
                     {
                         Name = parameterMetadata.Name,
                         TypeName = parameterMetadata.OutputParameter.DotNetTypeName,
@@ -148,10 +148,9 @@ namespace Elberix.Connector.ApiConnector.Shared.DesignTime
                             .Where( cc => cc != null)
                             .ToList()
                     };
-                    newResult.WorkflowVariable = record;
                     break;
                 case VariableType.Table:
-                    var table = new TableWorkflowVariable
+                    newResult.WorkflowVariable = new TableWorkflowVariable
                     {
                         Name = parameterMetadata.Name,
                         TypeName = parameterMetadata.OutputParameter.DotNetTypeName,
@@ -159,7 +158,6 @@ namespace Elberix.Connector.ApiConnector.Shared.DesignTime
                             .Where( cc => cc != null)
                             .ToList()
                     };
-                    newResult.WorkflowVariable = table;
                     break;
                 default:
                     // Thrown for any VariableType besides Simple, Record and Table.
