@@ -139,10 +139,8 @@ namespace Elberix.Connector.Database.Db2.Areas.Execution
                     logger.LogInformation(requestMessage.CorrelationId, requestContext.Partner, "Session created");
                     responseMessage.BinaryData = new Dictionary<Guid, byte[]>();
 
-                    var response = await ExecuteAsync(requestMessage, commandElement,
+                    responseMessage.Response = await ExecuteAsync(requestMessage, commandElement,
                         requestContext.Partner, parameters, session, responseMessage.BinaryData, databaseConnectorConfiguration, cancellationToken);
-
-                    responseMessage.Response = response;
 
                     session.Commit();
 
@@ -262,22 +260,20 @@ namespace Elberix.Connector.Database.Db2.Areas.Execution
                     return "{}";
                 }
 
-                var json = System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, object>
+                return System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, object>
                     {
                         {
                             targetName, result.ToDictionary(r => r.Key, r => r.Value.Value)
                         }
                     }
                 );
-                return json;
             }
 
             private object GetValue(DatabaseValue value)
             {
                 bool IsNumericType(Type t)
                 {
-                    TypeCode typeCode = Type.GetTypeCode(t);
-                    switch (typeCode)
+                    switch (Type.GetTypeCode(t))
                     {
                         case TypeCode.Byte:
                         case TypeCode.SByte:

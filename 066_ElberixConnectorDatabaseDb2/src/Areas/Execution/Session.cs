@@ -170,9 +170,7 @@ public class Session : IDisposable
 
         var cs = builder.ConnectionString;
 
-        var connection = new DB2Connection(cs);
-
-        return connection;
+        return new DB2Connection(cs);
     }
 
     void IDisposable.Dispose()

@@ -40,7 +40,7 @@ namespace Elberix.Connector.Database.Db2.Areas.Operations
             // a quote inside a comment or a comment marker inside a literal is not misread. Each
             // is replaced character for character rather than removed, keeping every later offset
             // valid; a line comment stops at its line end.
-            var washed = Regex.Replace(
+            return Regex.Replace(
                                    commandText,
                                    @"'[^']*(?:'|\z)|/\*(?>(?:(?>[^*]+)|\*(?!/))*)\*/|--.*",
                                    (match) =>
@@ -48,8 +48,6 @@ namespace Elberix.Connector.Database.Db2.Areas.Operations
                                        return new string(' ', match.Value.Length);
                                    }
                                   );
-
-            return washed;
         }
 
         /// <summary>

@@ -29,12 +29,10 @@ namespace Elberix.Connector.Database.Db2.Areas.Operations
             command.CommandText = parameterizedCommand.CommandText;
 
             foreach (ParameterizedCommand.ParameterWrapper parameter in parameterizedCommand.Parameters)
-                command.Parameters.Add((object)parameter.DbParameter);
+                command.Parameters.Add(parameter.DbParameter);
             
             // SequentialAccess means columns must be read in order, and each value once.
-            var reader = await command.ExecuteReaderAsync(CommandBehavior.SequentialAccess, cancellationToken);
-
-            return reader;
+            return await command.ExecuteReaderAsync(CommandBehavior.SequentialAccess, cancellationToken);
         }
 
         

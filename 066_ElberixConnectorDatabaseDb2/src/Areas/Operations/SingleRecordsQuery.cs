@@ -31,7 +31,7 @@ namespace Elberix.Connector.Database.Db2.Areas.Operations
             command.CommandText = parameterizedCommand.CommandText;
 
             foreach (ParameterizedCommand.ParameterWrapper parameter in parameterizedCommand.Parameters)
-                command.Parameters.Add((object)parameter.DbParameter);
+                command.Parameters.Add(parameter.DbParameter);
 
             // SingleRow only hints to the provider; the caller still sees just the first row.
             var reader = await command.ExecuteReaderAsync(CommandBehavior.SingleRow, cancellationToken);

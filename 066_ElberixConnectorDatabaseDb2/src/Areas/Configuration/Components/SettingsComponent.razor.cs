@@ -93,12 +93,12 @@ public class SettingsComponent : ComponentBase
         {
             items.OpenComponent<RadzenSelectBarItem>(77);
             items.AddComponentParameter(78, "Text", "Yes");
-            items.AddComponentParameter(79, "Value", (object)true);
+            items.AddComponentParameter(79, "Value", true);
             items.CloseComponent();
             items.AddMarkupContent(80, "\r\n                        ");
             items.OpenComponent<RadzenSelectBarItem>(81);
             items.AddComponentParameter(82, "Text", "No");
-            items.AddComponentParameter(83, "Value", (object)false);
+            items.AddComponentParameter(83, "Value", false);
             items.CloseComponent();
         }));
         builder.CloseComponent();

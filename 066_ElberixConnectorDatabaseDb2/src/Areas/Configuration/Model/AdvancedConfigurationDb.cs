@@ -69,7 +69,7 @@ public class AdvancedConfigurationDb
     /// </summary>
     public static AdvancedConfigurationDb FromDomain(AdvancedConfiguration domainObject, Db2DatabaseConnectorConfigurationDb parent)
     {
-        var db = new AdvancedConfigurationDb
+        return new AdvancedConfigurationDb
         {
             InitializationCommand = domainObject.InitializationCommand,
             CleanupCommand = domainObject.CleanupCommand,
@@ -81,6 +81,5 @@ public class AdvancedConfigurationDb
             Id = domainObject.Id,
             ParentId = domainObject.ParentId, 
         };
-        return db;
     }
 }
