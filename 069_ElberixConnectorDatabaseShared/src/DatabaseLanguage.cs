@@ -160,13 +160,11 @@ namespace Elberix.Connector.Database.Shared
 			var usedParameters = GetUsedParameters(commandText, inputs);
 			if (!isPositional)
 			{
-				var parameters = new ParameterizedCommand
+				return new ParameterizedCommand
 				                 	{
 				                 		CommandText = commandText,
 				                 		Parameters = usedParameters.Select(pair => CreateParameter(command, pair.Key, pair.Value)).ToArray()
 				                 	};
-
-				return parameters;
 			}
 
 			string[] parameterOrder;
@@ -183,13 +181,11 @@ namespace Elberix.Connector.Database.Shared
 				                                                    result = result + (result == "" ? "" : ", ") + param)));
 			}
 
-			var posParams = new ParameterizedCommand
+			return new ParameterizedCommand
 			                	{
 			                		CommandText = positionalCommandText,
 			                		Parameters = parameterOrder.Select(p => CreateParameter(command, p, usedParameters[p])).ToArray()
 			                	};
-
-			return posParams;
 		}
 
 		public IDbCommand CreateCommand(IDbConnection connection)

@@ -36,8 +36,7 @@ namespace Elberix.Connector.Database.Shared.Query
 		/// </summary>
 		public override IEnumerable<VariableUsage> GetRequiredVariables(WorkflowVariableCollection variableSpace)
 		{
-			var baseVariables = base.GetRequiredVariables(variableSpace);
-			foreach (var baseVariable in baseVariables)
+			foreach (var baseVariable in base.GetRequiredVariables(variableSpace))
 			{
 				yield return baseVariable;
 			}
