@@ -247,7 +247,7 @@ namespace Elberix.Connector.Database.WELTADOR10.Areas.Configuration.Pages
             builder.OpenComponent<SfDropDownList<string, string>>(sequence + 2);
             // Both Yes/No properties are stored as the literal strings "Yes" and "No". A stored
             // value that is not one of these two is not found among the options.
-            builder.AddComponentParameter(sequence + 3, "DataSource", (IEnumerable<string>)YesNoOptions);
+            builder.AddComponentParameter(sequence + 3, "DataSource", YesNoOptions);
             builder.AddComponentParameter(sequence + 4, "Placeholder", placeholder);
             builder.AddComponentParameter(sequence + 5, "FloatLabelType", FloatLabelType.Always);
             builder.AddComponentParameter(sequence + 6, "Value", value);
