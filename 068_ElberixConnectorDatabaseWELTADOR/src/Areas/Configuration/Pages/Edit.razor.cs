@@ -233,7 +233,7 @@ public class Edit : EditBase<WELTADOR9DatabaseConnectorConfiguration>
         builder.OpenComponent<SfDropDownList<string, string>>(92);
         // The list holds plain strings, so RunAsFlowUser stores the chosen text, "Yes" or "No",
         // rather than a bool.
-        builder.AddComponentParameter(93, "DataSource", (IEnumerable<string>)new[] { "Yes", "No" });
+        builder.AddComponentParameter(93, "DataSource", new[] { "Yes", "No" });
         builder.AddComponentParameter(94, "Placeholder", "Run as Flow User:");
         builder.AddComponentParameter(95, "FloatLabelType", FloatLabelType.Always);
         builder.AddComponentParameter(96, "Value", ConnectorConfiguration.RunAsFlowUser);
