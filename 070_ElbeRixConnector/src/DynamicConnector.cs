@@ -64,13 +64,11 @@ namespace ElbeRix.Connector
         public CommandMetadata GetCommandMetadata(XElement commandConfigurationEl, IDictionary<string, string> messageHeaders)
         {
             // messageHeaders is not used; contracts come only from the command configuration.
-            var contracts = new CommandMetadata()
+            return new CommandMetadata()
             {
                 Input = GetInputContract(commandConfigurationEl),
                 Output = GetOutPutContract(commandConfigurationEl)
             };
-
-            return contracts;
         }
 
         /// <summary>

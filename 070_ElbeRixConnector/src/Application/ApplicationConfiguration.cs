@@ -83,8 +83,7 @@ namespace ElbeRix.Connector.Application
             if (this.ConnectorIdByCommandId.ContainsKey(commandName))
             {
                 var connectorId = this.ConnectorIdByCommandId[commandName];
-                var connectorConfig = GetConnectorConfiguration(connectorId);
-                return connectorConfig;
+                return GetConnectorConfiguration(connectorId);
             }
 
             throw new KeyNotFoundException(string.Format(CultureInfo.InvariantCulture, "Cannot find command named '{0}'", commandName));
@@ -127,8 +126,7 @@ namespace ElbeRix.Connector.Application
             {
                 // Namespace declarations on each connector element are moved up to the application
                 // element, so the output declares each prefix once at the root.
-                var namespaces = connectorEl.Attributes().Where(a => a.IsNamespaceDeclaration && (XNamespace)a.Name.NamespaceName != ns);
-                foreach (var prefix in namespaces)
+                foreach (var prefix in connectorEl.Attributes().Where(a => a.IsNamespaceDeclaration && (XNamespace)a.Name.NamespaceName != ns))
                 {
                     // Matches the prefix alone or with a numeric suffix. For example, with prefix
                     // "a", it matches "a", "a1" and "a12".

@@ -23,15 +23,13 @@ namespace ElbeRix.Connector.Application
             var ns = ApplicationConfiguration.ConnectorApplicationNamespace;
             var documentationEl = commandEl.Element(ns + "documentation");
             var isPublicEl = commandEl.Attribute("public");
-            var cc = new CommandConfiguration
+            return new CommandConfiguration
             {
                 Name = commandEl.Attribute("name").Value,
                 ConnectorConfigurationEl = commandEl.Elements().First(el => el.Name.Namespace != ns),
                 DocumentationText = documentationEl != null ? documentationEl.Value : string.Empty,
                 IsPublic = isPublicEl != null && XmlConvert.ToBoolean(isPublicEl.Value)
             };
-
-            return cc;
         }
 
         public XElement ToXElement()

@@ -51,7 +51,7 @@ namespace ElbeRix.Connector.Application
                 .Select(CommandConfiguration.Parse)
                 .ToDictionary(c => c.Name, c => c);
 
-            var cc = new ConnectorConfiguration
+            return new ConnectorConfiguration
             {
                 Name = connectorEl.Attribute("name").Value,
                 AssemblyName = connectorEl.Attribute("assemblyName").Value,
@@ -61,8 +61,6 @@ namespace ElbeRix.Connector.Application
                 GlobalConfigurationEl = connectorEl.Element(ApplicationConfiguration.ConnectorApplicationNamespace + "settings").Elements().FirstOrDefault(),
                 Commands = commands
             };
-
-            return cc;
         }
 
         /// <summary>

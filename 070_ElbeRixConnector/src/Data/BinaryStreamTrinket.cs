@@ -28,8 +28,7 @@ namespace ElbeRix.Connector.Data
 				using (var stream = GetStream())
 				{
 					stream.CopyTo(ms);
-					var result = ms.ToArray();
-					return result;
+					return ms.ToArray();
 				}
 			}
 		}

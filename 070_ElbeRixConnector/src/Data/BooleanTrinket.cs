@@ -57,7 +57,7 @@ namespace ElbeRix.Connector.Data
                     return base.CompareTo(obj);
                 }
 
-                return CompareTo((object)result);
+                return CompareTo(result);
             }
         }
 

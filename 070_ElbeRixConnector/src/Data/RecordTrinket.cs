@@ -275,7 +275,7 @@ namespace ElbeRix.Connector.Data
 
 		public IEnumerator<KeyValuePair<string, Trinket>> GetEnumerator()
 		{
-			return (IEnumerator<KeyValuePair<string, Trinket>>)this.dictionary.GetEnumerator();
+			return this.dictionary.GetEnumerator();
 		}
 
 		public override bool Equals(Object obj)

@@ -252,14 +252,12 @@ namespace ElbeRix.Connector.Data
 					// A record set converted this way round keeps only its first row.
 					RecordTrinket recordTrinket = trinket.Convert<RecordTrinket>();
 
-					var table = new RecordSetTrinket(
+					return new RecordSetTrinket(
 						new RecordSetContract(recordTrinket.Keys),
 						new RecordSetTrinket.SerializableRecordSetTrinketProvider (new List<Dictionary<string, Trinket>>() {
 																recordTrinket.Dictionary.ToDictionary(x => x.Key, x => x.Value)
 															}, recordTrinket.Keys)
 					);
-
-					return table;
 				}
 				catch {}
 			}
