@@ -387,25 +387,22 @@ namespace Elberix.Connector.Net4.Database.DB2iSeries.Runtime.Areas.Execution
                 connection.Open();
                 connection.Close();
 
-                var response = new TestCredentialsResponse
+                return new TestCredentialsResponse
                 {
                     Success = true,
                     CorrelationId = requestMessage.CorrelationId,
                     ResultType = TestResultType.Success,
                 };
-
-                return response;
             }
             catch (Exception exception)
             {
-                var response = new TestCredentialsResponse
+                return new TestCredentialsResponse
                 {
                     Success = false,
                     CorrelationId = requestMessage.CorrelationId,
                     ResultType = TestResultType.Failure,
                     Message = exception.Message
                 };
-                return response;
             }
         }
     }

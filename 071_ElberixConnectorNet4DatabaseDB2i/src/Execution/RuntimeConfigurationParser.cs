@@ -7,13 +7,12 @@ namespace Elberix.Connector.Net4.Database.DB2iSeries.Runtime.Areas.Execution
     {
         public static DB2iSeriesDatabaseRuntimeConfiguration GetRuntimeConfiguration(ExecutionRequestMessage requestMessage)
         {
-            DB2iSeriesDatabaseRuntimeConfiguration runtimeConfiguration = new DB2iSeriesDatabaseRuntimeConfiguration
+            return new DB2iSeriesDatabaseRuntimeConfiguration
             {
                 User = requestMessage.Username,
                 Password = requestMessage.Password,
                 FlowUserId = requestMessage.FlowUser
             };
-            return runtimeConfiguration;
         }
     }
 }
