@@ -236,9 +236,7 @@ namespace Elberix.Connector.Net4.Database.WELTADOR10.Runtime.Areas.Execution
         {
             bool IsNumericType(Type t)
             {
-                var code = Type.GetTypeCode(t);
-
-                switch (code)
+                switch (Type.GetTypeCode(t))
                 {
                     case TypeCode.SByte:
                     case TypeCode.Byte:
@@ -271,7 +269,7 @@ namespace Elberix.Connector.Net4.Database.WELTADOR10.Runtime.Areas.Execution
             {
                 if (value.Value is DBNull dbnull)
                 {
-                    return (string)null;
+                    return null;
                 }
             }
 
