@@ -69,9 +69,7 @@ namespace Elberix.Connector.SpeciesInformation.XmlConfiguration
             // and lookup returns the built-in one.
             var allConnectorInfos = nativeConnectorInfos.Union(customConnectorInfos).ToList();
             // The filter decides the final cached content and order.
-            var filteredConnectorInfo = ConnectorInfoFilter.FilterConnectors(allConnectorInfos);
-
-            return filteredConnectorInfo;
+            return ConnectorInfoFilter.FilterConnectors(allConnectorInfos);
         }
 
     }
