@@ -81,13 +81,9 @@ namespace Elberix.Connector.WcfClient
 
             var channel = (IClientChannel)channelFactory.CreateChannel();
 
-            var extensions = channelExtensions;
-
-
-
             // The same extension instances are added to every channel, so they are shared across
             // all channels from this factory.
-            foreach (var extension in extensions)
+            foreach (var extension in channelExtensions)
 
             {
 
