@@ -162,12 +162,10 @@ namespace Elberix.Connector.UI.ApiConnector
             {
                 case VariableType.Simple:
 
-                    var s = new SimpleWorkflowVariable
+                    return new SimpleWorkflowVariable
                     {
                         Name = safeName
                     };
-
-                    return s;
                 case VariableType.Table:
 
                     var t = new TableWorkflowVariable

@@ -595,7 +595,7 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
                 this.panel = new Panel() { BackColor = System.Drawing.Color.White, Height = 26 };
                 this.label = new Label
                 {
-                    Font = new System.Drawing.Font("Segoe UI", 6.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0))),
+                    Font = new System.Drawing.Font("Segoe UI", 6.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0),
                     ForeColor = System.Drawing.Color.Gray,
                     Dock = DockStyle.Fill,
                     AutoSize = false,
@@ -699,12 +699,12 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
         {
             return new TextOnlyButton()
             {
-                ActiveForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(64))))),
+                ActiveForeColor = System.Drawing.Color.FromArgb(((byte)(0)), ((byte)(0)), ((byte)(64))),
                 DisabledForeColor = System.Drawing.Color.LightGray,
                 DrawLines = false,
-                Font = new System.Drawing.Font("Segoe UI", 6.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0))),
+                Font = new System.Drawing.Font("Segoe UI", 6.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0),
                 ForeColor = System.Drawing.Color.Gray,
-                HoverForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(192)))), ((int)(((byte)(192))))),
+                HoverForeColor = System.Drawing.Color.FromArgb(((byte)(0)), ((byte)(192)), ((byte)(192))),
                 SelectedTab = false,
                 Size = new System.Drawing.Size(40, 23),
                 Text = text,
