@@ -146,7 +146,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls
 
                 if (variable is SimpleWorkflowVariable && this.TargetTypes.Contains(VariableType.Simple))
                 {
-                    node = new ComboTreeNode(((WorkflowVariable)variable).Name)
+                    node = new ComboTreeNode(variable.Name)
                     {
                         ImageIndex = 0,
                         ExpandedImageIndex = 0,
@@ -155,7 +155,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls
                 }
                 else if (variable is TableWorkflowVariable && this.TargetTypes.Contains(VariableType.Table))
                 {
-                    node = new ComboTreeNode(((WorkflowVariable)variable).Name)
+                    node = new ComboTreeNode(variable.Name)
                     {
                         ImageIndex = 2,
                         ExpandedImageIndex = 2,
@@ -177,7 +177,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls
                         // target type.
                         if (record.Children.Any())
                         {
-                            node = new ComboTreeNode(((WorkflowVariable)record).Name)
+                            node = new ComboTreeNode(record.Name)
                             {
                                 ImageIndex = 1,
                                 ExpandedImageIndex = 1,

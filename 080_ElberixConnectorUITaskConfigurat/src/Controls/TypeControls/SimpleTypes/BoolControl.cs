@@ -68,7 +68,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTyp
             UpdateText();
             // Mirrors the three check states: Checked is true, Unchecked is false, Indeterminate
             // is null.
-            value = CheckState == CheckState.Checked ? (object)true : CheckState == CheckState.Unchecked ? false : (object)null;
+            value = CheckState == CheckState.Checked ? true : CheckState == CheckState.Unchecked ? false : null;
             UpdateValue();
         }
 

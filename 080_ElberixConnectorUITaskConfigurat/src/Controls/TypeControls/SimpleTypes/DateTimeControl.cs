@@ -66,7 +66,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTyp
         private void DateTimeControl_ValueChanged(object sender, EventArgs e)
         {
             // Reports the picker's DateTime when the box is checked, and null when it is not.
-            value = Checked ? (object)Value : null;
+            value = Checked ? Value : null;
             UpdateValue();
         }
 

@@ -68,7 +68,7 @@ namespace Elberix.Connector.UI.TaskConfiguration.Controls.TypeControls.SimpleTyp
         {
             // An unchecked box reports null. A checked one wraps the picker's DateTime, which
             // takes the local zone's offset for that date.
-            value = Checked ? (object)new DateTimeOffset(Value) : null;
+            value = Checked ? new DateTimeOffset(Value) : null;
             UpdateValue();
         }
 
