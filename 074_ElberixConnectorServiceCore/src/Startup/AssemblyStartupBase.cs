@@ -61,7 +61,7 @@ public abstract class AssemblyStartupBase<TConfig> : ApiConnectorStartupBase<TCo
 
     protected override EnabledCategory[] GetEnabledLiveLoggingCategories()
     {
-        EnabledCategory[] result = [
+        return [
             new EnabledCategory
             {
                 // Generic type names end in a backtick and arity; the split drops it so the
@@ -70,7 +70,6 @@ public abstract class AssemblyStartupBase<TConfig> : ApiConnectorStartupBase<TCo
                 ShortName = typeof(AssemblyExecutionService<>).GetCustomAttribute<LoggingCategoryAttribute>().LoggingCategory
             }
         ];
-        return result;
     }
 
     protected void Configure<TDb>(IServiceScopeFactory scopedFactory,

@@ -39,7 +39,7 @@ public class RequestConsumerWorkerManagerHealthCheckBase<T> : WorkerManagerHealt
 
         // Example: MaxWorkers 5 and 4 partners give a capacity of 20; 18 running gives 0.9, which
         // is Degraded.
-        if (((float)workerManager.CurrentlyRunningWorkers / ((float)workerManager.ScalingSettings.MaxWorkers * workerManager.NumberOfPartners)) >= 0.9)
+        if ((workerManager.CurrentlyRunningWorkers / ((float)workerManager.ScalingSettings.MaxWorkers * workerManager.NumberOfPartners)) >= 0.9)
         {
             return HealthCheckResult.Degraded("Running at close to max capacity");
         }

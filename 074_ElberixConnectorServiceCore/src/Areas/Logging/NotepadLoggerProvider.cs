@@ -270,13 +270,12 @@ public sealed class NotepadLoggerProvider : ILoggerProvider
         {
             var edit = notepadWindows.GetOrAdd(targetWindow, s =>
             {
-                var edit = FindNotepadWindow(targetWindow);
-                return edit;
+                return FindNotepadWindow(targetWindow);
             });
 
             // If the cached handle no longer names a window, it is treated as stale, for example
             // because the window was closed.
-            SendMessage(edit, EM_REPLACESEL, (IntPtr)1, message);
+            SendMessage(edit, EM_REPLACESEL, 1, message);
             if (!IsWindow(edit))
             {
                 // Only the thread that removes the stale entry looks the window up again and
@@ -284,7 +283,7 @@ public sealed class NotepadLoggerProvider : ILoggerProvider
                 if (notepadWindows.TryRemove(targetWindow, out var _))
                 {
                     edit = notepadWindows.GetOrAdd(targetWindow, s => FindNotepadWindow(targetWindow));
-                    SendMessage(edit, EM_REPLACESEL, (IntPtr)1, message);
+                    SendMessage(edit, EM_REPLACESEL, 1, message);
                 }
             }
         }

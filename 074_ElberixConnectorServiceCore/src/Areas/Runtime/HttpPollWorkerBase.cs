@@ -67,7 +67,7 @@ public abstract class HttpPollWorkerBase<TRequest, TResponse, TMessageRequest, T
         HttpClient = httpClientFactory.CreateClient();
         // HttpClient.Timeout covers each whole request. When it elapses, GetAsync throws
         // TaskCanceledException, which WaitForJob treats as an idle poll.
-        HttpClient.Timeout = (TimeSpan)Endpoint.PollTimeout;
+        HttpClient.Timeout = Endpoint.PollTimeout;
 
         // Apply the desired type of authorization to the client
         Endpoint.Partner.HttpPoll.ApplyAuthorization(HttpClient, Endpoint);

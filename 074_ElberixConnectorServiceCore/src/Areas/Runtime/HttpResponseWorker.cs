@@ -80,8 +80,7 @@ public abstract class HttpResponseWorker<TRequest, TResponse, TMessageRequest, T
             throw new OperationCanceledException();
         }
 
-        var result = await _queueService.DequeueResponse(cancellationToken);
-        return result;
+        return await _queueService.DequeueResponse(cancellationToken);
     }
 
     /// <summary>
@@ -112,7 +111,7 @@ public abstract class HttpResponseWorker<TRequest, TResponse, TMessageRequest, T
 
         //Get a singlet client addressed at the endpoint
         var client = _httpClientFactory.CreateClient();
-        client.Timeout = (TimeSpan)endpoint.PollTimeout;
+        client.Timeout = endpoint.PollTimeout;
 
         HttpResponseMessage postResponse;
 

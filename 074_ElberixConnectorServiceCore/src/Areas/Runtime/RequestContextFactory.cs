@@ -31,14 +31,13 @@ class RequestContextFactory : IRequestContextFactory
     {
         // Environment stays null and CancellationToken stays CancellationToken.None. Every
         // overload takes Created from the environment service's clock, not from DateTime directly.
-        var result = new RequestContext
+        return new RequestContext
         {
             ConnectorId = connectorId,
             CorrelationId = correlationId,
             Partner = partner,
             Created = _environmentService.DateTimeService.UtcNow,
         };
-        return result;
     }
 
     /// <summary>
@@ -51,7 +50,7 @@ class RequestContextFactory : IRequestContextFactory
     /// <returns></returns>
     public IRequestContext CreateContext(Guid connectorId, string environment, Guid correlationId, IPartner partner)
     {
-        var result = new RequestContext
+        return new RequestContext
         {
             ConnectorId = connectorId,
             Environment = environment,
@@ -59,7 +58,6 @@ class RequestContextFactory : IRequestContextFactory
             Partner = partner,
             Created = _environmentService.DateTimeService.UtcNow,
         };
-        return result;
     }
 
     /// <summary>
@@ -72,13 +70,12 @@ class RequestContextFactory : IRequestContextFactory
     {
         // ConnectorId stays Guid.Empty and Environment stays null, because only the correlation id
         // and partner are known.
-        var result = new RequestContext
+        return new RequestContext
         {
             CorrelationId = correlationId,
             Partner = partner,
             Created = _environmentService.DateTimeService.UtcNow,
         };
-        return result;
     }
 
     /// <summary>
@@ -92,14 +89,13 @@ class RequestContextFactory : IRequestContextFactory
     {
         // This is the only overload taking both a correlation id and a token. The poll worker uses
         // it to tie each request to its cancellation.
-        var result = new RequestContext
+        return new RequestContext
         {
             CorrelationId = correlationId,
             Partner = partner,
             Created = _environmentService.DateTimeService.UtcNow,
             CancellationToken = cancellationToken
         };
-        return result;
     }
 
     /// <summary>
@@ -112,14 +108,13 @@ class RequestContextFactory : IRequestContextFactory
     {
         // A fresh correlation id is drawn from GuidService because the caller has none.
         var correlationId = _environmentService.GuidService.NewGuid();
-        var result = new RequestContext
+        return new RequestContext
         {
             CorrelationId = correlationId,
             Partner = partner,
             Created = _environmentService.DateTimeService.UtcNow,
             CancellationToken = cancellationToken
         };
-        return result;
     }
 
     /// <summary>
@@ -130,13 +125,12 @@ class RequestContextFactory : IRequestContextFactory
     {
         // Ad-hoc contexts get a new correlation id and a fixed partner. With no token given,
         // CancellationToken.None means work under them cannot be cancelled through the context.
-        var result = new RequestContext
+        return new RequestContext
         {
             CorrelationId = _environmentService.GuidService.NewGuid(),
             Partner = Partner.Model.Partner.InternalPartner,
             Created = _environmentService.DateTimeService.UtcNow,
         };
-        return result;
     }
 
     /// <summary>
@@ -145,12 +139,11 @@ class RequestContextFactory : IRequestContextFactory
     /// <returns></returns>
     public IRequestContext CreateConnectorServiceAdHocContext()
     {
-        var result = new RequestContext
+        return new RequestContext
         {
             CorrelationId = _environmentService.GuidService.NewGuid(),
             Partner = Partner.Model.Partner.ConnectorServicePartner,
             Created = _environmentService.DateTimeService.UtcNow,
         };
-        return result;
     }
 }

@@ -213,15 +213,14 @@ public class ConnectorServiceTask
         // type.
         if (typeCollection.ContainsType(typeName) == false)
           typeCollection.Add(record);
-        var result = new RecordVariable(safeName, new DerivedComplexContents(typeCollection, typeName));
-        return result;
+        return new RecordVariable(safeName, new DerivedComplexContents(typeCollection, typeName));
       case Elberix.Connector.Shared.DesignTime.Model.VariableType.Table:
       case Elberix.Connector.Shared.DesignTime.Model.VariableType.Dynamic:
         var tableVariable =
           new TableVariable(safeName,
               GetMembers(caasVariable as Elberix.Connector.Shared.DesignTime.Model.ComplexWorkflowVariable));
         if (typeCollection.ContainsType(typeName) == false)
-          typeCollection.Add(typeName, ((ComplexVariable)tableVariable).ComplexContents);
+          typeCollection.Add(typeName, tableVariable.ComplexContents);
         return tableVariable;
       default:
         throw new ArgumentOutOfRangeException();

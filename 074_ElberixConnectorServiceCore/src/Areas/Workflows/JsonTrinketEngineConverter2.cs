@@ -242,8 +242,7 @@ namespace Elberix.Connector.Service.Core.Areas.Workflows
                 : rows[0].Keys.Where(k => rows.All(r => r.ContainsKey(k)));
 
             RecordTrinketEnumerableReader trinketReader = new RecordTrinketEnumerableReader(rows, fieldNames);
-            var result = await tableFactory.CreateTableTrinket(trinketReader, fieldNames);
-            return result;
+            return await tableFactory.CreateTableTrinket(trinketReader, fieldNames);
 
         }
 

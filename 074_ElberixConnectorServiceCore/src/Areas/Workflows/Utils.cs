@@ -49,8 +49,7 @@ namespace Elberix.Connector.Service.Core.Areas.Workflows
                 var serializer = new JsonTrinketSerializer(converter);
                 // Reading goes through JsonTrinketSerializer, which is expected to call this
                 // converter's ReadJson for TrinketDictionary.
-                var deserializedTrinketDictionary = serializer.Deserialize<TrinketDictionary>(new System.IO.StringReader(json));
-                return deserializedTrinketDictionary;
+                return serializer.Deserialize<TrinketDictionary>(new System.IO.StringReader(json));
 
             }
             catch (Exception e)

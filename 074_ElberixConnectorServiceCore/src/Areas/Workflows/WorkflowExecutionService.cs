@@ -49,7 +49,7 @@ namespace Elberix.Connector.Service.Core.Areas.Workflows
                 await this.MapToWorkflowStuff(trinkets, trinkets, runtimeValue);
             Workflow workflow = await this.workflowProvider.GetWorkflow(workflowId, cancellationToken);
             MachineWorkflowExecution workflowExecution = await MachineWorkflowExecution.Create(workflow, context, new NoNeighborHood(), trinkets);
-            MachineWorkflowExecution.RunResult runResult = await workflowExecution.RunAsync(new TimeMeasurement((INcDiagnosticLogger)null), cancellationToken);
+            MachineWorkflowExecution.RunResult runResult = await workflowExecution.RunAsync(new TimeMeasurement(null), cancellationToken);
             return await Utils.TransformTrinketSpaceToJson(runResult.RecordTrinket.ToTrinketSpace(), new InMemoryTreasurer(), null);
         }
 

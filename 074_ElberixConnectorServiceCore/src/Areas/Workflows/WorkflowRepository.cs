@@ -199,15 +199,13 @@ namespace Elberix.Connector.Service.Core.Areas.Workflows
                 new ReflectionTypeResolver(), FlowEngineTypeConverters.DefaultResolver);
 
             PackingContext context = workflowXmlUnpackingKit.CreatePackingContext();
-            Workflow workflow = await context.ReadAndUnpackAsync<Workflow>(workflowJson);
-            return workflow;
+            return await context.ReadAndUnpackAsync<Workflow>(workflowJson);
         }
 
         public async Task<string> GetWorkflowXml(string versionId, CancellationToken cancellationToken)
         {
-            string workflowContent =
+            return 
                 await File.ReadAllTextAsync(Path.Combine(_outputPath, $"{versionId}.xml"), cancellationToken);
-            return workflowContent;
         }
 
         public async Task<ConnectorTaskCollection> GetConnectorTask(string workflowVersionId,
@@ -224,10 +222,8 @@ namespace Elberix.Connector.Service.Core.Areas.Workflows
 
             PackingContext context = workflowXmlUnpackingKit.CreatePackingContext();
 
-            ConnectorTaskCollection connectorTaskCollection =
+            return 
                 await context.ReadAndUnpackAsync<ConnectorTaskCollection>(workflowJson);
-
-            return connectorTaskCollection;
         }
 
         public async Task<int> DeleteWorkflow(DBModel.Workflow workflow, CancellationToken cancellationToken)
@@ -247,9 +243,7 @@ namespace Elberix.Connector.Service.Core.Areas.Workflows
 
                 // The pattern is a prefix match, so any file whose name starts with this id is
                 // deleted, not only the .workflow, .tasks and .xml files written by AddWorkflow.
-                string[] fileList = Directory.GetFiles(_outputPath, $"{workflow.Id}*.*");
-
-                foreach (string filePath in fileList)
+                foreach (string filePath in Directory.GetFiles(_outputPath, $"{workflow.Id}*.*"))
                 {
                     // Each file is deleted on its own, so one locked or missing file does not stop
                     // the rest from being removed.

@@ -38,7 +38,7 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.DBModel
         /// </summary>
         public virtual T ToDomain(IDataProtector protector)
         {
-            var conf = new T()
+            return new T()
             {
                 Id = Id,
                 Name = Name,
@@ -46,8 +46,6 @@ namespace Elberix.Connector.Service.Core.Areas.Configuration.DBModel
                 ParentId = ParentId,
                 Tags = Tags
             };
-
-            return conf;
         }
 
         /// <summary>

@@ -230,9 +230,7 @@ public class ConfigurationRepository<TConfiguration, TConfigurationDb, TConnecto
 			if (requestContext?.Partner != null && configuration != null)
 			{
 				// Iterate the domain properties to find what might have the partner settings we might need
-				var myProps = configuration.GetType().GetProperties().Where(p => p.GetCustomAttribute<PartnerSpecificSettingAttribute>() != null);
-
-				foreach (var myProp in myProps)
+				foreach (var myProp in configuration.GetType().GetProperties().Where(p => p.GetCustomAttribute<PartnerSpecificSettingAttribute>() != null))
 				{
 					// Every property marked with PartnerSpecificSettingAttribute must also carry
 					// UserConfigurableAttribute, whose Id is the setting key; without it this

@@ -74,8 +74,7 @@ public class ConfigurationPushService<TConfig> : BackgroundService, IConfigurati
     /// </summary>
     private void PartnerUpdated(IPartner partner)
     {
-        var configs = configurationRepository.GetAllConfigurationsAsync(cancellationToken).Result;
-        foreach(var config in configs)
+        foreach(var config in configurationRepository.GetAllConfigurationsAsync(cancellationToken).Result)
         {
             PushConfigurationUpdatedAsync(config, cancellationToken).Wait(cancellationToken);
         }

@@ -93,9 +93,7 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Services
 				throw new OperationCanceledException();
 			}
 
-			var result = await ExecutionQueueService.DequeueRequest(cancellationToken);
-
-			return result;
+			return await ExecutionQueueService.DequeueRequest(cancellationToken);
 		}
 
 		/// <summary>

@@ -45,7 +45,7 @@ namespace Elberix.Connector.Service.Core.Areas.FeatureControl.Services
 
         public async Task<FeatureFlag> GetByNameAsync(string name, CancellationToken cancellationToken)
         {
-            var result = await this.cache.GetOrCreateAsync($"featureflag_{name}",
+            return await this.cache.GetOrCreateAsync($"featureflag_{name}",
                 async entry =>
                 {
                     // The entry lives while it is read at least once every three days. UpdateAsync
@@ -73,8 +73,6 @@ namespace Elberix.Connector.Service.Core.Areas.FeatureControl.Services
 
                     return result;
                 });
-
-            return result;
         }
 
         public async Task<IReadOnlyCollection<FeatureFlag>> ListAsync(CancellationToken cancellationToken)
@@ -219,7 +217,7 @@ namespace Elberix.Connector.Service.Core.Areas.FeatureControl.Services
             // Each call gets a new Id from the Guid service, so every saved version is a distinct
             // row. Enabled configurations are joined by commas, for example two Guids become
             // "g1,g2".
-            var result = new DBModel.FeatureFlag
+            return new DBModel.FeatureFlag
             {
                 Name = featureFlag.Name,
                 Description = featureFlag.Description,
@@ -233,8 +231,6 @@ namespace Elberix.Connector.Service.Core.Areas.FeatureControl.Services
                         }).ToList(),
                 Id = this.environmentService.GuidService.NewGuid()
             };
-
-            return result;
         }
 
         private async Task<FeatureFlag> ToDto(DBModel.FeatureFlag dbFeatureFlag, CancellationToken cancellationToken)

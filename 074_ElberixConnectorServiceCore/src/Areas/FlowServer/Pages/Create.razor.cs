@@ -418,7 +418,7 @@ public class Create : ComponentBase, IDisposable
                 panelBuilder.AddAttribute(77, "AllowPaging", true);
                 panelBuilder.AddAttribute(78, "PageSize", 10);
                 panelBuilder.AddAttribute(79, "AllowSorting", true);
-                panelBuilder.AddAttribute(80, "Data", (IEnumerable<ConnectorConfigurationSlim>)allConfigurationSlims);
+                panelBuilder.AddAttribute(80, "Data", allConfigurationSlims);
                 panelBuilder.AddAttribute(81, "SelectionMode", DataGridSelectionMode.Multiple);
                 panelBuilder.AddAttribute(82, "Value", selectedConfigurations);
                 panelBuilder.AddAttribute(83, "ValueChanged", EventCallback.Factory.Create<IList<ConnectorConfigurationSlim>>(this, value => selectedConfigurations = value));

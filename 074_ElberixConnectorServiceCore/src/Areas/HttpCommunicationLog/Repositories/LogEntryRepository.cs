@@ -20,8 +20,7 @@ internal class LogEntryRepository<T> : ILogEntryRepository where T : ConnectorDb
 
     public async Task<LogEntryBase?> GetByIdAsync(Guid id, CancellationToken cancellationToken)
     {
-        var logEntry = await context.Set<LogEntryBase>().FindAsync(new object[] { id }, cancellationToken);
-        return logEntry;
+        return await context.Set<LogEntryBase>().FindAsync(new object[] { id }, cancellationToken);
     }
 
     public async Task<IQueryable<LogEntryBase>> ListAsync(Guid configId, CancellationToken cancellationToken)
@@ -35,8 +34,7 @@ internal class LogEntryRepository<T> : ILogEntryRepository where T : ConnectorDb
     public async Task<int> AddAsync(LogEntryBase logEntry, CancellationToken cancellationToken)
     {
         await context.Set<LogEntryBase>().AddAsync(logEntry, cancellationToken);
-        var saved = await context.SaveChangesAsync(cancellationToken);
-        return saved;
+        return await context.SaveChangesAsync(cancellationToken);
     }
 
     /// <summary>
@@ -60,7 +58,6 @@ internal class LogEntryRepository<T> : ILogEntryRepository where T : ConnectorDb
     public async Task<int> DeleteAsync(IEnumerable<LogEntryBase> obj, CancellationToken cancellationToken)
     {
         context.Set<LogEntryBase>().RemoveRange(obj);
-        var saved = await context.SaveChangesAsync(cancellationToken);
-        return saved;
+        return await context.SaveChangesAsync(cancellationToken);
     }
 }

@@ -85,7 +85,7 @@ public class SimletGenerator
             response.Headers.Remove("Transfer-Encoding");
         }
 
-        var responseConditions = new Dictionary<string, object>
+        return new Dictionary<string, object>
         {
             ["from"] = "stub",
             ["latency"] = new Dictionary<string, object>
@@ -101,7 +101,6 @@ public class SimletGenerator
             ["headers"] = response.Headers.Select(header => header.Key + ": " + header.Value).ToList(),
             ["body"] = response.Body
         };
-        return responseConditions;
     }
 
     private List<object> GetQueryParametersCondition(Dictionary<string, string?> queryParams)
@@ -182,7 +181,6 @@ public class SimletGenerator
         // Example: /api/orders with hash 9e10… becomes folder "orders_9e10…" under basePath/api.
         sanitizedSegments[sanitizedSegments.Length - 1] = $"{lastSegment}_{hashContent}";
 
-        var targetPath = Path.Combine(basePath, Path.Combine(sanitizedSegments));
-        return targetPath;
+        return Path.Combine(basePath, Path.Combine(sanitizedSegments));
     }
 }

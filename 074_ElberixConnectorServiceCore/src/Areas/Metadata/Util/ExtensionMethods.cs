@@ -15,9 +15,7 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Util
         {
             List<ProcessedVariable> processedVariables = new List<ProcessedVariable>();
 
-            var workflowVariable = GetAsWorkflowVariableInternal(parameter, processedVariables);
-
-            return workflowVariable;
+            return GetAsWorkflowVariableInternal(parameter, processedVariables);
         }
 
         /// <summary>

@@ -353,12 +353,10 @@ namespace Elberix.Connector.Service.Core.Areas.Migration.Services
                 return parsedComplexContent;
             }
 
-            var inputParameters = PopulateRuntimeConfiguration(
+            return PopulateRuntimeConfiguration(
                 xElement.Descendants(ns + "InputParameterDescription"),
                 inputs
                 );
-
-            return inputParameters;
         }
 
         private List<OutputParameterRuntimeValue> GetOutputparameterRuntimeValues(
@@ -371,7 +369,7 @@ namespace Elberix.Connector.Service.Core.Areas.Migration.Services
                 // Same shape as the input parsing: empty elements are dropped, each is matched by
                 // Name with a first-parameter fallback, and children are read with or without the
                 // _items wrapper. Omitted and RowLimit must be present and valid, or Parse throws.
-                var outputParameterRuntimeValues = complexContents
+                return complexContents
                     .Where(x => x.Elements().Any())
                     .Select(x =>
                         new
@@ -411,8 +409,6 @@ namespace Elberix.Connector.Service.Core.Areas.Migration.Services
                                         .ToList()),
                         OutputParameter = a.outputParameterOfInterest
                     }).ToList();
-
-                return outputParameterRuntimeValues;
             }
 
             return CreateChildParameter(xElement.Descendants(ns + "OutputParamterDescription"), outputs);

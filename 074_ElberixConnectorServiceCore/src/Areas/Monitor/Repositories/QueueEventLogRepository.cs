@@ -21,7 +21,7 @@ public class QueueEventLogRepository<TDb> : IQueueEventLogRepository
     {
         await using var scope = this.serviceScopeFactory.CreateAsyncScope();
         // Each call opens its own scope, so the context lives only for this query.
-        var db = scope.ServiceProvider.GetService<TDb>() as TDb;
+        var db = scope.ServiceProvider.GetService<TDb>();
         return await db.QueueEventLog
             .Select(s => s.QueueName)
             .Distinct()                
@@ -34,7 +34,7 @@ public class QueueEventLogRepository<TDb> : IQueueEventLogRepository
         CancellationToken cancellationToken)
     {
         await using var scope = this.serviceScopeFactory.CreateAsyncScope();
-        var db = scope.ServiceProvider.GetService<TDb>() as TDb;
+        var db = scope.ServiceProvider.GetService<TDb>();
         var q = db.QueueEventLog.AsNoTracking()
             .Where(q => q.QueueName == queueName);
         if (startDate.HasValue)

@@ -67,7 +67,7 @@ public class QueueMonitoringSettingsRepository<TDb>(IMemoryCache cache, IDbConte
         // The cache key is the bare queue name, the same key the add and update paths remove. A
         // missing row caches null too, so an absent queue keeps returning null until the entry
         // lapses or an add clears it.
-        var monitoringSettings = await cache.GetOrCreateAsync(queueName, async entry =>
+        return await cache.GetOrCreateAsync(queueName, async entry =>
         {
             // Sliding expiry: each read resets the two-hour window, so a queue polled often keeps
             // its entry until it is removed.
@@ -77,6 +77,5 @@ public class QueueMonitoringSettingsRepository<TDb>(IMemoryCache cache, IDbConte
                 .FirstOrDefaultAsync(cm => cm.QueueName == queueName, cancellationToken);
             return dbModel != null ? ModelConvert.ToDto(dbModel) : null;
         });
-        return monitoringSettings;
     }
 }

@@ -404,8 +404,7 @@ public abstract class QueueServiceBase<TRequest, TResponse, TMessageRequest, TMe
             // A cancelled wait throws OperationCanceledException. The finally block then disposes
             // the semaphore, and a later response hits the ObjectDisposedException path.
             await semaphore.WaitAsync(cancellationToken);
-            var response = await DequeueSynchronousResponse(message.SynchronizationId, cancellationToken);
-            return response;
+            return await DequeueSynchronousResponse(message.SynchronizationId, cancellationToken);
         }
         finally
         {

@@ -303,9 +303,7 @@ public class QueueServiceMonitoringDecoratorBase<TRequest, TResponse, TMessageRe
         await semaphore.WaitAsync(cancellationToken);
 
         // Finally dequeue response and return
-        TResponse response = await DequeueSynchronousResponse(queueItem.SynchronizationId, cancellationToken);
-
-        return response;
+        return await DequeueSynchronousResponse(queueItem.SynchronizationId, cancellationToken);
     }
 
     /// <summary>

@@ -41,7 +41,7 @@ namespace Elberix.Connector.Service.Core.Areas.Runtime.Repositories
         {
             // A lookup that finds no row caches null too, so later calls return null without
             // querying until the entry expires or is removed.
-            var result = await cache.GetOrCreateAsync(serviceName, async (entry) =>
+            return await cache.GetOrCreateAsync(serviceName, async (entry) =>
             {
                 // The sliding window restarts on every read, so a service read at least every two
                 // hours keeps its entry indefinitely.
@@ -51,8 +51,6 @@ namespace Elberix.Connector.Service.Core.Areas.Runtime.Repositories
                 var settings = await dbContext.ServiceScalingSettings.FirstOrDefaultAsync(p => p.ServiceName == serviceName, cancellationToken);
                 return settings != null ? settings.ToDto() : null;
             });
-
-            return result;
         }
 
         public async Task<int> UpdateMonitoringSettingsAsync(ServiceScalingSettings settings, CancellationToken cancellationToken)

@@ -65,11 +65,10 @@ public class BasicAuthentication<T, TU, TMode>  : ClientAuthentication<T, TU, TM
 
     public static BasicAuthentication<T, TU, TMode> FromDomain(Elberix.Connector.Shared.Configuration.Model.Authentication.BasicAuthentication domainObject, T parent)
     {
-        var basicAuthentication = new BasicAuthentication<T, TU, TMode>
+        return new BasicAuthentication<T, TU, TMode>
         {
             Username = domainObject.Username, Password = domainObject.Password, Parent = parent, Id = domainObject.Id, ParentId = domainObject.ParentId
         };
-        return basicAuthentication;
 
     }
     public override IClientAuthentication ToDomainAuthentication()

@@ -23,8 +23,7 @@ public class NoAuthentication<T, TU, TMode> : ClientAuthentication<T, TU, TMode>
     public static NoAuthentication<T, TU, TMode> FromDomain(Elberix.Connector.Shared.Configuration.Model.Authentication.NoAuthentication domainObject, T parent)
     {
         // The domain Id is copied unchanged here; no new id is generated when it is empty.
-        var noAuthentication = new NoAuthentication<T, TU, TMode>() {Parent = parent, Id = domainObject.Id, ParentId = domainObject.ParentId};
-        return noAuthentication;
+        return new NoAuthentication<T, TU, TMode>() {Parent = parent, Id = domainObject.Id, ParentId = domainObject.ParentId};
     }
 
     public override IClientAuthentication ToDomainAuthentication()

@@ -55,8 +55,7 @@ public class BasicAuthentication : ClientAuthenticationBase
     {
         // An empty id is replaced by a new one, so a newly created setting gets an identity on its
         // first conversion.
-        var result = new BasicAuthentication {Id = domainObject.Id == Guid.Empty ? Guid.NewGuid() : domainObject.Id, Password = domainObject.Password, Username = domainObject.Username};
-        return result;
+        return new BasicAuthentication {Id = domainObject.Id == Guid.Empty ? Guid.NewGuid() : domainObject.Id, Password = domainObject.Password, Username = domainObject.Username};
     }
 }
 

@@ -411,8 +411,7 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Assembly.Services
                 // Matches only by type full name and OperationAttribute id, with no fallback by
                 // name or signature.
                 var foundType = assembly.GetTypes().FirstOrDefault(t => t.FullName == operation.DeclaringType);
-                var foundMethInfo = foundType?.GetMethods().FirstOrDefault(m => m.GetCustomAttribute<OperationAttribute>() != null && m.GetCustomAttribute<OperationAttribute>().Id == operation.Id);
-                return foundMethInfo;
+                return foundType?.GetMethods().FirstOrDefault(m => m.GetCustomAttribute<OperationAttribute>() != null && m.GetCustomAttribute<OperationAttribute>().Id == operation.Id);
             }
 
             private static object? CreateInstance(IServiceProvider serviceProvider, string? username, string? password, MethodInfo mInfo, ExecutionContext<TConfig> context)

@@ -221,7 +221,7 @@ namespace Elberix.Connector.Service.Core.Areas.FeatureControl.UI.Pages
             builder.AddAttribute(9, "AllowSorting", true);
             builder.AddAttribute(10, "SelectionMode", DataGridSelectionMode.Single);
             builder.AddAttribute(11, "RowSelect", EventCallback.Factory.Create<FeatureFlag>(this, RowSelect));
-            builder.AddAttribute(12, "Data", (IEnumerable<FeatureFlag>)featureFlags);
+            builder.AddAttribute(12, "Data", featureFlags);
             builder.AddAttribute(13, "Columns", (RenderFragment)BuildColumns);
             builder.AddComponentReferenceCapture(38, value => featureFlagGrid = (RadzenDataGrid<FeatureFlag>)value);
             builder.CloseComponent();
@@ -290,7 +290,7 @@ namespace Elberix.Connector.Service.Core.Areas.FeatureControl.UI.Pages
             builder.OpenComponent<RadzenTree>(45);
             builder.AddAttribute(46, "AllowCheckBoxes", true);
             builder.AddAttribute(47, "Style", "width: 100%; height: 500px");
-            builder.AddAttribute(48, "Data", (System.Collections.IEnumerable)categories);
+            builder.AddAttribute(48, "Data", categories);
             // Checking a partner does not check its configurations, so partner and configuration
             // checks are saved independently.
             builder.AddAttribute(49, "AllowCheckChildren", false);

@@ -91,14 +91,13 @@ public class AppSettingsUtilityService : IAppSettingsUtilityService
                 );
             // The list is returned in file system order. Callers must sort it if they need a
             // specific order.
-            var backupInfos = files
+            return files
                 .Select(f => new BackupInfo
                 {
                     Name = f.Name,
                     Size = f.Length,
                     Created = f.CreationTimeUtc
                 }).ToList();
-            return backupInfos;
         }
         catch (Exception ex)
         {

@@ -105,13 +105,11 @@ public class DatabaseStatisticsService<TDbContext>(
 			#endregion " Size of Table "
         }
 
-	    var result = new DatabaseSizeInfo
+	    return new DatabaseSizeInfo
 	    {
 			TotalSizeInBytes = totalSizeInBytes,
 			TotalEntityCount = totalRecordCount
 	    };
-
-		return result;
 	}
 
 

@@ -59,13 +59,12 @@ public abstract class MigrationToolkitBase : IMigrationToolkit, IDisposable
 
 	private ConnectorDbContextBase CreateDbContextInternal()
 	{
-		var db = databaseStrategyType switch
+		return databaseStrategyType switch
 		{
 			DatabaseStrategyType.Current => CreateCurrentDbContext(),
 			DatabaseStrategyType.External => CreateExternalDbContext(),
 			_ => throw new ArgumentOutOfRangeException()
 		};
-		return db;
 	}
 
 	private ConnectorDbContextBase CreateCurrentDbContext()
@@ -81,9 +80,7 @@ public abstract class MigrationToolkitBase : IMigrationToolkit, IDisposable
 		// External mode requires migrationOptions; a null value fails at this line.
 		var migrationDbContextFactory = migrationDbFactoryProvider.GetFactory(migrationOptions!.TargetDatabaseType);
 
-		var db = migrationDbContextFactory.CreateDbContextForMigration(migrationOptions.ConnectionString, serviceInformation);
-
-		return db;
+		return migrationDbContextFactory.CreateDbContextForMigration(migrationOptions.ConnectionString, serviceInformation);
 	}
 
 	/// <summary>

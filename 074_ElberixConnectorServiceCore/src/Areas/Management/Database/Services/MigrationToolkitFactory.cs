@@ -25,14 +25,12 @@ public static class MigrationToolkitFactory
 		IConnectorServiceInformation? serviceInformation = null,
 		IServiceScopeFactory? scopedFactory = null)
 	{
-		IMigrationToolkit migrationToolkit = databaseType switch
+		return databaseType switch
 		{
 			DatabaseType.SqlServer => new SqlServerDbStrategy(strategyType, currentDbContextType, options, scopedFactory, migrationDbFactoryProvider, serviceInformation),
 			DatabaseType.Sqlite => new SqliteDbStrategy(strategyType, currentDbContextType, options, scopedFactory, migrationDbFactoryProvider, serviceInformation),
 			DatabaseType.Postgres => new PostgresDbStrategy(strategyType, currentDbContextType, options, scopedFactory, migrationDbFactoryProvider, serviceInformation),
 			_ => throw new ArgumentException("Unsupported database type", nameof(databaseType))
 		};
-
-		return migrationToolkit;
 	}
 }

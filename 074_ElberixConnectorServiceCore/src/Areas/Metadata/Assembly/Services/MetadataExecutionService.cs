@@ -252,14 +252,13 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Assembly.Services
                 };
                 getRootNodesResponse.CorrelationId =
                     metadataRequest.CorrelationId;
-                var metadataResponse = new MetadataResponseMessage()
+                return new MetadataResponseMessage()
                 {
                     CorrelationId = metadataRequest.CorrelationId,
                     ResponseType = MetadataType.RootNodes,
                     Response = getRootNodesResponse,
                     CreationTime = EnvironmentService.DateTimeService.UtcNow
                 };
-                return metadataResponse;
             }
 
             private MetadataResponseMessage GetChildNodesResponse(
@@ -298,14 +297,13 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Assembly.Services
                     { Containers = orderedContainers };
                 getChildContainersResponse.CorrelationId =
                     metadataRequest.CorrelationId;
-                var metadataResponse = new MetadataResponseMessage()
+                return new MetadataResponseMessage()
                 {
                     CorrelationId = metadataRequest.CorrelationId,
                     ResponseType = MetadataType.ChildNodes,
                     Response = getChildContainersResponse,
                     CreationTime = EnvironmentService.DateTimeService.UtcNow
                 };
-                return metadataResponse;
             }
 
             private async Task<MetadataResponseMessage> GetOperationResponse(GetOperationsRequest getOperationsRequest,
@@ -397,14 +395,13 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Assembly.Services
                 };
                 getOperationsResponse.CorrelationId =
                     metadataRequest.CorrelationId;
-                var metadataResponse = new MetadataResponseMessage()
+                return new MetadataResponseMessage()
                 {
                     CorrelationId = metadataRequest.CorrelationId,
                     ResponseType = MetadataType.Operations,
                     Response = getOperationsResponse,
                     CreationTime = EnvironmentService.DateTimeService.UtcNow
                 };
-                return metadataResponse;
             }
 
             private MetadataResponseMessage GetParametersResponse(
@@ -472,14 +469,13 @@ namespace Elberix.Connector.Service.Core.Areas.Metadata.Assembly.Services
                             .Union(outputParametersGroup.ToList<ParameterMetadata>()).ToList(),
                     };
                 getParametersResponse.CorrelationId = metadataRequest.CorrelationId;
-                var metadataResponse = new MetadataResponseMessage()
+                return new MetadataResponseMessage()
                 {
                     CorrelationId = metadataRequest.CorrelationId,
                     ResponseType = MetadataType.Parameters,
                     Response = getParametersResponse,
                     CreationTime = EnvironmentService.DateTimeService.UtcNow
                 };
-                return metadataResponse;
             }
 
             /// <summary>

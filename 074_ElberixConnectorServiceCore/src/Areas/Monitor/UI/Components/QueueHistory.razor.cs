@@ -85,7 +85,7 @@ namespace Elberix.Connector.Service.Core.Areas.Monitor.UI.Components
                 builder.AddAttribute(5, "PopupHeight", "230px");
                 builder.AddAttribute(6, "Placeholder", "e.g. Execution");
                 builder.AddAttribute(7, "AllowFiltering", true);
-                builder.AddAttribute(8, "DataSource", (IEnumerable<QueueInfo>)queues);
+                builder.AddAttribute(8, "DataSource", queues);
                 builder.AddAttribute(9, "Value", SelectedQueue);
                 builder.AddAttribute(10, "ValueChanged", EventCallback.Factory.Create<string>(this, (string v) => { SelectedQueue = v; }));
                 builder.AddAttribute(11, "ValueExpression", (Expression<Func<string>>)(() => SelectedQueue));
@@ -106,7 +106,7 @@ namespace Elberix.Connector.Service.Core.Areas.Monitor.UI.Components
                 builder.AddAttribute(19, "class", "col-lg-12");
                 builder.AddMarkupContent(20, "<label class=\"example-label\">Select range</label>");
                 builder.OpenComponent<SfComboBox<string, ListItem>>(21);
-                builder.AddAttribute(22, "DataSource", (IEnumerable<ListItem>)timeData);
+                builder.AddAttribute(22, "DataSource", timeData);
                 builder.AddAttribute(23, "ChildContent", (RenderFragment)(child =>
                 {
                     child.OpenComponent<ComboBoxEvents<string, ListItem>>(24);
@@ -204,7 +204,7 @@ namespace Elberix.Connector.Service.Core.Areas.Monitor.UI.Components
                     chart.AddAttribute(77, "Title", "Queue length");
                     // Pinning the minimum at 0 keeps short queues from being drawn against a
                     // shifted baseline.
-                    chart.AddAttribute(78, "Minimum", (object)0);
+                    chart.AddAttribute(78, "Minimum", 0);
                     chart.AddAttribute(79, "ChildContent", (RenderFragment)(axis =>
                     {
                         axis.OpenComponent<ChartAxisLineStyle>(80);
@@ -227,7 +227,7 @@ namespace Elberix.Connector.Service.Core.Areas.Monitor.UI.Components
                         // Both series plot the same event list. XName and YName are property names
                         // on QueueLengthChangedEvent and must match them exactly, since the chart
                         // reads them by name.
-                        series.AddAttribute(89, "DataSource", (IEnumerable<object>)queueData);
+                        series.AddAttribute(89, "DataSource", queueData);
                         series.AddAttribute(90, "Name", "Request");
                         series.AddAttribute(91, "XName", "At");
                         series.AddAttribute(92, "Width", 2d);
@@ -237,7 +237,7 @@ namespace Elberix.Connector.Service.Core.Areas.Monitor.UI.Components
                         series.AddAttribute(96, "Fill", "red");
                         series.CloseComponent();
                         series.OpenComponent<ChartSeries>(97);
-                        series.AddAttribute(98, "DataSource", (IEnumerable<object>)queueData);
+                        series.AddAttribute(98, "DataSource", queueData);
                         series.AddAttribute(99, "Name", "Response");
                         series.AddAttribute(100, "XName", "At");
                         series.AddAttribute(101, "Width", 2d);

@@ -287,11 +287,11 @@ public class IncomingWorkComponent : ComponentBase, IDisposable
         builder.CloseComponent();
 
         builder.OpenComponent<ChartPrimaryYAxis>(7);
-        builder.AddAttribute(8, "Minimum", (object)0);
+        builder.AddAttribute(8, "Minimum", 0);
         // Grid lines every tenth of MaxQueueLength; with 200 the interval is 20 and the axis ends
         // at 201.
         builder.AddAttribute(9, "Interval", QueueService.RuntimeSettings.MaxQueueLength * 0.1);
-        builder.AddAttribute(10, "Maximum", (object)(QueueService.RuntimeSettings.MaxQueueLength + 1));
+        builder.AddAttribute(10, "Maximum", QueueService.RuntimeSettings.MaxQueueLength + 1);
         builder.AddAttribute(11, "LabelFormat", "{value}");
         builder.AddAttribute(12, "ChildContent", (RenderFragment)(axisLine =>
         {

@@ -44,14 +44,13 @@ public class HttPollSettings : ComponentBase, IDisposable
         {
             // Timeouts are kept as text so the box can hold invalid input; a partner without a
             // matching endpoint shows 100.
-            var withTimeout = new PartnerWithTimeout
+            return new PartnerWithTimeout
             {
                 Partner = p,
                 TotalSeconds = p.HttpPoll.Endpoints.FirstOrDefault(ep =>
                     ep.EndpointKind == this.WorkerManager.EndpointKind)
                     ?.PollTimeout.TotalSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture) ?? "100"
             };
-            return withTimeout;
         }).ToList();
     }
 

@@ -28,18 +28,14 @@ public class SqlServerDbStrategy : MigrationToolkitBase
 
     public override IDatabaseMetadataService GetMetadataService()
     {
-        var metadataService = MetadataService ??
+        return MetadataService ??
                               (MetadataService = new SqlServerMetadataService(DbContext));
-
-        return metadataService;
     }
 
     public override IDatabaseTypeConverter GetDbTypeConverter()
     {
-        var typeConverter = DbTypeConverter ??
+        return DbTypeConverter ??
                             (DbTypeConverter = new SqlServerDbTypeConverter());
-
-        return typeConverter;
     }
 
     /// <summary>

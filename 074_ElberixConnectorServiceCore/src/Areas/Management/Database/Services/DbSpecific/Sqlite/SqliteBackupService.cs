@@ -193,7 +193,7 @@ public class SqliteBackupService : IDatabaseBackupService
             var backupFiles = await Task.Run(() => backupDirectory.GetFiles());
 
             // create a list of backup info objects
-            var backupInfoList = backupFiles
+            return backupFiles
                 .Select(
                     f =>
                         new BackupInfo
@@ -204,8 +204,6 @@ public class SqliteBackupService : IDatabaseBackupService
                         }
                 )
                 .ToList();
-
-            return backupInfoList;
         }
         catch (Exception)
         {
