@@ -21,8 +21,8 @@ namespace Elberix.Connector.Service.Core.Areas.Runtime.Services
     public abstract class WorkerManagerServiceBase : BackgroundService, IWorkerManager
     {
         protected readonly ILogger Logger;
-        protected readonly IEventAggregator apx;
-        protected IEventAggregator EventAggregator => apx;
+        protected readonly IEventAggregator eventAggregator;
+        protected IEventAggregator EventAggregator => eventAggregator;
         private readonly IScalingSettingsRepository scalingSettingsRepository;
         protected readonly IEnvironmentService EnvironmentService;
         /// <summary>
@@ -75,7 +75,7 @@ namespace Elberix.Connector.Service.Core.Areas.Runtime.Services
         {
             EnvironmentService = environmentService;
             Logger = logger;
-            this.apx = eventAggregator;
+            this.eventAggregator = eventAggregator;
             this.scalingSettingsRepository = scalingSettingsRepository;
 
             Workers = new List<IWorker>();
@@ -163,7 +163,7 @@ namespace Elberix.Connector.Service.Core.Areas.Runtime.Services
 
         protected virtual void OnRunningWorkersChanged()
         {
-            apx.GetEvent<RunningWorkersChangedEvent>().Publish(new RunningWorkersChangedPayload
+            eventAggregator.GetEvent<RunningWorkersChangedEvent>().Publish(new RunningWorkersChangedPayload
             {
                 WorkerManagerName = Name,
                 NumRunningWorkers = Workers.Count
