@@ -277,24 +277,24 @@ public partial class ConvertFromType
                 return creationFunc(id, name, displayName, VariableType.Scalar, new ParameterMetadata[] { }, isMandatory, sourceType);
             case VariableType.Table: // tables
                 // Tables are always created as not mandatory, whatever isMandatory says.
-                var tableDoh = creationFunc(id, name, displayName, VariableType.Table, GetTableParameterDescriptions(creationFunc, descriptionCreationFuncFromProperty, descriptionCreationFuncFromField, sourceType, propertyCanBeUsed, fieldCanBeUsed, resolved), false, sourceType);
+                var tableDescription = creationFunc(id, name, displayName, VariableType.Table, GetTableParameterDescriptions(creationFunc, descriptionCreationFuncFromProperty, descriptionCreationFuncFromField, sourceType, propertyCanBeUsed, fieldCanBeUsed, resolved), false, sourceType);
                 if (sourceType.IsArray)
                 {
                     // The inner type name is picked in this order: array element type, then the
                     // generic argument of an implemented IEnumerable<T>, then the type's own first
                     // generic argument. The last case covers IEnumerable<T> itself, which does not
                     // implement itself as an interface.
-                    tableDoh.DotNetTypeNameOfInnerType = sourceType.GetElementType().FullName;
+                    tableDescription.DotNetTypeNameOfInnerType = sourceType.GetElementType().FullName;
                 }
                 else if (sourceType.GetInterface(typeof(IEnumerable<>).Name) != null)
                 {
-                    tableDoh.DotNetTypeNameOfInnerType = sourceType.GetInterface(typeof(IEnumerable<>).Name).GetGenericArguments()[0].FullName;
+                    tableDescription.DotNetTypeNameOfInnerType = sourceType.GetInterface(typeof(IEnumerable<>).Name).GetGenericArguments()[0].FullName;
                 }
                 else
                 {
-                    tableDoh.DotNetTypeNameOfInnerType = sourceType.GetGenericArguments()[0].FullName;
+                    tableDescription.DotNetTypeNameOfInnerType = sourceType.GetGenericArguments()[0].FullName;
                 }
-                return tableDoh;
+                return tableDescription;
             default:
                 // KeyValuePair is a struct, which GetVariableType classes as ComplexNoTable, so it
                 // reaches this default branch. Its Key and Value children reuse the parent's id
@@ -553,28 +553,28 @@ public partial class ConvertFromType
         Func<Guid> id = () => Guid.NewGuid();
         if (simpleTypes.Contains(genType) || genType.IsPrimitive || genType.IsEnum)
         {
-            var doh = creationFunc(id, "value", "value", VariableType.Scalar, new ParameterMetadata[] { }, true, genType);
-            doh.DotNetTypeNameOfInnerType = genType.FullName;
-            if (genType.IsEnum && doh is InputParameterMetadata parameterMetadata)
+            var valueDescription = creationFunc(id, "value", "value", VariableType.Scalar, new ParameterMetadata[] { }, true, genType);
+            valueDescription.DotNetTypeNameOfInnerType = genType.FullName;
+            if (genType.IsEnum && valueDescription is InputParameterMetadata parameterMetadata)
                 parameterMetadata.AllowedValues = Enum.GetNames(genType);
-            return new ParameterMetadata[] { doh };
+            return new ParameterMetadata[] { valueDescription };
         }
         else if (genType.IsGenericType && genType.GetGenericTypeDefinition() == typeof(Nullable<>))
         {
             // Nullable elements are described as scalars under their Nullable type name, without
             // looking at the underlying type.
-            var doh = creationFunc(id, "value", "value", VariableType.Scalar, new ParameterMetadata[] { }, true, genType);
-            doh.DotNetTypeNameOfInnerType = genType.FullName;
-            return new ParameterMetadata[] { doh };
+            var valueDescription = creationFunc(id, "value", "value", VariableType.Scalar, new ParameterMetadata[] { }, true, genType);
+            valueDescription.DotNetTypeNameOfInnerType = genType.FullName;
+            return new ParameterMetadata[] { valueDescription };
         }
         else if (genType.GetInterface(typeof(IEnumerable<>).Name) != null || genType.IsGenericType && genType.GetGenericTypeDefinition() == typeof(IEnumerable<>))
         {
             // An element that is itself enumerable becomes a nested table named "table", resolved
             // by the overload above. For example, List<List<int>> yields a table whose single
             // child is a table holding a "value" scalar.
-            var doh = creationFunc(id, "table", "table", VariableType.Table, GetTableParameterDescriptions(creationFunc, descriptionCreationFuncFromProperty, descriptionCreationFuncFromField, genType, propertyCanBeUsed, fieldCanBeUsed, resolved), true, genType);
-            doh.DotNetTypeNameOfInnerType = genType.FullName;
-            return new ParameterMetadata[] { doh };
+            var tableDescription = creationFunc(id, "table", "table", VariableType.Table, GetTableParameterDescriptions(creationFunc, descriptionCreationFuncFromProperty, descriptionCreationFuncFromField, genType, propertyCanBeUsed, fieldCanBeUsed, resolved), true, genType);
+            tableDescription.DotNetTypeNameOfInnerType = genType.FullName;
+            return new ParameterMetadata[] { tableDescription };
         }
         else if (genType.IsGenericType && genType.GetGenericTypeDefinition() == typeof(KeyValuePair<,>))
         {
