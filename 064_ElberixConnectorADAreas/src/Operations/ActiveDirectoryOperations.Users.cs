@@ -201,8 +201,8 @@ namespace Elberix.Connector.AD.Areas.Operations
                         searcher.PropertiesToLoad.Add("distinguishedName");
 
 
-                        var rec2 = searcher.FindOne();
-                        if (rec2 == null)
+                        var destinationResult = searcher.FindOne();
+                        if (destinationResult == null)
                         {
                             if (breakOnError)
                             {
@@ -212,7 +212,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                             // the result has the same shape as the catch path.
                             return OperationResult<string>.FailedWithException(new Exception("DN (" + input.NewLocationDn + ") not found"), null);
                         }
-                        using (var destDirectoryEntry = rec2.GetDirectoryEntry())
+                        using (var destDirectoryEntry = destinationResult.GetDirectoryEntry())
                         {
                             // The move happens in the directory immediately. No CommitChanges call
                             // is needed.

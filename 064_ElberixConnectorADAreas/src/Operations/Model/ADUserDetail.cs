@@ -427,9 +427,9 @@ namespace Elberix.Connector.AD.Areas.Operations.Model
         private static long LongFromLargeInteger(object largeInteger)
         {
             Type type = largeInteger.GetType();
-            int num = (int)type.InvokeMember("HighPart", System.Reflection.BindingFlags.GetProperty, null, largeInteger, null);
-            int num2 = (int)type.InvokeMember("LowPart", System.Reflection.BindingFlags.GetProperty, null, largeInteger, null);
-            return (long)num << 32 | (uint)num2;
+            int highPart = (int)type.InvokeMember("HighPart", System.Reflection.BindingFlags.GetProperty, null, largeInteger, null);
+            int lowPart = (int)type.InvokeMember("LowPart", System.Reflection.BindingFlags.GetProperty, null, largeInteger, null);
+            return (long)highPart << 32 | (uint)lowPart;
         }
 
         private string GetContainer(System.DirectoryServices.DirectoryEntry de)
