@@ -292,9 +292,9 @@ public sealed class NotepadLoggerProvider : ILoggerProvider
         /// Walks the top-level windows and returns the EDIT child of the one titled "&lt;target&gt;
         /// - Notepad", or zero if none is found.
         /// </summary>
-        private static IntPtr FindNotepadWindow(string targetWindow1)
+        private static IntPtr FindNotepadWindow(string targetWindow)
         {
-            _targetWindow = targetWindow1;
+            _targetWindow = targetWindow;
             _sb ??= new StringBuilder(4096);
             try
             {

@@ -56,20 +56,20 @@ namespace Elberix.Connector.Service.Core.Areas.Workflows
             // must contain one.
             UserEntryPoint startStep = workflow.AllSteps.OfType<UserEntryPoint>().First();
 
-            var result1 = new List<InputParameterMetadata>();
+            var inputParameters = new List<InputParameterMetadata>();
             // Returns the same empty list the loop would produce, so workflows with no start
             // parameters yield an empty result, never null.
             if (!startStep.StartParameters.Any())
             {
-                return result1;
+                return inputParameters;
             }
 
             foreach (WorkflowVariable workflowVariable in startStep.StartParameters)
             {
-                result1.Add(ConvertToInputParameterMetadata(workflowVariable));
+                inputParameters.Add(ConvertToInputParameterMetadata(workflowVariable));
             }
 
-            return result1;
+            return inputParameters;
         }
 
         public async Task<OutputParameterMetadata> GetWorkflowOutputMetadata(string workflowVersion,
