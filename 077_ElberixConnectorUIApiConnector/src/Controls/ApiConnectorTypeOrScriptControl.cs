@@ -384,10 +384,10 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
             }
             else if (InputParameterMetadata.DotNetTypeName.Contains("Microsoft.OData.Edm.Date"))
             {
-                if (value is DateTime dt0)
+                if (value is DateTime date)
                 {
                     // Dates are stored as text in yyyy-MM-dd form, regardless of the time part.
-                    InputParameter.Value = dt0.ToString("yyyy-MM-dd");
+                    InputParameter.Value = date.ToString("yyyy-MM-dd");
                 }
                 else
                 {
@@ -395,8 +395,8 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
                     {
                         // Non-DateTime input is parsed with the current culture. Text that does
                         // not parse is stored exactly as given.
-                        var dt1 = DateTime.Parse(value.ToString());
-                        InputParameter.Value = dt1.ToString("yyyy-MM-dd");
+                        var parsedDate = DateTime.Parse(value.ToString());
+                        InputParameter.Value = parsedDate.ToString("yyyy-MM-dd");
                     }
                     catch
                     {
@@ -406,17 +406,17 @@ namespace Elberix.Connector.UI.ApiConnector.Controls
             }
             else if (InputParameterMetadata.DotNetTypeName.Contains("Microsoft.OData.Edm.TimeOfDay"))
             {
-                if (value is DateTime dt2)
+                if (value is DateTime time)
                 {
                     // HH is 24-hour, so 2:05 PM is stored as "14:05:00".
-                    InputParameter.Value = dt2.ToString("HH:mm:ss");
+                    InputParameter.Value = time.ToString("HH:mm:ss");
                 }
                 else
                 {
                     try
                     {
-                        var dt3 = DateTime.Parse(value.ToString());
-                        InputParameter.Value = dt3.ToString("HH:mm:ss");
+                        var parsedTime = DateTime.Parse(value.ToString());
+                        InputParameter.Value = parsedTime.ToString("HH:mm:ss");
                     }
                     catch
                     {
