@@ -1,6 +1,0 @@
-namespace ElbeRix.Flow.Connector.Rest.ProjectTool
-{
-	public partial class DefineOperations
-	{
-	}
-}
