@@ -64,12 +64,11 @@ namespace ElbeRix.Controls.TypeControls
         {
             if (controlType == typeof(byte[]))
             {
-                return new BinaryByteArrayControl(changed); // BOF enh#2538 Die gesammelten byte-Arrays als file bearbeiten
+                return new BinaryByteArrayControl(changed);
             }
             if (controlType == typeof(System.IO.FileInfo))
             {
                 return new BinaryFileInfoControl(changed);
-                // EOF enh#2538 Die gesammelten byte-Arrays als file bearbeiten
             }
             if (controlType == typeof(DateTime))
             {

@@ -10,11 +10,9 @@ namespace ElbeRix.Controls.TypeControls.SimpleTypes
     public partial class BinaryDataControl : UserControl, ITypeControl
     {
         private TypeControlValueChanged ChangeAction { get; }
-        // BOF enh#2538 Die gesammelten byte-Arrays als file bearbeiten
         private bool Multiselect { get; }
         protected object Value { get; set; }
         
-        // EOF enh#2538 Die gesammelten byte-Arrays als file bearbeiten
         public BinaryDataControl(TypeControlValueChanged changed, bool multiselect)
         {
             ChangeAction = changed;
@@ -48,11 +46,9 @@ namespace ElbeRix.Controls.TypeControls.SimpleTypes
         private void browseButton_Click(object sender, EventArgs e)
         {
             var fileDlg = new OpenFileDialog()
-            // BOF enh#2538 Die gesammelten byte-Arrays als file bearbeiten
             {
                Multiselect = Multiselect
             };
-            // EOF enh#2538 Die gesammelten byte-Arrays als file bearbeiten
 
             if (fileDlg.ShowDialog() != DialogResult.OK)
             {
