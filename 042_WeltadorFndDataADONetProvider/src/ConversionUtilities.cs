@@ -57,7 +57,7 @@ namespace Weltador.Fnd.Data.ADONetProvider
 					if (!additionalTimeAttr.Existent || additionalTimeAttr.IsInvalidValue || additionalTimeAttr.IsNull)
 						val = DBNull.Value;
 					else
-						val = ((FndTimeStampAttribute)additionalTimeAttr).GetValue(DateTime.MinValue);
+						val = additionalTimeAttr.GetValue(DateTime.MinValue);
 					break;
 
 				case FndAttributeType.Date:
@@ -65,7 +65,7 @@ namespace Weltador.Fnd.Data.ADONetProvider
 					if (!dateAttr.Existent || dateAttr.IsInvalidValue || dateAttr.IsNull)
 						val = DBNull.Value;
 					else
-						val = ((FndTimeStampAttribute)dateAttr).GetValue(DateTime.MinValue);
+						val = dateAttr.GetValue(DateTime.MinValue);
 					break;
 
 				case FndAttributeType.Decimal:

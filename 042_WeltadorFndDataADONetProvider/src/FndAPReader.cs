@@ -110,10 +110,7 @@ namespace Weltador.Fnd.Data.ADONetProvider
             schemaRow["ColumnName"] = schemaCol.Name;
             schemaRow["ColumnOrdinal"] = schemaCol.Ordinal;
 
-            Type fullType = ConversionUtilities.GetTypeFromFndAttributeType(schemaCol.Type);
-            object fullTypeObject = fullType;
-
-            schemaRow["DataType"] = fullTypeObject;
+            schemaRow["DataType"] = ConversionUtilities.GetTypeFromFndAttributeType(schemaCol.Type);
             // A fixed size of 4000 is reported for every column whatever its type; the numeric,
             // key and base-name columns stay unset.
             schemaRow["ColumnSize"] = 4000;
