@@ -427,8 +427,7 @@ namespace ElbeRix.Controls
         protected override void OnMouseWheel(MouseEventArgs e)
         {
             // The wheel delta is used directly as pixels, clamped to 0 and the highest reachable value.
-            var scrollValue = Math.Min(Math.Max(0, _scrollbar.Value - e.Delta), _scrollbar.Maximum - _scrollbar.LargeChange + 1);
-            _scrollbar.Value = scrollValue;
+            _scrollbar.Value = Math.Min(Math.Max(0, _scrollbar.Value - e.Delta), _scrollbar.Maximum - _scrollbar.LargeChange + 1);
         }
 
         private void MeasureAllRows()

@@ -284,7 +284,7 @@ namespace ElbeRix.Controls
             {
                 dropDownForm.Visible = false;
                 // BeginInvoke should wait until control lifecycle event ends to prevent ItemControl re-creating issue
-                BeginInvoke((Action)(UpdateSelected));
+                BeginInvoke(UpdateSelected);
                 Application.RemoveMessageFilter(this);
             }
         }

@@ -82,7 +82,7 @@ namespace ElbeRix.Controls.ColorPallete
             if (IsSelected)
             {
                 // Drawn last so it sits over the fill and the border.
-                args.Graphics.DrawImageCentered((Image) Resources.x, ClientRectangle);
+                args.Graphics.DrawImageCentered(Resources.x, ClientRectangle);
             }
         }
     }

@@ -126,8 +126,7 @@ namespace ElbeRix.Controls.ColorPallete
             {
                 if (InBounds(GradientPos, bmpGradient))
                 {
-                    string hexcode = bmpGradient.GetPixel(GradientPos.X, GradientPos.Y).Name.Substring(2).ToString();
-                    hexcodeTextBox.Text = hexcode;
+                    hexcodeTextBox.Text = bmpGradient.GetPixel(GradientPos.X, GradientPos.Y).Name.Substring(2).ToString();
                     SelectedColor = ColorTranslator.FromHtml("#" + hexcodeTextBox.Text);
 
                     textBoxRed.Text = SelectedColor.R.ToString();

@@ -532,7 +532,7 @@ namespace ElbeRix.Controls.PropertyGrid
         /// <returns></returns>
         private PropertyGridRowControl CreateRowControl(IPropertyGridItem item, int indentationLevel, bool anyExpandables)
         {
-            PropertyGridRowControl row =
+            return
                 new PropertyGridRowControl(this)
                 {
                     Item = item,
@@ -544,8 +544,6 @@ namespace ElbeRix.Controls.PropertyGrid
                     IndentationLevel = indentationLevel,
                     ToolTipText = item.ToolTipText,
                 };
-
-            return row;
         }
     }
     /// <summary>

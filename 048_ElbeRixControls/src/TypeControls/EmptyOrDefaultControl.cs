@@ -63,9 +63,9 @@ namespace ElbeRix.Controls.TypeControls
         /// </summary>
         public ScriptControl()
         {
-            ((Control)CodeEditor).TextChanged += CodeEditor_TextChanged;
-            ((Control)CodeEditor).KeyUp += ValueTextBoxOnKeyUp;
-            ((Control)CodeEditor).LostFocus += ValueTextBoxOnLostFocus;
+            CodeEditor.TextChanged += CodeEditor_TextChanged;
+            CodeEditor.KeyUp += ValueTextBoxOnKeyUp;
+            CodeEditor.LostFocus += ValueTextBoxOnLostFocus;
         }
 
         void ValueTextBoxOnKeyUp(object sender, KeyEventArgs keyEventArgs)
@@ -98,12 +98,12 @@ namespace ElbeRix.Controls.TypeControls
             // owner.
             if (silent)
             {
-                ((Control)CodeEditor).TextChanged -= CodeEditor_TextChanged;
+                CodeEditor.TextChanged -= CodeEditor_TextChanged;
             }
             CodeEditor.Text = value != null ? value.ToString() : string.Empty;
             if (silent)
             {
-                ((Control)CodeEditor).TextChanged += CodeEditor_TextChanged;
+                CodeEditor.TextChanged += CodeEditor_TextChanged;
             }
         }
 
@@ -129,7 +129,7 @@ namespace ElbeRix.Controls.TypeControls
             var editor = sender as Flow.Designer.CodeEditor.CodeEditorControl;
             // Only typing in the focused editor updates the value. Text set while the editor is
             // unfocused keeps the object given to SetValue.
-            if (editor == null || !((Control)editor).Focused)
+            if (editor == null || !editor.Focused)
             {
                 return;
             }

@@ -63,7 +63,7 @@ namespace ElbeRix.Controls.TypeControls.SimpleTypes
         {
             UpdateText();
             // Checked maps to true, Unchecked to false, and Indeterminate to null.
-            value = CheckState == CheckState.Checked ? true : CheckState == CheckState.Unchecked ? (object)false : null;
+            value = CheckState == CheckState.Checked ? true : CheckState == CheckState.Unchecked ? false : null;
             UpdateValue();
         }
 

@@ -58,8 +58,7 @@ namespace ElbeRix.Controls.TypeControls.SimpleTypes
             }
             if (newValue is DateTime)
             {
-                var time = (DateTime)newValue;
-                Value = time;
+                Value = (DateTime)newValue;
                 return;
             }
             // A long is taken as ticks, so 0 becomes midnight on 1 January of year 1.
