@@ -25,7 +25,7 @@ namespace ElbeRix.Flow.ApiConnector
                 return null;
             }
 
-            var currentVersion = existingConnectors.Max(existingConnector =>
+            return existingConnectors.Max(existingConnector =>
             {
                 var path = storage.GetAbsolutPath(existingConnector);
 
@@ -34,8 +34,6 @@ namespace ElbeRix.Flow.ApiConnector
 
                 return assembly.GetName().Version;
             });
-
-            return currentVersion;
         }
 
         public Version GetNextVersionOfConnector(IFlowConnectorPrivateStorage storage, string name)

@@ -170,9 +170,7 @@ namespace ElbeRix.Flow.ApiConnector
                 var rowTrinkets = reader.ToRecordTrinket(iterator.FieldNames).ToDictionary();
                 var singleValues = input.Where(i => !rowTrinkets.ContainsKey(i.Key));
 
-                var union = rowTrinkets.Concat(singleValues).ToDictionary(p => p.Key, p => p.Value);
-
-                yield return union;
+                yield return rowTrinkets.Concat(singleValues).ToDictionary(p => p.Key, p => p.Value);
             }
         }
 

@@ -111,8 +111,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                 {
                     return await ExecuteTrigger(triggerDescription, username, password, taskAuthorizations, trinkets, treasurer, packingKit, tableTrinketFactory, cancellationTokenSource.Token);
                 });
-                var triggerResult = task.GetAwaiter().GetResult();
-                return triggerResult;
+                return task.GetAwaiter().GetResult();
             }
 
             MakeSureDotNetTypesLoaded(operation);

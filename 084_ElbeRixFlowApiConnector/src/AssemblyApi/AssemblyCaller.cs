@@ -41,8 +41,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
 
             try
             {
-                var idResult = method.Invoke(onThisObject, properties);
-                return idResult;
+                return method.Invoke(onThisObject, properties);
             }
             catch (TargetInvocationException ex)
             {
@@ -285,7 +284,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                     if (underlyingType == typeof(double) || underlyingType == typeof(float) || underlyingType == typeof(decimal))
                     {
                         var numericTrinket = TrinketConvert.ConvertToNumericTrinket(nullableTrinket);
-                        return numericTrinket.IsNaN ? null : Convert.ChangeType(((Trinket)numericTrinket).ToNativeType(), underlyingType);
+                        return numericTrinket.IsNaN ? null : Convert.ChangeType(numericTrinket.ToNativeType(), underlyingType);
                     }
 
                     return Convert.ChangeType(nullableTrinket.ToNativeType(), underlyingType);

@@ -420,8 +420,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                 var args = genType.GetGenericArguments();
                 var key = creationFunc("Key", "Key", GetVariableType(args[0]), GetPropertiesAndFieldsAsMethodParameterDescription(args[0], descriptionCreationFuncFromProperty, descriptionCreationFuncFromField, propertyCanBeUsed, fieldCanBeUsed, resolved).ToList(), false, args[0]);
                 var value = creationFunc("Value", "Value", GetVariableType(args[1]), GetPropertiesAndFieldsAsMethodParameterDescription(args[1], descriptionCreationFuncFromProperty, descriptionCreationFuncFromField, propertyCanBeUsed, fieldCanBeUsed, resolved).ToList(), false, args[1]);
-                var r = new[] { key, value };
-                return r;
+                return new[] { key, value };
             }
 
             // Plain element types contribute one column per usable property, then per usable
@@ -512,7 +511,7 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
             // type differs, and the creation callback applies only to operations.
             if (trigger)
             {
-                var trigger1 = new AssemblyTriggerDescription(method.Name,
+                return new AssemblyTriggerDescription(method.Name,
                     methodDisplayName, GetHasSideEffects(method))
                 {
                     Description = method.GetCustomAttribute<DescriptionAttribute>()?.Description ?? string.Empty,
@@ -525,7 +524,6 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                     HelpLink = GetHelpLink(method),
                     Order = method.GetCustomAttribute<ApiMethodAttribute>()?.Order ?? 1
                 };
-                return trigger1;
             }
 
             var op = assemblyMethodCreationFunc != null

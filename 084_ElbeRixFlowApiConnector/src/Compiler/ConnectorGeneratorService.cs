@@ -186,8 +186,7 @@ namespace ElbeRix.Flow.ApiConnector.Compiler
                         // binder admits only the types a project holds.
                         var serializer = new NetDataContractSerializer { Binder = new ConnectorProjectBinder() };
 
-                        var deserializedProject = serializer.ReadObject(reader) as ConnectorProject;
-                        request.Project = deserializedProject;
+                        request.Project = serializer.ReadObject(reader) as ConnectorProject;
                     }
                 }
 

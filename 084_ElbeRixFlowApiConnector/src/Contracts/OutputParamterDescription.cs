@@ -24,10 +24,8 @@ namespace ElbeRix.Flow.ApiConnector.Contracts
         {
             // The constructor gets Undefined, but the initializer then sets Type to the caller's
             // variableType, so the caller's value is the one kept.
-            var param = new OutputParamterDescription(ofType.FullName, "unresolved (" + ofType.FullName + ")", WorkflowVariable.VariableType.Untyped, new List<MethodParameterDescription>())
+            return new OutputParamterDescription(ofType.FullName, "unresolved (" + ofType.FullName + ")", WorkflowVariable.VariableType.Untyped, new List<MethodParameterDescription>())
                             {IsUnresolved = true, DotNetType = ofType, Type = variableType};
-
-            return param;
         }
 
         /// <summary>

@@ -223,8 +223,7 @@ namespace ElbeRix.Flow.ApiConnector.WebServiceApi.Compile
                 // namespace, so all generated types share it.
                 var codeCompileUnit = MetadataManager.ProcessMetadataDocument(wcfOptions, progressInfo,
                     metaDataSet, new Dictionary<string, string> { { "*", _namespace } }, codeProvider, out portAddresses, out configuration);
-                var code = GetCode(codeProvider, codeCompileUnit, progressInfo);
-                return code;
+                return GetCode(codeProvider, codeCompileUnit, progressInfo);
             }
         }
 

@@ -95,7 +95,7 @@ namespace ElbeRix.Flow.ApiConnector.WebServiceApi.WcfRuntime
             => Create<T>((InstanceContext)null, endpointConfigurationName);
 
         public IWcfChannelFactoryWrapper<T> Create<T>(Binding binding, string address) 
-            => Create<T>((InstanceContext)null, binding, address);
+            => Create<T>(null, binding, address);
     }
 
     internal class WcfChannelFactoryWrapper<T> : IWcfChannelFactoryWrapper<T>
