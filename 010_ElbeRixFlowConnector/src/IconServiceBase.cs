@@ -33,8 +33,7 @@ namespace ElbeRix.Flow.Connector
                 child.Transforms.Add(offset>0? new SvgTranslate(offset/2,0):new SvgTranslate(0,-offset/2));
             }
 
-            var image = svgIcon.Draw();
-            return image;
+            return svgIcon.Draw();
         }
     }
 }

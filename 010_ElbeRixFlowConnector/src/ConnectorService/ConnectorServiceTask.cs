@@ -43,9 +43,7 @@ namespace ElbeRix.Flow.Connector.ConnectorService
                 {
                     if (reader.IsStartElement())
                     {
-                        string tagName = reader.LocalName;
-
-                        switch (tagName)
+                        switch (reader.LocalName)
                         {
                             case nameof(ConnectorServiceTask.IsReversible):
                                 res.IsReversible = reader.ReadElementContentAsBoolean();
