@@ -37,8 +37,7 @@ namespace ElbeRix.Flow.Designer.Util.Helpers
 					throw new FormatException();
 				}
 
-				var value = reader["Value"];
-				this[key] = value;
+				this[key] = reader["Value"];
 			}
 		}
 
