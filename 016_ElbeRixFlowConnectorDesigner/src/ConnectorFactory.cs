@@ -25,8 +25,7 @@ namespace ElbeRix.Flow.Connector.Designer
                 // The result of this lookup is never read, but a load failure here still ends in
                 // false.
                 var connectorType = Assembly.Load(connectorAssemblyName).ExportedTypes.FirstOrDefault(t => t.FullName == connectorTypeName);
-                var uiIsLocked = Assembly.Load(connectorAssemblyName + ".UI").ExportedTypes.Any(t => t.FullName == CreateUiTypeName(connectorTypeName));
-                return uiIsLocked;
+                return Assembly.Load(connectorAssemblyName + ".UI").ExportedTypes.Any(t => t.FullName == CreateUiTypeName(connectorTypeName));
             }
             catch
             {
@@ -58,8 +57,7 @@ namespace ElbeRix.Flow.Connector.Designer
                 }
 
                 var connectorType = Assembly.Load(assemblyName).ExportedTypes.FirstOrDefault(t => t.FullName == typeName);
-                var uiIsLocked = Assembly.Load(uiAssemblyName).ExportedTypes.Any(t => t.FullName == uiTypeName);
-                return uiIsLocked;
+                return Assembly.Load(uiAssemblyName).ExportedTypes.Any(t => t.FullName == uiTypeName);
             }
             catch
             {
