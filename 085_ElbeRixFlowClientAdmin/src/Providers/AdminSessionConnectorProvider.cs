@@ -199,8 +199,7 @@ namespace ElbeRix.Flow.Client.Admin.Providers
             {
                 var t = Task.Run(async () =>
                 {
-                    var taskCon = await this.workflowAdminSession.GetConnectorTaskConfigurationUI(connectorInfo.ConnectorId.Value, true);
-                    taskUi = taskCon;
+                    taskUi = await this.workflowAdminSession.GetConnectorTaskConfigurationUI(connectorInfo.ConnectorId.Value, true);
                 });
                 t.ConfigureAwait(false);
                 // Both server waits are capped at 32 seconds; blocking on Task.Run keeps the
@@ -222,8 +221,7 @@ namespace ElbeRix.Flow.Client.Admin.Providers
                 {
                     if (!Task.Run(async () =>
                     {
-                        var taskCon = await this.workflowAdminSession.GetConnectorTaskConfigurationUI(connectorInfo.ConnectorId.Value, false);
-                        taskUi = taskCon;
+                        taskUi = await this.workflowAdminSession.GetConnectorTaskConfigurationUI(connectorInfo.ConnectorId.Value, false);
                         if (!string.IsNullOrWhiteSpace(connectorInfo.Version))
                         {
                             taskUi.Version = connectorInfo.Version;
@@ -392,8 +390,7 @@ namespace ElbeRix.Flow.Client.Admin.Providers
                     && (!checkLicense || species.Any(y => y.Species == x.Species && y.IsLicensed && y.ErrorMessage == null))))
             {
                 var localConnector = ConnectorFactory.CreateConnector(configuration.AssemblyName, configuration.Type);
-                var processedConfig = ProcessConfiguration(localConnector, configuration.Configuration, DecryptConnectorPasswordOrNull);
-                configuration.Configuration = processedConfig;
+                configuration.Configuration = ProcessConfiguration(localConnector, configuration.Configuration, DecryptConnectorPasswordOrNull);
             }
         }
     }

@@ -359,10 +359,8 @@ public class RemoteApplicationPackageServer
       { "APPLICATION_PACKAGE_IDENTITY", folderIdentifier.ToShortGuid() }
     };
 
-    var result = await this.PostSerialized<bool?>("ApplicationPackageSetLockStatus",
+    return await this.PostSerialized<bool?>("ApplicationPackageSetLockStatus",
       parameters, lockDetails);
-
-    return result;
   }
 
   public async Task<FlowServerResponse<bool?>> SaveApplicationPackageFolder(SharedApplicationPackageFolder applicationPackageFolder, Guid sittingKey)
