@@ -156,13 +156,12 @@ namespace ElbeRix.Flow.Installer.Engine
         await Task.Delay(500);
       }
 
-      var ir =
+      return
         new InstallResult
         {
           Url = installationResults[PackageType.Server].ComponentUrl,
           ManualRights = configurationError
         };
-      return ir;
     }
 
     private void TryConfigureBitConfiguration(IComponentHandler handler, ApplicationPool pool, Version version)

@@ -128,9 +128,7 @@ namespace ElbeRix.Flow.Installer.Engine
         /// </summary>
         public IPackageWrapper GetLocalPackage(PackageType packageType, string dialogFileName)
         {
-            var info = GetPackageInfo(dialogFileName);
-
-            var (packageId, version) = info;
+            var (packageId, version) = GetPackageInfo(dialogFileName);
 
             if (!string.Equals(packageId, AllPackages[packageType], StringComparison.CurrentCultureIgnoreCase))
             {

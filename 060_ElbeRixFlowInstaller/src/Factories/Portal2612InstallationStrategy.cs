@@ -112,8 +112,7 @@ namespace ElbeRix.Flow.Installer.Factories
 
                 var site = serverManager.Site(applicationName);
 
-                var webProperAppPool = InstanceConfigExtensions.GetApplicationPath(instanceConfig, "Portal2");
-                var appToRemove = webProperAppPool;
+                var appToRemove = InstanceConfigExtensions.GetApplicationPath(instanceConfig, "Portal2");
                 // The pool name must be read before the application is removed, because afterwards
                 // the site can no longer map the path to a pool.
                 var poolToRemove = site.ApplicationPoolName(appToRemove);
@@ -121,8 +120,7 @@ namespace ElbeRix.Flow.Installer.Factories
                 site.RemoveApplication(appToRemove);
                 serverManager.RemoveAppPool(poolToRemove);
                 
-                var clientProperAppPool = InstanceConfigExtensions.GetApplicationPath(instanceConfig, "Portal2Client");
-                appToRemove = clientProperAppPool;
+                appToRemove = InstanceConfigExtensions.GetApplicationPath(instanceConfig, "Portal2Client");
                 poolToRemove = site.ApplicationPoolName(appToRemove);
                 
                 site.RemoveApplication(appToRemove);
