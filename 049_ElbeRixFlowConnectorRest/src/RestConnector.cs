@@ -84,7 +84,7 @@ namespace ElbeRix.Flow.Connector.Rest
                 yield return new ConnectorConfigurationKey("Version", "Version", ConnectorConfigurationKey.DataType.String, false);
                 // A null type marks this key as internal bookkeeping rather than a user-editable
                 // setting.
-                yield return new ConnectorConfigurationKey("GenerateSuccess", "Not to be shown in UI", ConnectorConfigurationKey.DataType.String, (Type)null);
+                yield return new ConnectorConfigurationKey("GenerateSuccess", "Not to be shown in UI", ConnectorConfigurationKey.DataType.String, null);
 
                 ConnectorConfigurationKey baseAddressKey = new ConnectorConfigurationKey("BaseUrl", "Base address", true);
                 yield return baseAddressKey;

@@ -71,8 +71,7 @@ public class ComputedParameterCode : IExtensibleDataObject, IEquatable<ComputedP
     public string GetSignature(Operation operation, Parameter owningParameter, bool forCodeGen = false)
     {
         var parameterStringBuilder = new StringBuilder();
-        var parameters = GetParameters(operation, owningParameter);
-        foreach (var parameter in parameters)
+        foreach (var parameter in GetParameters(operation, owningParameter))
         {
             parameterStringBuilder.Append(parameter.Item1);
             parameterStringBuilder.Append(" ");

@@ -134,8 +134,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
                         }).ToList();
 
                         var itemGrid = new AmazingPropertyGrid();
-                        var internalParam = new ReflectingPropertyGridAdapter(newItem);
-                        itemGrid.PropertyGridAdapter = internalParam;
+                        itemGrid.PropertyGridAdapter = new ReflectingPropertyGridAdapter(newItem);
                         if (UISupport.ShowEditItemForm(newItem, items, "New member", itemGrid, ValidateNewEnumItem))
                         {
                             // Reassigning the adapter makes the grid rebuild its rows so the new

@@ -880,7 +880,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration {
 
       if (property.IsEnumeration) {
         // ok so we have an enumeration, is it an existing enumeration in this uber object that we can use a reference to?
-        var enumValues = ((IEnumerable<object>)property.Enumeration).Select(em => em.ToString()).ToList();
+        var enumValues = property.Enumeration.Select(em => em.ToString()).ToList();
         // Enumerations are shared by value. An existing EnumModel is reused only if its members
         // match in the same order, so ["a","b"] and ["b","a"] give two models. New models are
         // added to the shared list so later properties can reuse them.
@@ -896,7 +896,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration {
         p.EnumModel = existingEnum;
         p.ModelParameterType = ModelParameterType.Enum; // list of string
       } else if (property.ActualSchema != null && property.ActualSchema.IsEnumeration) {
-        var enumValues = ((IEnumerable<object>)property.ActualSchema.Enumeration).Select(em => em.ToString()).ToList();
+        var enumValues = property.ActualSchema.Enumeration.Select(em => em.ToString()).ToList();
         var existingEnum = existingEnumModelsToConsiderAndAddTo.FirstOrDefault(em => em.EnumMembers.SequenceEqual(enumValues));
         if (existingEnum == null) {
           existingEnum = new EnumModel {

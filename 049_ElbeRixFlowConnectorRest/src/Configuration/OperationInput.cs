@@ -135,8 +135,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
 			{
 				// OrderBy on !IsMandatory puts mandatory entries first, because false sorts before
 				// true. The sort is stable, so the configured order holds within each half.
-				var mandatoryList = QueryParameters.Where(q => !q.IsConstant && q.ParameterType != ParameterType.Computed).OrderBy(q => !q.IsMandatory);
-				foreach (var q in mandatoryList)
+				foreach (var q in QueryParameters.Where(q => !q.IsConstant && q.ParameterType != ParameterType.Computed).OrderBy(q => !q.IsMandatory))
 				{
 					var name = string.IsNullOrWhiteSpace(q.DisplayName) ? q.Name : q.DisplayName;
 					if (string.IsNullOrWhiteSpace(q.DefaultValue) == false)
@@ -158,8 +157,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
 			// Form parameters
 			if (HasFormParameters)
 			{
-				var list = FormParameters.Where(q => q.IsConstant == false && q.ParameterType != ParameterType.Computed).OrderBy(q => !q.IsMandatory);
-				foreach (var p in list)
+				foreach (var p in FormParameters.Where(q => q.IsConstant == false && q.ParameterType != ParameterType.Computed).OrderBy(q => !q.IsMandatory))
 				{
 					var name = string.IsNullOrWhiteSpace(p.DisplayName) ? p.Name : p.DisplayName;
 					if (string.IsNullOrWhiteSpace(p.DefaultValue) == false)
@@ -225,8 +223,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
 			// Header parameters
 			if (CustomHeaders != null && CustomHeaders.Count > 0)
 			{
-				var headers = CustomHeaders.Where(header => header.IsConstant == false && header.ParameterType != ParameterType.Computed).OrderBy(q => !q.IsMandatory);
-				foreach (var header in headers)
+				foreach (var header in CustomHeaders.Where(header => header.IsConstant == false && header.ParameterType != ParameterType.Computed).OrderBy(q => !q.IsMandatory))
 				{
 					var name = string.IsNullOrWhiteSpace(header.DisplayName) ? header.Name : header.DisplayName;
 					if (string.IsNullOrWhiteSpace(header.DefaultValue) == false)
@@ -332,8 +329,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
 
 				if (HasQueryParameters)
 				{
-					var mandatoryList = QueryParameters.Where(q => q.IsConstant == false && q.ParameterType != ParameterType.Computed).OrderBy(q => !q.IsMandatory);
-					foreach (var q in mandatoryList)
+					foreach (var q in QueryParameters.Where(q => q.IsConstant == false && q.ParameterType != ParameterType.Computed).OrderBy(q => !q.IsMandatory))
 					{
 						sb.Append(RestOperation.CodeName + "_");
 						sb.Append(q.VariableName);
@@ -343,8 +339,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
 
 				if (HasFormParameters)
 				{
-					var list = FormParameters.Where(q => q.IsConstant == false && q.ParameterType != ParameterType.Computed).OrderBy(q => !q.IsMandatory);
-					foreach (var p in list)
+					foreach (var p in FormParameters.Where(q => q.IsConstant == false && q.ParameterType != ParameterType.Computed).OrderBy(q => !q.IsMandatory))
 					{
 						sb.Append(RestOperation.CodeName + "_");
 						sb.Append(p.VariableName);
@@ -374,8 +369,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
 
 				if (CustomHeaders != null && CustomHeaders.Count > 0)
 				{
-					var headers = CustomHeaders.Where(header => header.IsConstant == false && header.ParameterType != ParameterType.Computed).OrderBy(q => !q.IsMandatory);
-					foreach (var header in headers)
+					foreach (var header in CustomHeaders.Where(header => header.IsConstant == false && header.ParameterType != ParameterType.Computed).OrderBy(q => !q.IsMandatory))
 					{
 						sb.Append(RestOperation.CodeName + "_");
 						sb.Append(header.VariableName);
@@ -427,8 +421,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
 
 				// Removes the trailing separator, e.g. "Op_a, Op_b, " becomes "Op_a, Op_b,", which
 				// becomes "Op_a, Op_b".
-				var result = sb.ToString().Trim().TrimEnd(',');
-				return result;
+				return sb.ToString().Trim().TrimEnd(',');
 			}
 		}
 

@@ -279,9 +279,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
                 // The validator returns no warnings, so every input is accepted.
                 UISupport.ShowEditItemForm(parameterItem, null, "Specify array item", itemGrid, (item, list) =>
                 {
-                    List<string> warnings = new List<string>();
-
-                    return warnings;
+                    return new List<string>();
                 });
                 // This runs after ShowEditItemForm returns, letting the parent refresh its view.
                 callbackWhenButtonClicked();

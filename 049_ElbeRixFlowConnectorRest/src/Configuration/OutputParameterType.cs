@@ -5,15 +5,15 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
     /// </summary>
     public enum OutputParameterType
     {
-        None = (int)ParameterType.None,
-        Array = (int)ParameterType.Array,
-        Boolean = (int)ParameterType.Boolean,
-        Integer = (int)ParameterType.Integer,
-        Number = (int)ParameterType.Number,
-        Object = (int)ParameterType.Object,
-        String = (int)ParameterType.String,
-        File = (int)ParameterType.File,
-        FileGallery = (int)ParameterType.FileGallery,
+        None = ParameterType.None,
+        Array = ParameterType.Array,
+        Boolean = ParameterType.Boolean,
+        Integer = ParameterType.Integer,
+        Number = ParameterType.Number,
+        Object = ParameterType.Object,
+        String = ParameterType.String,
+        File = ParameterType.File,
+        FileGallery = ParameterType.FileGallery,
         /// <summary>
         /// No parameter type reads as this: the response headers are returned by the operation's
         /// output, not as output parameters.

@@ -1534,7 +1534,7 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
                                     Size = new Size(450, 550),
                                     Icon = Form.ActiveForm?.Icon,
                                     ControlBox = false,
-                                    Font = Form.ActiveForm?.Font ?? new Font("Segoe UI", 8.75f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0))),
+                                    Font = Form.ActiveForm?.Font ?? new Font("Segoe UI", 8.75f, FontStyle.Regular, GraphicsUnit.Point, 0),
                                     Padding = new Padding(9),
                                     StartPosition = FormStartPosition.CenterParent,
                                     Text = "Available options",

@@ -300,7 +300,7 @@ namespace ElbeRix.Flow.Connector.Rest.M3
                             {
                                 Description = description
                             };
-                            ((MethodParameterDescription)ret).DotNetTypeName = mi["TYPE"] == "N" ? typeof(decimal).FullName : typeof(string).FullName;
+                            ret.DotNetTypeName = mi["TYPE"] == "N" ? typeof(decimal).FullName : typeof(string).FullName;
                             return ret;
                         })
                         .OrderByDescending(description => description.IsMandatory));
@@ -319,7 +319,7 @@ namespace ElbeRix.Flow.Connector.Rest.M3
                         {
                             Description = description
                         };
-                        ((MethodParameterDescription)ret).DotNetTypeName = mi["TYPE"] == "N" ? typeof(decimal).FullName : typeof(string).FullName;
+                        ret.DotNetTypeName = mi["TYPE"] == "N" ? typeof(decimal).FullName : typeof(string).FullName;
                         return ret;
                     })
                     .OrderByDescending(description => description.IsMandatory));
@@ -348,7 +348,7 @@ namespace ElbeRix.Flow.Connector.Rest.M3
                 DefaultValue = "120000",
                 Description = "Amount of time to wait for response from job"
             };
-            ((MethodParameterDescription)readTimeoutParameter).DotNetTypeName = typeof(int).FullName;
+            readTimeoutParameter.DotNetTypeName = typeof(int).FullName;
             return new List<M3RestMatrixParameter>
             {
                 readTimeoutParameter
@@ -411,7 +411,7 @@ namespace ElbeRix.Flow.Connector.Rest.M3
                         {
                             Description = description
                         };
-                        ((MethodParameterDescription)outputField).DotNetTypeName = mi["TYPE"] == "N" ? typeof(decimal).FullName : typeof(string).FullName;
+                        outputField.DotNetTypeName = mi["TYPE"] == "N" ? typeof(decimal).FullName : typeof(string).FullName;
                         return outputField;
                     }));
                     return new OutputParamterDescription("Output", "Output", WorkflowVariable.VariableType.Simple, outputParameters);
@@ -426,7 +426,7 @@ namespace ElbeRix.Flow.Connector.Rest.M3
                     {
                         Description = description
                     };
-                    ((MethodParameterDescription)outputField).DotNetTypeName = mi["TYPE"] == "N" ? typeof(decimal).FullName : typeof(string).FullName;
+                    outputField.DotNetTypeName = mi["TYPE"] == "N" ? typeof(decimal).FullName : typeof(string).FullName;
                     return outputField;
                 }));
                 return new OutputParamterDescription("Output", "Output", WorkflowVariable.VariableType.Simple, outputParameters);

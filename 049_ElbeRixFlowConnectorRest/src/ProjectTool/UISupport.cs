@@ -78,7 +78,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                 Size = new System.Drawing.Size(450, 550),
                 Icon = Form.ActiveForm?.Icon,
                 ControlBox = false,
-                Font = Form.ActiveForm?.Font ?? new Font("Segoe UI", 25f * 0.35f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0))),
+                Font = Form.ActiveForm?.Font ?? new Font("Segoe UI", 25f * 0.35f, FontStyle.Regular, GraphicsUnit.Point, 0),
                 Padding = new System.Windows.Forms.Padding(9),
                 StartPosition = FormStartPosition.CenterParent,
                 Text = header,
@@ -171,7 +171,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                 Size = new System.Drawing.Size(450, 550),
                 Icon = Form.ActiveForm?.Icon,
                 ControlBox = false,
-                Font = Form.ActiveForm?.Font ?? new Font("Segoe UI", 25f * 0.35f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0))),
+                Font = Form.ActiveForm?.Font ?? new Font("Segoe UI", 25f * 0.35f, FontStyle.Regular, GraphicsUnit.Point, 0),
                 Padding = new System.Windows.Forms.Padding(9),
                 StartPosition = FormStartPosition.CenterParent,
                 Text = header,
@@ -268,7 +268,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                 Size = new System.Drawing.Size(450, 550),
                 Icon = (icon != null) ? icon : Form.ActiveForm?.Icon,
                 ControlBox = false,
-                Font = Form.ActiveForm?.Font ?? new Font("Segoe UI", 25f * 0.35f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0))),
+                Font = Form.ActiveForm?.Font ?? new Font("Segoe UI", 25f * 0.35f, FontStyle.Regular, GraphicsUnit.Point, 0),
                 Padding = new System.Windows.Forms.Padding(9),
                 StartPosition = FormStartPosition.CenterParent,
                 Text = header,
@@ -714,7 +714,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
                 _scintilla.Dock = DockStyle.Fill;
                 _scintilla.BorderStyle = BorderStyle.None;
                 _scintilla.Font = new Font(FontFamily.GenericMonospace, 10);
-                _scintilla.Styles[ScintillaNET.StylesCommon.Default].Font = new Font("Consolas", 8.25f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+                _scintilla.Styles[ScintillaNET.StylesCommon.Default].Font = new Font("Consolas", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
                 _scintilla.Styles[ScintillaNET.StylesCommon.Default].Size = 10;
             }
 
@@ -765,7 +765,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
             scintilla.Dock = DockStyle.Fill;
             scintilla.BorderStyle = BorderStyle.None;
             scintilla.Font = new Font(FontFamily.GenericMonospace, 10);
-            scintilla.Styles[ScintillaNET.StylesCommon.Default].Font = new Font("Consolas", 8.25f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            scintilla.Styles[ScintillaNET.StylesCommon.Default].Font = new Font("Consolas", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
             scintilla.Styles[ScintillaNET.StylesCommon.Default].Size = 10;
             // JSON is colored with the C++ lexer; Colorize runs last so the chosen language
             // applies to existing text.
@@ -784,7 +784,7 @@ namespace ElbeRix.Flow.Connector.Rest.ProjectTool
             scintilla.Dock = DockStyle.Fill;
             scintilla.BorderStyle = BorderStyle.None;
             scintilla.Font = new Font(FontFamily.GenericMonospace, 10);
-            scintilla.Styles[ScintillaNET.StylesCommon.Default].Font = new Font("Consolas", 8.25f, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            scintilla.Styles[ScintillaNET.StylesCommon.Default].Font = new Font("Consolas", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
             scintilla.Styles[ScintillaNET.StylesCommon.Default].Size = 10;
             scintilla.ConfigurationManager.Language = "xml";
             scintilla.Lexing.Colorize();

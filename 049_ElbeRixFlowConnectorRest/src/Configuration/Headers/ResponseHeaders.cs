@@ -453,15 +453,15 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration.Headers
             // Static object.Equals handles nulls and then calls each header's Equals override.
             // Reading through the getters means an untouched header compares as a new default, and
             // comparing creates it.
-            return Equals((object)AcceptRanges, (object)other.AcceptRanges) &&
-                Equals((object)Age, (object)other.Age) &&
-                Equals((object)ETag, (object)other.ETag) &&
-                Equals((object)Location, (object)other.Location) &&
-                Equals((object)ProxyAuthenticate, (object)other.ProxyAuthenticate) &&
-                Equals((object)RetryRetry, (object)other.RetryRetry) &&
-                Equals((object)Server, (object)other.Server) &&
-                Equals((object)Vary, (object)other.Vary) &&
-                Equals((object)WWWAuthenticate, (object)other.WWWAuthenticate);
+            return Equals(AcceptRanges, other.AcceptRanges) &&
+                Equals(Age, other.Age) &&
+                Equals(ETag, other.ETag) &&
+                Equals(Location, other.Location) &&
+                Equals(ProxyAuthenticate, other.ProxyAuthenticate) &&
+                Equals(RetryRetry, other.RetryRetry) &&
+                Equals(Server, other.Server) &&
+                Equals(Vary, other.Vary) &&
+                Equals(WWWAuthenticate, other.WWWAuthenticate);
         }
 
         /// <inheritdoc />
