@@ -283,11 +283,11 @@ namespace ElbeRix.Flow.Connector.UI.PropertyGrid
                                                                         {
                                                                             OperationProgressInfoForm progressForm;
 
-                                                                            var isthisWsdl = parent.dictionary[key];
+                                                                            var wsdlUri = parent.dictionary[key];
                                                                             // Both inputs are checked before the progress form
                                                                             // opens, so a bad address or a missing name never
                                                                             // reaches the compiler service.
-                                                                            if (string.IsNullOrWhiteSpace(isthisWsdl) || !Uri.IsWellFormedUriString(isthisWsdl, UriKind.RelativeOrAbsolute))
+                                                                            if (string.IsNullOrWhiteSpace(wsdlUri) || !Uri.IsWellFormedUriString(wsdlUri, UriKind.RelativeOrAbsolute))
                                                                             {
                                                                                 MessageBox.Show("Invalid URI to WSDL",
                                                                                     "Error", MessageBoxButtons.OK,
@@ -295,9 +295,9 @@ namespace ElbeRix.Flow.Connector.UI.PropertyGrid
                                                                                 return;
                                                                             }
 
-                                                                            var isthisConnectorName = this.parent.OnRequestConnectorName();
+                                                                            var connectorName = this.parent.OnRequestConnectorName();
 
-                                                                            if (string.IsNullOrWhiteSpace(isthisConnectorName))
+                                                                            if (string.IsNullOrWhiteSpace(connectorName))
                                                                             {
                                                                                 MessageBox.Show("Name of Connector missing", "Error", MessageBoxButtons.OK,
                                                                                                     MessageBoxIcon.Error);
@@ -322,10 +322,10 @@ namespace ElbeRix.Flow.Connector.UI.PropertyGrid
                                                                                     var request =
                                                                                         new WebServiceConnectorGeneratorRequest
                                                                                         {
-                                                                                            ConnectorName = isthisConnectorName,
+                                                                                            ConnectorName = connectorName,
                                                                                             WsdlOptions = new WsdlOptions
                                                                                             {
-                                                                                                WsdlUri = isthisWsdl,
+                                                                                                WsdlUri = wsdlUri,
                                                                                                 MexHttpCredentialUser = parent.dictionary.ContainsKey("MexHttpCredentialUser") 
                                                                                                     ? parent.dictionary["MexHttpCredentialUser"] 
                                                                                                     : null,
