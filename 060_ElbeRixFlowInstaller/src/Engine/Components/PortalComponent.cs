@@ -190,10 +190,10 @@ namespace ElbeRix.Flow.Installer.Engine.Components
             var webConfig = site.WebConfiguration(appName);
             if (webConfig.TryGetValue(PORTAL_DATA_PATH, out var currentPortalPath))
             {
-                var isInDatastoragePath = config.StoragePath + @"\data";
-                var isInPortalPath = config.AppPath;
-                var isInCurrentDatastoragePath = FileIOHelper.Nr2StartsWithNr1(isInDatastoragePath, currentPortalPath);
-                var isInCurrentPortalPath = FileIOHelper.Nr2StartsWithNr1(isInPortalPath, currentPortalPath);
+                var dataStoragePath = config.StoragePath + @"\data";
+                var portalPath = config.AppPath;
+                var isInCurrentDatastoragePath = FileIOHelper.Nr2StartsWithNr1(dataStoragePath, currentPortalPath);
+                var isInCurrentPortalPath = FileIOHelper.Nr2StartsWithNr1(portalPath, currentPortalPath);
 
                 if (isInCurrentDatastoragePath || isInCurrentPortalPath)
                 {
