@@ -470,7 +470,7 @@ namespace ElbeRix.Controls.PropertyGrid
         {
             if (e.KeyCode == Keys.Down && sender is WhiteComboBox)
             {
-                ((WhiteComboBox)sender).GetDropDown();
+                ((WhiteComboBox)sender).ToggleDropDown();
             }
         }
         

@@ -27,7 +27,7 @@ namespace ElbeRix.Controls.White
         }
 
         /// <summary>Shows the list, or hides it when it is shown.</summary>
-        public void GetDropDown()
+        public void ToggleDropDown()
         {
             DroppedDown = !DroppedDown;
         }
