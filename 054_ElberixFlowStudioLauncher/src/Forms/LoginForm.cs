@@ -135,11 +135,11 @@ namespace Elberix.Flow.Studio.Launcher.Forms
             };
             if (serverData != null)
             {
-                await saveServerPopUpForm.GetSelectedItemData(serverData.Value.url, presenter.GetServers());
+                await saveServerPopUpForm.SetSelectedItemData(serverData.Value.url, presenter.GetServers());
             }
             else
             {
-                saveServerPopUpForm.GetSelectedItemData(selectedServer, presenter.GetServers());
+                saveServerPopUpForm.SetSelectedItemData(selectedServer, presenter.GetServers());
             }
             CoverForm.Show(this, saveServerPopUpForm);
             saveServerPopUpForm.TopMost = true;

@@ -39,13 +39,13 @@ namespace Elberix.Flow.Studio.Common.Forms
             };
         }
 
-        public Task GetSelectedItemData(string url, List<ServerModel> servers)
+        public Task SetSelectedItemData(string url, List<ServerModel> servers)
         {
-            GetSelectedItemData(servers.FirstOrDefault(s => s.Url == url) ?? new ServerModel { Url = url }, servers);
+            SetSelectedItemData(servers.FirstOrDefault(s => s.Url == url) ?? new ServerModel { Url = url }, servers);
             return Task.CompletedTask;
         }
 
-        public void GetSelectedItemData(ServerModel server, List<ServerModel> servers)
+        public void SetSelectedItemData(ServerModel server, List<ServerModel> servers)
         {
             this.server = server ?? new ServerModel();
             nameTextBox.Text = this.server.Name ?? (Uri.TryCreate(this.server.Url, UriKind.Absolute, out var uri) ? uri.Host : this.server.Url);
