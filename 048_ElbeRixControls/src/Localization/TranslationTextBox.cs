@@ -165,7 +165,7 @@ namespace ElbeRix.Controls.Localization
         /// <summary>
         /// Opens the list without a mouse click, but only in placeholder mode.
         /// </summary>
-        internal void GetDropDown()
+        internal void ShowDropDown()
         {
             if (isPlaceholder)
             {
