@@ -1,0 +1,6 @@
+namespace ElbeRix.Flow.Connector.Rest.ProjectTool
+{
+	public partial class DefineOperations
+	{
+	}
+}
