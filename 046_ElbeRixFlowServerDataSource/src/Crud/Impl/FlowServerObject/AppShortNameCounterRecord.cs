@@ -1,4 +1,3 @@
-using CyreVo;
 using ElbeRix.Flow.Server.DataSource.Sources;
 using ElbeRix.Flow.Server.DC;
 
@@ -9,7 +8,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.FlowServerObject
     /// <summary>
     /// One row per application short name, holding the last number counted for it.
     /// </summary>
-    [CyreVo.Table("DBAppShortNameCounter")]
+    [Table("DBAppShortNameCounter")]
     public class AppShortNameCounterRecord
     {
         [PrimaryKey]

@@ -1,4 +1,3 @@
-using CyreVo;
 using ElbeRix.Flow.Communication.DC.Administration;
 using ElbeRix.Flow.Server.DataSource.Sources;
 using ElbeRix.Flow.Server.DataSource.Util;
@@ -205,7 +204,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.HelpRequest
     /// Login and HandoverId are indexed because closing per user and lookups by handover filter on
     /// them.
     /// </summary>
-    [CyreVo.Table("DBHelpRequest")]
+    [Table("DBHelpRequest")]
     public class HelpRequestRecord
     {
         [PrimaryKey]
