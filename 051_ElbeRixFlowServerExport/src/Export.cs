@@ -26,24 +26,24 @@ namespace ElbeRix.Flow.Server.Export
 			logAction( "Reading database..." );
 			// The whole database is read into one XML tree before the zip is opened, so a read
 			// failure leaves no half-written archive behind.
-			XElement dso = new SourceExporter().ExportSources( source );
+			XElement sourceXml = new SourceExporter().ExportSources( source );
 
 			using( FileStream fs = new FileStream( targetPath, FileMode.Create ) )
 			using( ZipArchive a = new ZipArchive( fs, ZipArchiveMode.Create ) )
 			{
-				ZipArchiveEntry dao = a.CreateEntry( "source.data", CompressionLevel.Fastest );
+				ZipArchiveEntry dataEntry = a.CreateEntry( "source.data", CompressionLevel.Fastest );
 
 				logAction( "Writing source data" );
 
-				using( StreamWriter writer = new StreamWriter(dao.Open()) )
-					writer.Write( dso );
+				using( StreamWriter writer = new StreamWriter(dataEntry.Open()) )
+					writer.Write( sourceXml );
 
 				logAction( "Writing Monitored Applications DB" );
 				// Monitored application data is written as JSON in its own entry; the import reads
 				// it back by the exact name "source.jdata".
-				ZipArchiveEntry dabo = a.CreateEntry( "source.jdata", CompressionLevel.Fastest );
+				ZipArchiveEntry monitoringEntry = a.CreateEntry( "source.jdata", CompressionLevel.Fastest );
 				string chunk = JsonExporter.Export( (source.MonitoredApplicationSource as ITableDeclarant).Store );
-				using( StreamWriter writer = new StreamWriter( dabo.Open() ) )
+				using( StreamWriter writer = new StreamWriter( monitoringEntry.Open() ) )
 					writer.Write( chunk );
 
 

@@ -94,18 +94,18 @@ namespace ElbeRix.Flow.Server.Export
 			IExtendedServerDataSource res = null;
 			if ( !string.IsNullOrWhiteSpace(args.ConnectionString) )
 			{
-				CrudSqlServerDataSource dck = new CrudSqlServerDataSource( ncLogger, args.ConnectionString, vc, new ForArchive() );
+				CrudSqlServerDataSource sqlServerSource = new CrudSqlServerDataSource( ncLogger, args.ConnectionString, vc, new ForArchive() );
 				// Only an import or a new database starts from empty tables; an export reads them as they are.
-				if( isNew || args.IsImport ) dck.RemoveAllTables();
-				dck.InitDatabase();
-				if( isNew ) dck.SeedDatabase(
+				if( isNew || args.IsImport ) sqlServerSource.RemoveAllTables();
+				sqlServerSource.InitDatabase();
+				if( isNew ) sqlServerSource.SeedDatabase(
 					SharedUserProfile.InitialAdmin( 
 						args.AdminName,  HashProvider.ComputeHash( args.AdminPassword )
 						),
 					SharedLanguage.English()
 					);
 
-				res = dck;
+				res = sqlServerSource;
 			}
 			else
 			{

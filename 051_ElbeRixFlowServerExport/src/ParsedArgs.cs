@@ -62,7 +62,7 @@ namespace ElbeRix.Flow.Server.Export
 			bool invalidOperation = false;
 			// Each argument is handled by its type; plain arguments are assigned according to the
 			// last operation flag seen before them.
-			System.Collections.Generic.Dictionary<ArgType, Action<int>> macadamia = new System.Collections.Generic.Dictionary<ArgType, Action<int>>() 
+			System.Collections.Generic.Dictionary<ArgType, Action<int>> argumentHandlers = new System.Collections.Generic.Dictionary<ArgType, Action<int>>() 
 			{ 
 				{ ArgType.InvalidOperation, ix => invalidOperation = true }, 
 				{ ArgType.ValidOperation, ix => {
@@ -80,7 +80,7 @@ namespace ElbeRix.Flow.Server.Export
 			int argIndex;
 			for ( argIndex=0; argIndex < cleanedArgs.Length && !invalidOperation; argIndex++)
 			{
-				macadamia[ GetArgumentType( cleanedArgs[ argIndex ] ) ].Invoke( argIndex );
+				argumentHandlers[ GetArgumentType( cleanedArgs[ argIndex ] ) ].Invoke( argIndex );
 			}
 
 			if( invalidOperation )
