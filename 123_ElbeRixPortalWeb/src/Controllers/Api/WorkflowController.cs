@@ -41,11 +41,11 @@ namespace ElbeRix.Portal.Web.Controllers.Api
             // be a string or null.
             var jsonDatasJson = JsonConvert.SerializeObject(jsonData["Data"]);
             var parameters = JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonDatasJson);
-            var cls = new WorkflowRunner(workflowServerAddress, token);
+            var runner = new WorkflowRunner(workflowServerAddress, token);
             // Null values become empty strings before the run. The keys are copied with ToList
             // first, because the dictionary cannot be changed while it is being enumerated.
             parameters.Where(x => x.Value == null).Select(x => x.Key).ToList().ForEach(x => parameters[x] = string.Empty);
-            await cls.Run(workflowName, parameters);
+            await runner.Run(workflowName, parameters);
         }
     }
 }
