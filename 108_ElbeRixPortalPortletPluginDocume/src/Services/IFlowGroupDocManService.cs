@@ -12,8 +12,8 @@ namespace ElbeRix.Portal.PortletPlugin.DocumentManagement.Services
         /// </summary>
         List<FlowGroupDocManViewModel> GetFlowGroupNodes(Guid gid);
         /// <summary>
-        /// Saves roleIds as the folder links for group gid.
+        /// Saves nodeIds as the folder links for group gid.
         /// </summary>
-        void SaveGroup(Guid gid, List<int> roleIds);
+        void SaveGroup(Guid gid, List<int> nodeIds);
     }
 }
