@@ -159,7 +159,7 @@ namespace ElbeRix.Flow.Server.DC
 		/// </summary>
 		public SharedHelpRequest ToShared()
 		{
-			SharedHelpRequest result =  new SharedHelpRequest
+			return new SharedHelpRequest
 			{
 				Id = this.Id,
 				Login = this.Login,
@@ -179,8 +179,6 @@ namespace ElbeRix.Flow.Server.DC
 				InstanceName = this.InstanceName,
 				TransactionName = this.TransactionName
 			};
-
-			return result;
 		}
 
 
