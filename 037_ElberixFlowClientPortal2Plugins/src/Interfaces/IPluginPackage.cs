@@ -177,9 +177,7 @@ namespace Elberix.Flow.Client.Portal2.Plugins.Interfaces
             var config = new TPluginConfigurationBase();
             // Property names are camel-cased, so PageSize is written as "pageSize". A fresh
             // settings object is built on each call.
-            var serializedConfig = JsonConvert.SerializeObject(config, new JsonSerializerSettings { ContractResolver = new CamelCasePropertyNamesContractResolver() });
-
-            return serializedConfig;
+            return JsonConvert.SerializeObject(config, new JsonSerializerSettings { ContractResolver = new CamelCasePropertyNamesContractResolver() });
         }
 
         /// <summary>
@@ -192,9 +190,7 @@ namespace Elberix.Flow.Client.Portal2.Plugins.Interfaces
             // Direct cast: a configuration of another plugin type throws InvalidCastException
             // instead of being serialized.
             var concreteConfig = (TPluginConfigurationBase)configuration;
-            var serializedConfig = JsonConvert.SerializeObject(concreteConfig, new JsonSerializerSettings { ContractResolver = new CamelCasePropertyNamesContractResolver() });
-
-            return serializedConfig;
+            return JsonConvert.SerializeObject(concreteConfig, new JsonSerializerSettings { ContractResolver = new CamelCasePropertyNamesContractResolver() });
         }
 
         /// <summary>
@@ -208,9 +204,7 @@ namespace Elberix.Flow.Client.Portal2.Plugins.Interfaces
             // case-insensitively when reading. The parameterless constructor runs first, so
             // properties missing from the JSON keep their constructor defaults. A JSON literal
             // null yields a null result.
-            var result = JsonConvert.DeserializeObject<TPluginConfigurationBase>(configuration);
-
-            return result;
+            return JsonConvert.DeserializeObject<TPluginConfigurationBase>(configuration);
         }
 
         /// <summary>
