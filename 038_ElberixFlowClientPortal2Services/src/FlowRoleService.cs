@@ -26,11 +26,9 @@ public class FlowRoleService : IFlowRoleService
             .Where(x => x.NavigationItemId == navigationItemId)
             .Select(x => x.RolePath).ToList();
 
-        var result = (await portalAccessService.GetRoles(sittingKey))
+        return (await portalAccessService.GetRoles(sittingKey))
             .Select(r => BuildTree(r, tabsSelectedRoles))
             .ToList();
-
-        return result;
     }
 
     /// <summary>

@@ -302,7 +302,7 @@ namespace Elberix.Flow.Client.Portal2.Services
             }
             else
             {
-                return (decimal) 100;
+                return 100;
             }
         }
 

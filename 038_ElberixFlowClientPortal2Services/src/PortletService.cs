@@ -192,8 +192,7 @@ public class PortletService : IHierarchicalEntityService<PortletDto>, IPortletSe
         // IDataSourceConfiguration types come back as null.
         if (config is IDataSourceConfiguration)
         {
-            var dataSourceConfiguration = config as StandardDataSourceConfiguration;
-            return dataSourceConfiguration;
+            return config as StandardDataSourceConfiguration;
         }
 
         return null;

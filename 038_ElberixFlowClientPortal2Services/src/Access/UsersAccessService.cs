@@ -32,9 +32,7 @@ public class UsersAccessService : IUsersAccessService
       .SittingKey(sittingKey.ToString())
       .SecretToken(settings.SsoCommonSecret);
 
-    var result = await flowServerRestClient.ExecuteAsync<List<SharedRoleTree>>(Method.Get, "PortalUsersAccessGetRoles", default, headerList);
-
-    return result;
+    return await flowServerRestClient.ExecuteAsync<List<SharedRoleTree>>(Method.Get, "PortalUsersAccessGetRoles", default, headerList);
   }
 
   /// <summary>

@@ -43,9 +43,7 @@ public class DataSourceService : IDataSourceService
 
     // The endpoint name is the contract with the workflow server; renaming it here breaks the
     // call.
-    var result = await flowServerRestClient.ExecuteGetAsync<SharedDataSourceWorkflowConfig>("PortalDataSourceGetDataSourceWorkflowConfig", parameterList, headerList);
-
-    return result;
+    return await flowServerRestClient.ExecuteGetAsync<SharedDataSourceWorkflowConfig>("PortalDataSourceGetDataSourceWorkflowConfig", parameterList, headerList);
   }
 
   /// <summary>
@@ -62,9 +60,7 @@ public class DataSourceService : IDataSourceService
     // wire names.
     var requestContent = JsonConvert.SerializeObject(dataSourceRequest);
 
-    var result = await flowServerRestClient.ExecuteBinaryDataAsync(HttpMethod.Post, "PortalDataSourceGetWorkflowBinaryData", headerList, requestContent);
-
-    return result;
+    return await flowServerRestClient.ExecuteBinaryDataAsync(HttpMethod.Post, "PortalDataSourceGetWorkflowBinaryData", headerList, requestContent);
   }
 
   public async Task<SharedDataSourceWorkflowResponse> GetData(Guid sittingKey, SharedDataSourceWorkflowRequest dataSourceRequest)
@@ -75,9 +71,7 @@ public class DataSourceService : IDataSourceService
 
     // Timeout of 600000 ms is ten minutes, far above the client default, because workflow data
     // runs can take that long.
-    var result = await flowServerRestClient.ExecutePostAsync<SharedDataSourceWorkflowResponse>("PortalDataSourceGetWorkflowData", default, headerList, dataSourceRequest, timeout: 600000);
-
-    return result;
+    return await flowServerRestClient.ExecutePostAsync<SharedDataSourceWorkflowResponse>("PortalDataSourceGetWorkflowData", default, headerList, dataSourceRequest, timeout: 600000);
   }
 
   /// <summary>
@@ -93,8 +87,6 @@ public class DataSourceService : IDataSourceService
                                        .WorkflowIdentity(workflowId)
                                        .CustomPropertyName(outputVariable);
 
-    var result = await flowServerRestClient.ExecuteGetAsync<IList<string>>("PortalDataSourceGetWorkflowDataFieldNames", parameterList, headerList);
-
-    return result;
+    return await flowServerRestClient.ExecuteGetAsync<IList<string>>("PortalDataSourceGetWorkflowDataFieldNames", parameterList, headerList);
   }
 }

@@ -18,9 +18,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport
         {
             if (inputData.selectedPageId == 0)
             {
-                var result = new ImportValidationResult(false, "Selected/Active Page Id is not valid!");
-
-                return result;
+                return new ImportValidationResult(false, "Selected/Active Page Id is not valid!");
             }
 
             return new ImportValidationResult(true);

@@ -16,13 +16,11 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport
         /// </summary>
         public ImportMapperInput Get(IEnumerable<ConnectorExportDto> connectors, IEnumerable<Portal2.Dto.ImportExport.WorkflowExportDto> workflows)
         {
-            var result = new ImportMapperInput
+            return new ImportMapperInput
             {
                 Connectors = connectors?.Select(x => new ConnectorImportInput { SourceName = x.Name })?.ToList() ?? new List<ConnectorImportInput>(),
                 Workflows = workflows?.Select(x => new WorkflowImportInput { SourceId = x.Id, SourceName = x.Name, TargetIsUserWorkflow = x.TargetIsUserWorkflow })?.ToList() ?? new List<WorkflowImportInput>()
             };
-
-            return result;
         }
 
         /// <summary>

@@ -32,8 +32,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ListOfValues
         {
             // Single throws when no list has this id, so a missing id surfaces as an exception
             // rather than null.
-            var lovDto = mapper.Map<LovDto>(portalUnitOfWork.LovRepository.Get().Single(x => x.Id == id));
-            return lovDto;
+            return mapper.Map<LovDto>(portalUnitOfWork.LovRepository.Get().Single(x => x.Id == id));
         }
 
         /// <summary>

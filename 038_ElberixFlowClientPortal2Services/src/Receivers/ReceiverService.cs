@@ -286,8 +286,7 @@ public class ReceiverService : IReceiverService
     private IPluginConfiguration GetConfigurationFromString(string portletType, string configuration)
     {
         var package = pluginPackageService.GetPluginPackageByCode(portletType);
-        var portletConfiguration = package.DeserializeConfigurationObject(configuration);
-        return portletConfiguration;
+        return package.DeserializeConfigurationObject(configuration);
     }
 
     /// <summary>
@@ -300,8 +299,7 @@ public class ReceiverService : IReceiverService
         // Evicted so the caller's later update of this portlet does not clash with a tracked
         // instance.
         portalUnitOfWork.GetSession()?.Evict(portlet);
-        var configuration = GetConfigurationFromString(portlet.PortletType, portlet.Configuration);
-        return configuration;
+        return GetConfigurationFromString(portlet.PortletType, portlet.Configuration);
 
     }
 
@@ -313,8 +311,7 @@ public class ReceiverService : IReceiverService
     {
         // Membership is decided by ListenerConfigurationComparer, not by reference equality.
         // Duplicates in the first list are collapsed by Except.
-        var res = first.ListenersConfiguration.Listeners.Except(second.ListenersConfiguration.Listeners, listenerConfigurationComparer).ToList();
-        return res;
+        return first.ListenersConfiguration.Listeners.Except(second.ListenersConfiguration.Listeners, listenerConfigurationComparer).ToList();
     }
 
     private bool IsPortletChanged(DAL.Entities.Portlet oldPortlet, PortletDto newPortlet)

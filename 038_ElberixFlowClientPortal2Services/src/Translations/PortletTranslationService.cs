@@ -41,10 +41,10 @@ namespace Elberix.Flow.Client.Portal2.Services.Translations
             // The plugin package is cast straight to IConfigurable and ITranslatable, so a portlet
             // type whose package lacks either one throws here.
             var pluginPackage = pluginPackageService.GetPluginPackageByCode(element.PortletType);
-            var configObj = ((IConfigurable)pluginPackage).DeserializeConfigurationObject(element.Configuration);
-            var translations = ((ITranslatable)pluginPackage).GetTranslations(element.Id, configObj).Select(x => new ConfigurationTranslationDto(x.PreviousTranslationKey, x.CurrentTranslationKey, x.Value)).ToList();
-            ((ITranslatable)pluginPackage).UpdateTranslationKeysInConfiguration(element.Id, configObj, translations);
-            element.Configuration = ((IConfigurable)pluginPackage).SerializeConfigurationObject(configObj);
+            var configObj = pluginPackage.DeserializeConfigurationObject(element.Configuration);
+            var translations = pluginPackage.GetTranslations(element.Id, configObj).Select(x => new ConfigurationTranslationDto(x.PreviousTranslationKey, x.CurrentTranslationKey, x.Value)).ToList();
+            pluginPackage.UpdateTranslationKeysInConfiguration(element.Id, configObj, translations);
+            element.Configuration = pluginPackage.SerializeConfigurationObject(configObj);
 
             foreach (var translation in translations)
             {
@@ -63,10 +63,10 @@ namespace Elberix.Flow.Client.Portal2.Services.Translations
             translationStorageService.Update(translationKey, element.Title, context);
 
             var pluginPackage = pluginPackageService.GetPluginPackageByCode(element.PortletType);
-            var configObj = ((IConfigurable)pluginPackage).DeserializeConfigurationObject(element.Configuration);
-            var translations = ((ITranslatable)pluginPackage).GetTranslations(element.Id, configObj).Select(x => new ConfigurationTranslationDto(x.PreviousTranslationKey, x.CurrentTranslationKey, x.Value)).ToList();
-            ((ITranslatable)pluginPackage).UpdateTranslationKeysInConfiguration(element.Id, configObj, translations);
-            element.Configuration = ((IConfigurable)pluginPackage).SerializeConfigurationObject(configObj);
+            var configObj = pluginPackage.DeserializeConfigurationObject(element.Configuration);
+            var translations = pluginPackage.GetTranslations(element.Id, configObj).Select(x => new ConfigurationTranslationDto(x.PreviousTranslationKey, x.CurrentTranslationKey, x.Value)).ToList();
+            pluginPackage.UpdateTranslationKeysInConfiguration(element.Id, configObj, translations);
+            element.Configuration = pluginPackage.SerializeConfigurationObject(configObj);
 
             foreach (var translation in translations)
             {

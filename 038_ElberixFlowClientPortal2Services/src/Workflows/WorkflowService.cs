@@ -76,9 +76,8 @@ namespace Elberix.Flow.Client.Portal2.Services.Workflows
                 .SecretToken(this.settings.SsoCommonSecret);
 
             // The request object is sent unchanged; the sitting key travels only in the header.
-            var result = await this.flowServerRestClient.ExecutePostAsync<List<WorkflowTreeItem>>
+            return await this.flowServerRestClient.ExecutePostAsync<List<WorkflowTreeItem>>
                 ("PortalWorkflowGetWorkflowItemsByParameter",null, ncHeaderList, parameters);
-            return result;
         }
     }
 }

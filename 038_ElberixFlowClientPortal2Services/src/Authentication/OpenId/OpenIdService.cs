@@ -28,8 +28,6 @@ public class OpenIdService : IOpenIdService
     var headerList = NcHeaderList.New()
       .SecretToken(settings.SsoCommonSecret);
 
-    var result = await flowServerRestClient.ExecuteGetAsync<SharedUltimateOpenIdConfiguration>("GetOpenIdConfiguration", null, headerList);
-
-    return result;
+    return await flowServerRestClient.ExecuteGetAsync<SharedUltimateOpenIdConfiguration>("GetOpenIdConfiguration", null, headerList);
   }
 }

@@ -13,7 +13,7 @@ public class NavigationItemImportMapperInputExtractor : IImportMapperInputExtrac
     /// </summary>
     public ImportMapperInput Get(IEnumerable<ConnectorExportDto> connectors, IEnumerable<Portal2.Dto.ImportExport.WorkflowExportDto> workflows)
     {
-        var importMapperInput = new ImportMapperInput
+        return new ImportMapperInput
         {
             Connectors = connectors?.Select(x => new ConnectorImportInput
             {
@@ -27,8 +27,6 @@ public class NavigationItemImportMapperInputExtractor : IImportMapperInputExtrac
                 TargetIsUserWorkflow = x.TargetIsUserWorkflow
             }).ToList() ?? []
         };
-
-        return importMapperInput;
     }
 
     public ImportMapperInput Get(ExportContainerDto<TabExportDto> data)

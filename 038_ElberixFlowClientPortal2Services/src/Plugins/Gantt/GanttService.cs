@@ -332,8 +332,7 @@ namespace Elberix.Flow.Client.Portal2.Services.Plugins.Gantt
 
         private string ParseRowColumnToString(string columnName, RowDto row)
         {
-            var stringValue = row[columnName]?.ToString() ?? null;
-            return stringValue;
+            return row[columnName]?.ToString() ?? null;
         }
 
         private bool IsColumnValid(string columnName, RowDto row)

@@ -24,6 +24,6 @@ public class GenericDocumentViewerAnotationService : IGenericDocumentViewerAnota
         // The renderer reads documents from the shared memory cache, so the document must already
         // be loaded.
         PdfRenderer pdfRenders = new(cache);
-        return (object) JsonConvert.SerializeObject(pdfRenders.GetAnnotationComments(request));
+        return JsonConvert.SerializeObject(pdfRenders.GetAnnotationComments(request));
     }
 }

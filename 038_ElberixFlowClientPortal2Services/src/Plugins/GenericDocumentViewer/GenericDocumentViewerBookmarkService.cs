@@ -23,6 +23,6 @@ public class GenericDocumentViewerBookmarkService : IGenericDocumentViewerBookma
     {
         // Works against the document that Load placed in the shared cache.
         PdfRenderer pdfRenders = new(cache);
-        return (object) JsonConvert.SerializeObject(pdfRenders.GetBookmarks(dto));
+        return JsonConvert.SerializeObject(pdfRenders.GetBookmarks(dto));
     }
 }

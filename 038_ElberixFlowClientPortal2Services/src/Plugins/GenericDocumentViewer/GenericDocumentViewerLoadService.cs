@@ -62,7 +62,7 @@ public class GenericDocumentViewerLoadService : IGenericDocumentViewerLoadServic
       
       // Without a "document" entry, an empty stream is passed to the renderer.
       stream.Position = 0;
-      return (object) JsonConvert.SerializeObject(pdfRenders.Load(stream, doc));
+      return JsonConvert.SerializeObject(pdfRenders.Load(stream, doc));
     }
 
     /// <summary>
@@ -77,14 +77,14 @@ public class GenericDocumentViewerLoadService : IGenericDocumentViewerLoadServic
       switch (binaryDataSourceExecutionDto)
       {
         case null:
-          return (object) null;
+          return null;
         default:
           BinaryDataSourceExecutionDto sourceExecutionDto = binaryDataSourceExecutionDto;
           // Blocks on the async call with .Result, so failures surface wrapped in an
           // AggregateException.
-          Stream result = this.executionService.ExecuteBinaryAsync(sessionContext, BinaryDataSourceExecution.CreateInstance(sourceExecutionDto.WorkflowId, (Dictionary<string, object>) sourceExecutionDto.RowFilter, sourceExecutionDto.GlobalVariables)).Result;
+          Stream result = this.executionService.ExecuteBinaryAsync(sessionContext, BinaryDataSourceExecution.CreateInstance(sourceExecutionDto.WorkflowId, sourceExecutionDto.RowFilter, sourceExecutionDto.GlobalVariables)).Result;
           PdfRenderer pdfRenders = new PdfRenderer(this.cache);
-          return (object)JsonConvert.SerializeObject(pdfRenders.Load(result, document));
+          return JsonConvert.SerializeObject(pdfRenders.Load(result, document));
       }
     }
 

@@ -23,6 +23,6 @@ public class GenericDocumentViewerPrintImageService : IGenericDocumentViewerPrin
     {
         PdfRenderer pdfRenders = new(cache);
         // Returned as-is, unlike the other viewer services, which serialise their result to JSON.
-        return (object) pdfRenders.GetPrintImage(dto);
+        return pdfRenders.GetPrintImage(dto);
     }
 }

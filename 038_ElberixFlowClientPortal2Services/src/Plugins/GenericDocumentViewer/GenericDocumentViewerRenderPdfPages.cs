@@ -31,13 +31,13 @@ public GenericDocumentViewerRenderPdfPages(
       try
       {
         PdfRenderer pdfRenders = new PdfRenderer(this.cache);
-        return (object)JsonConvert.SerializeObject(pdfRenders.GetPage(documentAsDictionary));
+        return JsonConvert.SerializeObject(pdfRenders.GetPage(documentAsDictionary));
       }
       catch (Exception ex)
       {
         // Only the message is logged; the stack trace is dropped.
         this.logger.Error(ex?.Message);
-        return (object) null;
+        return null;
       }
     }
 }

@@ -23,6 +23,6 @@ public class GenericDocumentViewerUnloadService : IGenericDocumentViewerUnloadSe
     {
     PdfRenderer pdfRenderer = new(cache);
       pdfRenderer.ClearCache(jsonObject);
-      return (object) "Document cache is cleared";
+      return "Document cache is cleared";
     }
 }

@@ -63,7 +63,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.ListOfValu
             // The workflow id is stored as a string so it can be matched against the string keys
             // of the workflow mapping during import.
             standardDataSourceConfiguration.Workflow = lovExportDto.Workflow != null ? new WorkflowConfiguration { Id = lovExportDto.Workflow.WorkflowId.ToString(), OutputVariable = lovExportDto.Workflow.OutputVariable } : null;
-            LovDto lov = new LovDto
+            return new LovDto
             {
                 Id = Guid.NewGuid(),
                 Name = lovExportDto.Code,
@@ -72,7 +72,6 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.ListOfValu
                 // Setting configuration
                 Configuration = this.converter.SerializeObject(standardDataSourceConfiguration)
             };
-            return lov;
         }
 
         /// <summary>Gets all list of value to map.</summary>

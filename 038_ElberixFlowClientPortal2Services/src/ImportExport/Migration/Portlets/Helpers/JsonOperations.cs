@@ -159,9 +159,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.H
 
             if (preValidationResult == null || preValidationResult.GetType() != typeof(JArray))
                 return new Dictionary<string, object>[0];
-            var result = converter.DeserializeObject<Dictionary<string, object>[]>(value);
-
-            return result;
+            return converter.DeserializeObject<Dictionary<string, object>[]>(value);
         }
 
         public Dictionary<string, object>[] GetDictionaryArray(Dictionary<string, object> obj, string propertyName)
@@ -195,9 +193,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.H
                     if (preValidationResult == null || preValidationResult.GetType() != typeof(JArray))
                         return new Dictionary<string, object>[0];
 
-                    var result = converter.DeserializeObject<Dictionary<string, object>[]>(value.ToString());
-
-                    return result;
+                    return converter.DeserializeObject<Dictionary<string, object>[]>(value.ToString());
                 }
             }
 
@@ -249,10 +245,8 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.H
                     if (!(preValidationResult is JObject))
                         return new Dictionary<string, object>();
 
-                    var result =
+                    return
                         converter.DeserializeObject<Dictionary<string, object>>(value.ToString());
-
-                    return result;
                 }
             }
 

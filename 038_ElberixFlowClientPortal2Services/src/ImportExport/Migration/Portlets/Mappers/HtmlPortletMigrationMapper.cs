@@ -52,8 +52,7 @@ namespace Elberix.Flow.Client.Portal2.Services.ImportExport.Migration.Portlets.M
         /// </summary>
         private string ConvertSanitzerAvoiderBackToScript(string toRemove)
         {
-            var script= toRemove.Replace("<sanitzeravoider>", "<script>").Replace("</sanitzeravoider>", "</script>");
-            return script;
+            return toRemove.Replace("<sanitzeravoider>", "<script>").Replace("</sanitzeravoider>", "</script>");
         }
         private string GetHeaderValue(string content)
         {
