@@ -61,8 +61,7 @@ namespace ElbeRix.Flow.Server.DataSource.FileBased.Crud
             queryCounter.AddOrUpdate(query, 0, (_,x) => x + 1);
 
             var command = Connection.CreateCommand(query, inputs);
-            var rows = command.ExecuteDeferredQuery<T>();
-            return rows;
+            return command.ExecuteDeferredQuery<T>();
         }
 
         /// <summary>
@@ -88,8 +87,7 @@ namespace ElbeRix.Flow.Server.DataSource.FileBased.Crud
         {
             var (query, inputs) = new SqliteQueryBuilder().BuildSelectCountQuery(filter, typeof(T), TableNameFactory);
 
-            var rows = Connection.ExecuteScalar<int>(query, inputs);
-            return rows;
+            return Connection.ExecuteScalar<int>(query, inputs);
         }
 
         /// <summary>

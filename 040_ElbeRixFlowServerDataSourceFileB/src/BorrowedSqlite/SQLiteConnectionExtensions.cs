@@ -84,12 +84,12 @@ namespace BorrowedSqlite
             {
                 case SQLite3.ColType.Integer:
                     var number = SQLite3.ColumnInt64(stmt, index);
-                    return isDate ? new DateTime(number) : (object)number;
+                    return isDate ? new DateTime(number) : number;
                 case SQLite3.ColType.Float:
                     return SQLite3.ColumnDouble(stmt, index);
                 case SQLite3.ColType.Text:
                     var text = SQLite3.ColumnString(stmt, index);
-                    return isDate ? DateTime.Parse(text, CultureInfo.InvariantCulture) : (object)text;
+                    return isDate ? DateTime.Parse(text, CultureInfo.InvariantCulture) : text;
                 case SQLite3.ColType.Blob:
                     return SQLite3.ColumnByteArray(stmt, index);
                 default:
