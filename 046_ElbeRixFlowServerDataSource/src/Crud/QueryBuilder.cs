@@ -67,7 +67,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud
         public PartialQueryBuilder<T, TEnum> And<TEnum>(Expression<Func<T, TEnum>> propertyExpr)
             where TEnum : Enum
         {
-            return new PartialQueryBuilder<T, TEnum>(_table, ExpressionHelper.GetPropertyName(propertyExpr), LogicalRelation.And, _predicate, value => (Enum)value);
+            return new PartialQueryBuilder<T, TEnum>(_table, ExpressionHelper.GetPropertyName(propertyExpr), LogicalRelation.And, _predicate, value => value);
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud
         public PartialQueryBuilder<T, TEnum> Or<TEnum>(Expression<Func<T, TEnum>> propertyExpr)
             where TEnum : Enum
         {
-            return new PartialQueryBuilder<T, TEnum>(_table, ExpressionHelper.GetPropertyName(propertyExpr), LogicalRelation.Or, _predicate, value => (Enum)value);
+            return new PartialQueryBuilder<T, TEnum>(_table, ExpressionHelper.GetPropertyName(propertyExpr), LogicalRelation.Or, _predicate, value => value);
         }
 
         /// <summary>
@@ -170,7 +170,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud
         public PartialUpdateBuilder<T, TEnum> Set<TEnum>(Expression<Func<T, TEnum>> propertyExpr)
             where TEnum : Enum
         {
-            return new PartialUpdateBuilder<T, TEnum>(_table, _predicate, value => UpdateInstruction.Empty.WithSetter(ExpressionHelper.GetPropertyName(propertyExpr), (Enum)value));
+            return new PartialUpdateBuilder<T, TEnum>(_table, _predicate, value => UpdateInstruction.Empty.WithSetter(ExpressionHelper.GetPropertyName(propertyExpr), value));
         }
 
         public PartialUpdateBuilder<T, DateTime> Set(Expression<Func<T, DateTime>> propertyExpr)

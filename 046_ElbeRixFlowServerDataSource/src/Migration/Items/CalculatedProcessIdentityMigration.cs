@@ -78,9 +78,7 @@ namespace ElbeRix.Flow.Server.DataSource.Migration.Items
             shortNameCounters[shortName] = nextNumber;
             dataSource.FlowServerObjectSource.SaveServerAppShortNameCounter(new ServerAppShortNameCounter(shortName, nextNumber));
 
-            var shortNameId = $"{shortName}-{nextNumber}";
-
-            return shortNameId;
+            return $"{shortName}-{nextNumber}";
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Connector
             {
                 Id = Id,
                 ConnectorService = ConnectorService,
-                RequiresAuthentication = RequiresAuthentication == 0 ? (bool?)null : RequiresAuthentication == 1,
+                RequiresAuthentication = RequiresAuthentication == 0 ? null : RequiresAuthentication == 1,
                 ClientAuthDefinition = serializer.Deserialize<Dictionary<string, string>>(SerializedAuthDefinition),
                 ClientAuthDefinitionType = ClientAuthDefinitionType,
                 Version = Version,

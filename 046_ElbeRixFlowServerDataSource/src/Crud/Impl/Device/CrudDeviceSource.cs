@@ -56,7 +56,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Device
                 .QuerySingle()
                 .Select(d => d.ToDomain())
                 .Select(d => (SharedDeviceStatus?) d.Status)
-                .Otherwise(() => (SharedDeviceStatus?) null));
+                .Otherwise(() => null));
         }
 
         public void SaveDevice(SharedDevice device)

@@ -299,9 +299,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Execution
                 query = query.And(execution.When(e => e.PeggedUser).IsEqualTo("")
                     .Or(e => e.PeggedUser).IsEqualTo(null));
 
-                var execs = Archivable(query, withArchive);
-
-                return execs;
+                return Archivable(query, withArchive);
             }, withArchive);
         }
 
@@ -310,8 +308,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Execution
             return OnFrom.FromExecutionInfo(executions =>
             {
                 var query = executions.When(e => e.ExecutionGroupKeyOrEmpty).IsEqualTo(key);
-                var execs = Archivable(query, withArchive);
-                return execs;
+                return Archivable(query, withArchive);
             }, withArchive);
         }
 

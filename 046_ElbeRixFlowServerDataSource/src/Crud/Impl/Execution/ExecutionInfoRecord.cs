@@ -101,7 +101,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Execution
                 HandoverIdentity = HandoverIdentity,
                 ExecutionIdentity = ExecutionIdentity,
                 WorkflowVersion = WorkflowVersion,
-                ExecutionGroupKey = ExecutionGroupKeyOrEmpty != Guid.Empty ? (Guid?)ExecutionGroupKeyOrEmpty : null,
+                ExecutionGroupKey = ExecutionGroupKeyOrEmpty != Guid.Empty ? ExecutionGroupKeyOrEmpty : null,
                 WorkflowIdentity = WorkflowIdentity,
                 ProcessIdentity = ProcessIdentity,
                 CalculatedProcessIdentity = CalculatedProcessIdentity,

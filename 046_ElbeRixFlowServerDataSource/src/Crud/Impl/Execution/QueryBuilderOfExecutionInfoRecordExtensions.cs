@@ -58,7 +58,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Execution
             {
                 var filter = request.StringFieldsFilter;
                 var languageCode = request.LanguageCode;
-                var predicate = request.StrictFilter
+                return request.StrictFilter
                     ? query.And(table.When(e => e.HandoverIdentity).In<TaskNameRecord>(names =>
                             names.When(n => n.Value).IsEqualTo(filter, ComparisonType.IgnoreCase)
                                 .And(n => n.LanguageCode).IsEqualTo(languageCode)
@@ -78,7 +78,6 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Execution
                                 .Column(n => n.HandoverIdentity)))
                         .Or
                         (table.BeginQuery().AddAssigneeFilter(table, filter, false));
-                return predicate;
             }
             return query;
         }
@@ -122,7 +121,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Execution
                 // gets the page limit and offset, and later ones use the large default limit.
                 if (IsSubqueryOrdered(fieldToOrderBy))
                 {
-                    query = AddSubqueryOrdering(query, request.LanguageCode, fieldToOrderBy, (didAddSubqueryOrdering is false) ? (int?)restrictedPageSize : null, (didAddSubqueryOrdering is false) ? (int?)restrictedOffset : null);
+                    query = AddSubqueryOrdering(query, request.LanguageCode, fieldToOrderBy, (didAddSubqueryOrdering is false) ? restrictedPageSize : null, (didAddSubqueryOrdering is false) ? restrictedOffset : null);
                     didAddSubqueryOrdering = true;
                 }
             }

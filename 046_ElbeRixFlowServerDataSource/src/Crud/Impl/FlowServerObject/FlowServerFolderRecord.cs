@@ -23,8 +23,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.FlowServerObject
 		/// </summary>
 		public SharedFlowServerFolder ToDomain()
 		{
-			var serverFlowFolder = new SharedFlowServerFolder(Identifier, Name, ParentIdentifierOrEmptyGuid, SubscriptionLinkOrNull);
-			return serverFlowFolder;
+			return new SharedFlowServerFolder(Identifier, Name, ParentIdentifierOrEmptyGuid, SubscriptionLinkOrNull);
 		}
 
 		public static FlowServerFolderRecord FromDomain(SharedFlowServerFolder serverFlowFolder)

@@ -148,13 +148,12 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.FlowServerObject
 
 		IReadOnlyCollection<FlowServerObjectVersionRecord> GetVersionsToRevert()
 		{
-			List<FlowServerObjectVersionRecord> versions = FromFlowServerObjectVersionsArchive(versions =>
+			return FromFlowServerObjectVersionsArchive(versions =>
 					versions.When(v => v.IsActiveVersion)
 						.IsEqualTo(true)
 						.QueryAll()
 						.ToList()
 					);
-			return versions;
 		}
 
 		bool IsCommited(ServerObjectVersionState state)

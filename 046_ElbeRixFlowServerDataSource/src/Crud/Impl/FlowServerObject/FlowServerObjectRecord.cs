@@ -32,7 +32,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.FlowServerObject
 		/// </summary>
 		public ServerFlowObject ToDomain(ICrudStoreSerializer serializer)
 		{
-			var serverFlowObject = new ServerFlowObject
+			return new ServerFlowObject
 			{
 				Identifier = Identifier,
 				Metadata = new SharedFlowServerObjectMetaData
@@ -48,7 +48,6 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.FlowServerObject
 				},
 				ApplicationPackageId = ApplicationPackageId
 			};
-			return serverFlowObject;
 		}
 
 		/// <summary>

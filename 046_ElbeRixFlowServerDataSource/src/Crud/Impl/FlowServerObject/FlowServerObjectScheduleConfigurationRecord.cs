@@ -28,7 +28,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.FlowServerObject
 		/// </summary>
 		public SharedFlowServerObjectScheduleConfiguration ToDomain()
 		{
-			var sharedFlowServerObjectScheduleConfiguration = new SharedFlowServerObjectScheduleConfiguration
+			return new SharedFlowServerObjectScheduleConfiguration
 			{
 				MachineUser = MachineUser,
 				Enable = Enable,
@@ -41,8 +41,6 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.FlowServerObject
 				ServerObjectIdentifier = ServerObjectIdentifier,
 				Status = Status
 			};
-
-			return sharedFlowServerObjectScheduleConfiguration;
 		}
 
 		/// <summary>

@@ -132,8 +132,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.HelpRequest
         {
             return From(helps =>
             {
-                var q = helps.ConvertAll(h => h.ToDomain());
-                return q;
+                return helps.ConvertAll(h => h.ToDomain());
 
             });
         }
@@ -229,13 +228,12 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.HelpRequest
 
         public ServerHelpRequest ToDomain()
         {
-            var req = new ServerHelpRequest(Id, Login, HandoverId, ExecutionId, Workflow, WorkflowVersion, ProcessIdentity, TimeStamp, RequestComment, ResponseComment, DeliverableExecution, Status, LanguageCode, ErrorMessage, InstanceName, TransactionName);
-            return req;
+            return new ServerHelpRequest(Id, Login, HandoverId, ExecutionId, Workflow, WorkflowVersion, ProcessIdentity, TimeStamp, RequestComment, ResponseComment, DeliverableExecution, Status, LanguageCode, ErrorMessage, InstanceName, TransactionName);
         }
 
         public static HelpRequestRecord FromDomain(ServerHelpRequest request)
         { 
-            var help = new HelpRequestRecord()
+            return new HelpRequestRecord()
             {
                 Id = request.Id,
                 Login = request.Login,
@@ -254,7 +252,6 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.HelpRequest
                 InstanceName = request.InstanceName,
                 TransactionName = request.TransactionName
 		    };
-            return help;
         }
     }
     #endregion

@@ -29,7 +29,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.MenuConfiguration
 
 		public IEnumerable<ElbeRix.Flow.Server.DataSource.Crud.TableDeclaration> DeclareTables()
 		{
-			yield return ((ITableDeclarant)this).Declare<MenuConfigurationRecord>();
+			yield return this.Declare<MenuConfigurationRecord>();
 		}
 
 		/// <summary>

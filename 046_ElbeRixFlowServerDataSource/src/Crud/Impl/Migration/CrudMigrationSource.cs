@@ -36,7 +36,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.Migration
 
 		public System.Collections.Generic.IEnumerable<TableDeclaration> DeclareTables()
 		{
-			yield return ((ITableDeclarant)this).Declare<MigrationRecord>();
+			yield return this.Declare<MigrationRecord>();
 		}
 
 		public IReadOnlyCollection<ServerMigration> GetMigrations()

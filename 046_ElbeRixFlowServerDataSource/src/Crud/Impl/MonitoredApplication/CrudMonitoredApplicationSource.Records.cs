@@ -119,7 +119,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.MonitoredApplication
 					InstanceIdentifier = sma.InstanceIdenfier,
 					__FieldName = kvp.Key,
 					__FieldValue = kvp.Value,
-					__NumericFieldValue = numeric ? (int?)v : (int?)null
+					__NumericFieldValue = numeric ? v : null
 				});
 			}
 			return lst;
@@ -194,7 +194,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.MonitoredApplication
 			{
 				InstanceIdenfier = instance.InstanceIdentifier,
 				StartTime = instance.__StartTime,
-				EndTimeOrNull = instance.__EndTime.Year <= 1753 ? null : (DateTime?)instance.__EndTime,
+				EndTimeOrNull = instance.__EndTime.Year <= 1753 ? null : instance.__EndTime,
 				PublicProperties = serializer.Deserialize(instance.Content)
 			};
 		}
