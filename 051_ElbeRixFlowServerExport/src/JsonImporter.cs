@@ -14,7 +14,7 @@ namespace ElbeRix.Flow.Server.Export
 		/// </summary>
 		internal static void Import( IServerDataSource source, string chunk )
 		{
-			((ISerializer)new JsonDotNetSerializer()).Deserialize<CrudMonitoredApplicationSourceAsBackupable>(chunk).WriteToStore((source.MonitoredApplicationSource as ITableDeclarant).Store);
+			new JsonDotNetSerializer().Deserialize<CrudMonitoredApplicationSourceAsBackupable>(chunk).WriteToStore((source.MonitoredApplicationSource as ITableDeclarant).Store);
 		}
 	}
 }

@@ -74,7 +74,7 @@ namespace ElbeRix.Flow.Server.Export
         {
             foreach (var helpRequest in source.GetHelpRequests())
             {
-                var e = new XElement("helpRequest",
+                yield return new XElement("helpRequest",
                     Clean.NullableAttribute("Id", helpRequest.Id),
                     Clean.NullableAttribute("Login", helpRequest.Login),
                     Clean.NullableAttribute("ExecutionId", helpRequest.ExecutionId),
@@ -92,7 +92,6 @@ namespace ElbeRix.Flow.Server.Export
                     Clean.NullableAttribute("InstanceName", helpRequest.InstanceName),
                     Clean.NullableAttribute("TransactionName", helpRequest.TransactionName)
                 );
-                yield return e;
             }
         }
 
@@ -100,17 +99,15 @@ namespace ElbeRix.Flow.Server.Export
         {
             foreach (var session in source.GetSessions())
             {
-                var e = new XElement("session",
+                yield return new XElement("session",
                     Clean.NullableAttribute("Login", session.Login),
                     Clean.NullableAttribute("SessionKey", session.SessionKey),
                     Clean.NullableAttribute("ActiveSittingKey", session.ActiveSittingKey));
-
-                yield return e;
             }
 
             foreach (var sitting in source.GetSittings())
             {
-                var e = new XElement("sitting",
+                yield return new XElement("sitting",
                     Clean.NullableAttribute("DeviceToken", sitting.DeviceToken),
                     Clean.NullableAttribute("SittingKey", sitting.SittingKey),
                     Clean.NullableAttribute("DeviceId", sitting.DeviceId),
@@ -120,8 +117,6 @@ namespace ElbeRix.Flow.Server.Export
                         Clean.NullableAttribute("Login", sitting.Session.Login),
                         Clean.NullableAttribute("SessionKey", sitting.Session.SessionKey),
                         Clean.NullableAttribute("ActiveSittingKey", sitting.Session.ActiveSittingKey)));
-
-                yield return e;
             }
         }
 
@@ -238,23 +233,20 @@ namespace ElbeRix.Flow.Server.Export
 		{
 			foreach (var language in source.GetLanguages())
 			{
-				var r = new XElement("language",
+				yield return new XElement("language",
 					Clean.NullableAttribute("Name", language.Name),
 					Clean.NullableAttribute("Code", language.Code)
 				);
-				yield return r;
 			}
 
 			foreach (var logo in source.GetLogos())
 			{
-				var e = new XElement("logo",
+				yield return new XElement("logo",
 					Clean.NullableAttribute("Identifier", logo.Identifier),
 					Clean.NullableAttribute("FileName", logo.FileName),
 					Clean.NullableAttribute("Data", logo.Data),
 					Clean.NullableAttribute("FileServerName", logo.FileServerName)
 				);
-
-				yield return e;
 			}
 
 			foreach (var theme in source.GetThemes())
@@ -280,13 +272,12 @@ namespace ElbeRix.Flow.Server.Export
 		{
 			foreach (var eventConf in source.GetEventConfigurations())
 			{
-				var i = new XElement("eventConfiguration",
+				yield return new XElement("eventConfiguration",
 					Clean.NullableAttribute("EventName", eventConf.EventName),
 					Clean.NullableAttribute("WorkflowVersionIdentifier", eventConf.WorkflowVersionIdentifier),
 					Clean.NullableAttribute("Login", eventConf.Login),
 					Clean.NullableAttribute("StartParameters", eventConf.StartParameters)
 				);
-				yield return i;
 			}
 
 			// Events are collected by four separate status queries, so Failed, Processed, New and
@@ -297,7 +288,7 @@ namespace ElbeRix.Flow.Server.Export
 				.Concat(source.GetEvents(Flow.Communication.DC.Administration.SharedEvent.EventStatus.New))
 				.Concat(source.GetEvents(Flow.Communication.DC.Administration.SharedEvent.EventStatus.Processing)))
 			{
-				var r = new XElement("event", 
+				yield return new XElement("event", 
 					Clean.NullableAttribute("Id", eventsource.Id), 
 					Clean.NullableAttribute("EventName", eventsource.EventName), 
 					Clean.NullableAttribute("Status", eventsource.Status), 
@@ -305,8 +296,6 @@ namespace ElbeRix.Flow.Server.Export
 					Clean.NullableAttribute("Data", eventsource.Data), 
 					Clean.NullableAttribute("Error", eventsource.Error)
 				);
-
-				yield return r;
 			}
 		}
 
@@ -367,14 +356,12 @@ namespace ElbeRix.Flow.Server.Export
 		{
 			foreach (var folder in source.GetFlowServerFolders(true))
 			{
-				var el = new XElement("flowServerFolder",
+				yield return new XElement("flowServerFolder",
 					Clean.NullableAttribute("Identifier", folder.Identifier),
 					Clean.NullableAttribute("Name", folder.Name),
 					Clean.NullableAttribute("SubscriptionLinkOrNull", folder.SubscriptionLinkOrNull),
 					Clean.NullableAttribute("ParentIdentifierOrEmptyGuid", folder.ParentIdentifierOrEmptyGuid)
 				);
-
-				yield return el;
 			}
 
 			foreach (var serverObject in source.GetFlowServerObjects(true))
@@ -435,7 +422,7 @@ namespace ElbeRix.Flow.Server.Export
 
             foreach (var versionObject in source.GetDistributedVersions())
             {
-                var e = new XElement("DISTRIBUTED_VERSION_SOURCE",
+                yield return new XElement("DISTRIBUTED_VERSION_SOURCE",
                     Clean.NullableAttribute("VersionIdentifier", versionObject.VersionIdentifier),
                     Clean.NullableAttribute("ServerObjectIdentifier", versionObject.ServerObjectIdentifier),
                     Clean.NullableAttribute("Comment", versionObject.Comment),
@@ -443,21 +430,19 @@ namespace ElbeRix.Flow.Server.Export
                     Clean.NullableAttribute("OriginVersionNumber", versionObject.OriginVersionNumber),
                     Clean.NullableAttribute("VersionDataSavedOnDisc", versionObject.VersionDataSavedOnDisc)
                 );
-                yield return e;
             }
 
 			foreach (var shortnameCounter in source.GetServerAppShortNameCounters())
 			{
-				var el = new XElement("shortNameCounter",
+				yield return new XElement("shortNameCounter",
 					Clean.NullableAttribute("AppShortName", shortnameCounter.AppShortName),
 					Clean.NullableAttribute("LastNumber", shortnameCounter.LastNumber)
 				);
-				yield return el;
 			}
 
 			foreach (var sched in source.GetScheduleConfigurations())
 			{
-				var el = new XElement("workflowScheduleConfiguration",
+				yield return new XElement("workflowScheduleConfiguration",
 					Clean.NullableAttribute("ServerObjectIdentifier", sched.ServerObjectIdentifier),
 					Clean.NullableAttribute("MachineUser", sched.MachineUser),
 					Clean.NullableAttribute("RepeatInterval", sched.RepeatInterval),
@@ -469,7 +454,6 @@ namespace ElbeRix.Flow.Server.Export
 					Clean.NullableAttribute("Enable", sched.Enable),
 					Clean.NullableAttribute("Status", sched.Status)
 				);
-				yield return el;
 			}
 		}
 
@@ -670,7 +654,7 @@ namespace ElbeRix.Flow.Server.Export
 			var config = openIdConfigurationSource.GetConfigurationOrNull();
 			if (config != null)
 			{
-				var xml = new XElement("OpenIdSource",
+				yield return new XElement("OpenIdSource",
 					Clean.NullableAttribute("ClientId", config.ClientId),
 					Clean.NullableAttribute("AuthorityUrl", config.AuthorityUrl),
 					Clean.NullableAttribute("Scope", config.Scope),
@@ -688,8 +672,6 @@ namespace ElbeRix.Flow.Server.Export
 					Clean.NullableAttribute("IsActive", config.IsActive),
 					Clean.NullableAttribute("EphemeralBrowserSession", config.EphemeralBrowserSession)
 				);
-
-				yield return xml;
 			}
 		}
 
@@ -701,14 +683,13 @@ namespace ElbeRix.Flow.Server.Export
 		{
 			foreach (var property in source.GetCustomProperties())
 			{
-				var e = new XElement("customProperty",
+				yield return new XElement("customProperty",
 					Clean.NullableAttribute("Name", property.Name),
 					Clean.NullableAttribute("Columns", SharedCustomPropertyExtensions.SafeStoreValue(property.Columns)),
 					Clean.NullableAttribute("Scope", property.Scope),
 					Clean.NullableAttribute("Type",property.Type),
 					Clean.NullableAttribute("Value", SharedCustomPropertyExtensions.SafeStoreValue(property.Value))
 				);
-				yield return e;
 			}
 
 			// The variable is declared as null first so the lambda can call itself for child
@@ -825,11 +806,9 @@ namespace ElbeRix.Flow.Server.Export
 			// A publication only records Identity and Version.
 			foreach (var pub in source.GetWorkflowPublications())
 			{
-				var el = new XElement("workflowPublication",
+				yield return new XElement("workflowPublication",
 					Clean.NullableAttribute("Identity", pub.Identity),
 					Clean.NullableAttribute("Version", pub.Version));
-
-				yield return el;
 			}
 		}
 
@@ -840,8 +819,7 @@ namespace ElbeRix.Flow.Server.Export
 		{
 			foreach (var item in source.GetMigrations())
 			{
-				var el = new XElement("MIGRATION_SOURCE", Clean.NullableAttribute("MigrationIdentifier", item.MigrationIdentifier), Clean.NullableAttribute("Name", item.Name));
-				yield return el;
+				yield return new XElement("MIGRATION_SOURCE", Clean.NullableAttribute("MigrationIdentifier", item.MigrationIdentifier), Clean.NullableAttribute("Name", item.Name));
 			}
 		}
 
@@ -895,7 +873,7 @@ namespace ElbeRix.Flow.Server.Export
 		{
 			foreach (var folder in source.GetApplicationPackageFolders())
 			{
-				var e = new XElement("flowServerApplicationFolder",
+				yield return new XElement("flowServerApplicationFolder",
 					Clean.NullableAttribute("ApplicationPackageIdentifier", folder.ApplicationPackageIdentifier),
 					Clean.NullableAttribute("Name",folder.Name),
 					Clean.NullableAttribute("ParentIdentifierOrEmptyGuid",folder.ParentIdentifierOrEmptyGuid),
@@ -903,7 +881,6 @@ namespace ElbeRix.Flow.Server.Export
 					Clean.NullableAttribute("FolderIdentifier", folder.FolderIdentifier),
 					Clean.NullableAttribute("Locked", folder.Locked)
 				);
-				yield return e;
 			}
 		}
 	}

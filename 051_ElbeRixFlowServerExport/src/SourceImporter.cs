@@ -734,8 +734,7 @@ namespace ElbeRix.Flow.Server.Export {
         /// </summary>
         private string ImportElementValue(XElement elem, XName xname)
         {
-            var valStr = elem.Attribute(xname)?.Value;
-            return valStr;
+            return elem.Attribute(xname)?.Value;
         }
 
         private void ImportMenuConfiguration( XElement elem, IMenuConfigurationSource source ) {
