@@ -24,34 +24,28 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Api
         {
             // The job, control and step row indexes are passed through unchanged; checking them is
             // left to the grid service.
-            var webTask = Work(GetCurrentContext(), session =>
+            return Work(GetCurrentContext(), session =>
             {
                 return gridService.AppendRow(addRowRequest.JobIdentity, addRowRequest.ControlIndex,  addRowRequest.StepRowIndex, session, addRowRequest.Row);
             });
-
-            return webTask;
         }
 
         public WebGridRow Post(GridCalendarRowRequest addRowRequest)
         {
             // Unlike the plain row append, this call passes true as the extra Work argument,
             // matching the logo, menu and inbox calls.
-            var webTask = Work(GetCurrentContext(), session =>
+            return Work(GetCurrentContext(), session =>
             {
                 return gridService.AppendCalendarRow(addRowRequest.JobIdentity, addRowRequest.ControlIndex, addRowRequest.StepRowIndex, session, addRowRequest.Row);
             }, true);
-
-            return webTask;
         }
 
         public WebGridRow Post(UpdateGridRowRequest updateRowRequest)
         {
-            var webTask = Work(GetCurrentContext(), session =>
+            return Work(GetCurrentContext(), session =>
             {
                 return gridService.UpdateRow(updateRowRequest.JobIdentity, updateRowRequest.ControlIndex, updateRowRequest.StepRowIndex, session, updateRowRequest.Row);
             });
-
-            return webTask;
         }
 
         public void Post(GridDeleteRowRequest deleteRowRequest)

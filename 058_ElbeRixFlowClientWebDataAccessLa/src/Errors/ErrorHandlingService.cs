@@ -127,7 +127,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Errors
 
             // The null-coalescing keeps DetailedText and TechnicalInfo as empty strings instead of
             // null in the JSON.
-            ErrorResponse errResponse = new ErrorResponse
+            return new ErrorResponse
             {
                 ErrorCode = errorCode,
                 RootComponent = errorSource,
@@ -135,14 +135,13 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Errors
                 DetailedText = exStatus.Message ?? string.Empty,
                 TechnicalInfo = exStatus.StackTrace ?? string.Empty,
             };         
-            return errResponse;
         }
 
         private HttpError ThrowNewHttpError(ErrorResponse response)
         {
             // The response is serialised twice, once into the DTO's response status and once as
             // the HttpError message, with the status code name as the error code.
-            HttpError error = new HttpError(
+            return new HttpError(
                     DtoUtils.CreateResponseDto(null,
                     ResponseStatusUtils.CreateResponseStatus(response.ErrorCode.ToString(),
                                                              response.ToJson(),
@@ -150,8 +149,6 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Errors
                                         response.ErrorCode,
                                         response.ErrorCode.ToString(),
                                         response.ToJson());
-
-            return error;
         }
     }
 }

@@ -36,7 +36,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Factories
                 identifier = resumableWorkflow.Type + separator + resumableWorkflow.Identifier;
             }
 
-            var workflowExecutionInfo = new WebExecutionInfo
+            return new WebExecutionInfo
                 {
                     Identifier = identifier,
                     Description = resumableWorkflow.Description, 
@@ -44,8 +44,6 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Factories
                     LastAccessed = resumableWorkflow.Timestamp,
                     WorkflowHeader = webWorkflowHeaderFactory.CreateInstance(resumableWorkflow)
                 };
-
-            return workflowExecutionInfo;
         }
     }
 }

@@ -52,7 +52,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Factories
             }
             // An empty or null menu title falls back to "----", so the client always receives some
             // title text.
-            var webMenu = new WebMenu
+            return new WebMenu
                           {
                               Title = String.IsNullOrEmpty(workflowMenu.Title) ? "----" : workflowMenu.Title,
                               Categories = categories,
@@ -60,7 +60,6 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Factories
                               Size = size,
                               Id = workflowMenu.Identifier.ToString()
                           };
-            return webMenu;
         }
 
         

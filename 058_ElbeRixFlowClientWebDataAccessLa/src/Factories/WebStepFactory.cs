@@ -30,7 +30,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Factories
 
             // ActualStepId comes from the underlying step, while StepId is this pinned instance's
             // own identity. Deduplication later groups by ActualStepId.
-            var step = new WebPinnedStep
+            return new WebPinnedStep
             {
                 ActualStepId = pinnedStepInstance.Step.Identity.ToString(),
                 StepId = pinnedStepInstance.Identity.ToString(),
@@ -38,32 +38,26 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Factories
                 BackgroundColor = webSession.CurrentFlowSession.ActiveTheme.HexCodeForIndexOrFirstOrEmpty(pinnedStepInstance.BackgroundColorIndex),
                 IconStringName = pinnedStepInstance.IconStringName
             };
-
-            return step;
         }
 
         public WebCheckPoint CreateCheckpoint(CheckpointStepInstance checkpointStepInstance)
         {
-            var checkpoint = new WebCheckPoint
+            return new WebCheckPoint
             {
                 Text = checkpointStepInstance.Text,
                 Title = checkpointStepInstance.Title,
                 Timestamp = checkpointStepInstance.Timestamp.ToUniversalTime().Subtract(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds
             };
-
-            return checkpoint;
         }
 
         public WebMachineStep CreateMachineStep(MachineStepInstance machineStepInstance)
         {
-            var machineStep = new WebMachineStep
+            return new WebMachineStep
             {
                 ClientMessage = machineStepInstance.ClientMessage,
                 StepId = machineStepInstance.Identity.ToString(),
                 Timestamp = machineStepInstance.Timestamp.ToUniversalTime().Subtract(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds
             };
-
-            return machineStep;
         }
 
         /// <summary>

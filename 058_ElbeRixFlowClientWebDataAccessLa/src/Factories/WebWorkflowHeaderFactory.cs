@@ -18,7 +18,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Factories
                 return new WebWorkflowHeader();
             }
 
-            var workflowHeader = new WebWorkflowHeader
+            return new WebWorkflowHeader
                                         {
                                             Description = startableWorkflow.Description,
                                             IconIdentifier = startableWorkflow.IconString,
@@ -28,7 +28,6 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Factories
                                             Version = startableWorkflow.Version,
                                             HasRunningInstance = startableWorkflow.IsRunning
                                         };
-            return workflowHeader;
         }
 
         /// <summary>
@@ -46,7 +45,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Factories
                 return new WebWorkflowHeader();
             }
 
-            var workflowHeader = new WebWorkflowHeader
+            return new WebWorkflowHeader
             {
                 Description = resumableWorkflow.Description,
                 IconIdentifier = resumableWorkflow.IconString,
@@ -59,7 +58,6 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Factories
                 IsStarred = resumableWorkflow.IsStarred,
                 IsImportant = resumableWorkflow.IsImportant
             };
-            return workflowHeader;
         }
     }
 }

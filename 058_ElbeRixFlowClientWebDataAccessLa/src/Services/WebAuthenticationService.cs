@@ -170,11 +170,9 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Services
 		{
 			// Each percent escape becomes a single character holding that code, so "%41" decodes
 			// to "A"; the match ignores case.
-			var decoded = Regex.Replace(encoded, "%([0-9a-f]{2})",
+			return Regex.Replace(encoded, "%([0-9a-f]{2})",
 				m => new string((char)Convert.ToInt32(m.Groups[1].Value, 16), 1),
 				RegexOptions.IgnoreCase);
-
-			return decoded;
 		}
 
 		public async Task<SharedUltimateOpenIdConfiguration> GetOpenIdConfiguration(HttpContext context, string language, string deviceId)

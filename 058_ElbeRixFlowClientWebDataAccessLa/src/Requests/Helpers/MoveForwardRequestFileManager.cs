@@ -157,8 +157,7 @@ namespace ElbeRix.Flow.Client.Web.DataAccessLayer.Requests.Helpers
                 }
             };
 
-            var memStream = new MemoryStream(destByte);
-            return memStream;
+            return new MemoryStream(destByte);
         }
 
         /// <summary>
