@@ -88,6 +88,6 @@ namespace ElbeRix.Portal.Web.Common
             typeof(RuntimeSession).GetTypeInfo().Assembly, //ElbeRix.Flow.Client.Runtime
         });
         //Инстанс Json-сериалайзера
-        private static readonly JsonDotNetWriter JsonDotNetWriterInstance = new JsonDotNetWriter((IFastSerializer)null);
+        private static readonly JsonDotNetWriter JsonDotNetWriterInstance = new JsonDotNetWriter(null);
     }
 }
