@@ -90,11 +90,11 @@ namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
                         // Columns are read by position, so this only holds while the source table
                         // keeps Id, Code and Description as its first three columns.
                         this.portalUnitOfWork.GetSession().CreateSQLQuery("INSERT INTO Plugin (Id,Code,Description,Type,State) VALUES (:id,:code,:description,:type,:state)")
-                                         .SetParameter("id", reader[0], (IType)NHibernateUtil.Int32)
-                                         .SetParameter("code", reader[1], (IType)NHibernateUtil.String)
-                                         .SetParameter("description", reader[2], (IType)NHibernateUtil.String)
-                                         .SetParameter("type", pluginType, (IType)NHibernateUtil.Int32)
-                                         .SetParameter("state", pluginState, (IType)NHibernateUtil.Int32)
+                                         .SetParameter("id", reader[0], NHibernateUtil.Int32)
+                                         .SetParameter("code", reader[1], NHibernateUtil.String)
+                                         .SetParameter("description", reader[2], NHibernateUtil.String)
+                                         .SetParameter("type", pluginType, NHibernateUtil.Int32)
+                                         .SetParameter("state", pluginState, NHibernateUtil.Int32)
                                          .ExecuteUpdate();
                     }
                 }
@@ -113,10 +113,10 @@ namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
                     while (reader.Read())
                     {
                         this.portalUnitOfWork.GetSession().CreateSQLQuery("INSERT INTO Command (Id,Code,CommandType,PluginId) VALUES (:id,:code,:commandType,:pluginId)")
-                            .SetParameter("id", reader[0], (IType)NHibernateUtil.Int32)
-                            .SetParameter("code", reader[1], (IType)NHibernateUtil.String)
-                            .SetParameter("commandType", reader[2], (IType)NHibernateUtil.String)
-                            .SetParameter("pluginId", reader[3], (IType)NHibernateUtil.Int32)
+                            .SetParameter("id", reader[0], NHibernateUtil.Int32)
+                            .SetParameter("code", reader[1], NHibernateUtil.String)
+                            .SetParameter("commandType", reader[2], NHibernateUtil.String)
+                            .SetParameter("pluginId", reader[3], NHibernateUtil.Int32)
                             .ExecuteUpdate();
                     }
                 }
@@ -134,12 +134,12 @@ namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
                     while (reader.Read())
                     {
                         this.portalUnitOfWork.GetSession().CreateSQLQuery("INSERT INTO Translation (Id,TranslationType,Code,Context,OriginalValue,ParentCode) VALUES (:id,:translationType,:code,:context,:originalValue,:parentCode)")
-                            .SetParameter("id", reader[0], (IType)NHibernateUtil.Int32)
-                            .SetParameter("translationType", reader[1], (IType)NHibernateUtil.String)
-                            .SetParameter("code", reader[2], (IType)NHibernateUtil.String)
-                            .SetParameter("context", reader[3], (IType)NHibernateUtil.String)
-                            .SetParameter("originalValue", reader[4], (IType)NHibernateUtil.String)
-                            .SetParameter("parentCode", reader[5], (IType)NHibernateUtil.String)
+                            .SetParameter("id", reader[0], NHibernateUtil.Int32)
+                            .SetParameter("translationType", reader[1], NHibernateUtil.String)
+                            .SetParameter("code", reader[2], NHibernateUtil.String)
+                            .SetParameter("context", reader[3], NHibernateUtil.String)
+                            .SetParameter("originalValue", reader[4], NHibernateUtil.String)
+                            .SetParameter("parentCode", reader[5], NHibernateUtil.String)
                             .ExecuteUpdate();
                     }
                 }
@@ -155,10 +155,10 @@ namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
                     while (reader.Read())
                     {
                         this.portalUnitOfWork.GetSession().CreateSQLQuery("INSERT INTO TranslationValue (Id,Language,Value,TranslationId) VALUES (:id,:language,:value,:translationId)")
-                            .SetParameter("id", reader[0], (IType)NHibernateUtil.Int32)
-                            .SetParameter("language", reader[1], (IType)NHibernateUtil.String)
-                            .SetParameter("value", reader[2], (IType)NHibernateUtil.String)
-                            .SetParameter("translationId", reader[3], (IType)NHibernateUtil.Int32)
+                            .SetParameter("id", reader[0], NHibernateUtil.Int32)
+                            .SetParameter("language", reader[1], NHibernateUtil.String)
+                            .SetParameter("value", reader[2], NHibernateUtil.String)
+                            .SetParameter("translationId", reader[3], NHibernateUtil.Int32)
                             .ExecuteUpdate();
                     }
                 }
@@ -177,9 +177,9 @@ namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
                     while (reader.Read())
                     {
                         this.portalUnitOfWork.GetSession().CreateSQLQuery("INSERT INTO Portal (Id,Title,Code) VALUES (:id,:title,:code)")
-                                .SetParameter("id", reader[0], (IType)NHibernateUtil.Int32)
-                                .SetParameter("title", reader[1], (IType)NHibernateUtil.String)
-                                .SetParameter("code", reader[2], (IType)NHibernateUtil.String)
+                                .SetParameter("id", reader[0], NHibernateUtil.Int32)
+                                .SetParameter("title", reader[1], NHibernateUtil.String)
+                                .SetParameter("code", reader[2], NHibernateUtil.String)
                                 .ExecuteUpdate();
                     }
                 }
@@ -197,10 +197,10 @@ namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
                     while (reader.Read())
                     {
                         this.portalUnitOfWork.GetSession().CreateSQLQuery("INSERT INTO PortalProperty (Id,PropertyKey,PropertyValue,PortalId) VALUES (:id,:propertyKey,:propertyValue,:portalId)")
-                            .SetParameter("id", reader[0], (IType)NHibernateUtil.Int32)
-                            .SetParameter("propertyKey", reader[1], (IType)NHibernateUtil.String)
-                            .SetParameter("propertyValue", reader[2], (IType)NHibernateUtil.String)
-                            .SetParameter("portalId", reader[3], (IType)NHibernateUtil.Int32)
+                            .SetParameter("id", reader[0], NHibernateUtil.Int32)
+                            .SetParameter("propertyKey", reader[1], NHibernateUtil.String)
+                            .SetParameter("propertyValue", reader[2], NHibernateUtil.String)
+                            .SetParameter("portalId", reader[3], NHibernateUtil.Int32)
                             .ExecuteUpdate();
                     }
                 }
@@ -220,13 +220,13 @@ namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
                         // Every column of Tab is bound by position, so a column added or reordered
                         // in the source table would shift the values into the wrong places.
                         this.portalUnitOfWork.GetSession().CreateSQLQuery("INSERT INTO Tab (Id,Title,Description,PortalId,OrderId,InternalName,Code) VALUES (:id,:title,:description,:portalId,:orderId,:internalName,:code)")
-                            .SetParameter("id", reader[0], (IType)NHibernateUtil.Int32)
-                            .SetParameter("title", reader[1], (IType)NHibernateUtil.String)
-                            .SetParameter("description", reader[2], (IType)NHibernateUtil.String)
-                            .SetParameter("portalId", reader[3], (IType)NHibernateUtil.Int32)
-                            .SetParameter("orderId", reader[4], (IType)NHibernateUtil.Int32)
-                            .SetParameter("internalName", reader[5], (IType)NHibernateUtil.String)
-                            .SetParameter("code", reader[6], (IType)NHibernateUtil.String)
+                            .SetParameter("id", reader[0], NHibernateUtil.Int32)
+                            .SetParameter("title", reader[1], NHibernateUtil.String)
+                            .SetParameter("description", reader[2], NHibernateUtil.String)
+                            .SetParameter("portalId", reader[3], NHibernateUtil.Int32)
+                            .SetParameter("orderId", reader[4], NHibernateUtil.Int32)
+                            .SetParameter("internalName", reader[5], NHibernateUtil.String)
+                            .SetParameter("code", reader[6], NHibernateUtil.String)
                             .ExecuteUpdate();
                     }
                 }
@@ -244,9 +244,9 @@ namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
                     while (reader.Read())
                     {
                         this.portalUnitOfWork.GetSession().CreateSQLQuery("INSERT INTO Section (Id,OrderId,TabId) VALUES (:id,:orderId,:tabId)")
-                            .SetParameter("id", reader[0], (IType)NHibernateUtil.Int32)
-                            .SetParameter("orderId", reader[1], (IType)NHibernateUtil.Int32)
-                            .SetParameter("tabId", reader[2], (IType)NHibernateUtil.Int32)
+                            .SetParameter("id", reader[0], NHibernateUtil.Int32)
+                            .SetParameter("orderId", reader[1], NHibernateUtil.Int32)
+                            .SetParameter("tabId", reader[2], NHibernateUtil.Int32)
                             .ExecuteUpdate();
                     }
                 }
@@ -268,19 +268,19 @@ namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
                         this.portalUnitOfWork.GetSession().CreateSQLQuery(
                             @"INSERT INTO PortletContainer (Id,Title,Width,Height,OrderId,IsHeaderDisabled,SectionId,HeaderColor,Layout,InternalName,HeaderTextColor,Code,GridColumnWidth) 
                                 VALUES (:id,:title,:width,:height,:orderId,:isHeaderDisabled,:sectionId,:headerColor,:layout,:internalName,:headerTextColor,:code,:gridColumnWidth)")
-                            .SetParameter("id", reader[0], (IType)NHibernateUtil.Int32)
-                            .SetParameter("title", reader[1], (IType)NHibernateUtil.String)
-                            .SetParameter("width", reader[2], (IType)NHibernateUtil.Int32)
-                            .SetParameter("height", reader[3], (IType)NHibernateUtil.Int32)
-                            .SetParameter("orderId", reader[4], (IType)NHibernateUtil.Int32)
-                            .SetParameter("isHeaderDisabled", reader[5], (IType)NHibernateUtil.Boolean)
-                            .SetParameter("sectionId", reader[6], (IType)NHibernateUtil.Int32)
-                            .SetParameter("headerColor", reader[7], (IType)NHibernateUtil.String)
-                            .SetParameter("layout", reader[8], (IType)NHibernateUtil.Int32)
-                            .SetParameter("internalName", reader[9], (IType)NHibernateUtil.String)
-                            .SetParameter("headerTextColor", reader[10], (IType)NHibernateUtil.String)
-                            .SetParameter("code", reader[11], (IType)NHibernateUtil.String)
-                            .SetParameter("gridColumnWidth", reader[12], (IType)NHibernateUtil.Int32)
+                            .SetParameter("id", reader[0], NHibernateUtil.Int32)
+                            .SetParameter("title", reader[1], NHibernateUtil.String)
+                            .SetParameter("width", reader[2], NHibernateUtil.Int32)
+                            .SetParameter("height", reader[3], NHibernateUtil.Int32)
+                            .SetParameter("orderId", reader[4], NHibernateUtil.Int32)
+                            .SetParameter("isHeaderDisabled", reader[5], NHibernateUtil.Boolean)
+                            .SetParameter("sectionId", reader[6], NHibernateUtil.Int32)
+                            .SetParameter("headerColor", reader[7], NHibernateUtil.String)
+                            .SetParameter("layout", reader[8], NHibernateUtil.Int32)
+                            .SetParameter("internalName", reader[9], NHibernateUtil.String)
+                            .SetParameter("headerTextColor", reader[10], NHibernateUtil.String)
+                            .SetParameter("code", reader[11], NHibernateUtil.String)
+                            .SetParameter("gridColumnWidth", reader[12], NHibernateUtil.Int32)
                             .ExecuteUpdate();
                     }
                 }
@@ -298,14 +298,14 @@ namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
                     while (reader.Read())
                     {
                         this.portalUnitOfWork.GetSession().CreateSQLQuery("INSERT INTO Portlet (Id,Title,PortletType,Content,PortletContainerId,InternalName,OrderId,Code) VALUES (:id,:title,:portletType,:content,:portletContainerId,:internalName,:orderId,:code)")
-                            .SetParameter("id", reader[0], (IType)NHibernateUtil.Int32)
-                            .SetParameter("title", reader[1], (IType)NHibernateUtil.String)
-                            .SetParameter("portletType", reader[2], (IType)NHibernateUtil.String)
-                            .SetParameter("content", reader[3], (IType)NHibernateUtil.String)
-                            .SetParameter("portletContainerId", reader[4], (IType)NHibernateUtil.Int32)
-                            .SetParameter("internalName", reader[5], (IType)NHibernateUtil.String)
-                            .SetParameter("orderId", reader[6], (IType)NHibernateUtil.Int32)
-                            .SetParameter("code", reader[7], (IType)NHibernateUtil.String)
+                            .SetParameter("id", reader[0], NHibernateUtil.Int32)
+                            .SetParameter("title", reader[1], NHibernateUtil.String)
+                            .SetParameter("portletType", reader[2], NHibernateUtil.String)
+                            .SetParameter("content", reader[3], NHibernateUtil.String)
+                            .SetParameter("portletContainerId", reader[4], NHibernateUtil.Int32)
+                            .SetParameter("internalName", reader[5], NHibernateUtil.String)
+                            .SetParameter("orderId", reader[6], NHibernateUtil.Int32)
+                            .SetParameter("code", reader[7], NHibernateUtil.String)
                             .ExecuteUpdate();
                     }
                 }
@@ -323,10 +323,10 @@ namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
                     while (reader.Read())
                     {
                         this.portalUnitOfWork.GetSession().CreateSQLQuery("INSERT INTO PortletProperty (Id,PropertyKey,PropertyValue,PortletId) VALUES (:id,:propertyKey,:propertyValue,:portletId)")
-                            .SetParameter("id", reader[0], (IType)NHibernateUtil.Int32)
-                            .SetParameter("propertyKey", reader[1], (IType)NHibernateUtil.String)
-                            .SetParameter("propertyValue", reader[2], (IType)NHibernateUtil.String)
-                            .SetParameter("portletId", reader[3], (IType)NHibernateUtil.Int32)
+                            .SetParameter("id", reader[0], NHibernateUtil.Int32)
+                            .SetParameter("propertyKey", reader[1], NHibernateUtil.String)
+                            .SetParameter("propertyValue", reader[2], NHibernateUtil.String)
+                            .SetParameter("portletId", reader[3], NHibernateUtil.Int32)
                             .ExecuteUpdate();
                     }
                 }
@@ -344,9 +344,9 @@ namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
                     while (reader.Read())
                     {
                         this.portalUnitOfWork.GetSession().CreateSQLQuery("INSERT INTO PortletCommand (Id,PortletId,CommandId) VALUES (:id,:portletId,:commandId)")
-                            .SetParameter("id", reader[0], (IType)NHibernateUtil.Int32)
-                            .SetParameter("portletId", reader[1], (IType)NHibernateUtil.Int32)
-                            .SetParameter("commandId", reader[2], (IType)NHibernateUtil.Int32)
+                            .SetParameter("id", reader[0], NHibernateUtil.Int32)
+                            .SetParameter("portletId", reader[1], NHibernateUtil.Int32)
+                            .SetParameter("commandId", reader[2], NHibernateUtil.Int32)
                             .ExecuteUpdate();
                     }
                 }
@@ -364,9 +364,9 @@ namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
                     while (reader.Read())
                     {
                         this.portalUnitOfWork.GetSession().CreateSQLQuery("INSERT INTO PortletSender (Id, SenderId, PortletId) VALUES (:id,:senderId,:portletId)")
-                            .SetParameter("id", reader[0], (IType)NHibernateUtil.Int32)
-                            .SetParameter("senderId", reader[1], (IType)NHibernateUtil.Int32)
-                            .SetParameter("portletId", reader[2], (IType)NHibernateUtil.Int32)
+                            .SetParameter("id", reader[0], NHibernateUtil.Int32)
+                            .SetParameter("senderId", reader[1], NHibernateUtil.Int32)
+                            .SetParameter("portletId", reader[2], NHibernateUtil.Int32)
                             .ExecuteUpdate();
                     }
                 }
@@ -403,10 +403,10 @@ namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
                         // bound by name, so the VALUES order does not have to match the reader's
                         // column order.
                         this.portalUnitOfWork.GetSession().CreateSQLQuery("INSERT INTO Query (Id, Value, ConnectorName, PortletId) VALUES (:id,:value,:connectorName,:portletId)")
-                            .SetParameter("id", reader[0], (IType)NHibernateUtil.String)
-                            .SetParameter("value", reader[1], (IType)NHibernateUtil.String)
-                            .SetParameter("portletId", reader[2], (IType)NHibernateUtil.Int32)
-                            .SetParameter("connectorName", reader[3], (IType)NHibernateUtil.String)
+                            .SetParameter("id", reader[0], NHibernateUtil.String)
+                            .SetParameter("value", reader[1], NHibernateUtil.String)
+                            .SetParameter("portletId", reader[2], NHibernateUtil.Int32)
+                            .SetParameter("connectorName", reader[3], NHibernateUtil.String)
                             .ExecuteUpdate();
                     }
                 }
@@ -426,11 +426,11 @@ namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
                     while (reader.Read())
                     {
                         this.portalUnitOfWork.GetSession().CreateSQLQuery("INSERT INTO Lov (Id, Code, LovText, LovValue, QueryId) VALUES (:id,:code,:lovText,:lovValue,:queryId)")
-                            .SetParameter("id", reader[0], (IType)NHibernateUtil.Int32)
-                            .SetParameter("code", reader[1], (IType)NHibernateUtil.String)
-                            .SetParameter("lovText", reader[2], (IType)NHibernateUtil.String)
-                            .SetParameter("lovValue", reader[3], (IType)NHibernateUtil.String)
-                            .SetParameter("queryId", reader[4], (IType)NHibernateUtil.String)
+                            .SetParameter("id", reader[0], NHibernateUtil.Int32)
+                            .SetParameter("code", reader[1], NHibernateUtil.String)
+                            .SetParameter("lovText", reader[2], NHibernateUtil.String)
+                            .SetParameter("lovValue", reader[3], NHibernateUtil.String)
+                            .SetParameter("queryId", reader[4], NHibernateUtil.String)
                             .ExecuteUpdate();
                     }
                 }
@@ -448,8 +448,8 @@ namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
                     while (reader.Read())
                     {
                         this.portalUnitOfWork.GetSession().CreateSQLQuery("INSERT INTO GlobalVariable (Id, Code) VALUES (:id,:code)")
-                            .SetParameter("id", reader[0], (IType)NHibernateUtil.Int32)
-                            .SetParameter("code", reader[1], (IType)NHibernateUtil.String)
+                            .SetParameter("id", reader[0], NHibernateUtil.Int32)
+                            .SetParameter("code", reader[1], NHibernateUtil.String)
                             .ExecuteUpdate();
                     }
                 }
@@ -471,9 +471,9 @@ namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
                     while (reader.Read())
                     {
                         this.portalUnitOfWork.GetSession().CreateSQLQuery("INSERT INTO FlowGroupTab (Id, TabId, RolePath) VALUES (:id,:tabId,:rolePath)")
-                            .SetParameter("id", reader[0], (IType)NHibernateUtil.Int32)
-                            .SetParameter("tabId", reader[1], (IType)NHibernateUtil.Int32)
-                            .SetParameter("rolePath", reader[2], (IType)NHibernateUtil.String)
+                            .SetParameter("id", reader[0], NHibernateUtil.Int32)
+                            .SetParameter("tabId", reader[1], NHibernateUtil.Int32)
+                            .SetParameter("rolePath", reader[2], NHibernateUtil.String)
                             .ExecuteUpdate();
                     }
                 }
