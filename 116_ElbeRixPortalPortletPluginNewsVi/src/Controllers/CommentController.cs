@@ -21,8 +21,7 @@ namespace ElbeRix.Portal.PortletPlugin.NewsViewer.Controllers
 
         public CommentViewModel Post(CommentViewModel commentViewModel)
         {
-            CommentViewModel commentViewModelResult = _postService.AddComment(commentViewModel.PostId, commentViewModel.Text, UserName);
-            return commentViewModelResult;
+            return _postService.AddComment(commentViewModel.PostId, commentViewModel.Text, UserName);
         }
 
         public void Delete(int id)

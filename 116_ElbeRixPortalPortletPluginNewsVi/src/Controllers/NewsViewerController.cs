@@ -23,8 +23,7 @@ namespace ElbeRix.Portal.PortletPlugin.NewsViewer.Controllers
 
         public List<PostViewModel> Get(int id)
         {
-            List<PostViewModel> postViewModels = _postService.GetNewerPosts(id).ToList();
-            return postViewModels;
+            return _postService.GetNewerPosts(id).ToList();
         }
 
         public NewsViewerModel Post(NewsViewerPagination newsViewerPagination)

@@ -157,9 +157,7 @@ namespace ElbeRix.Portal.PortletPlugin.NewsViewer.Services
             var newsViewerPostQuery = _postUnitOfWork.PostRepository.Get()
                 .Where(x => x.ExpirationDate > DateTime.Now || x.ExpirationDate == null);
 
-            var hasOlderPostThen = newsViewerPostQuery.Count(x => x.Id < postId) > 0;
-
-            return hasOlderPostThen;
+            return newsViewerPostQuery.Count(x => x.Id < postId) > 0;
         }
 
         public CommentViewModel AddComment(int postId, string text, string userName)
