@@ -26,19 +26,17 @@ namespace ElbeRix.Portal.Services
         {
             // The result is a lazy projection, so the mapping runs only when the caller enumerates
             // it.
-            var pluginCommands = _portalUnitOfWork.PluginRepository.Get()
+            return _portalUnitOfWork.PluginRepository.Get()
                 .Single(x => x.Code == pluginType).Commands
                 .Where(y => y.CommandType == commandType)
                 .Select(Mapper.Map<CommandDto>);
-            return pluginCommands;
         }
 
         public IEnumerable<CommandDto> GetCommands(CommandType commandType)
         {
-            var allCommands = _portalUnitOfWork.CommandRepository.Get()
+            return _portalUnitOfWork.CommandRepository.Get()
                 .Where(y => y.CommandType == commandType)
                 .Select(Mapper.Map<CommandDto>);
-            return allCommands;
         }
 
         public IEnumerable<PortletBaseDto> GetSenders(List<int> commandIds)

@@ -48,13 +48,11 @@ namespace ElbeRix.Portal.Services
 
         public IList<PluginBaseDto> Get()
         {
-            var result =
+            return
                 portalUnitOfWork.PluginRepository.Get()
                     .Where(x => x.Type != PluginType.PluginLibrary && x.State != PluginState.Obsolete).AsEnumerable()
                     .Select(Mapper.Map<PluginBaseDto>)
                     .ToList();
-
-            return result;
         }
 
         /// <summary>

@@ -92,14 +92,13 @@ namespace ElbeRix.Portal.Services
 
         public IEnumerable<PortletContainerDto> GetAllByParentIdAndInternalNames(int parentId, IList<string> internalNames)
         {
-            var list = portalUnitOfWork.PortletContainerRepository.Get()
+            return portalUnitOfWork.PortletContainerRepository.Get()
                 .Where(x => x.Section.Id == parentId)
                 .Where(x => internalNames.Contains(x.InternalName))
                 .Select(x => x.InternalName)
                 .ToList()
                 .Select(internalName => new PortletContainerDto {InternalName = internalName})
                 .ToList();
-            return list;
         }
 
         public PortletContainerDto Get(int id)

@@ -27,9 +27,7 @@ namespace ElbeRix.Portal.Services.Access
 					webReq.Headers.Add("SECRET_TOKEN", CommonWebConfiguration.SsoCommonSecret);
 				}).FromJson<FlowServerResponse<IEnumerable<PortalMenu>>>();
 
-			var result = responseValidator.Check(flowResult).ToArray();
-
-			return result;
+			return responseValidator.Check(flowResult).ToArray();
 		}
 	}
 }

@@ -52,15 +52,13 @@ namespace ElbeRix.Portal.Services.Access
         /// </summary>
         static PortalSharedRoleTree BuildTree(SharedRoleTree baseTree, List<string> selectedRoles)
         {
-            var tree = new PortalSharedRoleTree
+            return new PortalSharedRoleTree
             {
                 Name = baseTree.Name,
                 DisplayName = baseTree.DisplayName,
                 InheritChildren = baseTree.InheritChildren,
                 Roles = baseTree.Roles?.Select(br => BuildTreeRole(br, selectedRoles)).ToList()
             };
-
-            return tree;
         }
 
         /// <summary>

@@ -24,15 +24,13 @@ namespace ElbeRix.Portal.Services.Connector
 
 		public IList<ConnectorBaseDto> GetDatabaseFlowConnectors(Guid sittingKey, IWebSession webSession)
 		{
-			var result = GetDatabaseConnectors(sittingKey, webSession.CurrentFlowSession.Login, webSession.CurrentFlowSession.LanguageCode)
+			return GetDatabaseConnectors(sittingKey, webSession.CurrentFlowSession.Login, webSession.CurrentFlowSession.LanguageCode)
 				.Select(x => new ConnectorBaseDto()
 				{
 					Name = x.Name
 				})
 				.OrderBy(x => x.Name)
 				.ToList();
-
-			return result;
 		}
 
 		public IList<ConnectorDto> GetExtendedDatabaseFlowConnectors(Guid sittingKey, IWebSession webSession)
@@ -80,8 +78,8 @@ namespace ElbeRix.Portal.Services.Connector
 				Name = connector.Name,
 				CleanupCommand = TryGetConfigurationValue(connector.Configuration, "cleanupCommand"),
 				InitializationCommand = TryGetConfigurationValue(connector.Configuration, "initializationCommand"),
-				ConnectionTimeout = int.TryParse(TryGetConfigurationValue(connector.Configuration, "connectionTimeout"), out var connectionTimeout) ? connectionTimeout : (int?)null,
-				CommandTimeout = int.TryParse(TryGetConfigurationValue(connector.Configuration, "commandTimeout"), out var commandTimeout) ? commandTimeout : (int?)null,
+				ConnectionTimeout = int.TryParse(TryGetConfigurationValue(connector.Configuration, "connectionTimeout"), out var connectionTimeout) ? connectionTimeout : null,
+				CommandTimeout = int.TryParse(TryGetConfigurationValue(connector.Configuration, "commandTimeout"), out var commandTimeout) ? commandTimeout : null,
 				Instance = connector.Configuration["instance"]
             };
             
@@ -159,7 +157,7 @@ namespace ElbeRix.Portal.Services.Connector
 
 		public DatabaseConnectionParameters GetDatabaseConnectionParameters(ConnectorDto connectorDto)
 		{
-			var result = new DatabaseConnectionParameters(
+			return new DatabaseConnectionParameters(
 				connectorDto.Name,
 				connectorDto.Type,
                 connectorDto.UseOpenIdLogin,
@@ -172,8 +170,6 @@ namespace ElbeRix.Portal.Services.Connector
 				connectorDto.CommandTimeout,
 				connectorDto.ConnectionTimeout,
 				connectorDto.Pool);
-
-			return result;
 		}
 	}
 }

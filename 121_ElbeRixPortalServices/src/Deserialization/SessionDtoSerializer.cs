@@ -36,8 +36,7 @@ namespace ElbeRix.Portal.Services.Deserialization
             using (var sr = new StringReader(json))
             using (var reader = new JsonTextReader(sr))
             {
-                var loadedSession = serializer.Deserialize<SessionDto>(reader);
-                return loadedSession;
+                return serializer.Deserialize<SessionDto>(reader);
             }
         }
 
@@ -76,9 +75,8 @@ namespace ElbeRix.Portal.Services.Deserialization
 
         public static string Serialize(SessionDto session)
         {
-            var json = JsonConvert.SerializeObject(session,
+            return JsonConvert.SerializeObject(session,
                 new JsonSerializerSettings {TypeNameHandling = TypeNameHandling.Objects});
-            return json;
         }
     }
 }

@@ -28,12 +28,11 @@ namespace ElbeRix.Portal.Services.ImportExport
 
         public ContentExportDto Export()
         {
-            var exportGlbVarData = new ContentExportDto
+            return new ContentExportDto
             {
                 ContentType = "GlobalVariable",
                 ContentData = JsonConvert.SerializeObject(_globalVariableService.Export())
             };
-            return exportGlbVarData;
         }
     }
 }

@@ -36,14 +36,12 @@ namespace ElbeRix.Portal.Services.Query.ModelBuilders
             }
 
             // Group order follows Dictionary enumeration, which is not a guaranteed order.
-            List<GroupDto> groups = dict.Select(group => new GroupDto()
+            return dict.Select(group => new GroupDto()
             {
                 GroupCode = groupCode,
                 GroupValue = group.Key,
                 Rows = group.Value
             }).ToList();
-
-            return groups;
      
         }
     }

@@ -35,9 +35,7 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders
         {
             dataSourceExecutionData.Query = queryParametrizationService.Parametrize(dataSourceExecutionData.Query, dataSourceExecutionData.Session, parameterListBuilder, dataSourceExecutionData.RowFilter, dataSourceExecutionData.GlobalVariables);
 
-            var executionDto = new QueryExecutionDto(dataSourceExecutionData.Query, db2SearchPredicateBuilder.ParameterListBuilder.GetParameters());
-
-            return executionDto;
+            return new QueryExecutionDto(dataSourceExecutionData.Query, db2SearchPredicateBuilder.ParameterListBuilder.GetParameters());
         }
 
         public QueryExecutionDto BuildRowQuery(PaginableDataSourceExecutionDto paginableDataSourceExecutionData)
@@ -53,9 +51,7 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders
                                   db2SearchPredicateBuilder.StringifySearchPredicates(paginableDataSourceExecutionData.Search),
                                   db2SortPredicateBuilder.StringifySortPredicate(paginableDataSourceExecutionData.Group, paginableDataSourceExecutionData.Sort));
 
-            var executionDto = new QueryExecutionDto(query, db2SearchPredicateBuilder.ParameterListBuilder.GetParameters());
-
-            return executionDto;
+            return new QueryExecutionDto(query, db2SearchPredicateBuilder.ParameterListBuilder.GetParameters());
         }
 
         public QueryExecutionDto BuildCountQuery(PaginableDataSourceExecutionDto paginableDataSourceExecutionData)
@@ -66,9 +62,7 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders
                                   query,
                                   db2SearchPredicateBuilder.StringifySearchPredicates(paginableDataSourceExecutionData.Search));
 
-            var executionDto = new QueryExecutionDto(query, db2SearchPredicateBuilder.ParameterListBuilder.GetParameters());
-
-            return executionDto;
+            return new QueryExecutionDto(query, db2SearchPredicateBuilder.ParameterListBuilder.GetParameters());
         }
     }
 }

@@ -48,9 +48,7 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders
         {
             dataSourceExecutionData.Query = queryParametrizationService.Parametrize(dataSourceExecutionData.Query, dataSourceExecutionData.Session, this.parameterListBuilder, dataSourceExecutionData.RowFilter, dataSourceExecutionData.GlobalVariables);
 
-            var executionDto = new QueryExecutionDto(dataSourceExecutionData.Query, this.parameterListBuilder.GetParameters());
-
-            return executionDto;
+            return new QueryExecutionDto(dataSourceExecutionData.Query, this.parameterListBuilder.GetParameters());
         }
 
         public QueryExecutionDto BuildRowQuery(PaginableDataSourceExecutionDto paginableDataSourceExecutionData)
@@ -69,9 +67,7 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders
                                   oracleSearchPredicateBuilder.StringifySearchPredicates(searchParams),
                                   oracleSortPredicateBuilder.StringifySortPredicate(groupParams, sortParams));
 
-            var executionDto = new QueryExecutionDto(query, this.parameterListBuilder.GetParameters());
-
-            return executionDto;
+            return new QueryExecutionDto(query, this.parameterListBuilder.GetParameters());
         }
 
         public QueryExecutionDto BuildCountQuery(PaginableDataSourceExecutionDto paginableDataSourceExecutionData)
@@ -83,9 +79,7 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders
                                   query,
                                   oracleSearchPredicateBuilder.StringifySearchPredicates(searchParams));
 
-            var executionDto = new QueryExecutionDto(query, this.parameterListBuilder.GetParameters());
-
-            return executionDto;
+            return new QueryExecutionDto(query, this.parameterListBuilder.GetParameters());
         }
 
         private static List<SearchPredicateDto> PrepareSearchParameters(string query, IList<SearchPredicateDto> searchParams)

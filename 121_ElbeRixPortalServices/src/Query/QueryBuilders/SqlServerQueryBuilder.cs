@@ -40,9 +40,7 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders
         {
             dataSourceExecutionData.Query = queryParametrizationService.Parametrize(dataSourceExecutionData.Query, dataSourceExecutionData.Session, this.parameterListBuilder, dataSourceExecutionData.RowFilter, dataSourceExecutionData.GlobalVariables);
 
-            var executionDto = new QueryExecutionDto(dataSourceExecutionData.Query, this.parameterListBuilder.GetParameters());
-
-            return executionDto;
+            return new QueryExecutionDto(dataSourceExecutionData.Query, this.parameterListBuilder.GetParameters());
         }
 
         public QueryExecutionDto BuildRowQuery(PaginableDataSourceExecutionDto paginableDataSourceExecutionData)
@@ -58,9 +56,7 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders
                 serverSearchPredicateBuilder.StringifySearchPredicates(paginableDataSourceExecutionData.Search),
                 sqlServerSortPredicateBuilder.StringifySortPredicate(paginableDataSourceExecutionData.Group, paginableDataSourceExecutionData.Sort));
 
-            var executionDto = new QueryExecutionDto(query, this.parameterListBuilder.GetParameters());
-
-            return executionDto;
+            return new QueryExecutionDto(query, this.parameterListBuilder.GetParameters());
         }
 
         public QueryExecutionDto BuildCountQuery(PaginableDataSourceExecutionDto paginableDataSourceExecutionData)
@@ -71,9 +67,7 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders
                                   query,
                                   serverSearchPredicateBuilder.StringifySearchPredicates(paginableDataSourceExecutionData.Search));
 
-            var executionDto = new QueryExecutionDto(query, this.parameterListBuilder.GetParameters());
-
-            return executionDto;
+            return new QueryExecutionDto(query, this.parameterListBuilder.GetParameters());
         }
     }
 }
