@@ -64,13 +64,11 @@ namespace ElbeRix.Portal.Web.Services
                 .Get(paginationDto, WebSession.CurrentFlowSession, false)
                 .Select(Mapper.Map<TranslationViewModel>).ToList();
 
-            var result = new TranslationsViewModel
+            return new TranslationsViewModel
             {
                 Translations = translationViewModels,
                 Total = translationService.Count(paginationDto, WebSession.CurrentFlowSession)
             };
-
-            return result;
         }
 
         [NcAuthorize]
@@ -78,12 +76,10 @@ namespace ElbeRix.Portal.Web.Services
         {
             var paginationDto = Mapper.Map<PaginationDto>(request);
 
-            var result = new TranslationsExportViewModel
+            return new TranslationsExportViewModel
             {
                 Value = translationManagementService.Export(paginationDto)
             };
-
-            return result;
         }
 
         [NcAuthorize]

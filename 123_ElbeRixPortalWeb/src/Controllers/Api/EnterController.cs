@@ -20,8 +20,7 @@ namespace ElbeRix.Portal.Web.Controllers.Api
         public EnterViewModel Get()
         {
             var enterDto = _enterService.Get();
-            var enterViewModel = Mapper.Map<EnterViewModel>(enterDto);
-            return enterViewModel;
+            return Mapper.Map<EnterViewModel>(enterDto);
         }
     }
 }

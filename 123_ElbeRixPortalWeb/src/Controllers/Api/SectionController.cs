@@ -28,8 +28,7 @@ namespace ElbeRix.Portal.Web.Controllers.Api
     public int Post(SectionViewModel sectionViewModel)
     {
       var sectionDto = Mapper.Map<SectionDto>(sectionViewModel);
-      var result = _sectionHierarchicalEntityService.Add(sectionViewModel.TabId, sectionDto);
-      return result;
+      return _sectionHierarchicalEntityService.Add(sectionViewModel.TabId, sectionDto);
     }
 
     /// <summary>

@@ -21,8 +21,7 @@ namespace ElbeRix.Portal.Web.Controllers.Api
 
         public SessionDto GetSession(string sessionToken)
         {
-            var sessionDto = _portalSessionService.Get(sessionToken);
-            return sessionDto;
+            return _portalSessionService.Get(sessionToken);
         }
     }
 }

@@ -28,8 +28,7 @@ namespace ElbeRix.Portal.Web.Controllers.Api
     public int Post(TabViewModel tabViewModel)
     {
       var tabDto = Mapper.Map<TabDto>(tabViewModel);
-      var result = _tabHierarchicalEntityService.Add(tabViewModel.PortalId, tabDto);
-      return result;
+      return _tabHierarchicalEntityService.Add(tabViewModel.PortalId, tabDto);
     }
 
     public void Put(int id, TabViewModel tabViewModel)
@@ -50,8 +49,7 @@ namespace ElbeRix.Portal.Web.Controllers.Api
     public TabViewModel Get(int id)
     {
       var tabDto = _tabHierarchicalEntityService.Get(id);
-      var result = Mapper.Map<TabViewModel>(tabDto);
-      return result;
+      return Mapper.Map<TabViewModel>(tabDto);
     }
   }
 }

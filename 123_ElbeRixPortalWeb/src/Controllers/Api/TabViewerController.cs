@@ -23,8 +23,7 @@ namespace ElbeRix.Portal.Web.Controllers.Api
         public TabViewerViewModel Get(int id)
         {
             var tabDto = _tabHierarchicalEntityService.Get(id);
-            var tabViewerViewModel = Mapper.Map<TabViewerViewModel>(tabDto);
-            return tabViewerViewModel;
+            return Mapper.Map<TabViewerViewModel>(tabDto);
         }
     }
 }
