@@ -37,9 +37,7 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.DataSources
             predicateMappingService.EnsureValidTypeAndFormat(dataSourceExecutionDto.Search);
 
             var dataSourceExecution = standardDataSourceExecutionFactory.Create(SessionContext, dataSourceExecutionDto);
-            var result = await executionService.ExecuteAsync(SessionContext, dataSourceExecution);
-
-            return result;
+            return await executionService.ExecuteAsync(SessionContext, dataSourceExecution);
         }
 
         [HttpPost("api/dataSources/headers")]
@@ -115,9 +113,7 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.DataSources
                         paginableDataSourceExecutionDto.PageNumber,
                         paginableDataSourceExecutionDto.SkipTotal);
 
-            var pagabledataSourceExecutionResult = await executionService.ExecutePaginableAsync(SessionContext, dataSource);
-
-            return pagabledataSourceExecutionResult;
+            return await executionService.ExecutePaginableAsync(SessionContext, dataSource);
         }
 
         private DataSourceExecutionHeaderResult ValidateDataSource(DataSourceExecutionDto dataSourceExecutionDto)

@@ -42,7 +42,7 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Diagnostics
             var request = new RestRequest(r.url);
             var rs = await _restClient.ExecuteAsync(request);
 
-            var response = new Elberix.Flow.Client.Portal2.Web.Api.Models.Diagnostics.DiagnosticsResult()
+            return new Elberix.Flow.Client.Portal2.Web.Api.Models.Diagnostics.DiagnosticsResult()
             {
                 Content = rs.Content,
                 IsFinished = true,
@@ -51,8 +51,6 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Diagnostics
                 Status = (int) rs.StatusCode,
                 IsError = !rs.IsSuccessful
             };
-            
-            return response;
         }
 
         private static bool IsRelativePath(string url)

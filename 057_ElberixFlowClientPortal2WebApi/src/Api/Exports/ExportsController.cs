@@ -51,9 +51,7 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Exports
             var exportedData = exportService.GetSerializedExportData();
 
             var compressedFile = apiMessageService.Compress(exportedData);
-            var encryptedFile = apiMessageService.Encrypt(compressedFile);
-
-            return encryptedFile;
+            return apiMessageService.Encrypt(compressedFile);
         }
     }
 }

@@ -44,9 +44,7 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Inbox
                                   .SessionServiceLanguage(Language)
                                   .DeviceId(DeviceId);
 
-           var webInboxConfigurationDto = await sessionServiceRestClient.ExecuteGetAsync<WebInboxConfigurationDto>("/api/plugins/inboxes/" + inboxIdentity, null, headersList);
-
-           return webInboxConfigurationDto;
+           return await sessionServiceRestClient.ExecuteGetAsync<WebInboxConfigurationDto>("/api/plugins/inboxes/" + inboxIdentity, null, headersList);
         }
     }
 }

@@ -58,13 +58,11 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.ListOfValues
         [HttpPost("execution")]
         public async Task<LovExecutionResultDto> Execution([FromBody] ListOfValuesExecution listOfValuesExecution)
         {
-            var result = await listOfValuesExecutionService.Execute(
+            return await listOfValuesExecutionService.Execute(
                                 new SessionContext(SittingKey, SessionKey, UserName, Language, DeviceId),
                                 listOfValuesExecution.Id, 
                                 listOfValuesExecution.RowFilter, 
                                 listOfValuesExecution.GlobalVariables);
-
-            return result;
         }
     }
 }

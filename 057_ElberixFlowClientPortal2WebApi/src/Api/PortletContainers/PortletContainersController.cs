@@ -36,9 +36,7 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.PortletContainers
         [Route("{id}")]
         public PortletContainerDto Get(int id)
         {
-            var contaienr = portletContainerService.Get(id);
-
-            return contaienr;
+            return portletContainerService.Get(id);
         }
 
         /// <summary>

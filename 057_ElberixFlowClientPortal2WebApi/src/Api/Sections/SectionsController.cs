@@ -34,10 +34,8 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Sections
             // Admins get every child section of parentId; everyone else gets only those their
             // session roles allow. Filtering relies on this branch, so changing it can leak
             // sections.
-            List<SectionDto> sections = session.IsAdmin ? sectionHierarchicalEntityService.GetMany(parentId) :
+            return session.IsAdmin ? sectionHierarchicalEntityService.GetMany(parentId) :
                     sectionHierarchicalEntityService.GetMany(parentId, session.Roles);
-
-            return sections;
         }
     }
 }

@@ -122,14 +122,12 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Settings
         {
             // GetProperties is called once per field here, so the property list is fetched three
             // times for one request.
-            var settings = new SettingsDto
+            return new SettingsDto
             {
                PresentationMode = converter.DeserializeObject<PresentationModeModel>(propertyService.GetProperties().Single(x => x.PropertyKey == "PresentationMode").PropertyValue),
                PushNotificationsEnabled = bool.Parse(propertyService.GetProperties().Single(x => x.PropertyKey == "PushNotificationsEnabled").PropertyValue),
                IsLocalTimeConversionEnabled = bool.Parse(propertyService.GetProperties().Single(x => x.PropertyKey == "IsLocalTimeConversionEnabled").PropertyValue)
             };
-
-            return settings;
         }
 
         /// <summary>

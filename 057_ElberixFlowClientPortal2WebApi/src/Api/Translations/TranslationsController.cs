@@ -62,12 +62,11 @@ public class TranslationsController : BaseController
 
         var translations = translationStorageService.GetPaginableTranslations(skip, take, filterText, op, order, language, mappedTranslationType, columnsFilter);
 
-        var paginated = new TranslationPaginableResultDto
+        return new TranslationPaginableResultDto
         {
             Count = translations.Total,
             Result = translations.Rows
         };
-        return paginated;
     }
 
     [HttpGet("export")]

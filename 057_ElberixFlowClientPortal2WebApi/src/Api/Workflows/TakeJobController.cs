@@ -34,9 +34,7 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Api.Workflows
             var parameterList = NcParameterList.New()
                 .Add("application/json", JsonConvert.SerializeObject(takeJobHandover), ParameterType.RequestBody);
                     
-            var result = await sessionServiceRestClient.ExecutePostAsync<WebExecutionStartDto>("/api/takeJob", parameterList, headerList);
-
-            return result;
+            return await sessionServiceRestClient.ExecutePostAsync<WebExecutionStartDto>("/api/takeJob", parameterList, headerList);
         }
     }
 }

@@ -62,8 +62,7 @@ public class WorkflowsController : BaseController
             UserWorkflow = userWorkflows
         };
 
-        var result = await this.workflowService.GetWorkflowItemsByParameter(this.SittingKey, request);
-        return result;
+        return await this.workflowService.GetWorkflowItemsByParameter(this.SittingKey, request);
     }
 
     [HttpGet("outputVariables/{workflowIdentity}")]

@@ -72,7 +72,7 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Models.Authentication
         {
             // A null or empty culture becomes empty, and the access level number is turned to
             // text, so 3 becomes "3".
-            var user = new Session
+            return new Session
             {
                 AccessLevel = Result.AccessLevel.ToString(),
                 Culture = string.IsNullOrEmpty(Result.Culture) ? string.Empty : Result.Culture,
@@ -82,7 +82,6 @@ namespace Elberix.Flow.Client.Portal2.Web.Api.Models.Authentication
                 User = Result.Login,
                 UserName = Result.UserFullName
             };
-            return user;
         }
     }
 }
