@@ -27,8 +27,7 @@ namespace Android.Runtime
 
         internal static IntPtr HandleOf(object o)
         {
-            var h = (IntPtr)handles.GetValue(o, x => { var n = (IntPtr)Interlocked.Increment(ref next); objects[n] = new WeakReference(x); return n; });
-            return h;
+            return (IntPtr)handles.GetValue(o, x => { var n = (IntPtr)Interlocked.Increment(ref next); objects[n] = new WeakReference(x); return n; });
         }
         private static IntPtr Name(string name) { var n = (IntPtr)Interlocked.Increment(ref next); names[n] = name; return n; }
         public static IntPtr FindClass(string name) => Name(name);

@@ -215,7 +215,7 @@ namespace Cirrious.MvvmCross.Binding.Droid.Views
             if (adapter == null) return;
             adapter.ItemTemplateId = MvxAttributeHelpers.ReadListItemTemplateId(context, attrs);
             Adapter = adapter;
-            ItemClick += (s, e) => { if (ItemClickCommand?.CanExecute(((IMvxAdapter)Adapter).GetRawItem(e.Position)) == true) ItemClickCommand.Execute(((IMvxAdapter)Adapter).GetRawItem(e.Position)); };
+            ItemClick += (s, e) => { if (ItemClickCommand?.CanExecute(Adapter.GetRawItem(e.Position)) == true) ItemClickCommand.Execute(Adapter.GetRawItem(e.Position)); };
         }
         public new IMvxAdapter Adapter { get => base.Adapter as IMvxAdapter; set => base.Adapter = value; }
         public IEnumerable ItemsSource { get => Adapter.ItemsSource; set => Adapter.ItemsSource = value; }
