@@ -88,9 +88,8 @@ namespace ElbeRix.Framework.DotNet.Storage
             ForSector.AccountKey = configurationManager.GetStringSetting(SectorAccountKey, ForVault.AccountKey);
             ForSector.AccountName = configurationManager.GetStringSetting(SectorAccountName, ForVault.AccountName);
 
-            // These defaults match ForArchive's constants: 30 days and 5 versions.
-            ForArchive.DaysSinceLastExecutionAccess = configurationManager.GetIntSetting(ArchivingExecutionDaysKey,30);
-            ForArchive.FlowServerObjectVersionsKept = configurationManager.GetIntSetting(ArchivingFlowServerVersionsKey, 5);
+            ForArchive.DaysSinceLastExecutionAccess = configurationManager.GetIntSetting(ArchivingExecutionDaysKey,ForArchive.DefaultExecutionDaysAccess);
+            ForArchive.FlowServerObjectVersionsKept = configurationManager.GetIntSetting(ArchivingFlowServerVersionsKey, ForArchive.DefaultNrOfVersions);
         }
     }
 
