@@ -61,7 +61,7 @@ namespace ElbeRix.Controls.ColorPallete
             {
                 var colorPanel = new ColorPanel{
                     Width = 240,
-                    Height = 20,
+                    Height = COLOR_HEIGHT,
                     Location = new Point(0, 0),
                     BackColor = palleteColors.First(),
                     Index = 0,

@@ -134,7 +134,7 @@ namespace ElbeRix.Controls.ListEditor
                 // height. Without a border, two 23px rows get Top 3 and 29, and the height is 55;
                 // with a border they get 4 and 30, and the height is 57. With no rows the height
                 // is 3, or 5 with a border.
-                nextControlTop += ruleContentControl.Height + 3;
+                nextControlTop += ruleContentControl.Height + ListEditorControl.CONTROL_PADDING;
             }
 
             // set the new height
