@@ -231,7 +231,7 @@ namespace ElbeRix.Flow.Engine.Text
         private static IEnumerable<Segment> ParseSegments(string s, FlowScriptVersion version)
         {
             TextParser parser = new TextParser(s);
-            int seagullCount = 0;
+            int braceDepth = 0;
             int lastSegmentStart = 0;
 
             while (!parser.EndOfText)
@@ -241,7 +241,7 @@ namespace ElbeRix.Flow.Engine.Text
                 switch (curChar)
                 {
                     case '{':
-                        if ((++seagullCount) == 1)
+                        if ((++braceDepth) == 1)
                         {
                             // Skips empty literals, because StringSegment rejects empty values.
                             if (parser.Position > lastSegmentStart)
@@ -254,7 +254,7 @@ namespace ElbeRix.Flow.Engine.Text
                         break;
 
                     case '}':
-                        if ((--seagullCount) == 0)
+                        if ((--braceDepth) == 0)
                         {
                             yield return new ExpressionSegment(
                                 new FlowScriptExpression(parser.Extract(lastSegmentStart + 1, parser.Position), new FlowScriptContext(version)));

@@ -169,7 +169,7 @@ namespace ElbeRix.Workflow.Variables
             var parser = new TextParser (s);
             // Brace depth: only the outermost pair opens and closes an expression, so nested
             // braces stay inside the code.
-            int seagullCount = 0;
+            int braceDepth = 0;
             int lastPosition = 0;
             while (!parser.EndOfText) {
                 char c = parser.Peek ();
@@ -177,7 +177,7 @@ namespace ElbeRix.Workflow.Variables
                     case '{':
                         // The first opening brace flushes any literal text gathered since the
                         // previous segment.
-                        if (++seagullCount == 1) {
+                        if (++braceDepth == 1) {
                             if (parser.Position > lastPosition)
                                 yield return new StringSegment { Value = parser.Extract (lastPosition, parser.Position) };
                             lastPosition = parser.Position;
@@ -186,7 +186,7 @@ namespace ElbeRix.Workflow.Variables
                     case '}':
                         // A closing brace with no opening one drives the depth negative, so the
                         // brace stays literal and a later balanced pair is never closed at zero.
-                        if (--seagullCount == 0) {
+                        if (--braceDepth == 0) {
                             // The extracted code excludes both braces, e.g. "{x}" at positions
                             // 0..2 yields "x".
                             yield return new ExpressionSegment { Expression = new FlowScriptExpression (parser.Extract (lastPosition + 1, parser.Position))};
