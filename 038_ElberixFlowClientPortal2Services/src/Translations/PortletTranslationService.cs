@@ -38,8 +38,6 @@ namespace Elberix.Flow.Client.Portal2.Services.Translations
             var context = portletContextBuilder.Build(element);
             translationStorageService.Create(translationKeyUniqueIdentifierProvider.GetKey(KeyPrefix, element.Id), element.Title, TranslationType.Portlet, context);
 
-            // The plugin package is cast straight to IConfigurable and ITranslatable, so a portlet
-            // type whose package lacks either one throws here.
             var pluginPackage = pluginPackageService.GetPluginPackageByCode(element.PortletType);
             var configObj = pluginPackage.DeserializeConfigurationObject(element.Configuration);
             var translations = pluginPackage.GetTranslations(element.Id, configObj).Select(x => new ConfigurationTranslationDto(x.PreviousTranslationKey, x.CurrentTranslationKey, x.Value)).ToList();
