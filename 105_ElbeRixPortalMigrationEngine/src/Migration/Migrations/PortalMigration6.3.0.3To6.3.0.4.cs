@@ -3,7 +3,6 @@ using NHibernate;
 using ElbeRix.Portal.DAL.Repositories;
 using ElbeRix.Portal.DAL.Enums;
 using ElbeRix.Portal.Interfaces;
-using NHibernate.Type;
 
 namespace ElbeRix.Portal.MigrationEngine.Migration.Migrations
 {
