@@ -332,7 +332,7 @@ namespace Elberix.Flow.Client.Portal2.Services.Plugins.Gantt
 
         private string ParseRowColumnToString(string columnName, RowDto row)
         {
-            return row[columnName]?.ToString() ?? null;
+            return row[columnName]?.ToString();
         }
 
         private bool IsColumnValid(string columnName, RowDto row)

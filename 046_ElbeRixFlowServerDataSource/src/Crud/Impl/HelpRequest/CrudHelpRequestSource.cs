@@ -130,11 +130,7 @@ namespace ElbeRix.Flow.Server.DataSource.Crud.Impl.HelpRequest
 
         public List<ServerHelpRequest> GetHelpRequests()
         {
-            return From(helps =>
-            {
-                return helps.ConvertAll(h => h.ToDomain());
-
-            });
+            return From(helps => helps.ConvertAll(h => h.ToDomain()));
         }
 
         public String RequestHelp(ServerHelpRequest request)
