@@ -143,8 +143,6 @@ public class FileGalleryButtonControl : BaseControl<FileGalleryButtonViewModel>
             { "Strings", model.Strings }
         };
 
-        // The cast is required because the resize title is defined on IResizeStrings rather than
-        // on the strings type itself.
         DialogService.Show<Pages.Dialogs.SizeDecisionDialog>(
             title: model.Strings.ResizeTitle,
             parameters: parameters,

@@ -21,7 +21,7 @@ public class ListPresentationGroupedListControl : BaseControl<ListPresentationLi
             __builder.OpenElement(5, "div");
             __builder.AddAttribute(6, "class", "listPresentationLayout");
             __builder.OpenComponent<ListPresentationControl>(7);
-            // The cast to ControlViewModel matches the parameter type; the child control reads it
+            // TypeCheck<ControlViewModel> matches the parameter type; the child control reads it
             // as a list view model again.
             __builder.AddComponentParameter(8, "ViewModel", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<ElbeRix.Flow.Client.Presenter.ViewModels.Controls.ControlViewModel>(model));
             __builder.CloseComponent();
