@@ -26,9 +26,7 @@ namespace ElbeRix.Flow.Client.Remote
 
         public Task<FlowServerResponse<SharedServerInfo>> GetServerInfo()
         {
-            // The cast picks the Get overload that takes a parameter dictionary, since a bare null
-            // would be ambiguous.
-            return Get<SharedServerInfo>("GetServerInfo", (Dictionary<string, string>)null);
+            return Get<SharedServerInfo>("GetServerInfo", null);
         }
 
         public Task<FlowServerResponse<IEnumerable<SharedOpenIdConfiguration>>> GetOpenIdConfigurationForUser(string userName)
