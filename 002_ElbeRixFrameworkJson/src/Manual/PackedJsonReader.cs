@@ -341,16 +341,11 @@ namespace ElbeRix.Framework.Json.Manual
             return list;
         }
 
-        public async ValueTask<IEnumerable<T>> ReadManyWithScope<T, K>(string name, K scopeObject, PackingContext context)
+        public ValueTask<IEnumerable<T>> ReadManyWithScope<T, K>(string name, K scopeObject, PackingContext context)
         {
-            IEnumerable<T> result = null;
             // The list is read inside the scope, so children can resolve scopeObject through the
             // context.
-            await context.WithScopeAsync(scopeObject, async () =>
-            {
-                result = await ReadMany<T>(name, context);
-            });
-            return result;
+            return context.WithScopeAsync(scopeObject, () => ReadMany<T>(name, context));
         }
 
         /// <summary>
