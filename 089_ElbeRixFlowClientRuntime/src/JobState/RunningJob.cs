@@ -142,7 +142,7 @@ namespace ElbeRix.Flow.Client.Runtime.JobState
             // parent from context.Peek when constructed.
             context.WithScope(this, () =>
             {
-                return SubWorkflowJobs = container.SubWorkflowJobContainers.Select(c => new SubWorkflowRunningJob(c, context))
+                SubWorkflowJobs = container.SubWorkflowJobContainers.Select(c => new SubWorkflowRunningJob(c, context))
                     .ToWatchableList(context.Peek<IJobEnvironment>());
             });
             ProcessIdentity = container.ProcessIdentity == null ? null : Guid.Parse(container.ProcessIdentity);
