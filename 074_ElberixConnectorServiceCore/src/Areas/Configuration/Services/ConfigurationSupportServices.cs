@@ -72,7 +72,7 @@ public class ConfigurationExecutionService<TConfig>(
     public override string LoggingCategory => LoggingCategoryKey;
 
     protected override IWorker CreateNewWorker()
-        => new ConfigurationExecutionWorker(queueService, configurationRepository, validationService, pushService, this, EnvironmentService, Logger, this.eventAggregator, CancellationToken);
+        => new ConfigurationExecutionWorker(queueService, configurationRepository, validationService, pushService, this, EnvironmentService, Logger, EventAggregator, CancellationToken);
 
     private sealed class ConfigurationExecutionWorker(
         IConfigurationQueueService queueService,

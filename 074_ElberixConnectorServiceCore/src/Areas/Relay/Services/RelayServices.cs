@@ -83,7 +83,7 @@ namespace Elberix.Connector.Service.Core.Areas.Relay.Services
         public override string LoggingCategory => LoggingCategoryKey;
 
         protected override IWorker CreateNewWorker()
-            => new RelayExecutionWorker(relayQueueService, queueServiceManager, knownTypeRepository, this, EnvironmentService, Logger, this.eventAggregator, CancellationToken);
+            => new RelayExecutionWorker(relayQueueService, queueServiceManager, knownTypeRepository, this, EnvironmentService, Logger, EventAggregator, CancellationToken);
 
         private sealed class RelayExecutionWorker(
             IRelayQueueService queueService,

@@ -21,7 +21,7 @@ namespace Elberix.Connector.Service.Core.Areas.Runtime.Services
     public abstract class WorkerManagerServiceBase : BackgroundService, IWorkerManager
     {
         protected readonly ILogger Logger;
-        protected readonly IEventAggregator eventAggregator;
+        private readonly IEventAggregator eventAggregator;
         protected IEventAggregator EventAggregator => eventAggregator;
         private readonly IScalingSettingsRepository scalingSettingsRepository;
         protected readonly IEnvironmentService EnvironmentService;
