@@ -268,10 +268,7 @@ public sealed class NotepadLoggerProvider : ILoggerProvider
 
         private void WriteToNotepad(string message, string targetWindow)
         {
-            var edit = notepadWindows.GetOrAdd(targetWindow, s =>
-            {
-                return FindNotepadWindow(targetWindow);
-            });
+            var edit = notepadWindows.GetOrAdd(targetWindow, s => FindNotepadWindow(targetWindow));
 
             // If the cached handle no longer names a window, it is treated as stale, for example
             // because the window was closed.
