@@ -175,7 +175,7 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.GroupMethods {
                 // The call blocks until the queued request is answered or cancellationToken fires.
                 // TargetName "Message" matches the "Message" property read from the response
                 // below.
-                var result = await _executionQueueService.AddSynchronousRequestAndWaitForResponse(new ExecutionRequestMessage() {
+                var executionResult = await _executionQueueService.AddSynchronousRequestAndWaitForResponse(new ExecutionRequestMessage() {
                     OperationInformation = OperationRuntimeConfigurationUtils.ToBase64(operationConfiguration, _knownTypeRepository.KnownTypes),
                     Parameters = System.Text.Json.JsonSerializer.Serialize(actionParameters),
                     CorrelationId = context.CorrelationId,
@@ -188,7 +188,6 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.GroupMethods {
                     cancellationToken);
 
                 // An execution-level failure is reported before the response payload is parsed.
-                var executionResult = result;
                 if (executionResult.HasFailed) {
                     return BadRequest(new ODataError() { Message = executionResult.ErrorMessage, ErrorCode = "CS-Generic" });
                 } else {

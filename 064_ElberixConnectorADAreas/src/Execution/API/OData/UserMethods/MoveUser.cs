@@ -176,7 +176,7 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods {
                 // The call blocks until the queued request is answered or cancellationToken fires.
                 // TargetName "Message" matches the "Message" property read from the response
                 // below.
-                var result = await _executionQueueService.AddSynchronousRequestAndWaitForResponse(new ExecutionRequestMessage() {
+                var executionResult = await _executionQueueService.AddSynchronousRequestAndWaitForResponse(new ExecutionRequestMessage() {
                     OperationInformation = OperationRuntimeConfigurationUtils.ToBase64(operationConfiguration, _knownTypeRepository.KnownTypes),
                     Parameters = System.Text.Json.JsonSerializer.Serialize(actionParameters),
                     CorrelationId = context.CorrelationId,
@@ -189,7 +189,6 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.UserMethods {
                     cancellationToken);
 
                 // An execution-level failure is reported before the response payload is parsed.
-                var executionResult = result;
                 if (executionResult.HasFailed) {
                     return BadRequest(new ODataError() { Message = executionResult.ErrorMessage, ErrorCode = "CS-Generic" });
                 } else {
