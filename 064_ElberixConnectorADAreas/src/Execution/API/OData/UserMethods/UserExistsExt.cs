@@ -145,11 +145,8 @@ public class UserExistsExt : ODataController
                     MappingExpression = "breakOnError"
                 });
             }
-            // The cast goes through object because the injected interface is not declared as the
-            // generic queue type; if the runtime service does not implement it, this throws and
-            // becomes a CS-Generic 400. The call blocks until the queued execution answers or the
-            // token is cancelled.
-            var executionResponseMessage = await ((IQueueService<ExecutionRequestQueueItem, ExecutionResponseQueueItem, ExecutionRequestMessage, ExecutionResponseMessage>)(object)_executionQueueService).AddSynchronousRequestAndWaitForResponse(new ExecutionRequestMessage
+            // The call blocks until the queued execution answers or the token is cancelled.
+            var executionResponseMessage = await _executionQueueService.AddSynchronousRequestAndWaitForResponse(new ExecutionRequestMessage
             {
                 OperationInformation = operationRuntimeConfiguration.ToBase64(_knownTypeRepository.KnownTypes),
                 Parameters = JsonSerializer.Serialize(actionParameters),

@@ -136,10 +136,8 @@ public class UserRename : ODataController
                     MappingExpression = "breakOnError"
                 });
             }
-            // The cast through object relies on the runtime service implementing the generic queue
-            // interface; a mismatch throws into the catch. The request waits for the executor's
-            // reply.
-            var executionResponseMessage = await ((IQueueService<ExecutionRequestQueueItem, ExecutionResponseQueueItem, ExecutionRequestMessage, ExecutionResponseMessage>)(object)_executionQueueService).AddSynchronousRequestAndWaitForResponse(new ExecutionRequestMessage
+            // The request waits for the executor's reply.
+            var executionResponseMessage = await _executionQueueService.AddSynchronousRequestAndWaitForResponse(new ExecutionRequestMessage
             {
                 OperationInformation = operationRuntimeConfiguration.ToBase64(_knownTypeRepository.KnownTypes),
                 Parameters = JsonSerializer.Serialize(actionParameters),
