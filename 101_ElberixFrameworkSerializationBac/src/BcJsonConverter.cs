@@ -52,6 +52,9 @@ namespace Elberix.Framework.Serialization.BackwardCompatibility
                 ? GetAbstractOrInterfaceType(jObject)
                 : objectType;
 
+            if (!objectType.IsAssignableFrom(deserializationType))
+                throw new InvalidOperationException($"Json: type {deserializationType} is not compatible with {objectType}");
+
             var obj = (ZalsaZoSerializable) Activator.CreateInstance(deserializationType);
 
             if (jObject.BcVersion() != obj.Version)

@@ -78,6 +78,14 @@ namespace Framework.Tests.Bc101
 
             Assert.Equal(("old", 2), (drawing.Title, drawing.Version));
         }
+
+        [Fact]
+        public void StoredTypeOutsideTheDeclaredBaseIsRejected()
+        {
+            var json = $"{{\"BcVersion\":2,\"Shapes\":[{{\"BcTypeFullName\":\"{typeof(Drawing).FullName}\",\"BcAssemblyName\":\"{typeof(Drawing).Assembly.GetName().Name}\"}}]}}";
+
+            Assert.Throws<InvalidOperationException>(() => BcSerializer.Deserialize<Drawing>(json));
+        }
     }
 }
 
