@@ -130,7 +130,18 @@ namespace Elberix.Connector.Net4.Database.WELTADOR10.Runtime.Areas.Execution
 
             if (commandText.Contains("{"))
             {
-                commandText = Regex.Replace(commandText, @"(?<!\\)\{(?<tag>.+?)\}", match => input[match.Groups["tag"].Value].ToString());
+                // Each {name} becomes the bind variable :name, so its value goes to the database as a
+                // parameter; inside a quoted literal the literal is closed around it ('a' || :name || 'b').
+                // Comments are passed over, and an empty value still adds nothing.
+                commandText = Regex.Replace(commandText, @"--.*|/\*[\s\S]*?\*/|'[^']*'|(?<!\\)\{(?<tag>.+?)\}",
+                    part => part.Value.StartsWith("--") || part.Value.StartsWith("/*") ? part.Value : Regex.Replace(part.Value, @"(?<!\\)\{(?<tag>.+?)\}", match =>
+                    {
+                        // The value is bound as the text that was put in before, as the provider
+                        // takes only text for a parameter of no given type.
+                        var tag = match.Groups["tag"].Value;
+                        input[tag] = input[tag].ToString();
+                        return (string)input[tag] == "" ? "" : part.Value.StartsWith("'") ? $"' || :{tag} || '" : $":{tag}";
+                    }));
                 commandText = commandText.Replace("\\{", "{").Replace("\\}", "}");
             }
 

@@ -67,6 +67,8 @@ public class Db2Tests
         Assert.Equal("{\"result\":[{\"name\":\"Cy\"}]}", (await Run("query", "SELECT name FROM person WHERE id = :id", "{\"id\":3}")).Response);
         // A null parameter put into the text as {note} adds nothing.
         Assert.Equal("{\"result\":[{\"name\":\"Cy\"}]}", (await Run("query", "SELECT name FROM person WHERE id = :id{note}", "{\"id\":3,\"note\":null}")).Response);
+        // Values put in as {name}, in a literal or bare, are bound: a quote in one is kept as text.
+        Assert.Equal("{\"result\":[{\"name\":\"Dee's Cy\"}]}", (await Run("query", "SELECT '{note} ' || name AS name FROM person WHERE id = {id}", "{\"id\":3,\"note\":\"Dee's\"}")).Response);
         var error = await Run("query", "SELEC name FROM person");
         Assert.True(error.HasFailed);
         Assert.Contains("syntax error", error.ErrorMessage);

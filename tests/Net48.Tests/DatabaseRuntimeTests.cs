@@ -60,6 +60,14 @@ public class DatabaseRuntimeTests
     }
 
     [Fact]
+    public async Task WorkersBindABracedValueWithAQuote()
+    {
+        var sql = "SELECT id FROM (SELECT 'Dee''s' AS name, 7 AS id) WHERE name = '{name}'";
+        Assert.Equal("{\"rows\":[{\"id\":7}]}", (await new Db2i.Execution.DatabaseExecutorWorker().ExecuteAsync(Db2iSeries(), Query(sql, "{\"name\": \"Dee's\"}"), CancellationToken.None)).Response);
+        Assert.Equal("{\"rows\":[{\"id\":7}]}", (await new Welt.Execution.DatabaseExecutorWorker().ExecuteAsync(Weltador(), Query(sql, "{\"name\": \"Dee's\"}"), CancellationToken.None)).Response);
+    }
+
+    [Fact]
     public async Task Db2iWorkerRunsAQueryWithANullParameter()
     {
         var response = await new Db2i.Execution.DatabaseExecutorWorker().ExecuteAsync(Db2iSeries(),

@@ -110,8 +110,12 @@ namespace Elberix.Connector.Net4.Database.DB2iSeries.Runtime.Areas.Execution
             var commandText = commandConfigurationEl.Value;
             if (commandText.Contains("{"))
             {
-                commandText = Regex.Replace(commandText, @"(?<!\\)\{(?<tag>.+?)\}",
-                    match => input[match.Groups["tag"].Value]?.ToString());
+                // Each {name} becomes the bind variable :name, so its value goes to the database as a
+                // parameter; inside a quoted literal the literal is closed around it ('a' || :name || 'b').
+                // Comments are passed over, and an empty or null value still adds nothing.
+                commandText = Regex.Replace(commandText, @"--.*|/\*[\s\S]*?\*/|'[^']*'|(?<!\\)\{(?<tag>.+?)\}",
+                    part => part.Value.StartsWith("--") || part.Value.StartsWith("/*") ? part.Value : Regex.Replace(part.Value, @"(?<!\\)\{(?<tag>.+?)\}",
+                        match => string.IsNullOrEmpty(input[match.Groups["tag"].Value]?.ToString()) ? "" : part.Value.StartsWith("'") ? $"' || :{match.Groups["tag"].Value} || '" : $":{match.Groups["tag"].Value}"));
                 commandText = commandText.Replace("\\{", "{").Replace("\\}", "}");
             }
 
