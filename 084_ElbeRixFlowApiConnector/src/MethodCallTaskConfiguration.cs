@@ -81,7 +81,7 @@ namespace ElbeRix.Flow.ApiConnector
             if (xmethodDescription != null)
             {
                 var metadata = Monads.Try(
-                    new NetDataContractSerializer { AssemblyFormat = System.Runtime.Serialization.Formatters.FormatterAssemblyStyle.Simple },
+                    new NetDataContractSerializer { AssemblyFormat = System.Runtime.Serialization.Formatters.FormatterAssemblyStyle.Simple, Binder = new WebServiceApi.WcfRuntime.ContractTypesBinder() },
                     contractSerializer =>
                     {
                         using (var ms = new MemoryStream(Encoding.UTF8.GetBytes(xmethodDescription.ToString())))

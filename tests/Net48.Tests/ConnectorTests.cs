@@ -87,4 +87,14 @@ public class ConnectorTests
         await Assert.ThrowsAsync<DivideByZeroException>(() => host.Execute(TaskFor(host["calc"], "calc", "Divide", "{a}", "{b}"),
             new Dictionary<string, Trinket> { ["a"] = NumericTrinket.Create(2), ["b"] = NumericTrinket.Create(0) }));
     }
+
+    [Fact]
+    public void ATaskConfigurationNamingATypeNoOperationHoldsIsNotRead()
+    {
+        var host = HostOf(CalculatorConfiguration);
+        var api = (IApiSourceExtended)((ApiConnectorBase)host["calc"]).ApiSource;
+        var op = api.MetadataService.GetRootNodes(new GetRootNodesRequest()).ApiTreeNodes.SelectMany(n => n.Operations).Single(o => o.Identifier == "Add");
+        op.Inputs[0].RuntimeValue = new RuntimeConfiguration { Mode = RuntimeMode.Constant, Value = new System.Text.StringBuilder("2") };
+        Assert.ThrowsAny<Exception>(() => host["calc"].ParseTask(new MethodCallTask(op, api).ToXml()));
+    }
 }
