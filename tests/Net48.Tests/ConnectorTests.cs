@@ -15,6 +15,9 @@ public class CalculatorConfiguration : ConnectorConfiguration
 {
     [UserConfigurable("Offset", 1)]
     public int Offset { get; set; }
+
+    [ApiUsername]
+    public string User { get; set; }
 }
 
 /// <summary>An assembly API connector over the public [ApiMethod] methods of this test assembly.</summary>
@@ -31,6 +34,9 @@ public class Calculator(CalculatorConfiguration configuration)
 
     [ApiMethod]
     public int Divide(int a, int b) => a / b;
+
+    [ApiMethod]
+    public string WhoCalls() => configuration.User ?? "nobody";
 }
 
 public class ConnectorTests
@@ -86,6 +92,14 @@ public class ConnectorTests
         var host = HostOf(CalculatorConfiguration);
         await Assert.ThrowsAsync<DivideByZeroException>(() => host.Execute(TaskFor(host["calc"], "calc", "Divide", "{a}", "{b}"),
             new Dictionary<string, Trinket> { ["a"] = NumericTrinket.Create(2), ["b"] = NumericTrinket.Create(0) }));
+    }
+
+    [Fact]
+    public async Task ACallWithoutAUserDoesNotRunAsTheUserBeforeIt()
+    {
+        var host = HostOf(CalculatorConfiguration);
+        await host.Execute(TaskFor(host["calc"], "calc", "WhoCalls"), new Dictionary<string, Trinket>(), "anna", "secret");
+        Assert.Equal("nobody", (await host.Execute(TaskFor(host["calc"], "calc", "WhoCalls"), new Dictionary<string, Trinket>())).ToNativeType());
     }
 
     [Fact]

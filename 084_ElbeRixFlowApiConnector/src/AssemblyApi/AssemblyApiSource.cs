@@ -232,12 +232,13 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
             // method is called without a target.
             if (CtorArguments?.Length > 0)
             {
-                // Credentials are written into the constructor arguments before the instance is
-                // created, so the new object sees them; these objects are shared and keep the
-                // values for later calls.
+                // Credentials are written into this call's copies of the constructor arguments
+                // before the instance is created, so the new object sees them while the shared
+                // arguments keep no user for later or concurrent calls.
+                var ctorArguments = CtorArguments;
                 if (!string.IsNullOrWhiteSpace(username))
                 {
-                    ApplyCredentialsToCtorArgument(username, password);
+                    ctorArguments = ApplyCredentialsToCtorArgument(username, password);
                 }
 
                 var type = mInfo.DeclaringType;
@@ -247,15 +248,15 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                     // A constructor taking the arguments plus the treasurer is preferred; the
                     // treasurer always goes last. The types come from the runtime objects, so a
                     // null argument throws here.
-                    var ctorArgsTypes = new List<Type>(CtorArguments.Select(ca => ca.GetType())) { treasure.GetType() }.ToArray();
+                    var ctorArgsTypes = new List<Type>(ctorArguments.Select(ca => ca.GetType())) { treasure.GetType() }.ToArray();
 
                     if (type.GetConstructor(ctorArgsTypes) is not null)
                     {
-                        instance = Activator.CreateInstance(type, new List<object>(CtorArguments) { treasure }.ToArray());
+                        instance = Activator.CreateInstance(type, new List<object>(ctorArguments) { treasure }.ToArray());
                     }
                     else
                     {
-                        instance = Activator.CreateInstance(type, CtorArguments);
+                        instance = Activator.CreateInstance(type, ctorArguments);
                     }
                 }
             }
@@ -433,9 +434,10 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
             }
         }
 
-        private void ApplyCredentialsToCtorArgument(string username, string password)
+        private object[] ApplyCredentialsToCtorArgument(string username, string password)
         {
-            foreach (var ctorArg in CtorArguments)
+            var ctorArguments = CtorArguments.Select(ca => typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ca, null)).ToArray();
+            foreach (var ctorArg in ctorArguments)
             {
                 var ctorArgType = ctorArg.GetType();
                 // A property marked with the attribute wins; the fixed property name is used only
@@ -467,6 +469,8 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
                     }
                 }
             }
+
+            return ctorArguments;
         }
 
         /// <summary>
