@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.Http;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Web;
 using Autofac;
 using ElbeRix.Flow.Client.Web.DataAccessLayer.Interfaces;
@@ -23,10 +24,15 @@ using ElbeRix.Portal.DAL.Repositories;
 using ElbeRix.Portal.Interfaces;
 using ElbeRix.Portal.MigrationEngine.Migration;
 using ElbeRix.Portal.PortletPlugin;
+using ElbeRix.Portal.PortletPlugin.DocumentManagement.DAL.Entities;
+using ElbeRix.Portal.PortletPlugin.DocumentManagement.Repositories;
+using ElbeRix.Portal.PortletPlugin.DocumentManagement.Services;
 using ElbeRix.Portal.Services;
 using ElbeRix.Portal.TranslationEngine;
 using ElbeRix.Portal.Web.Common;
 using ElbeRix.Portal.Web.Common.Ioc;
+using FluentNHibernate.Cfg;
+using FluentNHibernate.Cfg.Db;
 using Newtonsoft.Json.Linq;
 using NServiceKit.Text;
 using NServiceKit.WebHost.Endpoints;
@@ -239,6 +245,29 @@ public class PluginTests : IClassFixture<PluginTests.Portal>
         File.WriteAllText(Path.Combine(portal.Documents, "report.txt"), "Q3 figures");
         var response = portal.Client.PostAsync("plugins/documentManagement", new StringContent(new { Id = "report.txt" }.ToJson(), System.Text.Encoding.UTF8, "application/json")).Result;
         Assert.Equal(("text/plain", "Q3 figures"), (response.Content.Headers.ContentType.MediaType, response.Content.ReadAsStringAsync().Result));
+    }
+
+    [Fact]
+    public void ADocumentIsGivenOnlyToGroupsThatMaySeeItsFolder()
+    {
+        var configuration = Fluently.Configure().Database(SQLiteConfiguration.Standard.ConnectionString("Data Source=:memory:").Driver<Elberix.Flow.Client.Portal2.DAL.NHibernateConfiguration.MicrosoftDataSqliteDriver>().Raw("hbm2ddl.keywords", "none"))
+            .Mappings(m => m.FluentMappings.AddFromAssemblyOf<DocumentService>()).BuildConfiguration();
+        using var session = configuration.BuildSessionFactory().OpenSession();
+        var portalSession = (PortalSession)FormatterServices.GetUninitializedObject(typeof(PortalSession));
+        typeof(PortalSession).GetProperty("Session").SetValue(portalSession, session);
+        var documents = new DocumentUnitOfWork(portalSession);
+        // in its transaction, which keeps the in-memory database's connection; SQLite takes no varbinary(max)
+        foreach (var sql in configuration.GenerateSchemaCreationScript(new NHibernate.Dialect.SQLiteDialect()))
+            session.CreateSQLQuery(sql.Replace("varbinary(max)", "blob")).ExecuteUpdate();
+        var group = Guid.NewGuid();
+        var node = new Node { Title = "Reports", HierarchyPath = "1" };
+        documents.NodeRepository.Add(node);
+        documents.FlowGroupDocManRepository.Add(new FlowGroupDocMan { FlowGroupId = group, NodeId = node.Id });
+        var document = new Document { Title = "q3.txt", NodeId = node.Id, MimeType = "text/plain", Content = [1] };
+        documents.DocumentRepository.Add(document);
+        var service = new DocumentService(documents);
+        Assert.Same(document, service.GetDocument(document.Id, [group]));
+        Assert.Null(service.GetDocument(document.Id, [Guid.NewGuid()]));
     }
 
     [Fact]

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using ElbeRix.Portal.PortletPlugin.DocumentManagement.DAL.Entities;
 using ElbeRix.Portal.PortletPlugin.DocumentManagement.Repositories;
 
@@ -19,11 +21,15 @@ namespace ElbeRix.Portal.PortletPlugin.DocumentManagement.Services
         }
 
         /// <summary>
-        /// Returns whatever the repository's GetById returns for an unknown id.
+        /// Returns null for an unknown id and for a document whose folder none of the given groups may
+        /// see.
         /// </summary>
-        public Document GetDocument(int id)
+        public Document GetDocument(int id, IList<Guid> flowGroupIds)
         {
-            return _documentUnitOfWork.DocumentRepository.GetById(id);
+            var document = _documentUnitOfWork.DocumentRepository.GetById(id);
+            if (document != null && !_documentUnitOfWork.FlowGroupDocManRepository.Get().Any(x => flowGroupIds.Contains(x.FlowGroupId) && x.NodeId == document.NodeId))
+                return null;
+            return document;
         }
     }
 }
