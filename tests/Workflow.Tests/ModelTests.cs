@@ -74,4 +74,14 @@ public class ModelTests
                 keys.Add(reader.ToRecordTrinket(table.FieldNames)["Key"].ToString());
         Assert.Equal(new[] { "tea", "cake" }, keys);
     }
+
+    [Fact]
+    public void AnEntryPointWithRolesStartsOnlyForThoseRoles()
+    {
+        var workflow = FlowWorkflow.Create(Guid.NewGuid(), Guid.NewGuid(), new[] { new Lane(LaneMode.OnlineOnly) });
+        workflow.AddEntryPoint(new UserEntryPoint(workflow, new[] { "Portal/Administrators" }));
+
+        Assert.False(workflow.CanBeStarted(new[] { "Portal/Users" }));
+        Assert.True(workflow.CanBeStarted(new[] { "Portal/Administrators" }));
+    }
 }

@@ -138,7 +138,7 @@ namespace ElbeRix.Flow.Engine.Model
 
         private IEnumerable<UserEntryPoint> FindMatchingEntryPoints(IEnumerable<String> roles)
         {
-            return EntryPoints.OfType<UserEntryPoint>();
+            return EntryPoints.OfType<UserEntryPoint>().Where(e => !e.Roles.Any() || e.Roles.Intersect(roles).Any());
         }
         public WorkflowStep FindWorkflowStep(Guid identity)
         {

@@ -105,7 +105,7 @@ namespace ElbeRix.Flow.Engine.Model
 
 		IEnumerable<UserEntryPoint> FindMatchingEntryPoints(IEnumerable<string> roles)
 		{
-			return EntryPoints.OfType<UserEntryPoint>();
+			return EntryPoints.OfType<UserEntryPoint>().Where(e => !e.Roles.Any() || e.Roles.Intersect(roles).Any());
 		}
 
 		readonly Dictionary<System.Guid, WorkflowStep> steps = new Dictionary<System.Guid, WorkflowStep>();
