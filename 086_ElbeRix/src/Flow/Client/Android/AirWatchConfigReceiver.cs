@@ -10,7 +10,8 @@ using System.Threading.Tasks;
 
 namespace ElbeRix.Flow.Client.Android
 {
-	[BroadcastReceiver]
+	// Only the AirWatch agent, which holds this permission, may send the configuration.
+	[BroadcastReceiver(Permission = "com.airwatch.sdk.BROADCAST")]
 	[IntentFilter(new[] { "se.elberix.flow.CONFIG_SENT" })]
 	public class AirWatchConfigReceiver : BroadcastReceiver
 	{
