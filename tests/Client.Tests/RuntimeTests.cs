@@ -181,6 +181,19 @@ public class RuntimeTests(WorkflowServerFixture server) : IClassFixture<Workflow
     }
 
     [Fact]
+    public async Task SavingTheStateKeepsTheOtherEntriesOfItsStorage()
+    {
+        var runtime = await LogIn();
+        var storage = new InMemoryStorage();
+        await storage.WriteEntry("Other", _ => ValueTask.CompletedTask);
+
+        await runtime.ToState().Save(storage, runtime.FlowSession.FlowClient.ClientContext);
+
+        Assert.True(storage.ContainsEntry("Other"));
+        Assert.True(storage.ContainsEntry("Session"));
+    }
+
+    [Fact]
     public async Task StoresAndReadsBackATreasure()
     {
         var runtime = await LogIn();

@@ -102,10 +102,12 @@ namespace ElbeRix.Flow.Client.Persistence
 				// was never taken and the count can exceed one.
 				await _semaphore.WaitAsync();
 
-				// Clears the whole storage first so entries for levels that are now None do not
-				// survive; because the storage is shared, this also removes any unrelated entries
-				// in it.
-				await stateStorage.DeleteAll();
+				// Removes the four state entries first so entries for levels that are now None do
+				// not survive; other entries in the shared storage are kept.
+				await stateStorage.DeleteEntry(FlowClientState<TLeafState>.CLIENT_KEY);
+				await stateStorage.DeleteEntry(FlowClientState<TLeafState>.CONTACT_KEY);
+				await stateStorage.DeleteEntry(FlowClientState<TLeafState>.SESSION_KEY);
+				await stateStorage.DeleteEntry(FlowClientState<TLeafState>.LEAFSTATE_KEY);
 
 				// Each entry gets a fresh packing context, so no packing state is shared between
 				// the four writes.
