@@ -32,8 +32,8 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Bluetooth
         private IMaybe<Action<byte[]>> _valueListener = Actually.No<Action<byte[]>>();
         private IMaybe<BleConnection> _currentConnection = Actually.No<BleConnection>();
         /// <summary>
-        /// Set only by CancelConnection, so a cancelled connect is reported as a failure only when
-        /// cancellation was asked for and not when the ten second timeout expired.
+        /// Set only by CancelConnection, and cleared once the cancelled connect has been reported
+        /// and after every attempt.
         /// </summary>
         private bool _cancelRequested;
 
@@ -177,8 +177,8 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Bluetooth
         }
 
         /// <summary>
-        /// A cancellation that was not requested, which here means the timeout, is not reported or
-        /// logged; every other error is reported with its message and logged.
+        /// A cancellation, requested or by the timeout, is reported as FailedToConnect without
+        /// logging; every other error is reported with its message and logged.
         /// </summary>
         private void HandleConnectionExceptions(Exception ex, string name, Action<string> onFailed)
         {
@@ -190,6 +190,11 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Bluetooth
                         UpdateState(name, BluetoothStatus.FailedToConnect);
                         onFailed?.Invoke(_bluetoothStrings.FailedToConnect);
                         _cancelRequested = false;
+                    }
+                    else
+                    {
+                        UpdateState(name, BluetoothStatus.FailedToConnect);
+                        onFailed?.Invoke(_bluetoothStrings.FailedToConnect);
                     }
                     break;
                 default:
