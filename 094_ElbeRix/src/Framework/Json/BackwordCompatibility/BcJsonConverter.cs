@@ -50,6 +50,9 @@ namespace ElbeRix.Framework.Json.BackwordCompatibility
                 ? objectType
                 : GetAbstractOrInterfaceType(jObject);
 
+            if ( !objectType.GetTypeInfo().IsAssignableFrom(type) )
+                throw new InvalidOperationException(string.Format("Json: type {0} is not compatible with {1}", type, objectType));
+
             var instance = (ZalsaZoSerializable)Activator.CreateInstance(type);
 
             if ( jObject.BcVersion() == instance.Version )
