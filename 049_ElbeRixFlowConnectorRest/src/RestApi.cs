@@ -79,18 +79,22 @@ namespace ElbeRix.Flow.Connector.Rest
             return HttpUtility.ParseQueryString(string.Empty, encodingForUrlParameters);
         }
 
+        // A call's credentials stay with this instance; the connector's configured ones are only read.
+        private string basicAuthenticationUser;
+        private string basicAuthenticationPassword;
+
         [ApiUsername]
         public string BasicAuthenticationUser
         {
-            get => this.connectorConfiguration.AuthenticationConfiguration.Username;
-            set => this.connectorConfiguration.AuthenticationConfiguration.Username = value;
+            get => this.basicAuthenticationUser ?? this.connectorConfiguration.AuthenticationConfiguration.Username;
+            set => this.basicAuthenticationUser = value;
         }
 
         [ApiPassword]
         public string BasicAuthenticationPassword
         {
-            get => this.connectorConfiguration.AuthenticationConfiguration.Password;
-            set => this.connectorConfiguration.AuthenticationConfiguration.Password = value;
+            get => this.basicAuthenticationUser != null ? this.basicAuthenticationPassword : this.connectorConfiguration.AuthenticationConfiguration.Password;
+            set => this.basicAuthenticationPassword = value;
         }
 
         public RestConnectorConfiguration ConnectorConfiguration => this.connectorConfiguration;
@@ -498,12 +502,12 @@ namespace ElbeRix.Flow.Connector.Rest
                                     .AuthenticationHeaderValue("Basic",
                                                                 Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(basicAuthH.Username + ":" + basicAuthH.Password)));
                     }
-                    else if (!string.IsNullOrWhiteSpace(this.connectorConfiguration.AuthenticationConfiguration.Username))
+                    else if (!string.IsNullOrWhiteSpace(this.BasicAuthenticationUser))
                     {
                         httpClient.DefaultRequestHeaders.Authorization
                             = new System.Net.Http.Headers
                                 .AuthenticationHeaderValue("Basic",
-                                                            Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(this.connectorConfiguration.AuthenticationConfiguration.Username + ":" + this.connectorConfiguration.AuthenticationConfiguration.Password)));
+                                                            Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(this.BasicAuthenticationUser + ":" + this.BasicAuthenticationPassword)));
                     }
                 }
             }
