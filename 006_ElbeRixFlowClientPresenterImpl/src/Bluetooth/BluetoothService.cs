@@ -31,11 +31,6 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Bluetooth
         private BluetoothUpdateData _state;
         private IMaybe<Action<byte[]>> _valueListener = Actually.No<Action<byte[]>>();
         private IMaybe<BleConnection> _currentConnection = Actually.No<BleConnection>();
-        /// <summary>
-        /// Set only by CancelConnection, and cleared once the cancelled connect has been reported
-        /// and after every attempt.
-        /// </summary>
-        private bool _cancelRequested;
 
         private IMaybe<Action<BleDevice>> _deviceAdvertised = Actually.No<Action<BleDevice>>();
         private IMaybe<Action> _scanningStopped = Actually.No<Action>();
@@ -90,9 +85,6 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Bluetooth
             var wasScanning = _bluetoothAdapter.IsScanning;
             await TryConnectToBleDeviceService(name, deviceId, serviceId, characteristic, onValue, onFailed);
 
-            // Cleared after every attempt so a cancel request cannot carry over into the next
-            // connect.
-            _cancelRequested = false;
             if (wasScanning && _currentConnection.IsNone())
             {
                 await _bluetoothAdapter.StartScanningForDevices(serviceId);
@@ -185,17 +177,8 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Bluetooth
             switch (ex)
             {
                 case TaskCanceledException _:
-                    if (_cancelRequested)
-                    {
-                        UpdateState(name, BluetoothStatus.FailedToConnect);
-                        onFailed?.Invoke(_bluetoothStrings.FailedToConnect);
-                        _cancelRequested = false;
-                    }
-                    else
-                    {
-                        UpdateState(name, BluetoothStatus.FailedToConnect);
-                        onFailed?.Invoke(_bluetoothStrings.FailedToConnect);
-                    }
+                    UpdateState(name, BluetoothStatus.FailedToConnect);
+                    onFailed?.Invoke(_bluetoothStrings.FailedToConnect);
                     break;
                 default:
                     UpdateState(name, BluetoothStatus.FailedToConnect);
@@ -208,7 +191,6 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Bluetooth
 
         private void CancelConnection()
         {
-            _cancelRequested = true;
             _cancellationConnectionSource.Do(c => c.Cancel());
         }
 
