@@ -7,6 +7,7 @@ using ElbeRix.Flow.Client.Presenter.Impl.Network;
 using ElbeRix.Flow.Client.Presenter.Home.Offline;
 using ElbeRix.Flow.Client.Presenter.DeepLink;
 using ElbeRix.Flow.Client.Presenter.Shared;
+using ElbeRix.Flow.Client.Presenter.Shared.Icons;
 using ElbeRix.Flow.Client.Presenter.Sync;
 using ElbeRix.Flow.Client.Presenter.ViewModels;
 using ElbeRix.Flow.Engine.Model;
@@ -64,5 +65,22 @@ public class HomeTests(ServerFixture server) : IClassFixture<ServerFixture>
         var menu = Assert.Single(home.Menus);
         Assert.Equal(["Expense report", "Vacation request"], menu.Items.Select(i => i.Title).Order());
         Assert.Equal("Vacation request", Assert.Single(home.SearchProvider.Search("vacation")).Title);
+    }
+
+    private class Icons : IInMemoryCache<string>, IIconSource<string>
+    {
+        private readonly Dictionary<string, string> cached = new();
+        public IMaybe<string> Get(string key) => cached.GetOrNone(key);
+        public string Put(string key, string value) => cached[key] = value;
+        public void Clear(string key) => cached.Remove(key);
+        public string Get(string iconString, int sideLength) => $"{iconString} {sideLength}";
+    }
+
+    [Fact]
+    public void CachesEachSizeOfAnIconOnItsOwn()
+    {
+        var icons = new Icons();
+        var source = new CachingIconSource<string>(icons, icons);
+        Assert.Equal(["star 16", "star 48", "star 16"], new[] { 16, 48, 16 }.Select(size => source.Get("star", size)));
     }
 }

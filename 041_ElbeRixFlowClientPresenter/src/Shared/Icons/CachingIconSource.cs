@@ -3,8 +3,7 @@ using ElbeRix.Framework.Util;
 namespace ElbeRix.Flow.Client.Presenter.Shared.Icons
 {
     /// <summary>
-    /// Caches by icon string alone, so the first size asked for an icon is returned for every later
-    /// size.
+    /// Caches by icon string and side length, so each size asked for an icon is kept on its own.
     /// </summary>
     public class CachingIconSource<TIcon> : IIconSource<TIcon>
     {
@@ -17,6 +16,6 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.Icons
             _inner = inner;
         }
 
-        public TIcon Get(string iconString, int sideLength) => _cache.Get(iconString).Otherwise(() => _cache.Put(iconString, _inner.Get(iconString, sideLength)));
+        public TIcon Get(string iconString, int sideLength) => _cache.Get($"{iconString}@{sideLength}").Otherwise(() => _cache.Put($"{iconString}@{sideLength}", _inner.Get(iconString, sideLength)));
     }
 }
