@@ -2,6 +2,7 @@ using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
+using ElbeRix.Flow.Client.Presenter.Execution.Scanning;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Camera;
@@ -213,5 +214,37 @@ public class ExecutionTests(ServerFixture server) : IClassFixture<ServerFixture>
         var ended = Assert.Single(server.State.Events, e => e.Kind == "RegisterEndWorkflowEvent" && e.WorkflowIdentity == workflow.Identity);
         Assert.DoesNotContain("2031", ended.Body);
         Assert.DoesNotContain("13:45", ended.Body);
+    }
+
+    [Fact]
+    public async Task AScanThatPicksAListRowCompletesTheListOnce()
+    {
+        var workflow = new FlowWorkflow("Scan", false, false, [], Guid.NewGuid(), Guid.NewGuid(), [new Lane(LaneMode.OnlineOnly)]);
+        var colors = new AssignmentStep(workflow, new Assignment("colors", new TemplateString("{Split('red,green,blue', ',')}")));
+        var ask = new UserStep(workflow, [], false, false, 0, TemplateString.Empty, false, null,
+            new ListSelectionItemTemplate("color", new VariableUsage(WorkflowVariable.VariableType.Table, ["colors"]), false, ListSelectionInlineOption.Closed,
+                new ListRowTemplate(Text("{value}"), Text(""), TemplateString.Empty, TemplateString.Empty, Text("")), false, TemplateString.Empty, TemplateString.Empty, Text("Color"), false, [], false,
+                ReloadMergeStrategy.KeepMyChanges),
+            new TextInputItemTemplate("name", false, false, false, false, true, false, Text("Name"), null, InputKeyboardType.Text, ReloadMergeStrategy.KeepMyChanges));
+        workflow.AddEntryPoint(new UserEntryPoint(workflow)).Connection = new Connection(colors);
+        colors.Connection = new Connection(ask);
+        ask.Connections.Add(new UserStepConnection(Text("Send"), TemplateString.Empty, new EndStep(workflow, [], Guid.Empty, Guid.Empty, null), true, false));
+        await server.Publish(workflow);
+        var client = await new Client().Start();
+        Assert.True(await LoginTests.LogIn(client, server.Address, "secret"));
+        var home = await HomeTests.Home(client, HomeTests.Bridge(client));
+        var jobId = Guid.Empty;
+        home.TransitionedToExecutionView += (_, e) => jobId = e.ExecutionId;
+        home.Menus.Single().Items.Single(i => i.Title == "Scan").Click();
+        await Device.Until(() => jobId != Guid.Empty);
+        var screen = await Screen(client, jobId);
+        await Device.Until(() => screen.UserStepViewModel.IsSome());
+        var step = screen.UserStepViewModel.Otherwise(() => null);
+        var focused = new List<object>();
+        step.OnFocusControl += (_, e) => focused.Add(e);
+
+        step.OnScanned.Execute(new ScannedValue("green"));
+
+        Assert.Single(focused);
     }
 }

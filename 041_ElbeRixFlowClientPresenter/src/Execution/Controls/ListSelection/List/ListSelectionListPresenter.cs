@@ -41,7 +41,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.List
             // item indexes start at 0.
             _items = new ListSelectionItemCollection<Either<ListSelectionListCategory, ListSelectionListRow>>(Actually.No<Either<ListSelectionListCategory, ListSelectionListRow>>(), querist, mutator, cat => new ListSelectionListCategory(cat, querist), pos => new ListSelectionListRow(pos, querist));
             // These subscriptions are how the presenter learns of selection changes, including
-            // ones made through scans, and how it completes the step.
+            // ones made through scans.
             positionDeselected.Subscribe(PositionDeselected);
             positionSelected.Subscribe(PositionSelected);
         }
@@ -95,6 +95,8 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.List
                 }
             }
             _mutator.Select(position);
+            if (!_querist.AllowMultiSelection())
+                _completed.Publish();
         }
 
         private void ChangeFilter(string value)
@@ -123,14 +125,12 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.List
         }
 
         /// <summary>
-        /// In single-choice mode any selection completes the step at once. Together with the scan
-        /// path, the step can be published twice after a single-choice scan.
+        /// Only redraws the row: a tap completes the step in ToggleSelected and a scan on its
+        /// match, so a single-choice scan completes it once.
         /// </summary>
         private void PositionSelected(ListSelectionPosition position)
         {
             View.Post(v => v.UpdateItemSelectedness(position, true));
-            if (!_querist.AllowMultiSelection())
-                _completed.Publish();
         }
 
         private void PositionDeselected(ListSelectionPosition position)
