@@ -247,4 +247,36 @@ public class ExecutionTests(ServerFixture server) : IClassFixture<ServerFixture>
 
         Assert.Single(focused);
     }
+
+    /// <summary>
+    /// Answers every call of T with the given function, or with the return type's default.
+    /// </summary>
+    public class Fake<T> : System.Reflection.DispatchProxy
+    {
+        private Func<string, object[], object> answer;
+        public static T Of(Func<string, object[], object> answer)
+        {
+            var fake = Create<T, Fake<T>>();
+            ((Fake<T>)(object)fake).answer = answer;
+            return fake;
+        }
+        protected override object Invoke(System.Reflection.MethodInfo method, object[] args) =>
+            answer(method.Name, args) ?? (method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null);
+    }
+
+    [Fact]
+    public void AGridScanRunsItsPreMatchActionBeforeTheMatchIsPublished()
+    {
+        var selected = new List<GridRowId>();
+        var querist = Fake<IGridQuerist>.Of((name, _) => name == "SelectedRows" ? selected.ToList() : null);
+        var mutator = Fake<IGridMutator>.Of((_, args) => { selected.Add(new GridRowId(Guid.NewGuid())); ((Action)args[1])(); return null; });
+        var events = new List<string>();
+        var published = new Receiver<IMaybe<GridRowId>>();
+        published.Subscribe(_ => events.Add("published"));
+
+        new GridGroupScannerHandler(querist, mutator, new NullFeedbackService(), new DictionaryGridViewModeProvider(), null)
+            .HandleScanned(null, "green", () => events.Add("pre-match"), published, [], _ => events.Add("position"));
+
+        Assert.Equal(["pre-match", "published", "position"], events);
+    }
 }

@@ -60,13 +60,13 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid
             var positionsBefore = _querist.SelectedRows().ToList();
             _mutator.HandleScannedValue(value, () =>
             {
+                // Runs just before the change notifications and the position change.
+                onPreMatchAction();
+
                 // Runs only when the mutator reports a match; a failed scan goes to the feedback
                 // service and leaves selection and position untouched.
                 OnMatched(positionsBefore, tableStateChangePublisher, recordStateChangePublishers,
                     setCurrentPosition);
-
-                // Runs after the change notifications, so it sees the updated selection.
-                onPreMatchAction();
 
                 // Completing the control is the last step so listeners see the new selection and
                 // the already published row states.
