@@ -1,4 +1,7 @@
+using System.Reflection;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
 using ElbeRix.Flow.Client.Presenter.Shared;
+using ElbeRix.Flow.Client.Presenter.ViewModels.Controls.Grid;
 
 namespace Presenter.Tests;
 
@@ -20,5 +23,22 @@ public class UICommandTests : ILoadMask
         Assert.False(shown);
         await Assert.ThrowsAsync<InvalidOperationException>(() => new UICommand<int, int>((_, _) => Fail()).InLoadMask(this).Run(1, 2));
         Assert.False(shown);
+    }
+
+    [Fact]
+    public void GridDeleteCommandFollowsThePresenter()
+    {
+        var grid = new GridTableViewModel(Idle<IGridTablePresenter>.Create(), null, null, null, null, null);
+        grid.UpdateDeleteEnabledness(true);
+        Assert.True(grid.DeleteRowsCommand.CanExecute(null));
+    }
+
+    /// <summary>A presenter whose OnInitialize does nothing and whose other members answer null.</summary>
+    public class Idle<T> : DispatchProxy
+    {
+        protected override object Invoke(MethodInfo method, object[] args) =>
+            method.Name == "get_OnInitialize" ? new ActionStartableCommand(() => { }) : null;
+
+        public static T Create() => DispatchProxy.Create<T, Idle<T>>();
     }
 }

@@ -72,9 +72,8 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls.Grid
             _editRowCommand = new Cmd<GridRowId>(EditRow);
             _refreshCommand = new Cmd(Refresh);
             _toggleSelectAllCommand = new Cmd(ToggleSelectAll);
-            // Enabledness is captured from DeleteEnabled at construction, before Initialize runs,
-            // so later UpdateDeleteEnabledness calls only raise a property change and do not reach
-            // this command.
+            // Enabledness starts from DeleteEnabled at construction; Initialize and
+            // UpdateDeleteEnabledness keep it in step.
             _deleteRowsCommand = new Cmd<IDialogViewer>(DeleteRows, DeleteEnabled);
             _filterCommand = new Cmd(() => _presenter.OnChangeFilter.Run(SearchFilter));
             _addRowCommand = new Cmd(AddRow);
@@ -121,6 +120,7 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls.Grid
             RowsPerPageText = rowsPerPageText;
             RowHeight = rowHeight;
             DeleteEnabled = deleteEnabled;
+            _deleteRowsCommand.Enabled = deleteEnabled;
             BusyState = isBusy;
             SearchFilter = searchFilter;
             ItemControlId = controlId;
@@ -186,6 +186,7 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels.Controls.Grid
         public void UpdateDeleteEnabledness(bool enabled)
         {
             DeleteEnabled = enabled;
+            _deleteRowsCommand.Enabled = enabled;
             RaisePropertyChanged(nameof(DeleteEnabled));
         }
 
