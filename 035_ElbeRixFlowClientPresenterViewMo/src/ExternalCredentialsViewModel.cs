@@ -55,6 +55,7 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels
         void ICredentialsView.UpdateCanLogin(bool canLogin)
         {
             CanLogin = canLogin;
+            RaisePropertyChanged(nameof(CanLogin));
         }
 
         public event EventHandler TransitionedToHomeView;

@@ -37,8 +37,12 @@ public class LoginTests(ServerFixture server) : IClassFixture<ServerFixture>
 
         var credentials = new ExternalCredentialsViewModel(new CredentialsViewPresenter(asked.UserId, asked.Type, asked.Bearer, bridge, mutator, scanner), client.Device);
         var home = false;
+        var canLogin = false;
         credentials.TransitionedToHomeView += (_, _) => home = true;
+        credentials.PropertyChanged += (_, e) => canLogin |= e.PropertyName == nameof(credentials.CanLogin);
         credentials.CredentialEntries.Single().Password = password;
+        // The view enables its sign-in button once told that login is possible.
+        await Device.Until(() => canLogin && credentials.CanLogin);
         var messages = client.Device.Messages.Count;
         credentials.Login();
         await Device.Until(() => home || client.Device.Messages.Count > messages);
