@@ -39,8 +39,8 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels
         }
         
         /// <summary>
-        /// Computed from UserName, which raises no change notification, so bindings to this value
-        /// do not refresh on their own.
+        /// Computed from UserName; no change notification is raised for this value, so bindings to
+        /// it do not refresh on their own.
         /// </summary>
         public bool CanLogin
         {
@@ -113,9 +113,8 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels
 
         public void UpdateUserName(string userName)
         {
-            // Assigning here raises no change notification, so a bound field may keep showing the
-            // old name.
             UserName = userName;
+            RaisePropertyChanged(nameof(UserName));
         }
 
         void ILoginView.TransitionToCredentialsView(FlowServerAddress serverAddress, string userId, LoginType type, string bearer)

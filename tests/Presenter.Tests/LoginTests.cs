@@ -65,6 +65,16 @@ public class LoginTests(ServerFixture server) : IClassFixture<ServerFixture>
         Assert.True(client.State.ReadRuntimeSession().IsNone());
     }
 
+    [Fact]
+    public void ShowsTheUserNameThePresenterSets()
+    {
+        var login = new LoginViewModel(UICommandTests.Idle<ILoginViewPresenter>.Create(), null);
+        var changed = new List<string>();
+        login.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
+        login.UpdateUserName("anna");
+        Assert.Equal(["UserName"], changed);
+    }
+
     /// <summary>
     /// The host's part of logging out: the app logs out, then the login screen shows.
     /// </summary>
