@@ -29,6 +29,9 @@ public class GroupTests(AdDirectory directory)
         (status, body) = await directory.Post("GroupMethods", "GetGroupProperties", "\"input\":{\"GroupName\":\"Writers\"}");
         Assert.True(status == HttpStatusCode.OK, body?.ToJsonString());
         Assert.Equal("Writes books", (string)body!["Results"]!["Description"]);
+        (status, body) = await directory.Post("GroupMethods", "GetGroup", "\"input\":{\"GroupName\":\"Writers\"}");
+        Assert.True(status == HttpStatusCode.OK, body?.ToJsonString());
+        Assert.Equal("Writes books", (string)body!["Results"]!["Description"]);
 
         (status, body) = await directory.Post("UserToGroupMethods", "AddUserAccountToGroup", "\"input\":{\"Username\":\"wuser\",\"GroupName\":\"Writers\"}");
         Assert.True(status == HttpStatusCode.OK && (bool)body!["Results"]!, body?.ToJsonString());

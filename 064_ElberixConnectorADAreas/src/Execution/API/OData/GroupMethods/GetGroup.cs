@@ -241,7 +241,22 @@ namespace Elberix.Connector.AD.Areas.Execution.API.OData.GroupMethods
             public bool HasFailed { get; set; }
             public string ErrorMessage { get; set; } = string.Empty;
             public string? ErrorCode { get; set; }
-            public GroupPrincipal? Results { get; set; }
+            public GroupPrincipalOutput? Results { get; set; }
+        }
+
+        /// <summary>
+        /// The group's own fields as the operation result carries them: GroupPrincipal itself has
+        /// no constructor the deserializer can call.
+        /// </summary>
+        private class GroupPrincipalOutput
+        {
+            public string? SamAccountName { get; set; }
+            public string? Name { get; set; }
+            public string? DisplayName { get; set; }
+            public string? Description { get; set; }
+            public string? DistinguishedName { get; set; }
+            public string? UserPrincipalName { get; set; }
+            public bool? IsSecurityGroup { get; set; }
         }
     }
 }
