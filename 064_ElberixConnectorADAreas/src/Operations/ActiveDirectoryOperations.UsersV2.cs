@@ -387,6 +387,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                     user.UserPrincipalName = input.UserLogonName;
                     user.HomeDrive = input.HomeDrive;
                     user.HomeDirectory = input.HomeDirectory;
+                    user.TerminalServicesHomeDrive = input.TerminalServicesHomeDrive;
                     user.TerminalServicesHomeDirectory = input.TerminalServicesHomeDirectory;
                     user.TerminalServicesProfilePath = input.TerminalServicesProfilePath;
                     user.TerminalServicesInitialProgram = input.TerminalServicesInitialProgram;

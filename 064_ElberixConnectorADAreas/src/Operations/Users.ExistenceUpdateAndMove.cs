@@ -242,6 +242,9 @@ namespace Elberix.Connector.AD.Areas.Operations
                 user.HomeDirectory = homeDirectory;
                 user.TerminalServicesHomeDrive = terminalServicesHomeDrive;
                 user.TerminalServicesHomeDirectory = terminalServicesHomeDirectory;
+                user.TerminalServicesProfilePath = terminalServicesProfilePath;
+                user.TerminalServicesInitialProgram = terminalServicesInitialProgram;
+                user.TerminalServicesWorkDirectory = terminalServicesWorkDirectory;
                 user.ReconnectionAction = reconnectionAction;
                 user.EnableRemoteControl = enableRemoteControl;
                 user.AllowLogon = allowLogon;
