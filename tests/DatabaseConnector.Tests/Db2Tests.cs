@@ -10,6 +10,10 @@ using Elberix.Connector.Service.Core.Areas.Execution.Services;
 using Elberix.Connector.Service.Core.Areas.Runtime;
 using Elberix.Connector.Shared.Execution;
 using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Diagnostics;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 
@@ -97,5 +101,23 @@ public class Db2Tests
 
         // The connection to the edited host is built from this object: the stored password must not be in it.
         Assert.NotEqual("secret", edited.Password);
+    }
+
+    [Fact]
+    public async Task RollingBackTheInitialSqliteMigrationDropsTheTablesItCreated()
+    {
+        await using var service = await ConnectorHost.Start<Elberix.Connector.Database.Db2.Startup, DatabaseConnectorSqliteDbContext>();
+        var database = $"Data Source={Path.Combine(service.Folder, "migrated.db")}";
+        var options = new DbContextOptionsBuilder<DatabaseConnectorSqliteDbContext>().UseSqlite(database)
+            .ConfigureWarnings(w => w.Ignore(RelationalEventId.PendingModelChangesWarning)).Options;
+        using (var context = ActivatorUtilities.CreateInstance<DatabaseConnectorSqliteDbContext>(service.Host.Services, options))
+        {
+            var migrator = context.GetService<IMigrator>();
+            migrator.Migrate("20230905103410_Initial");
+            migrator.Migrate("0");
+        }
+        using var connection = new SqliteConnection(database);
+        connection.Open();
+        Assert.Equal(0L, new SqliteCommand("SELECT count(*) FROM sqlite_master WHERE name IN ('TrackingFormats', 'DatabaseListeners', 'DatabaseConnectorsSettingsProperties')", connection).ExecuteScalar());
     }
 }
