@@ -4,7 +4,7 @@ namespace ElbeRix.Framework.Configuration
 {
     /// <summary>
     /// Settings source with no values: null strings, false bools, DateTime.MinValue, and the
-    /// caller's defaults for numbers.
+    /// caller's defaults where one is given.
     /// </summary>
     public class ConfigurationManagerEmpty : IConfigurationManager
     {
@@ -15,8 +15,7 @@ namespace ElbeRix.Framework.Configuration
 
         public string GetStringSetting(string settingName, string defaultValue)
         {
-            // Returns null even when a default is given.
-            return null;
+            return defaultValue;
         }
 
         public bool GetBoolSetting(string settingName)
