@@ -66,7 +66,7 @@ namespace ElbeRix.Flow.Connector.Designer
         }
 
 
-        private static string CreateUiTypeName(string connectorTypeName)
+        internal static string CreateUiTypeName(string connectorTypeName)
         {
             // Every occurrence of the namespace text is replaced, and "UI" is appended. For
             // example, ElbeRix.Flow.Connector.Mail.Smtp becomes

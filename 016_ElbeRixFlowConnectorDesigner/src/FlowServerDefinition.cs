@@ -205,7 +205,7 @@ namespace ElbeRix.Flow.Connector.Designer
       var config = GetConfigurationOrNull(connectorInstanceName);
       if (config != null && ConnectorFactory.CanCreateConnectorAndUI(config.AssemblyName, config.ClassName))
       {
-        return ConnectorFactory.CreateConnectorUI(config.AssemblyName, config.ClassName);
+        return ConnectorFactory.CreateConnectorUI(config.AssemblyName + ".UI", ConnectorFactory.CreateUiTypeName(config.ClassName));
       }
       return null;
     }

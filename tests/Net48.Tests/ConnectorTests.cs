@@ -3,6 +3,8 @@ using ElbeRix.Flow.ApiConnector;
 using ElbeRix.Flow.ApiConnector.Contracts;
 using ElbeRix.Flow.ApiConnector.Contracts.MetadataService;
 using ElbeRix.Flow.Connector;
+using ElbeRix.Flow.Connector.Designer;
+using ElbeRix.Flow.Connector.UI;
 using ElbeRix.Flow.Common;
 using ElbeRix.Flow.Connector.Util;
 using ElbeRix.Flow.Engine.Model.Machine;
@@ -25,6 +27,12 @@ public class CalculatorConnector : AssemblyApiConnector<CalculatorConfiguration>
 {
     public override void ConfigureApiSource() => ApiSource.CtorArguments = new object[] { ConnectorConfiguration };
     public override Dictionary<string, string> ConfigurationForJsonExport(Dictionary<string, string> configuration) => configuration;
+}
+
+/// <summary>The calculator's setup screen, which the designer looks for in "Net48.Tests.UI".</summary>
+public class CalculatorConnectorUI : IFlowConnectorUI
+{
+    public IFlowConnectorTaskEditor CreateTaskEditor(IFlowConnector connectorInstance, IFlowConnectorPrivateStorage storage) => null;
 }
 
 public class Calculator(CalculatorConfiguration configuration)
@@ -110,5 +118,22 @@ public class ConnectorTests
         var op = api.MetadataService.GetRootNodes(new GetRootNodesRequest()).ApiTreeNodes.SelectMany(n => n.Operations).Single(o => o.Identifier == "Add");
         op.Inputs[0].RuntimeValue = new RuntimeConfiguration { Mode = RuntimeMode.Constant, Value = new System.Text.StringBuilder("2") };
         Assert.ThrowsAny<Exception>(() => host["calc"].ParseTask(new MethodCallTask(op, api).ToXml()));
+    }
+
+    [Fact]
+    public void DesignerGivesTheSetupScreenOfAConnector()
+    {
+        ResolveEventHandler ui = (_, e) => e.Name.StartsWith("Net48.Tests.UI") ? typeof(CalculatorConnectorUI).Assembly : null;
+        AppDomain.CurrentDomain.AssemblyResolve += ui;
+        try
+        {
+            var server = new FlowServerDefinition("id", "http://server", "Test", "package.zip", DateTime.Now, [new("Calculator", "calc", "Net48.Tests",
+                typeof(CalculatorConnector).FullName, new Version(1, 2), new Dictionary<string, string>())], null, null);
+            Assert.IsType<CalculatorConnectorUI>(server.GetConnectorUIByInstanceName("calc"));
+        }
+        finally
+        {
+            AppDomain.CurrentDomain.AssemblyResolve -= ui;
+        }
     }
 }
