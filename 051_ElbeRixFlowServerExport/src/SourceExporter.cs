@@ -583,7 +583,9 @@ namespace ElbeRix.Flow.Server.Export
 					Clean.NullableAttribute("Group", syncConfigASConfig.Group),
 					Clean.NullableAttribute("RolePath", syncConfigASConfig.RolePath),
 					Clean.NullableAttribute("SharedSyncSource", syncConfigASConfig.SharedSyncSource),
-					new XElement("Script", syncConfigASConfig.Script ?? "")
+					Clean.NullableAttribute("AdSyncOptions", syncConfigASConfig.AdSyncOptions),
+					new XElement("Script", syncConfigASConfig.Script ?? ""),
+					new XElement("ExcludeDisabledUsers", syncConfigASConfig.ExcludeDisabledUsers)
 				);
 				syncConfigs.Add(ad);
 			}

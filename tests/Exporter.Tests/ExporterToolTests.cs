@@ -42,8 +42,8 @@ namespace Exporter.Tests
             new CrudSqliteDataSource(new NcLoggerEmpty(), data, vaults, new ForArchive());
 
         /// <summary>
-        /// A server folder as the installer leaves it (admin user, English) with one stored
-        /// workflow file, exported to a zip by the tool.
+        /// A server folder as the installer leaves it (admin user, English) with one directory-sync
+        /// mapping and one stored workflow file, exported to a zip by the tool.
         /// </summary>
         private string Export(params string[] extra)
         {
@@ -55,6 +55,7 @@ namespace Exporter.Tests
             var session = ServerSession.Create("ADMIN");
             source.SessionSource.StoreSession(session);
             source.SessionSource.StoreSitting(ServerSitting.Create(session, "device-1", SharedClientType.Android));
+            source.AdSyncSource.SaveConfigs(SharedSyncSource.AdSync, new[] { new ServerAdSyncConfig("Staff", "/Staff", "", true, SharedAdSyncOptions.RecursiveMemberSearch, SharedSyncSource.AdSync) });
             vaults.WorkflowSourceVault.WriteWorkflowData(Workflow, "{\"steps\":1}").AsTask().Wait();
 
             var zip = Path.Combine(temp, "backup.fzip");
@@ -98,6 +99,8 @@ namespace Exporter.Tests
             Assert.Equal("hash", source.UserSource.GetUserOrNull("ADMIN").PasswordHash);
             Assert.Equal("ADMIN", Assert.Single(source.SessionSource.GetSittingsByDeviceId("device-1")).Session.Login);
             Assert.Equal("{\"steps\":1}", vaults.WorkflowSourceVault.ReadWorkflowData(Workflow).AsTask().Result);
+            var syncConfig = Assert.Single(source.AdSyncSource.GetConfigs(SharedSyncSource.AdSync));
+            Assert.Equal((true, SharedAdSyncOptions.RecursiveMemberSearch), (syncConfig.ExcludeDisabledUsers, syncConfig.AdSyncOptions));
             Assert.Single(Directory.GetFiles(target, "old.txt", SearchOption.AllDirectories), f => f.Contains("Data-backup_"));
         }
 
