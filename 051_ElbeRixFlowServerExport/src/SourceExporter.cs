@@ -614,6 +614,7 @@ namespace ElbeRix.Flow.Server.Export
 					Clean.NullableAttribute("ApplicationId", azureConfig.ApplicationId),
 					Clean.NullableAttribute("ClientId", azureConfig.ClientId),
 					Clean.NullableAttribute("ApplicationSecret", azureConfig.ApplicationSecret),
+					Clean.NullableAttribute("ScheduleSync", azureConfig.ScheduleSync),
 					Clean.NullableAttribute("SyncHour", azureConfig.SyncHour),
 					Clean.NullableAttribute("SyncMinute", azureConfig.SyncMinute),
 					Clean.NullableAttribute("LastSynchronization", azureConfig.LastSynchronization),

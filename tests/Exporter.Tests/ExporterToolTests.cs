@@ -42,8 +42,9 @@ namespace Exporter.Tests
             new CrudSqliteDataSource(new NcLoggerEmpty(), data, vaults, new ForArchive());
 
         /// <summary>
-        /// A server folder as the installer leaves it (admin user, English) with one directory-sync
-        /// mapping and one stored workflow file, exported to a zip by the tool.
+        /// A server folder as the installer leaves it (admin user, English) with a directory-sync
+        /// mapping, a scheduled cloud directory sync and one stored workflow file, exported to a
+        /// zip by the tool.
         /// </summary>
         private string Export(params string[] extra)
         {
@@ -56,6 +57,7 @@ namespace Exporter.Tests
             source.SessionSource.StoreSession(session);
             source.SessionSource.StoreSitting(ServerSitting.Create(session, "device-1", SharedClientType.Android));
             source.AdSyncSource.SaveConfigs(SharedSyncSource.AdSync, new[] { new ServerAdSyncConfig("Staff", "/Staff", "", true, SharedAdSyncOptions.RecursiveMemberSearch, SharedSyncSource.AdSync) });
+            source.AdSyncSource.SaveAzureConfig(new ServerAdAzureConfig("tenant", Guid.NewGuid(), "secret", Guid.NewGuid(), true, 3, 30, "", false));
             vaults.WorkflowSourceVault.WriteWorkflowData(Workflow, "{\"steps\":1}").AsTask().Wait();
 
             var zip = Path.Combine(temp, "backup.fzip");
@@ -101,6 +103,7 @@ namespace Exporter.Tests
             Assert.Equal("{\"steps\":1}", vaults.WorkflowSourceVault.ReadWorkflowData(Workflow).AsTask().Result);
             var syncConfig = Assert.Single(source.AdSyncSource.GetConfigs(SharedSyncSource.AdSync));
             Assert.Equal((true, SharedAdSyncOptions.RecursiveMemberSearch), (syncConfig.ExcludeDisabledUsers, syncConfig.AdSyncOptions));
+            Assert.True(source.AdSyncSource.GetAdAzureConfigOrNull().ScheduleSync);
             Assert.Single(Directory.GetFiles(target, "old.txt", SearchOption.AllDirectories), f => f.Contains("Data-backup_"));
         }
 
