@@ -541,4 +541,12 @@ public class Portal2Tests(Portal2Host host) : IClassFixture<Portal2Host>
         var restored = await host.SessionClient(session).GetFromJsonAsync<JsonElement>("/api/sessions/restoreSession");
         Assert.Equal(session.GetProperty("sittingKey").GetString(), restored.GetProperty("sittingKey").GetString());
     }
+
+    [Fact]
+    public void SchedulerPreSearchKeepsTasksThatOverlapTheWindow()
+    {
+        // a task overlaps 10:00-12:00 when it ends at or after 10:00 and starts at or before 12:00
+        var search = new Elberix.Flow.Client.Portal2.Services.Plugins.Scheduler.SchedulerService().PrepareTasksPreSearch("Start", "End", new DateTime(2024, 3, 5, 10, 0, 0), new DateTime(2024, 3, 5, 12, 0, 0));
+        Assert.Equal(["End gte 2024-03-05T10:00:00", "Start lte 2024-03-05T12:00:00"], search.Predicates.Select(p => $"{p.Key} {p.Operator} {p.Value}"));
+    }
 }

@@ -19,21 +19,21 @@ namespace Elberix.Flow.Client.Portal2.Services.Plugins.VisualPlanning
                 {
                     new()
                     {
-                        // The filter keeps rows where the task end is at or after the end value
-                        // and the task start is at or before the start value. Example: start is
-                        // 10:00 and end is 12:00. A task from 09:00 to 13:00 matches, but a task
-                        // from 10:30 to 11:00 does not.
+                        // The filter keeps rows where the task end is at or after the start value
+                        // and the task start is at or before the end value. Example: start is
+                        // 10:00 and end is 12:00. Tasks from 09:00 to 13:00, from 10:30 to 11:00
+                        // and from 11:00 to 14:00 match, but a task from 08:00 to 09:00 does not.
                         Key = taskEndColumnName,
                         Editor = EditorType.DateTime,
                         Operator = SearchOperator.gte,
-                        Value = (end).ToString(dateFormat)
+                        Value = (start).ToString(dateFormat)
                     },
                     new()
                     {
                         Key = taskStartColumnName,
                         Editor = EditorType.DateTime,
                         Operator = SearchOperator.lte,
-                        Value = (start).ToString(dateFormat)
+                        Value = (end).ToString(dateFormat)
                     }
                 }
             };
