@@ -15,6 +15,7 @@ using ElbeRix.Framework.Json;
 using ElbeRix.Framework.Serialization;
 using Microsoft.Extensions.DependencyInjection;
 using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
+using Plugins = Elberix.Flow.Client.Portal2.Plugins;
 
 namespace Portal2.Tests;
 
@@ -540,6 +541,25 @@ public class Portal2Tests(Portal2Host host) : IClassFixture<Portal2Host>
         Assert.Equal("user", session.GetProperty("user").GetString());
         var restored = await host.SessionClient(session).GetFromJsonAsync<JsonElement>("/api/sessions/restoreSession");
         Assert.Equal(session.GetProperty("sittingKey").GetString(), restored.GetProperty("sittingKey").GetString());
+    }
+
+    [Fact]
+    public void GanttAndSchedulerReportAndMapTheConnectorsOfAllTheirQueries()
+    {
+        var keys = new Plugins.Common.TranslationKeyUniqueIdentifierProvider();
+        var buttons = new Plugins.Common.Translations.CustomButtonsTranslationBuilder<Plugins.PluginConfiguration.CustomButtonsConfiguration>(keys);
+        var gantt = new Plugins.Gantt.GanttConfiguration();
+        gantt.DependenciesQuery.ConnectorName = "Links";
+        var scheduler = new Plugins.Scheduler.SchedulerConfiguration();
+        scheduler.AssignmentsQuery.ConnectorName = "Links";
+        foreach (var (package, configuration) in new (Plugins.Interfaces.IPluginPackage, Plugins.PluginConfiguration.IPluginConfiguration)[] {
+            (new Plugins.Gantt.GanttPluginPackage(new Plugins.Common.Translations.ColumnsTranslationBuilder<Plugins.PluginConfiguration.DataSource.ColumnConfiguration>(keys), buttons, new Plugins.Common.Workflows.CustomButtonsWorkflowBuilder(), keys), gantt),
+            (new Plugins.Scheduler.SchedulerPluginPackage(buttons, keys, new Plugins.Common.Workflows.CustomButtonsWorkflowBuilder()), scheduler) })
+        {
+            Assert.Equal(["Links"], package.GetAssociatedConnectors(configuration));
+            package.SetAssociatedConnectors(configuration, new Dictionary<string, string> { ["Links"] = "Target" });
+            Assert.Equal(["Target"], package.GetAssociatedConnectors(configuration));
+        }
     }
 
     [Fact]

@@ -52,8 +52,8 @@ namespace Elberix.Flow.Client.Portal2.Plugins.Gantt
     /// <summary>
     /// ResourcesWorkflow, AssignmentsWorkflow and DependenciesWorkflow are declared as
     /// WorkflowConfiguration, so the base typed-workflow scan reports and remaps them. The
-    /// connectors of their queries are not reported by the base GetAssociatedConnectors, which
-    /// reads only Query.
+    /// connectors of their queries are reported and remapped by GanttPluginPackage, since the base
+    /// GetAssociatedConnectors reads only Query.
     /// </summary>
     public class GanttConfiguration : VisualPlanningConfiguration, IVisualPlanningDataSourceConfiguration
     {

@@ -14,7 +14,7 @@ namespace Elberix.Flow.Client.Portal2.Plugins.Gantt
 {
     /// <summary>
     /// Gantt widget package: gathers column, custom button and tooltip texts for translation and
-    /// remaps custom button workflows on import.
+    /// remaps custom button workflows and the connectors of its four queries on import.
     /// </summary>
     public class GanttPluginPackage : PluginPackageBase<GanttConfiguration>
     {
@@ -108,6 +108,41 @@ namespace Elberix.Flow.Client.Portal2.Plugins.Gantt
                 customButtonsWorkflowBuilder.SetAssociatedCustomButtonsWorkflows(c.CustomButtonsConfiguration, workflowMappers);
                 // Base mappings run before the custom button and typed workflow remapping.
                 SetAssociatedTypedWorkflows(configuration, workflowMappers);
+            }
+        }
+
+        /// <summary>
+        /// The base gives the main Query's connector; the resources, assignments and dependencies
+        /// queries may each name their own.
+        /// </summary>
+        public override IEnumerable<string> GetAssociatedConnectors(IPluginConfiguration configuration)
+        {
+            var result = base.GetAssociatedConnectors(configuration).ToList();
+            var c = configuration as GanttConfiguration;
+
+            if (c != null)
+            {
+                result.AddRange(new[] { c.ResourcesQuery, c.AssignmentsQuery, c.DependenciesQuery }.Select(q => q.ConnectorName).Where(s => !string.IsNullOrEmpty(s)));
+            }
+
+            return result;
+        }
+
+        public override void SetAssociatedConnectors(IPluginConfiguration configuration, IReadOnlyDictionary<string, string> connectorMappers)
+        {
+            base.SetAssociatedConnectors(configuration, connectorMappers);
+
+            var c = configuration as GanttConfiguration;
+
+            if (c != null)
+            {
+                foreach (var query in new[] { c.ResourcesQuery, c.AssignmentsQuery, c.DependenciesQuery })
+                {
+                    if (!string.IsNullOrEmpty(query.ConnectorName) && connectorMappers.ContainsKey(query.ConnectorName))
+                    {
+                        query.ConnectorName = connectorMappers[query.ConnectorName];
+                    }
+                }
             }
         }
     }

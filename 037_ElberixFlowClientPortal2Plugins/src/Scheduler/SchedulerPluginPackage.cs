@@ -13,7 +13,7 @@ namespace Elberix.Flow.Client.Portal2.Plugins.Scheduler;
 
 /// <summary>
 /// Package for the "Scheduler" widget: tooltip and button translations, plus typed and button
-/// workflow remapping.
+/// workflow and query connector remapping.
 /// </summary>
 public class SchedulerPluginPackage : PluginPackageBase<SchedulerConfiguration>
 {
@@ -100,5 +100,39 @@ public class SchedulerPluginPackage : PluginPackageBase<SchedulerConfiguration>
 
         SetAssociatedTypedWorkflows(configuration, workflowMappers);
         customButtonsWorkflowBuilder.SetAssociatedCustomButtonsWorkflows(schedulerConfig.CustomButtonsConfiguration, workflowMappers);
+    }
+
+    /// <summary>
+    /// The base gives the main Query's connector; the resources and assignments queries may each
+    /// name their own.
+    /// </summary>
+    public override IEnumerable<string> GetAssociatedConnectors(IPluginConfiguration configuration)
+    {
+        var connectorNames = base.GetAssociatedConnectors(configuration).ToList();
+
+        if (configuration is SchedulerConfiguration schedulerConfig)
+        {
+            connectorNames.AddRange(new[] { schedulerConfig.ResourcesQuery, schedulerConfig.AssignmentsQuery }.Select(q => q.ConnectorName).Where(s => !string.IsNullOrEmpty(s)));
+        }
+
+        return connectorNames;
+    }
+
+    public override void SetAssociatedConnectors(IPluginConfiguration configuration, IReadOnlyDictionary<string, string> connectorMappers)
+    {
+        base.SetAssociatedConnectors(configuration, connectorMappers);
+
+        if (configuration is not SchedulerConfiguration schedulerConfig)
+        {
+            return;
+        }
+
+        foreach (var query in new[] { schedulerConfig.ResourcesQuery, schedulerConfig.AssignmentsQuery })
+        {
+            if (!string.IsNullOrEmpty(query.ConnectorName) && connectorMappers.ContainsKey(query.ConnectorName))
+            {
+                query.ConnectorName = connectorMappers[query.ConnectorName];
+            }
+        }
     }
 }
