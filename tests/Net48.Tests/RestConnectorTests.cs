@@ -6,6 +6,7 @@ using ElbeRix.Flow.Connector.Rest.Configuration;
 using ElbeRix.Flow.Connector.Rest.Request;
 using ElbeRix.Flow.Connector.Util;
 using ElbeRix.Flow.Engine.Runtime.Data;
+using ElbeRix.Framework.Diagnostic;
 using NSwag;
 
 namespace Net48.Tests;
@@ -82,6 +83,34 @@ public class RestConnectorTests : IDisposable
         var operation = Import().Operations.Single();
         Assert.Equal(("getItem", "GET", "/items/{id}", "id"), (operation.Id, operation.HttpMethod, operation.Resource, operation.Input.PathParameters.Single().Name));
         Assert.Equal("Item", operation.Output.OutputParameters.Single(o => o.HttpStatusCode == 200).Model.Name);
+    }
+
+    [Fact]
+    public void ASharedResponseImportedAgainIsSkippedOrGivenAnotherKey()
+    {
+        static OpenApiDocument Doc(string description) => OpenApiDocument.FromJsonAsync(
+            $$"""{"swagger":"2.0","info":{"title":"Items","version":"1.0"},"paths":{},"responses":{"NotFound":{"description":"{{description}}"} } }""").Result;
+        var project = new ConnectorProject();
+        foreach (var description in new[] { "No such item", "No such item", "Gone" })
+            project.ImportOutputsFromOpenApi(Doc(description), new List<ResolvedModelAndSchema>(), new Progress());
+        Assert.Equal(new[] { "NotFound", "NotFound0" }, project.Outputs.Keys);
+    }
+
+    /// <summary>The designer's progress dialog, without a dialog.</summary>
+    class Progress : IOperationProgressInfo
+    {
+        public string HeaderMessage { get; set; }
+        public int MaximumProgess { get; set; }
+        public bool IsCancelOperationSupported { get; set; }
+        public bool IsOperationCanceled => false;
+        public bool HasOperationFailed { get; set; }
+        public void AutoIncreaseProgress(int max, int interval, int step, bool reset = false) { }
+        public void IncreaseProgress(int increment) { }
+        public void IncreaseProgressToMax() { }
+        public void AddLog(OperationProgressSourceLevels level, string log) { }
+        public void Run(Func<object> run, Action<object> callback, Predicate<Exception> external = null, bool clearLog = true, bool closeWhenDone = true) { }
+        public void RunTask(Func<Task<object>> run, Action<object> callback, Predicate<Exception> external = null, bool clearLog = true, bool closeWhenDone = true) { }
+        public void ResetStatus() { }
     }
 
     [Fact]

@@ -1189,9 +1189,33 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
                 var outputParameter =
                     OutputParameter.FromSwaggerResponse(response.Value, statusCode, definedModels, this);
                 outputParameter.Reference = response.Key;
-                // Dictionary.Add throws ArgumentException if Outputs already holds this key, for
-                // example when the same document's responses are imported a second time.
-                Outputs.Add(response.Key, outputParameter);
+                // As for parameters: an equal output is not added again, and a different output
+                // with the same key gets an alternate key.
+                if (Outputs.ContainsKey(response.Key))
+                {
+                    if (!Outputs.ContainsValue(outputParameter))
+                    {
+                        var altKey = response.Key;
+                        var appendingNo = 0;
+                        while (Outputs.ContainsKey(altKey))
+                        {
+                            altKey += appendingNo.ToString();
+                            appendingNo++;
+                        }
+                        Outputs.Add(altKey, outputParameter);
+                        operationProgressInfo.AddLog(OperationProgressSourceLevels.LogAlways,
+                            $"Project already contained output with name '{response.Key}'. Output with name '{altKey}' added");
+                    }
+                    else
+                    {
+                        operationProgressInfo.AddLog(OperationProgressSourceLevels.LogAlways,
+                            $"Project already contained output with name '{response.Key}', no duplicate output was added");
+                    }
+                }
+                else
+                {
+                    Outputs.Add(response.Key, outputParameter);
+                }
             }
 
         }
