@@ -94,8 +94,8 @@ namespace ElbeRix.Controls.ColorPallete
                 var color = "#" + hexCodeTextBox.TextBox.Text;
 
                 hexCodeTextBox.TextBox.BackColor = ColorTranslator.FromHtml("#ffffff");
-                ColorHexCodesChanged?.Invoke(color);
                 LoadColor(color);
+                ColorHexCodesChanged?.Invoke(color);
             }
             catch (Exception)
             {
