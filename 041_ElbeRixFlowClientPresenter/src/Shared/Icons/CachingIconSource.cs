@@ -16,6 +16,10 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.Icons
             _inner = inner;
         }
 
-        public TIcon Get(string iconString, int sideLength) => _cache.Get($"{iconString}@{sideLength}").Otherwise(() => _cache.Put($"{iconString}@{sideLength}", _inner.Get(iconString, sideLength)));
+        public TIcon Get(string iconString, int sideLength)
+        {
+            var key = $"{iconString}@{sideLength}";
+            return _cache.Get(key).Otherwise(() => _cache.Put(key, _inner.Get(iconString, sideLength)));
+        }
     }
 }
