@@ -68,7 +68,7 @@ public class LoginTests(ServerFixture server) : IClassFixture<ServerFixture>
     [Fact]
     public void ShowsTheUserNameThePresenterSets()
     {
-        var login = new LoginViewModel(UICommandTests.Idle<ILoginViewPresenter>.Create(), null);
+        var login = new LoginViewModel(UICommandTests.Idle<ILoginViewPresenter>(), null);
         var changed = new List<string>();
         login.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
         login.UpdateUserName("anna");

@@ -1,4 +1,3 @@
-using System.Reflection;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.ViewModels.Controls.Grid;
@@ -28,17 +27,11 @@ public class UICommandTests : ILoadMask
     [Fact]
     public void GridDeleteCommandFollowsThePresenter()
     {
-        var grid = new GridTableViewModel(Idle<IGridTablePresenter>.Create(), null, null, null, null, null);
+        var grid = new GridTableViewModel(Idle<IGridTablePresenter>(), null, null, null, null, null);
         grid.UpdateDeleteEnabledness(true);
         Assert.True(grid.DeleteRowsCommand.CanExecute(null));
     }
 
-    /// <summary>A presenter whose OnInitialize does nothing and whose other members answer null.</summary>
-    public class Idle<T> : DispatchProxy
-    {
-        protected override object Invoke(MethodInfo method, object[] args) =>
-            method.Name == "get_OnInitialize" ? new ActionStartableCommand(() => { }) : null;
-
-        public static T Create() => DispatchProxy.Create<T, Idle<T>>();
-    }
+    /// <summary>A presenter whose OnInitialize does nothing and whose other members answer their default.</summary>
+    public static T Idle<T>() => ExecutionTests.Fake<T>.Of((name, _) => name == "get_OnInitialize" ? new ActionStartableCommand(() => { }) : null);
 }
