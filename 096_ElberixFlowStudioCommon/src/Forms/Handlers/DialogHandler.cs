@@ -14,14 +14,14 @@ namespace Elberix.Flow.Studio.Common.Forms.Handlers
 
         public bool TryOpenDialog(DialogType dialog)
         {
-            if (hasOpenDialog)
-                return false;
-
             if (waitingFor != DialogType.None && waitingFor != dialog)
                 return false;
 
             lock (lockObject)
             {
+                if (hasOpenDialog)
+                    return false;
+
                 hasOpenDialog = true;
             }
 
