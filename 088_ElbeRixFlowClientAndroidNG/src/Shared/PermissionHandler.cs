@@ -27,12 +27,12 @@ namespace ElbeRix.Flow.Client.Android.NG.Shared
 
         private void RequestedResult(Permission result)
         {
-            // The callback is cleared after its first use, so repeated results fire it at most
-            // once.
+            // The callback is cleared before its first use, so repeated results fire it at most
+            // once and a request it starts keeps its own callback.
             _callback.IfSome(cb =>
             {
-                cb(result);
                 _callback = Actually.No<Action<Permission>>();
+                cb(result);
             });
         }
 
