@@ -60,6 +60,9 @@ namespace ElbeRix.Flow.Client.Android.Services
             await permissionsService.EnsurePermission(new[] { FlowPermission.Storage, FlowPermission.Camera }, async () =>
             {
                 cameraTask.SetResult(takePicture ? await TakePicture(includeVideo) : await SelectPicture(includeVideo));
+            }, () =>
+            {
+                cameraTask.SetResult(null);
             });
             return await cameraTask.Task;
         }
