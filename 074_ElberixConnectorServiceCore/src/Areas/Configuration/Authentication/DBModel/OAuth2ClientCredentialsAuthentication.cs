@@ -34,6 +34,11 @@ public class OAuth2ClientCredentialsAuthentication<T, TU, TMode> : ClientAuthent
   public string? Scope { get; set; }
 
   /// <summary>
+  ///  Extra query parameters to be added when requesting the token.
+  /// </summary>
+  public string? ExtraQueryParams { get; set; }
+
+  /// <summary>
   ///  Converts automapper class to domain class.
   /// </summary>
   /// <returns>Instance of domain class.</returns>
@@ -51,7 +56,8 @@ public class OAuth2ClientCredentialsAuthentication<T, TU, TMode> : ClientAuthent
       AccessTokenUrl = AccessTokenUrl,
       ClientId = ClientId,
       ClientSecret = ClientSecret,
-      Scope = Scope
+      Scope = Scope,
+      ExtraQueryParams = ExtraQueryParams
     };
   }
 
@@ -79,7 +85,8 @@ public class OAuth2ClientCredentialsAuthentication<T, TU, TMode> : ClientAuthent
 
       AccessTokenUrl = domainObject.AccessTokenUrl,
       ClientId = domainObject.ClientId,
-      ClientSecret = domainObject.ClientSecret
+      ClientSecret = domainObject.ClientSecret,
+      ExtraQueryParams = domainObject.ExtraQueryParams
     };
   }
 
