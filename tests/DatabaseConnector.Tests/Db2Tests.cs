@@ -120,4 +120,22 @@ public class Db2Tests
         connection.Open();
         Assert.Equal(0L, new SqliteCommand("SELECT count(*) FROM sqlite_master WHERE name IN ('TrackingFormats', 'DatabaseListeners', 'DatabaseConnectorsSettingsProperties')", connection).ExecuteScalar());
     }
+
+    [Fact]
+    public async Task TheTrackingFormatsMigrationKeepsTheSettingsIdBesideTheNewListenerId()
+    {
+        await using var service = await ConnectorHost.Start<Elberix.Connector.Database.Db2.Startup, DatabaseConnectorSqliteDbContext>();
+        var database = $"Data Source={Path.Combine(service.Folder, "migrated.db")}";
+        var options = new DbContextOptionsBuilder<DatabaseConnectorSqliteDbContext>().UseSqlite(database)
+            .ConfigureWarnings(w => w.Ignore(RelationalEventId.PendingModelChangesWarning)).Options;
+        using var context = ActivatorUtilities.CreateInstance<DatabaseConnectorSqliteDbContext>(service.Host.Services, options);
+        var migrator = context.GetService<IMigrator>();
+        migrator.Migrate("20230905103410_Initial");
+        context.Database.ExecuteSqlRaw("INSERT INTO DatabaseConnectorsSettingsProperties (Id, ConnectorInstanceId) VALUES (5, 'db'); " +
+            "INSERT INTO DatabaseListeners (Id, ConnectorInstanceId, ConnectorInstanceName, ConnectorInstanceType, Disabled) VALUES (5, 'db', 'db', 'db2', 0); " +
+            "INSERT INTO TrackingFormats (DatabaseConnectorsSettingsPropertyId, FormatType, FormatText, Parameter, ParameterValue, Method) VALUES (5, 1, 'f', 'p', 'v', 'm')");
+        migrator.Migrate("20230910072544_TrackingFormatsUniqueIndex");
+
+        Assert.Equal([5, 5], context.Database.SqlQueryRaw<int>("SELECT DatabaseConnectorsSettingsPropertyId AS Value FROM TrackingFormats UNION ALL SELECT DatabaseListenerId FROM TrackingFormats").ToList());
+    }
 }

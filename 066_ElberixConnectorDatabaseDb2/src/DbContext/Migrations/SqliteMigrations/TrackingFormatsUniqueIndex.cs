@@ -27,17 +27,22 @@ namespace Elberix.Connector.Database.Db2.DbContext.Migrations.SqliteMigrations
                 name: "Id1",
                 table: "TrackingFormats");
 
-            // Values are kept, so after the rename each row points at the listener whose Id equals
-            // its old settings Id.
-            migrationBuilder.RenameColumn(
-                name: "DatabaseConnectorsSettingsPropertyId",
+            // The settings Id keeps its column, index and foreign key; the listener Id gets a column
+            // of its own, filled from the settings Id, so each row points at the listener whose Id
+            // equals its settings Id.
+            migrationBuilder.AddColumn<int>(
+                name: "DatabaseListenerId",
                 table: "TrackingFormats",
-                newName: "DatabaseListenerId");
+                type: "INTEGER",
+                nullable: false,
+                defaultValue: 0);
 
-            migrationBuilder.RenameIndex(
-                name: "IX_TrackingFormats_DatabaseConnectorsSettingsPropertyId",
+            migrationBuilder.Sql("UPDATE TrackingFormats SET DatabaseListenerId = DatabaseConnectorsSettingsPropertyId");
+
+            migrationBuilder.CreateIndex(
+                name: "IX_TrackingFormats_DatabaseListenerId",
                 table: "TrackingFormats",
-                newName: "IX_TrackingFormats_DatabaseListenerId");
+                column: "DatabaseListenerId");
 
             // From here on, deleting a listener deletes its tracking formats.
             migrationBuilder.AddForeignKey(
