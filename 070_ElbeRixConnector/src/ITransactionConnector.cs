@@ -10,6 +10,8 @@ namespace ElbeRix.Connector
     /// </summary>
     public interface ITransactionConnector : IConnector
     {
+        IDisposable BeginTransaction();
+
         ConnectorOutput ExecuteCommand(XElement commandConfigurationEl, ConnectorInput input, ICommandInventory commandInventory, IDisposable session);
 
         CommandMetadata GetCommandMetadata(XElement commandConfigurationEl, IDisposable session, IDictionary<string, string> messageHeaders);

@@ -1,4 +1,5 @@
 using System.Xml.Linq;
+using ElbeRix.Connector;
 using ElbeRix.Connector.Application;
 using ElbeRix.Connector.Data;
 
@@ -22,6 +23,50 @@ public class ConnectorSdkTests
         var written = configuration.ToXElement().ToString();
         Assert.Contains("xmlns:s=\"urn:settings\"", written);
         Assert.Contains("<s:connection>local</s:connection>", written);
+    }
+
+    [Fact]
+    public void ATransactionConnectorsCommandsRunInOneSessionThatCommitCommits()
+    {
+        var configuration = new ApplicationConfiguration(XElement.Parse(
+            "<application xmlns='http://elberix.se/connectorApplication/1.0'><connectors>" +
+            "<connector name='db' assemblyName='Db' typeName='Db.Connector'><settings /><commands>" +
+            "<command name='insert'><query xmlns='urn:db' /></command></commands></connector></connectors></application>"), "apps", "connectors");
+        var connector = new TransactionConnector();
+        configuration.Cache.Set("connector-db", connector);
+        var executor = new ApplicationExecutor(configuration);
+
+        executor.ExecuteConnectorCommand("insert", new ConnectorInput());
+        executor.ExecuteConnectorCommand("insert", new ConnectorInput());
+        executor.Commit();
+
+        Assert.Equal(1, connector.Begun);
+        Assert.Equal(["run in 1", "run in 1", "commit 1"], connector.Calls);
+    }
+
+    private sealed class TransactionConnector : ITransactionConnector
+    {
+        public int Begun;
+        public readonly List<string> Calls = new();
+        public XNamespace Namespace => XNamespace.None;
+        public IDisposable BeginTransaction() => new Session { Number = ++Begun };
+        public ConnectorOutput ExecuteCommand(XElement commandConfigurationEl, ConnectorInput input, ICommandInventory commandInventory, IDisposable session)
+        {
+            Calls.Add("run in " + ((Session)session).Number);
+            return new ConnectorOutput();
+        }
+        public void CommitTransaction(IDisposable session) => Calls.Add("commit " + ((Session)session).Number);
+        public void RollbackTransaction(IDisposable session) => Calls.Add("rollback " + ((Session)session).Number);
+        public CommandMetadata GetCommandMetadata(XElement commandConfigurationEl, IDisposable session, IDictionary<string, string> messageHeaders) => null;
+        public void InitFromConfiguration(XElement globalConfigurationEl, string workingDirectory) { }
+        public ConnectorOutput ExecuteCommand(XElement commandConfigurationEl, ConnectorInput input, ICommandInventory commandInventory) => throw new InvalidOperationException();
+        public CommandMetadata GetCommandMetadata(XElement commandConfigurationEl, IDictionary<string, string> messageHeaders) => null;
+
+        private sealed class Session : IDisposable
+        {
+            public int Number;
+            public void Dispose() { }
+        }
     }
 
     [Fact]

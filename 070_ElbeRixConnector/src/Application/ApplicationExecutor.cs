@@ -131,9 +131,14 @@ namespace ElbeRix.Connector.Application
                 if (connector is ITransactionConnector)
                 {
                     var transactionConnector = connector as ITransactionConnector;
-                    // The indexer throws KeyNotFoundException unless a session was already stored
-                    // for this connector. Nothing shown here stores one.
-                    var session = this._sessionByConnectorName[connectorConfig.Name];
+                    // The connector's first command begins its session; later ones run in it until
+                    // Commit or Rollback.
+                    IDisposable session;
+                    if (!this._sessionByConnectorName.TryGetValue(connectorConfig.Name, out session))
+                    {
+                        session = transactionConnector.BeginTransaction();
+                        this._sessionByConnectorName.Add(connectorConfig.Name, session);
+                    }
                     output = transactionConnector.ExecuteCommand(commandConfig.ConnectorConfigurationEl, input, this, session);
                 }
                 else
