@@ -1,7 +1,10 @@
+using System.Data;
 using System.Xml.Linq;
 using ElbeRix.Connector;
 using ElbeRix.Connector.Application;
+using ElbeRix.Connector.Contracts;
 using ElbeRix.Connector.Data;
+using ElbeRix.Connector.Data.RecordSet;
 
 namespace Workflow.Tests;
 
@@ -79,5 +82,19 @@ public class ConnectorSdkTests
 
         Assert.Equal(1, record.Count);
         Assert.Equal(1, other.Count);
+    }
+
+    [Fact]
+    public void ARecordSetOverADataTableIsReadAgainAndEqualsItself()
+    {
+        var table = new DataTable();
+        table.Columns.Add("name");
+        table.Rows.Add("Anna");
+        table.Rows.Add("Bo");
+        var set = new RecordSetTrinket(new RecordSetContract(["name"]), new DataTableTrinketProvider(table));
+
+        Assert.Equal(2, set.__Data.Length);
+        Assert.Equal(2, set.__Data.Length);
+        Assert.Equal(0, set.CompareTo(set));
     }
 }

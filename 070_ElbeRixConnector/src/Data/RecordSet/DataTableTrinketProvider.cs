@@ -22,10 +22,9 @@ namespace ElbeRix.Connector.Data.RecordSet
 
 		public IRecordTrinketReader GetReader()
 		{
-			// Built once and cached: every call returns the same forward-only reader with one
-			// shared position, so rows cannot be read twice.
-			if (reader == null)
-				reader = new DataTableTrinketReader(
+			// Each call gets a reader of its own from the first row; the last one is kept so that
+			// Dispose can close it.
+			reader = new DataTableTrinketReader(
 					dataTable.CreateDataReader(),
 					dataTable.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
 
