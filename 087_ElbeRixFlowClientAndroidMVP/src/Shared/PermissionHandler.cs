@@ -29,11 +29,12 @@ namespace ElbeRix.Flow.Client.Android.MVP.Shared
 
 		private void RequestedResult(Permission result)
 		{
-			// The callback is cleared after one call so a repeated result cannot invoke it twice.
+			// The callback is cleared before its call so a repeated result cannot invoke it twice
+			// and a request it starts keeps its own callback.
 			_callback.IfSome(cb =>
 			{
-				cb(result);
 				_callback = Actually.No<Action<Permission>>();
+				cb(result);
 			});
 		}
 
