@@ -1,4 +1,9 @@
+using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Model.UI;
+using ElbeRix.Flow.Engine.Runtime;
+using ElbeRix.Flow.Engine.Runtime.Data;
+using ElbeRix.Flow.Engine.Runtime.State;
+using ElbeRix.Flow.Engine.Runtime.Step;
 using ElbeRix.Flow.Engine.Runtime.UI;
 using ElbeRix.Flow.Engine.Runtime.UI.Packed;
 using ElbeRix.Flow.Engine.Text;
@@ -37,6 +42,24 @@ public class RuntimeTests
         await reloaded.MergeFrom(new TextInputItem(packed, context));
 
         Assert.Equal("bob", reloaded.Value);
+    }
+
+    [Fact]
+    public async Task AnEndedWorkflowReadBackKeepsItsResultAndNextWorkflow()
+    {
+        var workflow = ElbeRix.Flow.Engine.Model.Workflow.Create(Guid.NewGuid(), Guid.NewGuid(), new[] { new Lane(LaneMode.OnlineOnly) });
+        var next = Guid.NewGuid();
+        var result = RecordTrinket.Single("total", StringTrinket.Create("42"));
+        var end = new EndStepInstance(new EndStep(workflow, new[] { "total" }, next, Guid.NewGuid(), null), result, next, Guid.NewGuid(), new TrinketDictionary());
+        var state = new EndOfWorkflowRestingState(Guid.NewGuid(), new TrinketDictionary(), new[] { end }, null, result, new LinkedWorkflowTransition(next, end.NextWorkflowIdentifierOrEmpty, end.LinkedStartTrinkets));
+        var host = new EngineHost();
+        var context = host.CreatePackingContext();
+        var json = await context.Writer.WriteManual(state, context);
+
+        var read = (EndOfWorkflowRestingState)await context.Writer.ReadManual(new StringReader(json), host.CreatePackingContext().Push(workflow));
+
+        Assert.Equal("42", read.ResultOrNull?["total"].ToString());
+        Assert.Equal(next, read.NextWorkflowOrNull?.LinkedVersionIdentifier);
     }
 
     private sealed class Habitat(InteractionItemTemplate template) : IInteractionItemHabitat

@@ -32,18 +32,22 @@ namespace ElbeRix.Flow.Engine.Runtime.State
 
         public PackingContainer Pack(PackingContext packingContext)
         {
-            // Packs only the common resting-state data; the result and next workflow are not
-            // packed here.
+            // Packs only the common resting-state data; the result and next workflow are kept by
+            // the end step instance at the end of the packed trail.
             return PackRestingState(packingContext);
         }
 
         /// <summary>
         /// Restores from packed data using the workflow on top of the context; the result and next
-        /// workflow stay null.
+        /// workflow are taken from the end step instance the trail ends on, and stay null without one.
         /// </summary>
         public EndOfWorkflowRestingState(PackedRestingState packed, PackingContext context)
             : base(packed, context, context.Peek<Model.Workflow>())
         {
+            this.TryGetLastStepInstance(out var lastStepInstance);
+            var endStepInstanceOrNull = lastStepInstance as EndStepInstance;
+            ResultOrNull = endStepInstanceOrNull?.Result;
+            NextWorkflowOrNull = endStepInstanceOrNull?.GetNextWorkflowTransitionOrNull();
         }
     }
 }

@@ -1,6 +1,8 @@
+using System.Linq;
 using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Runtime.Data;
+using ElbeRix.Flow.Engine.Runtime.Step;
 using ElbeRix.Framework.Serialization;
 using ElbeRix.Framework.Serialization.Manual;
 
@@ -18,10 +20,12 @@ namespace ElbeRix.Flow.Engine.Runtime.State.TypeConverters
             var workflow = context.Peek<Workflow>();
             reader.AssertVersionTag(VERSION);
             var container = await reader.ReadParentAsync(() => new RestingStateConverter().FromJson(reader, context, workflow));
-            // Only the shared fields are restored: the record trinket and linked transition are
-            // passed as null, and the previous state is taken only if already loaded.
+            // Only the shared fields are stored: the record trinket and linked transition are taken
+            // from the end step instance the trail ends on, and the previous state is taken only
+            // if already loaded.
+            var endStepInstanceOrNull = container.Trail.LastOrDefault() as EndStepInstance;
             return new EndOfWorkflowRestingState(container.ExecutionIdentifier, container.Trinkets, container.Trail,
-                container.PreviousOrNull?.Thing, null, null);
+                container.PreviousOrNull?.Thing, endStepInstanceOrNull?.Result, endStepInstanceOrNull?.GetNextWorkflowTransitionOrNull());
         }
 
         /// <summary>
