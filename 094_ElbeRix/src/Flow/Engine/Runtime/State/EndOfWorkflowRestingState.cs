@@ -35,7 +35,13 @@ namespace ElbeRix.Flow.Engine.Runtime.State
 			return PackRestingState(packingContext);
 		}
 
-        public EndOfWorkflowRestingState(PackedRestingState packed, PackingContext context) : base(packed, context, context.Peek<Workflow>()) {}
+        public EndOfWorkflowRestingState(PackedRestingState packed, PackingContext context) : base(packed, context, context.Peek<Workflow>())
+        {
+            // The result and next workflow are kept by the end step instance the packed trail ends on.
+            var endStepInstanceOrNull = Trail.Count > 0 ? Trail[Trail.Count - 1] as EndStepInstance : null;
+            ResultOrNull = endStepInstanceOrNull?.Result;
+            NextWorkflowOrNull = endStepInstanceOrNull?.GetNextWorkflowTransitionOrNull();
+        }
 	}
 
 }
