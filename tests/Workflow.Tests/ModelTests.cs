@@ -7,6 +7,9 @@ using ElbeRix.Flow.Engine.Runtime.State.Extensions;
 using ElbeRix.Flow.Engine.Runtime.Step;
 using ElbeRix.Flow.Engine.Runtime.UI;
 using ElbeRix.Flow.Engine.Text;
+using ElbeRix.Flow.Engine.TypeConverters;
+using ElbeRix.Framework.Json;
+using ElbeRix.Framework.Serialization;
 using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
 
 namespace Workflow.Tests;
@@ -83,5 +86,27 @@ public class ModelTests
 
         Assert.False(workflow.CanBeStarted(new[] { "Portal/Users" }));
         Assert.True(workflow.CanBeStarted(new[] { "Portal/Administrators" }));
+    }
+}
+
+/// <summary>
+/// A packing context for the engine's packed form: nested parts unpack to the types they name,
+/// and nothing is formatted.
+/// </summary>
+internal static class LegacyPacking
+{
+    public static PackingContext CreateContext() =>
+        new(new NoFormatter(), new JsonDotNetWriter(), new NamedTypes(), FlowEngineTypeConverters.DefaultResolver);
+
+    private sealed class NoFormatter : Formatter
+    {
+        public override IFormattingDictionary Format(PackingContainer packed, Writer serializer) => throw new NotSupportedException();
+        public override PackingContainer Deformat(IFormattingDictionary dictionary) => throw new NotSupportedException();
+    }
+
+    private sealed class NamedTypes : IUnpackingTypeResolver
+    {
+        public Type ResolveUnpackedType<TPacked>(TPacked packed) where TPacked : PackingContainer =>
+            packed.GetType().Assembly.GetType(packed.UnpackedTypeName);
     }
 }

@@ -62,6 +62,23 @@ public class RuntimeTests
         Assert.Equal(next, read.NextWorkflowOrNull?.LinkedVersionIdentifier);
     }
 
+    [Fact]
+    public void AListSelectionRestoredFromItsPackedFormKeepsItsSettings()
+    {
+        var template = new ListSelectionItemTemplate("pick", null, true, ListSelectionInlineOption.Open, null, false, TemplateString.Empty, null,
+            LocalizedTemplateString.FromString("en", "Pick"), false, Array.Empty<string>(), true, ReloadMergeStrategy.KeepMyChanges);
+        var habitat = new Habitat(template);
+        var context = LegacyPacking.CreateContext().Push<IInteractionItemHabitat>(habitat);
+        var packed = (PackedListSelectionItem)new ListSelectionItem("Pick", true, true, ListSelectionInlineOption.Open,
+            new SelectableListRowCollection(false).WithRows(Array.Empty<SelectableListRow>()), template, false, habitat).Pack(context);
+
+        var restored = new ListSelectionItem(packed, context);
+
+        Assert.True(restored.IsOutputAcceptable);
+        Assert.True(restored.AutoShow);
+        Assert.Equal(ListSelectionInlineOption.Open, restored.InlineOption);
+    }
+
     private sealed class Habitat(InteractionItemTemplate template) : IInteractionItemHabitat
     {
         public FilingAssistant FilingAssistant => null;

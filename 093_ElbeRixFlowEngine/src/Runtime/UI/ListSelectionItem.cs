@@ -162,7 +162,10 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
             return new PackedListSelectionItem
                    {
                        Prompt = this.Prompt,
-                       Rows = Packer.Pack(this.Rows, packingContext)
+                       Rows = Packer.Pack(this.Rows, packingContext),
+                       AutoShow = this.AutoShow,
+                       InlineOption = this.InlineOption.ToString(),
+                       AllowEmpty = this.AllowEmpty
                    }.WithParent(base.Pack(packingContext));
         }
 
@@ -176,6 +179,11 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
 
             Prompt = packed.Prompt;
             Rows = packed.Rows.Unpack<SelectableListRowCollection>(context);
+            AutoShow = packed.AutoShow;
+            // Data packed without the inline option or allow-empty reads them as the JSON form's
+            // first version does: an automatic inline option, and allow-empty from Multiselect.
+            InlineOption = packed.InlineOption != null ? ((string)packed.InlineOption).ToEnum<ListSelectionInlineOption>() : ListSelectionInlineOption.Automatic;
+            AllowEmpty = packed.AllowEmpty?.Value ?? Rows.Multiselect;
 
             context.Pop<ListSelectionItem>();
         }

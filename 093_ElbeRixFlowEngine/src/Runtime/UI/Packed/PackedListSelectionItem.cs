@@ -18,5 +18,23 @@ namespace ElbeRix.Flow.Engine.Runtime.UI.Packed
             get;
             set;
         }
+
+        public PackedBoolean AutoShow
+        {
+            get;
+            set;
+        }
+
+        public PackedString InlineOption
+        {
+            get;
+            set;
+        }
+
+        public PackedBoolean AllowEmpty
+        {
+            get;
+            set;
+        }
     }
 }
