@@ -111,14 +111,15 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
         }
 
         /// <summary>
-        /// AutoShow is not packed, so an unpacked item always has it false.
+        /// AutoShow is packed too; data packed without it unpacks with AutoShow false.
         /// </summary>
         public PackingContainer Pack(PackingContext packingContext)
         {
             return new PackedListSelectionItem
             {
                 Prompt = Prompt,
-                Rows = Packer.Pack(Rows, packingContext)
+                Rows = Packer.Pack(Rows, packingContext),
+                AutoShow = AutoShow
             }.WithParent(base.Pack(packingContext));
         }
 
@@ -130,6 +131,7 @@ namespace ElbeRix.Flow.Engine.Runtime.UI
 
             Prompt = packed.Prompt;
             Rows = Unpacker.Unpack<SelectableListRowCollection>(packed.Rows, context);
+            AutoShow = packed.AutoShow;
 
             context.Pop<ListSelectionItem>();
         }

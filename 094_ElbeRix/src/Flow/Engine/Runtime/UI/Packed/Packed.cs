@@ -174,8 +174,15 @@ namespace ElbeRix.Flow.Engine.Runtime.UI.Packed
             set => rows = value;
         }
 
+        public PackedBoolean AutoShow
+        {
+            get => autoShow;
+            set => autoShow = value;
+        }
+
         private PackedString prompt;
         private PackingContainer rows;
+        private PackedBoolean autoShow;
 
     }
 
