@@ -1,6 +1,8 @@
 using ElbeRix.Flow.Engine;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Model.UI;
+using ElbeRix.Flow.Engine.Model.UI.Packed;
+using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Flow.Engine.Runtime.State.Extensions;
@@ -76,6 +78,21 @@ public class ModelTests
             while (await reader.Read())
                 keys.Add(reader.ToRecordTrinket(table.FieldNames)["Key"].ToString());
         Assert.Equal(new[] { "tea", "cake" }, keys);
+    }
+
+    [Fact]
+    public void AChecklistTemplateRestoredFromItsPackedFormKeepsItsMergeSettings()
+    {
+        var template = new CheckListSubTaskTemplate(Text("Check"), Array.Empty<LocalizedTemplateString>(), Guid.NewGuid(), "checked",
+            new WorkflowVariableCollection(), "icon", Array.Empty<SubTaskItemBlurbTemplate>(), new VariableMappingCollection(),
+            Array.Empty<SubTaskItemBlurbTemplate>(), false, Text("New"), Text("Done"), VariableUsage.Table("items"), "row",
+            ReloadMergeStrategy.KeepTheirChanges, "code");
+        var context = LegacyPacking.CreateContext();
+
+        var restored = new CheckListSubTaskTemplate((PackedCheckListSubTaskTemplate)template.Pack(context), context);
+
+        Assert.Equal("code", restored.UniqueIdColumn);
+        Assert.Equal(ReloadMergeStrategy.KeepTheirChanges, restored.ReloadMergeStrategy);
     }
 
     [Fact]

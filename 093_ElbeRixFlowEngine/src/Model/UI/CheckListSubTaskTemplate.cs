@@ -128,20 +128,20 @@ namespace ElbeRix.Flow.Engine.Model.UI
         #region Serialization and TypeConversion
         public PackingContainer Pack(PackingContext packingContext)
         {
-            // Only PreBlurbTemplates, AllowAdd, Source and CurrentRowName are packed here.
-            // UniqueIdColumn and ReloadMergeStrategy are not written.
             return new PackedCheckListSubTaskTemplate()
             {
                 PreBlurbTemplates = Packer.PackMany(PreBlurbTemplates.Cast<ICanBePacked>(), packingContext),
                 AllowAdd = AllowAdd,
                 Source = Source.ToTypeAndPathString(),
-                CurrentRowName = CurrentRowName
+                CurrentRowName = CurrentRowName,
+                UniqueIdColumn = UniqueIdColumn,
+                ReloadMergeStrategy = ReloadMergeStrategy.ToString()
             }.WithParent(base.Pack(packingContext));
         }
 
         /// <summary>
-        /// UniqueIdColumn and ReloadMergeStrategy are not set here and keep their default values
-        /// after unpacking.
+        /// Data packed without a merge strategy reads it as the JSON form's first version does,
+        /// as DiscardChanges.
         /// </summary>
         public CheckListSubTaskTemplate(PackedCheckListSubTaskTemplate packed, PackingContext context): base(packed.Parent, context)
         {
@@ -151,11 +151,12 @@ namespace ElbeRix.Flow.Engine.Model.UI
             // ParseWithType.
             Source = VariableUsage.ParseWithType((string)packed.Source);
             CurrentRowName = (string)packed.CurrentRowName;
+            UniqueIdColumn = (string)packed.UniqueIdColumn;
+            ReloadMergeStrategy = packed.ReloadMergeStrategy != null ? ((string)packed.ReloadMergeStrategy).ToEnum<ReloadMergeStrategy>() : ReloadMergeStrategy.DiscardChanges;
         }
 
         /// <summary>
-        /// This is the only non-primary constructor that also restores UniqueIdColumn and
-        /// ReloadMergeStrategy.
+        /// Restores from the JSON form's container, with UniqueIdColumn and ReloadMergeStrategy.
         /// </summary>
         internal CheckListSubTaskTemplate(CheckListSubTaskTemplateContainer container, PackingContext context) : base(container.Parent, context)
         {

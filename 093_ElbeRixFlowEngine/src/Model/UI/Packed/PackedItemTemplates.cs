@@ -197,6 +197,21 @@ namespace ElbeRix.Flow.Engine.Model.UI.Packed
 			get;
 			set;
 		}
+
+		public Framework.Serialization.PackedString UniqueIdColumn
+		{
+			get;
+			set;
+		}
+
+		/// <summary>
+		/// Stored by enum name, like the other enum values in these stored forms.
+		/// </summary>
+		public Framework.Serialization.PackedString ReloadMergeStrategy
+		{
+			get;
+			set;
+		}
 	}
 
 	public class PackedDatePickerItemTemplate : Framework.Serialization.PackingContainer<PackedInputInteractionItemTemplate>
