@@ -1,6 +1,8 @@
 using ElbeRix.Flow.Engine;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Model.UI;
+using ElbeRix.Flow.Engine.Model.UI.Grid;
+using ElbeRix.Flow.Engine.Model.UI.Grid.Packed;
 using ElbeRix.Flow.Engine.Model.UI.Packed;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime;
@@ -93,6 +95,18 @@ public class ModelTests
 
         Assert.Equal("code", restored.UniqueIdColumn);
         Assert.Equal(ReloadMergeStrategy.KeepTheirChanges, restored.ReloadMergeStrategy);
+    }
+
+    [Fact]
+    public void AComputedColumnRestoredFromItsPackedFormStaysScannable()
+    {
+        var column = new ComputedColumnTemplate(Guid.NewGuid(), "total", Text("Total"), new TemplateString("{a * 2}"), Array.Empty<Guid>(),
+            GridColumnSize.Small, true, GridColumnSizeMode.Clip, TemplateString.Empty, true);
+        var context = LegacyPacking.CreateContext();
+
+        var restored = new ComputedColumnTemplate((PackedComputedColumnTemplate)column.Pack(context), context);
+
+        Assert.True(restored.Scannable);
     }
 
     [Fact]

@@ -66,11 +66,11 @@ namespace ElbeRix.Flow.Engine.Model.UI.Grid
 
         public PackingContainer Pack(PackingContext packingContext)
         {
-            // Scannable is not packed, so a round trip through Pack and unpack loses it.
             return new PackedComputedColumnTemplate()
             {
                 DependencyColumnIdentities = DependencyColumnIdentities.ToList(),
-                ValueTemplate = ValueTemplate.ToString()
+                ValueTemplate = ValueTemplate.ToString(),
+                Scannable = Scannable
             }
             .WithParent(PackGridColumnTemplate(packingContext));
         }
@@ -78,9 +78,10 @@ namespace ElbeRix.Flow.Engine.Model.UI.Grid
         public ComputedColumnTemplate(PackedComputedColumnTemplate packed, PackingContext packingContext)
             : base(packed.Parent, packingContext)
         {
-            // The unpack constructor never sets Scannable, so it stays false after unpacking.
             DependencyColumnIdentities = packed.DependencyColumnIdentities.Thing.ToArray();
             ValueTemplate = TemplateString.Parse(packed.ValueTemplate);
+            // Data packed without Scannable reads it as false.
+            Scannable = packed.Scannable;
         }
     }
 }
