@@ -309,7 +309,8 @@ namespace ElbeRix.Flow.Client.Runtime.Queue
                 packed.Icon)
         {
             if(packed.LastModified != null) LastModified = DateTime.Parse(packed.LastModified, CultureInfo.InvariantCulture);
-            WithItems(Unpacker.UnpackMany<QueueItem>(packed.Tasks, context));
+            // Added without WithItems, which would stamp the current time over the stored one.
+            pendingItems.AddRange(Unpacker.UnpackMany<QueueItem>(packed.Tasks, context));
             completedItems.AddRange(Unpacker.UnpackMany<HistoricalQueueItem>(packed.CompletedTasks, context) ?? Enumerable.Empty<HistoricalQueueItem>());
             hasHelpRequest = packed.HasHelpRequest;
             Type enumType = typeof(SharedHelpRequestStatus);
