@@ -1,5 +1,6 @@
 using ElbeRix.Flow.Engine;
 using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Flow.Engine.Model.Packed;
 using ElbeRix.Flow.Engine.Model.UI;
 using ElbeRix.Flow.Engine.Model.UI.Grid;
 using ElbeRix.Flow.Engine.Model.UI.Grid.Packed;
@@ -107,6 +108,18 @@ public class ModelTests
         var restored = new ComputedColumnTemplate((PackedComputedColumnTemplate)column.Pack(context), context);
 
         Assert.True(restored.Scannable);
+    }
+
+    [Fact]
+    public void APushStepRestoredFromItsPackedFormKeepsItsTargetVersion()
+    {
+        var workflow = FlowWorkflow.Create(Guid.NewGuid(), Guid.NewGuid(), new[] { new Lane(LaneMode.OnlineOnly) });
+        var version = Guid.NewGuid();
+        var context = LegacyPacking.CreateContext().Push(workflow);
+
+        var restored = new PushStep((PackedPushStep)new PushStep(workflow, version).Pack(context), context);
+
+        Assert.Equal(version, restored.VersionId);
     }
 
     [Fact]

@@ -27,8 +27,7 @@ namespace ElbeRix.Flow.Engine.Model
 		public VariableMappingCollection StartVariableMappings { get; set; }
 
 		/// <summary>
-		/// Null means no specific version was given; it is not packed, so it does not survive a
-		/// pack and unpack.
+		/// Null means no specific version was given.
 		/// </summary>
 		public Guid? VersionId { get; private set; }
 		
@@ -56,7 +55,8 @@ namespace ElbeRix.Flow.Engine.Model
 		{
 			return new PackedPushStep()
 			{
-				StartVariableMappings = Packer.PackMany((StartVariableMappings ?? new VariableMappingCollection()).OfType<ICanBePacked>(), packingContext)
+				StartVariableMappings = Packer.PackMany((StartVariableMappings ?? new VariableMappingCollection()).OfType<ICanBePacked>(), packingContext),
+				VersionId = VersionId?.ToString()
 			}.WithParent(PackSingleConnectionStep(packingContext));
 		}
 
@@ -64,6 +64,8 @@ namespace ElbeRix.Flow.Engine.Model
 			: base(packed.Parent, packingContext)
 		{
 			StartVariableMappings = new VariableMappingCollection(Unpacker.UnpackMany<VariableMapping>(packed.StartVariableMappings, packingContext).ToArray());
+			// Data packed without a version reads as no specific version.
+			VersionId = string.IsNullOrEmpty(packed.VersionId) ? (Guid?)null : Guid.Parse(packed.VersionId);
 		}
 
 		public PushStep(PushStepContainer container, PackingContext context)

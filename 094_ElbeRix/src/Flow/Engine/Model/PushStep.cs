@@ -70,7 +70,8 @@ namespace ElbeRix.Flow.Engine.Model
 			{
 				StartVariableMappings = Packer.PackMany(
 					(StartVariableMappings ?? new VariableMappingCollection()).OfType<ICanBePacked>(),
-					packingContext)
+					packingContext),
+				VersionId = VersionId?.ToString()
 			}
 			.WithParent(this.PackSingleConnectionStep(packingContext));
 		}
@@ -81,6 +82,8 @@ namespace ElbeRix.Flow.Engine.Model
 		{
 			// Always assigns a collection, even when no mappings were packed.
 			StartVariableMappings = new VariableMappingCollection(Unpacker.UnpackMany<VariableMapping>(packed.StartVariableMappings, packingContext).ToArray());
+			// Data packed without a version reads as no specific version.
+			VersionId = string.IsNullOrEmpty(packed.VersionId) ? (Guid?)null : Guid.Parse(packed.VersionId);
 		}
 	}
 }

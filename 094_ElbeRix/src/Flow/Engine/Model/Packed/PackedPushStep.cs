@@ -22,5 +22,21 @@ namespace ElbeRix.Flow.Engine.Model.Packed
             }
         }
         private PackedList startVariableMappings;
+
+        /// <summary>
+        /// The target version as a Guid string; absent when the step names no version.
+        /// </summary>
+        public PackedString VersionId
+        {
+            get
+            {
+                return this.versionId;
+            }
+            set
+            {
+                this.versionId = value;
+            }
+        }
+        private PackedString versionId;
     }
 }
