@@ -23,4 +23,19 @@ public class QueryBuilderTests
         Assert.DoesNotContain("Brien", built.Query);
         Assert.Equal(new object[] { "21", "30", "%O'Brien%" }, new[] { "p1", "p2", "p3" }.Select(p => built.Parameters[p]));
     }
+
+    [Theory]
+    [InlineData(DatabaseType.SqlServer, '@')]
+    [InlineData(DatabaseType.Oracle, ':')]
+    public void AGreaterThanSearchLeavesOutItsValueAndALessOrEqualOneKeepsIt(DatabaseType type, char prefix)
+    {
+        var request = new PaginableDataSourceExecutionDto { Query = "select * from Orders", StartIndex = 0, PageSize = 10 };
+        request.Search.Add(new SearchPredicateDto { Key = "Status", Editor = EditorType.dropdown, Operator = SearchOperator.gt, Value = "2" });
+        request.Search.Add(new SearchPredicateDto { Key = "Status", Editor = EditorType.dropdown, Operator = SearchOperator.lte, Value = "5" });
+
+        var built = new QueryBuilderFactory().Create(type).BuildRowQuery(request);
+
+        Assert.Contains($"Status > {prefix}p3 ", built.Query);
+        Assert.Contains($"Status <= {prefix}p4 ", built.Query);
+    }
 }

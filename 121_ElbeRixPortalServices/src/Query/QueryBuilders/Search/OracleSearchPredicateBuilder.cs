@@ -54,19 +54,19 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders.Search
 
                 switch (searchPredicate.Operator)
                 {
-                    case SearchOperator.gt:
+                    case SearchOperator.gte:
                         // SUBSTR(p, 1, 10) keeps only the YYYY-MM-DD part of an ISO value such as
                         // "YYYY-MM-DDThh:mi:ss". TRUNC on the column drops its time, so the
                         // comparison is by calendar day.
                         result = "TRUNC(" + searchPredicate.Key + ") >= TRUNC(TO_DATE(SUBSTR(" + p1 + ", 1, 10), 'YYYY-MM-DD'))";
                         break;
-                    case SearchOperator.lt:
+                    case SearchOperator.lte:
                         result = "TRUNC(" + searchPredicate.Key + ") <= TRUNC(TO_DATE(SUBSTR(" + p1 + ", 1, 10), 'YYYY-MM-DD'))";
                         break;
-                    case SearchOperator.gte:
+                    case SearchOperator.gt:
                         result = "TRUNC(" + searchPredicate.Key + ") > TO_DATE(SUBSTR(" + p1 + ", 1, 19), 'YYYY-MM-DD\"T\"HH24:MI:SS')";
                         break;
-                    case SearchOperator.lte:
+                    case SearchOperator.lt:
                         result = "TRUNC(" + searchPredicate.Key + ") < TRUNC(TO_DATE(SUBSTR(" + p1 + ", 1, 10), 'YYYY-MM-DD'))";
                         break;
                     case SearchOperator.eq:
@@ -93,19 +93,19 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders.Search
 
                 switch (searchPredicate.Operator)
                 {
-                    case SearchOperator.gt:
+                    case SearchOperator.gte:
                         // SUBSTR(p, 12, 19) starts after the "YYYY-MM-DDT" prefix, so "…T08:05:00"
                         // yields "08:05:00". The comparison is between strings; it orders
                         // correctly only because both sides are zero-padded HH24:MI:SS.
                         result = "to_char(" + searchPredicate.Key + ",'HH24:MI:SS') >= SUBSTR(" + p1 + ", 12, 19)";
                         break;
-                    case SearchOperator.lt:
+                    case SearchOperator.lte:
                         result = "to_char(" + searchPredicate.Key + ",'HH24:MI:SS') <= SUBSTR(" + p1 + ", 12, 19)";
                         break;
-                    case SearchOperator.gte:
+                    case SearchOperator.gt:
                         result = "to_char(" + searchPredicate.Key + ",'HH24:MI:SS') > SUBSTR(" + p1 + ", 12, 19)";
                         break;
-                    case SearchOperator.lte:
+                    case SearchOperator.lt:
                         result = "to_char(" + searchPredicate.Key + ",'HH24:MI:SS') < SUBSTR(" + p1 + ", 12, 19)";
                         break;
                     case SearchOperator.eq:
@@ -131,18 +131,18 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders.Search
 
                 switch (searchPredicate.Operator)
                 {
-                    case SearchOperator.gt:
+                    case SearchOperator.gte:
                         // The first 19 characters cover date and time to the second; any
                         // fractional-second or zone suffix is cut off before TO_DATE parses it.
                         result = searchPredicate.Key + " >= TO_DATE(SUBSTR(" + p1 + ", 1, 19), 'YYYY-MM-DD\"T\"HH24:MI:SS')";
                         break;
-                    case SearchOperator.lt:
+                    case SearchOperator.lte:
                         result = searchPredicate.Key + " <= TO_DATE(SUBSTR(" + p1 + ", 1, 19), 'YYYY-MM-DD\"T\"HH24:MI:SS')";
                         break;
-                    case SearchOperator.gte:
+                    case SearchOperator.gt:
                         result = searchPredicate.Key + " > TO_DATE(SUBSTR(" + p1 + ", 1, 19), 'YYYY-MM-DD\"T\"HH24:MI:SS')";
                         break;
-                    case SearchOperator.lte:
+                    case SearchOperator.lt:
                         result = searchPredicate.Key + " < TO_DATE(SUBSTR(" + p1 + ", 1, 19), 'YYYY-MM-DD\"T\"HH24:MI:SS')";
                         break;
                     case SearchOperator.eq:
@@ -255,21 +255,21 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders.Search
                         result = searchPredicate.Key + " <> " + p1 + " ";
                         break;
 
-                    case SearchOperator.lte:
+                    case SearchOperator.lt:
 
                         result = searchPredicate.Key + " < " + p1 + " ";
                         break;
 
-                    case SearchOperator.gte:
+                    case SearchOperator.gt:
 
                         result = searchPredicate.Key + " > " + p1 + " ";
                         break;
 
-                    case SearchOperator.lt:
+                    case SearchOperator.lte:
 
                         result = searchPredicate.Key + " <= " + p1 + " ";
                         break;
-                    case SearchOperator.gt:
+                    case SearchOperator.gte:
 
                         result = searchPredicate.Key + " >= " + p1 + " ";
                         break;

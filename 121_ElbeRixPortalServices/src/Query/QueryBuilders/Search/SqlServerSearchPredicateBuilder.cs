@@ -50,24 +50,24 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders.Search
 
                 switch (searchPredicate.Operator)
                 {
-                    case SearchOperator.gt:
+                    case SearchOperator.gte:
 
 
                         result = searchPredicate.Key + " >= " + p1;
 
                         break;
-                    case SearchOperator.lt:
+                    case SearchOperator.lte:
 
                         result = searchPredicate.Key + " <= " + p1;
 
                         break;
-                    case SearchOperator.gte:
+                    case SearchOperator.gt:
 
 
                         result = searchPredicate.Key + " > " + p1;
 
                         break;
-                    case SearchOperator.lte:
+                    case SearchOperator.lt:
 
 
                         result = searchPredicate.Key + " < " + p1;
@@ -105,7 +105,7 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders.Search
 
                 switch (searchPredicate.Operator)
                 {
-                    case SearchOperator.gt:
+                    case SearchOperator.gte:
 
 
                         // SUBSTRING(p, 12, 19) takes everything after "YYYY-MM-DDT", e.g.
@@ -114,18 +114,18 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders.Search
                         result = "CAST(" + searchPredicate.Key + " as time) >= SUBSTRING(" + p1 + ", 12, 19)";
 
                         break;
-                    case SearchOperator.lt:
+                    case SearchOperator.lte:
 
                         result = "CAST(" + searchPredicate.Key + " as time) <= SUBSTRING(" + p1 + ", 12, 19)";
 
                         break;
-                    case SearchOperator.gte:
+                    case SearchOperator.gt:
 
 
                         result = "CAST(" + searchPredicate.Key + " as time) > SUBSTRING(" + p1 + ", 12, 19)";
 
                         break;
-                    case SearchOperator.lte:
+                    case SearchOperator.lt:
 
 
                         result = "CAST(" + searchPredicate.Key + " as time) < SUBSTRING(" + p1 + ", 12, 19)";
@@ -165,24 +165,24 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders.Search
 
                 switch (searchPredicate.Operator)
                 {
-                    case SearchOperator.gt:
+                    case SearchOperator.gte:
 
 
                         result = searchPredicate.Key + " >= " + p1;
 
                         break;
-                    case SearchOperator.lt:
+                    case SearchOperator.lte:
 
                         result = searchPredicate.Key + " <= " + p1;
 
                         break;
-                    case SearchOperator.gte:
+                    case SearchOperator.gt:
 
 
                         result = searchPredicate.Key + " > " + p1;
 
                         break;
-                    case SearchOperator.lte:
+                    case SearchOperator.lt:
 
 
                         result = searchPredicate.Key + " < " + p1;
@@ -294,21 +294,21 @@ namespace ElbeRix.Portal.Services.Query.QueryBuilders.Search
                         result = searchPredicate.Key + " <> " + p1 + " ";
                         break;
 
-                    case SearchOperator.lte:
+                    case SearchOperator.lt:
 
                         result = searchPredicate.Key + " < " + p1 + " ";
                         break;
 
-                    case SearchOperator.gte:
+                    case SearchOperator.gt:
 
                         result = searchPredicate.Key + " > " + p1 + " ";
                         break;
 
-                    case SearchOperator.lt:
+                    case SearchOperator.lte:
 
                         result = searchPredicate.Key + " <= " + p1 + " ";
                         break;
-                    case SearchOperator.gt:
+                    case SearchOperator.gte:
 
                         result = searchPredicate.Key + " >= " + p1 + " ";
                         break;
