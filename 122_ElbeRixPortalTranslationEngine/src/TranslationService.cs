@@ -63,14 +63,6 @@ namespace ElbeRix.Portal.TranslationEngine
         {
             var query = CreatePaginationQuery(pagination, flowSession);
 
-            // Paging is applied before sorting, so the chosen sort orders only the rows of the
-            // current page, not the whole result.
-            if (!getAll)
-            {
-                query = query.Skip(pagination.Skip)
-                    .Take(pagination.Take);
-            }
-
             // Only the first sort entry is used; any unknown sort code orders by language.
             if (pagination.Sort != null && pagination.Sort.Count > 0 && pagination.Sort[0].Order == SortOrder.desc)
             {
@@ -101,6 +93,14 @@ namespace ElbeRix.Portal.TranslationEngine
                 {
                     query = query.OrderBy(x => x.Language);
                 }
+            }
+
+            // Paging is applied after sorting, so the chosen sort orders the whole result and each
+            // page takes its rows from that order.
+            if (!getAll)
+            {
+                query = query.Skip(pagination.Skip)
+                    .Take(pagination.Take);
             }
 
             return query.Select(x => new TranslationDto

@@ -1,5 +1,6 @@
 using Autofac;
 using ElbeRix.Flow.Connector.Database;
+using ElbeRix.Portal.DAL.Entities.Portal;
 using ElbeRix.Portal.DAL.NHibernateConfiguration;
 using ElbeRix.Portal.DAL.Repositories;
 using ElbeRix.Portal.DTO;
@@ -72,6 +73,32 @@ public class PortalTests
             Assert.Equal(("Open orders", "<p>3</p>"), (portlet.Title, portlet.Content));
             return 0;
         });
+    }
+
+    [Fact]
+    public void APageOfTranslationsSortedByValueIsTakenFromTheWholeSortedList()
+    {
+        In(s =>
+        {
+            var unitOfWork = s.Resolve<PortalUnitOfWork>();
+            foreach (var i in new[] { 7, 2, 11, 4, 9, 0, 5, 10, 1, 8, 3, 6 })
+            {
+                var translation = new Translation { Code = $"sorted-{i}", OriginalValue = $"Text {i}", TranslationType = ElbeRix.Portal.DAL.Enums.TranslationType.SystemLabel };
+                translation.TranslationValues = [new TranslationValue { Language = "xx", Value = $"Value {i:00}", Translation = translation }];
+                unitOfWork.TranslationRepository.Add(translation);
+            }
+            unitOfWork.Commit();
+            return 0;
+        });
+
+        var pagination = new PaginationDto
+        {
+            Skip = 3, Take = 3,
+            Search = [new SearchPredicateDto { Key = "Language", Value = "xx" }],
+            Sort = [new SortPredicateDto { Code = "Value", Order = SortOrder.asc }]
+        };
+        var page = In(s => s.Resolve<ITranslationService>().Get(pagination, null, false).Select(x => x.Value).ToList());
+        Assert.Equal(["Value 03", "Value 04", "Value 05"], page);
     }
 
     [Fact]
