@@ -5,6 +5,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using System.Text;
 using ElbeRix.Portal.DTO.ImportExport;
+using ElbeRix.Portal.Interfaces;
 using ElbeRix.Portal.PortletPlugin.Filters;
 using ElbeRix.Portal.Services.Portal;
 using ElbeRix.Portal.Web.Models;
@@ -16,9 +17,11 @@ namespace ElbeRix.Portal.Web.Controllers.Api.ImportExport
   public class ImportController : System.Web.Http.ApiController
   {
     private readonly IPortalImportExportService _portalImportExportService;
+    private readonly IVersionService _versionService;
 
     public ImportController(
-      IPortalImportExportService portalImportExportService)
+      IPortalImportExportService portalImportExportService,
+      IVersionService versionService)
     {
       if (portalImportExportService == null)
       {
@@ -26,6 +29,7 @@ namespace ElbeRix.Portal.Web.Controllers.Api.ImportExport
       }
 
       this._portalImportExportService = portalImportExportService;
+      this._versionService = versionService;
     }
 
     /// <summary>
@@ -45,9 +49,9 @@ namespace ElbeRix.Portal.Web.Controllers.Api.ImportExport
       
       var export = JsonConvert.DeserializeObject<ExportDto>(jsonString);
       
-      // The inner Single throws when the export has no "Version" property or more than one, so
-      // such files fail here rather than returning IncorrectVersion.
-      if (export.Portal.Properties.Count(x => x.PropertyKey == "Version" && x.PropertyValue == export.Portal.Properties.Single(y => y.PropertyKey == "Version").PropertyValue) == 0) {    
+      // An export whose "Version" property is not this portal's version, or that has none, is
+      // refused with IncorrectVersion.
+      if (export.Portal.Properties.Count(x => x.PropertyKey == "Version" && x.PropertyValue == this._versionService.CurrentVersion.ToString()) == 0) {    
         return Request.CreateResponse(HttpStatusCode.OK, new ImportViewModel()
         {
           Imported = false,
