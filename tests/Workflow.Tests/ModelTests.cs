@@ -15,6 +15,7 @@ using ElbeRix.Flow.Engine.Text;
 using ElbeRix.Flow.Engine.TypeConverters;
 using ElbeRix.Framework.Json;
 using ElbeRix.Framework.Serialization;
+using ElbeRix.Framework.Serialization.Reflection;
 using FlowWorkflow = ElbeRix.Flow.Engine.Model.Workflow;
 
 namespace Workflow.Tests;
@@ -134,23 +135,10 @@ public class ModelTests
 }
 
 /// <summary>
-/// A packing context for the engine's packed form: nested parts unpack to the types they name,
-/// and nothing is formatted.
+/// A packing context for the engine's packed form: nested parts unpack to the types they name.
 /// </summary>
 internal static class LegacyPacking
 {
     public static PackingContext CreateContext() =>
-        new(new NoFormatter(), new JsonDotNetWriter(), new NamedTypes(), FlowEngineTypeConverters.DefaultResolver);
-
-    private sealed class NoFormatter : Formatter
-    {
-        public override IFormattingDictionary Format(PackingContainer packed, Writer serializer) => throw new NotSupportedException();
-        public override PackingContainer Deformat(IFormattingDictionary dictionary) => throw new NotSupportedException();
-    }
-
-    private sealed class NamedTypes : IUnpackingTypeResolver
-    {
-        public Type ResolveUnpackedType<TPacked>(TPacked packed) where TPacked : PackingContainer =>
-            packed.GetType().Assembly.GetType(packed.UnpackedTypeName);
-    }
+        new(new ReflectionFormatter(typeof(FlowWorkflow).Assembly), new JsonDotNetWriter(), ReflectionTypeResolver.Instance, FlowEngineTypeConverters.DefaultResolver);
 }
