@@ -84,4 +84,12 @@ public class UserTests(AdDirectory directory)
         Assert.Equal(HttpStatusCode.BadRequest, status);
         Assert.Contains("No username provided", body!.ToJsonString());
     }
+
+    [Fact]
+    public async Task AnUnknownUserIsNotReportedActivated()
+    {
+        var (status, body) = await directory.Post("UserMethods", "ActivateUserAccount", "\"input\":{\"Username\":\"nobody\",\"Enable\":true}");
+        Assert.Equal(HttpStatusCode.BadRequest, status);
+        Assert.Equal("User 'nobody' not found", (string)body!["error"]!["message"]);
+    }
 }

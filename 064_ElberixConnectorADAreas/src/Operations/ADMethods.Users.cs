@@ -188,12 +188,19 @@ public partial class ActiveDirectoryOperations
 
                 UserPrincipal userPrincipal = UserPrincipal.FindByIdentity(principalContext, input.Username);
 
-                // In this first attempt an unknown user is not reported. If the lookup succeeds
-                // and finds no one, the method still returns Success.
+                // An unknown user is reported as in the retry below. With breakOnError the throw
+                // lands in the catch, so the retry looks the user up once more.
                 if (userPrincipal != null)
                 {
                     userPrincipal.Enabled = input.Enable;
                     userPrincipal.Save();
+                }
+                else
+                {
+                    MaybeThrowIfUserNotFound(breakOnError, input.Username);
+
+                    Logger.LogWarning(context, "Failed, but not breaking workflow. " + UserNotFoundErrorMessage(input.Username));
+                    return OperationResult.FailedWithErrorMessage(UserNotFoundErrorMessage(input.Username));
                 }
             }
             catch
@@ -215,8 +222,8 @@ public partial class ActiveDirectoryOperations
                     }
                     else
                     {
-                        // Only the retry path reports a missing user. When breakOnError is true
-                        // this throws, and the inner catch below rethrows it.
+                        // When breakOnError is true this throws, and the inner catch below
+                        // rethrows it.
                         MaybeThrowIfUserNotFound(breakOnError, input.Username);
 
                         Logger.LogWarning(context, "Failed, but not breaking workflow. " + UserNotFoundErrorMessage(input.Username));
