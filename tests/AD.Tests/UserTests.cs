@@ -1,4 +1,7 @@
 using System.Net;
+using Elberix.Connector.AD.Areas.Configuration.Model;
+using Elberix.Connector.AD.Areas.Operations;
+using Elberix.Connector.Service.Core.Areas.Execution.Model;
 
 [Collection("directory")]
 public class UserTests(AdDirectory directory)
@@ -91,5 +94,13 @@ public class UserTests(AdDirectory directory)
         var (status, body) = await directory.Post("UserMethods", "ActivateUserAccount", "\"input\":{\"Username\":\"nobody\",\"Enable\":true}");
         Assert.Equal(HttpStatusCode.BadRequest, status);
         Assert.Equal("User 'nobody' not found", (string)body!["error"]!["message"]);
+    }
+
+    [Fact]
+    public void AFailedBindIsNotListedAsNoUsers()
+    {
+        var configuration = new ADConnectorConfiguration { LDAPPath = $"LDAP://{directory.Server}/dc=elberix,dc=test", DomainName = directory.Server, LDAPUser = "cn=admin,dc=elberix,dc=test", LDAPPassword = "wrong" };
+        var users = new ActiveDirectoryOperations.Users(ExecutionContext<ADConnectorConfiguration>.GetInternalContext(configuration));
+        Assert.ThrowsAny<Exception>(() => users.GetListOfUsersBasedOnCriteria(null, null, null));
     }
 }

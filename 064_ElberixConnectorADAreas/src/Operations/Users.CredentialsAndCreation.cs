@@ -339,15 +339,13 @@ namespace Elberix.Connector.AD.Areas.Operations
                 [Optional][InputParameter("E0E0F653-7D57-4E56-B1F3-0640DA5C656E")][ParameterDisplayName("Account name")] string accountName,
                 [Optional][InputParameter("94E801DE-CCA4-4FB4-ABE5-6BEF927148DD")][ParameterDisplayName("Get enabled (true), disabled (false) or all (not set)")] bool? onlyEnabled)
             {
-                // This is created before the try block so that the same instance, empty or partly
-                // filled, is what gets returned after a failure.
                 var usersList = new List<ADUserDetail>();
                 try
                 {
                     // Every failure inside this block, including a bad SearchRoot, a rejected
-                    // filter, a failed bind or a failure in ADUserDetail.Get, ends in the empty
-                    // catch below. Callers therefore get an empty list on error, or a partial list
-                    // if it fails midway, and cannot tell that apart from "no users matched".
+                    // filter, a failed bind or a failure in ADUserDetail.Get, is rethrown by the
+                    // catch below, so the caller gets the error rather than an empty or partial
+                    // list.
                     using (var searcher = new DirectorySearcher(SearchRoot))
                     {
                         // The branches are tried in order, so a non-empty accountName always takes
@@ -405,7 +403,7 @@ namespace Elberix.Connector.AD.Areas.Operations
                 }
                 catch
                 {
-                    // Do nothing returns empty
+                    throw;
                 }
                 return usersList;
             }
@@ -440,8 +438,8 @@ namespace Elberix.Connector.AD.Areas.Operations
                         // keeps a '*' in the name from turning this into a search that could
                         // return some other user first.
                         searcher.Filter = String.Format("(&(objectClass=user)(sAMAccountName={0}))", EscapeLdapFilterValue(userName));
-                        // FindOne returns only the first match. This method, unlike the list
-                        // method, does not catch exceptions, so directory errors reach the caller.
+                        // FindOne returns only the first match. This method, like the list
+                        // method, lets directory errors reach the caller.
                         SearchResult sResultSet = searcher.FindOne();
 
                         if (sResultSet != null)
