@@ -42,6 +42,18 @@ public class GroupTests(AdDirectory directory)
         Assert.DoesNotContain("Writers", await Groups("wuser"));
     }
 
+    [Fact]
+    public async Task ALoadedSecurityGroupIsMadeADistributionGroup()
+    {
+        await directory.Post("GroupMethods", "CreateGroup", "\"input\":{\"LoginName\":\"Readers\",\"GroupType\":\"GlobalGroup\",\"SecurityGroup\":true}");
+        var (status, body) = await directory.Post("GroupMethods", "GetGroupProperties", "\"input\":{\"GroupName\":\"Readers\"}");
+        Assert.True(status == HttpStatusCode.OK, body?.ToJsonString());
+        (status, body) = await directory.Post("GroupMethods", "UpdateGroup", $"\"input\":{{\"LoginName\":\"Readers\",\"GroupType\":\"{body!["Results"]!["GroupType"]}\",\"SecurityGroup\":false}}");
+        Assert.True(status == HttpStatusCode.OK, body?.ToJsonString());
+        (status, body) = await directory.Post("GroupMethods", "GetGroupProperties", "\"input\":{\"GroupName\":\"Readers\"}");
+        Assert.Equal("2", (string)body!["Results"]!["GroupType"]);
+    }
+
     private async Task<string> Groups(string user)
     {
         var (status, body) = await directory.Post("UserMethods", "RetrieveGroupsForUserAccount", $"\"input\":{{\"Username\":\"{user}\"}}");

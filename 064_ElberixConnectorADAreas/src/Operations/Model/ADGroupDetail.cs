@@ -75,7 +75,15 @@ namespace Elberix.Connector.AD.Areas.Operations.Model
 
 				ActiveDirectoryOperations.GroupType gt;
 
-				System.Enum.TryParse(details.GroupType, out gt);
+				// A loaded group carries the directory's signed number, e.g. "-2147483646".
+				if (int.TryParse(details.GroupType, out int groupType))
+				{
+					gt = (ActiveDirectoryOperations.GroupType)groupType;
+				}
+				else
+				{
+					System.Enum.TryParse(details.GroupType, out gt);
+				}
 
 				ActiveDirectoryOperations.GroupType result;
 
@@ -85,7 +93,7 @@ namespace Elberix.Connector.AD.Areas.Operations.Model
 				} 
 				else 
 					{ 
-						result = gt;
+						result = gt & ~ActiveDirectoryOperations.GroupType.SecurityGroup;
 					}
 
 				int i = (int)result;
