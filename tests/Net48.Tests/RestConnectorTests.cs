@@ -55,9 +55,9 @@ public class RestConnectorTests : IDisposable
     public void Dispose() => service.Close();
 
     /// <summary>The designer's OpenAPI import (DefineOperations): models, parameters, outputs, security schemes, then operations.</summary>
-    static ConnectorProject Import()
+    static ConnectorProject Import(string openApi = OpenApi)
     {
-        var doc = OpenApiDocument.FromJsonAsync(OpenApi).Result;
+        var doc = OpenApiDocument.FromJsonAsync(openApi).Result;
         var models = doc.Definitions.Select(m => new ResolvedModelAndSchema { Model = Model.GetUnresolvedModel(m.Key), Schema = m.Value }).ToList();
         var project = ConnectorProject.CurrentProject = new ConnectorProject();
         project.ImportModelsFromOpenApi(models);
@@ -83,6 +83,13 @@ public class RestConnectorTests : IDisposable
         var operation = Import().Operations.Single();
         Assert.Equal(("getItem", "GET", "/items/{id}", "id"), (operation.Id, operation.HttpMethod, operation.Resource, operation.Input.PathParameters.Single().Name));
         Assert.Equal("Item", operation.Output.OutputParameters.Single(o => o.HttpStatusCode == 200).Model.Name);
+    }
+
+    [Fact]
+    public void AResponseWithoutASchemaIsNotTakenForASharedOneWithoutASchema()
+    {
+        var operation = Import(OpenApi.Replace("\"definitions\"", "\"responses\":{\"Unauthorized\":{\"description\":\"Log in first\"}},\"definitions\"")).Operations.Single();
+        Assert.Equal(new[] { 200, 404 }, operation.Output.OutputParameters.Select(o => o.HttpStatusCode));
     }
 
     [Fact]

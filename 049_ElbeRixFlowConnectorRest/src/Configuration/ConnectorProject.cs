@@ -548,11 +548,12 @@ namespace ElbeRix.Flow.Connector.Rest.Configuration
                 {
                     foreach (var response in apiOperation.Operation.ActualResponses)
                     {
-                        // Responses are matched to shared document responses by schema identity. A
+                        // Responses are matched to shared document responses by identity: a
+                        // response that references a shared one resolves to that same object. A
                         // shared response reuses the output already imported into Outputs under
                         // the same key, so ImportOutputsFromOpenApi must run first.
                         var outputWithResponse =
-                            swaggerDocument.Responses.FirstOrDefault(d => d.Value.Schema == response.Value.Schema);
+                            swaggerDocument.Responses.FirstOrDefault(d => d.Value == response.Value);
 
                         if (outputWithResponse.Key != null && Outputs.ContainsKey(outputWithResponse.Key))
                         {
