@@ -413,7 +413,7 @@ namespace Elberix.Connector.UI.ApiConnector
             // Parameters are requested when the chosen method lacks inputs or outputs. Full
             // operation metadata is sent when there is no identifier, or when
             // SendContainerNodeWhenRequestingOperations is on. Otherwise only the identifier is
-            // sent.
+            // sent. The answer's parameters become the method's inputs and outputs.
             if (form.ResultMethod.Inputs == null || form.ResultMethod.Outputs == null)
             {
                 var correlationId = Guid.NewGuid();
@@ -434,6 +434,11 @@ namespace Elberix.Connector.UI.ApiConnector
                             CreationTime = DateTime.Now.ToUniversalTime(),
                             NonCachedDataRequired = form.MetadataRefreshed
                         }).ConfigureAwait(false);
+                        if (result.Response is GetParametersResponse parameters)
+                        {
+                            form.ResultMethod.Inputs = parameters.Parameters.OfType<InputParameterMetadata>().ToList();
+                            form.ResultMethod.Outputs = parameters.Parameters.OfType<OutputParameterMetadata>().ToList();
+                        }
                     }
                     MetadataCall().Wait();
                     return null;
@@ -725,6 +730,11 @@ namespace Elberix.Connector.UI.ApiConnector
                                 CreationTime = DateTime.Now.ToUniversalTime(),
                                 NonCachedDataRequired = MetadataWasRefreshed
                             }).ConfigureAwait(false);
+                            if (result.Response is GetParametersResponse parameters)
+                            {
+                                task.Operation.Inputs = parameters.Parameters.OfType<InputParameterMetadata>().ToList();
+                                task.Operation.Outputs = parameters.Parameters.OfType<OutputParameterMetadata>().ToList();
+                            }
                         }
 
                         MetadataCall().Wait();

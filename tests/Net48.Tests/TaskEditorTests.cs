@@ -22,11 +22,13 @@ public class TaskEditorTests
 {
     /// <summary>
     /// The designer's host service as the pipe would reach it: a relayed metadata request is answered the way a
-    /// connector service answers it, from one folder "Orders" holding the operation "GetOrder" (input Id).
+    /// connector service answers it, from one folder "Orders" holding the operation "GetOrder" (input Id), listed
+    /// with its parameters or, with ParametersOnRequest, without them and answering a parameters request.
     /// </summary>
     private class DesignerHost : IUIHostService, IServiceClient<IUIHostService>
     {
         public readonly List<MetadataType> Relayed = new List<MetadataType>();
+        public bool ParametersOnRequest;
 
         public void Call(Expression<Action<IUIHostService>> codeBlock) => codeBlock.Compile()(this);
         public TResult Call<TResult>(Expression<Func<IUIHostService, TResult>> codeBlock) where TResult : class => codeBlock.Compile()(this);
@@ -40,13 +42,15 @@ public class TaskEditorTests
         {
             var message = RelayMessage.FromBase64String(request.Request).GetMessage<MetadataRequestMessage>();
             Relayed.Add(message.RequestType);
+            var id = new InputParameterMetadata { Identifier = "id", Name = "Id", DisplayName = "Id", Type = VariableType.Scalar, DotNetTypeName = typeof(string).AssemblyQualifiedName };
             var getOrder = new OperationMetadata
             {
-                Identifier = "orders.get", Name = "GetOrder", DisplayName = "GetOrder", Outputs = new List<OutputParameterMetadata>(),
-                Inputs = new List<InputParameterMetadata> { new InputParameterMetadata { Identifier = "id", Name = "Id", DisplayName = "Id", Type = VariableType.Scalar, DotNetTypeName = typeof(string).AssemblyQualifiedName } }
+                Identifier = "orders.get", Name = "GetOrder", DisplayName = "GetOrder",
+                Outputs = ParametersOnRequest ? null : new List<OutputParameterMetadata>(), Inputs = ParametersOnRequest ? null : new List<InputParameterMetadata> { id }
             };
             MetadataResponse response = message.Request switch
             {
+                GetParametersRequest => new GetParametersResponse { Parameters = new List<ParameterMetadata> { id } },
                 GetRootNodesRequest => new GetRootNodesResponse { Containers = new List<OperationContainer> { new OperationContainer { Identifier = "orders", Name = "Orders", DisplayName = "Orders" } } },
                 GetOperationsRequest => new GetOperationsResponse { Operations = new List<OperationMetadata> { getOrder } },
                 _ => new GetChildContainersResponse { Containers = new List<OperationContainer>() }
@@ -67,11 +71,9 @@ public class TaskEditorTests
         EventAggregator = new Elberix.EventAggregator.EventAggregator()
     };
 
-    [Fact]
-    public void ApiConnectorEditorShowsTheOperationTreeAndEditsAParameter()
+    /// <summary>Shows the API connector editor in <paramref name="form"/>, picks GetOrder in its tree and opens its parameters.</summary>
+    private static (ApiConnectorUITaskEditor, TreeView) OpenGetOrder(DesignerHost host, Form form)
     {
-        var host = new DesignerHost();
-        using var form = new Form { Width = 820, Height = 600 };
         var editor = new ApiConnectorUITaskEditor { Dock = DockStyle.Fill };
         editor.Initialize(Settings(host, null, ("CacheMetadata", "false")));
         form.Controls.Add(editor);
@@ -80,8 +82,16 @@ public class TaskEditorTests
         var tree = PropertyGridTests.Descendants(editor).OfType<TreeView>().First(t => t.Name == "treeViewOperations");
         tree.Nodes[0].Expand();
         tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "GetOrder");
-        var tabs = PropertyGridTests.Descendants(editor).OfType<TabControl>().First();
-        tabs.SelectedIndex = 1;
+        PropertyGridTests.Descendants(editor).OfType<TabControl>().First().SelectedIndex = 1;
+        return (editor, tree);
+    }
+
+    [Fact]
+    public void ApiConnectorEditorShowsTheOperationTreeAndEditsAParameter()
+    {
+        var host = new DesignerHost();
+        using var form = new Form { Width = 820, Height = 600 };
+        var (editor, tree) = OpenGetOrder(host, form);
 
         var parameter = PropertyGridTests.Descendants(editor).OfType<Elberix.Connector.UI.ApiConnector.Controls.ApiConnectorTypeOrScriptControl>().Single();
         PropertyGridTests.Descendants(parameter).OfType<wyDay.Controls.SplitButton>().Single().SplitMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Constant").PerformClick();
@@ -94,6 +104,18 @@ public class TaskEditorTests
         Assert.Equal("GetOrder", exported.Operation.Name);
         var id = exported.InputRuntimeValues.Single(v => v.Identifier == "id");
         Assert.Equal((RuntimeMode.Constant, "4711"), (id.Mode, id.Value?.ToString()));
+    }
+
+    [Fact]
+    public void AnOperationListedWithoutParametersGetsThemFromTheConnector()
+    {
+        var host = new DesignerHost { ParametersOnRequest = true };
+        using var form = new Form { Width = 820, Height = 600 };
+        var (editor, _) = OpenGetOrder(host, form);
+
+        Assert.Contains(MetadataType.Parameters, host.Relayed);
+        Assert.Single(PropertyGridTests.Descendants(editor).OfType<Elberix.Connector.UI.ApiConnector.Controls.ApiConnectorTypeOrScriptControl>());
+        Assert.Equal("id", OperationRuntimeConfigurationUtils.FromBase64(editor.Export(), null).Operation.Inputs.Single().Identifier);
     }
 
     [Fact]
