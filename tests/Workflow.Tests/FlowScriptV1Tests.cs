@@ -40,6 +40,15 @@ public class FlowScriptV1Tests
     }
 
     [Fact]
+    public void TupleResultFailsCheckAndLeavesExpressionUnchecked()
+    {
+        var expression = new FlowScriptExpression("1, 2");
+
+        Assert.Throws<FlowScriptExpressionException>(() => expression.Check(new WorkflowVariableCollection()));
+        Assert.False(expression.__IsChecked);
+    }
+
+    [Fact]
     public void LineCommentEndsAtLineFeed()
     {
         var result = new FlowScriptExpression("1 + // one\n2").Evaluate(new Dictionary<string, TrinketProxy>(), null);

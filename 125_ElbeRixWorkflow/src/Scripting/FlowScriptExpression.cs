@@ -157,15 +157,12 @@ namespace ElbeRix.Workflow.Scripting
                 throw new FlowScriptExpressionException("The result of the expression is undefined");
             }
 
-            // isChecked is set before the tuple check, so an expression with a tuple result is
-            // marked checked even though it throws and its return variable and references are not
-            // stored.
-            isChecked = true;
             var resultValue = (result as WorkflowVariableValue).Variable;
             if (resultValue is TupleVariable)
             {
                 throw new FlowScriptExpressionException("The result of an expression cannot be a tuple.");
             }
+            isChecked = true;
             returnVariable = resultValue;
             variableReferences = refs;
         }
