@@ -1,6 +1,7 @@
 using ElbeRix.Flow.Engine;
 using ElbeRix.Flow.Engine.Context;
 using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Flow.Engine.Model.TypeConverters.Containers;
 using ElbeRix.Flow.Engine.Model.UI;
 using ElbeRix.Flow.Engine.Model.Variables;
 using ElbeRix.Flow.Engine.Runtime;
@@ -8,7 +9,9 @@ using ElbeRix.Flow.Engine.Runtime.Data;
 using ElbeRix.Flow.Engine.Runtime.Data.SQLite;
 using ElbeRix.Flow.Engine.Runtime.Data.SQLite.Platform;
 using ElbeRix.Flow.Engine.Runtime.State.Extensions;
+using ElbeRix.Flow.Engine.Runtime.Step;
 using ElbeRix.Flow.Engine.Runtime.UI;
+using ElbeRix.Flow.Engine.Rule;
 using ElbeRix.Flow.Engine.Scripting;
 using ElbeRix.Flow.Engine.Scripting.Compilation;
 using ElbeRix.Flow.Engine.Text;
@@ -144,6 +147,23 @@ public class EngineTests
         var result = await execution.RunAsync(new TimeMeasurement(), CancellationToken.None);
 
         Assert.Equal(42m, Number(result.RecordTrinket["total"]));
+    }
+
+    [Fact]
+    public async Task ASplitWhoseSpawnedStepFailsItsDataNodeFails()
+    {
+        var workflow = FlowWorkflow.Create(Guid.NewGuid(), Guid.NewGuid(), new[] { new Lane(LaneMode.OnlineOnly) });
+        var check = new AssertionStep(LocalizedTemplateString.FromString("en", "Stop"), new RuleSet("1 = 1"), workflow, Enumerable.Empty<DataNode>());
+        var handover = new HandoverStep(new HandoverStepContainer(new List<string>(), false, null, null, null, null, new SingleConnectionStepContainer(null,
+            new WorkflowStepContainer(Guid.NewGuid(), null, workflow.DefaultLane.Identity, new[] { new DataNode(check) }))), new EngineHost().CreatePackingContext().Push(workflow));
+        var split = new SplitStep(workflow);
+        split.SpawnConnections.Add(new Connection(handover));
+        var context = await new EngineHost().CreateExecutionContext(workflow.Version, Guid.NewGuid(), null, null);
+
+        var result = await new SplitStepInstance(split).NextAsync(Vars(), context, new NoNeighborHood(), Array.Empty<WorkflowStepInstance>(),
+            CreationType.New, new TimeMeasurement(), CancellationToken.None);
+
+        Assert.IsType<WorkflowAssertionFailure>(result.Failure);
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using ElbeRix.Flow.Engine.Context;
 using ElbeRix.Flow.Engine.Model;
@@ -30,17 +31,25 @@ namespace ElbeRix.Flow.Engine.Runtime.Step
 		{
 			// Each spawn target is cast to HandoverStep, so a spawn connection to any other step
 			// type throws here.
-			IEnumerable<WorkflowTrackStart> newTracks = await SplitStep.SpawnConnections
+			List<ResultOrFailure<WorkflowTrackStart, WorkflowFailure>> tracksOrFailures = await SplitStep.SpawnConnections
 				.SelectAsync(async c =>
 				{
-					// Only the first item of the returned pair is used, and its Result is read
-					// without checking for failure.
+					// Only the first item of the returned pair is used; a failure is kept and
+					// reported below.
 					ResultOrFailure<WorkflowStepInstance, WorkflowFailure> instance = (await ((HandoverStep) c.Target)
 						.CreateInstanceWithDataFlows(trinkets, context, creationType, null)).Item1;
 					// Each new track gets the current trail plus its first instance, and a fresh
 					// Guid as its identity.
-					return new WorkflowTrackStart(trail.And(instance.Result), Guid.NewGuid());
+					return instance.MapResult(i => new WorkflowTrackStart(trail.And(i), Guid.NewGuid()));
 				});
+
+			// A spawn target whose instance cannot be created, for example because a data node
+			// fails, fails the split, and no track is started.
+			ResultOrFailure<WorkflowTrackStart, WorkflowFailure> failed = tracksOrFailures.FirstOrDefault(t => t.IsFailure);
+			if (failed != null)
+				return failed.Failure;
+
+			IEnumerable<WorkflowTrackStart> newTracks = tracksOrFailures.Select(t => t.Result).ToList();
 
 			// Without a continuation the current track ends while the new tracks still start.
 			if (SplitStep.ContinuationConnectionOrNull != null)
