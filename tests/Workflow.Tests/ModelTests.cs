@@ -124,6 +124,20 @@ public class ModelTests
     }
 
     [Fact]
+    public void AUserStepRestoredFromItsPackedFormKeepsItsReloadAndForwardSettings()
+    {
+        var workflow = FlowWorkflow.Create(Guid.NewGuid(), Guid.NewGuid(), new[] { new Lane(LaneMode.OnlineOnly) });
+        var step = new UserStep(workflow, Enumerable.Empty<DataNode>(), true, true, 2000, new TemplateString("{ready}"), true, null);
+        var context = LegacyPacking.CreateContext().Push(workflow);
+
+        var restored = Unpacker.Unpack<UserStep>(Packer.Pack(step, context), context);
+
+        Assert.True(restored.AllowReloading && restored.AllowAutoForward && restored.PreventGoingBack);
+        Assert.Equal(2000, restored.AutoForwardDelay);
+        Assert.Equal("{ready}", restored.AutoForwardTemplate.ToString());
+    }
+
+    [Fact]
     public void AnEntryPointWithRolesStartsOnlyForThoseRoles()
     {
         var workflow = FlowWorkflow.Create(Guid.NewGuid(), Guid.NewGuid(), new[] { new Lane(LaneMode.OnlineOnly) });

@@ -150,6 +150,13 @@ namespace ElbeRix.Flow.Engine.Model
 
 			interactionItemTemplates = Unpacker.UnpackMany<InteractionItemTemplate, Workflow>(packed.InteractionItems, packingContext, workflow).ToList();
 			souvenirTemplateOrNull = Unpacker.Unpack<UserStepSouvenirTemplate>(packed.SouvenirTemplate, packingContext);
+			// Data packed without these settings reads them as the JSON form's first version does:
+			// no reloading, no auto-forward, a delay of 0, an empty template and going back allowed.
+			AllowReloading = packed.AllowReloading;
+			AllowAutoForward = packed.AllowAutoForward;
+			AutoForwardDelay = packed.AutoForwardDelay != null ? int.Parse(packed.AutoForwardDelay) : 0;
+			AutoForwardTemplate = Unpacker.Unpack<TemplateString>(packed.AutoForwardTemplate, packingContext) ?? TemplateString.Empty;
+			PreventGoingBack = packed.PreventGoingBack;
 
 			// If any item lacks a row (marked -1), every item is renumbered by its list order, so
 			// rows stay consistent rather than mixing old and new values.
@@ -187,6 +194,11 @@ namespace ElbeRix.Flow.Engine.Model
 			SouvenirTemplate = Packer.Pack(souvenirTemplateOrNull, packingContext),
 			InteractionItems = Packer.PackMany(InteractionItemTemplates.Cast<ICanBePacked>(), packingContext),
 			Connections = Packer.PackMany(Connections.Cast<ICanBePacked>(), packingContext),
+			AllowReloading = AllowReloading,
+			AllowAutoForward = AllowAutoForward,
+			AutoForwardDelay = AutoForwardDelay.ToString(),
+			AutoForwardTemplate = Packer.Pack(AutoForwardTemplate, packingContext),
+			PreventGoingBack = PreventGoingBack,
 		}.WithParent(PackWorkflowStep(packingContext));
 	}
 
