@@ -100,6 +100,17 @@ public class ModelTests
     }
 
     [Fact]
+    public void AHeaderRestoredFromItsPackedFormKeepsItsHideCondition()
+    {
+        var header = new HeaderItemTemplate(Text("Title")) { ConditionToHideTemplate = new TemplateString("{done}") };
+        var context = LegacyPacking.CreateContext();
+
+        var restored = new HeaderItemTemplate((PackedHeaderItemTemplate)header.Pack(context), context);
+
+        Assert.Equal("{done}", restored.ConditionToHideTemplate.ToString());
+    }
+
+    [Fact]
     public void AComputedColumnRestoredFromItsPackedFormStaysScannable()
     {
         var column = new ComputedColumnTemplate(Guid.NewGuid(), "total", Text("Total"), new TemplateString("{a * 2}"), Array.Empty<Guid>(),

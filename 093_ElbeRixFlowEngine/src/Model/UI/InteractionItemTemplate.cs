@@ -37,22 +37,27 @@ namespace ElbeRix.Flow.Engine.Model.UI {
         }
 
         /// <summary>
-        /// Identity and layout row are stored as strings and parsed back on unpacking.
+        /// Identity, layout row and hide condition are stored as strings and parsed back on
+        /// unpacking.
         /// </summary>
         protected PackedInteractionItemTemplate Pack(PackingContext context)
             => new PackedInteractionItemTemplate {
                 Identity = Identity.ToString(),
                 LayoutRow = LayoutRow.ToString(),
+                ConditionToHide = ConditionToHideTemplate.ToString(),
             };
 
         /// <summary>
-        /// An absent layout row becomes -1; a missing or malformed identity makes Guid.Parse throw.
+        /// An absent layout row becomes -1 and an absent hide condition stays empty; a missing or
+        /// malformed identity makes Guid.Parse throw.
         /// </summary>
         protected InteractionItemTemplate(PackedInteractionItemTemplate packed) : this(Guid.Parse(packed.Identity)) {
             if(packed.LayoutRow != null)
                 LayoutRow = Int32.Parse(packed.LayoutRow);
             else
                 LayoutRow = -1;
+            if(packed.ConditionToHide != null)
+                ConditionToHideTemplate = TemplateString.Parse(packed.ConditionToHide);
         }
 
         protected InteractionItemTemplate(InteractionItemTemplateContainer container, PackingContext context) : this(container.Identity) {

@@ -481,6 +481,16 @@ namespace ElbeRix.Flow.Engine.Model.UI.Packed
 			get;
 			set;
 		}
+
+		/// <summary>
+		/// The hide condition is stored as its template text; data packed without it reads as
+		/// never hidden.
+		/// </summary>
+		public Framework.Serialization.PackedString ConditionToHide
+		{
+			get;
+			set;
+		}
 	}
 
 	/// <summary>
