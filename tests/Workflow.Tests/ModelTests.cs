@@ -100,6 +100,19 @@ public class ModelTests
     }
 
     [Fact]
+    public void AListSelectionTemplateRestoredFromItsPackedFormKeepsItsSettings()
+    {
+        var template = new ListSelectionItemTemplate("pick", VariableUsage.Table("items"), false, ListSelectionInlineOption.Open, null, false, TemplateString.Empty, null,
+            Text("Pick"), false, Array.Empty<string>(), true, ReloadMergeStrategy.KeepMyChanges);
+        var context = LegacyPacking.CreateContext();
+
+        var restored = new ListSelectionItemTemplate((PackedListSelectionItemTemplate)((ICanBePacked)template).Pack(context), context);
+
+        Assert.True(restored.AllowEmpty);
+        Assert.Equal(ListSelectionInlineOption.Open, restored.InlineOption);
+    }
+
+    [Fact]
     public void AHeaderRestoredFromItsPackedFormKeepsItsHideCondition()
     {
         var header = new HeaderItemTemplate(Text("Title")) { ConditionToHideTemplate = new TemplateString("{done}") };

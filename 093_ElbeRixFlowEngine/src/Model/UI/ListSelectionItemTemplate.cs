@@ -101,8 +101,6 @@ namespace ElbeRix.Flow.Engine.Model.UI
         /// </summary>
         PackingContainer ICanBePacked.Pack(PackingContext context)
         {
-            // AllowEmpty and InlineOption are not written here. They are restored only through the
-            // container constructor.
             var packed = new PackedListSelectionItemTemplate
             {
                 RowTemplate = context.Pack(this.RowTemplate),
@@ -113,7 +111,9 @@ namespace ElbeRix.Flow.Engine.Model.UI
                 AutoShow = this.AutoShow,
                 DefaultSelectionExpression = context.Pack(this.DefaultSelectionExpression),
                 BarcodeMatchFieldsSemicolonSeparated = this.BarcodeMatchFields.ToString(";"),
-                HandlesBarcodesInternally = this.HandlesBarcodesInternally
+                HandlesBarcodesInternally = this.HandlesBarcodesInternally,
+                InlineOption = this.InlineOption.ToString(),
+                AllowEmpty = this.AllowEmpty
             }
                 .WithParent(this.Pack(context));
             return packed;
@@ -134,6 +134,10 @@ namespace ElbeRix.Flow.Engine.Model.UI
             // missing value gives an empty list.
             this.BarcodeMatchFields = packed.BarcodeMatchFieldsSemicolonSeparated.IfNotNull(s => s.Value.Split(';').Where(v => !string.IsNullOrEmpty(v)).ToList()).IfNull(() => new List<string>());
             this.HandlesBarcodesInternally = packed.HandlesBarcodesInternally;
+            // Data packed without the inline option or allow-empty reads them as the JSON form's
+            // first version does: an automatic inline option, and allow-empty from MultiSelect.
+            this.InlineOption = packed.InlineOption != null ? ((string)packed.InlineOption).ToEnum<ListSelectionInlineOption>() : ListSelectionInlineOption.Automatic;
+            this.AllowEmpty = packed.AllowEmpty?.Value ?? this.MultiSelect;
         }
 
         internal ListSelectionItemTemplate(ListSelectionItemTemplateContainer container, PackingContext context)

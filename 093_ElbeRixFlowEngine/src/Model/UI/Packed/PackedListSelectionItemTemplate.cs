@@ -21,5 +21,10 @@ namespace ElbeRix.Flow.Engine.Model.UI.Packed
         /// Several barcode match fields travel in one string, separated by semicolons.
         /// </summary>
         public PackedString BarcodeMatchFieldsSemicolonSeparated { get; set; }
+        /// <summary>
+        /// Stored by enum name, like the other enum values in these stored forms.
+        /// </summary>
+        public PackedString InlineOption { get; set; }
+        public PackedBoolean AllowEmpty { get; set; }
     }
 }
