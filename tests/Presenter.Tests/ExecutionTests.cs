@@ -6,6 +6,7 @@ using ElbeRix.Flow.Client.Presenter.Execution.Scanning;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Camera;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.File;
 using ElbeRix.Flow.Client.Presenter.Impl;
 using ElbeRix.Flow.Client.Presenter.Impl.Authentication;
@@ -278,5 +279,23 @@ public class ExecutionTests(ServerFixture server) : IClassFixture<ServerFixture>
             .HandleScanned(null, "green", () => events.Add("pre-match"), published, [], _ => events.Add("position"));
 
         Assert.Equal(["pre-match", "published", "position"], events);
+    }
+
+    [Fact]
+    public async Task AReplaceWhoseUploadFailsKeepsTheOldFile()
+    {
+        var calls = new List<string>();
+        var mutator = Fake<IFileGalleryMutator>.Of((name, _) =>
+        {
+            calls.Add(name);
+            return name == "AddValue" ? Task.FromException<Guid>(new IOException("upload failed")) : null;
+        });
+        var deleted = false;
+        var bridge = new FileGalleryFileBridge(null, mutator, new FileGalleryFile { Name = "photo", Extension = ".jpg" }, () => deleted = true, _ => { });
+
+        await Assert.ThrowsAsync<IOException>(() => bridge.Replace(new MemoryStream([1])));
+
+        Assert.Equal(["AddValue"], calls);
+        Assert.False(deleted);
     }
 }

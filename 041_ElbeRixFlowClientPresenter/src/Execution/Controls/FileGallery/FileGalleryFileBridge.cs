@@ -41,18 +41,18 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery
         }
 
         /// <summary>
-        /// The old value is removed and the file's entry deleted before the new content is stored.
-        /// If AddValue fails, the old content is already gone and no replacement entry is added.
+        /// The new content is stored before the old value is removed and the file's entry deleted.
+        /// If AddValue fails, the old content and its entry stay in place.
         /// </summary>
         private async Task ReplaceFile(IEither<Stream, Func<Stream, ValueTask>> either)
         {
-            _mutator.RemoveValue(_file.FileReferenceIdentity);
-            _deleteAction();
             Guid reference = await _mutator.AddValue(either, new FileInputData
             {
                 FileName = Name(),
                 FileExtension = Extension()
             });
+            _mutator.RemoveValue(_file.FileReferenceIdentity);
+            _deleteAction();
             // The replacement is a new entry with a new reference. This bridge keeps pointing at
             // the old reference.
             _addAction(new FileGalleryFile
