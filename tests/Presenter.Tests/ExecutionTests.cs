@@ -1,6 +1,7 @@
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Individualized;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
 using ElbeRix.Flow.Client.Presenter.Execution.Scanning;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection;
@@ -279,6 +280,21 @@ public class ExecutionTests(ServerFixture server) : IClassFixture<ServerFixture>
             .HandleScanned(null, "green", () => events.Add("pre-match"), published, [], _ => events.Add("position"));
 
         Assert.Equal(["pre-match", "published", "position"], events);
+    }
+
+    [Fact]
+    public void AnIndividualizedGridWhoseLastRowIsDeletedShowsNoRows()
+    {
+        var refreshed = 0;
+        var callback = Fake<IGridCallback>.Of((name, _) => name == "RefreshGrid" ? refreshed++ : null);
+        var grid = new IndividualizingGridTableView<object, object, object, object, object>(c => c, c => c, c => c, c => c, c => c,
+            callback, _ => { }, _ => { }, Fake<IGridRowModifier>.Of((_, _) => null), _ => { });
+        grid.Initialize([], [new GridTableRow(new GridRowId(Guid.NewGuid()), null)], Actually.No<GridSorting>(), null, GridSelectionMode.None,
+            false, false, false, "", "", "", "", false, "", "", "", false, false, SelectednessStatus.None, new GridInstanceId("grid"), default, false, Guid.Empty);
+
+        grid.UpdateRows([], Actually.No<GridSorting>(), false, "");
+
+        Assert.Equal((0, 1), (grid.GridRowIds().Count, refreshed));
     }
 
     [Fact]

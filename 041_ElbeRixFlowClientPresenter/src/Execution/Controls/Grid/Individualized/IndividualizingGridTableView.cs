@@ -238,26 +238,23 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Individualized
         }
 
         /// <summary>
-        /// An empty row list changes nothing: the old rows, cells and show-more state stay. A
-        /// non-empty list resets the header selection to None.
+        /// The rows are rebuilt from the given list, an empty one included, and the header
+        /// selection is reset to None.
         /// </summary>
         public void UpdateRows(IReadOnlyList<GridTableRow> rows, IMaybe<GridSorting> sorting, bool showMore, string showMoreText)
         {
-            if (rows.Any())
-            {
-				if (_showMoreText != showMoreText || _showMore != showMore)
-				{
-					_showMoreText = showMoreText;
-                	_showMore = showMore;
-                	// Called only to rebuild the buttons cell with the new show-more values; the
-                	// delete flag keeps its current value.
-                	UpdateDeleteEnabledness(_deleteEnabled);
-				}
+			if (_showMoreText != showMoreText || _showMore != showMore)
+			{
+				_showMoreText = showMoreText;
+            	_showMore = showMore;
+            	// Called only to rebuild the buttons cell with the new show-more values; the
+            	// delete flag keeps its current value.
+            	UpdateDeleteEnabledness(_deleteEnabled);
+			}
 
-                CreateSource(_columns, rows, SelectednessStatus.None);
-                // Refresh runs after the source is rebuilt so the grid reads the new cells.
-                GridId.IfSome(gridId => _gridCallback.RefreshGrid(gridId));
-            }
+            CreateSource(_columns, rows, SelectednessStatus.None);
+            // Refresh runs after the source is rebuilt so the grid reads the new cells.
+            GridId.IfSome(gridId => _gridCallback.RefreshGrid(gridId));
         }
 
         public void EditRow(IGridDetailPresenter presenter)
