@@ -1,6 +1,7 @@
 using ElbeRix.Flow.Client.Presenter.Home.Offline;
 using ElbeRix.Flow.Client.Presenter.Impl;
 using ElbeRix.Flow.Client.Presenter.Impl.Home.Offline;
+using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Runtime;
 using ElbeRix.Flow.Client.Runtime.Queue;
 using ElbeRix.Flow.Engine.Model;
@@ -44,5 +45,19 @@ public class OfflineTests(ServerFixture server) : IClassFixture<ServerFixture>
         sender.Run();
         await Device.Until(() => server.State.Executions.Any());
         Assert.False(session.HasQueueErrors());
+    }
+
+    [Fact]
+    public void AQueueViewThatHasUnenrolledNoLongerHearsTheQueue()
+    {
+        var runs = 0;
+        var sender = new QueuedTransactionSender(null, null);
+        var presenter = new OfflineQueueViewPresenter(null, null, null, "group", sender,
+            ExecutionTests.Fake<IUIThreadRunner>.Of((_, _) => runs++));
+        presenter.Enrol(ExecutionTests.Fake<IOfflineQueueView>.Of((_, _) => null)).Unenrol();
+
+        sender.QueueItemStatusChanged("group", "item", TransactionStatus.Sent);
+
+        Assert.Equal(0, runs);
     }
 }

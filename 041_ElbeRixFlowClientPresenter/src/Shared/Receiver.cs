@@ -56,6 +56,11 @@ namespace ElbeRix.Flow.Client.Presenter.Shared
         {
             _actions.Add(action);
         }
+
+        public void Unsubscribe(Action<T> action)
+        {
+            _actions.Remove(action);
+        }
     }
 
     /// <summary>

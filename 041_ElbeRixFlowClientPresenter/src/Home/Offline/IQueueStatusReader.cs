@@ -4,5 +4,6 @@ public interface IQueueStatusReader
 {
     void Run();
     void Subscribe(Action<QueueStatusUpdateMessage> action);
+    void Unsubscribe(Action<QueueStatusUpdateMessage> action);
     bool IsRunning(string groupId, string itemId);
 }

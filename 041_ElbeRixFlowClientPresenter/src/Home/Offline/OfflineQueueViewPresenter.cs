@@ -33,8 +33,8 @@ namespace ElbeRix.Flow.Client.Presenter.Home.Offline
             _statusReader = statusReader;
             _runner = runner;
 
-            // This subscription is made for every presenter instance. The presenter only reacts to
-            // messages for its own group.
+            // This subscription is made for every presenter instance and removed when its view
+            // unenrols. The presenter only reacts to messages for its own group.
             _statusReader.Subscribe(ReceiveQueueUpdate);
 
             OnInitialize = new ActionStartableCommand(Initialize);
@@ -45,6 +45,11 @@ namespace ElbeRix.Flow.Client.Presenter.Home.Offline
         public IStartableCommand OnInitialize { get; }
         public IStartableCommand<QueueItem> OnRemove { get; }
         public IStartableCommand<QueueItem> OnRetry { get; }
+
+        protected override void OnViewUnenrolled()
+        {
+            _statusReader.Unsubscribe(ReceiveQueueUpdate);
+        }
 
         private void Initialize()
         {

@@ -40,6 +40,11 @@ namespace ElbeRix.Flow.Client.Presenter.Home.Offline
             _updatePublisher.Subscribe(action);
         }
 
+        public void Unsubscribe(Action<QueueStatusUpdateMessage> action)
+        {
+            _updatePublisher.Unsubscribe(action);
+        }
+
         public void QueueItemStatusChanged(string groupId, string itemId, TransactionStatus newStatus)
         {
             // Only one transaction is tracked as sending. Any other status clears the slot, even
