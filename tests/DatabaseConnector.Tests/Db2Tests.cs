@@ -16,6 +16,7 @@ using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using System.Text.RegularExpressions;
 
 /// <summary>
 /// The DB2 connector service's own host (in-process, on SQLite), its database a SQLite file behind the
@@ -119,6 +120,22 @@ public class Db2Tests
         using var connection = new SqliteConnection(database);
         connection.Open();
         Assert.Equal(0L, new SqliteCommand("SELECT count(*) FROM sqlite_master WHERE name IN ('TrackingFormats', 'DatabaseListeners', 'DatabaseConnectorsSettingsProperties')", connection).ExecuteScalar());
+    }
+
+    [Fact]
+    public async Task TheInitialSqlServerMigrationCreatesTheTablesItReferencesAndDrops()
+    {
+        await using var service = await ConnectorHost.Start<Elberix.Connector.Database.Db2.Startup, DatabaseConnectorSqliteDbContext>();
+        var options = new DbContextOptionsBuilder<DatabaseConnectorDbContext>().UseSqlServer("Server=127.0.0.1").Options;
+        using var context = ActivatorUtilities.CreateInstance<DatabaseConnectorDbContext>(service.Host.Services, options);
+        // The scripts are written without a server: no SQL Server can be had here.
+        var migrator = context.GetService<IMigrator>();
+        var up = migrator.GenerateScript(null, "20230905103420_Initial");
+        var down = migrator.GenerateScript("20230905103420_Initial", "0");
+
+        var created = Regex.Matches(up, @"CREATE TABLE \[(?!__EFMigrationsHistory)(\w+)\]").Select(m => m.Groups[1].Value).ToList();
+        Assert.All(Regex.Matches(up, @"REFERENCES \[(\w+)\]"), m => Assert.InRange(up.IndexOf($"CREATE TABLE [{m.Groups[1].Value}]"), 0, m.Index));
+        Assert.Equal(created.Order(), Regex.Matches(down, @"DROP TABLE \[(\w+)\]").Select(m => m.Groups[1].Value).Order());
     }
 
     [Fact]

@@ -37,28 +37,13 @@ namespace Elberix.Connector.Database.Db2.DbContext.Migrations.SqlServerMigration
                 name: "DataProtectionKeys");
 
             migrationBuilder.DropTable(
-                name: "FeatureFlagsPartnerSettings");
-
-            migrationBuilder.DropTable(
-                name: "HttpBaseUri");
-
-            migrationBuilder.DropTable(
-                name: "HttpEndpoint");
-
-            migrationBuilder.DropTable(
-                name: "PartnerAuthorization");
-
-            migrationBuilder.DropTable(
-                name: "PartnerConfigurationAuthorization");
+                name: "FeatureFlagPartnerSettings");
 
             migrationBuilder.DropTable(
                 name: "PartnerSpecificSettings");
 
             migrationBuilder.DropTable(
                 name: "PartnerSpecificSettingsAllowedValues");
-
-            migrationBuilder.DropTable(
-                name: "PartnerTag");
 
             migrationBuilder.DropTable(
                 name: "QueueEventLog");
@@ -86,9 +71,6 @@ namespace Elberix.Connector.Database.Db2.DbContext.Migrations.SqlServerMigration
 
             migrationBuilder.DropTable(
                 name: "FeatureFlags");
-
-            migrationBuilder.DropTable(
-                name: "PartnerIntegration");
 
             migrationBuilder.DropTable(
                 name: "Partners");
