@@ -9,6 +9,8 @@ using Elberix.Connector.Service.Core.Areas.Runtime;
 using Elberix.Connector.Service.Core.Areas.Workflows;
 using Elberix.Connector.Shared.Execution;
 using Elberix.Connector.Service.Core.Areas.Workflows.UI.Pages;
+using Elberix.Connector.Service.Core.Areas.Partner.Services;
+using Elberix.Connector.Service.Core.Areas.Partner.Services.Requests;
 using Elberix.Connector.Service.Core.Private;
 using ElbeRix.Flow.Engine.Model;
 using ElbeRix.Flow.Engine.Text;
@@ -135,6 +137,27 @@ public class WorkflowTests
         main.WaitForAssertion(() => Assert.Contains("Execution Poll", main.Markup));
         main.WaitForAssertion(() => main.FindAll("button").First(b => b.TextContent.Contains("Queues")).Click());
         main.WaitForAssertion(() => Assert.Contains("Partner Management Queue Service", main.Markup));
+    }
+
+    /// <summary>An update with HTTP API and poll sections replaces the Flow server partner's; the poll keeps its registered endpoints.</summary>
+    [Fact]
+    public async Task UpdatingAPartnersHttpApiReplacesIt()
+    {
+        var (host, running, _, _, state) = await Start();
+        await using var _ = running;
+        await ConnectorService.Eventually(() => Task.FromResult(state.RegistrationsOf(PartnerTests.ServiceId)), n => n >= 2);
+        await Task.Delay(2000); // the second registration's partner update
+        var partners = host.Services.GetRequiredService<IPartnerManagementQueueService>();
+        var id = (await partners.ListPartners(CancellationToken.None)).Single().Id;
+        var endpoints = (await partners.GetPartnerById(id, CancellationToken.None)).HttpPoll.Endpoints.Count;
+
+        (await partners.EnqueueAndWaitForResponse(new UpdatePartnerRequest { PartnerId = id,
+            HttpApiIntegration = new HttpApiIntegration { Enabled = true, BaseUris = [new HttpBaseUri { Enabled = true, Uri = "http://127.0.0.1:1/" }] },
+            HttpPollIntegration = new HttpPollIntegration { Enabled = true, RegistrationEndpoint = "http://127.0.0.1:2/" } }, CancellationToken.None)).EnsureSuccess();
+        var partner = await partners.GetPartnerById(id, CancellationToken.None);
+        Assert.Equal(new[] { "http://127.0.0.1:1/" }, partner.HttpApi.BaseUris.Select(b => b.Uri));
+        Assert.Equal(("http://127.0.0.1:2/", endpoints), (partner.HttpPoll.RegistrationUrl, partner.HttpPoll.Endpoints.Count));
+        Assert.NotEqual(0, endpoints);
     }
 
     /// <summary>A stored workflow run by the engine as the service runs one for a request.</summary>

@@ -464,18 +464,22 @@ public class PartnerManagementExecutionService<TConfig> : ExecutionServiceBase, 
                     }
                 }
 
-                // Integrations are appended, not replaced. Each update that carries an HTTP API or
-                // HTTP poll section adds another integration of that type, and lookups elsewhere
-                // take the first one found.
+                // A given HTTP API or HTTP poll section replaces the partner's integration of that
+                // type, as lookups elsewhere take the first one found.
+                existingPartner.IntegrationTypes = existingPartner.IntegrationTypes.Where(i => i is not Model.HttpApi).ToList();
                 existingPartner.IntegrationTypes.Add(httpIntegration);
             }
 
             if (updatePartnerRequest.HttpPollIntegration is not null)
             {
+                // The replaced poll hands on the endpoints the partner registered and their settings.
+                var replacedPoll = existingPartner.HttpPoll;
+                existingPartner.IntegrationTypes = existingPartner.IntegrationTypes.Where(i => i is not Model.HttpPoll).ToList();
                 existingPartner.IntegrationTypes.Add(new Model.HttpPoll()
                 {
                     Enabled = updatePartnerRequest.HttpPollIntegration.Enabled,
                     RegistrationUrl = updatePartnerRequest.HttpPollIntegration.RegistrationEndpoint,
+                    Endpoints = replacedPoll?.Endpoints ?? new List<HttpEndpoint>(),
                     Authorizations = new List<PartnerAuthorization>()
                     {
                         new UsernameAuthorization()
