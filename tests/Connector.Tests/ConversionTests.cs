@@ -37,6 +37,14 @@ public class ConversionTests
     }
 
     [Fact]
+    public void AConfigurationPathNamingNoPropertyIsReported()
+    {
+        var input = new InputParameter { Name = "orderId", RuntimeConfiguration = new RuntimeConfiguration { Mode = RuntimeMode.ConfigurationMapping }, ConfigurationMapping = "Ordr" };
+
+        Assert.Contains("Ordr", Assert.ThrowsAny<Exception>(() => AssemblyCaller.GetRuntimeObject(input, typeof(Guid), new JObject(), new(), null, new GreeterConfiguration(), null)).Message);
+    }
+
+    [Fact]
     public void ATableResultKeepsItsEmptyRows()
     {
         var table = new OutputParameter { Name = "result", VariableType = VariableType.Table, ComplexContents = new List<Parameter> { new OutputParameter { Name = "value", VariableType = VariableType.Simple, ComplexContents = new() } } };

@@ -305,6 +305,12 @@ namespace Elberix.Connector.Service.Core.Areas.Execution.Assembly
                     return null;
                 return BuildObject(operationInput, trinkets, binaryData, type, iteratorRow, createdStreams, referencedObject);
             }
+            catch (GenericExecutionException) when (operationInput.RuntimeConfiguration.Mode == RuntimeMode.ConfigurationMapping)
+            {
+                // A configuration path that cannot be read is passed on, so the connector is not
+                // called without its value.
+                throw;
+            }
             catch
             {
                 return GetDefaultObject(type);
