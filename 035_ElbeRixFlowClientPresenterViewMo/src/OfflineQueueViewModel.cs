@@ -14,6 +14,7 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels
     {
         private readonly Cmd<QueueItem> _deleteCmd;
         private readonly Cmd<QueueItem> _retryCmd;
+        private readonly Unenroller _unenroller;
 
         public string Title { get; private set; }
 
@@ -34,8 +35,8 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels
         public OfflineQueueViewModel(IOfflineQueueViewPresenter presenter)
         {
             // Enrolment comes before OnInitialize so the presenter can call Initialize on this
-            // view.
-            presenter.Enrol(this);
+            // view. The unenroller is kept so the presenter can be released when the view closes.
+            _unenroller = presenter.Enrol(this);
             presenter.OnInitialize.Start();
 
             _deleteCmd = new Cmd<QueueItem>(item => presenter.OnRemove.Run(item));
@@ -45,6 +46,8 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels
         public ICommand RetryCommand => _retryCmd;
 
         public ICommand DeleteCommand => _deleteCmd;
+
+        public void Unenrol() => _unenroller.Unenrol();
 
         public void Initialize(string title, IReadOnlyList<QueueItem> items)
         {

@@ -201,7 +201,10 @@ namespace ElbeRix.Flow.Client.Presenter.ViewModels
 
         public void ClosedQueueView()
         {
-            // Clearing to none lets bindings drop the queue view after it closes.
+            // The closed queue view's presenter is released, and clearing to none lets bindings
+            // drop the queue view after it closes.
+            if (_offlineQueueViewModel.TryGetValue(out var queueViewModel))
+                queueViewModel.Unenrol();
             OfflineQueueViewModel = Actually.No<OfflineQueueViewModel>();
         }
         #endregion

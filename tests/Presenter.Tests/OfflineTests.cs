@@ -2,6 +2,7 @@ using ElbeRix.Flow.Client.Presenter.Home.Offline;
 using ElbeRix.Flow.Client.Presenter.Impl;
 using ElbeRix.Flow.Client.Presenter.Impl.Home.Offline;
 using ElbeRix.Flow.Client.Presenter.Shared;
+using ElbeRix.Flow.Client.Presenter.ViewModels;
 using ElbeRix.Flow.Client.Runtime;
 using ElbeRix.Flow.Client.Runtime.Queue;
 using ElbeRix.Flow.Engine.Model;
@@ -54,7 +55,12 @@ public class OfflineTests(ServerFixture server) : IClassFixture<ServerFixture>
         var sender = new QueuedTransactionSender(null, null);
         var presenter = new OfflineQueueViewPresenter(null, null, null, "group", sender,
             ExecutionTests.Fake<IUIThreadRunner>.Of((_, _) => runs++));
-        presenter.Enrol(ExecutionTests.Fake<IOfflineQueueView>.Of((_, _) => null)).Unenrol();
+        // the web client's offline page opens the queue view and closes it again
+        var page = new OfflineViewModel(ExecutionTests.Fake<IOfflineViewPresenter>.Of((m, _) => m == "get_OnInitialize" ? new ActionStartableCommand(() => { }) : null), null, null, null);
+        ((IOfflineView)page).InitializeQueueView(ExecutionTests.Fake<IOfflineQueueViewPresenter>.Of((m, a) =>
+            m == "Enrol" ? presenter.Enrol((IOfflineQueueView)a[0]) : m == "get_OnInitialize" ? new ActionStartableCommand(() => { }) : null), null);
+        page.ClosedQueueView();
+        runs = 0;
 
         sender.QueueItemStatusChanged("group", "item", TransactionStatus.Sent);
 
