@@ -66,4 +66,17 @@ public class LoginTests(FlowServerFixture server) : IClassFixture<FlowServerFixt
         await RootTimeMeasurement.MeasureAsync(m => restored.CreateAuthenticationBus().CallAsync((auth, _) => auth.LogOut(restored.SessionKey, restored.SittingKey), m));
         await Assert.ThrowsAsync<FlowClientUserMessageException>(() => contact.RestoreSession(sittingKey));
     }
+
+    [Fact]
+    public async Task ChannelAskedForHeadersSendsThePostParametersAsHeaders()
+    {
+        await using var echo = WebApplication.Create(["--urls", "http://127.0.0.1:0"]);
+        echo.MapPost("/echo", (Microsoft.AspNetCore.Http.HttpRequest request) => $"{request.Headers["name"]}|{request.QueryString}");
+        await echo.StartAsync();
+
+        using var response = await new WebChannelProvider().CreateRemoteChannel(echo.Urls.First(), true)
+            .Post("echo", new Dictionary<string, string> { ["name"] = "anna" }, _ => Task.CompletedTask);
+
+        Assert.Equal("anna|", new StreamReader(response.ResponseBody).ReadToEnd());
+    }
 }

@@ -8,7 +8,7 @@ namespace ElbeRix.Flow.Client.Remote.Default
         public IRemoteChannel CreateRemoteChannel(string serverAddress, bool forcePostParametersAsHeaders = false)
         {
             // Each call creates a new channel for the given address; nothing is cached or shared.
-            return new DefaultHttpRemoteChannel2(serverAddress);
+            return new DefaultHttpRemoteChannel2(serverAddress, forcePostParametersAsHeaders);
         }
     }
 }

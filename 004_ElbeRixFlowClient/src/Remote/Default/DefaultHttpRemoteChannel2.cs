@@ -8,8 +8,8 @@ namespace ElbeRix.Flow.Client.Remote.Default
 {
     public class DefaultHttpRemoteChannel2 : HttpRemoteChannel
     {
-        public DefaultHttpRemoteChannel2(string serverAddress)
-            : base(serverAddress)
+        public DefaultHttpRemoteChannel2(string serverAddress, bool forcePostParametersAsHeaders = false)
+            : base(serverAddress, forcePostParametersAsHeaders)
         { }
 
         protected override HttpWebResponse GetHttpWebResponse(HttpWebRequest request)

@@ -20,20 +20,22 @@ namespace ElbeRix.Flow.Client.Remote.Default
         private readonly string serverAddress;
         private readonly TimeSpan timeout;
         private readonly IExceptionHandler exceptionHandler;
+        private readonly bool forcePostParametersAsHeaders;
 
-        protected HttpRemoteChannel(string serverAddress)
-            : this(serverAddress, TimeSpan.FromSeconds(100), null)
+        protected HttpRemoteChannel(string serverAddress, bool forcePostParametersAsHeaders = false)
+            : this(serverAddress, TimeSpan.FromSeconds(100), null, forcePostParametersAsHeaders)
         {
         }
 
         /// <summary>
         /// The exception handler, when given, is told of every failed call before it is rethrown.
         /// </summary>
-        protected HttpRemoteChannel(string serverAddress, TimeSpan timeout, IExceptionHandler exceptionHandler)
+        protected HttpRemoteChannel(string serverAddress, TimeSpan timeout, IExceptionHandler exceptionHandler, bool forcePostParametersAsHeaders = false)
         {
             this.serverAddress = serverAddress.TrimEnd('/');
             this.timeout = timeout;
             this.exceptionHandler = exceptionHandler;
+            this.forcePostParametersAsHeaders = forcePostParametersAsHeaders;
         }
 
         public bool UseExperimentalDeserialize => false;
@@ -56,7 +58,7 @@ namespace ElbeRix.Flow.Client.Remote.Default
         {
             return Task.Run(() => Send(async () =>
             {
-                var request = GetRequest(apiMethod, parameters, timeoutInSeconds);
+                var request = GetRequest(apiMethod, parameters, timeoutInSeconds, forcePostParametersAsHeaders);
                 request.Method = "POST";
                 using (var requestStream = GetHttpRequestStream(request))
                 {
@@ -70,13 +72,14 @@ namespace ElbeRix.Flow.Client.Remote.Default
         }
 
         /// <summary>
-        /// SITTING_KEY and SESSION_KEY go as headers, all other parameters in the query string.
+        /// SITTING_KEY and SESSION_KEY go as headers, all other parameters in the query string;
+        /// with parametersAsHeaders all parameters go as headers.
         /// </summary>
-        protected HttpWebRequest GetRequest(string apiMethod, Dictionary<string, string> parameters, TimeSpan? timeoutInSeconds = null)
+        protected HttpWebRequest GetRequest(string apiMethod, Dictionary<string, string> parameters, TimeSpan? timeoutInSeconds = null, bool parametersAsHeaders = false)
         {
             var builder = new UriBuilder(serverAddress + "/" + apiMethod);
             var query = HttpUtility.ParseQueryString("");
-            foreach (var parameter in parameters.ToQueryStringParameters())
+            foreach (var parameter in parametersAsHeaders ? new Dictionary<string, string>() : parameters.ToQueryStringParameters())
             {
                 query.Add(parameter.Key, parameter.Value);
             }
@@ -86,7 +89,7 @@ namespace ElbeRix.Flow.Client.Remote.Default
             var request = WebRequest.CreateHttp(builder.Uri);
 #pragma warning restore SYSLIB0014
             request.Timeout = (int)(timeoutInSeconds ?? timeout).TotalMilliseconds;
-            foreach (var header in parameters.ToHeadersParameters())
+            foreach (var header in parametersAsHeaders ? parameters : parameters.ToHeadersParameters())
             {
                 request.Headers.Add(header.Key, header.Value);
             }

@@ -15,9 +15,8 @@ namespace ElbeRix.Flow.Client.Remote.Default
 		/// <returns>The remote channel.</returns>
 		public IRemoteChannel CreateRemoteChannel(String serverAddress, Boolean forcePostParametersAsHeaders = false)
 		{
-			// The forcePostParametersAsHeaders argument is not passed on, and every channel gets a
-			// fixed 100-second timeout.
-			return new WebHttpRemoteChannel(serverAddress, TimeSpan.FromSeconds(100.0f));
+			// Every channel gets a fixed 100-second timeout.
+			return new WebHttpRemoteChannel(serverAddress, TimeSpan.FromSeconds(100.0f), forcePostParametersAsHeaders);
 		}
 	}
 }

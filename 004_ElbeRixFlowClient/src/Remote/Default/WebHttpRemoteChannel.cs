@@ -13,8 +13,9 @@ namespace ElbeRix.Flow.Client.Remote.Default
 		/// </summary>
 		/// <param name="serverAddress">The server address.</param>
 		/// <param name="timeout">The timeout.</param>
-		public WebHttpRemoteChannel(String serverAddress, TimeSpan timeout)
-			: base(serverAddress, timeout, null)
+		/// <param name="forcePostParametersAsHeaders">Indicates whether this channel should send the POST parameters as request headers.</param>
+		public WebHttpRemoteChannel(String serverAddress, TimeSpan timeout, Boolean forcePostParametersAsHeaders = false)
+			: base(serverAddress, timeout, null, forcePostParametersAsHeaders)
 		{
 		}
 	}
