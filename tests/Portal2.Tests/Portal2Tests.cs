@@ -570,3 +570,40 @@ public class Portal2Tests(Portal2Host host) : IClassFixture<Portal2Host>
         Assert.Equal(["End gte 2024-03-05T10:00:00", "Start lte 2024-03-05T12:00:00"], search.Predicates.Select(p => $"{p.Key} {p.Operator} {p.Value}"));
     }
 }
+
+/// <summary>
+/// Portal2 migrations (011) run against a unit of work that hands out the given portlets.
+/// </summary>
+public class Portal2MigrationTests
+{
+    public class Answering : System.Reflection.DispatchProxy
+    {
+        public Func<object> Answer;
+
+        protected override object Invoke(System.Reflection.MethodInfo method, object[] args) => Answer();
+    }
+
+    private static T Returning<T>(object result)
+    {
+        var proxy = System.Reflection.DispatchProxy.Create<T, Answering>();
+        ((Answering)(object)proxy).Answer = () => result;
+        return proxy;
+    }
+
+    [Fact]
+    public void SchedulerColourMigrationSkipsPortletsWithoutConfigurationAndConvertsTheOthers()
+    {
+        var empty = new Elberix.Flow.Client.Portal2.DAL.Entities.Portlet { PortletType = "Scheduler" };
+        var blank = new Elberix.Flow.Client.Portal2.DAL.Entities.Portlet { PortletType = "Scheduler", Configuration = "" };
+        var configured = new Elberix.Flow.Client.Portal2.DAL.Entities.Portlet { PortletType = "Scheduler",
+            Configuration = "{\"ResourcesColor\":[{\"ResourceKey\":\"Room A\",\"Color\":\"#ff0000\"}],\"ResourcesDataSource\":{\"ResourceTitleColumnName\":\"Name\"}}" };
+        var portlets = Returning<Elberix.Flow.Client.Portal2.DAL.Repositories.IRepositoryBase<Elberix.Flow.Client.Portal2.DAL.Entities.Portlet>>(new[] { empty, blank, configured }.AsQueryable());
+
+        new Elberix.Flow.Client.Portal2.MigrationEngine.Migrations.Migration1705336147(Returning<Elberix.Flow.Client.Portal2.DAL.Repositories.IPortalUnitOfWork>(portlets)).Execute();
+
+        Assert.Null(empty.Configuration);
+        Assert.Equal("", blank.Configuration);
+        var rule = Newtonsoft.Json.JsonConvert.DeserializeObject<Plugins.Scheduler.SchedulerConfiguration>(configured.Configuration).ResourceColorRules.Single();
+        Assert.Equal(("Name", "Room A", "#ff0000"), (rule.Field, rule.Value, rule.Color));
+    }
+}

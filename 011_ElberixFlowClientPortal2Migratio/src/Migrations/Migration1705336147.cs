@@ -30,9 +30,11 @@ namespace Elberix.Flow.Client.Portal2.MigrationEngine.Migrations
 
             foreach (var portlet in portlets)
             {
-                // A null configuration passes the next two lines but throws at the
-                // ResourceColorRules assignment.
+                // A portlet without a stored configuration, or one that deserializes to null, is
+                // skipped.
+                if (portlet.Configuration == null) continue;
                 var configuration = JsonConvert.DeserializeObject<SchedulerConfiguration>(portlet.Configuration);
+                if (configuration == null) continue;
                 var oldResourcesColor = configuration?.ResourcesColor;
                 var oldResourcesKey = configuration?.ResourcesDataSource?.ResourceTitleColumnName;
 
