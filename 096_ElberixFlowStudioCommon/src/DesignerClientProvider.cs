@@ -26,7 +26,7 @@ namespace Elberix.Flow.Studio.Common
 
         public IRemoteChannel CreateRemoteChannel(string serverAddress, bool forcePostParametersAsHeaders = false)
         {
-            return new WebHttpRemoteChannel(serverAddress, timeout);
+            return new WebHttpRemoteChannel(serverAddress, timeout, forcePostParametersAsHeaders);
         }
 
         public FlowClient CreateClient(string serverAddress)
