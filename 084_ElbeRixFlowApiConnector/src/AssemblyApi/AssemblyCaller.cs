@@ -186,14 +186,12 @@ namespace ElbeRix.Flow.ApiConnector.AssemblyApi
             {
                 throw;
             }
-            catch (Exception ex) when (operationInput.RuntimeValue.Mode == RuntimeMode.Constant && ex.GetType() != typeof(Exception))
+            catch (Exception ex) when (ex.GetType() != typeof(Exception))
             {
                 // A constant that does not parse, such as an enum name the type lacks, is passed
                 // on as a plain Exception, so that enclosing inputs pass it on as well.
-                throw new Exception("Constant '" + operationInput.RuntimeValue.Value + "' of " + operationInput.Identifier + " is not a valid " + type.Name + ".", ex);
-            }
-            catch (Exception ex) when (ex.GetType() != typeof(Exception))
-            {
+                if (operationInput.RuntimeValue.Mode == RuntimeMode.Constant)
+                    throw new Exception("Constant '" + operationInput.RuntimeValue.Value + "' of " + operationInput.Identifier + " is not a valid " + type.Name + ".", ex);
                 // A value that cannot be converted gives the type's default. A plain Exception (a
                 // mapping expression or configuration path that cannot be read, or a constant that
                 // does not parse) is passed on, so the connector is not called without the value.
